@@ -807,7 +807,7 @@ namespace Arction.Wpf.Charting
                 }
 
                 // If the palette effect fails to load, the merge and the swap are skipped. Only
-                // the clip is restored, and FCC is released under the same condition as at the end
+                // the saved target FCC and the clip are restored, and FCC is released under the same condition as at the end
                 // of this method.
                 if (intensityLayer.m_bUseEncodeEffect)
                 {
@@ -815,6 +815,7 @@ namespace Arction.Wpf.Charting
                     m_rd.CurrentEffectSet(m_rd.LoadEffect(RenderingDefinitions.EffectFlags.IntensityPalette, new int[] { paletteParameter }));
                     if (!m_rd.CurrentEffectLoaded())
                     {
+                        m_rd.SetRenderTarget(0, ref layer.FCC, false);
                         if (!m_rd.UseAuxSurface() && !m_rd.UseSaveSurface() && layer.FCC >= 0 && NV == 9)
                         {
                             ExtensionsClass.CC(this, ref layer.FCC);
