@@ -508,6 +508,10 @@ namespace Arction.WinForms.Charting
             }
             if (ebs == null)
             {
+                if (bAntiAliasing)
+                {
+                    m_rd.EnableAntiAlias(true);
+                }
                 return;
             }
             // first error bar for x
