@@ -343,8 +343,7 @@ namespace Arction.WinForms.Charting
                 else
                 {
                     int index = result.MinIndex;
-                    // When MinIndex is the last point nothing is assigned here, so coordX,
-                    // coordLow and coordHigh keep the caller's values.
+                    // When MinIndex is the last point the cursor snaps to it.
                     if (index < pointCount - 1)
                     {
                         double x;
@@ -377,6 +376,12 @@ namespace Arction.WinForms.Charting
                         coordLow = low1 + (coordX - x1) / width * delta;
                         delta = high2 - high1;
                         coordHigh = high1 + (coordX - x1) / width * delta;
+                    }
+                    else
+                    {
+                        coordX = result.NearestX;
+                        coordLow = result.CoordBottom;
+                        coordHigh = result.CoordTop;
                     }
                 }
             }
