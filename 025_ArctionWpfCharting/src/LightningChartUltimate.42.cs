@@ -355,6 +355,12 @@ namespace Arction.Wpf.Charting
                             dy = high2 - high1;
                             highCoord = high1 + (cursorX - x1) / dx * dy;
                         }
+                        else
+                        {
+                            cursorX = solveResult.NearestX;
+                            lowCoord = solveResult.CoordBottom;
+                            highCoord = solveResult.CoordTop;
+                        }
                     }
                 }
             }
