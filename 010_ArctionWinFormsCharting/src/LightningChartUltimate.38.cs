@@ -606,7 +606,7 @@ namespace Arction.WinForms.Charting
                                     // well.
                                     if (annotation.m_bLayerGrouping)
                                     {
-                                        item = new Arction.RenderingDefinitions.BatchTextDrawItem(annotation, null, rowText, shadowPosition, font, annotation.m_textStyle.m_color, Alignment.Center, Alignment.Center, annotation.m_dAngle, ref shadowRect);
+                                        item = new Arction.RenderingDefinitions.BatchTextDrawItem(annotation, null, rowText, shadowPosition, font, annotation.m_textStyle.m_shadow.m_color, Alignment.Center, Alignment.Center, annotation.m_dAngle, ref shadowRect);
                                         item.m_pnAnchor = rowAnchor;
                                         annotation.TDC.Add(item);
                                     }
@@ -630,7 +630,7 @@ namespace Arction.WinForms.Charting
                                             Arction.RenderingDefinitions.PointFloat contrastPosition = new Arction.RenderingDefinitions.PointFloat(rowPosition.X + offsetsX[k], rowPosition.Y + offsetsY[k]);
                                             if (annotation.m_bLayerGrouping)
                                             {
-                                                item = new Arction.RenderingDefinitions.BatchTextDrawItem(annotation, null, rowText, contrastPosition, font, annotation.m_textStyle.m_color, Alignment.Center, Alignment.Center, annotation.m_dAngle, ref contrastRect);
+                                                item = new Arction.RenderingDefinitions.BatchTextDrawItem(annotation, null, rowText, contrastPosition, font, annotation.m_textStyle.m_shadow.m_contrastColor, Alignment.Center, Alignment.Center, annotation.m_dAngle, ref contrastRect);
                                                 item.m_pnAnchor = rowAnchor;
                                                 annotation.TDC.Add(item);
                                             }
