@@ -634,7 +634,7 @@ namespace Arction.Wpf.Charting
 								if (annotation.m_bLayerGrouping)
 								{
 									drawItem = new Arction.RenderingDefinitions.BatchTextDrawItem((object)annotation, null,
-									rowText, shadowPosition, font, annotation.m_textStyle.m_color, Arction.RenderingDefinitions.Alignment
+									rowText, shadowPosition, font, annotation.m_textStyle.m_shadow.m_color, Arction.RenderingDefinitions.Alignment
 									.Centered, Arction.RenderingDefinitions.Alignment.Centered, annotation.m_dAngle
 									, ref shadowRect);
 									drawItem.m_pnAnchor = textAnchor;
@@ -661,7 +661,7 @@ namespace Arction.Wpf.Charting
 									if (annotation.m_bLayerGrouping)
 									{
 										drawItem = new Arction.RenderingDefinitions.BatchTextDrawItem((object)annotation, null,
-										rowText, contrastPosition, font, annotation.m_textStyle.m_color, Arction.RenderingDefinitions.Alignment
+										rowText, contrastPosition, font, annotation.m_textStyle.m_shadow.m_contrastColor, Arction.RenderingDefinitions.Alignment
 										.Centered, Arction.RenderingDefinitions.Alignment.Centered, annotation.m_dAngle
 										, ref contrastRect);
 										drawItem.m_pnAnchor = textAnchor;
