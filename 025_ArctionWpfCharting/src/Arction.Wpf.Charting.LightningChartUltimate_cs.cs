@@ -530,7 +530,7 @@ namespace Arction.Wpf.Charting
 								Arction.RenderingDefinitions.RectangleRD shadowRect = new Arction.RenderingDefinitions.RectangleRD(rowRect.Location, rowRect.Size);
 								if (annotation.m_bLayerGrouping)
 								{
-									item = new Arction.RenderingDefinitions.BatchTextDrawItem((object)annotation, (object)null, rowText, shadowPoint, font, annotation.m_textStyle.m_color, Arction.RenderingDefinitions.Alignment.Center, Arction.RenderingDefinitions.Alignment.Center, annotation.m_dAngle, ref shadowRect);
+									item = new Arction.RenderingDefinitions.BatchTextDrawItem((object)annotation, (object)null, rowText, shadowPoint, font, annotation.m_textStyle.m_shadow.m_color, Arction.RenderingDefinitions.Alignment.Center, Arction.RenderingDefinitions.Alignment.Center, annotation.m_dAngle, ref shadowRect);
 									item.m_pnAnchor = textAnchor;
 									annotation.GE.Add(item);
 								}
@@ -552,7 +552,7 @@ namespace Arction.Wpf.Charting
 									Arction.RenderingDefinitions.PointFloat contrastPoint = new Arction.RenderingDefinitions.PointFloat(point.X + offsetsX[k], point.Y + offsetsY[k]);
 									if (annotation.m_bLayerGrouping)
 									{
-										item = new Arction.RenderingDefinitions.BatchTextDrawItem((object)annotation, (object)null, rowText, contrastPoint, font, annotation.m_textStyle.m_color, Arction.RenderingDefinitions.Alignment.Center, Arction.RenderingDefinitions.Alignment.Center, annotation.m_dAngle, ref contrastRect);
+										item = new Arction.RenderingDefinitions.BatchTextDrawItem((object)annotation, (object)null, rowText, contrastPoint, font, annotation.m_textStyle.m_shadow.m_contrastColor, Arction.RenderingDefinitions.Alignment.Center, Arction.RenderingDefinitions.Alignment.Center, annotation.m_dAngle, ref contrastRect);
 										item.m_pnAnchor = textAnchor;
 										annotation.GE.Add(item);
 									}
