@@ -483,6 +483,7 @@ namespace Arction.Wpf.Charting
 					if (SaveToStream(stream, tif, antialiasOptions))
 					{
 						// Load image...
+						stream.Position = 0;
 						System.Drawing.Image source = System.Drawing.Image.FromStream(stream);
 
 						// copy to clipboard...
