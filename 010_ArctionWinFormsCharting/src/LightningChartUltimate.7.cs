@@ -78,9 +78,9 @@ namespace Arction.WinForms.Charting
 			// border gives a 14 px shape.
 			verticalScrollBar.m_buttonOptions.m_buttonShape.m_fWidth = btnWid - (int)(2.0 * verticalScrollBar.m_buttonOptions.m_buttonShape.m_fBorderWidth);
 			verticalScrollBar.m_buttonOptions.m_buttonShape.m_fHeight = btnHigh - (int)(2.0 * verticalScrollBar.m_buttonOptions.m_buttonShape.m_fBorderWidth);
-			// When the large change is bigger than the whole range, the thumb is not drawn and its
+			// When the large change is bigger than the whole range, or the range is zero, the thumb is not drawn and its
 			// position and size stay zero.
-			if (verticalScrollBar.m_ulLargeChange > verticalScrollBar.m_ulMaximum - verticalScrollBar.m_ulMinimum)
+			if (verticalScrollBar.m_ulLargeChange > verticalScrollBar.m_ulMaximum - verticalScrollBar.m_ulMinimum || verticalScrollBar.m_ulMaximum == verticalScrollBar.m_ulMinimum)
 			{
 				bThumbVisible = false;
 			}
