@@ -633,7 +633,7 @@ namespace Arction.WinForms.Charting.Views
 
             //If large change is bigger than the value range, there must not be a scroller.
 
-            if (hScrollBar.m_ulLargeChange > hScrollBar.m_ulMaximum - hScrollBar.m_ulMinimum)
+            if (hScrollBar.m_ulLargeChange > hScrollBar.m_ulMaximum - hScrollBar.m_ulMinimum || hScrollBar.m_ulMaximum == hScrollBar.m_ulMinimum)
             {
                 //Scroller is not visible because the changing value is bigger than the value range.
                 bScrollerEnabled = false;
@@ -916,7 +916,7 @@ namespace Arction.WinForms.Charting.Views
             m_verticalScrollBar.m_buttonOptions.m_buttonShape.m_fWidth = iCoordinatesSizeX - (int)(2 * m_verticalScrollBar.m_buttonOptions.m_buttonShape.m_fBorderWidth);
             m_verticalScrollBar.m_buttonOptions.m_buttonShape.m_fHeight = iCoordinatesSizeY - (int)(2 * m_verticalScrollBar.m_buttonOptions.m_buttonShape.m_fBorderWidth);
 
-            if (m_verticalScrollBar.m_ulLargeChange > m_verticalScrollBar.m_ulMaximum - m_verticalScrollBar.m_ulMinimum)
+            if (m_verticalScrollBar.m_ulLargeChange > m_verticalScrollBar.m_ulMaximum - m_verticalScrollBar.m_ulMinimum || m_verticalScrollBar.m_ulMaximum == m_verticalScrollBar.m_ulMinimum)
             {
                 //Scroller is not visible because the changing value is bigger than the value range.
                 bScrollerEnabled = false;
