@@ -131,9 +131,9 @@ namespace Arction.Wpf.Charting
             // Track length is the bar length minus both end buttons.
             int iSBX = iW - iButtonWidth * 2;
 
-            // When LargeChange exceeds the value range no thumb is built or drawn, and bShowT
+            // When LargeChange exceeds the value range, or the range is zero, no thumb is built or drawn, and bShowT
             // stays false for the rest of the method.
-            if( a_scrollBar.m_ulLargeChange > a_scrollBar.m_ulMaximum - a_scrollBar.m_ulMinimum )
+            if( a_scrollBar.m_ulLargeChange > a_scrollBar.m_ulMaximum - a_scrollBar.m_ulMinimum || a_scrollBar.m_ulMaximum == a_scrollBar.m_ulMinimum )
                 bShowT = false;
 
             if( bShowT )
@@ -517,7 +517,7 @@ namespace Arction.Wpf.Charting
             a_scrollBar.m_buttonOptions.m_buttonShape.m_fWidth = iButtonWidth - (int)(2.0f * a_scrollBar.m_buttonOptions.m_buttonShape.m_fBorderWidth);
             a_scrollBar.m_buttonOptions.m_buttonShape.m_fHeight = iButtonHeight - (int)(2.0f * a_scrollBar.m_buttonOptions.m_buttonShape.m_fBorderWidth);
 
-            if( a_scrollBar.m_ulLargeChange > a_scrollBar.m_ulMaximum - a_scrollBar.m_ulMinimum )
+            if( a_scrollBar.m_ulLargeChange > a_scrollBar.m_ulMaximum - a_scrollBar.m_ulMinimum || a_scrollBar.m_ulMaximum == a_scrollBar.m_ulMinimum )
                 bShowT = false;
 
             if( bShowT )
