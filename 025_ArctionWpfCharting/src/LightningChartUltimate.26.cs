@@ -774,6 +774,7 @@ namespace Arction.Wpf.Charting
                                     {
                                         titleX += borderWidth;
                                     }
+                                    horizAlign = Alignment.Far;
                                 }
                                 else if (polygonSeries.m_title.m_enumHorizAlign == PolygonTitleAlignmentHorizontal.Right)
                                 {
@@ -782,6 +783,7 @@ namespace Arction.Wpf.Charting
                                     {
                                         titleX -= borderWidth;
                                     }
+                                    horizAlign = Alignment.Near;
                                 }
                                 else if (polygonSeries.m_title.m_enumHorizAlign == PolygonTitleAlignmentHorizontal.Center)
                                 {
