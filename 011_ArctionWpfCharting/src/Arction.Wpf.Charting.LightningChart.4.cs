@@ -623,8 +623,7 @@ namespace Arction.Wpf.Charting
 										{
 											polygonRect = polygonSeries.cjlji;
 										}
-										// The horizontal alignment stays Center for every option,
-										// so Left and Right center the title on the edge x. An
+										// Left and Right put the title inside the edge x. An
 										// outer border moves it inward by the border width.
 										if (polygonSeries.m_title.m_enumHorizAlign == PolygonTitleAlignmentHorizontal.Left)
 										{
@@ -633,6 +632,7 @@ namespace Arction.Wpf.Charting
 											{
 												titleX += borderWidth;
 											}
+											enumHorizontalAlign = Alignment.Far;
 										}
 										else if (polygonSeries.m_title.m_enumHorizAlign == PolygonTitleAlignmentHorizontal.Right)
 										{
@@ -641,6 +641,7 @@ namespace Arction.Wpf.Charting
 											{
 												titleX -= borderWidth;
 											}
+											enumHorizontalAlign = Alignment.Near;
 										}
 										else if (polygonSeries.m_title.m_enumHorizAlign == PolygonTitleAlignmentHorizontal.Center)
 										{
