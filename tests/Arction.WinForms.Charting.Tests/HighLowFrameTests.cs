@@ -132,6 +132,30 @@ namespace Arction.WinForms.Charting.Tests
                 Assert.Equal(HighLowChart.Expected(area, axis, true), HighLowChart.Markers(area.TEB));
             }
         }
+
+        /// <summary>
+        /// A cursor that does not snap, 10 px right of the high-low series' last point (X 8 at pixel 370, high 80 at
+        /// 90, low 40 at 210), where the solve returns that point alone: the cursor's low and high
+        /// (SolveHighLowCursorCoords) are that point's, and its X moves onto it; they do not stay at 0, the top edge.
+        /// </summary>
+        [Fact]
+        public void ACursorPastTheLastPointTracksThatPoint()
+        {
+            AxisX axis;
+            HighLowSeries highLow;
+            AreaSeries area;
+            LightningChartUltimate chart = HighLowChart.Make(XAxisScrollMode.None, out axis, out highLow, out area);
+            using (chart.m_rd)
+            {
+                var solved = new LineSeriesCoordinateSolveResult { MinIndex = 4, PointCount = 1, NearestX = 370, CoordTop = 90, CoordBottom = 210 };
+                float x = 380, low = 0, high = 0;
+                chart.SolveHighLowCursorCoords(highLow, ref x, solved, true, ref low, ref high, axis.m_dMinimum, axis.m_dMaximum);
+
+                Assert.Equal(370f, x);
+                Assert.Equal(210f, low);
+                Assert.Equal(90f, high);
+            }
+        }
     }
 
     /// <summary>The drawn chart of the tests above, its frame and what the engine got.</summary>
