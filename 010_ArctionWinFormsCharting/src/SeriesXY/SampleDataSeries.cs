@@ -670,16 +670,16 @@ namespace Arction.WinForms.Charting.SeriesXY
 
 		public override bool GetMinMaxFromXRange(out double yMin, out double yMax, double xRangeMin, double xRangeMax, bool ignoreZeros)
 		{
-			// A start past the data yields -1 from the seek, which is treated as 0 here.
+			// A start past the data yields -1 from the seek, which leaves no sample to scan.
 			int iStartIndex = this.SeekVisibleRangeStartPointIndex(xRangeMin);
 			if (iStartIndex < 0)
-				iStartIndex = 0;
+				iStartIndex = m_iPointsCount;
 			double dMin = double.MaxValue;
 			double dMax = double.MinValue;
 			double value;
-			// The last index is start + range * freq, clamped to the last sample. For example, a
-			// range of 0.5 at 200 Hz covers 100 samples after the start.
-			long lLastIndex = iStartIndex + (long)((xRangeMax - xRangeMin) * this.m_dSamplingFrequency);
+			// The last index is the sample at xRangeMax, clamped to the last sample. For example,
+			// xRangeMax 0.5 at 200 Hz with the first sample at 0 gives index 100.
+			long lLastIndex = (long)((xRangeMax - this.m_dFirstSampleTimeStamp) * this.m_dSamplingFrequency);
 			if (m_iPointsCount - 1 < lLastIndex)
 				lLastIndex = m_iPointsCount - 1;
 			double[] samplesDouble = this.m_aSamplesDouble;
@@ -724,11 +724,11 @@ namespace Arction.WinForms.Charting.SeriesXY
 		{
 			int iStartIndex = this.SeekVisibleRangeStartPointIndex(xRangeMin);
 			if (iStartIndex < 0)
-				iStartIndex = 0;
+				iStartIndex = m_iPointsCount;
 			double dMin = double.MaxValue;
 			double dMax = double.MinValue;
 			double value;
-			long lLastIndex = iStartIndex + (long)((xRangeMax - xRangeMin) * this.m_dSamplingFrequency);
+			long lLastIndex = (long)((xRangeMax - this.m_dFirstSampleTimeStamp) * this.m_dSamplingFrequency);
 			if (m_iPointsCount - 1 < lLastIndex)
 				lLastIndex = m_iPointsCount - 1;
 			double[] samplesDouble = this.m_aSamplesDouble;
@@ -1781,8 +1781,16 @@ namespace Arction.WinForms.Charting.SeriesXY
 			set
 			{
 				// Changing the format does not convert existing samples; the other array is used
-				// from then on.
-				m_enumSampleFormat = value;
+				// from then on, so the series is emptied.
+				lock (this.m_lockDataPoints)
+				{
+					if (m_enumSampleFormat != value)
+					{
+						m_iPointsCount = 0;
+						m_stat.PointCount = 0;
+					}
+					m_enumSampleFormat = value;
+				}
 
 				this.OnPropertyChange(this, this, 32u, "");
 			}
