@@ -58,7 +58,13 @@ namespace Arction.Wpf.Charting.SeriesXY
       SampleDataSeries obj = (SampleDataSeries)d;
       SampleFormat NewV = (SampleFormat)e.NewValue;
       if (obj.m_enumSampleFormat == NewV) return;
-      obj.m_enumSampleFormat = NewV;
+      // Samples are not converted; the series is emptied so the other array is not read past its end.
+      lock (obj.m_lockDataPoints)
+      {
+        obj.m_iPointCount = 0;
+        obj.m_stat.PointCount = 0;
+        obj.m_enumSampleFormat = NewV;
+      }
       obj.InvalidateChartProperties(ViewXY.InvalidationReason.CustomSetting);
       return;
     }
@@ -1250,17 +1256,16 @@ namespace Arction.Wpf.Charting.SeriesXY
     {
 
       int iStartIndex = SeekVisibleRangeStartPointIndex(xRangeMin);
-      // A start after the data gives -1 here and is treated as index 0, so the scan runs from the
-      // beginning.
-      if (iStartIndex < 0) iStartIndex = 0;
+      // A start after the data gives -1 here, which leaves no sample to scan.
+      if (iStartIndex < 0) iStartIndex = m_iPointCount;
 
       double ytest1 = double.MaxValue;
       double ytest2 = double.MinValue;
       double val;
 
-      // The end index is the start plus the range width in samples, in long. Example: range 2..3
-      // at 100 Hz spans 100 samples after the start.
-      long iEndIndex = iStartIndex + (long)((xRangeMax - xRangeMin) * m_dSamplingFrequency);
+      // The end index is the sample at xRangeMax, in long. Example: xRangeMax 3 at 100 Hz with
+      // the first sample at 2 gives index 100.
+      long iEndIndex = (long)((xRangeMax - m_dFirstSampleTimeStamp) * m_dSamplingFrequency);
       if (m_iPointCount - 1 < iEndIndex) iEndIndex = m_iPointCount - 1;
 
       if (m_enumSampleFormat == SampleFormat.DoubleFloat)
@@ -1470,6 +1475,19 @@ namespace Arction.Wpf.Charting.SeriesXY
 
 
     #region Methods
+
+    /// <summary>Trims the active sample array to the point count before serialization.</summary>
+    [OnSerializing()]
+    private void TrimSamplesBeforeSerializing(StreamingContext context)
+    {
+      lock (m_lockDataPoints)
+      {
+        if (m_enumSampleFormat == SampleFormat.DoubleFloat && m_aSamplesDouble != null && m_aSamplesDouble.Length > m_iPointCount)
+          Array.Resize<double>(ref m_aSamplesDouble, m_iPointCount);
+        else if (m_enumSampleFormat == SampleFormat.SingleFloat && m_aSamplesSingle != null && m_aSamplesSingle.Length > m_iPointCount)
+          Array.Resize<float>(ref m_aSamplesSingle, m_iPointCount);
+      }
+    }
 
     [OnDeserialized()]
     protected void OnDeserialized(StreamingContext context)
