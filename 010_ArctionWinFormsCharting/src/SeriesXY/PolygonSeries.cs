@@ -554,8 +554,11 @@ namespace Arction.WinForms.Charting.SeriesXY
 		/// </summary>
 		public override void Clear()
 		{
-			this.m_aPoints = new PointDouble2D[0];
-			this.m_bufferCountPoints = 0;
+			lock (m_lockDataPoints)
+			{
+				this.m_aPoints = new PointDouble2D[0];
+				this.m_bufferCountPoints = 0;
+			}
 			this.QEC(bRender: false);
 		}
 		#region Private
