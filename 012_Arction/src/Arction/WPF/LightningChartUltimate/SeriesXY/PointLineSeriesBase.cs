@@ -538,8 +538,11 @@ namespace Arction.Wpf.Charting.SeriesXY
                 m_vertexBufferPointLineScrollPush = null;
             }
 
-            m_dataMinMaxIndexXAxis = null;
-            m_dataMinMaxIndexYAxis = null;
+            lock (m_lockCursorResolverData)
+            {
+                m_dataMinMaxIndexXAxis = null;
+                m_dataMinMaxIndexYAxis = null;
+            }
 
             // This buffer is released only if it is not already disposed. Otherwise the reference
             // is kept.
