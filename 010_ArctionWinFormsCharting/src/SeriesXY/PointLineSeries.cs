@@ -3617,17 +3617,24 @@ namespace Arction.WinForms.Charting.SeriesXY
                         {
                             string[] pair = strLine.Split(seps);
 
-                            if (pair.Length != 2)
+                            if (pair.Length != 2 && pair.Length != 6)
                             {
                                 success = false;
                                 break;
                             }
 
-                            // Error extents are not read. Loaded error points keep default error
-                            // values.
+                            // Two-field lines keep default error values; six-field lines, as
+                            // SaveToCSV writes them, also give the four error extents.
                             SeriesErrorPoint cp = new SeriesErrorPoint();
                             cp.X = CSVHelper(pair[0]);
                             cp.Y = CSVHelper(pair[1]);
+                            if (pair.Length == 6)
+                            {
+                                cp.ErrorXMinus = CSVHelper(pair[2]);
+                                cp.ErrorXPlus = CSVHelper(pair[3]);
+                                cp.ErrorYMinus = CSVHelper(pair[4]);
+                                cp.ErrorYPlus = CSVHelper(pair[5]);
+                            }
 
                             lc.Add(cp);
 
@@ -3720,7 +3727,6 @@ namespace Arction.WinForms.Charting.SeriesXY
                     // Write each data line.
                     string s;
                     // Error point lines hold six fields: X, Y and the four error extents.
-                    // LoadFromCSV only accepts two-field lines.
                     for (int i = 0; i < numPoints; i++)
                     {
                         SeriesErrorPoint dataPoint = this.m_pointsWithErrors[i];
