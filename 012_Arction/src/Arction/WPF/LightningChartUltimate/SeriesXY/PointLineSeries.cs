@@ -761,7 +761,7 @@ namespace Arction.Wpf.Charting.SeriesXY
                 double[] xVals = new double[XE];
                 for(int i = 0; i < XE; i++)
                 {
-                    xVals[i] = m_aPoints[i].X;
+                    xVals[i] = m_pointsType == PointsType.Points ? m_aPoints[i].X : m_aPointsWithErrors[i].X;
                 }
                 return xVals;               
             }
@@ -777,7 +777,7 @@ namespace Arction.Wpf.Charting.SeriesXY
                 double[] yVals = new double[XE];
                 for (int i = 0; i < XE; i++)
                 {
-                    yVals[i] = m_aPoints[i].Y;
+                    yVals[i] = m_pointsType == PointsType.Points ? m_aPoints[i].Y : m_aPointsWithErrors[i].Y;
                 }
                 return yVals;
             }
