@@ -140,6 +140,7 @@ namespace Arction.WinForms.Charting.SeriesXY
             lock (this.m_lockDataPoints)
             {
                 this.m_aPoints = points;
+                this.m_iIndexOfFirstPointInArray = 0;
                 this.m_iPointCount = newPointCount;
 
                 // If limit on, remove skipped points.
@@ -413,16 +414,9 @@ namespace Arction.WinForms.Charting.SeriesXY
                 // The newest point sits just before the oldest one in the ring. When the oldest is
                 // at 0, the newest is at count - 1. For example, oldest at 2 means the newest is
                 // at 1.
-                if (this.m_iIndexOfFirstPointInArray == 0)
-                {
-                    p.X = this.m_aPoints[this.m_iPointCount - 1].X;
-                    p.Y = this.m_aPoints[this.m_iPointCount - 1].Y;
-                }
-                else
-                {
-                    p.X = this.m_aPoints[this.m_iIndexOfFirstPointInArray - 1].X;
-                    p.Y = this.m_aPoints[this.m_iIndexOfFirstPointInArray - 1].Y;
-                }
+                int iLast = this.m_iIndexOfFirstPointInArray == 0 ? this.m_iPointCount - 1 : this.m_iIndexOfFirstPointInArray - 1;
+                p.X = this.m_pointsType == PointsType.Points ? this.m_aPoints[iLast].X : this.m_aPointsWithErrors[iLast].X;
+                p.Y = this.m_pointsType == PointsType.Points ? this.m_aPoints[iLast].Y : this.m_aPointsWithErrors[iLast].Y;
             }
 
             return p;
@@ -538,18 +532,18 @@ namespace Arction.WinForms.Charting.SeriesXY
                         }
 
                         // When the limit is being turned on, the array is still plain order, so
-                        // the last m_iPointCountLimit slots of the allocation are taken.
+                        // the newest stored points, up to m_iPointCountLimit, are taken.
                         if (!this.m_bPointCountLimitEnabled)
                         {
                             if (this.m_pointsType == PointsType.Points)
                             {
-                                Array.Copy(this.m_aPoints, iAllocatedPointCount - this.m_iPointCountLimit, aTempArray, 0,
-                                           this.m_iPointCountLimit);
+                                Array.Copy(this.m_aPoints, Math.Max(this.m_iPointCount - this.m_iPointCountLimit, 0), aTempArray, 0,
+                                           Math.Min(this.m_iPointCount, this.m_iPointCountLimit));
                             }
                             else
                             {
-                                Array.Copy(this.m_aPointsWithErrors, iAllocatedPointCount - this.m_iPointCountLimit,
-                                           aTempArray3, 0, this.m_iPointCountLimit);
+                                Array.Copy(this.m_aPointsWithErrors, Math.Max(this.m_iPointCount - this.m_iPointCountLimit, 0),
+                                           aTempArray3, 0, Math.Min(this.m_iPointCount, this.m_iPointCountLimit));
                             }
                         }
                         else
