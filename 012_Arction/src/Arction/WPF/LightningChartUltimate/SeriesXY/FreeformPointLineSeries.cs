@@ -445,6 +445,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 			lock (this.m_lockDataPoints)
 			{
 				m_aPoints = newValue;
+				m_iIndexOfFirstPointInArray = 0;
 				if (m_aPoints != null)
 					m_iPointCount = m_aPoints.Length;
 				else
@@ -577,16 +578,9 @@ namespace Arction.Wpf.Charting.SeriesXY
 
 			if (m_iPointCount > 0)
 			{
-				if (m_iIndexOfFirstPointInArray == 0)
-				{
-					lastPoint.X = m_aPoints[m_iPointCount - 1].X;
-					lastPoint.Y = m_aPoints[m_iPointCount - 1].Y;
-				}
-				else
-				{
-					lastPoint.X = m_aPoints[m_iIndexOfFirstPointInArray - 1].X;
-					lastPoint.Y = m_aPoints[m_iIndexOfFirstPointInArray - 1].Y;
-				}
+				int iLast = m_iIndexOfFirstPointInArray == 0 ? m_iPointCount - 1 : m_iIndexOfFirstPointInArray - 1;
+				lastPoint.X = m_pointsType == PointsType.Points ? m_aPoints[iLast].X : m_aPointsWithErrors[iLast].X;
+				lastPoint.Y = m_pointsType == PointsType.Points ? m_aPoints[iLast].Y : m_aPointsWithErrors[iLast].Y;
 			}
 			return lastPoint;
 		}
@@ -706,9 +700,9 @@ namespace Arction.Wpf.Charting.SeriesXY
 						{
 							// Old data
 							if (m_pointsType == PointsType.Points)
-								Array.Copy(m_aPoints, iPreviousPointCount - m_iPointCountLimit, newPoints, 0, m_iPointCountLimit);
+								Array.Copy(m_aPoints, Math.Max(m_iPointCount - m_iPointCountLimit, 0), newPoints, 0, Math.Min(m_iPointCount, m_iPointCountLimit));
 							else
-								Array.Copy(m_aPointsWithErrors, iPreviousPointCount - m_iPointCountLimit, newPointsWithErrors, 0, m_iPointCountLimit);
+								Array.Copy(m_aPointsWithErrors, Math.Max(m_iPointCount - m_iPointCountLimit, 0), newPointsWithErrors, 0, Math.Min(m_iPointCount, m_iPointCountLimit));
 						}
 						else
 						{
@@ -716,9 +710,9 @@ namespace Arction.Wpf.Charting.SeriesXY
 							if (m_iIndexOfFirstPointInArray == 0 && m_iPointCount < iPreviousPointCount)
 							{
 								if (m_pointsType == PointsType.Points)
-									Array.Copy(m_aPoints, m_iPointCount - m_iPointCountLimit, newPoints, 0, m_iPointCountLimit);
+									Array.Copy(m_aPoints, Math.Max(m_iPointCount - m_iPointCountLimit, 0), newPoints, 0, Math.Min(m_iPointCount, m_iPointCountLimit));
 								else
-									Array.Copy(m_aPointsWithErrors, m_iPointCount - m_iPointCountLimit, newPointsWithErrors, 0, m_iPointCountLimit);
+									Array.Copy(m_aPointsWithErrors, Math.Max(m_iPointCount - m_iPointCountLimit, 0), newPointsWithErrors, 0, Math.Min(m_iPointCount, m_iPointCountLimit));
 							}
 							else
 							{
@@ -752,9 +746,9 @@ namespace Arction.Wpf.Charting.SeriesXY
 
 						// Update PointCount
 						m_iIndexOfFirstPointInArray = 0;
-						// After a shrink the buffer is full and linear again, so the oldest point
-						// is at index 0 and the count equals the limit.
-						m_iPointCount = m_iPointCountLimit;
+						// After a shrink the buffer is linear again, so the oldest point is at
+						// index 0 and the count is at most the limit.
+						m_iPointCount = Math.Min(m_iPointCount, m_iPointCountLimit);
 						m_aPoints = newPoints;
 						m_aPointsWithErrors = newPointsWithErrors;
 
@@ -990,7 +984,9 @@ namespace Arction.Wpf.Charting.SeriesXY
 				{
 					// Unlimited mode: the array has spare capacity past m_iPointCount and grows to
 					// 1.5 times the needed size. Example: 10 existing + 6 new gives a new length
-					// of 24.
+					// of 24. The array may be null after a points-type switch.
+					if (m_aPoints == null)
+						m_aPoints = new SeriesPoint[0];
 					if (m_iPointCount + points.Length > m_aPoints.Length)
 					{
 						// Make bigger array.
@@ -1116,11 +1112,10 @@ namespace Arction.Wpf.Charting.SeriesXY
 							iIndexOfFirstPointInArray = m_iPointCount;
 						}
 
-						// The error array may still be null here, so an array just big enough for
-						// this copy is created. The ring layout is the same as in the plain point
-						// overload.
+						// The error array may still be null here, so a ring of the limit's size is
+						// created. The ring layout is the same as in the plain point overload.
 						if (m_aPointsWithErrors == null)
-							m_aPointsWithErrors = new SeriesErrorPoint[countToCopy];
+							m_aPointsWithErrors = new SeriesErrorPoint[m_iPointCountLimit];
 
 						Array.Copy(points, 0, m_aPointsWithErrors, iIndexOfFirstPointInArray, countToCopy);
 						m_iPointCount += countToCopy;
@@ -2134,12 +2129,14 @@ namespace Arction.Wpf.Charting.SeriesXY
 				Thread[] threads = new Thread[divisionCount];
 				AutoResetEvent[] doneEvents = new AutoResetEvent[divisionCount];
 
+				GetPointsParallelParameters[] aParameters = new GetPointsParallelParameters[divisionCount];
 				int resultIndexStart = 0;
 				for (int threadIndex = 0; threadIndex < divisionCount; threadIndex++)
 				{
 					#region Create parameter object.
 
 					GetPointsParallelParameters parameters = new GetPointsParallelParameters();
+					aParameters[threadIndex] = parameters;
 
 					parameters.Left = left;
 					parameters.XRight = (float)xRight;
@@ -2164,6 +2161,8 @@ namespace Arction.Wpf.Charting.SeriesXY
 					parameters.Stat.VisibleXMin = Double.MaxValue;
 					parameters.Stat.XMin = Double.MaxValue;
 					parameters.Stat.XMax = Double.MinValue;
+					parameters.Stat.VisibleYMin = Double.MaxValue;
+					parameters.Stat.VisibleYMax = Double.MinValue;
 
 					// Thread parts.
 					parameters.StartIndex = startIndex + threadDivisions[threadIndex].StartIndex;
@@ -2199,6 +2198,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 					else
 						threads[i].Join();
 
+					m_aThreadStats[i] = aParameters[i].Stat;
 					if (m_aThreadStats[i].XMin < m_stat.XMin)
 						m_stat.XMin = m_aThreadStats[i].XMin;
 					if (m_aThreadStats[i].XMax > m_stat.XMax)
@@ -2320,15 +2320,15 @@ namespace Arction.Wpf.Charting.SeriesXY
 				result[resultStart + i].X = xCoord;
 				result[resultStart + i].Y = yCoord;
 
-				if (xValue < m_stat.XMin)
-					m_stat.XMin = xValue;
-				if (xValue > m_stat.XMax)
-					m_stat.XMax = xValue;
+				if (xValue < param.Stat.XMin)
+					param.Stat.XMin = xValue;
+				if (xValue > param.Stat.XMax)
+					param.Stat.XMax = xValue;
 
-				if (yValue < m_stat.VisibleYMin)
-					m_stat.VisibleYMin = yValue;
-				if (yValue > m_stat.VisibleYMax)
-					m_stat.VisibleYMax = yValue;
+				if (yValue < param.Stat.VisibleYMin)
+					param.Stat.VisibleYMin = yValue;
+				if (yValue > param.Stat.VisibleYMax)
+					param.Stat.VisibleYMax = yValue;
 			}
 
 			// The event is set last so the caller reads the results only after every slot in this
