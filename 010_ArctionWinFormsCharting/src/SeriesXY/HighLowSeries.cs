@@ -304,7 +304,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 			/// </summary>
 			internal void AddValues ( HighLowSeriesPoint[] values, bool allocateNew )
 			{
-				if ( values == null || values.Length == 0 )
+				if ( values == null || (values.Length == 0 && allocateNew) )
 					return;
 
 				// Lock arrays from drawing to avoid data corruption.
@@ -678,7 +678,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 					// Count is reset so AddValues copies the new data from index zero into the
 					// presized array.
 					PointCount = 0;
-					AddValues ( value, false );
+					AddValues ( value ?? new HighLowSeriesPoint[0], false );
 
 					// Mark Chart's instance property changed.
 					OnPropertyChanged ( this, this, 32u, "" );
