@@ -474,7 +474,7 @@ namespace Arction.Wpf.Charting.SeriesXY
                 // XE is reset before PFC so that PFC, called with addValues false, writes from
                 // index 0 and the later count reflects only the new points.
                 realObject.XE = 0;
-                realObject.PFC(oNewValue, false);
+                realObject.PFC(oNewValue ?? new HighLowSeriesPoint[0], false);
                 realObject.SetCurrentValue(PointCountProperty, realObject.XE);
             }
 
@@ -768,9 +768,9 @@ namespace Arction.Wpf.Charting.SeriesXY
         
         internal void PFC(HighLowSeriesPoint[] points, bool addValues)
 		{
-			// Null or empty input leaves the array, XE and the statistics unchanged, and no change
-			// notification is raised.
-			if (points == null || points.Length == 0)
+			// Null input, or empty input to add, leaves the array, XE and the statistics unchanged,
+			// and no change notification is raised.
+			if (points == null || (points.Length == 0 && addValues))
 				return;
 
 			lock (m_lockDataPoints)
