@@ -841,15 +841,15 @@ namespace Arction.Wpf.Charting.SeriesXY
                 // The second sweep page is drawn one full axis range to the right, so its contours
                 // and wireframe are projected with the range shifted by that width. With an axis
                 // from 0 to 10 the page covers 10 to 20.
-                double range = JB.m_dMaximum - JB.m_dMinimum;
-                // Page 1 shifts the JB range while page 0 uses the IB range unshifted.
-                XI[] contourLines = CreateContourLines(JB.m_dMinimum + range, JB.m_dMaximum + range, graphSegmentTop, graphSegmentHeight);
+                double range = IB.m_dMaximum - IB.m_dMinimum;
+                // Page 1 shifts the IB range while page 0 uses the IB range unshifted.
+                XI[] contourLines = CreateContourLines(IB.m_dMinimum + range, IB.m_dMaximum + range, graphSegmentTop, graphSegmentHeight);
                 if (contourLines != null) TG = contourLines;
 
                 //Update wireframe.
                 if ((m_wireframeType == SurfaceWireframeType.WireframePalettedByValue) || (m_wireframeType == SurfaceWireframeType.DotsPaletted))
                 {
-                    PointFloat[,] surfacePointsScreenSpace = B.m_viewXY.ZFC(m_data, graphSegmentTop, graphSegmentHeight, JB.m_dMinimum + range, JB.m_dMaximum + range, IB, JB);
+                    PointFloat[,] surfacePointsScreenSpace = B.m_viewXY.ZFC(m_data, graphSegmentTop, graphSegmentHeight, IB.m_dMinimum + range, IB.m_dMaximum + range, IB, JB);
                     RG = CreateWireframe(surfacePointsScreenSpace, m_data.GetLength(0), m_data.GetLength(1), null);
                 }
             }
@@ -3057,6 +3057,7 @@ namespace Arction.Wpf.Charting.SeriesXY
             bool result = true;
 
             List<IntensityPoint> points = new List<IntensityPoint>();
+            int sizeX = 0, sizeY = 0;
 
             char column, decimalSep;
             try
@@ -3073,11 +3074,11 @@ namespace Arction.Wpf.Charting.SeriesXY
                     // the last one.
                     string textX = tokens[0].Substring(2);
                     textX = textX.Remove(textX.Length - 1);
-                    m_iSizeX = int.Parse(textX);
+                    sizeX = int.Parse(textX);
 
                     string textY = tokens[1].Substring(2);
                     textY = textY.Remove(textY.Length - 1);
-                    m_iSizeY = int.Parse(textY);
+                    sizeY = int.Parse(textY);
 
                     line = sr.ReadLine();
                     while (line != null)
@@ -3116,14 +3117,14 @@ namespace Arction.Wpf.Charting.SeriesXY
             {
                 // The point count must equal the size given in the header. Points fill the grid
                 // row by row.
-                if (m_iSizeX * m_iSizeY != points.Count)
+                if (sizeX * sizeY != points.Count)
                     return false;
 
                 int doneItems = 0;
-                IntensityPoint[,] ispArray = new IntensityPoint[m_iSizeX, m_iSizeY];
+                IntensityPoint[,] ispArray = new IntensityPoint[sizeX, sizeY];
 
-                for (int row = 0; row < m_iSizeY; row++)
-                    for (int col = 0; col < m_iSizeX; col++)
+                for (int row = 0; row < sizeY; row++)
+                    for (int col = 0; col < sizeX; col++)
                     {
                         ispArray[col, row] = points[doneItems];
                         doneItems++;
