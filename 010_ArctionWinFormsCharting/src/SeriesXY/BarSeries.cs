@@ -38,6 +38,7 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// <summary>
         /// Lock object to use when accessing Series Values.
         /// </summary>
+        [NonSerialized]
         protected object m_lockValues = new object();
 
         internal Arction.WinForms.Charting.Titles.SeriesTitle m_title;
@@ -244,6 +245,9 @@ namespace Arction.WinForms.Charting.SeriesXY
         [OnDeserialized()]
         protected void OnDeserialized(StreamingContext context)
         {
+            if (this.m_lockValues == null)
+                this.m_lockValues = new object();
+
             // Some initializations are not possible in class constructor for serialization constructor, hence reset this list.
             this.m_listRenderedRects = new List<RectangleF>();
 
