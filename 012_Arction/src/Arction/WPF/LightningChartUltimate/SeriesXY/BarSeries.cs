@@ -44,6 +44,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// <summary>
 		/// Object for locking list of values operations.
 		/// </summary>
+		[NonSerialized]
 		protected object m_lockValues = new object();
 
 		internal float m_fBorderWidth = 1f;
@@ -527,6 +528,9 @@ namespace Arction.Wpf.Charting.SeriesXY
 		[OnDeserialized]
 		protected void OnDeserialized( StreamingContext context )
 		{
+			if ( m_lockValues == null )
+				m_lockValues = new object();
+
 			// Lists marked NonSerialized come back null after deserialization and must exist
 			// before any render or hit test.
 			if ( m_listRectF == null )
