@@ -993,6 +993,12 @@ namespace Arction.WinForms.Charting.SeriesXY
                                     newValueEnd = calcValueEnd;
                                 }
                             }
+                            else
+                            {
+                                // A failed conversion keeps the band where it is.
+                                newValueBegin = m_dValueBegin;
+                                newValueEnd = m_dValueEnd;
+                            }
 
                         }
                     }
@@ -1330,6 +1336,7 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// Moved by mouse.
         /// </summary>
         [Description("Moved by mouse.")]
+        [field: NonSerialized]
         public virtual event MouseEventHandler MovedByMouse;
 
         /// <summary>
