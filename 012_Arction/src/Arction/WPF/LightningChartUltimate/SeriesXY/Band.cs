@@ -496,6 +496,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 		internal System.Drawing.RectangleF m_rectVertical = System.Drawing.RectangleF.Empty;
 		[NonSerialized]
 		internal object m_g;
+		[NonSerialized]
 		private MouseEventHandler m_eventMovedByMouse;
 		[NonSerialized]
 		private ResizedByMouseHandler m_eventResizedByMouse;
@@ -1466,6 +1467,12 @@ namespace Arction.Wpf.Charting.SeriesXY
 									dNewValueBegin = dNewValueBeginAfterMoved;
 									dNewValueEnd = dNewValueEndAfterMoved;
 								}
+							}
+							else
+							{
+								// A failed conversion keeps the band where it is.
+								dNewValueBegin = m_dValueBegin;
+								dNewValueEnd = m_dValueEnd;
 							}
 						}
 					}
