@@ -79,8 +79,9 @@ namespace Arction.WinForms.Charting.SeriesPolar
             bool a = base.YEC(parent);
             A.JE b = this.M;
             // Re-resolves the axis from the stored index when the reparented owner differs from
-            // the one before the base call, or when no axis is assigned yet.
-            if ((this.m_iAssignPolarAxisIndex >= 0 && (object)b != (object)this.M) || this.FP == null)
+            // the one before the base call, or when no axis is assigned yet, unless the index is
+            // -1 (no axis).
+            if (this.m_iAssignPolarAxisIndex >= 0 && ((object)b != (object)this.M || this.FP == null))
             {
                 if (this.O == null)
                 {
