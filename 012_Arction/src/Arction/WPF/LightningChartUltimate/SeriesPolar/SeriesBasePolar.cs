@@ -440,7 +440,7 @@ namespace Arction.Wpf.Charting.SeriesPolar
 		public virtual bool IsHighlighted()
 		{
 			// A hidden series never reports itself as highlighted.
-			return m_bHighlighted && m_bVisible;
+			return m_bHighlightSet && m_bVisible;
 		}
 
 		/// <summary>
@@ -1019,9 +1019,9 @@ namespace Arction.Wpf.Charting.SeriesPolar
 			m_bRenderDataDirty = true;
 
 			// Axis reference
-			if((		0 <= m_iAssignPolarAxisIndex &&
-				m_oldOwnerView != A) ||
-				KB == null)
+			if(		0 <= m_iAssignPolarAxisIndex &&
+				(m_oldOwnerView != A ||
+				KB == null))
 			{
 				if( B == null )
 					return false;
