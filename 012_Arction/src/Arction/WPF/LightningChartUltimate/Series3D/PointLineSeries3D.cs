@@ -454,7 +454,7 @@ namespace Arction.Wpf.Charting.Series3D
 			{
 				if (m_bMultiColorLine)
 				{
-					if (m_aPointColorsForShaders == null)
+					if (m_aPointColorsForShaders == null || m_aPointColorsForShaders.Length != m_iPointsInArray)
 						UpdatePointColors();
 
 					m_line = new RenderPrimitive3D(pointsInPixels, m_aPointColorsForShaders);
@@ -901,7 +901,7 @@ namespace Arction.Wpf.Charting.Series3D
 
 			if (source == m_material)
 			{
-				if (m_pointOptimization == PointsRenderOptimization3D.Pixels)
+				if (m_pointOptimization == PointsRenderOptimization3D.Pixels && !m_bIndividualPointColors)
 				{
 					if (m_pointsFast != null && m_pointsFast.Colors != null && 0 < m_pointsFast.Colors.Length)
 					{
@@ -929,6 +929,7 @@ namespace Arction.Wpf.Charting.Series3D
 		{
 			bool bChanged = base.SetSubNodeOwners(ownerNode);
 			bChanged |= m_pointStyle.SetSubNodeOwners(this);
+			bChanged |= m_lineStyle.SetSubNodeOwners(this);
 			bChanged |= m_title.SetSubNodeOwners(this);
 
 			return bChanged;
