@@ -786,16 +786,16 @@ namespace Arction.Wpf.Charting.Series3D
 
 						    // Within a cell, the vertex order is (x,z), (x+1,z), (x,z+1), (x,z+1),
 						    // (x+1,z), (x+1,z+1). Vertices 0 and 2 come from m_data, which was
-						    // already shifted above. Vertices 1 and 5 come from the new column, so
-						    // transformedData[0] must hold at least dataSizeZ values here.
+						    // already shifted above. Vertices 1 and 5 come from the new column, or from
+						    // m_data's last column past the new column's length.
 						    surfaceGridInfo.B[vertexIndex].C.Y = (float)view.ConvertSeriesValueTo3DWorldCoord(this, 0, m_data[XSizeIndex, ZSizeIndex].Y, 0).Y;
-						    surfaceGridInfo.B[vertexIndex+1].C.Y = transformedData[0][ZSizeIndex].Y;
+						    surfaceGridInfo.B[vertexIndex+1].C.Y = ZSizeIndex < columnSizeY ? transformedData[0][ZSizeIndex].Y : (float)view.ConvertSeriesValueTo3DWorldCoord(this, 0, m_data[dataSizeX-1, ZSizeIndex].Y, 0).Y;
 						    surfaceGridInfo.B[vertexIndex+2].C.Y = (float)view.ConvertSeriesValueTo3DWorldCoord(this, 0, m_data[XSizeIndex, ZSizeIndex+1].Y, 0).Y;
 						    // Vertices 3 and 4 repeat corners of the second triangle, so they copy
 						    // the vertices just written.
 						    surfaceGridInfo.B[vertexIndex+3].C.Y = surfaceGridInfo.B[vertexIndex+2].C.Y;
 						    surfaceGridInfo.B[vertexIndex+4].C.Y = surfaceGridInfo.B[vertexIndex+1].C.Y;
-						    surfaceGridInfo.B[vertexIndex+5].C.Y = transformedData[0][ZSizeIndex+1].Y;
+						    surfaceGridInfo.B[vertexIndex+5].C.Y = ZSizeIndex+1 < columnSizeY ? transformedData[0][ZSizeIndex+1].Y : (float)view.ConvertSeriesValueTo3DWorldCoord(this, 0, m_data[dataSizeX-1, ZSizeIndex+1].Y, 0).Y;
 					    }
 
 					    if (!m_bSuppressLighting)
@@ -1018,14 +1018,13 @@ namespace Arction.Wpf.Charting.Series3D
 						    vertexIndexNew = (ZSizeIndex*(dataSizeX-1) + XSizeIndex)*6;
 
 						    // This uses the same six-vertex order as the column insert. Vertices
-						    // 2, 3 and 5 take the new row, so transformedData needs at least
-						    // dataSizeX entries here.
+						    // 2, 3 and 5 take the new row, or m_data's last row past its length.
 						    surfaceGridInfo.B[vertexIndexNew].C.Y = (float)view.ConvertSeriesValueTo3DWorldCoord(this, 0.0, m_data[XSizeIndex, ZSizeIndex].Y, 0).Y;
 						    surfaceGridInfo.B[vertexIndexNew+1].C.Y = (float)view.ConvertSeriesValueTo3DWorldCoord(this, 0.0, m_data[XSizeIndex+1, ZSizeIndex].Y, 0).Y;
-						    surfaceGridInfo.B[vertexIndexNew+2].C.Y = transformedData[XSizeIndex][0].Y;
-						    surfaceGridInfo.B[vertexIndexNew+3].C.Y = transformedData[XSizeIndex][0].Y;
+						    surfaceGridInfo.B[vertexIndexNew+2].C.Y = XSizeIndex < rowSizeY ? transformedData[XSizeIndex][0].Y : (float)view.ConvertSeriesValueTo3DWorldCoord(this, 0.0, m_data[XSizeIndex, dataSizeZ-1].Y, 0).Y;
+						    surfaceGridInfo.B[vertexIndexNew+3].C.Y = surfaceGridInfo.B[vertexIndexNew+2].C.Y;
 						    surfaceGridInfo.B[vertexIndexNew+4].C.Y = surfaceGridInfo.B[vertexIndexNew+1].C.Y;
-						    surfaceGridInfo.B[vertexIndexNew+5].C.Y = transformedData[XSizeIndex+1][0].Y;
+						    surfaceGridInfo.B[vertexIndexNew+5].C.Y = XSizeIndex+1 < rowSizeY ? transformedData[XSizeIndex+1][0].Y : (float)view.ConvertSeriesValueTo3DWorldCoord(this, 0.0, m_data[XSizeIndex+1, dataSizeZ-1].Y, 0).Y;
 					    }
 
 					    if (!m_bSuppressLighting)
