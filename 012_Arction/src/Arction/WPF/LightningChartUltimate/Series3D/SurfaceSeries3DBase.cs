@@ -1213,7 +1213,7 @@ namespace Arction.Wpf.Charting.Series3D
 			int triangleCount = cellColumns * cellRows * 2;
 			// A grid with fewer than two columns or two rows has no cells. No fill geometry is
 			// built and the pending rebuild flag is cleared.
-			if (triangleCount <= 0)
+			if (cellColumns <= 0 || cellRows <= 0)
 			{
 				NL = null;
 				SD = false;
@@ -2378,6 +2378,7 @@ namespace Arction.Wpf.Charting.Series3D
 			}
 			bool result = true;
 			System.Collections.Generic.List<SurfacePoint> list = new System.Collections.Generic.List<SurfacePoint>();
+			int sizeX = 0, sizeZ = 0;
 			try
 			{
 				using (System.IO.StreamReader streamReader = new System.IO.StreamReader(fileName))
@@ -2395,10 +2396,10 @@ namespace Arction.Wpf.Charting.Series3D
 					// hold SizeX and SizeZ.
 					string sizeXText = headerParts[0].Substring(2);
 					sizeXText = sizeXText.Remove(sizeXText.Length - 1);
-					m_iSizeX = int.Parse(sizeXText);
+					sizeX = int.Parse(sizeXText);
 					string sizeZText = headerParts[2].Substring(2);
 					sizeZText = sizeZText.Remove(sizeZText.Length - 1);
-					m_iSizeZ = int.Parse(sizeZText);
+					sizeZ = int.Parse(sizeZText);
 					text = streamReader.ReadLine();
 					while (text != null)
 					{
@@ -2430,15 +2431,15 @@ namespace Arction.Wpf.Charting.Series3D
 			{
 				// The point count must equal SizeX*SizeZ. Points are stored row by row with the
 				// column changing fastest, the same order SaveToCSV writes.
-				if (m_iSizeX * m_iSizeZ != list.Count)
+				if (sizeX * sizeZ != list.Count)
 				{
 					return false;
 				}
 				int pointIndex = 0;
-				SurfacePoint[,] value = new SurfacePoint[m_iSizeX, m_iSizeZ];
-				for (int i = 0; i < m_iSizeZ; i++)
+				SurfacePoint[,] value = new SurfacePoint[sizeX, sizeZ];
+				for (int i = 0; i < sizeZ; i++)
 				{
-					for (int j = 0; j < m_iSizeX; j++)
+					for (int j = 0; j < sizeX; j++)
 					{
 						value[j, i] = list[pointIndex];
 						pointIndex++;
