@@ -897,6 +897,8 @@ namespace Arction.WinForms.Charting.Series3D
       }
 
       bool dataReadSuccess = true;
+      int iCountX = 0;
+      int iCountZ = 0;
 
       List<SurfacePoint> surfaceDataPoints = new List<SurfacePoint>();
 
@@ -920,11 +922,11 @@ namespace Arction.WinForms.Charting.Series3D
           // count, and these are stripped before parsing. The third field holds the Z count.
           string strCountX = strValues[0].Substring(2);
           strCountX = strCountX.Remove(strCountX.Length - 1);
-          m_iSizeX = int.Parse(strCountX);
+          iCountX = int.Parse(strCountX);
 
           string strCountZ = strValues[2].Substring(2);
           strCountZ = strCountZ.Remove(strCountZ.Length - 1);
-          m_iSizeZ = int.Parse(strCountZ);
+          iCountZ = int.Parse(strCountZ);
 
           // Continue reading row values now.
           strLine = sr.ReadLine();
@@ -960,18 +962,18 @@ namespace Arction.WinForms.Charting.Series3D
       if (dataReadSuccess == true)
       {
         // The point count must equal the header's X*Z. If it does not, the load fails and the
-        // current Data is kept, although the size fields were already overwritten from the header.
-        if (m_iSizeX * m_iSizeZ != surfaceDataPoints.Count)
+        // current Data and size fields are kept.
+        if (iCountX * iCountZ != surfaceDataPoints.Count)
         {
           return false;
         }
 
         int i = 0;
-        SurfacePoint[,] surfaceGridData = new SurfacePoint[m_iSizeX, m_iSizeZ];
+        SurfacePoint[,] surfaceGridData = new SurfacePoint[iCountX, iCountZ];
 
-        for (int z = 0; z < m_iSizeZ; z++)
+        for (int z = 0; z < iCountZ; z++)
         {
-          for (int x = 0; x < m_iSizeX; x++)
+          for (int x = 0; x < iCountX; x++)
           {
             surfaceGridData[x, z] = surfaceDataPoints[i];
             i++;
