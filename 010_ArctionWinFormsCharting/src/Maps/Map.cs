@@ -833,12 +833,13 @@ namespace Arction.WinForms.Charting.Maps
 				{
 					dReal = AdjustAspectRatioForLatitude(dReal, dWorldY);
 				}
-				// For a tall plot the width is kept and the height follows from it; for a wide
-				// plot the width is widened as needed so the requested height still fits. Example:
-				// ratio 2 with a 10 by 10 box gives 20 by 10.
+				// For a tall plot the height is grown as needed so the requested width still fits;
+				// for a wide plot the width is widened as needed so the requested height still fits.
+				// Example: ratio 2 with a 10 by 10 box gives 20 by 10.
 				if (dReal < 1)
 				{
-					deltaY = deltaX / dReal;
+					deltaY = Math.Max(deltaY, deltaX / dReal);
+					deltaX = deltaY * dReal;
 				}
 				else
 				{
@@ -1240,10 +1241,8 @@ namespace Arction.WinForms.Charting.Maps
 		/// <param name="configFile">Path and filename of the configuration file.</param>
 		public MapConverter.ConversionResult ImportReplaceLayer(string shpFilename, int targetLayerIndex, string configFile)
 		{
-			// Unlike ImportNewLayer there is no null check here, so this needs a loaded map; an
-			// index equal to Length also passes this check but is out of range when the layer is
-			// replaced.
-			if (targetLayerIndex < 0 || m_aChartLayers.Length < targetLayerIndex)
+			// Unlike ImportNewLayer there is no null check here, so this needs a loaded map.
+			if (targetLayerIndex < 0 || m_aChartLayers.Length <= targetLayerIndex)
 			{
 				return MapConverter.ConversionResult.InvalidLayerIndex;
 			}
@@ -1286,7 +1285,7 @@ namespace Arction.WinForms.Charting.Maps
 		/// <param name="targetLayerIndex">Current layer index.</param>
 		public MapConverter.ConversionResult ImportReplaceLayer(string shpFilename, int targetLayerIndex)
 		{
-			if (targetLayerIndex < 0 || m_aChartLayers.Length < targetLayerIndex)
+			if (targetLayerIndex < 0 || m_aChartLayers.Length <= targetLayerIndex)
 			{
 				return MapConverter.ConversionResult.InvalidLayerIndex;
 			}
@@ -2941,7 +2940,7 @@ namespace Arction.WinForms.Charting.Maps
 				{
 					value = -1;
 				}
-				else if (m_aChartLayers.Length <= value)
+				else if (m_aChartLayers != null && m_aChartLayers.Length <= value)
 				{
 					value = m_aChartLayers.Length - 1;
 				}
