@@ -697,11 +697,12 @@ namespace Arction.Wpf.Charting.Maps
                 {
                     ratio = AdjustAspectRatioForLatitude(ratio, newMapCenterY);
                 }
-                // For a plot taller than wide the height follows the width; for example width 10
-                // and ratio 0.5 give height 20, which can cut a taller selection.
+                // For a plot taller than wide the height is grown to cover the width; for example
+                // width 10 and ratio 0.5 give height 20.
                 if (ratio < 1d)
                 {
-                    selectedLatitudeWidth = selectedLongitudeWidth / ratio;
+                    selectedLatitudeWidth = Math.Max(selectedLatitudeWidth, selectedLongitudeWidth / ratio);
+                    selectedLongitudeWidth = selectedLatitudeWidth * ratio;
                 }
                 else
                 {
@@ -989,9 +990,10 @@ namespace Arction.Wpf.Charting.Maps
             }
             if (!File.Exists(shpFilename))
             {
-                // A missing shapefile clears the target entry, leaving null at that index; at the
-                // count index this is out of range.
-                ClearLayer(targetLayerIndex);
+                // A missing shapefile clears the target entry, leaving null at that index; the count
+                // index has no entry to clear.
+                if (targetLayerIndex < m_aLayers.Length)
+                    ClearLayer(targetLayerIndex);
                 return MapConverter.ConversionResult.SHPFileNotFound;
             }
             // The shapefile is converted once here only to check it; the real conversion happens
@@ -1034,12 +1036,14 @@ namespace Arction.Wpf.Charting.Maps
             }
             if (!File.Exists(shpFilename))
             {
-                ClearLayer(targetLayerIndex);
+                if (targetLayerIndex < m_aLayers.Length)
+                    ClearLayer(targetLayerIndex);
                 return MapConverter.ConversionResult.SHPFileNotFound;
             }
             if (!File.Exists(configFile))
             {
-                ClearLayer(targetLayerIndex);
+                if (targetLayerIndex < m_aLayers.Length)
+                    ClearLayer(targetLayerIndex);
                 return MapConverter.ConversionResult.ConfigurationFileNotFound;
             }
             MapConverter mapConverter = new MapConverter(true);
@@ -1067,7 +1071,7 @@ namespace Arction.Wpf.Charting.Maps
         public MapConverter.ConversionResult ImportReplaceLayer(string shpFilename, int targetLayerIndex, string configFile)
         {
             // Range check for targetLayerIndex
-            if (targetLayerIndex < 0 || m_aLayers.Length < targetLayerIndex)
+            if (targetLayerIndex < 0 || m_aLayers.Length <= targetLayerIndex)
             {
                 return MapConverter.ConversionResult.InvalidLayerIndex;
             }
@@ -1104,7 +1108,7 @@ namespace Arction.Wpf.Charting.Maps
 
         public MapConverter.ConversionResult ImportReplaceLayer(string shpFilename, int targetLayerIndex)
         {
-            if (targetLayerIndex < 0 || m_aLayers.Length < targetLayerIndex)
+            if (targetLayerIndex < 0 || m_aLayers.Length <= targetLayerIndex)
             {
                 return MapConverter.ConversionResult.InvalidLayerIndex;
             }
