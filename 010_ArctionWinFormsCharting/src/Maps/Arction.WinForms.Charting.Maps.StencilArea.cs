@@ -268,6 +268,8 @@ namespace Arction.WinForms.Charting.Maps
 		public void ClearData()
 		{
 			m_listMapLayers.Clear();
+			listPolygons.Clear();
+			listPolygonDirections.Clear();
 		}
 
 		internal void DisposeStencilDrawData()
