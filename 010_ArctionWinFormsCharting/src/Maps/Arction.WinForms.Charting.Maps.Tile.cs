@@ -507,6 +507,9 @@ namespace Arction.WinForms.Charting.Maps
                 lock (m_requestLock)
                 {
                     RequestState state = (RequestState)result.AsyncState;
+                    // A response to an older request leaves the current request and its state untouched.
+                    if (m_request != null && state.Request != m_request)
+                        return;
                     if (m_request == null || m_bRequestAborted || state.Request != m_request || m_state == TileState.ReDownload || m_state == TileState.Discarded)
                     {
                         m_state = TileState.ReDownload;
@@ -584,7 +587,8 @@ namespace Arction.WinForms.Charting.Maps
                     lock (m_imageLock)
                     {
                         DisposeImage(false);
-                        m_image = Image.FromStream(streamResponse);
+                        using (Image decodedImage = Image.FromStream(streamResponse))
+                            m_image = new Bitmap(decodedImage);
                         m_bImageChanged = true;
 
                         response.Close();
