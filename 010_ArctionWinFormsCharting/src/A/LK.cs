@@ -167,9 +167,10 @@ namespace A
                             {
                                 tile.AFE(false);
 
-                                // The stream is closed right after decoding even though the image
-                                // was built from it.
-                                tile.TY = Image.FromStream(oFile);
+                                // The image is copied from the decoded one, so it does not need
+                                // the stream, which is closed below.
+                                using (Image decoded = Image.FromStream(oFile))
+                                    tile.TY = new Bitmap(decoded);
 
 
                                 tile.TQB = true;
