@@ -296,10 +296,10 @@ namespace Arction.WinForms.Charting.Maps
             if (m_webProxy.Address != null) { webProxy = m_webProxy; }
 
             List<Tile> tilesCopy = new List<Tile>(m_iMaxTilesHandled);
-            while (m_bAlive)
+            while (m_bAlive && m_thread == Thread.CurrentThread)
             {
                 m_resetEvent.WaitOne();
-                if (!m_bAlive) { break; }
+                if (!m_bAlive || m_thread != Thread.CurrentThread) { break; }
 
                 // Reset before processing so a Set raised during this pass is not lost and wakes
                 // the next pass.
@@ -422,7 +422,8 @@ namespace Arction.WinForms.Charting.Maps
                 {
                     lock (tile.UQB)
                     {
-                        // Writing is skipped while this layer folder is the one that last failed.
+                        // m_cacheFolderOld is cleared after a write error, so later saves are still
+                        // attempted.
                         if (tile.TY != null && (m_cacheFolderOld != m_cacheFolderTemp))
                         {
                             int cnt = 0;
@@ -486,9 +487,8 @@ namespace Arction.WinForms.Charting.Maps
                 }
                 catch (Exception)
                 {
-                    // Marks this folder as failed so later tiles in it are skipped without
-                    // retrying.
-                    m_cacheFolderOld = m_cacheFolderTemp;
+                    // The failed-folder mark is cleared, so later tiles are still written.
+                    m_cacheFolderOld = null;
 
                     return;
                 }
