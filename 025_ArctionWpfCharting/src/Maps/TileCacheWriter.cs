@@ -275,11 +275,11 @@ namespace Arction.Wpf.Charting.Maps
 
             List<Tile> tileQueue = new List<Tile>(FETCH_LOOP_MAXIMUM);
             int a;
-            while (isRunning)
+            while (isRunning && threadFetch == Thread.CurrentThread)
             {
                 // The thread sleeps until a new batch is ready or a stop is requested.
                 threadEvent.WaitOne();
-                if (!isRunning)
+                if (!isRunning || threadFetch != Thread.CurrentThread)
                 {
                     return;
                 }
@@ -399,8 +399,8 @@ namespace Arction.Wpf.Charting.Maps
                     // read while it is encoded to disk.
                     lock (tile.WEB)
                     {
-                        // After a failure m_lastCacheBase equals the cache folder, and further
-                        // writes are skipped until a successful save clears it.
+                        // m_lastCacheBase is cleared after a write error, so later saves are still
+                        // attempted.
                         if (tile.UEB != null && m_lastCacheBase != m_cacheFolder)
                         {
                             //Try several times (with 50 ms interval) unless directory and image file were successfully created.
@@ -473,8 +473,8 @@ namespace Arction.Wpf.Charting.Maps
                 }
                 catch (Exception)
                 { //Folder or file could not be created or written,
-                    //e.g. file is locked by another thread.
-                    m_lastCacheBase = m_cacheFolder;
+                    //e.g. file is locked by another thread. Later tiles are still written.
+                    m_lastCacheBase = null;
                 }
                 finally
                 {
