@@ -1878,9 +1878,9 @@ namespace Arction.WinForms.Charting.Maps {
                     m_iCacheTileYEnd = iTmpTileYEnd;
                 }
 
-                // Requeue when some tiles drew but others are missing, or when nothing drew yet
-                // and fetching is not stopped.
-                if ((!bAllTilesReady && 0 < iTexturesDrawn) || (0 < tilesToFetch.Count && m_enMapDrawState != MapDrawState.Stopped && iTexturesDrawn == 0))
+                // Requeue when some tiles drew but others are missing, or when nothing drew yet,
+                // unless fetching is stopped.
+                if (m_enMapDrawState != MapDrawState.Stopped && ((!bAllTilesReady && 0 < iTexturesDrawn) || (0 < tilesToFetch.Count && iTexturesDrawn == 0)))
                 {
                     foreach (A.QK loaderThread in m_aMapTileLoaderThreads)
                     {
