@@ -879,6 +879,7 @@ namespace Arction.Wpf.Charting.Maps
 				return;
 			}
 			m_bDisposed = true;
+			AppDomain.CurrentDomain.UnhandledException -= handleUnhandled;
 
 			try {
 				StopDrawTimer();
@@ -960,6 +961,7 @@ namespace Arction.Wpf.Charting.Maps
 		{
 			ServicePointManager.DefaultConnectionLimit = 50;
 
+			AppDomain.CurrentDomain.UnhandledException -= handleUnhandled;
 			AppDomain.CurrentDomain.UnhandledException += handleUnhandled;
 
 			// One task is used per processor, minus one, optionally capped by MVC, with a minimum
