@@ -173,8 +173,8 @@ namespace Arction.WinForms.Charting
                 if (value < 1) value = 1;
                 m_iWidth = value;
                 // With auto-size on, the stored width is kept but the drawn width follows the
-                // owner's width until auto-size is turned off.
-                if (m_bAutoSize) m_buttonShape.m_fWidth = Owner.m_size.Width;
+                // owner's bar height until auto-size is turned off.
+                if (m_bAutoSize) m_buttonShape.m_fWidth = Owner.m_size.Height;
                 else m_buttonShape.m_fWidth = m_iWidth;
                 base.InternalSetModified(this, this, 0u, "");
             }
