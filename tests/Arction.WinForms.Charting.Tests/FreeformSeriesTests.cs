@@ -42,5 +42,43 @@ namespace Arction.WinForms.Charting.Tests
             Assert.Equal(3, series.PointCount);
             Assert.True(series.JHC());
         }
+
+        /// <summary>
+        /// Three points held in an array with a spare slot (as appending leaves it), and the point count limit 2 turned
+        /// on: the two newest points, (2,20) and (3,30), are kept. (AddPoints stops at the ChartNode type initializer
+        /// here, so the appended state is set on the fields.)
+        /// </summary>
+        [Fact]
+        public void TurningTheLimitOnKeepsTheNewestPoints()
+        {
+            var series = Uninitialized.Make<FreeformPointLineSeries>();
+            series.m_lockDataPoints = new object();
+            series.m_aPointsWithErrors = new SeriesErrorPoint[0];
+            series.m_iPointCountLimit = 2;
+
+            series.Points = new[] { new SeriesPoint(1, 10), new SeriesPoint(2, 20), new SeriesPoint(3, 30), new SeriesPoint() };
+            series.m_iPointCount = 3;
+            series.PointCountLimitEnabled = true;
+
+            Assert.Equal(2, series.PointCount);
+            Assert.Equal(new double[] { 2, 3 }, new[] { series.Points[0].X, series.Points[1].X });
+        }
+
+        /// <summary>
+        /// A series of error points given (1,10) and (2,20): its last point is (2,20).
+        /// </summary>
+        [Fact]
+        public void LastPointOfErrorPointsIsTheNewest()
+        {
+            var series = Uninitialized.Make<FreeformPointLineSeries>();
+            series.m_lockDataPoints = new object();
+            series.m_aPoints = new SeriesPoint[0];
+            series.m_pointsType = PointsType.ErrorPoints;
+
+            series.PointsWithErrors = new[] { new SeriesErrorPoint(1, 10, 0, 0, 0, 0), new SeriesErrorPoint(2, 20, 0, 0, 0, 0) };
+
+            SeriesPoint last = series.GetLastPoint();
+            Assert.Equal(new double[] { 2, 20 }, new[] { last.X, last.Y });
+        }
     }
 }
