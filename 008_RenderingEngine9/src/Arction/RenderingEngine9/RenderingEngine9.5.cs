@@ -689,8 +689,8 @@ namespace Arction.RenderingEngine9
             // 8 points.
             int pointCount = 1 + (roundCount + 1) * 2 + 1;
             SharpDX.Vector3[] p = new SharpDX.Vector3[pointCount];
-            p[0] = new SharpDX.Vector3(xConstant, heightStart, zConstant);
-            p[pointCount - 1] = new SharpDX.Vector3(xConstant, heightEnd, zConstant);
+            p[0] = new SharpDX.Vector3(0, heightStart, 0);
+            p[pointCount - 1] = new SharpDX.Vector3(0, heightEnd, 0);
             float px = 0, py = 0;
             int pi = 1;
             // The lower arc runs from 1.5π (straight down) up to 2π. The last point is set to
@@ -706,7 +706,7 @@ namespace Arction.RenderingEngine9
                 }
                 px = radius - cornerRadius + ((float)Math.Cos(x) * cornerRadius);
                 py = circleSectHeightA + ((float)Math.Sin(x) * cornerRadius);
-                p[pi++] = new SharpDX.Vector3(px, py, zConstant);
+                p[pi++] = new SharpDX.Vector3(px, py, 0);
                 x += circleAlpha;
             }
             x = 0;
@@ -720,7 +720,7 @@ namespace Arction.RenderingEngine9
                 }
                 px = radius - cornerRadius + ((float)Math.Cos(x) * cornerRadius);
                 py = circleSectHeightB + ((float)Math.Sin(x) * cornerRadius);
-                p[pi++] = new SharpDX.Vector3(px, py, zConstant);
+                p[pi++] = new SharpDX.Vector3(px, py, 0);
                 x += circleAlpha;
             }
 
