@@ -688,9 +688,8 @@ namespace Arction.RenderingEngine9
 							SharpDX.Vector3 p = new SharpDX.Vector3(x, y, 0);
 
 							int iTotalTriangles = verts1.Length;
-							// The loop assumes the length is a multiple of 3. With a partial last
-							// triangle, i + 1 or i + 2 would index past the end.
-							for (int i = 0; i < iTotalTriangles; i += 3)
+							// A partial last triangle is left out of the test.
+							for (int i = 0; i + 2 < iTotalTriangles; i += 3)
 							{
 								p1.X = verts1[i].X;
 								p1.Y = verts1[i].Y;
@@ -713,7 +712,7 @@ namespace Arction.RenderingEngine9
 							SharpDX.Vector3 p = new SharpDX.Vector3(x, y, 0);
 
 							int iTotalTriangles = verts2.Length;
-							for (int i = 0; i < iTotalTriangles; i += 3)
+							for (int i = 0; i + 2 < iTotalTriangles; i += 3)
 							{
 								p1.X = verts2[i].x;
 								p1.Y = verts2[i].y;
@@ -742,7 +741,7 @@ namespace Arction.RenderingEngine9
 							SharpDX.Vector3 bottomleft = new SharpDX.Vector3(x - 1, y + 1, 0);
 
 							int iTotalTriangles = verts3.Length;
-							for (int i = 0; i < iTotalTriangles; i += 3)
+							for (int i = 0; i + 2 < iTotalTriangles; i += 3)
 							{
 								p1.X = verts3[i].lineVertsXI0;
 								p1.Y = verts3[i].lineVertsXI1;
