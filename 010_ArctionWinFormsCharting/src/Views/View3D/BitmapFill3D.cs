@@ -202,10 +202,11 @@ namespace Arction.WinForms.Charting.Views.View3D
 
         private void setImage(Image value)
         {
+            bool keepTemp = bImageTempCreated && ReferenceEquals(m_image, value);
             // Dispose temporary image.
             if (m_image != null)
             {
-                if (bImageTempCreated)
+                if (bImageTempCreated && !keepTemp)
                 {
                     bImageTempCreated = false;
 
@@ -226,7 +227,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                 }
                 else
                 {
-                    bImageTempCreated = false;
+                    bImageTempCreated = keepTemp;
                 }
             }
             // The cached texture was built from the old image, so it is released in order to be
