@@ -208,9 +208,10 @@ namespace Arction.WinForms.Charting.Views.View3D
             set
             {
                 SetModelFileName(value);
-                // The setter always opens the file, so an empty or missing name throws from
-                // FileStream.
-                LoadFromFile(m_strModelFileName);
+                // A named file is opened, so a missing one throws from FileStream; an empty name
+                // only clears the name.
+                if (!string.IsNullOrEmpty(m_strModelFileName))
+                    LoadFromFile(m_strModelFileName);
             }
         }
 
@@ -703,14 +704,14 @@ namespace Arction.WinForms.Charting.Views.View3D
         private void SetAxisX(Axis3DBinding value)
         {
             m_xAxisBinding = value;
-            // The owner must be a View3D. Without one, viewMesh is null and the axis lookup
-            // throws.
+            // Without a View3D owner only the binding is stored; GetAxisBindList looks the axis up
+            // later.
             var viewMesh = Owner as View3D;
-            if (m_xAxisBinding == Axis3DBinding.Primary)
+            if (viewMesh != null && m_xAxisBinding == Axis3DBinding.Primary)
             {
                 m_axisX = viewMesh.m_XAxisPrimary3D;
             }
-            else
+            else if (viewMesh != null)
             {
                 m_axisX = viewMesh.m_XAxisSecondary3D;
             }
@@ -728,11 +729,11 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             m_yAxisBinding = value;
             var viewMesh = Owner as View3D;
-            if (m_yAxisBinding == Axis3DBinding.Primary)
+            if (viewMesh != null && m_yAxisBinding == Axis3DBinding.Primary)
             {
                 m_axisY = viewMesh.m_YAxisPrimary3D;
             }
-            else
+            else if (viewMesh != null)
             {
                 m_axisY = viewMesh.m_YAxisSecondary3D;
             }
@@ -748,11 +749,11 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             m_zAxisBinding = value;
             var viewMesh = Owner as View3D;
-            if (m_zAxisBinding == Axis3DBinding.Primary)
+            if (viewMesh != null && m_zAxisBinding == Axis3DBinding.Primary)
             {
                 m_axisZ = viewMesh.m_ZAxisPrimary3D;
             }
-            else
+            else if (viewMesh != null)
             {
                 m_axisZ = viewMesh.m_ZAxisSecondary3D;
             }
