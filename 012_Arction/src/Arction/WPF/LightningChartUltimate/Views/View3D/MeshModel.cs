@@ -973,12 +973,12 @@ namespace Arction.Wpf.Charting.Views.View3D
 
       // Primary / Secondary?
       View3D view = A as View3D;
-      // Needs A to be a View3D, because view is used directly.
-      if (m_xAxisBinding == Axis3DBinding.Primary)
+      // Without a View3D owner only the binding is stored; the axis is looked up later.
+      if (view != null && m_xAxisBinding == Axis3DBinding.Primary)
       {
         m_xAxis = view.m_XAxisPrimary3D;
       }
-      else
+      else if (view != null)
       {
         m_xAxis = view.m_XAxisSecondary3D;
       }
@@ -998,11 +998,11 @@ namespace Arction.Wpf.Charting.Views.View3D
 
       // Primary / Secondary?
       View3D view = A as View3D;
-      if (m_yAxisBinding == Axis3DBinding.Primary)
+      if (view != null && m_yAxisBinding == Axis3DBinding.Primary)
       {
         m_yAxis = view.m_YAxisPrimary3D;
       }
-      else
+      else if (view != null)
       {
         m_yAxis = view.m_YAxisSecondary3D;
       }
@@ -1022,11 +1022,11 @@ namespace Arction.Wpf.Charting.Views.View3D
 
       // Primary / Secondary?
       View3D view = A as View3D;
-      if (m_zAxisBinding == Axis3DBinding.Primary)
+      if (view != null && m_zAxisBinding == Axis3DBinding.Primary)
       {
         m_zAxis = view.m_ZAxisPrimary3D;
       }
-      else
+      else if (view != null)
       {
         m_zAxis = view.m_ZAxisSecondary3D;
       }
@@ -1053,10 +1053,10 @@ namespace Arction.Wpf.Charting.Views.View3D
       }
 
       // File doesn't exist?
-      if (System.IO.File.Exists(m_strModelFile) == false)
+      if (!string.IsNullOrEmpty(m_strModelFile) && System.IO.File.Exists(m_strModelFile) == false)
       {
-        // Any name that is not an existing file throws, including null or empty. For a non-empty
-        // name, m_modelData has already been cleared by this point.
+        // A non-empty name that is not an existing file throws. m_modelData has already been
+        // cleared by this point.
         throw new Exception(global::A.DK.B(35488));
       }
 
