@@ -457,8 +457,12 @@ namespace Arction.Wpf.Charting.Views.View3D
 		{
 			m_xAxisBinding = axisBinding;
 
-			// This assumes the owner is a View3D with its axes already created.
+			// Without a View3D owner only the binding is stored; ValidateAxisBindings looks the
+			// axis up later.
 			View3D parentView = this.m_owner as View3D;
+
+			if(parentView == null)
+				return;
 
 			if(m_xAxisBinding == Axis3DBinding.Primary)
 			{
@@ -478,6 +482,9 @@ namespace Arction.Wpf.Charting.Views.View3D
 
 			View3D parentView = this.m_owner as View3D;
 
+			if(parentView == null)
+				return;
+
 			if(m_yAxisBinding == Axis3DBinding.Primary)
 			{
 				m_yAxis = parentView.m_YAxisPrimary3D;
@@ -495,6 +502,9 @@ namespace Arction.Wpf.Charting.Views.View3D
 			m_zAxisBinding = axisBinding;
 
 			View3D parentView = this.m_owner as View3D;
+
+			if(parentView == null)
+				return;
 
 			if(m_zAxisBinding == Axis3DBinding.Primary)
 			{
