@@ -106,6 +106,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             // Needed because the timer field is skipped by serialization and is null after
             // loading.
             m_timerAutoYFit.Tick += this.m_timerAutoYFit_Tick;
+            m_timerAutoYFit.Interval = (int)m_uiUpdateIntervalMs;
+            m_timerAutoYFit.Enabled = m_bEnabled;
         }
 
         /// <summary> Serializable node shouldn't return strings like this since such string could contain ',' character
