@@ -155,6 +155,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 			{
 				m_timerAutoFit = new DispatcherTimer();
 				m_timerAutoFit.Tick += new EventHandler(m_timerAutoFit_Tick);
+				m_timerAutoFit.Interval = new TimeSpan(0, 0, 0, 0, (int)m_uiUpdateIntervalMS);
+				m_timerAutoFit.IsEnabled = m_bEnabled;
 			}
 
 			// Deserialized sub-nodes lose their owner links and must be pointed back at this node.
