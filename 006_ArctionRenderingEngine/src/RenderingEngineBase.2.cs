@@ -272,6 +272,7 @@ namespace Arction.RenderingEngine
 		/// </summary>
 		protected static ArrayProcessThreadInfo[] DivideArrayForThreads(int countItems, int maxThreadCount)
 		{
+			if (countItems == 0) return new ArrayProcessThreadInfo[0];
 			int threadCount = maxThreadCount;
 
 			// No need for more threads than items
