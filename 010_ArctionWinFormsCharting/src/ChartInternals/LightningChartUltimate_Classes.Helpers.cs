@@ -96,8 +96,10 @@ namespace ChartInternals
             this.CancellationToken = origin.CancellationToken;
             this.TaskScheduler = origin.TaskScheduler;
 
-            if (ParallelSettings.Limit.MaxDegree > 0)
+            if (ParallelSettings.Limit.MaxDegree > 0 && origin.MaxDegreeOfParallelism > 0)
                 this.MaxDegreeOfParallelism = Math.Min( ParallelSettings.Limit.MaxDegree, origin.MaxDegreeOfParallelism);
+            else if (ParallelSettings.Limit.MaxDegree > 0)
+                this.MaxDegreeOfParallelism = ParallelSettings.Limit.MaxDegree;
             else
                 this.MaxDegreeOfParallelism = origin.MaxDegreeOfParallelism;
         }
