@@ -82,8 +82,10 @@ namespace Arction.Wpf.BindableCharting.Internal
 
       // A positive global limit can only lower the source limit. For example, a global 1 with a
       // source 4 gives 1.
-      if (Parallelization.Control.MaxDegreeOfParallelism > 0)
+      if (Parallelization.Control.MaxDegreeOfParallelism > 0 && source.MaxDegreeOfParallelism > 0)
         this.MaxDegreeOfParallelism = System.Math.Min(Parallelization.Control.MaxDegreeOfParallelism, source.MaxDegreeOfParallelism);
+      else if (Parallelization.Control.MaxDegreeOfParallelism > 0)
+        this.MaxDegreeOfParallelism = Parallelization.Control.MaxDegreeOfParallelism;
       else
         this.MaxDegreeOfParallelism = source.MaxDegreeOfParallelism;
    }
