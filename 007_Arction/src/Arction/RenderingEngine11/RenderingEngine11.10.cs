@@ -487,28 +487,30 @@ namespace Arction.RenderingEngine11
 					// The patterned hairline returns pairs of endpoints. Only nSize/2 slots are
 					// filled, so the remaining array entries stay null when passed to
 					// CombineDrawData.
-					if (1 < nSize)
+					if (nSize < 2)
 					{
-						DrawData[] segments = new DrawData[nSize - 1];
-
-						Parallel.For(0, nSize / 2, ParallelSettings.ParallelOptions, i =>
-						{
-							Vector3 pos1 = pvs[i * 2].Position;
-							Vector3 secondVector = pvs[i * 2 + 1].Position - pos1;
-							DrawDataCommon ddInternal = (DrawDataCommon)this.Create3DQuadLineVariableWidthVariableColor(width, width, secondVector.Length(), maxSegments,
-								/*nTextureID*/1, pvs[i * 2].Color, pvs[i * 2 + 1].Color);
-							Matrix m = Matrix.Translation(pos1 + secondVector / 2);
-							secondVector.Normalize();
-							double num = Math.Atan2(secondVector.X, secondVector.Z);
-							Matrix xf = Matrix.RotationYawPitchRoll((float)num,
-								(float)(Math.Acos((double)secondVector.Y) + Math.PI / 2), 0f);
-							this.SetQuadLineMatrices(ref ddInternal, ref xf, ref m);
-							segments[i] = ddInternal;
-						});
-
-						DrawData.Dispose(dd);
-						dd = (DrawDataCommon)this.CombineDrawData(new List<DrawData>(segments), false, true);
+						return dd;
 					}
+
+					DrawData[] segments = new DrawData[nSize - 1];
+
+					Parallel.For(0, nSize / 2, ParallelSettings.ParallelOptions, i =>
+					{
+						Vector3 pos1 = pvs[i * 2].Position;
+						Vector3 secondVector = pvs[i * 2 + 1].Position - pos1;
+						DrawDataCommon ddInternal = (DrawDataCommon)this.Create3DQuadLineVariableWidthVariableColor(width, width, secondVector.Length(), maxSegments,
+							/*nTextureID*/1, pvs[i * 2].Color, pvs[i * 2 + 1].Color);
+						Matrix m = Matrix.Translation(pos1 + secondVector / 2);
+						secondVector.Normalize();
+						double num = Math.Atan2(secondVector.X, secondVector.Z);
+						Matrix xf = Matrix.RotationYawPitchRoll((float)num,
+							(float)(Math.Acos((double)secondVector.Y) + Math.PI / 2), 0f);
+						this.SetQuadLineMatrices(ref ddInternal, ref xf, ref m);
+						segments[i] = ddInternal;
+					});
+
+					DrawData.Dispose(dd);
+					dd = (DrawDataCommon)this.CombineDrawData(new List<DrawData>(segments), false, true);
 				}
 			}
 			else if (ddType == DrawDataType3D.LINE_LIST_POSITION_COLOR)
