@@ -64,6 +64,7 @@ namespace Arction.RenderingEngine11
         public int IntParam6;
 
         private SharpDX.Vector3 padding_vec;
+        private SharpDX.Vector3 padding_vec2;
     }
 
     internal struct PlaneConstants
