@@ -386,6 +386,7 @@ internal partial class DrawData11 : Arction.RenderingEngine.DrawData
         this.m_vector3ColorVertices = item.m_vector3ColorVertices == null ? null : (Arction.RenderingEngine.Vector3ColorInt[])item.m_vector3ColorVertices.Clone();
         this.m_vector4ColorVertices = item.m_vector4ColorVertices == null ? null : (tgkxq[])item.m_vector4ColorVertices.Clone();
         this.m_normalVertices = item.m_normalVertices == null ? null : (tgkxr[])item.m_normalVertices.Clone();
+        this.m_valueVertices = item.m_valueVertices == null ? null : (Arction.RenderingEngine.Vector3Value[])item.m_valueVertices.Clone();
         this.m_points2D = item.m_points2D == null ? null : (Arction.RenderingDefinitions.PointFloat[])item.m_points2D.Clone();
         this.m_textureCoordinates = item.m_textureCoordinates == null ? null : (Vector2[])item.m_textureCoordinates.Clone();
         this.m_vectors = item.m_vectors == null ? null : (Vector3[])item.m_vectors.Clone();
