@@ -62,7 +62,7 @@ internal partial class Texture11 : Arction.RenderingEngine.TextureUVBase {
                 m_object = null;
                 return;
             }
-        } else if (1 < referenceCount) {
+        } else if (1 < referenceCount && ownsReference) {
             // Other holders remain, so this drops only the reference this wrapper took, leaving
             // the texture alive for the rest.
             System.Runtime.InteropServices.Marshal.Release(((SharpDX.CppObject)texture).NativePointer);
