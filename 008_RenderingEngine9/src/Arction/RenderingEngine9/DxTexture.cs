@@ -134,10 +134,9 @@ namespace Arction.RenderingEngine9
         }
         public override void UpdateFromStream(Stream stream)
         {
-            // Post-decrement: the old value is tested, so the texture is disposed only when the
-            // count was already 0 or less. For example, a count of 1 becomes 0 and the texture is
-            // kept.
-            if (m_refCounter.Count-- <= 0 && m_texture != null) m_texture.Dispose();
+            // Pre-decrement: the new value is tested, so the texture is disposed when no other
+            // holder remains. For example, a count of 1 becomes 0 and the texture is disposed.
+            if (--m_refCounter.Count <= 0 && m_texture != null) m_texture.Dispose();
             if (m_auxSurface != null) { m_auxSurface.Dispose(); m_auxSurface = null; }
             // The newly loaded texture gets a fresh counter, detaching this wrapper from earlier
             // copies.
