@@ -347,9 +347,9 @@ namespace Arction.RenderingEngine9
             List<Vector3> lNormalsObj = new List<Vector3>();
             foreach (string line in objStr.Split('\n'))
             {
-                // Every '.' is turned into ',' before parsing with the invariant culture, so
-                // decimal text like "1.5" does not keep its point when parsed.
-                String[] splitted = line.Replace(".", ",").Split(' ');
+                // Numbers are parsed with the invariant culture, so decimal text like "1.5" keeps
+                // its point when parsed.
+                String[] splitted = line.Split(' ');
                 // The prefix tests use Contains, so their order matters. "vn" and "vt" must be
                 // checked before "v", or normal and texture lines would be read as positions.
                 if (splitted[0].Contains("vn"))
@@ -538,6 +538,7 @@ namespace Arction.RenderingEngine9
             Vector3[] verts = new Vector3[vertCount];
             for (int n = 0; n < vertCount; ++n)
                 verts[n] = verticesEdges[(int)indicesEdges[n]];
+            dEdge.Dispose();
             ddEdge = (DrawData3DObject)MakeLineDrawData3D(verts, true, 1f,
                 LineOptimization.None, linePattern, patternScale, lineAA, (ColorRD)colorEdge, LineJointMitering.Full);
         }
