@@ -668,9 +668,9 @@ namespace Arction.RenderingEngine9
                 }
                 Arction.RenderingEngine.EngineMesh mesh = meshWireframe;
 
-                DrawData3DWith3D mesh3 = mesh.DrawData as DrawData3DWith3D;
                 while (mesh != null)
                 {
+                    DrawData3DWith3D mesh3 = mesh.DrawData as DrawData3DWith3D;
                     mesh.Material.material.Emissive = HighlightColor;
                     SetMaterial(mesh.Material.material);
                     SetTexture(0, mesh3.TextureIndex);
@@ -819,12 +819,16 @@ namespace Arction.RenderingEngine9
                 int rt = GetRenderTarget();
 
                 DrawData3DWithTexture target2 = m_TextureUVContainer.GetItem(rt) as DrawData3DWithTexture;
-                SharpDX.Direct3D9.Surface targetSurf = target2.Surface;
+                SharpDX.Direct3D9.Surface targetSurf = target2 != null ? target2.Surface : swukp.GetRenderTarget(0);
 
                 SharpDX.Mathematics.Interop.RawRectangle sourceRect = new SharpDX.Mathematics.Interop.RawRectangle((int)rectCopy.Left, (int)rectCopy.Top, (int)rectCopy.Right, (int)rectCopy.Bottom);
                 // The same rectangle is used as source and destination, so the pixels keep their
                 // position, and no filtering is applied.
                 swukp.StretchRectangle(thisSurf, sourceRect, targetSurf, sourceRect, SharpDX.Direct3D9.TextureFilter.None);
+                if (target2 == null)
+                {
+                    targetSurf.Dispose();
+                }
 
                 // The item returned by GetRenderTarget is released here, unless an aux or save
                 // surface is in use or rt is negative.
