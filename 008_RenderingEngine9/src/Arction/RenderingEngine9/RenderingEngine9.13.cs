@@ -729,10 +729,10 @@ namespace Arction.RenderingEngine9
 					cBottomR = colorLeft.ToArgb();
 					// For quarter turns the origin is moved so that a box of swapped size would
 					// share the original center. With Left=0, Width=100 and Height=20, x becomes
-					// 40. Width and Height themselves are not swapped.
+					// 40. Width and Height are swapped to match.
 					x = rectF.Left + rectF.Width / 2 - rectF.Height / 2;
 					y = rectF.Top - rectF.Width / 2 + rectF.Height / 2;
-					rectF = new RectangleRD(x, y, rectF.Width, rectF.Height);
+					rectF = new RectangleRD(x, y, rectF.Height, rectF.Width);
 				}
 				else if (angle == 180 || angle == -180)
 				{
@@ -749,7 +749,7 @@ namespace Arction.RenderingEngine9
 					cBottomR = colorRight.ToArgb();
 					x = rectF.Left + rectF.Width / 2 - rectF.Height / 2;
 					y = rectF.Top - rectF.Width / 2 + rectF.Height / 2;
-					rectF = new RectangleRD(x, y, rectF.Width, rectF.Height);
+					rectF = new RectangleRD(x, y, rectF.Height, rectF.Width);
 				}
 			}
 
