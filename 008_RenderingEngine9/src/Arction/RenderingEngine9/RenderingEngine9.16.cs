@@ -59,10 +59,11 @@ namespace Arction.RenderingEngine9
 						//Without vertices count
 						else if (data.hdrvf != null && (2 < data.hdrvf.Length))
 						{
-							// Without hdrvd, the 16-bit indices are drawn as line pairs over
-							// hdrvf, and the format and declaration currently set on the device
-							// are left in place.
-							swukp.DrawIndexedUserPrimitives(PrimitiveType.LineList, 0, data.hdrvf.Length, data.hdrux.Length / 2, data.hdrux, Format.Index16, data.hdrvf);
+							// Without hdrvd, the 16-bit indices are drawn as triangles over
+							// hdrvf with the matching format and declaration.
+							swukp.VertexFormat = VertexFormat.Position | VertexFormat.Diffuse;
+							swukp.VertexDeclaration = swujv;
+							swukp.DrawIndexedUserPrimitives(PrimitiveType.TriangleList, 0, data.hdrvf.Length, data.hdrux.Length / 3, data.hdrux, Format.Index16, data.hdrvf);
 						}
 					}
 					else if (data.hdruy != null)
@@ -456,7 +457,7 @@ namespace Arction.RenderingEngine9
 						swukp.SetStreamSourceFrequency(1, 1, StreamSource.InstanceData);
 						swukp.SetStreamSource(1, data.hdrvl, 0, 16);
 						swukp.VertexDeclaration = swujy;
-						swukp.DrawIndexedPrimitive(PrimitiveType.TriangleStrip, 0, 0, 3, 0, 2);
+						swukp.DrawIndexedPrimitive(PrimitiveType.TriangleStrip, 0, 0, 4, 0, 2);
 						swukp.ResetStreamSourceFrequency(0);
 						swukp.ResetStreamSourceFrequency(1);
 					}
