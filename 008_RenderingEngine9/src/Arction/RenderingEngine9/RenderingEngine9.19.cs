@@ -40,11 +40,14 @@ namespace Arction.RenderingEngine9
                 return false;
 
             // The stride must match the layout written by StoreVertexBufferDataFrom3DVertices: 28
-            // bytes per TriangleColor vertex and 16 bytes per point or line vertex. A mismatch
+            // bytes per TriangleColor vertex, the surface vertex size per TriangleSurface vertex
+            // and 16 bytes per point or line vertex. A mismatch
             // makes the device read vertices at the wrong offsets.
             int stride = 0;
             if (type == DrawDataType3D.TriangleColor)
                 stride = 28;
+            else if (type == DrawDataType3D.TriangleSurface)
+                stride = _VertexTriangleSurface.SizeInBytes;
             else
                 stride = 16;
 
@@ -70,14 +73,14 @@ namespace Arction.RenderingEngine9
             else if (type == DrawDataType3D.Point)
             {
                 swukp.VertexDeclaration = swuju;
-                // The primitive count is half the vertex count, so a buffer of 10 vertices draws 5
+                // The primitive count is the vertex count, so a buffer of 10 vertices draws 10
                 // points.
-                swukp.DrawPrimitives(PrimitiveType.PointList, 0, vertexCount / 2);
+                swukp.DrawPrimitives(PrimitiveType.PointList, 0, vertexCount);
             }
             else if (type == DrawDataType3D.PointTransformed)
             {
                 swukp.VertexDeclaration = swujv;
-                swukp.DrawPrimitives(PrimitiveType.PointList, 0, vertexCount / 2);
+                swukp.DrawPrimitives(PrimitiveType.PointList, 0, vertexCount);
             }
             else if (type == DrawDataType3D.Line)
             {
@@ -898,6 +901,7 @@ namespace Arction.RenderingEngine9
             // The triangles collected for each color are merged into a single draw data per
             // output.
             reversedDrawData = CombineDrawData(lDataCW, false, true);
+            DrawData.Dispose(dd);
             dd = CombineDrawData(lDataCCW, false, true);
         }
 
