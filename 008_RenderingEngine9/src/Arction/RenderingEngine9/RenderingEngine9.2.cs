@@ -509,10 +509,12 @@ namespace Arction.RenderingEngine9
                 }
                 yegyy();
             }
-
-            lock (swukv)
+            finally
             {
-                swuku = false;
+                lock (swukv)
+                {
+                    swuku = false;
+                }
             }
 
             return ret;
@@ -530,7 +532,10 @@ namespace Arction.RenderingEngine9
                 yegyz(false);
 
             if (FrontBufferAvailable == false)
+            {
+                m_d3dImageWPF.Lock();
                 return;
+            }
 
             if (swuko || swukd.BackBufferWidth != this.m_iBackBufferW || swukd.BackBufferHeight != this.m_iBackBufferH || m_bFrontBufferAvailableChanged)
             {
