@@ -179,9 +179,9 @@ namespace Arction.RenderingEngine9
                     if (endArrowTip == ArrowStyle.ArrowOpen)
                     {
                         DrawData ddCore = null;
-                        // Adds 180° because the angle here runs from the last point backward, the
-                        // opposite of the begin tip.
-                        var ptrd = new PointShapeData(Shape.Triangle, 1, (float)x, lineColor, lineColor, lineColor, lineColor, 0, (float)RadiansAsDegrees(-angleTriangle) + 180, 1);
+                        // The angle here runs from the tip into the line, as for the begin tip, so
+                        // the same rotation is used.
+                        var ptrd = new PointShapeData(Shape.Triangle, 1, (float)x, lineColor, lineColor, lineColor, lineColor, 0, (float)RadiansAsDegrees(-angleTriangle), 1);
                         ptrd.gradientFillPoint = GradientFillPoint.None;
                         ptrd.gradientDirection = Direction.Horizontal;
 
@@ -759,15 +759,19 @@ namespace Arction.RenderingEngine9
             }
             else
             {
+                dd2.assignedPointFloats = null;
+                if (dd2.vertices == null || dd2.vertices.Length != vertexCount)
+                {
+                    dd2.vertices = new SurfaceVertex[vertexCount];
+                }
                 for (int j = 0; j < vertexRows; j++)
                 {
                     for (int i = 0; i < vertexCols; i++)
                     {
                         dd2.vertices[d].Position = aGridCoordsW[i][j];
-                        if (photoBitmapCoordsNeeded)
+                        if (aSurfacePointColors != null)
                         {
-                            // Texture_Coords took the earlier branch, so photoBitmapCoordsNeeded
-                            // is never true here.
+                            // Per-point colours are applied when they are given.
                             dd2.vertices[d].Color = aSurfacePointColors[d];
                         }
                         d++;
