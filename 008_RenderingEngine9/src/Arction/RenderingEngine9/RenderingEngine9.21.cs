@@ -519,11 +519,10 @@ namespace Arction.RenderingEngine9
 				ref object m_vbStaticSurface, ref object m_ibStaticSurface, ref DrawDataType3D m_staticSurfaceDrawDataType)
 		{
 			#region Vertex coordinate formation
-			// Each column produces one quad of two triangles, that is 6 vertices. The extra column
-			// in the allocation is never written by the loops, so each row ends with 6 unused
-			// vertices. Example: 4 columns give (4+1)*6 = 30 slots per row, of which 24 are
+			// Each column produces one quad of two triangles, that is 6 vertices. Rows are packed
+			// without gaps. Example: 4 columns give 4*6 = 24 slots per row, all of which are
 			// filled.
-			int quadVertexCount = (iVertexCols + 1) * 6;
+			int quadVertexCount = iVertexCols * 6;
 			int iVertexCount = iVertexRows * quadVertexCount;
 
 			DrawDataLogic ddNew = new DrawDataLogic(this);
