@@ -45,7 +45,8 @@ namespace Arction.RenderingEngine9
                 swukm = Surface.CreateDepthStencil(swukp, m_iBackBufferW, m_iBackBufferH, Format.D24S8, multisampleType, multisampleQuality, false);
                 // The device's current depth-stencil is disposed before it is replaced, so the old
                 // surface is not left alive after the swap.
-                if (null != swukp.DepthStencilSurface && !swukp.DepthStencilSurface.IsDisposed) { swukp.DepthStencilSurface.Dispose(); }
+                var currentDepthStencil = swukp.DepthStencilSurface;
+                if (null != currentDepthStencil && !currentDepthStencil.IsDisposed) { currentDepthStencil.Dispose(); }
                 swukp.DepthStencilSurface = swukm;
             }
         }
