@@ -180,31 +180,37 @@ namespace Arction.RenderingEngine9
             if (swuir != null)
             {
                 swuir.Position = 0;
+                if (swuip != null) swuip.Dispose();
                 swuip = SharpDX.Direct3D9.Effect.FromStream(swukp, swuir, flags);
             }
             if (swuiv != null)
             {
                 swuiv.Position = 0;
+                if (swuiu != null) swuiu.Dispose();
                 swuiu = SharpDX.Direct3D9.Effect.FromStream(swukp, swuiv, flags);
             }
             if (swuit != null)
             {
                 swuit.Position = 0;
+                if (swuis != null) swuis.Dispose();
                 swuis = SharpDX.Direct3D9.Effect.FromStream(swukp, swuit, flags);
             }
             if (swuiy != null)
             {
                 swuiy.Position = 0;
+                if (swuix != null) swuix.Dispose();
                 swuix = SharpDX.Direct3D9.Effect.FromStream(swukp, swuiy, flags);
             }
             if (swujb != null)
             {
                 swujb.Position = 0;
+                if (swuja != null) swuja.Dispose();
                 swuja = SharpDX.Direct3D9.Effect.FromStream(swukp, swujb, flags);
             }
             if (swuje != null)
             {
                 swuje.Position = 0;
+                if (swujd != null) swujd.Dispose();
                 swujd = SharpDX.Direct3D9.Effect.FromStream(swukp, swuje, flags);
             }
         }
@@ -857,8 +863,10 @@ namespace Arction.RenderingEngine9
             float half = lineWidth / 2;
             float tmpCos, tmpSin;
             int resample_index = 0;
-            // A point within 1 unit on both axes of the last point kept is skipped. This stops
-            // very short segments from giving unstable angles.
+            int nextReady = -1;
+            // A point within 1 unit on both axes of the last point kept is skipped, and the next
+            // segment starts from the last point kept. This stops very short segments from giving
+            // unstable angles.
             float sameReso = 1f;
             PointFloat priv = default(PointFloat);
 
@@ -870,22 +878,20 @@ namespace Arction.RenderingEngine9
                 }
                 else
                 {
-                    if (linePoints[i].X >= priv.X - sameReso && linePoints[i].X <= priv.X + sameReso &&
-                        linePoints[i].Y >= priv.Y - sameReso && linePoints[i].Y <= priv.Y + sameReso)
+                    if (linePoints[i + 1].X >= priv.X - sameReso && linePoints[i + 1].X <= priv.X + sameReso &&
+                        linePoints[i + 1].Y >= priv.Y - sameReso && linePoints[i + 1].Y <= priv.Y + sameReso)
                         continue;
-                    else
-                        priv = linePoints[i];
 
                 }
 
                 bool lastLoop = (i == loops - 1);
 
-                if (i == 0)
+                if (i != nextReady)
                 {
-                    pi1 = linePoints[i];
+                    pi1 = priv;
                     pi4 = linePoints[i + 1];
 
-                    // For a zero-length first segment the angle keeps its starting value of 0
+                    // For a zero-length segment the angle keeps its previous value
                     // rather than dividing by zero.
                     if (pi1.X != pi4.X || pi1.Y != pi4.Y)
                         angle_i0 = CalcAngleOfLineVectorFloat(pi1.X, pi1.Y, pi4.X, pi4.Y);
@@ -908,8 +914,8 @@ namespace Arction.RenderingEngine9
                 }
                 else
                 {
-                    // From the second segment on, the corners worked out one step ahead in the
-                    // *_internal values are reused, so each angle is computed once.
+                    // When the previous iteration worked out this segment's corners one step
+                    // ahead in the *_internal values, they are reused, so each angle is computed once.
                     angle_i0 = angle_i1;
 
                     pi1 = pi1_internal;
@@ -920,6 +926,7 @@ namespace Arction.RenderingEngine9
                     pi2 = pi2_internal;
                     pi5 = pi5_internal;
                 }
+                priv = pi4;
 
                 // Works out the next segment's corners now, while its start (pi4) is at hand. A
                 // zero-length next segment skips vertex output for this iteration.
@@ -947,6 +954,7 @@ namespace Arction.RenderingEngine9
                     pi2_internal.Y = pi1_internal.Y + tmpSin;
                     pi5_internal.X = pi4_internal.X + tmpCos;
                     pi5_internal.Y = pi4_internal.Y + tmpSin;
+                    nextReady = i + 1;
                 }
 
                 // With morphColors, segment i takes colour morphColors[i], so the array needs at
