@@ -536,8 +536,8 @@ namespace Arction.RenderingEngine9
                     Vector3 collisionPointModelCoordinates = new Vector3();
                     Vector3.TransformCoordinate(ref intersectionFinal, ref swuhu, out collisionPointModelCoordinates);
 
-                    if (collisionPointModelCoordinates.X != 0 &&
-                        collisionPointModelCoordinates.Y != 0 &&
+                    if (collisionPointModelCoordinates.X != 0 ||
+                        collisionPointModelCoordinates.Y != 0 ||
                         collisionPointModelCoordinates.Z != 0)
                     {
                         distance = (float)Math.Sqrt(Math.Pow(collisionPointModelCoordinates.X - m_eyePosition.X, 2) + Math.Pow(collisionPointModelCoordinates.Y - m_eyePosition.Y, 2) + Math.Pow(collisionPointModelCoordinates.Z - m_eyePosition.Z, 2));
