@@ -481,11 +481,11 @@ namespace Arction.RenderingEngine9
             FontsRenderingQuality oldQ = m_fontsQuality;
             m_fontsQuality = quality;
 
-            // The drawer is disposed only when leaving HighQuality. It is assumed non-null in that
+            // The drawer is disposed only when leaving HighQuality. It may already be null in that
             // state.
             if (oldQ == FontsRenderingQuality.HighQuality && quality != FontsRenderingQuality.HighQuality)
             {
-                m_FontSystemDrawer.Dispose();
+                m_FontSystemDrawer?.Dispose();
                 m_FontSystemDrawer = null;
             }
 
@@ -543,6 +543,7 @@ namespace Arction.RenderingEngine9
                             // are ignored, so disposal always goes on.
                             m_pCurrentEffect.SetTexture(StringTable.Get(7954), null);
                             m_pCurrentEffect.SetTexture(StringTable.Get(7965), null);
+                            m_pCurrentEffect.Technique = null;
                         }
                         catch
                         {
@@ -550,7 +551,6 @@ namespace Arction.RenderingEngine9
                         }
                         m_pCurrentEffect.Dispose();
                     }
-                    m_pCurrentEffect.Technique = null;
                 }
 
                 if (m_currentVolumeTexture != null)
