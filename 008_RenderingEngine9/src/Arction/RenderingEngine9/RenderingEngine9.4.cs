@@ -26,8 +26,8 @@ namespace Arction.RenderingEngine9 {
                 return;
             }
 
-            // Only solid lines use the direct vertex paths below. The old ddRef is replaced
-            // without being disposed in this branch, so the caller owns whatever it held before.
+            // Only solid lines use the direct vertex paths below. The old ddRef is disposed
+            // before being replaced in this branch.
             if (linePattern == LinePattern.Solid)
             {
                 DrawDataPrim9 dd = new DrawDataPrim9(this);
@@ -52,6 +52,7 @@ namespace Arction.RenderingEngine9 {
                     else { dd.vertices = ToVertexBuffer(vertexBuffer); }
                 }
 
+                if (ddRef != null) { ddRef.Dispose(); }
                 ddRef = dd;
             }
             else
