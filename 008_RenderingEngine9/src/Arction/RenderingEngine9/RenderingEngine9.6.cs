@@ -347,9 +347,9 @@ namespace Arction.RenderingEngine9
 			float x = 0f, y = 0f;
 			int counter = 0;
 
-			var centerTop = new Vector3(center.X, top, centerz);
+			var centerTop = new Vector3(0f, top, 0f);
 
-			Vector3 rightPointTop = new Vector3(center.X + radius - cornerRadius, topRound, centerz);
+			Vector3 rightPointTop = new Vector3(radius - cornerRadius, topRound, 0f);
 
 
 			//top end circle
@@ -359,9 +359,9 @@ namespace Arction.RenderingEngine9
 				if (r == roundCount)
 					angle = 0;
 
-				x = center.X + radius - cornerRadius + (float)(Math.Cos(angle) * cornerRadius);
+				x = radius - cornerRadius + (float)(Math.Cos(angle) * cornerRadius);
 				y = topRound + (float)(Math.Sin(angle) * cornerRadius);
-				verticesLeft[counter++] = new Vector3(x, y, centerz);
+				verticesLeft[counter++] = new Vector3(x, y, 0f);
 				angle += angleStep;
 			}
 
@@ -371,7 +371,7 @@ namespace Arction.RenderingEngine9
 			topRound = (float)(top + cornerRadius);
 			bottomRound = (float)(bottom - cornerRadius);
 
-			var centerBottom = new Vector3(center.X + radius - cornerRadius, bottomRound, centerz);
+			var centerBottom = new Vector3(radius - cornerRadius, bottomRound, 0f);
 
 			angle = 0;
 			for (int r = 0; r < roundCount + 1; r++)
@@ -379,13 +379,13 @@ namespace Arction.RenderingEngine9
 				if (r == roundCount)
 					angle = Math.PI / 2;
 
-				x = center.X + radius - cornerRadius + (float)(Math.Cos(angle) * cornerRadius);
+				x = radius - cornerRadius + (float)(Math.Cos(angle) * cornerRadius);
 				y = bottomRound + (float)(Math.Sin(angle) * cornerRadius);
-				verticesLeft[counter++] = new Vector3(x, y, centerz);
+				verticesLeft[counter++] = new Vector3(x, y, 0f);
 				angle += angleStep;
 			}
 
-			var bottommostPoint = new Vector3(center.X, bottom, centerz);
+			var bottommostPoint = new Vector3(0f, bottom, 0f);
 
 
 
