@@ -470,9 +470,8 @@ namespace Arction.RenderingEngine9
 
 				int length = ddt.TriangleList.Length;
 				// The output array is reused when its length already matches and reallocated
-				// otherwise. It must not be null when this branch runs, because its Length is
-				// read.
-				if (length != aV3NormalTextured.Length)
+				// otherwise, including when it is null.
+				if (aV3NormalTextured == null || length != aV3NormalTextured.Length)
 				{
 					aV3NormalTextured = new Vector3[length];
 				}
@@ -494,7 +493,7 @@ namespace Arction.RenderingEngine9
 				aV3NormalTextured = null;
 
 				int length = ddt.Triangles.Length;
-				if (length != aV3NormalNonTextured.Length)
+				if (aV3NormalNonTextured == null || length != aV3NormalNonTextured.Length)
 				{
 					aV3NormalNonTextured = new Vector3[length];
 				}
