@@ -42,7 +42,7 @@ namespace Arction.RenderingEngine9
         [Description("Vertex elements.")]
         public static VertexElement[] Elements = new VertexElement[]
         {
-            new VertexElement(0, 0, DeclarationType.Float4, DeclarationMethod.Default, DeclarationUsage.Position, 0),
+            new VertexElement(0, 0, DeclarationType.Float4, DeclarationMethod.Default, DeclarationUsage.PositionTransformed, 0),
             VertexElement.VertexDeclarationEnd
         };
     }
