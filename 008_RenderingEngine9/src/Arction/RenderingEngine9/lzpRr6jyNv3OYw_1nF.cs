@@ -420,7 +420,7 @@ namespace Arction.RenderingEngine9 {
 				// An empty index array makes indexed data invalid, whatever the primitive type.
 				if (0 < indexCount) {
 					if (dyhwc.etttr == primitiveType) {//Lines
-						return 1 < indexCount && 0 == (vertexCount % 2);
+						return 1 < indexCount && 0 == (indexCount % 2);
 					}
 					else if (dyhwc.etttt == primitiveType) {//Isolated Strip
 						return 1 < indexCount && 0 == (vertexCount % 2);
@@ -438,9 +438,9 @@ namespace Arction.RenderingEngine9 {
 						return 2 < indexCount && 0 == (indexCount % 3);
 					}
 					else if (dyhwc.etttw == primitiveType) {//Triangle Strip
-						// Indexed strips here need an index count that is a multiple of 3, like
-						// triangle lists.
-						return 2 < indexCount && 0 == (indexCount % 3);
+						// Indexed strips here need at least three indices; each further index adds
+						// a triangle.
+						return 2 < indexCount;
 					}
 				}
 
