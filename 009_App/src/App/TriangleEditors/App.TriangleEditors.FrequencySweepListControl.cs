@@ -124,6 +124,7 @@ internal class FrequencySweepListControl : UserControl {
 	public void SetComponents(List<FrequencySineSweepComponent> frequencySineSweepComponentList) {
 		// Replaces every row, so existing rows and components are dropped before the new list is
 		// built; no ListChanged is raised here.
+		frequencySineSweepComponentList = new List<FrequencySineSweepComponent>(frequencySineSweepComponentList);
 		sweepComponents.Clear();
 		this._panelRowsContainer.Controls.Clear();
 		FrequencySweepRowControl v;
