@@ -94,17 +94,18 @@ namespace App.TriangleEditors
 
             while (!this.stopRequested)
             {
-                // Read without the lock to skip idle passes; the copy made under the lock covers
-                // exactly this many samples.
+                // Read without the lock to skip idle passes; the count is read again under the lock
+                // and the copy covers exactly that many samples.
                 int _count = this.bytesPending;
                 if (_count > 0)
                 {
                     double[][] _data = new double[2][];
-                    _data[0] = new double[_count / 2];
-                    _data[1] = new double[_count / 2];
 
                     lock (_myMut)
                     {
+                        _count = this.bytesPending;
+                        _data[0] = new double[_count / 2];
+                        _data[1] = new double[_count / 2];
                         int _i = 0;
                         for (int _j = 0; _j < _count; _j += 2)
                         {
