@@ -558,7 +558,9 @@ namespace Arction.SignalTools
 			if (usedThread == null)
 			{
 				// Only one capture thread is created; a second request while one exists is
-				// ignored.
+				// ignored. The stop flag is cleared before the thread starts, so a stop requested
+				// while the thread initialises the devices is kept.
+				isStopped = false;
 				usedThread = new Thread(this.runForParent);
 				usedThread.Name = "MyAudioInput";
 				usedThread.Start();
@@ -591,7 +593,7 @@ namespace Arction.SignalTools
 			// Initialize the devices at the main UI thread.
 			this.Invoke(new Action(() =>
 			{
-				status = this.InitDevices();
+				status = this.InitDevices() && !this.isStopped;
 				this.checkBox.CheckedChanged -= OnCheckEnabledChange;
 				this.checkBox.Checked = status;
 				this.checkBox.CheckedChanged += OnCheckEnabledChange;
@@ -621,8 +623,6 @@ namespace Arction.SignalTools
 
 				if (status)
 				{
-					isStopped = false;
-
 					this.bufferInput.Start(true);
 				}
 
