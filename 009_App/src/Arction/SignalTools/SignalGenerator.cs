@@ -207,6 +207,10 @@ namespace Arction.SignalTools
 					}
 			// because no generation this instance will have no other gui event than enabling the Start button
 
+					if(m_masterGenerator != null && m_masterGenerator != value)
+					{
+						m_masterGenerator._RemoveSlave(this);
+					}
 					m_masterGenerator = value;
 					// Registration on the master is idempotent because _AddSlave ignores
 					// duplicates.
