@@ -1443,11 +1443,13 @@ namespace Arction.SignalTools
         /// <returns>Success of the operation.</returns>
         public OpenResult ReadAllData(string fileName, out int channelCount, out int samplingFrequency, out double[][] samples, out Marker[] markers)
         {
-            Cleanup();
             samples = null;
             channelCount = 0;
             samplingFrequency = 0;
             markers = null;
+            if (m_oThread != null)
+                return OpenResult.SignalReaderRunning;
+            Cleanup();
 
             this.filePath = fileName;
             OpenResult result = OpenFileCore();
