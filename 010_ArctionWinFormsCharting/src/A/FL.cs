@@ -666,7 +666,7 @@ namespace A
                                     if (Render)
                                         this.C.FillEllipse(tb, A.A[i].X - A.M / 2, A.A[i].Y - A.O / 2, A.M, A.O);
                                     else if (Tablet)
-                                        F.SB(A.J, A.A[i].X - A.M / 2, A.A[i].Y - A.O / 2, A.M, A.O);
+                                        F.SB(tb, A.A[i].X - A.M / 2, A.A[i].Y - A.O / 2, A.M, A.O);
                                 }
                             }
                             break;
@@ -2926,7 +2926,7 @@ Arction.RenderingDefinitions.MessageSeverity.Warning
                 return;
             int length = A.Length;
             Arction.RenderingDefinitions.PointFloat startPoint = new Arction.RenderingDefinitions.PointFloat(A[0].X, A[0].Y);
-            Arction.RenderingDefinitions.PointFloat endPoint = new Arction.RenderingDefinitions.PointFloat(A[1].X, A[1].Y);
+            Arction.RenderingDefinitions.PointFloat endPoint = new Arction.RenderingDefinitions.PointFloat(A[length - 1].X, A[length - 1].Y);
             Color color = C.m_color;
 
             if (F == Arction.WinForms.Charting.ArrowStyle.Arrow || F == Arction.WinForms.Charting.ArrowStyle.Caliper)
