@@ -36,11 +36,11 @@ namespace A
 					// Null entries are skipped here only; the measure and place steps make their
 					// own null checks.
 					this.m_viewXY.m_listLegendBoxes[index].YEC(this.m_viewXY);
+					// This is recomputed from PQ on every pass rather than scaled in place, so
+					// repeated layouts do not compound the factor. For example, PQ 12 at scale 1.5
+					// gives 18 every time.
+					this.m_viewXY.m_listLegendBoxes[index].RQ = (int)(this.m_viewXY.m_listLegendBoxes[index].PQ * scaleFactor);
 				}
-				// This is recomputed from PQ on every pass rather than scaled in place, so
-				// repeated layouts do not compound the factor. For example, PQ 12 at scale 1.5
-				// gives 18 every time.
-				this.m_viewXY.m_listLegendBoxes[index].RQ = (int)(this.m_viewXY.m_listLegendBoxes[index].PQ * scaleFactor);
 				this.MeasureLegendBox(index, measureText, chartWidth, chartHeight, padding, scaleFactor);
 			}
 			// Space per edge is gathered once from the fresh sizes and again after placing,
@@ -126,6 +126,10 @@ namespace A
 				{
 					foreach (LegendBoxXY legendBoxXY in this.m_viewXY.m_listLegendBoxes)
 					{
+						if ((legendBoxXY == null))
+						{
+							continue;
+						}
 						// Heights include the border on both sides. Widths below use the measured
 						// width alone. For example, a stored height of 60 with border 2 counts as
 						// 64.
@@ -228,8 +232,11 @@ namespace A
 			{
 				if ((yAxesLayout == YAxesLayout.Segmented))
 				{
-					// In segmented layout the box's own index is returned as it stands.
-					return legendBox.m_iSegmentIndex;
+					// In segmented layout an index outside the segment list falls back to slot 0.
+					if (((0 <= legendBox.m_iSegmentIndex) && (legendBox.m_iSegmentIndex < this.m_viewXY.m_axisLayout.m_listYAxisSegments.Count)))
+					{
+						return legendBox.m_iSegmentIndex;
+					}
 				}
 			}
 			return 0;
