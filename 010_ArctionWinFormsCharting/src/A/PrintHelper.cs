@@ -340,7 +340,8 @@ namespace A
 
 			// The raster image is captured before the backgrounds are restored, so it carries the
 			// white fills if requested.
-			if (m_bUpdateImage || null == m_coImage) {
+			bool bImageRendered = m_bUpdateImage || null == m_coImage;
+			if (bImageRendered) {
 				if (m_bRasterImage) {
 
 					// create new image
@@ -385,7 +386,7 @@ namespace A
 				m_fillBackUp = null;
 			}
 
-			if ((m_bUpdateImage || m_coImage == null) && m_bRasterImage) {
+			if (bImageRendered && m_bRasterImage) {
 				// After a raster capture the device is recreated at the render size, and the chart
 				// is drawn on screen again.
 				m_chart.m_rd.RecreateGraphicsDevice(m_chart.m_renderWidth, m_chart.m_renderHeight, m_chart.m_deviceMode);
