@@ -42,12 +42,12 @@ namespace A
             // current, possibly empty, list without a request.
             if (tileLayer.m_layerType == TileLayer.LayerType.GoogleMap)
             {
-                requestURI = string.Format("http://%s1.%sapi.here.com/maptiler/2.1/metadatainfo/newest/normal.day.xml?app_id={1}&app_code={2}",
+                requestURI = string.Format("http://1.{0}api.here.com/maptiler/2.1/metadatainfo/newest/normal.day.xml?app_id={1}&app_code={2}",
                     hereMapStagingURL, tileLayer.m_strHEREAppID, tileLayer.m_strHEREAppCode);
             }
             else if (tileLayer.m_layerType == TileLayer.LayerType.Satellite)
             {
-                requestURI = string.Format("http://mc.%s1.%sapi.here.com/maptiler/2.1/metadatainfo/maptiler/2.1/metadatainfo/newest/satellite.day.xml?app_id={1}&app_code={2}",
+                requestURI = string.Format("http://mc.1.{0}api.here.com/maptiler/2.1/metadatainfo/newest/satellite.day.xml?app_id={1}&app_code={2}",
                     hereMapStagingURL, tileLayer.m_strHEREAppID, tileLayer.m_strHEREAppCode);
             }
             else
@@ -194,8 +194,8 @@ namespace A
 
                                     // The rectangle uses west and south as its origin. For
                                     // example, west 10, east 12, north 50 and south 48 give width
-                                    // 2 and height -2.
-                                    cellInfo.C.Add(new RectangleF(west, south, east - west, south - north));
+                                    // 2 and height 2.
+                                    cellInfo.C.Add(new RectangleF(west, south, east - west, north - south));
                                     cellReader.MoveToElement();
                                     cellReader.Read();
                                 }
