@@ -36,8 +36,10 @@ namespace A
 		/// <param name="disposing">called by dispose=true and by destructor=false</param>
 		protected override void Dispose(bool disposing)
 		{
-			// Only the reference is cleared here. Native resources are released by the base
-			// Dispose through YB.QEC.
+			// The node is unregistered from the settings and the reference is cleared here. Native
+			// resources are released by the base Dispose through YB.QEC.
+			if (disposing && m_settings != null)
+				m_settings.H(this);
 			m_settings = null;
 			base.Dispose(disposing);
 		}
