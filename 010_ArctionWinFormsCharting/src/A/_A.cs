@@ -799,9 +799,8 @@ namespace A
             }
         }
         /// <summary>
-        /// The setter stores the result of value.ToString() in the attribute table, not the WG
-        /// itself, and a null value throws. The getter casts whatever is stored under that name to
-        /// WG.
+        /// The setter stores the WG itself in the attribute table. The getter casts whatever is
+        /// stored under that name to WG.
         /// </summary>
         public WG Data
         {
@@ -811,7 +810,7 @@ namespace A
             }
             set
             {
-                this.C[HM.C(53053)] = value.ToString();
+                this.C[HM.C(53053)] = value;
             }
         }
         /// <summary>
