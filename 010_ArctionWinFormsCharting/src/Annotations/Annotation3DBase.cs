@@ -567,7 +567,7 @@ namespace Arction.WinForms.Charting.Annotations
 				if (this.bRenderingRequiredData != null)
 					this.bRenderingRequiredData[0] = true;
 				else
-					this.bRenderingRequiredData = new bool[2];
+					this.bRenderingRequiredData = new bool[2] { true, false };
 			}
  
 			return anyUpdate;
