@@ -151,7 +151,9 @@ namespace Arction.WinForms.Charting.Annotations
 				pCoordPoints[i] = new Arction.RenderingDefinitions.PointFloat(p.X, p.Y);
 			}
 
-			// Replaces the draw data without disposing the previous value.
+			// Disposes the previous draw data before replacing it.
+			if (this.m_targetLocationDrawData != null)
+				Arction.RenderingEngine.DrawData.DisposeAndNull(ref this.m_targetLocationDrawData);
 			m_targetLocationDrawData = view.O.m_rd.MakeLineDrawData(
 				pCoordPoints, true, m_lineStyleTargetCrosshair.m_fWidth,
 				m_lineStyleTargetCrosshair.m_enumPattern, m_lineStyleTargetCrosshair.m_iPatternScale, 
@@ -195,10 +197,9 @@ namespace Arction.WinForms.Charting.Annotations
 				float distance = Vector3.Distance(screenTargetLocation, view.m_camera.VW);
 				screenDiretion *= distance * 1.5f;
 				Vector3 cameraToMiddle = screenTargetLocation - view.m_camera.VW;
-				// The plane normal points from the camera to the target; D is then overwritten
-				// with the camera distance.
+				// The plane normal points from the camera to the target, and the plane passes
+				// through the target.
 				this.planeFromMouse = new Plane(screenTargetLocation, cameraToMiddle);
-				this.planeFromMouse.D = distance;
 
 				Vector3 intersectionPoint;
 				if (this.planeFromMouse.Intersects(ref ray, out intersectionPoint))
