@@ -885,7 +885,9 @@ namespace Arction.WinForms.Charting.Annotations
 		{
 			if (dispose)
 			{
-				// The dirty array is indexed without a null check, so callers rely on it existing.
+				// The dirty array can be null after deserialization, so it is rebuilt here.
+				if (m_renderDataDirty == null)
+					m_renderDataDirty = new bool[2];
 				m_renderDataDirty[0] = true;
 				m_renderDataDirty[1] = true;
 				m_needsRealRedraw = true;
@@ -2065,7 +2067,7 @@ namespace Arction.WinForms.Charting.Annotations
 		#region vector rendering
 
 		/// <summary>
-		/// Builds vector-output primitives for one page. When the location uses screen coordinates
+		/// Builds vector-output primitives for one page. When the location uses axis values
 		/// and axes exist, the location comes from the stored axis value, and m_locationValue is
 		/// put back because the measurement may have overwritten it.
 		/// </summary>
@@ -2085,7 +2087,7 @@ namespace Arction.WinForms.Charting.Annotations
 			SizeFloat sizeExtended;
 			PointFloat valueLocation = default(PointFloat);
 			PointDoubleXY storedValue = new PointDoubleXY();
-			bool bUseAxes = m_locationCoordSystem == CoordinateSystem.ScreenCoordinates && AxisX != null && AxisY != null;
+			bool bUseAxes = m_locationCoordSystem == CoordinateSystem.AxisValues && AxisX != null && AxisY != null;
 			if (bUseAxes)
 			{
 				valueLocation.X = AxisX.ValueToCoord(m_locationValue.X, axisValueX, axisValueY);
