@@ -314,7 +314,8 @@ namespace Arction.WinForms.Charting.Annotations
                 return true;
 
             //Update axis from index if exist
-            if (axisPolar == null && ExtensionsClass.IsInVisualTree(viewBase, false) && m_iAssignPolarAxisIndex >= 0)
+            if (axisPolar == null && ExtensionsClass.IsInVisualTree(viewBase, false) && m_iAssignPolarAxisIndex >= 0
+                && m_iAssignPolarAxisIndex < viewBase.m_viewPolar.polarAxes.Count)
             {
                 axisPolar = (Axes.AxisPolar)viewBase.m_viewPolar.polarAxes[m_iAssignPolarAxisIndex];
                 bChanged2 = true;
