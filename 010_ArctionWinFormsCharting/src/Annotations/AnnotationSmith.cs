@@ -154,6 +154,7 @@ namespace Arction.WinForms.Charting.Annotations
             }
 
             // Update children
+            bUpdated |= m_locationAxisValues.OnChartUpdate(this);
             bUpdated |= m_pnTargetAxisValues.OnChartUpdate(this);
 
             return bUpdated;
