@@ -557,7 +557,7 @@ namespace Arction.WinForms.Charting.Annotations
 					double viewL = O.GM;
 					double viewR = O.au - O.IM;
 					double axisMin = DP.RVB;
-					double axisMax = DP.RVB;
+					double axisMax = DP.QVB;
 					if (global::A.FE.O(DP.VYB, null))
 					{
 						viewW = DP.VYB.J.Width;
