@@ -120,6 +120,13 @@ namespace Arction.WinForms.Charting
                 this.m_rd.CurrentEffectSet(effect);
                 if (!this.m_rd.CurrentEffectLoaded())
                 {
+                    this.m_rd.SetRenderTarget(0, ref prevRT, true);
+                    if (this.VF == 9)
+                        this.m_rd.DrawTexture(this.QD, 0, 0, (int)w - 1, (int)h - 1);
+                    else
+                        this.m_rd.DrawTexture(this.QD, 0, 0, (int)w, (int)h);
+                    this.m_rd.SetClipRect(clipOld);
+                    this.m_rd.EnableAntiAlias(false);
                     return;
                 }
                 // The previous render target is restored before drawing, so the filtered texture
