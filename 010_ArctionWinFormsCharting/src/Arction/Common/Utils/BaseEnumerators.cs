@@ -66,7 +66,8 @@ namespace Arction.Common.Utils
 
             // This clears the caller's own lists, not only this wrapper's references to them.
             foreach (var l in lists)
-                l.Clear();
+                if (l != null)
+                    l.Clear();
             lists.Clear();
         }
 
