@@ -56,9 +56,12 @@ namespace Arction.RenderingEngineGDI {
             m_bDisposing = true;
             if (disposing)
             {
-                // Texture container disposal assumes the container is still present; a second
+                // Texture container disposal skips a container that is no longer present; a second
                 // Dispose call reaches here after it has been nulled.
-                m_TextureUVContainer.Dispose();
+                if (m_TextureUVContainer != null)
+                {
+                    m_TextureUVContainer.Dispose();
+                }
                 if (m_Device != null)
                 {
                     m_Device.Dispose();
