@@ -445,6 +445,8 @@ namespace Arction
 					for (int i = 0; i < recordIndexes.Count; i++)
 					{
 						int recordIndex = recordIndexes[i];
+						if (polygonShapes.Count <= recordIndex)
+							continue;
 						List<string> values = new List<string>();
 						for (int j = 0; j < fieldIndexes.Count; j++)
 						{
@@ -966,6 +968,10 @@ namespace Arction
 						{
 							return;
 						}
+						if (contentType == ShpTypeNull)
+						{
+							continue;
+						}
 						float xPos = (float)readDouble();
 						float yPos = (float)readDouble();
 						if (mapPositionsSel != null)
@@ -1233,6 +1239,8 @@ namespace Arction
 						PolygonShape map = fileFormats[i].shape;
 						for (int k = 0; k < dbFormat.part.Length; k++)
 						{
+							if (dbFormat.part[k] == null)
+								continue;
 							foreach (var point in dbFormat.part[k])
 							{
 								if (insideFrame(map.mbr, point))
