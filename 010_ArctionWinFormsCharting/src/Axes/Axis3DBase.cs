@@ -327,7 +327,7 @@ namespace Arction.WinForms.Charting.Axes
 			ExtensionsClass.TB(m_drawData1 as DrawData);
 			ExtensionsClass.TB(m_drawData2 as DrawData);
 			// m_drawData4 and m_drawData5 are disposed and nulled in one call; the other three are
-			// released and then nulled below. Text items are nulled without dispose here.
+			// released and then nulled below. Text items are disposed and then nulled below.
 			DrawData.DisposeAndNull(ref m_drawData5);
 			DrawData.DisposeAndNull(ref m_drawData4);
 
@@ -335,6 +335,14 @@ namespace Arction.WinForms.Charting.Axes
 			m_drawData3 = null;
 			m_drawData1 = null;
 			m_drawData2 = null;
+			if (m_textDrawItem1 != null)
+				m_textDrawItem1.Dispose();
+			if (m_textDrawItems1 != null)
+				ExtensionsClass.FB(m_textDrawItems1);
+			if (m_textDrawItem2 != null)
+				m_textDrawItem2.Dispose();
+			if (m_textDrawItems2 != null)
+				ExtensionsClass.FB(m_textDrawItems2);
 			m_textDrawItem1 = null;
 			m_textDrawItems1 = null;
 			m_textDrawItem2 = null;
@@ -1672,7 +1680,7 @@ namespace Arction.WinForms.Charting.Axes
 		/// Axis alignment in the corner of the chart 3D space.
 		/// Axis can be alignment to the outside or inside (or both) of the chart 3D space.
 		/// </summary>
-		[DefaultValue(AxisAlignment3D.Inside)]
+		[DefaultValue(AxisAlignment3D.Outside)]
 		[Description("Alignment in the corner of 3D chart space.")]
 		public AxisAlignment3D CornerAlignment
 		{
