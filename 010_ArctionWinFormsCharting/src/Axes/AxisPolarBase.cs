@@ -619,10 +619,14 @@ namespace Arction.WinForms.Charting.Axes
 					// events measure their deltas from this state.
 					double deltaX = m_iMouseDownX - centerX;
 					double deltaY = centerY - m_iMouseDownY;
-					// A click exactly on the center gives len 0, and the divisions then give NaN.
+					// A click exactly on the center gives len 0, so the vector is normalized only
+					// when it has a length.
 					double len = Math.Sqrt( deltaX * deltaX + deltaY * deltaY );
-					deltaX /= len;
-					deltaY /= len;
+					if ( len > 0 )
+					{
+						deltaX /= len;
+						deltaY /= len;
+					}
 					m_dDragStartAngle = Math.Atan2( deltaY, deltaX );
 					m_dOrigAngleAtDragStart = m_dAngularAxisAngle;
 					// This is the length along the amplitude axis at button down. Drag deltas are
@@ -1072,6 +1076,7 @@ namespace Arction.WinForms.Charting.Axes
 			set
 			{
 				m_bReversed = value;
+				UpdatePlotBoxMeasurements();
 				NotifyChildChanged(this, this, 0x400, null);
 			}
 		}
