@@ -645,9 +645,8 @@ namespace Arction.WinForms.Charting.Axes
                         }
                         else
                         {
-                            // Growth is exponential. Example: 50^1.1 ≈ 73.9. For a start value
-                            // below 1, this makes the value smaller instead of larger.
-                            ReferenceValue = Math.Pow(m_dDragStartRefValue, 1.0 + factor);
+                            // Growth is linear. Example: start 50 and factor 0.1 gives 55.
+                            ReferenceValue = m_dDragStartRefValue * (1.0 + factor);
                         }
                         FWB = false;
                     }
@@ -947,7 +946,7 @@ namespace Arction.WinForms.Charting.Axes
                 if (m_GridOptionsImg != null && m_GridOptionsImg.m_bIsGridlineSettingsDirty) return true;
                 // Tick or angle grid draw data missing while the ticks or the angle grid are visible
                 // also forces a rebuild.
-                if (m_AngularTickStyle.Visible == true && BXB == null) return true;
+                if (m_AngularTickStyle != null && m_AngularTickStyle.Visible == true && BXB == null) return true;
                 if (m_gridOptionsAngular != null && m_gridOptionsAngular.m_bVisible && AXB == null) return true;
 
                 return false;
