@@ -200,11 +200,10 @@ namespace Arction.WinForms.Charting.Axes
                         {
                             gridStyle.Dispose();
                         }
-                        // The shared styles are disposed inside the loop after each line, and the
-                        // next lines still use them.
-                        gridLineRealStyle.Dispose();
-                        gridLineImgStyle.Dispose();
                     }
+                    // The shared styles are disposed once all lines are built.
+                    gridLineRealStyle.Dispose();
+                    gridLineImgStyle.Dispose();
 
                     // Clearing the dirty flags only after the new lists are stored makes a throw
                     // midway retry on the next draw.
