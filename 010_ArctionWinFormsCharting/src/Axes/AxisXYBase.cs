@@ -185,8 +185,16 @@ namespace Arction.WinForms.Charting.Axes
 		#region EFC
 		internal override bool EFC(MouseEventArgs MouseEvtArgs, MouseEventType evType, A.MB hit, bool DesignMode, bool AnotherItemSelected, bool bIsAspectRatioEnabled)
 		{
-			// Mouse input is ignored while scaling continuation is active, so the timer alone
-			// drives the range until it stops.
+			// A button release ends scaling continuation and the nib drag.
+			if (evType == MouseEventType.Up && this.m_scalingContinuation != ScalingOperation.None)
+			{
+				this.StopScalingContinuation();
+				this.M.IFC.m_scalingTimer.Stop();
+				this.m_dragEvent = DragEvent.Idle;
+			}
+
+			// Other mouse input is ignored while scaling continuation is active, so the timer
+			// alone drives the range until it stops.
 			if (!this.m_bVisible || !this.m_bMouseInteraction || this.O == null || this.O.m_viewXY == null || this.m_scalingContinuation != ScalingOperation.None)
 				return false;
 
