@@ -534,6 +534,11 @@ namespace Arction.WinForms.Charting.Axes
         /// <returns>True is succeed, else false</returns>
         public bool CoordsToValues(float[] coordsY, out double[] values, bool useDIP = true)
         {
+            if (ZZB == null || this.O == null)
+            {
+                values = null;
+                return false; // can't proceed
+            }
             float segmentTop, segmentHeight;
             GetGraphSegmentTopAndHeight(out segmentTop, out segmentHeight);
             values = this.ZME(coordsY, segmentTop, segmentHeight, useDIP);
@@ -1666,9 +1671,9 @@ namespace Arction.WinForms.Charting.Axes
             float segmentTop, segmentHeight;
             GetGraphSegmentTopAndHeight(out segmentTop, out segmentHeight);
 
-            string numberFormat = R.AxisBase_YAxis_Labels_NumberFormat;
+            string numberFormat = m_strLabelsNumberFormat;
             string timeFormat = m_strLabelsTimeFormat;
-            string autoFormat = m_strLabelsNumberFormat;
+            string autoFormat = R.AxisBase_YAxis_Labels_NumberFormat;
 
             if (AWB < 0f) {
                 MeasureLabelsWidth(ref AWB, segmentHeight, O.BG);
@@ -2181,7 +2186,7 @@ namespace Arction.WinForms.Charting.Axes
 						exponent = newRange * ( endPoint.Y - edge + height * Math.Log( this.WZB, this.m_dLogBase) / newRange) / height;
 				}
 				this.BWB = Math.Pow( this.m_dLogBase, exponent);
-				this.CWB = Math.Pow( this.m_dLogBase, this.RVB + newRange);
+				this.CWB = Math.Pow( this.m_dLogBase, exponent + newRange);
 			}
 			// An inverted or empty zoom result is corrected, first by adding the minimum range and
 			// then by a helper if the ends are still equal.
