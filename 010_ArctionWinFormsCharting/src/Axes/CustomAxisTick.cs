@@ -131,7 +131,7 @@ namespace Arction.WinForms.Charting.Axes
 		/// Used to define Custom Tick visibility.
 		/// </summary>
 		[Description("Used to define visibility.")]
-		[DefaultValue(false)]
+		[DefaultValue(true)]
 		public bool Visible
 		{
 			get { return m_bVisible; }
