@@ -149,7 +149,7 @@ namespace Arction.WinForms.Charting.Axes
 		[OnDeserialized()]
 		protected void OnDeserialized(StreamingContext context)
 		{
-			tempBreakLength = 1;
+			tempBreakLength = m_dEnd - m_dBegin;
 		}//end OnDeserialized(StreamingContext context)
 
 		#region ScaleBreak Clone()
@@ -530,8 +530,8 @@ namespace Arction.WinForms.Charting.Axes
 
 		[NonSerialized] internal int viewToPixScaleBreaks;
 		/// <summary>
-		/// This field is not serialized, so after deserialization it keeps the value set in
-		/// OnDeserialized rather than End minus Begin.
+		/// This field is not serialized, so after deserialization it is recomputed in
+		/// OnDeserialized as End minus Begin.
 		/// </summary>
 		[NonSerialized] internal double tempBreakLength = 1;
 
