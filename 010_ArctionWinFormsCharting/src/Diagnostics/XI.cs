@@ -350,8 +350,8 @@ namespace Arction.WinForms.Charting.Diagnostics
             if (!_bin)
             {
                 CaptureFields(target, data);
-                // Both steps replace data.Childs, so with Properties and Fields both set, only the
-                // properties are kept.
+                // Properties are added after the fields in data.Childs, so with both set, both
+                // are kept.
                 CaptureProperties(target, data);
             }
 
@@ -411,9 +411,8 @@ namespace Arction.WinForms.Charting.Diagnostics
             PropertyInfo[] properties = target.GetType().GetProperties();
 
             data.Collection = true;
-            data.Childs = new ItemDataSet[properties.Length];
-
-            int i = 0;
+            int i = data.Childs == null ? 0 : data.Childs.Length;
+            Array.Resize(ref data.Childs, i + properties.Length);
             foreach (PropertyInfo _prop in properties)
             {
                 ItemDataSet item = new ItemDataSet();
@@ -473,6 +472,15 @@ namespace Arction.WinForms.Charting.Diagnostics
                     System.Type type = System.Type.GetType(data.TypeName, false, true);
                     if (type == null)
                     {
+                        foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+                        {
+                            type = assembly.GetType(data.TypeName, false, true);
+                            if (type != null)
+                                break;
+                        }
+                    }
+                    if (type == null)
+                    {
                         return null;
                     }
 
@@ -524,9 +532,9 @@ namespace Arction.WinForms.Charting.Diagnostics
             if (data.ItemType != Level.Fields)
                 return;
 
-            // GetField without binding flags finds only public instance and static fields, even
-            // though capture takes non-public fields too.
-            FieldInfo field = type.GetField(data.ItemName);
+            // Uses the same binding flags as capture, so non-public fields are found too.
+            FieldInfo field = type.GetField(data.ItemName,
+                BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
             if (field != null)
             {
                 object value = Restore(data);
