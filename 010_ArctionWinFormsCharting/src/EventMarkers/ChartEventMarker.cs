@@ -191,7 +191,7 @@ namespace Arction.WinForms.Charting.EventMarkers
 
 			AxisX axisX = m_axisX;
 			ViewXY view = Owner.m_viewXY;
-			if (axisX == null && view.m_listXAxes != null)
+			if (axisX == null && view.m_listXAxes != null && view.m_listXAxes.Count > 0)
 			{
 				axisX = view.m_listXAxes[0];
 			}
@@ -287,8 +287,8 @@ namespace Arction.WinForms.Charting.EventMarkers
 					if (m_axisX != null)
 					{
 						// A bound marker converts the mouse X back to an axis value. This uses
-						// only graph clipping, not the X range flag that the drag preview uses.
-						m_axisX.ScreenToValue(this.m_iMouseX + m_iXShiftPix + m_iDiffX, out m_dXValue, m_bClipInsideGraph);
+						// the same graph and X range clipping as the drag preview.
+						m_axisX.ScreenToValue(this.m_iMouseX + m_iXShiftPix + m_iDiffX, out m_dXValue, m_bClipInsideGraph || m_bClipInsideXRange);
 					}
 				}
 			}
