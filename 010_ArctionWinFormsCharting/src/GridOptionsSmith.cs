@@ -47,10 +47,11 @@ namespace Arction.WinForms.Charting
         internal bool m_bIsGridlineSettingsDirty = true;
         internal override bool OnThemeChanged(PropertyTheme theme)
         {
-            // The result is true when gridlines were already pending a rebuild or when any custom
-            // line reports a theme change. The flag is then set to that result.
+            // The result is true when gridlines were already pending a rebuild, when the base
+            // reports a theme change or when any custom line reports a theme change. The flag is
+            // then set to that result.
             bool changed = m_bIsGridlineSettingsDirty;
-            m_bIsGridlineSettingsDirty |= base.OnThemeChanged(theme);
+            changed |= base.OnThemeChanged(theme);
             if (m_CustomGridVals != null)
             {
                 // Null entries in the list are skipped.
@@ -83,7 +84,7 @@ namespace Arction.WinForms.Charting
         /// </summary>
         private void SetCustomGridVals(List<GridOptionsSmithExtraLine> values)
         {
-            if (m_CustomGridVals != null)
+            if (m_CustomGridVals != null && m_CustomGridVals != values)
             {
                 m_CustomGridVals.Clear();
             }
