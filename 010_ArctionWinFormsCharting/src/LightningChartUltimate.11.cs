@@ -437,7 +437,8 @@ namespace Arction.WinForms.Charting
 
 		/// <summary>
 		/// Visible polygons are split by diffuse alpha, and opaque ones are drawn before
-		/// translucent ones. Both lists keep the order of m_listPolygons.
+		/// translucent ones. Opaque ones keep the order of m_listPolygons, and translucent ones
+		/// are sorted farthest first.
 		/// </summary>
 		private void DrawPolygons()
 		{
@@ -476,6 +477,8 @@ namespace Arction.WinForms.Charting
 			m_rd.EnableAntiAlias(true);
 
 			m_rd.SetTexture(0, -1);
+
+			listPolygonsTranslucent.Sort(new Comparison<Polygon3D>(SortPolygonsByDistance));
 
 			// Draw opaque polygons first, then translucent ones
 			for (int i = 0; i < 2; i++)
