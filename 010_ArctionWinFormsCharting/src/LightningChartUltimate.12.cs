@@ -452,7 +452,6 @@ namespace Arction.WinForms.Charting
 
                     if (ann.m_bLayerGrouping)
                         listBatchText.AddRange(ann.TDC);
-                    listBatchText.AddRange(ann.TDC);
                 }//End if(ann.m_textStyle.m_bVisible)
 
                 //Draw the mouse image and mark for axis crosshairs.
