@@ -1260,6 +1260,7 @@ namespace Arction.WinForms.Charting
                 int[] uTickColors = null;
                 double[] uTickPositions = null;
                 Vector3[] customTickPoints = null;
+                int[] customTickIndices = null;
 
                 // Automatic spacing is used only for linear axes without custom ticks. Its output
                 // format replaces the label format only when m_bAutoFormatLabels is set.
@@ -1301,6 +1302,7 @@ namespace Arction.WinForms.Charting
                         int counter = 0;
 
                         uTickColors = new int[totalElementsinCustomTicks];
+                        customTickIndices = new int[totalElementsinCustomTicks];
                         customTickPoints = new Vector3[totalElementsinCustomTicks * 2];
                         for (int i = 0; i < totalElementsinCustomTicks; i++)
                         {
@@ -1310,6 +1312,7 @@ namespace Arction.WinForms.Charting
                                 if (axis.m_dMinimum <= value && value <= axis.m_dMaximum)
                                 {
                                     uTickColors[counter] = axis.m_customTicks[i].m_color.ToArgb();
+                                    customTickIndices[counter] = i;
                                     uTickPositions[counter++] = value;
                                 }
                             }
@@ -1436,9 +1439,9 @@ namespace Arction.WinForms.Charting
                         }
                         if (axis.m_bCustomTicksEnabled)
                         {
-                            // A custom tick is looked up by the same index i as its entry in
-                            // m_divTickPositions.
-                            CustomAxisTick current = axis.m_customTicks[i];
+                            // A custom tick is looked up through the index recorded for its
+                            // entry in m_divTickPositions.
+                            CustomAxisTick current = axis.m_customTicks[customTickIndices[i]];
                             if (current.m_style == CustomTickStyle.Normal ||
                                 current.m_style == CustomTickStyle.Tick)
                             {
