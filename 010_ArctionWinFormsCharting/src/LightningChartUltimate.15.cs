@@ -519,7 +519,10 @@ namespace Arction.WinForms.Charting
                     if (series is BarSeries3D)
                     {
                         if ((seriesBase3D.YV == null || legendBox.CP) || scrolled)
+                        {
+                            DrawData.Dispose(seriesBase3D.YV);
                             seriesBase3D.YV = this.m_rd.Make3DBarShape2DDrawData(new PointFloat((float)iconX + (float)iconWidth / 2f, (float)iconY), new SizeFloat((float)iconWidth, (float)iconHeight), (series as BarSeries3D).m_shape, ConversionRoutines.C(seriesBase3D.m_material.DiffuseColor));
+                        }
                         RectangleF rectangleF = new RectangleF((float)iconX, (float)(iconY - iconWidth / 2), (float)iconWidth, (float)iconHeight);
                         // Draws only when EZC returns true. The rectangle is passed by ref, and
                         // the value after the call becomes the clip.
