@@ -571,7 +571,7 @@ namespace Arction.WinForms.Charting {
 				m_rd.SetSamplerState(0, SamplerState.MipFilter, TextureFilter.None);
 
 				foreach (Views.View3D.MeshModel model in models) {
-					if (model.m_bVisible && model.m_meshModelRenderingOrder == order) {
+					if (model != null && model.m_bVisible && model.m_meshModelRenderingOrder == order) {
 						Color fillEmissive = Color.Empty;
 						Color wireframeEmissive = Color.Empty;
 						Color highlightEmissive = Color.Empty;
