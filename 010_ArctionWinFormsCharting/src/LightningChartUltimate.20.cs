@@ -156,6 +156,7 @@ namespace Arction.WinForms.Charting
                                                     if (sector.CenterClipping != CenterClipping.Center || !axis.m_bAmplitudeReversed || !(sector.m_dMinAmplitude > axis.EXB / 2 / projScale + axis.m_dMinAmplitude))
                                                     {
                                                         List<Arction.RenderingDefinitions.BatchTextDrawItem> textItems = this.m_viewPolar.KV;
+                                                        textItems.Clear();
                                                         Font font = title.m_font;
                                                         // The title is measured with BG only while ICB is
                                                         // empty; a non-empty size is kept as is.
