@@ -160,7 +160,7 @@ namespace Arction.WinForms.Charting
                                 // In axis categorization a sector is listed under the axis whose
                                 // reference equals its FP. Sectors are compared by reference, not
                                 // by title or index.
-                                if ((object)sector.FP == (object)axis)
+                                if ((object)sector.FP == (object)axis && sector.m_bShowInLegendBox)
                                 {
                                     listItems.Add(new A.JD(sector.m_title.m_strTitleText, RectangleF.Empty, false));
                                     listSeriesReferences.Add(sector);
