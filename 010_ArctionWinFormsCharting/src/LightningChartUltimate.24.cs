@@ -325,7 +325,7 @@ namespace Arction.WinForms.Charting
 
 				// Each scale area is painted with its own minimum and maximum. Otherwise the whole
 				// axis range is used with no scale.
-				if (axisY.RYB.A != null && 0 <= axisY.RYB.A.Count)
+				if (axisY.RYB.A != null && 0 < axisY.RYB.A.Count)
 				{
 					for (int i = 0; i < axisY.RYB.A.Count; i++)
 					{
