@@ -202,8 +202,8 @@ namespace Arction.WinForms.Charting
                         }
                         else
                         {
-                            // Here only a reversed AZ turns culling off.
-                            if (m.AZ.m_bReversed)
+                            // Culling is off when exactly one of AZ and ZY is reversed.
+                            if (m.AZ.m_bReversed ^ m.ZY.m_bReversed)
                             {
                                 this.m_rd.SetRenderState<Cull>((RenderState)DH, Cull.None);
                             }
