@@ -100,6 +100,9 @@ namespace Arction.WinForms.Charting
             float width = rect.Width;
 			float height = rect.Height;
 
+			gg = rect.Width;
+			hh = rect.Height;
+
 			Arction.RenderingDefinitions.PointFloat gCenter = new Arction.RenderingDefinitions.PointFloat(rect.X + width / 2.0f, rect.Y + height / 2.0f);
 
 			// MakeDrawData 
@@ -140,7 +143,8 @@ namespace Arction.WinForms.Charting
 					{
 						// A circle keeps the same extent under rotation, so the bounds are only
 						// enlarged for a rectangle or a non-square shape. When this is skipped,
-						// width, height and origAngle keep their initial values.
+						// width and height keep their initial values.
+						origAngle = ((angle % 360.0) + fill.m_dGradientDirection % 360.0) % 360.0;
 						if(bRectangle || rect.Width != rect.Height)
 						{
 							gDirection = fill.m_dGradientDirection % 360.0;
