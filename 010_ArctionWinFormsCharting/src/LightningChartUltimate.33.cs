@@ -674,7 +674,7 @@ namespace Arction.WinForms.Charting
 
                if (drawDataType == 0)
                {
-                  if (seriesBase.geometry_markers_data_points_x_drawData.Count == 0)
+                  if (seriesBase.geometry_markers_data_points_x_drawData.Count == 0 || seriesBase.geometry_markers_data_points_x_drawData[usedIndex].xyDrawDatas.Count == 0)
                      addStart = 1;
                }
                else if (seriesBase.geometry_data_points_y_drawData.Count == 0)
@@ -945,15 +945,14 @@ namespace Arction.WinForms.Charting
          }
          if (vpIndex < 0)
             return;
-         // The non-finite flag checked here is the one left by the previous call. It is
-         // re-evaluated below and takes effect on the next call.
+         // The non-finite flag is re-evaluated here before it is checked.
+         seriesBase.m_bHasNonFiniteData = false;
+         seriesBase.EvaluateHasNonFiniteData(ref seriesBase.m_bHasNonFiniteData);
+
          if (!seriesBase.m_bVisible || seriesBase.YAxis == null || seriesBase.m_bHasNonFiniteData)
          {
             return;
          }
-
-         seriesBase.m_bHasNonFiniteData = false;
-         seriesBase.EvaluateHasNonFiniteData(ref seriesBase.m_bHasNonFiniteData);
 
          this.CalculateStockSeriesDrawData(seriesBase, xMin, xMax, axisId, yMin);
       }
