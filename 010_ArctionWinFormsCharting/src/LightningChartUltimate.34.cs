@@ -313,6 +313,8 @@ namespace Arction.WinForms.Charting
                         m_rd.SetDepthStencilSurface(pDepthStencilSurface);
                       }
                     }
+                    if (pDepthStencilSurface != null)
+                      m_rd.DisposeSurface(pDepthStencilSurface);
                   }                  
 
                   pDrawData = null;
@@ -681,7 +683,8 @@ namespace Arction.WinForms.Charting
                   if (pDrawData != null)
                   {
                     series.m_listDisplayListsPointsLow.Add(pDrawData);
-                    m_rd.EnableAntiAlias(series.m_pointStyleLow.m_bAntialiasing);
+                    if (series.m_pointStyleLow != null)
+                      m_rd.EnableAntiAlias(series.m_pointStyleLow.m_bAntialiasing);
                     m_rd.DrawWithDrawData(pDrawData);
                   }
 
@@ -689,7 +692,10 @@ namespace Arction.WinForms.Charting
                   if (pDrawData2 != null)
                   {
                     series.m_listDisplayListsPointsHigh.Add(pDrawData2);
-                    m_rd.EnableAntiAlias(series.m_pointStyleHigh.m_bAntialiasing);
+                    if (series.m_pointStyleHigh != null)
+                      m_rd.EnableAntiAlias(series.m_pointStyleHigh.m_bAntialiasing);
+                    else if (series.m_pointStyle != null)
+                      m_rd.EnableAntiAlias(series.m_pointStyle.m_bAntialiasing);
                     m_rd.DrawWithDrawData(pDrawData2);
                   }
                   { if (pIndicatorsDrawData != null) { m_rd.DisableStencil(); } }
