@@ -429,6 +429,7 @@ namespace Arction.WinForms.Charting
 										lowShapeValues = valueIndexArray;
 										if (coloringTarget != PointColoringTarget.None)
 										{
+											lowShapeValues = (int[])valueIndexArray.Clone();
 											int argb = color.ToArgb();
 											// Per-value color blending runs through Parallel.For
 											// only above 100000 values; smaller arrays use a plain
@@ -464,6 +465,7 @@ namespace Arction.WinForms.Charting
 
 										if (coloringTarget != PointColoringTarget.None)
 										{
+											highShapeValues = (int[])valueIndexArray.Clone();
 											int argb = color.ToArgb();
 											if (100000 < valueIndexArray.Length)
 											{
