@@ -343,7 +343,10 @@ namespace Arction.WinForms.Charting
                             {
                                 series.IDB.H[f].m_color = fillColor;
                                 series.IDB.H[f].m_colorGradient = gradientColor;
-                                series.IDB.H[f].m_bitmapFill.m_imageTintColor = imageTintColor;
+                                if (series.m_fill.m_enumStyle == RectFillStyle.Bitmap)
+                                {
+                                    series.IDB.H[f].m_bitmapFill.m_imageTintColor = imageTintColor;
+                                }
                             }
                         }
                     }
