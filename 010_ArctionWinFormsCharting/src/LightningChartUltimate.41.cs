@@ -669,7 +669,7 @@ namespace Arction.WinForms.Charting
 						DrawData.Dispose(triangleData);
 						if (polygonSeries.m_bBorderVisible)
 						{
-							if (polygonSeries.BHB == null || legendBox.CP)
+							if (polygonSeries.BHB == null || legendBox.CP || scrollBarsActive)
 							{
 								DrawData.Dispose(polygonSeries.BHB);
 								global::A.JB savedJoint = polygonSeries.m_lineStyle.KO;
