@@ -519,7 +519,7 @@ namespace Arction.WinForms.Charting
                         GetSegmentCoords(series, dMinimum, dMaximum, point1, point2, out width, out height, out x1, out x2, out y1, out y2);
                         if (-1 < width && width < 1)
                         {
-                            coordY = (int)(y2 + (x2 - coordX) / width * height);
+                            coordY = (int)((y1 + y2) / 2);
                         }
                         else
                         {
