@@ -680,7 +680,9 @@ namespace Arction.WinForms.Charting
       }
       finally
       {
-        WZC(originalRenderEngine, false);
+        // The pass that stopped for want of features has torn down already (GN is null).
+        if (GN != null)
+          WZC(originalRenderEngine, false);
       }
     }
 
