@@ -598,7 +598,13 @@ namespace Arction.WinForms.Charting
 							List<PointFloat[]> vPoints = series.YGC(svPointXStart, svPointXEnd, au, m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginRight, svIndexFirst, svStep, iBatchesLayout, 0, false, out states, true);
 
 							if(vPoints == null)
-								continue;
+							{
+								series.SIB = dXMinBkup;
+								series.YHB = iSkipXBackup;
+								if (freeformPointLineSeries != null)
+									freeformPointLineSeries.RDB = iSkipPointsXBkup;
+								vPoints = new List<PointFloat[]>();
+							}
 							for (int k = 0; k < vPoints.Count; k++)
 							{
 								PointFloat[] sampledPoints = vPoints[k];
