@@ -520,7 +520,7 @@ namespace Arction.WinForms.Charting
                                 }
                             }
                             // Markers are drawn after the series' own shapes so they lie on top.
-                            UAD(minX, maxX, series,0);
+                            UAD(minX, maxX, series, pass);
                         }
                     }
                 }
