@@ -473,9 +473,9 @@ namespace Arction.WinForms.Charting
 								// labelRect. The previous bounds are put back once the label is
 								// queued or drawn.
 								RectangleF previousTextBounds = series.m_labelStyle.ICB;
-								series.m_labelStyle.ICB = (RectangleF)this.BG(series.m_aValues[rectIndex].Text, labelFont);
-								BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem(series, null, series.m_aValues[rectIndex].Text, new Arction.RenderingDefinitions.PointFloat((float)labelX, labelY), labelFont, series.m_labelStyle.m_color, horizontalAlignment, verticalAlignment, series.m_labelStyle.m_dAngle, ref series.m_labelStyle.ICB);
-								batchTextDrawItem.m_rectFTextMeasured = (RectangleF)this.BG(series.m_aValues[rectIndex].Text, labelFont);
+								series.m_labelStyle.ICB = (RectangleF)this.BG(series.m_aValues[valueIndex].Text, labelFont);
+								BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem(series, null, series.m_aValues[valueIndex].Text, new Arction.RenderingDefinitions.PointFloat((float)labelX, labelY), labelFont, series.m_labelStyle.m_color, horizontalAlignment, verticalAlignment, series.m_labelStyle.m_dAngle, ref series.m_labelStyle.ICB);
+								batchTextDrawItem.m_rectFTextMeasured = (RectangleF)this.BG(series.m_aValues[valueIndex].Text, labelFont);
 								PointFloat labelCenter = this.LQC(batchTextDrawItem, this.BG);
 								// labelRect is the measured text box centred on the point returned
 								// by LQC.
