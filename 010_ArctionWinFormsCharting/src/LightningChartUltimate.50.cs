@@ -210,6 +210,8 @@ namespace Arction.WinForms.Charting
                 }
                 #endregion
 
+                Arction.RenderingEngine.DrawData.Dispose(clientClipData);
+
                 List<List<BatchTextDrawItem>> deferredTexts = new List<List<BatchTextDrawItem>>();
                 List<BarSeries> deferredSeries = new List<BarSeries>();
                 List<RectangleF> deferredLabelRects = new List<RectangleF>();
@@ -375,7 +377,7 @@ namespace Arction.WinForms.Charting
                         if (valueIndex < 0)
                             valueIndex = barIndex;
 
-                        if (!series.m_labelStyle.m_bVisible || series.m_aValues[barIndex].Text == null || series.m_aValues[barIndex].Text.Length <= 0)
+                        if (!series.m_labelStyle.m_bVisible || series.m_aValues[valueIndex].Text == null || series.m_aValues[valueIndex].Text.Length <= 0)
                             continue;
 
                         Font font = series.m_labelStyle.m_font;
