@@ -90,7 +90,7 @@ namespace Arction.WinForms.Charting
 								float gap = -1f;
 								bool reversed = xAxis.m_bReversed;
 
-								if (0 <= xAxis.VYB.I)
+								if (global::A.FE.O(xAxis.VYB, null) && 0 <= xAxis.VYB.I)
 								{
 									gap = xAxis.DZB[xAxis.VYB.I].m_fGap;
 								}
