@@ -888,6 +888,7 @@ namespace Arction.WinForms.Charting
 					}
 
 					GN.HB(cachedCustomGrid, true);
+					Arction.RenderingEngine.DrawData.Dispose(cachedCustomGrid);
 
 					if (global::A.FE.O(stripsRectangle, null))
 					{
