@@ -170,7 +170,7 @@ namespace Arction.WinForms.Charting
             {
                 ptdNewPoints = new PointFloat[iDiv * 2];
                 int n = 0;
-                for (int iI = 0; iI < iCount; iI += 2)
+                for (int iI = 0; iI + 1 < iCount; iI += 2)
                 {
                     if (bHorizontalLine)
                     {
@@ -254,7 +254,7 @@ namespace Arction.WinForms.Charting
             float fYCoord = 0.0f;
             if (ChartTools.IB(_axisY.m_miniScale.DT))
             {
-                if (_axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Left)
+                if (ChartTools.IB(_axisY.m_miniScale.DT))
                 {
                     if (_axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Left)
                     {
@@ -276,7 +276,6 @@ namespace Arction.WinForms.Charting
                 {
                     iXCoord = (int)axisX.XMD(_axisY.m_miniScale.DT, false);
                 }
-                iXCoord += iViewGraphLeft;
             }
             else
             {
@@ -286,7 +285,7 @@ namespace Arction.WinForms.Charting
 
             if (ChartTools.IB(_axisY.m_miniScale.ET))
             {
-                if (_axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Top)
+                if (ChartTools.IB(_axisY.m_miniScale.ET))
                 {
                     if (_axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Top)
                     {
@@ -308,8 +307,6 @@ namespace Arction.WinForms.Charting
                 {
                     fYCoord = _axisY.XMD(_axisY.m_miniScale.ET);
                 }
-                iXCoord += iViewGraphLeft;
-                fYCoord += iViewGraphRight;
             }
             else
             {
