@@ -471,7 +471,7 @@ namespace Arction.WinForms.Charting
 						}
 
 						textLabels.Add(new A.JD(s, (RectangleF)System.Drawing.Rectangle.Empty, false));
-						textItems.Add(new BatchTextDrawItem(surfaceLegend, null, s, new PointFloat((float)(x + titleOffset.X), (float)(y + ((i + n1) * n1h) + titleOffset.Y)), titleFont, c1, Alignment.left, Alignment.left, 0.0, ref textLabels[i].C));
+						textItems.Add(new BatchTextDrawItem(surfaceLegend, null, s, new PointFloat((float)(x + titleOffset.X), (float)(y + ((i + n1) * n1h) + titleOffset.Y)), titleFont, c1, Alignment.left, Alignment.left, 0.0, ref textLabels[(textLabels.Count - 1)].C));
 
 						// total width needed
 						ymax += n1h;
