@@ -136,11 +136,11 @@ namespace Arction.WinForms.Charting
                                 stepWidth++;
                                 remainder--;
                             }
-                            // The last step is cut to end at stepRect.Right. A result of zero or
+                            // The last step is cut to end at scaleRect.Right. A result of zero or
                             // less is skipped by the check below.
-                            if (i == stepCount - 1 && stepRect.Right < left + stepX + stepWidth)
+                            if (i == stepCount - 1 && scaleRect.Right < left + stepX + stepWidth)
                             {
-                                stepWidth = stepRect.Right - left - stepX;
+                                stepWidth = scaleRect.Right - left - stepX;
                             }
                             if (0f < stepWidth)
                             {
