@@ -776,7 +776,7 @@ namespace Arction.WinForms.Charting
 		{
 			// JO and KO are NonSerialized and come back with default values, so they are set again
 			// here after deserialization.
-			this.JO = DefaultColors.SeriesForBlackBackground[0].ToArgb();
+			this.JO = this.m_color.ToArgb();
 			this.KO = A.JB.A;
 		}
 		#endregion
@@ -889,7 +889,7 @@ namespace Arction.WinForms.Charting
 		[OnDeserialized]
 		protected void OnDeserialized(StreamingContext context)
 		{
-			this.JO = DefaultColors.SeriesForBlackBackground[0].ToArgb();
+			this.JO = this.m_color.ToArgb();
 			this.KO = A.JB.A;
 		}
 		#endregion
@@ -1108,7 +1108,7 @@ namespace Arction.WinForms.Charting
 		{
 			// JO is the only NonSerialized field in this class, so it is the only one set again
 			// here.
-			this.JO = DefaultColors.ZoomRectangle.ToArgb();
+			this.JO = this.m_color.ToArgb();
 		}
 		#endregion
 
