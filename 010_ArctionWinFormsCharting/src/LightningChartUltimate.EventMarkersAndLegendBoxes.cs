@@ -470,6 +470,9 @@ namespace Arction.WinForms.Charting
                         }
 
                         m_rd.DrawWithDrawData(marker.VS);
+
+                        if (shape == Shape.Bitmap)
+                            m_rd.SetTexture(0, -1);
                     }
 
                     dd.F = cOriginal1;
