@@ -94,9 +94,10 @@ namespace Arction.WinForms.Charting
                             GN.WB(m_cListOfIndividualTextPaintCommandsTemp);
                         }
 
-                        if (0 < m_cListOfIndividualTextPaintCommandsTemp3.Count)
+                        if (0 < m_cListOfIndividualTextPaintCommandsTemp4.Count)
                         {
-                            this.m_viewXY.RT.AddRange(m_cListOfIndividualTextPaintCommandsTemp3);
+                            this.m_viewXY.RT.AddRange(m_cListOfIndividualTextPaintCommandsTemp4);
+                            m_cListOfIndividualTextPaintCommandsTemp4.Clear();
                         }
 
                         ExtensionsClass.FB<BatchTextDrawItem>(m_cListOfIndividualTextPaintCommandsTemp);
@@ -405,6 +406,7 @@ namespace Arction.WinForms.Charting
                     if (0 < m_cListOfIndividualTextPaintCommandsTemp4.Count)
                     {
                         this.m_viewXY.RT.AddRange(m_cListOfIndividualTextPaintCommandsTemp4);
+                        m_cListOfIndividualTextPaintCommandsTemp4.Clear();
                     }
 
                     ExtensionsClass.FB<BatchTextDrawItem>(m_cListOfIndividualTextPaintCommandsTemp);
@@ -806,9 +808,11 @@ namespace Arction.WinForms.Charting
                     }
                 }
 
-                // This runs for every cursor whose behind flag matches, including cursors bound to
-                // other axes. Those end up with an empty list.
-                cursor.m_listTrackPointRectangles.Clear();
+                // The list is rebuilt only for cursors bound to this axis.
+                if (cursor.DP == axisX)
+                {
+                    cursor.m_listTrackPointRectangles.Clear();
+                }
 
                 float borderWidth = cursor.m_pointStyle.m_fBorderWidth;
 
