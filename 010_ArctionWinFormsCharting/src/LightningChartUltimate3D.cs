@@ -107,6 +107,9 @@ namespace Arction.WinForms.Charting
 				//draw bitmap volumes
 				foreach (VolumeModel data in lstVolumeDataWithLowestWallVisibility)
 				{
+					if (data.m_bVisible == false || data.QBB == null)
+						continue;
+
 					m_rd.SetTransform(TransformState.World, data.HZ);
 					this.m_rd.DrawVolume(data.QBB, bViewChanged);
 				}
