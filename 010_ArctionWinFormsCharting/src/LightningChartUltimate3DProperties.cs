@@ -362,7 +362,7 @@ using System.Xml.Serialization;
 					for (float x = 0; x < lengthX; x += subGridStepX)
 					{
 						pointColorsPalettedSpec[count] = color3;
-						pointsPalettedSpec[count++] = new PointFloat(startXCoordinate + x + subGridStepX / 2, startZCoordinate + z - subGridStepZ / 2);
+						pointsPalettedSpec[count++] = new PointFloat(startXCoordinate + x + subGridStepX / 2, startZCoordinate + z + subGridStepZ / 2);
 					}
 				}
 			}
