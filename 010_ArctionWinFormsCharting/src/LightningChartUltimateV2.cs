@@ -134,6 +134,7 @@ namespace Arction.WinForms.Charting
                 {
                     // No headings in this categorization: every organizer series whose GetTitle
                     // succeeds gets an entry.
+                    if (legendBoxXY.m_organizer.m_listVisualisations != null)
                     foreach (SeriesBaseXY series in legendBoxXY.m_organizer.m_listVisualisations)
                     {
                         if (series.GetTitle(out strSeriesTitle))
