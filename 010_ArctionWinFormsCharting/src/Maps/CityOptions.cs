@@ -67,12 +67,14 @@ namespace Arction.WinForms.Charting.Maps
 		internal List<PopulationCategory> m_listPopulationCategories;
 
 		/// <summary>
-		/// Disposes and clears the current list before taking the new one and attaching each
-		/// non-null category to this node.
+		/// Disposes and clears the current list, unless the same list is given again, before taking
+		/// the new one and attaching each non-null category to this node.
 		/// </summary>
 		private void SetPopulationCategories(List<PopulationCategory> value)
 		{
-			DetachPopulationCategories();
+			if (!ReferenceEquals(value, m_listPopulationCategories)) {
+				DetachPopulationCategories();
+			}
 			m_listPopulationCategories = value;
 			if (m_listPopulationCategories != null) {
 				foreach (PopulationCategory cat in m_listPopulationCategories) {
