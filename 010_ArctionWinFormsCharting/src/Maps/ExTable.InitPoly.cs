@@ -88,13 +88,17 @@ namespace Arction.WinForms.Charting.Maps
                 m_comboBoxEncoding.Items.Add(UTF32);
                 m_comboBoxEncoding.Items.Add(SystemDefault);
                 // Setting index zero raises the change handlers, which fill the list and reread
-                // the file with the chosen encoding. An empty attribute list would throw here.
-                m_comboBoxAttributes.SelectedIndex = 0;
-                // Index zero is ASCII, so the file is reread as ASCII even though the field starts
-                // as UTF8.
-                m_comboBoxEncoding.SelectedIndex = 0;
-                // Set last, so a failure above leaves the dialog reported as not initialized.
-                m_bInitialized = true;
+                // the file with the chosen encoding. With an empty attribute list nothing is
+                // selected and the dialog stays uninitialized.
+                if (0 < m_comboBoxAttributes.Items.Count)
+                {
+                    m_comboBoxAttributes.SelectedIndex = 0;
+                    // Index zero is ASCII, so the file is reread as ASCII even though the field starts
+                    // as UTF8.
+                    m_comboBoxEncoding.SelectedIndex = 0;
+                    // Set last, so a failure above leaves the dialog reported as not initialized.
+                    m_bInitialized = true;
+                }
             }
         }
         #endregion
