@@ -168,7 +168,7 @@ namespace Arction.WinForms.Charting.Maps
             lgItemsCache = null;
 
             m_lineStyle = null;
-            Dispose();
+            base.Dispose(disposing);
         }
 
         internal override void CleanCache()
