@@ -50,6 +50,10 @@ namespace A
             {
                 // Wakes a worker blocked in WaitOne; it then sees H false and leaves the loop.
                 this.m_signal.Set();
+                if (this.m_thread != null && this.m_thread != Thread.CurrentThread)
+                {
+                    this.m_thread.Join();
+                }
                 if (this.m_tiles != null)
                 {
                     foreach (Tile tile in this.m_tiles)
@@ -65,8 +69,8 @@ namespace A
                 {
                     this.m_diskCache.Dispose();
                 }
-                // Disposed here after Set, so the worker may still touch a disposed event if it
-                // has not yet reached WaitOne.
+                // Disposed here after the worker has left its loop, so it no longer touches the
+                // event.
                 this.m_signal.Dispose();
             }
             this.m_signal = null;
@@ -301,7 +305,11 @@ namespace A
             if (!this.H)
             {
                 e.F.DRB -= this.KB;
-                this.A.YGE(e.F.J);
+                TileLayer layer = this.A;
+                if (layer != null)
+                {
+                    layer.YGE(e.F.J);
+                }
                 return;
             }
             // Any state other than L becomes H once a result arrives.
