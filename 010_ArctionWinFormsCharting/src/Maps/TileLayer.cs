@@ -395,17 +395,20 @@ namespace Arction.WinForms.Charting.Maps {
         /// </summary>
         internal void QEC()
         {
-            foreach (object tile in m_tiles.Values)
+            lock (m_tiles)
             {
-                ((Tile)tile).QEC();
-            }
-            m_tiles.Clear();
+                foreach (object tile in m_tiles.Values)
+                {
+                    ((Tile)tile).QEC();
+                }
+                m_tiles.Clear();
 
-            foreach (object tile in m_mapCaches_imageDirect.Values)
-            {
-                ((Tile)tile).QEC();
+                foreach (object tile in m_mapCaches_imageDirect.Values)
+                {
+                    ((Tile)tile).QEC();
+                }
+                m_mapCaches_imageDirect.Clear();
             }
-            m_mapCaches_imageDirect.Clear();
         }
 
         #endregion
@@ -513,10 +516,13 @@ namespace Arction.WinForms.Charting.Maps {
                         }
                     }
                 }
-                // A new table replaces the old one. Tiles outside the margin are dropped without
-                // cancelling their fetches.
+                // The table is refilled with the visible tiles only. Tiles outside the margin are
+                // dropped without cancelling their fetches.
                 m_tiles.Clear();
-                m_tiles = visibleTiles;
+                foreach (DictionaryEntry de in visibleTiles)
+                {
+                    m_tiles.Add(de.Key, de.Value);
+                }
             }
             CancelRenderStoppers();
         }
@@ -711,6 +717,7 @@ namespace Arction.WinForms.Charting.Maps {
                 return;
             }
 
+            lock (m_tiles)
             lock (m_oLock)
             {
                 // While an update runs, only the latest region is kept. The one-second timer
@@ -2014,7 +2021,7 @@ namespace Arction.WinForms.Charting.Maps {
         {
             // Tiles are only marked F. UpdateTiles and the draw pass queue F tiles again, while
             // their current images stay visible until replaced.
-            lock (m_oLock)
+            lock (m_tiles)
             {
                 foreach (DictionaryEntry de in m_tiles)
                 {
