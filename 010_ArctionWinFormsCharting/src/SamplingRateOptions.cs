@@ -119,7 +119,7 @@ namespace Arction.WinForms.Charting
         /// <summary>
         /// Enable sampling rate
         /// </summary>
-        [DefaultValue(typeof(int), "512")]
+        [DefaultValue(typeof(int), "256")]
         [DescriptionAttribute("Enable sampling rate")]
         public int ManualSamplingRate
         {
@@ -138,7 +138,7 @@ namespace Arction.WinForms.Charting
         /// <summary>
         /// Target FPS the of Volume rendering visualisation.
         /// </summary>
-        [DefaultValue(typeof(int), "20")]
+        [DefaultValue(typeof(int), "25")]
         [DescriptionAttribute("Target FPS the of Volume rendering visualisation.")]
         public int TargetFPS
         {
@@ -180,7 +180,7 @@ namespace Arction.WinForms.Charting
         /// <summary>
         /// Inertness rate for the sampling rate.
         /// </summary>
-        [DefaultValue(typeof(int), "100")]
+        [DefaultValue(typeof(int), "200")]
         [DescriptionAttribute("Inertness rate for the sampling rate.")]
         public int Inerthness
         {
