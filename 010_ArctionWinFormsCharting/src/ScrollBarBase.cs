@@ -231,6 +231,7 @@ namespace Arction.WinForms.Charting {
 				//
 				if (value <= m_ulMinimum) value = m_ulMinimum + (ulong)1;
 				m_ulMaximum = value;
+				if (m_ulMaximum < m_ulValue) m_ulValue = m_ulMaximum;
 				//
 				if (ulMaximumOld != m_ulMaximum)
 					OnPropertyChanged(this, this, PropertyChangedLayout, @"");
@@ -618,7 +619,7 @@ namespace Arction.WinForms.Charting {
 		}
 
 		internal override bool MouseAction(MouseEventArgs e, MouseEventType enumEvType, ChartMouseButton enumMouseButton, bool bAlreadyActionedByParent, bool bAlreadyActionedHoverByParent, bool bAlreadyActionedNormalMoveByParent) {
-			if (m_bMouseInteraction == false || m_bVisible == false) return false;
+			if (m_bMouseInteraction == false || m_bVisible == false || m_bEnabled == false) return false;
 			//
 			bool bIsVerticalScrollBar;
 			// The orientation comes from the concrete subclass. Any other subclass is rejected.
@@ -634,7 +635,7 @@ namespace Arction.WinForms.Charting {
 			bool bMouseButtonOther = false;
 			bMouseButtonLeft = e.Button == MouseButtons.Left;
 			bMouseButtonRight = e.Button == MouseButtons.Right;
-			bMouseButtonOther = e.Button != MouseButtons.None;
+			bMouseButtonOther = e.Button != MouseButtons.None && !bMouseButtonLeft && !bMouseButtonRight;
 			//
 			// Save old action zone state
 			//
