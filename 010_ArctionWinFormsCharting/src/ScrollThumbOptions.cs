@@ -135,16 +135,16 @@ namespace Arction.WinForms.Charting
 		}
 		
 		/// <summary>
-		/// Only the height follows the bar. Width is left unchanged, unlike
-		/// ScrollButtonOptions.AutoSize, which sets both.
+		/// Only the cross-axis size follows the bar, as in InternalObjectHasData. Unlike
+		/// ScrollButtonOptions.AutoSize, it does not set both.
 		/// </summary>
 		private void SetPropAutoSize(bool temp)
 		{
 			m_bAutoSize = temp;
-			// Owner must already be set through InternalObjectHasData, or this throws a null
-			// reference.
-			if (m_bAutoSize) m_buttonShape.m_fHeight = Owner.m_size.Height;
-			else m_buttonShape.m_fHeight = m_iHeight;
+			// Owner is set through InternalObjectHasData; until then the auto size is applied there.
+			if (!m_bAutoSize) m_buttonShape.m_fHeight = m_iHeight;
+			else if (Owner is VerticalScrollBar) m_buttonShape.m_fWidth = Owner.m_size.Width;
+			else if (Owner != null) m_buttonShape.m_fHeight = Owner.m_size.Height;
 		}
 
         /// <summary>
@@ -223,8 +223,7 @@ namespace Arction.WinForms.Charting
                 // the bar height is used.
                 if (value < 1) value = 1;
                 m_iHeight = value;
-                if (m_bAutoSize) m_buttonShape.m_fHeight = Owner.m_size.Height;
-                else m_buttonShape.m_fHeight = m_iHeight;
+                SetPropAutoSize(m_bAutoSize);
                 base.InternalSetModified(this, this, 0u, "");
             }
 		}
