@@ -527,6 +527,7 @@ namespace Arction.WinForms.Charting.Series3D
                     case BarViewGrouping3D.StackedByXValue:
                         {
                             #region stacked-three in a line for one point
+                            if (m_iActualPointCount == 0) break;
                             DrawData3D ddSER = new DrawData3D(this, BarDrawItemType3D.Title);
 
                             // Reads the first value, so the series needs at least one stored
@@ -548,6 +549,7 @@ namespace Arction.WinForms.Charting.Series3D
                     case BarViewGrouping3D.StackedStretchedToSum:
                         {
                             #region stacked -three in a line for one point - stretch to sum
+                            if (m_iActualPointCount == 0) break;
                             DrawData3D ddSER = new DrawData3D(this, BarDrawItemType3D.Title);
 
                             // Offset and height are rescaled so every stack reaches the shared
@@ -1099,8 +1101,8 @@ namespace Arction.WinForms.Charting.Series3D
 
             if (m_aValues != null)
             {
-                // Walks the whole buffer length, not just the count.
-                for (int i = 0, len = m_aValues.Length; i < len; i++)
+                // Walks only the stored values, not the spare buffer slots.
+                for (int i = 0, len = m_iActualPointCount; i < len; i++)
                 {
                     m_aValues[i].m_owner = this;
                 }
