@@ -749,6 +749,8 @@ namespace Arction.WinForms.Charting.Series3D
                             {
                                 // The texture id is stored on the shape so disposeResources can
                                 // delete it.
+                                if( m_pointStyle.m_shape2D.m_iTextureID >= 0 )
+                                    ExtensionsClass.DeleteTexture( m_owner, ref m_pointStyle.m_shape2D.m_iTextureID );
                                 ps.textureID = m_owner.m_rd.CreateTexture(
                                     m_pointStyle.m_shape2D.m_bitmapImage,
                                     m_pointStyle.m_shape2D.m_btBitmapAlphaLevel,
@@ -958,9 +960,9 @@ namespace Arction.WinForms.Charting.Series3D
                 max.Z = m_pointStyle.m_size.m_fDepth / 2.0f;
 
                 Vector3 translation = new Vector3( (float)m_aPoints[i].X, m_aPoints[i].Y, m_aPoints[i].Z );
-                if (m_bIndividualPointSizes && m_points != null)
+                if (m_bIndividualPointSizes && m_pointsType == PointsType3D.Points && m_points != null && m_aPoints[i].Index < m_points.Length)
                 {
-                    scaleFactor = m_points[i].SizeFactor;
+                    scaleFactor = m_points[m_aPoints[i].Index].SizeFactor;
                 }
 
                 Matrix transformation = Matrix.Scaling(scaleFactor) * Matrix.Translation(translation);
