@@ -796,11 +796,14 @@ namespace Arction.WinForms.Charting.Series3D
 				y2 = (this as BarSeries3D).m_dBaseLevel;
 			}
 
-			// Break points whose coordinates are all double.MinValue are not skipped here, unlike
-			// in HSD, so a series holding one pulls every minimum down to double.MinValue.
+			// Break points whose coordinates are all double.MinValue are skipped here, as in HSD.
 			for (int i = 0; i < ptCount; i++)
 			{
 				PointDouble3D p = NHC(i);
+				if (p.X == double.MinValue && p.Y == double.MinValue && p.Z == double.MinValue)
+				{
+					continue;
+				}
 
 				if (x1 > p.X)
 				{
