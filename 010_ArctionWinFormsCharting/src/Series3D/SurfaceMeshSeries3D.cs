@@ -284,8 +284,10 @@ namespace Arction.WinForms.Charting.Series3D
 			set
 			{
 				this.m_fillStyle = value;
-				// Raises ChangeFlags.None, unlike the other style setters.
-				this.RaiseChanged(this, this, ChangeFlags.None, "");
+				// Fill style decides how the surface body is built and coloured, so the surface is
+				// built again on the next frame (IZ) and a Geometry and Visual change is raised.
+				this.IZ = true;
+				this.RaiseChanged(this, this, ChangeFlags.Geometry | ChangeFlags.Visual, "");
 			}
 		}
 		#endregion Fill
