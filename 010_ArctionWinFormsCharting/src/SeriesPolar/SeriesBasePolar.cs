@@ -76,8 +76,8 @@ namespace Arction.WinForms.Charting.SeriesPolar
 
         internal override bool YEC(A.JE parent)
         {
-            bool a = base.YEC(parent);
             A.JE b = this.M;
+            bool a = base.YEC(parent);
             // Re-resolves the axis from the stored index when the reparented owner differs from
             // the one before the base call, or when no axis is assigned yet, unless the index is
             // -1 (no axis).
@@ -205,6 +205,10 @@ namespace Arction.WinForms.Charting.SeriesPolar
             if (flag)
             {
                 floatArray[index] = floatArray[0];
+                if (values != null)
+                {
+                    values[index] = values[0];
+                }
             }
             if (flag2)
             {
