@@ -245,12 +245,15 @@ namespace Arction.WinForms.Charting.SeriesXY
         public System.Collections.Generic.List<Arction.WinForms.Charting.EventMarkers.SeriesEventMarker> SeriesEventMarkers
         {
             get => m_listSeriesEventMarkers;
-            // Markers in the old list are disposed before the new list is taken. A null value
+            // When a different list is assigned, markers in the old list are disposed before the
+            // new list is taken. A null value
             // becomes an empty list, so the field is never null after this setter.
             set
             {
-                foreach (Arction.WinForms.Charting.EventMarkers.SeriesEventMarker serieEventMarker in m_listSeriesEventMarkers)
-                    serieEventMarker.Dispose();
+                if (m_listSeriesEventMarkers != value)
+                    foreach (Arction.WinForms.Charting.EventMarkers.SeriesEventMarker serieEventMarker in m_listSeriesEventMarkers)
+                        if (serieEventMarker != null)
+                            serieEventMarker.Dispose();
 
                 m_listSeriesEventMarkers = value;
                 if (m_listSeriesEventMarkers != null)
@@ -676,7 +679,8 @@ namespace Arction.WinForms.Charting.SeriesXY
             if (m_listSeriesEventMarkers != null)
             {
                 foreach (Arction.WinForms.Charting.EventMarkers.SeriesEventMarker serieEventMarker in m_listSeriesEventMarkers)
-                    serieEventMarker.QEC(hardClear);
+                    if (serieEventMarker != null)
+                        serieEventMarker.QEC(hardClear);
             }
 
             PHB = -1;
@@ -1032,7 +1036,6 @@ namespace Arction.WinForms.Charting.SeriesXY
             GIB = float.MinValue;
             HIB = float.MaxValue;
             IIB = float.MinValue;
-            m_bEnableCursorTracking = true;
 
             DEB = new System.Collections.Generic.List<A.MD<A.LD>>();
             EEB = new System.Collections.Generic.List<A.MD<A.LD>>();
