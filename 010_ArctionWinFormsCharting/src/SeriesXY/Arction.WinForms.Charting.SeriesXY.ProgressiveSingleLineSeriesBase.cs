@@ -284,7 +284,7 @@ using Arction.WinForms.Charting.Views.ViewXY;
                                 if (solverBundleSolveResult.SolveStatus == LineSeriesSolveStatus.OK && Math.Abs(x - solverBundleSolveResult.NearestX) < minDelta)
                                 {
                                     //check value is outside scale breaks
-                                    if (DP.IsScaleBreaksEnabledForXAxis(iNearestResultFoundUnidirectionalIndex))
+                                    if (DP.IsScaleBreaksEnabledForXAxis(0))
                                     {
                                         // If the series is neither PointLineSeries nor
                                         // SampleDataSeries, no scale break test is made and the
