@@ -261,7 +261,9 @@ namespace Arction.WinForms.Charting.SeriesXY
         private void Title_Set(SeriesTitle value)
         {
             // The band owns its title, so the previous one is disposed before the new one is
-            // attached.
+            // attached. Assigning the current title again must not dispose it.
+            if (m_title == value)
+                return;
             if (m_title != null)
                 m_title.Dispose();
 
@@ -1433,7 +1435,7 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// Minimum value for ValueBegin or ValueEnd.
         /// </summary>
         [Description("Minimum value for ValueBegin or ValueEnd.")]
-        [System.ComponentModel.DefaultValue(typeof(double), "0")]
+        [System.ComponentModel.DefaultValue(double.MinValue)]
         public double MinLimit
         {
             get
@@ -1459,7 +1461,7 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// Maximum value for ValueBegin or ValueEnd.
         /// </summary>
         [Description("Maximum value for ValueBegin or ValueEnd.")]
-        [System.ComponentModel.DefaultValue(typeof(double), "10")]
+        [System.ComponentModel.DefaultValue(double.MaxValue)]
         public double MaxLimit
         {
             get
