@@ -669,15 +669,18 @@ namespace Arction.WinForms.Charting.SeriesXY
 				}
 				set
 				{
-					// Null is treated as an empty series, so Points is never null after this
-					// setter.
-					if ( value != null )
-						m_points = new HighLowSeriesPoint[value.Length];
-					else
-						m_points = new HighLowSeriesPoint[0];
-					// Count is reset so AddValues copies the new data from index zero into the
-					// presized array.
-					PointCount = 0;
+					lock (m_lockDataPoints)
+					{
+						// Null is treated as an empty series, so Points is never null after this
+						// setter.
+						if ( value != null )
+							m_points = new HighLowSeriesPoint[value.Length];
+						else
+							m_points = new HighLowSeriesPoint[0];
+						// Count is reset so AddValues copies the new data from index zero into the
+						// presized array.
+						PointCount = 0;
+					}
 					AddValues ( value ?? new HighLowSeriesPoint[0], false );
 
 					// Mark Chart's instance property changed.
