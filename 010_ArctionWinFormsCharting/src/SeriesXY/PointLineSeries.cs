@@ -695,6 +695,8 @@ namespace Arction.WinForms.Charting.SeriesXY
 
                 numPoints += points.Length;
 
+                m_iNumPointsAddedPoints = numPoints;
+
                 // Update stat.
                 m_stat.PointCount = numPoints;
 
@@ -817,6 +819,8 @@ namespace Arction.WinForms.Charting.SeriesXY
                 Array.Copy(points, 0, m_pointsWithErrors, numPoints, points.Length);
 
                 numPoints += points.Length;
+
+                m_iNumPointsAddedPointsWithErrors = numPoints;
 
                 // Update stat.
                 m_stat.PointCount = numPoints;
@@ -996,8 +1000,11 @@ namespace Arction.WinForms.Charting.SeriesXY
 
             lock (m_lockDataPoints)
             {
-                // Only the plain point array is written, whatever PointsType is.
-                m_points[index].X = xValue;
+                // The array of the current PointsType is written.
+                if (m_pointsType == PointsType.ErrorPoints)
+                    m_pointsWithErrors[index].X = xValue;
+                else
+                    m_points[index].X = xValue;
             }
         }
 
@@ -1037,8 +1044,11 @@ namespace Arction.WinForms.Charting.SeriesXY
 
             lock (m_lockDataPoints)
             {
-                // Only the plain point array is written, and ordering is not rechecked.
-                m_points[index].Y = yValue;
+                // The array of the current PointsType is written, and ordering is not rechecked.
+                if (m_pointsType == PointsType.ErrorPoints)
+                    m_pointsWithErrors[index].Y = yValue;
+                else
+                    m_points[index].Y = yValue;
             }
         }
 
@@ -1809,6 +1819,14 @@ namespace Arction.WinForms.Charting.SeriesXY
             if (m_regressionFitting == Regression.None)
             {
                 return null;
+            }
+
+            if (m_regressionFittingFactorsCalculated && numPoints > 0)
+            {
+                lock (m_lockDataPoints)
+                {
+                    SolveRegressionFactors();
+                }
             }
 
             return m_regressionFittingFactors;
