@@ -387,13 +387,15 @@ namespace Arction.WinForms.Charting.SeriesXY
 			int iStartX = -1;
 			PointFloat[] drawDataPoints = null;
 			float drawOffsetX = (float)_drawOffsetX;
-			// The arrays are read into locals before the lock; the lock then guards the count and
+			// The arrays are read into locals inside the lock, together with the count and
 			// indices used with them.
-			double[] samplesDouble = this.m_aSamplesDouble;
-			float[] samplesSingle = this.m_aSamplesSingle;
+			double[] samplesDouble;
+			float[] samplesSingle;
 
 			lock (this.m_lockDataPoints)
 			{
+				samplesDouble = this.m_aSamplesDouble;
+				samplesSingle = this.m_aSamplesSingle;
 				// Return null if not wanted for rendering.
 				double checkedXValue = Math.Max(_xMin, _userMinX);
 				// Bail out before any work when the last sample, at first + (count-1)/freq, lies
@@ -855,11 +857,11 @@ namespace Arction.WinForms.Charting.SeriesXY
             if (m_axisX == null || m_iPointsCount < 1)
                 return result;
 
-            double[] aSamplesDouble = this.m_aSamplesDouble;
-            float[] aSamplesSingle = this.m_aSamplesSingle;
-
             lock (this.m_lockDataPoints)
             {
+                double[] aSamplesDouble = this.m_aSamplesDouble;
+                float[] aSamplesSingle = this.m_aSamplesSingle;
+
                 // The fractional index between two samples gives the interpolation weight. For
                 // example, index 4.3 gives weight 0.3 between samples 4 and 5.
                 double fSampleIdxReal = (x - this.m_dFirstSampleTimeStamp) * this.m_dSamplingFrequency;
