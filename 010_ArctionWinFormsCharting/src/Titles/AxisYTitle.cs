@@ -90,7 +90,7 @@ namespace Arction.WinForms.Charting.Titles
 			m_iDistanceFromAxis = 40;
 
 			// Left is applied here, which differs from the Center given in the field initialiser
-			// and in DefaultValue.
+			// and matches DefaultValue.
 			m_enumHorizAlign = YAxisTitleAlignmentHorizontal.Left;
 			m_enumVertAlign = YAxisTitleAlignmentVertical.Center;
 		}
@@ -117,7 +117,7 @@ namespace Arction.WinForms.Charting.Titles
 
 		/// <summary>Horizontal alignment.
 		/// Value is ignored, if YAxisTitleAutoPlacement is enabled.</summary>
-		[DefaultValue(YAxisTitleAlignmentHorizontal.Center)]
+		[DefaultValue(YAxisTitleAlignmentHorizontal.Left)]
 		[Description("Horizontal alignment. Value is ignored, if YAxisTitleAutoPlacement is enabled.")]
 		public YAxisTitleAlignmentHorizontal HorizontalAlign
 		{
