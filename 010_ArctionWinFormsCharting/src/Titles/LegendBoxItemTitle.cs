@@ -106,7 +106,7 @@ namespace Arction.WinForms.Charting.Titles
 		protected virtual void Construct()
 		{
 			// Create sub components.
-			CreateFont();
+			if(m_font == null) CreateFont();
 
 			// LegendBoxItemTitle only works as a context container class for BorderedFilledTitle.
 			// The constructor of the BorderedFilledTitle creates new a border and a fill.
@@ -210,10 +210,10 @@ namespace Arction.WinForms.Charting.Titles
 		{
 			bool bChanged = base.OnReferencedNodePropertyChanged(node);
 
-			// A null font is taken to mean the object was restored without Construct having run,
-			// so the font and inner title are built again. Construct overwrites the text, colour
+			// A null font or inner title is taken to mean the object was restored without Construct having run,
+			// so the missing font and the inner title are built again. Construct overwrites the text, colour
 			// and font of the fresh m_title from this object's fields.
-			if(m_font == null)
+			if(m_font == null || m_title == null)
 			{
 				Construct();
 				bChanged = true;
