@@ -53,7 +53,7 @@ namespace Arction.WinForms.Charting.Titles
 		{
 			base.Construct();
 
-			// Center overrides the field initialiser and DefaultValue, which are Far.
+			// Center overrides the field initialiser, which is Far.
 			m_enumAlign = Alignment.Center;
 		}
 
@@ -90,7 +90,7 @@ namespace Arction.WinForms.Charting.Titles
 		}
 
 		/// <summary>Alignment.</summary>
-		[DefaultValue(Alignment.Far)]
+		[DefaultValue(Alignment.Center)]
 		[Description("Alignment.")]
 		public Alignment Align
 		{
