@@ -93,7 +93,12 @@ namespace Arction.WinForms.Charting
 
 		internal void NotifyReceivers()
 		{
-			foreach(WeakReference wr in m_lstReceivers)
+			WeakReference[] receivers;
+			lock (m_lstReceivers)
+			{
+				receivers = m_lstReceivers.ToArray();
+			}
+			foreach(WeakReference wr in receivers)
 			{
 				// Collected receivers are skipped here but stay in the list until H removes them.
 				if(wr.IsAlive)
