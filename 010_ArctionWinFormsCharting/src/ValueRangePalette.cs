@@ -565,7 +565,8 @@ namespace Arction.WinForms.Charting
 			set
 			{
 				// Dispose
-				DisposeSteps();
+				if ( !ReferenceEquals( value, m_listSteps ) )
+					DisposeSteps();
 
 				// Set
 				m_listSteps = value;
