@@ -356,7 +356,8 @@ namespace Arction.WinForms.Charting.Views
             {
                 if (property.CanRead)
                 {
-                    object value = property.GetValue(_node, null);
+                    object value = null;
+                    try { value = property.GetValue(_node, null); } catch { }
                     if (value != null)
                     {
                         try
@@ -764,10 +765,13 @@ namespace Arction.WinForms.Charting.Views
                 if (m_deviceType != value)
                 {
                     m_deviceType = value;
-                    // Assumes the node has an owner; changing the device type marks the device for
+                    // When the node has an owner, changing the device type marks the device for
                     // a rebuild before the full repaint.
-                    O.YE = true;
-                    O.FullRepaint();
+                    if (O != null)
+                    {
+                        O.YE = true;
+                        O.FullRepaint();
+                    }
                 }
             }
         }
@@ -800,8 +804,11 @@ namespace Arction.WinForms.Charting.Views
                     m_gpuPreference = value;
                     // A GPU choice can only take effect when the device is created again, so a
                     // rebuild is requested.
-                    O.YE = true;
-                    O.FullRepaint();
+                    if (O != null)
+                    {
+                        O.YE = true;
+                        O.FullRepaint();
+                    }
                 }
             }
         }
