@@ -63,11 +63,6 @@ namespace Arction.WinForms.Charting.Views.View3D {
             int nrOfVertices = vertices.GetLength(0);
             int length1 = vertices.GetLength(1);
 
-            double surfMinValue = series.AssignedYAxis.m_dMinimum;
-            double surfMaxValue = series.AssignedYAxis.m_dMaximum;
-            // A surface range of zero makes v infinite or NaN; that case is not guarded here.
-            double surfRange = surfMaxValue - surfMinValue;
-
             var scaleZReversed = series.AssignedYAxis.m_bReversed;
             var projHeight = rv.m_dimensions.m_fY;
             var scaleYMinimum = series.AssignedYAxis.m_dMinimum;
@@ -82,9 +77,10 @@ namespace Arction.WinForms.Charting.Views.View3D {
             Parallel.For(0, nrOfVertices, ParallelHelper.Options, index => {
                 var cols = length1;
                 for (int j = 0; j < cols; j++) {
-                    // v is the Y value normalized to 0..1 by the Y axis range. Example: minimum
-                    // 10, maximum 30, Y 20 gives v 0.5.
-                    var v = (float) ((vertices[index, j].Y - surfMinValue)/surfRange);
+                    // v is the raw Y value; the branches below offset it by the axis limits and
+                    // scale it by multiY. Example: minimum 10, maximum 30, Y 20 gives half of
+                    // projHeight.
+                    var v = vertices[index, j].Y;
 
                     if (scaleZReversed) {
                         if (scaleYMaximum - scaleYMinimum != 0) {
