@@ -1011,7 +1011,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 
                             LightningChartUltimate.CalculateSeriesItemSize(legendBox, context, result.m_isPaletteGrooveVisible, ref tempMaxHeight,
                                 ref tempMaxWidth, ref maxTitleHeightFromSeriesAndSeriesType, ref maxTitleWidthFromSeriesAndSeriesType,
-                                ref iHeightScaleAll, ref iWidthScaleAll, ref iHeightScaleTitle, ref iHeightScaleTitle,
+                                ref iHeightScaleAll, ref iWidthScaleAll, ref iHeightScaleTitle, ref iHeightScale,
                                 series, ref rec);
 
                             if (tempMaxWidth < result.m_radioButtonWidth)
