@@ -2024,7 +2024,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             this.m_bGraphicsDataDirty = true;
             m_fCameraDistance = float.MaxValue;
-            m_vWallDirection = new Vector3(-1.0f, 0.0f, 0.0f);
+            m_vWallDirection = GetWallDirectionVector(m_wallType);
 
         }
 
