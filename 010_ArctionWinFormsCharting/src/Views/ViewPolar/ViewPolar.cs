@@ -1386,14 +1386,17 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
 			set
 			{
                 // Dispose old.
-                foreach (AxisPolar axP in TV)
+                if (!ReferenceEquals(TV, value))
                 {
-                    if (axP != null)
+                    foreach (AxisPolar axP in TV)
                     {
-                        axP.Dispose();
+                        if (axP != null)
+                        {
+                            axP.Dispose();
+                        }
                     }
+                    TV.Clear();
                 }
-                TV.Clear();
 
 				TV = value;
 
