@@ -425,9 +425,9 @@ namespace Arction.WPF.SignalTools
         }
 
         /// <summary>
-        /// When a master is set, this generator's engine is added as a slave of the master's
-        /// engine. When the property is cleared to null, the engine is removed from the previous
-        /// master's slaves.
+        /// When a master is set, this generator's engine is removed from the previous master's
+        /// slaves, if any, and added as a slave of the new master's engine. When the property is
+        /// cleared to null, the engine is removed from the previous master's slaves.
         /// </summary>
         static void MasterGeneratorChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -437,6 +437,9 @@ namespace Arction.WPF.SignalTools
                 SignalGenerator masterGenerator = e.NewValue as SignalGenerator;
                 if (masterGenerator != null)
                 {
+                    SignalGenerator oldMasterGenerator = e.OldValue as SignalGenerator;
+                    if (oldMasterGenerator != null)
+                        oldMasterGenerator.m_signalGenerator.RemoveFromGroup(generator.m_signalGenerator);
                     masterGenerator.m_signalGenerator.AddToGroup(generator.m_signalGenerator);
                 }
                 else
