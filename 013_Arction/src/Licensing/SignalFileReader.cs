@@ -405,11 +405,13 @@ namespace Licensing
 
         public SignalReader.OpenResult ReadWholeFile(string sFileName, out int iChannels, out int iSamplingFrequency, out double[][] data, out SignalReader.Marker[] markers)
         {
-            CloseFile();
             data = null;
             iChannels = 0;
             iSamplingFrequency = 0;
             markers = null;
+            if (oThread != null)
+                return SignalReader.OpenResult.SignalReaderRunning;
+            CloseFile();
             FilePath = sFileName;
 
             SignalReader.OpenResult result = OpenFile();
