@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.Serialization;
+using System.Windows.Forms;
 using Arction.WPF.SignalTools;
 using Xunit;
 
@@ -81,6 +82,23 @@ namespace Arction.SignalTools.Tests
             Assert.Equal(0.0, tri[99], 1e-9);
             Assert.Equal(1.0, tri[24], 1e-9);
             Assert.Equal(-1.0, tri[74], 1e-9);
+        }
+
+        [Fact]
+        public void ASlaveGivenAnotherMasterLeavesTheOldOne()
+        {
+            SignalGenerator first = NewGenerator(1000, 1);
+            SignalGenerator second = NewGenerator(1000, 1);
+            SignalGenerator slave = NewGenerator(1000, 1);
+            foreach (string button in new[] { "toolStripButtonStart", "toolStripButtonStop" })
+                typeof(SignalGenerator).GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(slave, new ToolStripButton());
+
+            slave.MasterGenerator = first;
+            slave.MasterGenerator = second;
+
+            Assert.Same(second, slave.MasterGenerator);
+            Assert.Single(first.GenerateBlock(10));
+            Assert.Equal(2, second.GenerateBlock(10).Length);
         }
     }
 }
