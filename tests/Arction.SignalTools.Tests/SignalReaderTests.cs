@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using Xunit;
 
@@ -133,6 +134,37 @@ namespace Arction.SignalTools.Tests
                     Assert.Equal(i, channel0[i]);
                 Assert.Single(markers);
             }
+            File.Delete(path);
+        }
+
+        /// <summary>
+        /// ReadAllData while the reader streams is refused and leaves the streaming file open: the stream goes on
+        /// to its end. The first read is 300 ms after the start, well after ReadAllData has returned.
+        /// </summary>
+        [Fact]
+        public void ReadAllDataWhileStreamingIsRefusedAndTheStreamGoesOn()
+        {
+            string path = SignalFiles.Sid(Frames(100), 2, 2000, -1, 0);
+            var channel0 = new List<double>();
+            var stopped = new ManualResetEventSlim();
+            using (var reader = new SignalReader())
+            {
+                reader.OutputInterval = 300;
+                reader.DataGenerated += e => { lock (channel0) channel0.AddRange(e.Samples[0]); };
+                reader.Stopped += () => stopped.Set();
+                Assert.Equal(SignalReader.OpenResult.OK, reader.OpenFile(path));
+                reader.StartReading();
+
+                int channels, rate;
+                double[][] samples;
+                SignalReader.Marker[] markers;
+                Assert.Equal(SignalReader.OpenResult.SignalReaderRunning, reader.ReadAllData(path, out channels, out rate, out samples, out markers));
+                Assert.NotNull(typeof(SignalReader).GetField("m_binaryReader", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(reader));
+
+                Assert.True(stopped.Wait(10000));
+            }
+
+            Assert.Equal(100, channel0.Count);
             File.Delete(path);
         }
 
