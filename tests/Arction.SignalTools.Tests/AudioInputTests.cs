@@ -66,6 +66,45 @@ namespace Arction.SignalTools.Tests
             Assert.All(right, v => Assert.Equal(-2000, v));
         }
 
+        /// <summary>
+        /// A stop asked for while the capture thread still initialises the devices (it waits for this thread to
+        /// pump its messages) is kept: nothing is captured and the control stops.
+        /// </summary>
+        [Fact]
+        public void AStopRequestedWhileTheDevicesInitialiseIsKept()
+        {
+            var frames = new short[4410][];
+            for (int i = 0; i < frames.Length; i++)
+                frames[i] = new short[] { 1000, -2000 };
+            string wav = SignalFiles.Wav(frames, 2, 44100);
+            Environment.SetEnvironmentVariable("DIRECTSOUND_STANDIN_IN", wav);
+            int blocks = 0;
+            bool stopped = false;
+            try
+            {
+                using (var form = new Form())
+                {
+                    var input = new AudioInput();
+                    form.Controls.Add(input);
+                    form.Show();
+                    input.Stopped += () => stopped = true;
+                    input.DataGenerated += e => Interlocked.Increment(ref blocks);
+
+                    input.StartCaptureThread();
+                    input.StopRequest();
+                    Pump(() => stopped);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("DIRECTSOUND_STANDIN_IN", null);
+                File.Delete(wav);
+            }
+
+            Assert.True(stopped);
+            Assert.Equal(0, blocks);
+        }
+
         private static void Pump(Func<bool> done)
         {
             var clock = Stopwatch.StartNew();
