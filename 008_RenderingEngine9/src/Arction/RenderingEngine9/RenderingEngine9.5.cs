@@ -342,6 +342,10 @@ namespace Arction.RenderingEngine9
                 // postransdata is cleared because this path stores the positions in
                 // vertDataPerPoint instead.
                 target.postransdata = null;
+                if (target.vertVectorData == null || target.vertVectorData.Length < 4)
+                {
+                    target.vertVectorData = new SharpDX.Vector3[4];
+                }
 
                 if (target.vertDataPerPoint == null || target.vertDataPerPoint.Length != coordsW.Length)
                 {
@@ -420,8 +424,8 @@ namespace Arction.RenderingEngine9
                 if ((object)target == null)
                 {
                     target = new DrawData(this);
-                    useDrawShapePoints = true;
                 }
+                useDrawShapePoints = true;
 
                 DrawDataPerPoint d2 = (object)dd as DrawDataPerPoint;
                 if (d2.vertDataPerPoint != null)
@@ -521,7 +525,7 @@ namespace Arction.RenderingEngine9
                     target.vertDataPerPoint = temp.vertDataPerPoint;
                     target.vertPerPoly = temp.vertPerPoly;
                     target.vertDataPerPolygon = temp.vertDataPerPolygon;
-                    if (0 <= target.TextureIndex)
+                    if (0 <= temp.TextureIndex)
                     {
                         if (temp.Texture != null)
                         {
