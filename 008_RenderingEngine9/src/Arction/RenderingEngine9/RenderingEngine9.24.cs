@@ -43,8 +43,10 @@ namespace Arction.RenderingEngine9
             float offsetX, offsetY;
 
             int vertexIndex = 0;
+            int nextReady = -1;
             // Points within one pixel on both axes of the last accepted point are treated as
-            // duplicates. Their segment is skipped and adds no triangles.
+            // duplicates. The segment ending at one is skipped and adds no triangles; the next
+            // segment starts from the last accepted point.
             float tolerance = 1;
             PointFloat lastPoint = new PointFloat();
             for (int segment = 0; segment < segmentCount; segment++)
@@ -57,25 +59,21 @@ namespace Arction.RenderingEngine9
                 {
                     // The comparison is against the last accepted point, not the previous array
                     // point, so a run of tiny steps is skipped until it moves more than one pixel.
-                    if (points[segment].X >= lastPoint.X - tolerance && points[segment].X <= lastPoint.X + tolerance &&
-                        points[segment].Y >= lastPoint.Y - tolerance && points[segment].Y <= lastPoint.Y + tolerance)
+                    if (points[segment + 1].X >= lastPoint.X - tolerance && points[segment + 1].X <= lastPoint.X + tolerance &&
+                        points[segment + 1].Y >= lastPoint.Y - tolerance && points[segment + 1].Y <= lastPoint.Y + tolerance)
                     {
                         continue;
-                    }
-                    else
-                    {
-                        lastPoint = points[segment];
                     }
                 }
 
                 bool isLast = (segment == segmentCount - 1);
 
-                if (segment == 0)
+                if (segment != nextReady)
                 {
-                    start = points[segment];
+                    start = lastPoint;
                     end = points[segment + 1];
 
-                    // A zero-length first segment keeps the angle at 0.
+                    // A zero-length segment keeps the previous angle (0 for the first).
                     if (start.X != end.X || start.Y != end.Y)
                     {
                         angle = Arction.RenderingEngine.RenderingEngineBase.CalcAngleOfLineVectorFloat(start.X, start.Y, end.X, end.Y);
@@ -93,8 +91,8 @@ namespace Arction.RenderingEngine9
                 }
                 else
                 {
-                    // Later segments reuse the geometry computed one step ahead, so each segment's
-                    // corners are computed only once.
+                    // When the previous segment was drawn, its pass computed this one's geometry
+                    // one step ahead, so each segment's corners are computed only once.
                     angle = nextAngle;
 
                     start = nextStart;
@@ -104,20 +102,22 @@ namespace Arction.RenderingEngine9
                     startRight = nextStartRight;
                     endRight = nextEndRight;
                 }
+                lastPoint = end;
 
                 if (!isLast)
                 {
                     nextStart = end;
                     nextEnd = points[segment + 2];
 
-                    // When the following segment has zero length, its geometry is not computed.
-                    // The current segment's quad is also not emitted in this pass.
+                    // When the following segment has zero length, it keeps the current segment's angle.
                     if (nextEnd.X == nextStart.X && nextStart.Y == nextEnd.Y)
                     {
-                        continue;
+                        nextAngle = angle;
                     }
-
-                    nextAngle = Arction.RenderingEngine.RenderingEngineBase.CalcAngleOfLineVectorFloat(nextStart.X, nextStart.Y, nextEnd.X, nextEnd.Y);
+                    else
+                    {
+                        nextAngle = Arction.RenderingEngine.RenderingEngineBase.CalcAngleOfLineVectorFloat(nextStart.X, nextStart.Y, nextEnd.X, nextEnd.Y);
+                    }
 
                     offsetX = halfWidth * (float)Math.Cos(nextAngle - 1.5707964f); offsetY = halfWidth * (float)Math.Sin(nextAngle - 1.5707964f);
                     nextStartLeft.X = nextStart.X + offsetX; nextStartLeft.Y = nextStart.Y + offsetY;
@@ -126,6 +126,7 @@ namespace Arction.RenderingEngine9
                     offsetX = halfWidth * (float)Math.Cos(nextAngle + 1.5707964f); offsetY = halfWidth * (float)Math.Sin(nextAngle + 1.5707964f);
                     nextStartRight.X = nextStart.X + offsetX; nextStartRight.Y = nextStart.Y + offsetY;
                     nextEndRight.X = nextEnd.X + offsetX; nextEndRight.Y = nextEnd.Y + offsetY;
+                    nextReady = segment + 1;
                 }
 
                 // [0]. triangle
