@@ -48,11 +48,11 @@ namespace Arction.RenderingEngine9
             int nSegs = np - 1;
             // The count is in triangles and the array below multiplies it by three. Each segment
             // gives two quad triangles, and each inner point gives one rounded fan. With
-            // allowEndJoint the last point gets a fan too, and forceBeginJoint adds a fan at the
-            // first point. For example, 3 points and a POINT_COUNT of 6 give 2 * 2 + 1 * 6 = 10
-            // triangles, which is 30 vertices.
+            // allowEndJoint, or for a closed line, the last point gets a fan too, and forceBeginJoint
+            // adds a fan at the first point. For example, 3 points and a POINT_COUNT of 6 give
+            // 2 * 2 + 1 * 6 = 10 triangles, which is 30 vertices.
             int nVerticesNeeded = nSegs * 2 + (nSegs - 1) * POINT_COUNT;
-            if (allowEndJoint)
+            if (allowEndJoint || (points[0].X == points[np - 1].X && points[0].Y == points[np - 1].Y))
             {
                 nVerticesNeeded = nSegs * 2 + nSegs * POINT_COUNT;
             }
