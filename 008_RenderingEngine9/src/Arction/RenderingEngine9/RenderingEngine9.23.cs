@@ -929,14 +929,14 @@ namespace Arction.RenderingEngine9
                 priv = pi4;
 
                 // Works out the next segment's corners now, while its start (pi4) is at hand. A
-                // zero-length next segment skips vertex output for this iteration.
+                // zero-length next segment keeps this segment's angle.
                 if (!lastLoop)
                 {
                     pi1_internal = pi4;
                     pi4_internal = linePoints[i + 2];
 
                     if (pi4_internal.X == pi1_internal.X && pi1_internal.Y == pi4_internal.Y)
-                        continue;
+                        angle_i1 = angle_i0;
                     else
                         angle_i1 = CalcAngleOfLineVectorFloat(pi1_internal.X, pi1_internal.Y, pi4_internal.X, pi4_internal.Y);
                     tmpCos = half * (float)Math.Cos(angle_i1 - (float)Math.PI / 2);
