@@ -271,11 +271,11 @@ namespace Arction.RenderingEngine11
 			float pointY = 0f;
 			int profileCount = 0;
 
-			SharpDX.Vector3 bottomCenter  = new Vector3(center.X, bottomY, offsetZ);
+			SharpDX.Vector3 bottomCenter  = new Vector3(0f, bottomY, 0f);
 
 
 			/////Piece of side surface \\\\\\
-			SharpDX.Vector3 lowerRoundCenter = new SharpDX.Vector3(center.X + radius - cornerRadius, lowerRoundCenterY, offsetZ);
+			SharpDX.Vector3 lowerRoundCenter = new SharpDX.Vector3(radius - cornerRadius, lowerRoundCenterY, 0f);
 			// Three half-turns of PI/2, meaning straight down. The lower arc runs from the bottom
 			// of the side to the outward-facing point at angle 0.
 			double roundAngle = 4.712388980384690d;
@@ -287,10 +287,10 @@ namespace Arction.RenderingEngine11
 					// shift where the arc meets the straight wall.
 					roundAngle = 0.0f;
 				}
-				pointX = center.X + radius - cornerRadius + (float)(Math.Cos(roundAngle) * cornerRadius);
+				pointX = radius - cornerRadius + (float)(Math.Cos(roundAngle) * cornerRadius);
 				pointY = lowerRoundCenterY + (float)(Math.Sin(roundAngle) * cornerRadius);
 
-				profile[profileCount++] = new SharpDX.Vector3(pointX, pointY, offsetZ);
+				profile[profileCount++] = new SharpDX.Vector3(pointX, pointY, 0f);
 
 				roundAngle += angleStep;
 			}
@@ -300,7 +300,7 @@ namespace Arction.RenderingEngine11
 			lowerRoundCenterY = (float)(bottomY + cornerRadius);
 			upperRoundCenterY = (float)(topY - cornerRadius);
 
-			SharpDX.Vector3 upperRoundCenter = new SharpDX.Vector3(center.X + radius - cornerRadius, upperRoundCenterY, offsetZ);
+			SharpDX.Vector3 upperRoundCenter = new SharpDX.Vector3(radius - cornerRadius, upperRoundCenterY, 0f);
 			roundAngle = 0.0f;
 			for (int i = 0; i < roundCount + 1; i++)
 			{
@@ -309,15 +309,15 @@ namespace Arction.RenderingEngine11
 					// Snapped to exactly PI/2 so the arc ends on the top face.
 					roundAngle = Math.PI / 2f;
 				}
-				pointX = center.X + radius - cornerRadius + (float)(Math.Cos(roundAngle) * cornerRadius);
+				pointX = radius - cornerRadius + (float)(Math.Cos(roundAngle) * cornerRadius);
 				pointY = upperRoundCenterY + (float)(Math.Sin(roundAngle) * cornerRadius);
 
-				profile[profileCount++] = new SharpDX.Vector3(pointX, pointY, offsetZ);
+				profile[profileCount++] = new SharpDX.Vector3(pointX, pointY, 0f);
 
 				roundAngle += angleStep;
 			}
 
-			SharpDX.Vector3 topCenter = new SharpDX.Vector3(center.X, topY, offsetZ);
+			SharpDX.Vector3 topCenter = new SharpDX.Vector3(0f, topY, 0f);
 
 
 			//////////////////////////1st rectangle (start angle)
