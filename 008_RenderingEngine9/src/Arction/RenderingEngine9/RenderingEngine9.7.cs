@@ -56,7 +56,7 @@ namespace Arction.RenderingEngine9
 			float  y0i = (float)(y0 + cornerRadiusOuter);
 			float  y1i = (float)(y1 - cornerRadiusOuter);
 
-			float  z0 = center.Z;
+			float  z0 = 0f;
 
 			// This is the angle swept by each sector. sectorCount must be at least 1 for the side
 			// loop to emit anything.
@@ -74,8 +74,8 @@ namespace Arction.RenderingEngine9
 			int count = 0;
 
 			//inner
-			Vector3 v0 = new Vector3((float)(center.X + radiusInner + cornerRadiusOuter), (float)y0i, (float)z0);
-			Vector3 v1 = new Vector3((float)(center.X + radiusInner + cornerRadiusOuter), (float)(y0), (float)z0);
+			Vector3 v0 = new Vector3((float)(radiusInner + cornerRadiusOuter), (float)y0i, (float)z0);
+			Vector3 v1 = new Vector3((float)(radiusInner + cornerRadiusOuter), (float)(y0), (float)z0);
 			double  a0r = Math.PI;
 
 			for (int j = 0; j < roundCount + 1; j++)
@@ -84,7 +84,7 @@ namespace Arction.RenderingEngine9
 				// a1 steps. This keeps rounding drift from leaving a gap where one arc meets the
 				// next.
 				if (j == roundCount) a0r = Math.PI * 3 / 2;
-				x = (float)(center.X + radiusInner + cornerRadiusOuter) + (float)(Math.Cos(a0r) * cornerRadiusOuter);
+				x = (float)(radiusInner + cornerRadiusOuter) + (float)(Math.Cos(a0r) * cornerRadiusOuter);
 				y = y0i + (float)(Math.Sin(a0r) * cornerRadiusOuter);
 				vaBase[count++] = new Vector3(x, y, (float)z0);
 
@@ -92,13 +92,13 @@ namespace Arction.RenderingEngine9
 			}
 
 			//outer
-			Vector3 v2 = new Vector3((float)(center.X + radiusOuter - cornerRadiusOuter), (float)y0i, (float)z0);
-			Vector3 v3 = new Vector3((float)(center.X + radiusOuter - cornerRadiusOuter), (float)(y0), (float)z0);
+			Vector3 v2 = new Vector3((float)(radiusOuter - cornerRadiusOuter), (float)y0i, (float)z0);
+			Vector3 v3 = new Vector3((float)(radiusOuter - cornerRadiusOuter), (float)(y0), (float)z0);
 			a0r = Math.PI * 3 / 2;
 			for (int i = 0; i < roundCount + 1; i++)
 			{
 				if (i == roundCount) a0r = 0;
-				x = (float)(center.X + radiusOuter - cornerRadiusOuter) + (float)(Math.Cos(a0r) * cornerRadiusOuter);
+				x = (float)(radiusOuter - cornerRadiusOuter) + (float)(Math.Cos(a0r) * cornerRadiusOuter);
 				y = y0i + (float)(Math.Sin(a0r) * cornerRadiusOuter);
 				vaBase[count++] = new Vector3(x, y, (float)z0);
 
@@ -108,13 +108,13 @@ namespace Arction.RenderingEngine9
 			//outer
 			y0i = (float)(y0 + cornerRadiusOuter);
 			y1i = (float)(y1 - cornerRadiusOuter);
-			Vector3 v4 = new Vector3((float)(center.X + radiusOuter - cornerRadiusOuter), (float)y1i, (float)z0);
-			Vector3 v5 = new Vector3((float)(center.X + radiusOuter - cornerRadiusOuter), (float)(y1), (float)z0);
+			Vector3 v4 = new Vector3((float)(radiusOuter - cornerRadiusOuter), (float)y1i, (float)z0);
+			Vector3 v5 = new Vector3((float)(radiusOuter - cornerRadiusOuter), (float)(y1), (float)z0);
 			a0r = 0;
 			for (int i = 0; i < roundCount + 1; i++)
 			{
 				if (i == roundCount) a0r = Math.PI / 2;
-				x = (float)(center.X + radiusOuter - cornerRadiusOuter) + (float)(Math.Cos(a0r) * cornerRadiusOuter);
+				x = (float)(radiusOuter - cornerRadiusOuter) + (float)(Math.Cos(a0r) * cornerRadiusOuter);
 				y = y1i + (float)(Math.Sin(a0r) * cornerRadiusOuter);
 				vaBase[count++] = new Vector3(x, y, (float)z0);
 
@@ -122,13 +122,13 @@ namespace Arction.RenderingEngine9
 			}
 
 			//inner
-			Vector3 v6 = new Vector3((float)(center.X + radiusInner + cornerRadiusOuter), (float)y1i, (float)z0);
-			Vector3 v7 = new Vector3((float)(center.X + radiusInner + cornerRadiusOuter), (float)(y1), (float)z0);
+			Vector3 v6 = new Vector3((float)(radiusInner + cornerRadiusOuter), (float)y1i, (float)z0);
+			Vector3 v7 = new Vector3((float)(radiusInner + cornerRadiusOuter), (float)(y1), (float)z0);
 			a0r = Math.PI / 2;
 			for (int j = 0; j < roundCount + 1; j++)
 			{
 				if (j == roundCount) a0r = Math.PI;
-				x = (float)(center.X + radiusInner + cornerRadiusOuter) + (float)(Math.Cos(a0r) * cornerRadiusOuter);
+				x = (float)(radiusInner + cornerRadiusOuter) + (float)(Math.Cos(a0r) * cornerRadiusOuter);
 				y = y1i + (float)(Math.Sin(a0r) * cornerRadiusOuter);
 				vaBase[count++] = new Vector3(x, y, (float)z0);
 
