@@ -997,9 +997,8 @@ namespace Arction.RenderingEngine11
                         Vector3 v3FixedOrigPos;
                         Vector3.TransformCoordinate(ref v3OrigPos, ref kmkhu, out v3FixedOrigPos);
 
-                        // As in the volume test, a point with any zero coordinate leaves distance
-                        // unchanged.
-                        if (v3FixedOrigPos.X != 0f && v3FixedOrigPos.Y != 0f && v3FixedOrigPos.Z != 0f)
+                        // Only a point at the origin (no hit point) leaves distance unchanged.
+                        if (v3FixedOrigPos.X != 0f || v3FixedOrigPos.Y != 0f || v3FixedOrigPos.Z != 0f)
                         {
                             // Compute distance from the eye to mouse. Due to equal with vertex data and index data.
                             distance = (float)Math.Sqrt(Math.Pow(v3FixedOrigPos.X - m_eyePosition.X, 2) + Math.Pow(v3FixedOrigPos.Y - m_eyePosition.Y, 2) + Math.Pow(v3FixedOrigPos.Z - m_eyePosition.Z, 2));
