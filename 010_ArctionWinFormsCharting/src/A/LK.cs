@@ -182,6 +182,7 @@ namespace A
                     }
                     catch (Exception ex)
                     {
+                        if (oFile != null) { oFile.Close(); oFile = null; }
                         //really no such directory
                         if (ex is FileNotFoundException || ex is DirectoryNotFoundException) { break; }
 
@@ -210,10 +211,10 @@ namespace A
 
         #endregion
         /// <summary>
-        /// Returns true only when a different non-null service is attached, refreshing the layer
-        /// and its type.
+        /// Returns true only when a different non-null service is attached, refreshing the layer,
+        /// its folder and its type.
         /// </summary>
-        internal bool AB(QK mapService) { if (mapService != null && m_mapService != mapService) { m_mapService = mapService; AttachLayer(); if (m_layer != null) { H = m_layer.m_layerType; } return true; } return false; }
+        internal bool AB(QK mapService) { if (mapService != null && m_mapService != mapService) { m_mapService = mapService; m_layer = null; Initialize(); if (m_layer != null) { H = m_layer.m_layerType; } return true; } return false; }
 
 
     }
