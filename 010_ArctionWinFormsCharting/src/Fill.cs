@@ -128,6 +128,7 @@ namespace Arction.WinForms.Charting
 			ret.m_dGradientDirection = source.m_dGradientDirection;
 			ret.m_enumGradientFillType = source.m_enumGradientFillType;
 			ret.m_enumStyle = source.m_enumStyle;
+			ret.m_bitmapSmoothingFilter = source.m_bitmapSmoothingFilter;
 
 			return ret;
 		}
