@@ -749,9 +749,7 @@ namespace Arction.Wpf.Charting
                                     }
                                     else if (useWPF)
                                     {
-                                        // The recorder path always uses the item brush, so
-                                        // per-point colours reach only the GDI+ output.
-                                        brtwb.rscej(drawData.tjphx, drawData.tjphs[s].X - drawData.tjpia / 2, drawData.tjphs[s].Y - drawData.tjpib / 2, drawData.tjpia, drawData.tjpib);
+                                        brtwb.rscej(defaultbrush, drawData.tjphs[s].X - drawData.tjpia / 2, drawData.tjphs[s].Y - drawData.tjpib / 2, drawData.tjpia, drawData.tjpib);
                                     }
                                 }
                                 break;
@@ -3281,7 +3279,7 @@ namespace Arction.Wpf.Charting
             }
             var count = points.Length;
             PFL oldStart = new PFL(points[0].X, points[0].Y);
-            PFL oldEnd = new PFL(points[1].X, points[1].Y);
+            PFL oldEnd = new PFL(points[count - 1].X, points[count - 1].Y);
             var color = lineStyle.cjkkl;
 
             if (startArrow == ArrowStyle.Arrow || startArrow == ArrowStyle.Caliper)
