@@ -2968,7 +2968,7 @@ namespace A
 
 			int count = points.Length;
 			Arction.RenderingDefinitions.PointFloat startPoint = new Arction.RenderingDefinitions.PointFloat( points[0].X, points[0].Y );
-			Arction.RenderingDefinitions.PointFloat endPoint = new Arction.RenderingDefinitions.PointFloat( points[1].X, points[1].Y );
+			Arction.RenderingDefinitions.PointFloat endPoint = new Arction.RenderingDefinitions.PointFloat( points[count - 1].X, points[count - 1].Y );
 
 			Color arIn = lineStyle.m_color;
 
