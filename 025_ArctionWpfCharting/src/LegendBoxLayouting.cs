@@ -210,9 +210,8 @@ namespace Arction.Wpf.Charting
                     {
                         if (boolGraphValuesAxesLayout)
                         {
-                            // The box's segment index picks the frame it reserves space in. For
-                            // Segmented layouts the index is not range-checked, so an index past
-                            // the segment count throws here.
+                            // The box's segment index picks the frame it reserves space in; an
+                            // index outside the frames falls back to frame 0.
                             iSegmentIndex = LayoutGetFrameIndex(enumLayout, box);
                             if (m_values_fFrames_UpperSizeAutoLegends_SegmentedYAxes[iSegmentIndex] < cx)
                                 m_values_fFrames_UpperSizeAutoLegends_SegmentedYAxes[iSegmentIndex] = cx;
@@ -236,7 +235,7 @@ namespace Arction.Wpf.Charting
         /// <summary>
         /// Maps a box to the frame slot its reservation goes in. Layered always uses 0. Stacked
         /// uses the box index when it is a valid Y axis index, else 0. Segmented uses the box index
-        /// as it stands.
+        /// when it is a valid segment index, else 0.
         /// </summary>
         int LayoutGetFrameIndex(YAxesLayout enumLayout, LegendBoxXY box)
         {
@@ -251,7 +250,8 @@ namespace Arction.Wpf.Charting
             }
             else if (enumLayout == YAxesLayout.Segmented)
             {
-                return box.m_iSegmentIndex;
+                if (0 <= box.m_iSegmentIndex && box.m_iSegmentIndex < m_view.m_axisLayout.m_listYAxisSegments.Count)
+                    return box.m_iSegmentIndex;
             }
             return 0;
         }
