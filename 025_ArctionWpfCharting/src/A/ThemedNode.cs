@@ -48,8 +48,11 @@ namespace A
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
-			// The node is not unregistered from the settings source here; only the reference is
-			// dropped.
+			// The node is unregistered from the settings source and the reference is dropped.
+			if (disposing && m_settings != null)
+			{
+				m_settings.H(this);
+			}
 			m_settings = null;
 			base.Dispose(disposing);
 		}
