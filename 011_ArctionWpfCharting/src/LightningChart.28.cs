@@ -326,6 +326,17 @@ namespace Arction.Wpf.Charting
                 m_rd.CurrentEffectSet(m_rd.LoadEffect(EffectFlags.FXAA, null));
                 if (!m_rd.CurrentEffectLoaded())
 				{
+					m_rd.SetRenderTarget(0, ref oldRenderTarget, true);
+					if (wteja == 9)
+					{
+						m_rd.DrawTexture(wtegn, (int)0, (int)0, (int)(w - 1), (int)(h - 1));
+					}
+					else
+					{
+						m_rd.DrawTexture(wtegn, (int)0, (int)0, (int)(w), (int)(h));
+					}
+					m_rd.SetClipRect(clip);
+					m_rd.EnableAntiAlias(false);
 					return;
 				}
 
