@@ -203,16 +203,12 @@ namespace Arction.Wpf.Charting.Annotations
                 else
                 {
                     // When no slice is hit, the ray is intersected with a plane through the old
-                    // target whose normal points from the camera toward it. D is overwritten with
-                    // the camera distance. When there is no intersection the target stays where it
-                    // was.
-                    float distanceFromCameraToTargetPos = Vector3.Distance(oldTarg, vw.m_camera.Position);
-
+                    // target whose normal points from the camera toward it. When there is no
+                    // intersection the target stays where it was.
                     Vector3 valueLine = oldTarg - vw.m_camera.Position;
 
                     //Calculate 3D values from screen coords.
                     m_targetPlane = new Plane(oldTarg, valueLine);
-                    m_targetPlane.D = distanceFromCameraToTargetPos;
 
                     SharpDX.Vector3 newTargetPos;
                     if (m_targetPlane.Intersects(ref ray, out newTargetPos))
