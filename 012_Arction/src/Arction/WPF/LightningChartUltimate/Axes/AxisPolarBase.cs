@@ -2564,8 +2564,13 @@ namespace Arction.Wpf.Charting.Axes
                 double originVectorX = m_iMouseX_DragStart - rawCenterX;
                 double originVectorY = rawCenterY - m_iMouseY_DragStart;
                 m_dOrigVectorLen = System.Math.Sqrt(originVectorX * originVectorX + originVectorY * originVectorY);
-                originVectorX /= m_dOrigVectorLen;
-                originVectorY /= m_dOrigVectorLen;
+                // A press exactly on the center gives length 0, so the vector is normalized only
+                // when it has a length.
+                if (0 < m_dOrigVectorLen)
+                {
+                    originVectorX /= m_dOrigVectorLen;
+                    originVectorY /= m_dOrigVectorLen;
+                }
                 m_dDragStartAngle = System.Math.Atan2(originVectorY, originVectorX);
                 // The origin at press time is stored so rotation is applied as an offset from the
                 // start, not accumulated per move.
