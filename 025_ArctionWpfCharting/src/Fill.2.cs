@@ -152,12 +152,13 @@ namespace Arction.Wpf.Charting
                 obj.m_bitmapFill.Dispose();
                 obj.m_bitmapFill = BitmapFill.DRC( source.m_bitmapFill, isClearFilter );
                 }
-            // The smoothing filter and render caches are not copied; the copy keeps its defaults.
+            // The render caches are not copied; the copy keeps its defaults.
             obj.m_color                   = source.m_color;
             obj.m_colorGradient           = source.m_colorGradient;
             obj.m_dGradientDirection      = source.m_dGradientDirection;
             obj.m_enumGradientFillType = source.m_enumGradientFillType;
             obj.m_enumStyle               = source.m_enumStyle;
+            obj.m_bitmapSmoothingFilter   = source.m_bitmapSmoothingFilter;
             return obj;
             }
 
