@@ -241,5 +241,17 @@ namespace Arction.WinForms.Charting.Tests
                 Assert.InRange(left, 10, 30);
             }
         }
+
+        /// <summary>The engine may be disposed a second time, as IDisposable allows.</summary>
+        [Fact]
+        public void SecondDisposeDoesNothing()
+        {
+            using (var surface = new Control { ClientSize = new Size(20, 20) })
+            {
+                IRenderingEngine engine = new RenderingEngineGDI.RenderingEngineGDI(surface, RenderDestination.TM, null);
+                engine.Dispose();
+                engine.Dispose();
+            }
+        }
     }
 }
