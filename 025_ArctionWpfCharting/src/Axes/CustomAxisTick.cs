@@ -171,7 +171,7 @@ namespace Arction.Wpf.Charting.Axes
         /// <summary>
         /// Should custom tick be visible? Visibility can be changed via code and custom ticks can appear or disapeare on the fly.
         /// </summary>
-        [DefaultValue(false)]
+        [DefaultValue(true)]
         [Description("Used to define visibility.")]
 		public bool Visible
 		{
@@ -188,8 +188,8 @@ namespace Arction.Wpf.Charting.Axes
 			}
 		} //Visible.
 		/// <summary>
-		/// Starts true although the DefaultValue attribute says false, so the designer will always
-		/// serialize a visible tick.
+		/// Starts true, as the DefaultValue attribute says, so the designer saves only a hidden
+		/// tick.
 		/// </summary>
 		internal bool m_bVisible = true;
 
