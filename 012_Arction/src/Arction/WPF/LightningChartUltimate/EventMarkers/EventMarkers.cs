@@ -312,7 +312,7 @@ namespace Arction.Wpf.Charting.EventMarkers
             // Needs an owner chart; a marker that is not attached throws here. The fallback axis
             // found here is not used below.
             Views.ViewXY.ViewXY view = this.OwnerChart.m_viewXY;
-            if (axisX == null)
+            if (axisX == null && view.m_listXAxes.Count > 0)
                 axisX = view.m_listXAxes[0];
 
             m_iMouseOffsetXStartDrag = (int)(m_rectSymbolPage0.X + m_symbol.Width / 2f) - m_labelPage0.X;
