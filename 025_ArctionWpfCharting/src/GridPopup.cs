@@ -270,7 +270,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         private void SetCustomGridLine(System.Collections.Generic.List<GridOptionsSmithExtraLine> value)
         {
-            if (m_CustomGridVals != null)
+            if (m_CustomGridVals != null && m_CustomGridVals != value)
                 m_CustomGridVals.Clear();
             if (value == null)
                 m_CustomGridVals = new System.Collections.Generic.List<GridOptionsSmithExtraLine>();
