@@ -326,11 +326,13 @@ namespace Arction.Wpf.Charting
 			//Disabled texturing.
 			m_rd.SetTexture(0, -1);
 
+			transparentPolygons.Sort(new Comparison<Polygon3D>(ComparePolygonsByDistance));
+
 			//First render those that are not transparent, after that transparent ones. This will help to get transparency work correctly.
 			for (int pass = 0; pass < 2; pass++)
 			{
-				// Transparent polygons are not sorted here. Within the second pass they draw in
-				// list order.
+				// Transparent polygons are sorted above, farthest first, and drawn in that order
+				// in the second pass.
 				List<Polygon3D> polygons;
 				if (pass == 0)
 				{
