@@ -735,6 +735,7 @@ namespace Arction.Wpf.Charting
                 }
 
                 double[] arTickValues = null; int[] cTickColors = null; double[] lineLengths = null; bool bTicksFilled = false;
+                int[] customTickIndices = null;
                 Vector3[] arTickVertices = null;
                 // Ticks come from one of four sources. Automatic spacing (not logarithmic, no
                 // custom ticks) uses GMC on the screen points. Otherwise the source is custom
@@ -766,6 +767,7 @@ namespace Arction.Wpf.Charting
                         int index = 0;
                         lineLengths = new double[nLen];
                         cTickColors = new int[nLen];
+                        customTickIndices = new int[nLen];
                         arTickVertices = new Vector3[nLen * 2];
 
                         bool bVisible = false;
@@ -782,6 +784,7 @@ namespace Arction.Wpf.Charting
                                 if (axis.m_dMinimum <= dVl && dVl <= axis.m_dMaximum)
                                 {
                                     cTickColors[index] = ExtensionsClass.BB(axis.AG[i].m_color);
+                                    customTickIndices[index] = i;
                                     arTickValues[index++] = dVl;
                                 }
                             }
@@ -909,7 +912,7 @@ namespace Arction.Wpf.Charting
 
                         if (axis.m_bCustomTicksEnabled)
                         {
-                            CustomAxisTick customTick = axis.AG[i];
+                            CustomAxisTick customTick = axis.AG[customTickIndices[i]];
                             if (customTick.m_style == CustomTickStyle.Label || customTick.m_style == CustomTickStyle.Tick)
                             {
                                 if (axis.m_dimension == AxisDimension3D.X)
