@@ -771,6 +771,7 @@ namespace Arction.Wpf.Charting
 					{
 						if ((seriesBase.cjktn == null || legendBox.cjklq == true) || valueAxisIsVisible)
 						{
+							DrawData.Dispose(seriesBase.cjktn);
 							seriesBase.cjktn = m_rd.Make3DBarShape2DDrawData(new PointFloat(iconX + iIconWidth / 2f, iconY), new SizeFloat(iIconWidth, iIconHeight), (_series as Arction.Wpf.Charting.Series3D.BarSeries3D).m_shape, seriesBase.m_material.cjkti.m_diffuseColor);
 						}
 						// The icon clip is centered vertically on iconY, using half the icon width
