@@ -639,7 +639,7 @@ namespace Arction.Wpf.Charting
             this.m_rd.SetSamplerState(0, Arction.RenderingDefinitions.SamplerState.MIPFILTER, Arction.RenderingDefinitions.TextureFilter.None);
             foreach (MeshModel meshModel in meshModels)
             {
-                if (!meshModel.m_bVisible || meshModel.m_meshModelRenderingOrder != renderingOrder || meshModel.cjkwe == null)
+                if (meshModel == null || !meshModel.m_bVisible || meshModel.m_meshModelRenderingOrder != renderingOrder || meshModel.cjkwe == null)
                 {
                     continue;
                 }
