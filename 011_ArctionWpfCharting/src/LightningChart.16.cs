@@ -181,6 +181,7 @@ namespace Arction.Wpf.Charting
                                                     if (sector.CenterClipping != CenterClipping.Center || !axis.m_bAmplitudeReversed || !(sector.m_dMinAmplitude > (axis.cjlyk / 2 / axisScale + axis.m_dMinAmplitude)))
                                                     {
                                                         List<BatchTextDrawItem> textItems = m_viewPolar.cjksy;
+                                                        textItems.Clear();
                                                         SharedFont font = title.cjkkm;
                                                         // The measured title size is cached in cjkzk and
                                                         // measured again only while it equals Empty.
