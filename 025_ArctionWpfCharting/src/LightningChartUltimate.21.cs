@@ -119,7 +119,7 @@ namespace Arction.Wpf.Charting
 						if(m_viewPolar.m_listSectors != null && m_viewPolar.m_listSectors.Count > 0) {
 							// Sectors are matched to the axis by reference.
 							foreach(Arction.Wpf.Charting.SeriesPolar.Sector sec in m_viewPolar.m_listSectors) {
-								if(sec.m_axis == axis) {
+								if(sec.m_axis == axis && sec.m_bShowInLegendBox) {
 									listEntries.Add(new ContentEntry(sec.m_title.m_strTitleText, RectangleF.Empty, false));
 									listItemsInEntries.Add(sec);
 								}
