@@ -43,7 +43,7 @@ namespace Arction.Wpf.Charting
           bSetClip = true;
         }
 
-        if (axis.cjlzr.nwegk != null && 0 <= axis.cjlzr.nwegk.Count)
+        if (axis.cjlzr.nwegk != null && 0 < axis.cjlzr.nwegk.Count)
         {
           // Each interval in nwegk is drawn with its own value range, and cjlzo holds the current
           // interval index. Without intervals the whole minimum..maximum is one interval with
