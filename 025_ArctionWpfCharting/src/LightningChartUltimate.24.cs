@@ -334,7 +334,7 @@ namespace Arction.Wpf.Charting
 					bClip = true;
 				}
 				if (axisX.WK.A != null
-					&& 0 <= axisX.WK.A.Count)
+					&& 0 < axisX.WK.A.Count)
 				{
 					for (int iWindow = 0; iWindow < axisX.WK.A.Count; iWindow++)
 					{
