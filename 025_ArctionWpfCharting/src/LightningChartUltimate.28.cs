@@ -606,7 +606,7 @@ namespace Arction.Wpf.Charting
 			}
 			/////////////// Global conditional checks [END] ///////////////
 
-			if (owner.DF.m_bReversed)
+			if (owner.DF.m_bReversed ^ owner.CF.m_bReversed)
 			{
 				m_rd.SetRenderState<Arction.RenderingDefinitions.Cull>((Arction.RenderingDefinitions.RenderState)TO, Arction.RenderingDefinitions.Cull.None);
 			}
