@@ -304,6 +304,7 @@ namespace Arction.WinForms.Charting
             // Texture indexes do not carry over between sessions, so they are marked as not held.
             this.m_iTextureIndex = -1;
             this.m_iSecondaryTextureIndex = -1;
+            this.m_bReleaseTextures = true;
             if (this.m_bitmapImage != null)
             {
                 this.m_iBitmapWidth = this.m_bitmapImage.Width;
