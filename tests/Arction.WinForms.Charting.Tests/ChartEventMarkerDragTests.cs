@@ -102,7 +102,28 @@ namespace Arction.WinForms.Charting.Tests
             Assert.Equal(0, changed);
         }
 
-        /// <summary>The chart marker at X 5 of the two tests above, with its chart, view and X axis.</summary>
+        /// <summary>
+        /// The same marker with X range clipping on and graph clipping off, dragged 240 px (249 to 489) past the X axis
+        /// maximum: the release keeps it at the axis maximum, X 10, as the drag draws it. Made as above, with chart options
+        /// that leave the cursor alone.
+        /// </summary>
+        [Fact]
+        public void ADropPastTheAxisIsClippedToItsRange()
+        {
+            LightningChartUltimate chart;
+            ChartEventMarker marker = MarkerAtFive(out chart);
+            marker.m_bClipInsideXRange = true;
+            chart.m_chartOptions = Uninitialized.Make<ChartOptions>();
+
+            Pass(marker, chart, MouseEventType.Down, 249, 180);
+            Pass(marker, chart, MouseEventType.Moved, 259, 180);
+            Pass(marker, chart, MouseEventType.Moved, 489, 180);
+            Pass(marker, chart, MouseEventType.Up, 489, 180);
+
+            Assert.Equal(10, marker.m_dXValue);
+        }
+
+        /// <summary>The chart marker at X 5 of the tests above, with its chart, view and X axis.</summary>
         private static ChartEventMarker MarkerAtFive(out LightningChartUltimate chart)
         {
             chart = Uninitialized.Make<LightningChartUltimate>();
