@@ -280,6 +280,34 @@ namespace Arction.WinForms.Charting.Tests
             Assert.Equal(new[] { 2.0 }, grid.GetCustomGridLines(axis_type.res_smith_axis, RectangleF.Empty).Select(l => l.m_refVal));
         }
 
+        /// <summary>
+        /// The Smith grid options' custom lines read, edited and given back to the CustomGridLines setter keep all their
+        /// lines: a list of one line with a second added holds both. Made and given as in the test above.
+        /// </summary>
+        [Fact]
+        public void SmithCustomGridLinesGivenBackKeepTheirLines()
+        {
+            GridOptionsSmith options = Uninitialized.Make<GridOptionsSmith>();
+            void Give(List<GridOptionsSmithExtraLine> lines)
+            {
+                try
+                {
+                    options.CustomGridLines = lines;
+                }
+                catch (TypeInitializationException)
+                {
+                    // The setter's change report reaches ChartNode, which does not load here.
+                }
+            }
+
+            Give(new List<GridOptionsSmithExtraLine> { Uninitialized.Make<GridOptionsSmithExtraLine>() });
+            List<GridOptionsSmithExtraLine> edited = options.CustomGridLines;
+            edited.Add(Uninitialized.Make<GridOptionsSmithExtraLine>());
+            Give(edited);
+
+            Assert.Equal(2, options.CustomGridLines.Count);
+        }
+
         /// <summary>A line the engine makes, as the angle step makes its ticks and grid.</summary>
         private static object Line(IRenderingEngine engine, Color color = default(Color))
         {
