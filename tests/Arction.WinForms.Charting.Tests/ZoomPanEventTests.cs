@@ -105,5 +105,29 @@ namespace Arction.WinForms.Charting.Tests
             Assert.Same(target, gotChart);
             Assert.Same(y1, gotAxis);
         }
+
+        /// <summary>
+        /// A two-finger pan of a logarithmic Y axis 1..100 (200 px high, base 10): both fingers move up 50 px, from 100 and
+        /// 150 to 50 and 100, so the spread stays and the value 10 under the first finger follows it: the new range
+        /// (NMD's target) is 10^-0.5..10^1.5, still two decades, its maximum taken from the new minimum. The axis is
+        /// made without its constructor; the step computes the target range only.
+        /// </summary>
+        [Fact]
+        public void ATwoFingerPanOfALogarithmicYAxisKeepsItsDecades()
+        {
+            var axis = Uninitialized.Make<AxisY>();
+            axis.m_bZoomingEnabled = true;
+            axis.m_scaleType = ScaleType.Logarithmic;
+            axis.m_dLogBase = 10;
+            axis.m_dMinimum = axis.SZB = 1;
+            axis.m_dMaximum = axis.TZB = 100;
+            axis.HZB = new RectangleF(0, 0, 10, 200);
+            axis.WZB = 10;
+
+            axis.NMD(new PointFloat(0, 100), new PointFloat(0, 150), new PointFloat(0, 50), new PointFloat(0, 100));
+
+            Assert.Equal(-0.5, System.Math.Log10(axis.BWB), 6);
+            Assert.Equal(1.5, System.Math.Log10(axis.CWB), 6);
+        }
     }
 }
