@@ -29,5 +29,18 @@ namespace Arction.WinForms.Charting.Tests
             Assert.Equal(new[] { 10f, 10f, 50f, 50f }, Array.ConvertAll(kept, p => p.X));
             Assert.Equal(8f, kept[3].Y);
         }
+
+        /// <summary>
+        /// A custom tick set hidden is saved by the designer: its Visible false differs from the declared default, as a new
+        /// tick starts visible. The tick is made without its constructor, Visible false.
+        /// </summary>
+        [Fact]
+        public void AHiddenCustomTickIsSaved()
+        {
+            var tick = (Axes.CustomAxisTick)FormatterServices.GetUninitializedObject(typeof(Axes.CustomAxisTick));
+            GC.SuppressFinalize(tick);
+
+            Assert.True(System.ComponentModel.TypeDescriptor.GetProperties(tick)["Visible"].ShouldSerializeValue(tick));
+        }
     }
 }
