@@ -353,6 +353,11 @@ namespace Arction.Wpf.Charting
 										{
 											m_rd.SetDepthStencilSurface(innerStencilDepthSurface);
 										}
+
+										if (innerStencilDepthSurface != null)
+										{
+											m_rd.DisposeSurface(innerStencilDepthSurface);
+										}
 									}
 
 									drawdata = null;
@@ -780,7 +785,10 @@ namespace Arction.Wpf.Charting
 									if (drawdataCombined != null)
 									{
 										s.m_pointListsLowCombined.Add(drawdataCombined);
-										m_rd.EnableAntiAlias(s.m_pointStyleLow.m_bAntialiasing);
+										if (s.m_pointStyleLow != null)
+										{
+											m_rd.EnableAntiAlias(s.m_pointStyleLow.m_bAntialiasing);
+										}
 										m_rd.DrawWithDrawData(drawdataCombined);
 									}
 
@@ -789,7 +797,14 @@ namespace Arction.Wpf.Charting
 									if (drawdataHigh != null)
 									{
 										s.m_pointListsHighCombined.Add(drawdataHigh);
-										m_rd.EnableAntiAlias(s.m_pointStyleHigh.m_bAntialiasing);
+										if (s.m_pointStyleHigh != null)
+										{
+											m_rd.EnableAntiAlias(s.m_pointStyleHigh.m_bAntialiasing);
+										}
+										else if (s.m_pointStyle != null)
+										{
+											m_rd.EnableAntiAlias(s.m_pointStyle.m_bAntialiasing);
+										}
 										m_rd.DrawWithDrawData(drawdataHigh);
 									}
 
