@@ -504,11 +504,12 @@ namespace Arction.Wpf.Charting
 											stylehigher.m_enumGradientFill, stylehigher.m_enumLinearGradientDirection, (BitmapFrame)null);
 
 										// indicesHi and indicesLo refer to the pointColors array
-										// itself, not a copy, so blending changes that array in
-										// place.
+										// itself; each takes its own copy before it is blended, so
+										// pointColors stays unchanged.
 										indicesHi = pointColors;
 										if (taget != default(PointColoringTarget))
 										{
+											indicesHi = (int[])pointColors.Clone();
 											// Above 100000 colors the blend runs in Parallel.For.
 											// Each index is written by exactly one iteration.
 											if (100000 < pointColors.Length)
@@ -557,6 +558,7 @@ namespace Arction.Wpf.Charting
 
 										if (taget != default(PointColoringTarget))
 										{
+											indicesLo = (int[])pointColors.Clone();
 											if (100000 < pointColors.Length)
 											{
 												Parallel.For(0, pointColors.Length, fxpmj.akidr,
