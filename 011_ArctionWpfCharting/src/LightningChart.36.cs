@@ -883,7 +883,7 @@ namespace Arction.Wpf.Charting
                         if (polygonSeries.m_bBorderVisible)
                         {
                             //Create draw data for line.
-                            if (polygonSeries.cjlgw == null || legendBox.cjklq)
+                            if ((polygonSeries.cjlgw == null || legendBox.cjklq) | scrollBarsUsed)
                             {
                                 DrawData.Dispose(polygonSeries.cjlgw);
 
