@@ -493,7 +493,7 @@ namespace Arction.Wpf.Charting
                             GetSegmentCoords(series, axisMin, axisMax, point1, point2, out dx, out dy, out x1, out x2, out y1, out y2);
 
                             if (-1f < dx && dx < 1f)
-                                coordY = (int)(y2 + (x2 - cursorX) / dx * dy);
+                                coordY = (int)((y1 + y2) / 2);
                             else
                                 coordY = (int)(y1 + (cursorX - x1) / dx * dy);
                         }
