@@ -37,8 +37,8 @@ namespace Arction.Wpf.Charting
 
 			global::A.NC prevState = BS;
 			// The finally block always restores BS-related state through SID with prevState, on
-			// early returns and exceptions too. On the path that calls SID before returning, SID
-			// runs a second time from finally.
+			// early returns and exceptions too. On the path that calls SID before returning, QAB is
+			// null, and finally does not run it a second time.
 			try
 			{
 				QAB = new global::A.TC(paintArgs, this);
@@ -667,7 +667,8 @@ namespace Arction.Wpf.Charting
 			}
 			finally
 			{
-				SID(prevState, false);
+				if (QAB != null)
+					SID(prevState, false);
 			}
 		}
 
