@@ -773,9 +773,13 @@ namespace Arction.Wpf.Charting
 
 								if (points2DStripsList == null)
 								{
-									// Null strips skip the points and the scissor reset for this
-									// series.
-									continue;
+									// Null strips draw no line: the overridden values are put
+									// back, and the points and the scissor reset still run.
+									pointSeries.GMB = tempVisibleXMin;
+									pointSeries.LLB = tempXAxisSegment;
+									if (ffpls != null)
+										ffpls.OOB = tempSeriesInLineSeries;
+									points2DStripsList = new List<Arction.RenderingDefinitions.PointFloat[]>();
 								}
 
 								for (int _index2 = 0; _index2 < points2DStripsList.Count; _index2++)
