@@ -185,7 +185,13 @@ namespace Arction.Wpf.Charting
                         List<Arction.RenderingDefinitions.PointFloat[]> list2 = item.wcwmp(minX, maxX, wtefr, m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginRight, axisPart, scrollPosition, num, 0.0, false, out batches, true);
                         if (list2 == null)
                         {
-                            continue;
+                            item.cjlik = limitX;
+                            item.cjlce = limitIndexHi;
+                            if (freeformPointLineSeries != null)
+                            {
+                                freeformPointLineSeries.cjlcu = limitSamplingCount;
+                            }
+                            list2 = new List<Arction.RenderingDefinitions.PointFloat[]>();
                         }
                         for (int i = 0; i < list2.Count; i++)
                         {
