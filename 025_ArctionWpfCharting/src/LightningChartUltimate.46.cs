@@ -519,7 +519,7 @@ namespace Arction.Wpf.Charting
                 }
 
                 // Outlines come after fills and points after outlines, so each sits on top of the
-                // previous layer. Event markers are drawn last and always use vertical index 0.
+                // previous layer. Event markers are drawn last, for the same part.
                 if (0 < borderlineLow.Count)
                     QAB.HB(borderlineLow);
 
@@ -535,7 +535,7 @@ namespace Arction.Wpf.Charting
                         QAB.HB(pointsHigh);
                 }
 
-                RenderSeriesEventMarkersOfSingleSeries(minX, maxX, hilo, 0);
+                RenderSeriesEventMarkersOfSingleSeries(minX, maxX, hilo, verticalAxisIndex);
             } 
             #endregion
 
