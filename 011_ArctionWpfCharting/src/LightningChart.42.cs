@@ -404,7 +404,7 @@ namespace Arction.Wpf.Charting
                                 }
                             }
 
-                            DrawValueLabelsForHighLowSeries(axX1, axX2, highLowSeries, 0);
+                            DrawValueLabelsForHighLowSeries(axX1, axX2, highLowSeries, iMinMaxToCheck);
                         }
                     }
                 }
