@@ -204,6 +204,7 @@ namespace Arction.Wpf.Charting
                         QAB.NB();
                     }
                 }
+                graphMask.Dispose();
                 List<List<BatchTextDrawItem>> deferredTextItems = new List<List<BatchTextDrawItem>>();
                 List<BarSeries> deferredSeries = new List<BarSeries>();
                 List<RectangleF> deferredLabelRects = new List<RectangleF>();
@@ -371,7 +372,7 @@ namespace Arction.Wpf.Charting
                         {
                             valueIndex = barIndex;
                         }
-                        if (series.m_labelStyle.m_bVisible && series.m_aValues[barIndex].Text != null && series.m_aValues[barIndex].Text.Length > 0)
+                        if (series.m_labelStyle.m_bVisible && series.m_aValues[valueIndex].Text != null && series.m_aValues[valueIndex].Text.Length > 0)
                         {
                             // The Windows Forms font is created on first use and is needed for
                             // measuring.
