@@ -88,7 +88,7 @@ namespace Arction.Wpf.Charting
 
                     float fGap = -1.0f;
                     bool bReversed = axisX.m_bReversed;
-                    if (0 <= axisX.AL.I)
+                    if (axisX.AL != null && 0 <= axisX.AL.I)
                     {
                         ScaleBreak sb = axisX.IL[axisX.AL.I];
                         fGap = sb.m_fGap;
