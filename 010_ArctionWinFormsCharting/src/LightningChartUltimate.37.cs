@@ -82,7 +82,7 @@ namespace Arction.WinForms.Charting
                                 m_rd.EnableAntiAlias(constantLine.m_lineStyle.m_enumAntiAliasing == LineAntialias.Normal);
                                 float gap = -1f;
                                 bool reversed = axisX.m_bReversed;
-                                if (0 <= axisX.VYB.I)
+                                if (global::A.FE.O(axisX.VYB, null) && 0 <= axisX.VYB.I)
                                 {
                                     // gap stays -1 when VYB.I is negative, which moves the
                                     // computed edge one pixel inward instead of outward.
