@@ -664,6 +664,10 @@ namespace Arction.Wpf.Charting
                     }
 
                     wtenx.qpnhr(initialData, true);
+                    if (initialData != null)
+                    {
+                        initialData.Dispose();
+                    }
 
                     if (sbreak != null)
                     {
