@@ -520,6 +520,9 @@ namespace Arction.Wpf.Charting {
                      clipData.Dispose();
                   }
                   QAB.HB(majorGridData, true);
+                  if(majorGridData != null) {
+                     majorGridData.Dispose();
+                  }
                   if(VH.O(segment, null)) {
                      QAB.NB();
                   }
