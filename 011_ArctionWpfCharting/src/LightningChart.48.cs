@@ -311,7 +311,7 @@ namespace Arction.Wpf.Charting
 			// Determine start point
 			if (double.IsNaN(axisY.m_miniScale.m_dRawXCoord))
 			{
-				if (axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Left)
+				if (double.IsNaN(axisY.m_miniScale.m_dRawXCoord))
 				{
 					if (axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Left)
 						x = (this.m_viewXY.m_iMarginLeft + axisY.m_miniScale.m_offset.X);
@@ -325,7 +325,6 @@ namespace Arction.Wpf.Charting
 				{
 					x = (int)axisX.CalcPositionX(axisY.m_miniScale.m_dRawXCoord);
 				}
-				x = x + iScaleZeroPositionX;
 			}
 			else
 			{
@@ -333,7 +332,7 @@ namespace Arction.Wpf.Charting
 			}
 			if (double.IsNaN(axisY.m_miniScale.m_dRawYCoord))
 			{
-				if (axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Top)
+				if (double.IsNaN(axisY.m_miniScale.m_dRawYCoord))
 				{
 					if (axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Top)
 						y = fDrawingAreaTop + axisY.m_miniScale.m_offset.Y;
@@ -347,8 +346,6 @@ namespace Arction.Wpf.Charting
 				{
 					y = axisY.CalcPositionY(axisY.m_miniScale.m_dRawYCoord);
 				}
-				x = x + iScaleZeroPositionX;
-				y = y + iScaleZeroPositionY;
 			}
 			else
 			{
