@@ -498,7 +498,7 @@ namespace Arction.WinForms.Charting
 				{
 					string s = T1[i];
 					textLabels.Add(new A.JD(s, (RectangleF)System.Drawing.Rectangle.Empty, false));
-					textItems.Add(new BatchTextDrawItem(surfaceLegend, null, s, new PointFloat((float)(x + (i + n1) * n1h + titleOffset.X) - (int)n1h / 2, (float)(y + titleOffset.Y)), titleFont, c1, Alignment.left, Alignment.right, 90.0, ref textLabels[i].C));
+					textItems.Add(new BatchTextDrawItem(surfaceLegend, null, s, new PointFloat((float)(x + (i + n1) * n1h + titleOffset.X) - (int)n1h / 2, (float)(y + titleOffset.Y)), titleFont, c1, Alignment.left, Alignment.right, 90.0, ref textLabels[(textLabels.Count - 1)].C));
 
 					BT = (BG(s, titleFont));
 					xmax += BT.Height;
@@ -614,7 +614,7 @@ namespace Arction.WinForms.Charting
 				{
 					string s = T1[i];
 					textLabels.Add(new A.JD(s, (RectangleF)System.Drawing.Rectangle.Empty, false));
-					BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem(surfaceLegend, null, s, new PointFloat((float)(x + titleOffset.X), (float)(y + ((i + n1) * n1h) + titleOffset.Y)), titleFont, c1, Alignment.left, Alignment.left, 0.0, ref textLabels[i].C);
+					BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem(surfaceLegend, null, s, new PointFloat((float)(x + titleOffset.X), (float)(y + ((i + n1) * n1h) + titleOffset.Y)), titleFont, c1, Alignment.left, Alignment.left, 0.0, ref textLabels[(textLabels.Count - 1)].C);
 					batchTextDrawItem.m_rectFTextMeasured = (RectangleF)BG(s, titleFont);
 
 					textItems.Add(batchTextDrawItem);
@@ -633,7 +633,7 @@ namespace Arction.WinForms.Charting
 				{
 					string s = T1[i];
 					textLabels.Add(new A.JD(s, (RectangleF)System.Drawing.Rectangle.Empty, false));
-					textItems.Add(new BatchTextDrawItem(surfaceLegend, null, s, new PointFloat((float)(x + (i + n1) * n1h + titleOffset.X), (float)(y + titleOffset.Y)), titleFont, c1, Alignment.left, Alignment.right, 90.0, ref textLabels[i].C));
+					textItems.Add(new BatchTextDrawItem(surfaceLegend, null, s, new PointFloat((float)(x + (i + n1) * n1h + titleOffset.X), (float)(y + titleOffset.Y)), titleFont, c1, Alignment.left, Alignment.right, 90.0, ref textLabels[(textLabels.Count - 1)].C));
 
 					Rectangle r = (BG(s, titleFont));
 					xmax += r.Height;
