@@ -494,7 +494,7 @@ namespace Arction.Wpf.Charting
             if (textRect.Width < textSize.Width)
               this.dmwza(ref text, titleFont, this.wtejf, ref textRect, m_textPosX);
             textItems.Add(new fxplb(text, RectangleRD.Empty, false));
-            drawItems.Add(new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + titleOffset.X), (float) (top + (index + firstLine) * lineHeight + titleOffset.Y)), titleFont, colorRd, RdAlignment.Far, RdAlignment.Far, 0.0, ref textItems[index].pfvga));
+            drawItems.Add(new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + titleOffset.X), (float) (top + (index + firstLine) * lineHeight + titleOffset.Y)), titleFont, colorRd, RdAlignment.Far, RdAlignment.Far, 0.0, ref textItems[textItems.Count - 1].pfvga));
             textHeight += lineHeight;
             RectangleRD rectangleRd = this.wtejf.Invoke(text, titleFont);
             int width = (int) rectangleRd.Width;
@@ -517,7 +517,7 @@ namespace Arction.Wpf.Charting
         {
           string text = strArray[index];
           textItems.Add(new fxplb(text, RectangleRD.Empty, false));
-          drawItems.Add(new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + (index + firstLine) * lineHeight + titleOffset.X - lineHeight / 2), (float) (top + titleOffset.Y)), titleFont, colorRd, RdAlignment.Near, RdAlignment.Far, 90.0, ref textItems[index].pfvga));
+          drawItems.Add(new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + (index + firstLine) * lineHeight + titleOffset.X - lineHeight / 2), (float) (top + titleOffset.Y)), titleFont, colorRd, RdAlignment.Near, RdAlignment.Far, 90.0, ref textItems[textItems.Count - 1].pfvga));
           RectangleRD rectangleRd = this.wtejf.Invoke(text, titleFont);
           textWidth += (int) rectangleRd.Height;
           int width = (int) rectangleRd.Width;
@@ -625,7 +625,7 @@ namespace Arction.Wpf.Charting
         {
           string text = strArray[index];
           textItems.Add(new fxplb(text, RectangleRD.Empty, false));
-          BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + titleOffset.X), (float) (top + (index + firstLine) * lineHeight + titleOffset.Y)), titleFont, textColor, RdAlignment.Far, RdAlignment.Far, 0.0, ref textItems[index].pfvga);
+          BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + titleOffset.X), (float) (top + (index + firstLine) * lineHeight + titleOffset.Y)), titleFont, textColor, RdAlignment.Far, RdAlignment.Far, 0.0, ref textItems[textItems.Count - 1].pfvga);
           batchTextDrawItem.m_rectFTextMeasured = this.wtejf.Invoke(text, titleFont);
           drawItems.Add(batchTextDrawItem);
           textHeight += lineHeight;
@@ -642,7 +642,7 @@ namespace Arction.Wpf.Charting
         {
           string text = strArray[index];
           textItems.Add(new fxplb(text, RectangleRD.Empty, false));
-          drawItems.Add(new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + (index + firstLine) * lineHeight + titleOffset.X), (float) (top + titleOffset.Y)), titleFont, textColor, RdAlignment.Near, RdAlignment.Far, 90.0, ref textItems[index].pfvga));
+          drawItems.Add(new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + (index + firstLine) * lineHeight + titleOffset.X), (float) (top + titleOffset.Y)), titleFont, textColor, RdAlignment.Near, RdAlignment.Far, 90.0, ref textItems[textItems.Count - 1].pfvga));
           RectangleRD rectangleRd = this.wtejf.Invoke(text, titleFont);
           textWidth += (int) rectangleRd.Height;
           int width = (int) rectangleRd.Width;
