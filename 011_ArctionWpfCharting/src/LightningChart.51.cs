@@ -121,9 +121,9 @@ namespace Arction.Wpf.Charting
 								stepWidth++;
 								remainder--;
 							}
-							if (stepIndex == stepCount - 1 && stepRect.Right < x + offsetX + stepWidth)
+							if (stepIndex == stepCount - 1 && gradientRect.Right < x + offsetX + stepWidth)
 							{
-								stepWidth = stepRect.Right - x - offsetX;
+								stepWidth = gradientRect.Right - x - offsetX;
 							}
 							if (0 < stepWidth)
 							{
