@@ -270,6 +270,7 @@ namespace Arction.WinForms.Charting.Maps
 			m_listMapLayers.Clear();
 			listPolygons.Clear();
 			listPolygonDirections.Clear();
+			DisposeStencilDrawData();
 		}
 
 		internal void DisposeStencilDrawData()
