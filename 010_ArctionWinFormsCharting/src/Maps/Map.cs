@@ -1659,7 +1659,7 @@ namespace Arction.WinForms.Charting.Maps
 					if (IsMapFile(System.IO.Path.Combine(m_strPath, sFile)))
 					{
 						MapHeader header = new MapHeader();
-						System.IO.BinaryReader BR = new System.IO.BinaryReader(System.IO.File.Open(iFile, FileMode.Open));
+						System.IO.BinaryReader BR = new System.IO.BinaryReader(System.IO.File.Open(iFile, FileMode.Open, FileAccess.Read, FileShare.Read));
 						if (BR != null)
 						{
 							BR.ReadInt32();
@@ -2471,9 +2471,11 @@ namespace Arction.WinForms.Charting.Maps
 				int layerCount = m_aChartLayers.Length;
 				for (int i = 0; i < layerCount; i++)
 				{
-					// Layers are not null-checked here, so a layer cleared by a failed import
-					// throws.
-					m_aChartLayers[i].YEC(this);
+					// A layer cleared by a failed import is skipped.
+					if (m_aChartLayers[i] != null)
+					{
+						m_aChartLayers[i].YEC(this);
+					}
 				}
 			}
 			if (m_listTileLayers != null)
