@@ -1459,7 +1459,7 @@ namespace Arction.Wpf.Charting.Maps
                         mapHeader = new MapHeader();
                         // Each map file header is read for the list; the description property ends
                         // up with the last file read.
-                        reader = new BinaryReader(File.Open(strFile, FileMode.Open));
+                        reader = new BinaryReader(File.Open(strFile, FileMode.Open, FileAccess.Read, FileShare.Read));
                         if (reader != null)
                         {
                             reader.ReadInt32();
@@ -2080,9 +2080,9 @@ namespace Arction.Wpf.Charting.Maps
                 int layerCount = m_aLayers.Length;
                 for (int i = 0; i < layerCount; i++)
                 {
-                    // Every layer entry must be non-null here; ClearLayer can leave null entries
-                    // in the array.
-                    m_aLayers[i].SetSubNodeOwners(this);
+                    // ClearLayer can leave null entries in the array; they are skipped.
+                    if (m_aLayers[i] != null)
+                        m_aLayers[i].SetSubNodeOwners(this);
                 }
             }
             if (m_listTileLayers != null)
