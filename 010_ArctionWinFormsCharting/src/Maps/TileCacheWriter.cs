@@ -41,7 +41,7 @@ namespace Arction.WinForms.Charting.Maps
             // The parent is taken from the argument as passed, so a trailing separator makes the
             // folder itself the "parent" and it gets created here.
             string parentFolder = System.IO.Path.GetDirectoryName(cacheFolder);
-            if (!System.IO.Directory.Exists(parentFolder)) { System.IO.Directory.CreateDirectory(parentFolder); }
+            if (!string.IsNullOrEmpty(parentFolder) && !System.IO.Directory.Exists(parentFolder)) { System.IO.Directory.CreateDirectory(parentFolder); }
 
             // Created with no due time, so it does not fire until EnableTimer arms it; it acts as
             // a watchdog while downloads are pending.
@@ -319,7 +319,7 @@ namespace Arction.WinForms.Charting.Maps
 
 
                 
-                for (int i = 0; i < tilesCopy.Count; i++)
+                for (int i = 0; i < tilesCopy.Count && m_thread == Thread.CurrentThread; i++)
                 {
                     Tile tile = tilesCopy[i];
                     // Detached first so a tile handled again in a later pass never has TileReady
@@ -345,6 +345,7 @@ namespace Arction.WinForms.Charting.Maps
                         tile.DFE(this, webProxy, m_iFetchTimeout + i * TIMEOUT_MULTIPLIER, m_layerType);
                     }
                 }
+                if (m_thread != Thread.CurrentThread) { break; }
                 lock (m_tiles)
                 {
                     if (m_tiles.Count == 0)
