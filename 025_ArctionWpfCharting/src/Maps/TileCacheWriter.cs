@@ -298,7 +298,7 @@ namespace Arction.Wpf.Charting.Maps
                     tileQueue.AddRange(m_tilesLoading);
                 }
 
-                for (a = 0; a < tileQueue.Count; ++a)
+                for (a = 0; a < tileQueue.Count && threadFetch == Thread.CurrentThread; ++a)
                 {
                     Tile i = tileQueue[a];
                     // Removing the handler before adding it keeps a tile seen in two passes from
@@ -326,6 +326,10 @@ namespace Arction.Wpf.Charting.Maps
                     }
                 }
 
+                if (threadFetch != Thread.CurrentThread)
+                {
+                    return;
+                }
                 // When the batch is empty the next one is queued at once. Otherwise the timer
                 // queues it after 5 s of no completed downloads.
                 lock (m_tilesLoading)
@@ -577,7 +581,7 @@ namespace Arction.Wpf.Charting.Maps
             // parent folder, not the folder itself.
             string theDirectory = Path.GetDirectoryName(cacheFolder);
             //Ensure the folder exists.
-            if (!Directory.Exists(theDirectory))
+            if (!string.IsNullOrEmpty(theDirectory) && !Directory.Exists(theDirectory))
             {
                 Directory.CreateDirectory(theDirectory);
             }
