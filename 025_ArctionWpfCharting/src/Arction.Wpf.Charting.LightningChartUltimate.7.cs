@@ -436,6 +436,11 @@ namespace Arction.Wpf.Charting
                             }
 
                             m_rd.DrawWithDrawData(eventMarker.m_dd);
+
+                            if (shape == Shape.Bitmap)
+                            {
+                                m_rd.SetTexture(0, -1);
+                            }
                         }
 
                         //revert back
