@@ -492,6 +492,11 @@ namespace Arction.Wpf.Charting
                         }
 
                         m_rd.DrawWithDrawData(marker.drawData);
+
+                        if (shape == Shape.Bitmap)
+                        {
+                            m_rd.SetTexture(0, -1);
+                        }
                     }
 
                     settings.color1 = temp1;
