@@ -944,9 +944,13 @@ namespace Arction.WinForms.Charting
 						}
 					}
 
-					// The rectangles are rebuilt on every pass for cursors on this layer, even
-					// when nothing is drawn. With no tracked points the list ends up empty.
-					cursor.m_listTrackPointRectangles.Clear();
+					// The rectangles are rebuilt on every pass for cursors of this axis on this
+					// layer, even when nothing is drawn. With no tracked points the list ends up
+					// empty; cursors bound to other axes keep theirs.
+					if (cursor.DP == axisX)
+					{
+						cursor.m_listTrackPointRectangles.Clear();
+					}
 					float thickness = cursor.m_pointStyle.m_fBorderWidth;
 
 					foreach (PointInt point in pointsForPointMarking)
