@@ -766,10 +766,13 @@ namespace Arction.Wpf.Charting
                 #endregion
 
                 #region Calculate track point rectangles for highlighting logic
-                // This runs for every cursor whose behind flag matches, including cursors on other
-                // axes and invisible ones. For those the track-point list is empty, so their
-                // rectangle list ends up cleared on this call.
-                cursor.m_listTrackPointRectangles.Clear();
+                // This runs for every cursor of this axis whose behind flag matches, invisible
+                // ones too. For those the track-point list is empty, so their rectangle list ends
+                // up cleared on this call. Cursors on other axes keep theirs.
+                if (cursor.MB == axis)
+                {
+                    cursor.m_listTrackPointRectangles.Clear();
+                }
                 float dBorderWidth = cursor.m_pointStyle.m_fBorderWidth;
                 foreach (PointInt pt in listRatingTrackPoints)
                 {
