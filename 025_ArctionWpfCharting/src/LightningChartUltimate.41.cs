@@ -1096,10 +1096,13 @@ namespace Arction.Wpf.Charting
                         }
                     }
 
-                    // Runs for every cursor that matches the behind flag, even a hidden one or one
-                    // on another axis. Such a cursor ends the pass with an empty rectangle list,
-                    // because list stays empty.
-                    lineSeriesCursor.m_listTrackPointRectangles.Clear();
+                    // Runs for every cursor of this axis that matches the behind flag, even a
+                    // hidden one. Such a cursor ends the pass with an empty rectangle list, because
+                    // list stays empty. A cursor on another axis keeps its rectangles.
+                    if (lineSeriesCursor.m_axisX == axis)
+                    {
+                        lineSeriesCursor.m_listTrackPointRectangles.Clear();
+                    }
                     var borderThickness = lineSeriesCursor.m_pointStyle.m_fBorderWidth;
                     foreach (var item in list)
                     {
