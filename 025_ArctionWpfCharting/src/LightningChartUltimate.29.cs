@@ -773,6 +773,7 @@ namespace Arction.Wpf.Charting {
 
                     if (0 < textDrawItemsRight.Count) {
                         m_viewXY.m_xAxesText.AddRange(textDrawItemsRight);
+                        textDrawItemsRight.Clear();
                     }
 
                     ExtensionsClass.DisposeAll(additionalBatchTextItems);
