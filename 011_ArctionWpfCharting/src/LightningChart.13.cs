@@ -262,6 +262,9 @@ namespace Arction.Wpf.Charting
 
                 foreach (VolumeModel volume in volumes)
                 {
+                    if (volume.m_layeredColorModel == null)
+                        continue;
+
                     m_rd.SetTransform(TransformState.World, volume.m_mtxWorld);
                     m_rd.DrawVolume(volume.m_layeredColorModel, NeedToChangeState);
                 }
