@@ -1052,7 +1052,7 @@ namespace Arction.Wpf.Charting
                         ref PointFloat point1 = ref pointBuff[iAllC++];
                         point1 = new PointFloat(
                                                 fXofTickMark + iix + (fXWidthCellSize / 2f),
-                                                fYofTickMark + iiz - (fYWidthCellSize / 2f)
+                                                fYofTickMark + iiz + (fYWidthCellSize / 2f)
                                                 );
                     }
                 }
