@@ -46,13 +46,14 @@ namespace Arction.Wpf.Charting.Maps
 
         #region private methods
         /// <summary>
-        /// Clears and disposes last category list before new list is set.
+        /// Clears and disposes last category list before a new list is set.
         /// </summary>
         private void SetPopulationCategories(List<PopulationCategory> popCats)
         {
             // Disposes the current categories and empties the current list object, so any code
-            // still holding that list sees it empty.
-            ClearPopulationCategories();
+            // still holding that list sees it empty; the same list given again is kept as it is.
+            if (!ReferenceEquals(popCats, m_listPopulationCategories))
+                ClearPopulationCategories();
 
             m_listPopulationCategories = popCats;     
 
