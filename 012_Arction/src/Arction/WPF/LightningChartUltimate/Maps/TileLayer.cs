@@ -847,10 +847,12 @@ namespace Arction.Wpf.Charting.Maps
 					}
 				}
 
-				// The old table is replaced by a new one, not filtered in place. Any code holding
-				// the previous XLB reference will see it empty.
+				// The table is refilled with the kept tiles, so the table and its lock stay the
+				// same object.
 				XLB.Clear();
-				XLB = m_hashCopy;
+				foreach (DictionaryEntry entry in m_hashCopy) {
+					XLB.Add(entry.Key, entry.Value);
+				}
 			}
 
 			ReleaseInstanceSets();
@@ -916,10 +918,12 @@ namespace Arction.Wpf.Charting.Maps
 			}
 
 			if (XLB != null) {
-				foreach (DictionaryEntry entry in XLB) {
-					Tile m_tile = entry.Value as Tile;
-					if (m_tile != null) {
-						m_tile.WJD(true);
+				lock (XLB) {
+					foreach (DictionaryEntry entry in XLB) {
+						Tile m_tile = entry.Value as Tile;
+						if (m_tile != null) {
+							m_tile.WJD(true);
+						}
 					}
 				}
 			}
@@ -1063,6 +1067,7 @@ namespace Arction.Wpf.Charting.Maps
 				}
 			}
 
+			lock (XLB)
 			lock (m_stateLock) {
 				// While creating (C) or already pending (B), only the latest requested area is
 				// stored, and creation is left to the pending timer. That way rapid zooming
@@ -2167,7 +2172,7 @@ namespace Arction.Wpf.Charting.Maps
 		/// </summary>
 		internal void NKD()
 		{
-			lock (m_stateLock) {
+			lock (XLB) {
 				foreach (DictionaryEntry entry in XLB) {
 					Tile m_tile = entry.Value as Tile;
 					if (m_tile != null) {
