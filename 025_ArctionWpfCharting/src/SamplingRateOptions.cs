@@ -26,8 +26,8 @@ private void InitializeDefaults()
 m_enabled=true;
 m_manualSamplingRate=256;
 m_targetFPS=25;
-// The real defaults are set here and differ from several DefaultValue attributes below, which only
-// affect designer serialization.
+// The real defaults are set here; the DefaultValue attributes below name the same values, except
+// Enabled's.
 m_samplingRateRange=new RangeInt(128, 512);
 m_inerthness=200;
 }
@@ -74,7 +74,7 @@ SDC(this, this, 0, DM.C(43716));
 }
 }
 [System.ComponentModel.Description("Enable sampling rate")]
-[DefaultValue(typeof(int), "512")]
+[DefaultValue(typeof(int), "256")]
 public int ManualSamplingRate
 {
 get
@@ -87,7 +87,7 @@ m_manualSamplingRate=value;
 SDC(this, this, 0, DM.C(43716));
 }
 }
-[DefaultValue(typeof(int), "20")]
+[DefaultValue(typeof(int), "25")]
 [System.ComponentModel.Description("Target FPS the of Volume rendering visualisation.")]
 public int TargetFPS
 {
@@ -119,7 +119,7 @@ SDC(this, this, 0, DM.C(43716));
 }
 }
 [System.ComponentModel.Description("Inertness rate for the sampling rate.")]
-[DefaultValue(typeof(int), "100")]
+[DefaultValue(typeof(int), "200")]
 public int Inerthness
 {
 get
