@@ -310,7 +310,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         internal override bool LOB(MouseEventArgs e, MouseEventType meType, global::A.HI mice, bool bUpdateIsMouseOver, bool bMouseOverRelationsCreated)
         {
-            if (!m_bMouseInteraction || !m_bVisible)
+            if (!m_bMouseInteraction || !m_bVisible || !m_bEnabled)
             {
                 return false;
             }
