@@ -494,6 +494,7 @@ namespace Arction.Wpf.Charting.Series3D
 
                     case BarViewGrouping3D.StackedIndexed:
                     case BarViewGrouping3D.StackedByXValue:
+                        if (m_iPointsInArray == 0) break;
                         A.IC stackedTitle = new A.IC(this, BarDrawItemType3D.Title);
                         // The stacked title is centered on the first bar's segment: base level
                         // plus the stack offset below it, plus half its height. For example, an
@@ -507,6 +508,7 @@ namespace Arction.Wpf.Charting.Series3D
                         break;
 
                     case BarViewGrouping3D.StackedStretchedToSum:
+                        if (m_iPointsInArray == 0) break;
                         A.IC stretchedTitle = new A.IC(this, BarDrawItemType3D.Title);
                         // In stretched-to-sum mode, offsets are scaled by the target sum over the
                         // actual stack total. For example, an offset of 30 in a stack totaling 60,
@@ -939,9 +941,8 @@ namespace Arction.Wpf.Charting.Series3D
 
             if (m_aValues != null)
             {
-                int aoCount = m_aValues.Length;
-                // Covers the whole array, including spare capacity slots, so values added later in
-                // place already have an owner.
+                int aoCount = m_iPointsInArray;
+                // Covers only the stored values, not the spare capacity slots, which hold no value.
                 for (int i = 0; i < aoCount; i++)
                     m_aValues[i].I = this;
             }
