@@ -337,9 +337,20 @@ namespace Arction.WinForms.Charting.Views.View3D
         public void LoadFromResource(string resourceName)
         {
             m_strModelFileName = resourceName;
+            // The assembly's name may itself hold dots: the loaded assembly with the longest name
+            // that begins the resource name is taken, else the name up to the first dot is loaded.
+            Assembly assembly = null;
+            foreach (Assembly loaded in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                string name = loaded.GetName().Name;
+                if (resourceName.StartsWith(name + ".", StringComparison.Ordinal) && (assembly == null || assembly.GetName().Name.Length < name.Length))
+                {
+                    assembly = loaded;
+                }
+            }
             using (
                 Stream modelStream =
-                    Assembly.Load(resourceName.Split(new char[] { '.' })[0]).GetManifestResourceStream(resourceName)
+                    (assembly ?? Assembly.Load(resourceName.Split(new char[] { '.' })[0])).GetManifestResourceStream(resourceName)
                 )
             {
                 LoadFromStream(modelStream);
@@ -360,8 +371,9 @@ namespace Arction.WinForms.Charting.Views.View3D
             // checked.
             objStream.Read(m_pidArray, 0, pid3dsLength);
 
-            // Loading keeps the existing engine mesh; UpdateGeometry only builds from the bytes
-            // while m_engineMeshModel is null.
+            // The existing engine mesh is released, so UpdateGeometry builds it again from the new
+            // bytes.
+            DisposeGeometry();
             NotifyChanged(this, this, 1024, "");
         }
 
@@ -1359,9 +1371,8 @@ namespace Arction.WinForms.Charting.Views.View3D
             Matrix invMatrixMesh = m_matrixMesh;
             invMatrixMesh.Invert();
             Vector3 invMatrixMeshRayDirection = new Vector3(mouseRay.Direction.X, mouseRay.Direction.Y, mouseRay.Direction.Z);
-            // TransformCoordinate applies the translation and divides by w, so the direction is
-            // treated as a point here rather than as a pure direction.
-            invMatrixMeshRayDirection = Vector3.TransformCoordinate(invMatrixMeshRayDirection, invMatrixMesh);
+            // TransformNormal leaves out the translation, so the direction stays a pure direction.
+            invMatrixMeshRayDirection = Vector3.TransformNormal(invMatrixMeshRayDirection, invMatrixMesh);
             Vector3 invMatrixMeshRayPosition = new Vector3(mouseRay.Position.X, mouseRay.Position.Y, mouseRay.Position.Z);
             invMatrixMeshRayPosition = Vector3.TransformCoordinate(invMatrixMeshRayPosition, invMatrixMesh);
             var invMatrixMeshRay = new Ray(invMatrixMeshRayPosition, invMatrixMeshRayDirection);
