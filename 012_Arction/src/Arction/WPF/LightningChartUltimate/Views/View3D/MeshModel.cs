@@ -212,6 +212,8 @@ namespace Arction.Wpf.Charting.Views.View3D
       m_modelData = new byte[nLength];
       xStream.Read(m_modelData, 0, nLength);
 
+      // The shown mesh is released, so CreateResources loads the new model.
+      ReleaseResources();
       ChildPropertyChanged(this, this, 1024u, "");
     }
     #endregion
@@ -777,7 +779,7 @@ namespace Arction.Wpf.Charting.Views.View3D
       mInverse.Invert();
 
       SharpDX.Vector3 vecTemp = new SharpDX.Vector3(r.Direction.X, r.Direction.Y, r.Direction.Z);
-      vecTemp = SharpDX.Vector3.TransformCoordinate(vecTemp, mInverse);
+      vecTemp = SharpDX.Vector3.TransformNormal(vecTemp, mInverse);
       SharpDX.Vector3 rayOrigin = new SharpDX.Vector3(r.Position.X, r.Position.Y, r.Position.Z);
       rayOrigin = SharpDX.Vector3.TransformCoordinate(rayOrigin, mInverse);
       SharpDX.Ray rayTransformed = new SharpDX.Ray(rayOrigin, vecTemp);
@@ -1060,7 +1062,8 @@ namespace Arction.Wpf.Charting.Views.View3D
         throw new Exception(global::A.DK.B(35488));
       }
 
-      // Flag model change.
+      // Flag model change; the shown mesh is released, so CreateResources loads the new model.
+      ReleaseResources();
       ChildPropertyChanged(this, this, 1024u, "");
     }
 
