@@ -829,7 +829,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 
             // Transform ray's direction vector
             Vector3 rayDirection = new Vector3( ray.Direction.X, ray.Direction.Y, ray.Direction.Z );
-            rayDirection = Vector3.TransformCoordinate( rayDirection, invModelMatrix );
+            rayDirection = Vector3.TransformNormal( rayDirection, invModelMatrix );
 
             // Transform ray's position vector
             Vector3 rayPosition = new Vector3( ray.Position.X, ray.Position.Y, ray.Position.Z );
