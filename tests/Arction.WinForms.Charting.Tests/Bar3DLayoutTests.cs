@@ -1,5 +1,9 @@
 using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Series3D;
+using Arction.WinForms.Charting.Titles;
 using Arction.WinForms.Charting.Views.View3D;
 using Xunit;
 
@@ -35,6 +39,44 @@ namespace Arction.WinForms.Charting.Tests
 
             Assert.Single(groups);
             Assert.Equal(new[] { 0.0, 1.0, 3.0 }, list.ConvertAll(s => s.m_aValues[0].m_dXDataSynced));
+        }
+
+        /// <summary>
+        /// A stacked bar series with its title shown and no values (as a CSV file of only a header leaves it) has its
+        /// shape made again (DisposeShape): no bar and no title are made, as the title stands on the first value. The
+        /// chart (GDI engine), view, axes, title and series are made without their constructors.
+        /// </summary>
+        [Theory]
+        [InlineData(BarViewGrouping3D.StackedByXValue)]
+        [InlineData(BarViewGrouping3D.StackedStretchedToSum)]
+        public void AnEmptyStackedSeriesMakesNoTitle(BarViewGrouping3D grouping)
+        {
+            using (var surface = new Control { ClientSize = new Size(500, 360) })
+            using (var engine = new Arction.RenderingEngineGDI.RenderingEngineGDI(surface, Arction.RenderingEngineGDI.RenderDestination.TM, null))
+            {
+                var chart = Uninitialized.Make<LightningChartUltimate>();
+                chart.m_rd = engine;
+                var view = Uninitialized.Make<View3D>();
+                view.m_dimensions = Uninitialized.Make<PointFloatXYZ>();
+                view.m_dimensions.m_fX = 100f;
+                view.m_barViewOptions = Uninitialized.Make<BarViewOptions3D>();
+                view.m_barViewOptions.m_enumViewGrouping = grouping;
+                var series = Uninitialized.Make<BarSeries3D>();
+                series.m_chart = chart;
+                series.m_owner = view;
+                series.ZY = Uninitialized.Make<AxisX3D>();
+                series.AZ = Uninitialized.Make<AxisY3D>();
+                series.BZ = Uninitialized.Make<AxisZ3D>();
+                series.m_title = Uninitialized.Make<SeriesTitle3DBar>();
+                series.m_title.m_bVisible = true;
+                series.m_dxDrawDataArray = new List<DrawData3D>();
+                series.m_bVisible = true;
+                series.m_aValues = new BarSeriesValue3D[0];
+
+                series.DisposeShape();
+
+                Assert.Empty(series.m_dxDrawDataArray);
+            }
         }
     }
 }
