@@ -201,6 +201,35 @@ namespace Arction.WinForms.Charting.Tests
             Record.Exception(() => typeof(LightningChartUltimate).GetMethod("DrawMiscellaneousPie3D", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(chart, null));
         }
 
+        /// <summary>
+        /// The 3D frame's volume step (DrawVolumeModels) of a view holding a hidden volume and a shown one, both with
+        /// their draw data made (unchanged since) has the engine draw only the shown volume's. The chart, view, camera,
+        /// volumes and draw data are made without their constructors.
+        /// </summary>
+        [Fact]
+        public void AHiddenVolumeIsNotDrawn()
+        {
+            using (var surface = new Control { ClientSize = new Size(500, 360) })
+            using (var engine = new VolumeEngine(surface))
+            {
+                var chart = Uninitialized.Make<LightningChartUltimate>();
+                chart.m_rd = engine;
+                chart.m_view3D = Uninitialized.Make<View3D>();
+                chart.m_view3D.FS = Uninitialized.Make<MouseItemHandle>();
+                chart.m_view3D.m_camera = Uninitialized.Make<Camera3D>();
+                var hidden = Uninitialized.Make<VolumeModel>();
+                hidden.m_volumeData = Uninitialized.Make<VolumeData>();
+                var shown = Uninitialized.Make<VolumeModel>();
+                shown.m_bVisible = true;
+                shown.m_volumeData = Uninitialized.Make<VolumeData>();
+                chart.m_view3D.m_listVolumeModels = new List<VolumeModel> { hidden, shown };
+
+                chart.DrawVolumeModels();
+
+                Assert.Equal(new[] { shown.m_volumeData }, engine.Volumes);
+            }
+        }
+
         private static void AssertSlicesDrawnWith(ViewPie3D view, SliceEngine engine, params double[] edgesDegrees)
         {
             Assert.Equal(3, engine.Made.Count);
@@ -246,6 +275,19 @@ namespace Arction.WinForms.Charting.Tests
             {
                 if (state == TransformState.World)
                     m_world = matrix;
+            }
+        }
+
+        /// <summary>The GDI engine keeping the volumes it is handed to draw.</summary>
+        private sealed class VolumeEngine : RenderingEngineGDI.RenderingEngineGDI, IRenderingEngine
+        {
+            internal readonly List<VolumeData> Volumes = new List<VolumeData>();
+
+            internal VolumeEngine(Control surface) : base(surface, RenderingEngineGDI.RenderDestination.TM, null) { }
+
+            void IRenderingEngine.DrawVolume(VolumeData volume, bool backFaceRerender)
+            {
+                Volumes.Add(volume);
             }
         }
 
