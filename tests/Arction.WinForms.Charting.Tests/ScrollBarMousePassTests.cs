@@ -24,6 +24,7 @@ namespace Arction.WinForms.Charting.Tests
             GC.SuppressFinalize(bar);
             bar.m_bMouseInteraction = true;
             bar.m_bVisible = true;
+            bar.m_bEnabled = true;
             bar.m_enumBarAction = ScrollBarBase.BarAction.WheelScrolling;
 
             bool handled = bar.ProcessMouseEvent(new MouseEventArgs(MouseButtons.None, 0, 10, 10, 0), MouseEventType.Moved, MouseActionSorce.Control, true, false, false);
