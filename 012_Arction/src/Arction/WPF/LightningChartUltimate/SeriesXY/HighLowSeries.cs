@@ -466,14 +466,17 @@ namespace Arction.Wpf.Charting.SeriesXY
 
                 // A fresh array of exactly the incoming length is allocated, so the caller's array
                 // is copied by PFC rather than kept. A null value gives an empty array.
-                if (oNewValue != null)
-                    realObject.m_aPoints = new HighLowSeriesPoint[oNewValue.Length];
-                else
-                    realObject.m_aPoints = new HighLowSeriesPoint[0];
+                lock (realObject.m_lockDataPoints)
+                {
+                    if (oNewValue != null)
+                        realObject.m_aPoints = new HighLowSeriesPoint[oNewValue.Length];
+                    else
+                        realObject.m_aPoints = new HighLowSeriesPoint[0];
 
-                // XE is reset before PFC so that PFC, called with addValues false, writes from
-                // index 0 and the later count reflects only the new points.
-                realObject.XE = 0;
+                    // XE is reset before PFC so that PFC, called with addValues false, writes from
+                    // index 0 and the later count reflects only the new points.
+                    realObject.XE = 0;
+                }
                 realObject.PFC(oNewValue ?? new HighLowSeriesPoint[0], false);
                 realObject.SetCurrentValue(PointCountProperty, realObject.XE);
             }
