@@ -792,7 +792,10 @@ namespace Arction.Wpf.Charting.SeriesXY
             {
                 lock (m_lockDataPoints)
                 {
-                    m_aPoints[index].X = xValue;
+                    if (m_pointsType == PointsType.Points)
+                        m_aPoints[index].X = xValue;
+                    else
+                        m_aPointsWithErrors[index].X = xValue;
                 }
             }
         }
@@ -805,7 +808,10 @@ namespace Arction.Wpf.Charting.SeriesXY
             {
                 lock (m_lockDataPoints)
                 {
-                    m_aPoints[index].Y = yValue;
+                    if (m_pointsType == PointsType.Points)
+                        m_aPoints[index].Y = yValue;
+                    else
+                        m_aPointsWithErrors[index].Y = yValue;
                 }
             }
         }
@@ -1374,6 +1380,13 @@ namespace Arction.Wpf.Charting.SeriesXY
             if (m_regressionFitting == Regression.None)
             {
                 return null;
+            }
+            if (m_bRegressionPropertyChanged && XE > 0)
+            {
+                lock (m_lockDataPoints)
+                {
+                    CalculateRegression();
+                }
             }
             return m_aRegressionFactors;
         }
