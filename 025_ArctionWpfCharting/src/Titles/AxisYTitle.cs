@@ -68,8 +68,8 @@ namespace Arction.Wpf.Charting.Titles
             this.m_shadow.m_offset.m_iX = 1;
             this.m_shadow.m_offset.m_iY = 1;
             this.m_iDistanceFromAxis = 40;
-            // Construct gives Left, while DefaultValue declares Center, so the designer treats
-            // Left as changed.
+            // Construct gives Left, which DefaultValue declares too, so the designer saves
+            // only a changed alignment.
             this.m_enumHorizAlign = YAxisTitleAlignmentHorizontal.Left;
             this.m_enumVertAlign = YAxisTitleAlignmentVertical.Center;
         }
@@ -97,7 +97,7 @@ namespace Arction.Wpf.Charting.Titles
         /// <summary>
         /// Sets/gets axis title horizontal align.
         /// </summary>
-    [DefaultValue(YAxisTitleAlignmentHorizontal.Center)]
+    [DefaultValue(YAxisTitleAlignmentHorizontal.Left)]
     [Description("Horizontal alignment. Value is ignored, if YAxisTitleAutoPlacement is enabled.")]
         public YAxisTitleAlignmentHorizontal HorizontalAlign
         {
