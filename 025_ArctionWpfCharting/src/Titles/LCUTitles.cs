@@ -531,7 +531,7 @@ namespace Arction.Wpf.Charting.Titles
 		/// Alignment.
 		/// </summary>
 		[Description("Alignment.")]
-		[DefaultValue(Alignment.Far)]
+		[DefaultValue(Alignment.Center)]
 		public Alignment Align
 		{
 			get { return m_enumAlign; }
@@ -576,7 +576,7 @@ namespace Arction.Wpf.Charting.Titles
 		{
 			base.Construct();
 			// Construct sets the alignment to Center, which replaces the field initializer value
-			// of Far and differs from the DefaultValue attribute.
+			// of Far and matches the DefaultValue attribute.
 			m_enumAlign = Alignment.Center;
 		}
 
