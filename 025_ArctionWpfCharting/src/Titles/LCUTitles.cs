@@ -1282,7 +1282,7 @@ namespace Arction.Wpf.Charting.Titles
 		{
 			// The font must exist before the inner title is made, because the inner title shares
 			// this font instance.
-			CreateFont();
+			if(m_font == null) CreateFont();
 			m_titleItem = new BorderedFilledTitle(this);
 			// The inner title shares this item's text, font and colour; the Font, Color and Text
 			// setters keep them in step.
@@ -1376,10 +1376,10 @@ namespace Arction.Wpf.Charting.Titles
 		{
 			bool modified = base.SetDesignTimeDefaults(axis);
 
-			// A null font means the object was never constructed, which can happen after
-			// deserialization because the inner title is not serialized, so it is built again
-			// here.
-			if(m_font == null)
+			// A null font or inner title means the object was never constructed, which can happen
+			// after deserialization because the inner title is not serialized, so the missing font
+			// and the inner title are built again here.
+			if(m_font == null || m_titleItem == null)
 			{
 				Construct();
 				modified = true;
