@@ -113,12 +113,17 @@ namespace Arction.Wpf.Charting
         }
         
 		/// <summary>
-		/// Iterates without the lock; a registration from another thread while notifying would
+		/// Iterates over a copy taken under the lock, so a registration while notifying does not
 		/// break the enumeration. Dead references are skipped but not pruned.
 		/// </summary>
 		internal void NotifyListeners()
 		{
-			foreach (WeakReference reference in this.m_listeners)
+			WeakReference[] listeners;
+			lock (this.m_listeners)
+			{
+				listeners = this.m_listeners.ToArray();
+			}
+			foreach (WeakReference reference in listeners)
 			{
 				if (reference.IsAlive)
 					(reference.Target as A.IB).CFC(this);				
