@@ -406,7 +406,8 @@ namespace Arction.Wpf.Charting.Views
             {
                 if (p.CanRead)
                 {
-                    Object o = p.GetValue(obj, null);
+                    Object o = null;
+                    try { o = p.GetValue(obj, null); } catch { }
                     if (o != null)
                     {
                         try
@@ -852,7 +853,7 @@ namespace Arction.Wpf.Charting.Views
                     m_deviceType = value;
 
                     // if view is created already -> try recreate it
-                    if (H.IsValidAndLive(false) && this.H.m_rd != null)
+                    if (H != null && H.IsValidAndLive(false) && this.H.m_rd != null)
                     {
                         this.H.RecreateDeviceRenderThread();
                         this.H.FullRepaint();
@@ -890,7 +891,7 @@ namespace Arction.Wpf.Charting.Views
                     m_gpuPreference = value;
 
                     // if view is created already -> try recreate it
-                    if (this.H.IsValidAndLive(false) && this.H.m_rd != null)
+                    if (this.H != null && this.H.IsValidAndLive(false) && this.H.m_rd != null)
                     {
                         this.H.RecreateDeviceRenderThread();
                         this.H.FullRepaint();
