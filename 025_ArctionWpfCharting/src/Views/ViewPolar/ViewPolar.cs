@@ -1415,15 +1415,18 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
             get { return m_listAxesPolar; }
             set
             {
-                // The old axes are disposed and the old list is cleared before the new list is
-                // taken. A caller must therefore not pass the current list back in, because it
-                // would first be emptied.
-                foreach (AxisPolar m_axisPolar in m_listAxesPolar)
+                // When a different list is assigned, the old axes are disposed and the old list
+                // is cleared before the new list is taken. The current list passed back in is
+                // kept as it is.
+                if (!ReferenceEquals(m_listAxesPolar, value))
                 {
-                    if (m_axisPolar != null)
-                        m_axisPolar.Dispose();
+                    foreach (AxisPolar m_axisPolar in m_listAxesPolar)
+                    {
+                        if (m_axisPolar != null)
+                            m_axisPolar.Dispose();
+                    }
+                    m_listAxesPolar.Clear();
                 }
-                m_listAxesPolar.Clear();
                 m_listAxesPolar = value;
 
                 //Validate Axes list, add automatically main axis
