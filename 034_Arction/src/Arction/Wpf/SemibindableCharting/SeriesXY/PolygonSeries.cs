@@ -655,8 +655,11 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
             // Points are cleared directly, not through the Points property, so PointsProperty and
             // HRB.PointCount keep their previous values. DJB = 0 makes IGC return early until new
             // points arrive.
-            m_aPoints = new PointDouble2D[0];
-            DJB = 0;
+            lock (m_lockDataPoints)
+            {
+                m_aPoints = new PointDouble2D[0];
+                DJB = 0;
+            }
             KEC(false);
         }
 
