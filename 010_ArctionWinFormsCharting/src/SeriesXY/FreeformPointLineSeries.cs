@@ -189,6 +189,8 @@ namespace Arction.WinForms.Charting.SeriesXY
             lock (this.m_lockDataPoints)
             {
                 this.m_aPointsWithErrors = points;
+                this.m_iIndexOfFirstPointInArray = 0;
+                this.m_iPointCount = newPointCount;
 
                 // If limit on, remove skipped points.
                 if (this.m_bPointCountLimitEnabled && (newPointCount > this.m_iPointCountLimit))
@@ -624,10 +626,12 @@ namespace Arction.WinForms.Charting.SeriesXY
 
                         if (bUseExtraArray)
                         {
-                            this.m_aPoints = aTempArray;
-                            // Both arrays are assigned. The one for the inactive point type is
-                            // left null, because only one temp array was allocated.
-                            this.m_aPointsWithErrors = aTempArray3;
+                            // Only the array of the active point type is replaced, because only
+                            // one temp array was allocated.
+                            if (this.m_pointsType == PointsType.Points)
+                                this.m_aPoints = aTempArray;
+                            else
+                                this.m_aPointsWithErrors = aTempArray3;
                         }
                     }
                     else if (iAllocatedPointCount < this.m_iPointCountLimit)
@@ -760,6 +764,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                                        this.m_iPointCount - iCopyLenght);
                             this.m_aPointsWithErrors = aTempArray3;
                         }
+                        this.m_iIndexOfFirstPointInArray = 0;
                     }
                 }
             }
@@ -870,6 +875,10 @@ namespace Arction.WinForms.Charting.SeriesXY
                         // m_iPointCountLimit entries survive and they land in order from slot 0.
                         // For example, limit 4 and 6 new points copy points[2..5] into slots 0..3,
                         // so the oldest point is back at index 0.
+                        if (this.m_aPointsWithErrors == null)
+                            this.m_aPointsWithErrors = new SeriesErrorPoint[this.m_iPointCountLimit];
+                        else if (this.m_aPointsWithErrors.Length < this.m_iPointCountLimit)
+                            Array.Resize(ref this.m_aPointsWithErrors, this.m_iPointCountLimit);
                         Array.Copy(points, inLen - this.m_iPointCountLimit, this.m_aPointsWithErrors, 0, this.m_iPointCountLimit);
                         this.m_iPointCount = this.m_iPointCountLimit;
                         this.m_iIndexOfFirstPointInArray = 0;
@@ -1044,6 +1053,10 @@ namespace Arction.WinForms.Charting.SeriesXY
                     // window replaces the whole window from slot 0.
                     if (this.m_iPointCountLimit <= inLen)
                     {   // Just copy the new data and ignore the rest.
+                        if (this.m_aPoints == null)
+                            this.m_aPoints = new SeriesPoint[this.m_iPointCountLimit];
+                        else if (this.m_aPoints.Length < this.m_iPointCountLimit)
+                            Array.Resize(ref this.m_aPoints, this.m_iPointCountLimit);
                         Array.Copy(points, inLen - this.m_iPointCountLimit, m_aPoints, 0, this.m_iPointCountLimit);
                         this.m_iPointCount = this.m_iPointCountLimit;
                         this.m_iIndexOfFirstPointInArray = 0;
@@ -1838,13 +1851,14 @@ namespace Arction.WinForms.Charting.SeriesXY
             PointFloat[] pixelPoints = null;
             int index = 0;
 
-            // Pixel positions are built over the whole allocated array, not just m_iPointCount,
-            // and in array order rather than ring order.
+            // Pixel positions are built over the first m_iPointCount entries, the used part of
+            // the array, in array order rather than ring order.
             if ((this.m_aPoints.Length != 0) && (this.m_pointsType == PointsType.Points))
             {
-                pixelPoints = new PointFloat[this.m_aPoints.Length];
-                foreach (var p in this.m_aPoints)
+                pixelPoints = new PointFloat[this.m_iPointCount];
+                for (int k = 0; k < this.m_iPointCount; k++)
                 {
+                    var p = this.m_aPoints[k];
                     float posx = this.xAxis.ValueToCoord(p.X, false);
                     float posy = this.yAxis.ValueToCoord(p.Y, false);
                     PointFloat pixelPoint = new PointFloat(posx, posy);
@@ -1854,9 +1868,10 @@ namespace Arction.WinForms.Charting.SeriesXY
             }
             else if (this.m_aPointsWithErrors.Length != 0 && this.m_pointsType == PointsType.ErrorPoints)
             {
-                pixelPoints = new PointFloat[this.m_aPointsWithErrors.Length];
-                foreach (var p in this.m_aPointsWithErrors)
+                pixelPoints = new PointFloat[this.m_iPointCount];
+                for (int k = 0; k < this.m_iPointCount; k++)
                 {
+                    var p = this.m_aPointsWithErrors[k];
                     float posx = this.xAxis.ValueToCoord(p.X, false);
                     float posy = this.yAxis.ValueToCoord(p.Y, false);
                     PointFloat pixelPoint = new PointFloat(posx, posy);
@@ -2963,6 +2978,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                 // parallel.
                 if (!this.DataBreakingEnabled())
                 {
+                    object statLock = new object();
                     Parallel.For(0, iCount, ParallelTools.Options, iDrawIndex =>
                     {
                         // Draw index i maps to ring slot (iDrawBegin + i) % count, so output order
@@ -2990,7 +3006,10 @@ namespace Arction.WinForms.Charting.SeriesXY
                         points[iDrawIndex].X = xCoord;
                         points[iDrawIndex].Y = yCoord;
 
-                        this.UpdateStatRanges(xValue, yValue);
+                        lock (statLock)
+                        {
+                            this.UpdateStatRanges(xValue, yValue);
+                        }
                     });
                 }
                 else
