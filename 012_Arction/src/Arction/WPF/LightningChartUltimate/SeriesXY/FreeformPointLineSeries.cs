@@ -877,6 +877,8 @@ namespace Arction.Wpf.Charting.SeriesXY
 							this.SetCurrentValue(FreeformPointLineSeries.PointsWithErrorsProperty, m_aPointsWithErrors);
 							this.SetCurrentValue(FreeformPointLineSeries.PointCountProperty, m_iPointCount);
 						}
+						m_iIndexOfFirstPointInArray = 0;
+						this.SetCurrentValue(FreeformPointLineSeries.OldestPointIndexProperty, 0);
 					}
 				}
 			}
@@ -915,10 +917,15 @@ namespace Arction.Wpf.Charting.SeriesXY
 					if (m_iPointCountLimit <= countToAdd)
 					{
 						// We want to add more points than there is room for, so that just discard oldest old data.
+						if (m_aPoints == null)
+							m_aPoints = new SeriesPoint[m_iPointCountLimit];
+						else if (m_aPoints.Length < m_iPointCountLimit)
+							Array.Resize(ref m_aPoints, m_iPointCountLimit);
 						Array.Copy(points, countToAdd - m_iPointCountLimit, m_aPoints, 0, m_iPointCountLimit);
 						m_iPointCount = m_iPointCountLimit;
 						m_iIndexOfFirstPointInArray = 0;
 						this.SetCurrentValue(FreeformPointLineSeries.OldestPointIndexProperty, m_iIndexOfFirstPointInArray);
+						this.SetCurrentValue(FreeformPointLineSeries.PointsProperty, m_aPoints);
 						this.SetCurrentValue(FreeformPointLineSeries.PointCountProperty, m_iPointCount);
 					}
 					else
@@ -1072,6 +1079,10 @@ namespace Arction.Wpf.Charting.SeriesXY
 					if (m_iPointCountLimit <= countToAdd)
 					{
 						// We want to add more points than there is room for, so that just discard oldest old data.
+						if (m_aPointsWithErrors == null)
+							m_aPointsWithErrors = new SeriesErrorPoint[m_iPointCountLimit];
+						else if (m_aPointsWithErrors.Length < m_iPointCountLimit)
+							Array.Resize(ref m_aPointsWithErrors, m_iPointCountLimit);
 						Array.Copy(points, countToAdd - m_iPointCountLimit, m_aPointsWithErrors, 0, m_iPointCountLimit);
 						m_iPointCount = m_iPointCountLimit;
 						m_iIndexOfFirstPointInArray = 0;
