@@ -80,5 +80,54 @@ namespace Arction.WinForms.Charting.Tests
             SeriesPoint last = series.GetLastPoint();
             Assert.Equal(new double[] { 2, 20 }, new[] { last.X, last.Y });
         }
+
+        /// <summary>
+        /// With the point count limit 2 on, a series of one error point given four through PointsWithErrors keeps the two
+        /// newest, (3,30) and (4,40), and its plain point array stays (the limit step replaces only the error points).
+        /// </summary>
+        [Fact]
+        public void LimitOnKeepsTheNewestErrorPointsGiven()
+        {
+            var series = Uninitialized.Make<FreeformPointLineSeries>();
+            series.m_lockDataPoints = new object();
+            series.m_aPoints = new SeriesPoint[0];
+            series.m_pointsType = PointsType.ErrorPoints;
+            series.m_iPointCountLimit = 2;
+            series.PointsWithErrors = new[] { new SeriesErrorPoint(0, 0, 0, 0, 0, 0) };
+            series.PointCountLimitEnabled = true;
+
+            series.PointsWithErrors = new[]
+            {
+                new SeriesErrorPoint(1, 10, 0, 0, 0, 0), new SeriesErrorPoint(2, 20, 0, 0, 0, 0),
+                new SeriesErrorPoint(3, 30, 0, 0, 0, 0), new SeriesErrorPoint(4, 40, 0, 0, 0, 0)
+            };
+
+            Assert.Equal(2, series.PointCount);
+            Assert.Equal(new double[] { 3, 4 }, new[] { series.PointsWithErrors[0].X, series.PointsWithErrors[1].X });
+            Assert.NotNull(series.Points);
+        }
+
+        /// <summary>
+        /// A limited series whose ring has wrapped (limit 3: slots (4,40), (2,20), (3,30), oldest at slot 1) with the limit
+        /// turned off lays its points out from slot 0, oldest first, and its last point is still (4,40).
+        /// </summary>
+        [Fact]
+        public void TurningTheLimitOffKeepsTheLastPoint()
+        {
+            var series = Uninitialized.Make<FreeformPointLineSeries>();
+            series.m_lockDataPoints = new object();
+            series.m_aPointsWithErrors = new SeriesErrorPoint[0];
+            series.m_iPointCountLimit = 3;
+            series.m_bPointCountLimitEnabled = true;
+            series.m_aPoints = new[] { new SeriesPoint(4, 40), new SeriesPoint(2, 20), new SeriesPoint(3, 30) };
+            series.m_iPointCount = 3;
+            series.m_iIndexOfFirstPointInArray = 1;
+
+            series.PointCountLimitEnabled = false;
+
+            SeriesPoint last = series.GetLastPoint();
+            Assert.Equal(new double[] { 4, 40 }, new[] { last.X, last.Y });
+            Assert.Equal(new double[] { 2, 3, 4 }, new[] { series.Points[0].X, series.Points[1].X, series.Points[2].X });
+        }
     }
 }
