@@ -108,12 +108,12 @@ namespace Arction.WinForms.Charting
 
 
         /// <summary>
-        /// The old icon is disposed before it is replaced. Passing the current icon again would
-        /// dispose the object that is then stored.
+        /// The old icon is disposed before it is replaced. Passing the current icon again keeps
+        /// it without disposing it.
         /// </summary>
         private void SetPropIcon(PointShapeStyle temp)
         {
-            if (m_symbol != null) m_symbol.Dispose();
+            if (m_symbol != null && m_symbol != temp) m_symbol.Dispose();
             m_symbol = temp;
             // With a non-null icon, the new icon is bound to this options object. With null, a
             // fresh default icon is created instead.
@@ -158,7 +158,7 @@ namespace Arction.WinForms.Charting
         /// <summary>
         /// Width.
         /// </summary>
-        [DefaultValue(20)]
+        [DefaultValue(10)]
         [Description("Width.")]
         public int Width
         {
