@@ -335,14 +335,10 @@ namespace Arction.WinForms.Charting.Axes
 			m_drawData3 = null;
 			m_drawData1 = null;
 			m_drawData2 = null;
-			if (m_textDrawItem1 != null)
-				m_textDrawItem1.Dispose();
-			if (m_textDrawItems1 != null)
-				ExtensionsClass.FB(m_textDrawItems1);
-			if (m_textDrawItem2 != null)
-				m_textDrawItem2.Dispose();
-			if (m_textDrawItems2 != null)
-				ExtensionsClass.FB(m_textDrawItems2);
+			ExtensionsClass.TB(m_textDrawItem1);
+			ExtensionsClass.FB(m_textDrawItems1);
+			ExtensionsClass.TB(m_textDrawItem2);
+			ExtensionsClass.FB(m_textDrawItems2);
 			m_textDrawItem1 = null;
 			m_textDrawItems1 = null;
 			m_textDrawItem2 = null;
