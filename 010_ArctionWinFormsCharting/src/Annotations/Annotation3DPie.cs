@@ -152,8 +152,7 @@ namespace Arction.WinForms.Charting.Annotations
 			}
 
 			// Disposes the previous draw data before replacing it.
-			if (this.m_targetLocationDrawData != null)
-				Arction.RenderingEngine.DrawData.DisposeAndNull(ref this.m_targetLocationDrawData);
+			Arction.RenderingEngine.DrawData.DisposeAndNull(ref this.m_targetLocationDrawData);
 			m_targetLocationDrawData = view.O.m_rd.MakeLineDrawData(
 				pCoordPoints, true, m_lineStyleTargetCrosshair.m_fWidth,
 				m_lineStyleTargetCrosshair.m_enumPattern, m_lineStyleTargetCrosshair.m_iPatternScale, 
