@@ -141,16 +141,15 @@ namespace Arction.WinForms.Charting
 					double origAngle = 0.0;
 					if(fill.m_enumGradientFillType == GradientFill.Cylindrical || fill.m_enumGradientFillType == GradientFill.Linear)
 					{
+						// origAngle uses the direction before the sign fix below, so a negative
+						// direction stays negative here.
+						origAngle = ((angle % 360.0) + fill.m_dGradientDirection % 360.0) % 360.0;
 						// A circle keeps the same extent under rotation, so the bounds are only
 						// enlarged for a rectangle or a non-square shape. When this is skipped,
 						// width and height keep their initial values.
-						origAngle = ((angle % 360.0) + fill.m_dGradientDirection % 360.0) % 360.0;
 						if(bRectangle || rect.Width != rect.Height)
 						{
 							gDirection = fill.m_dGradientDirection % 360.0;
-							// origAngle uses the direction before the sign fix below, so a
-							// negative direction stays negative here.
-							origAngle = ((angle % 360.0) + gDirection) % 360.0;
 							float w1 = rect.Width;
 							float h1 = rect.Height;
 							gg = rect.Width;
