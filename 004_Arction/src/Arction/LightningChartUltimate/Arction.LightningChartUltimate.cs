@@ -485,7 +485,7 @@ namespace Arction.LightningChartUltimate
             {
               num6 += rect.Height;
             }
-            if (!string.IsNullOrEmpty(text))
+            else
             {
               float x;
               // Left and Right alignment keep each row's edge on the block edge, so each row's
