@@ -534,10 +534,8 @@ namespace Arction.LightningChartUltimate
                 isRightSide = true;
                 break;
               case YAxisAutoPlacement.LeftThenRight:
-                // This side follows the alternation within the segment.
-                isRightSide = placeRight;
-                break;
               case YAxisAutoPlacement.RightThenLeft:
+                // This side follows the alternation within the segment.
                 isRightSide = placeRight;
                 break;
               default:
