@@ -974,7 +974,6 @@ namespace Arction.LightningChartUltimate
         // reserves 20 px.
         marginLeft = (int) Math.Max(leftSpace, leftLabelWidth / 2f);
         marginRight = (int) Math.Max(rightWidth, rightLabelWidth / 2f);
-        plotLeft = (float) (marginLeft - 1);
       }
       else
       {
@@ -982,7 +981,6 @@ namespace Arction.LightningChartUltimate
         // visible-axis order, because the placement above may have changed them.
         marginLeft = this.m_viewXY.m_margins.Left;
         marginRight = this.m_viewXY.m_margins.Right;
-        plotLeft = (float) (marginLeft - 1);
         int majorIndex = 0;
         int minorIndex = 0;
         for (int index = 0; index < yAxisCount; ++index)
@@ -997,6 +995,7 @@ namespace Arction.LightningChartUltimate
           }
         }
       }
+      plotLeft = (float) (marginLeft - 1);
       plotRight = (float) (this.QM - marginRight - 1);
       float axisOffset = 0.0f;
       if (axisLayout != null)
