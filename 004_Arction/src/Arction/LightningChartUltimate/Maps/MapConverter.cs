@@ -422,17 +422,7 @@ namespace Arction.WinForms.Charting.Maps
                     ConvertMap(mapConversionInfo);
                 }
             }
-            catch (XmlException ex)
-            {
-                map_conversion_result = ConversionResult.SHPConfigurationMismatch;
-                map_conversion_error = ex.ToString();
-            }
-            catch (ArgumentException ex)
-            {
-                map_conversion_result = ConversionResult.SHPConfigurationMismatch;
-                map_conversion_error = ex.ToString();
-            }
-            catch (FormatException ex)
+            catch (Exception ex) when (ex is XmlException || ex is ArgumentException || ex is FormatException)
             {
                 map_conversion_result = ConversionResult.SHPConfigurationMismatch;
                 map_conversion_error = ex.ToString();
