@@ -1042,8 +1042,7 @@ namespace Arction.LightningChartUltimate.Maps
             // clear.
             if (!File.Exists(shpFilename))
             {
-                if (targetLayerIndex < m_layers.Length)
-                    _removeLayer(targetLayerIndex);
+                _removeLayer(targetLayerIndex);
                 return MapConverter.ConversionResult.SHPFileNotFound;
             }
 
@@ -1100,14 +1099,12 @@ namespace Arction.LightningChartUltimate.Maps
 
             if (!File.Exists(shpFilename))
             {
-                if (targetLayerIndex < m_layers.Length)
-                    _removeLayer(targetLayerIndex);
+                _removeLayer(targetLayerIndex);
                 return MapConverter.ConversionResult.SHPFileNotFound;
             }
             if (!File.Exists(configFile))
             {
-                if (targetLayerIndex < m_layers.Length)
-                    _removeLayer(targetLayerIndex);
+                _removeLayer(targetLayerIndex);
                 return MapConverter.ConversionResult.ConfigurationFileNotFound;
             }
 
@@ -1254,6 +1251,9 @@ namespace Arction.LightningChartUltimate.Maps
 
         private void _removeLayer(int index)
         {
+            // The append index, one past the last layer, has no slot to clear.
+            if (m_layers.Length <= index)
+                return;
             if (m_LC != null)
             {
                 m_LC.BeginUpdate();
