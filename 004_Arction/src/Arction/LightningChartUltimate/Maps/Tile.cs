@@ -612,7 +612,7 @@ namespace Arction.LightningChartUltimate.Maps
 						// state are left untouched.
 						return;
 					}
-					if(m_request == null || m_bAbort || context.Request != m_request || m_status == RequestStatus.Aborted || m_status == RequestStatus.Aborting)
+					if(m_request == null || m_bAbort || m_status == RequestStatus.Aborted || m_status == RequestStatus.Aborting)
 					{
 						m_status = RequestStatus.Aborted;
 						CleanupImage(true);
