@@ -427,26 +427,16 @@ namespace Arction.LightningChartUltimate.SeriesXY
                                 return;
                             }
                         }
-                        if (!m_bPointCountLimitEnabled)
+                        if (!m_bPointCountLimitEnabled || ((m_iIndexOfFirstPointInArray == 0) && (m_iDataPointCount < iTotalPointCount)))
                         {
                             //enabled from being "disabled".
                             //old data no accessible
                             if (m_pointsType == Arction.LightningChartUltimate.PointsType.Points)
                             {
-                                // Limiting is being turned on. The data is contiguous, so the
-                                // newest stored points, up to PointCountLimit, are kept. For
-                                // example, 250 stored points and limit 100 copies from index 150.
-                                Array.Copy(m_aPoints, Math.Max(m_iDataPointCount - m_iPointCountLimit, 0), aResultPoints, 0, Math.Min(m_iDataPointCount, m_iPointCountLimit));
-                            }
-                            else
-                            {
-                                Array.Copy(m_aPointsWithErrors, Math.Max(m_iDataPointCount - m_iPointCountLimit, 0), aResultPointsWithErrors, 0, Math.Min(m_iDataPointCount, m_iPointCountLimit));
-                            }
-                        }
-                        else if ((m_iIndexOfFirstPointInArray == 0) && (m_iDataPointCount < iTotalPointCount))
-                        {
-                            if (m_pointsType == Arction.LightningChartUltimate.PointsType.Points)
-                            {
+                                // Limiting is being turned on, or the data is contiguous from 0,
+                                // so the newest stored points, up to PointCountLimit, are kept.
+                                // For example, 250 stored points and limit 100 copies from index
+                                // 150.
                                 Array.Copy(m_aPoints, Math.Max(m_iDataPointCount - m_iPointCountLimit, 0), aResultPoints, 0, Math.Min(m_iDataPointCount, m_iPointCountLimit));
                             }
                             else
