@@ -286,16 +286,9 @@ namespace Arction.LightningChartUltimate.SeriesXY
             {
                 // With a wrapped ring buffer the newest point sits just before the oldest one.
                 // Otherwise it is the last stored point.
-                if (m_iIndexOfFirstPointInArray == 0)
-                {
-                    res.X = (m_pointsType == Arction.LightningChartUltimate.PointsType.Points) ? m_aPoints[m_iDataPointCount - 1].X : m_aPointsWithErrors[m_iDataPointCount - 1].X;
-                    res.Y = (m_pointsType == Arction.LightningChartUltimate.PointsType.Points) ? m_aPoints[m_iDataPointCount - 1].Y : m_aPointsWithErrors[m_iDataPointCount - 1].Y;
-                }
-                else
-                {
-                    res.X = (m_pointsType == Arction.LightningChartUltimate.PointsType.Points) ? m_aPoints[m_iIndexOfFirstPointInArray - 1].X : m_aPointsWithErrors[m_iIndexOfFirstPointInArray - 1].X;
-                    res.Y = (m_pointsType == Arction.LightningChartUltimate.PointsType.Points) ? m_aPoints[m_iIndexOfFirstPointInArray - 1].Y : m_aPointsWithErrors[m_iIndexOfFirstPointInArray - 1].Y;
-                }
+                int iLast = (m_iIndexOfFirstPointInArray == 0) ? m_iDataPointCount - 1 : m_iIndexOfFirstPointInArray - 1;
+                res.X = (m_pointsType == Arction.LightningChartUltimate.PointsType.Points) ? m_aPoints[iLast].X : m_aPointsWithErrors[iLast].X;
+                res.Y = (m_pointsType == Arction.LightningChartUltimate.PointsType.Points) ? m_aPoints[iLast].Y : m_aPointsWithErrors[iLast].Y;
             }
 
             return res;
