@@ -2493,14 +2493,6 @@ public class ChartTools
     /// </summary>
     private static bool RectangleIsInside(PointFloat[] r1, PointFloat[] r2)
     {
-        float xLeft, xRight, yTop, yBottom;
-
-        xLeft = r1[0].X;
-        xRight = r1[1].X;
-
-        yTop = r1[0].Y;
-        yBottom = r1[2].Y;
-
         for (int c = 0; c < r1.Length; c++)
         {
             if (!PointInsidePolygon(r2[c], r1))
