@@ -664,10 +664,7 @@ namespace Arction.Wpf.Charting
                     }
 
                     wtenx.qpnhr(initialData, true);
-                    if (initialData != null)
-                    {
-                        initialData.Dispose();
-                    }
+                    DrawData.Dispose(initialData);
 
                     if (sbreak != null)
                     {
