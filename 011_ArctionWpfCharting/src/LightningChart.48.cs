@@ -311,20 +311,13 @@ namespace Arction.Wpf.Charting
 			// Determine start point
 			if (double.IsNaN(axisY.m_miniScale.m_dRawXCoord))
 			{
-				if (double.IsNaN(axisY.m_miniScale.m_dRawXCoord))
-				{
-					if (axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Left)
-						x = (this.m_viewXY.m_iMarginLeft + axisY.m_miniScale.m_offset.X);
-					else if (axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Center)
-						x = (this.m_viewXY.m_iMarginLeft + this.wtefr - this.m_viewXY.m_iMarginRight) / 2 + axisY.m_miniScale.m_offset.X - (iScaleWidth / 2);
-					else if (axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Right)
-						x = this.wtefr - this.m_viewXY.m_iMarginRight + axisY.m_miniScale.m_offset.X - (iScaleWidth);
-					x = x + iScaleZeroPositionX;
-				}
-				else
-				{
-					x = (int)axisX.CalcPositionX(axisY.m_miniScale.m_dRawXCoord);
-				}
+				if (axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Left)
+					x = (this.m_viewXY.m_iMarginLeft + axisY.m_miniScale.m_offset.X);
+				else if (axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Center)
+					x = (this.m_viewXY.m_iMarginLeft + this.wtefr - this.m_viewXY.m_iMarginRight) / 2 + axisY.m_miniScale.m_offset.X - (iScaleWidth / 2);
+				else if (axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Right)
+					x = this.wtefr - this.m_viewXY.m_iMarginRight + axisY.m_miniScale.m_offset.X - (iScaleWidth);
+				x = x + iScaleZeroPositionX;
 			}
 			else
 			{
@@ -332,20 +325,13 @@ namespace Arction.Wpf.Charting
 			}
 			if (double.IsNaN(axisY.m_miniScale.m_dRawYCoord))
 			{
-				if (double.IsNaN(axisY.m_miniScale.m_dRawYCoord))
-				{
-					if (axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Top)
-						y = fDrawingAreaTop + axisY.m_miniScale.m_offset.Y;
-					else if (axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Center)
-						y = (fDrawingAreaTop + fDrawingAreaBottom) / 2 + axisY.m_miniScale.m_offset.Y - (iScaleHeight / 2);
-					else if (axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Bottom)
-						y = fDrawingAreaBottom + axisY.m_miniScale.m_offset.Y - (iScaleHeight);
-					y = y + iScaleZeroPositionY;
-				}
-				else
-				{
-					y = axisY.CalcPositionY(axisY.m_miniScale.m_dRawYCoord);
-				}
+				if (axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Top)
+					y = fDrawingAreaTop + axisY.m_miniScale.m_offset.Y;
+				else if (axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Center)
+					y = (fDrawingAreaTop + fDrawingAreaBottom) / 2 + axisY.m_miniScale.m_offset.Y - (iScaleHeight / 2);
+				else if (axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Bottom)
+					y = fDrawingAreaBottom + axisY.m_miniScale.m_offset.Y - (iScaleHeight);
+				y = y + iScaleZeroPositionY;
 			}
 			else
 			{
