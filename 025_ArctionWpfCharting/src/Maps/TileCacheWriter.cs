@@ -403,9 +403,8 @@ namespace Arction.Wpf.Charting.Maps
                     // read while it is encoded to disk.
                     lock (tile.WEB)
                     {
-                        // m_lastCacheBase is cleared after a write error, so later saves are still
-                        // attempted.
-                        if (tile.UEB != null && m_lastCacheBase != m_cacheFolder)
+                        // A write error does not stop later saves; each tile is tried on its own.
+                        if (tile.UEB != null && m_cacheFolder != null)
                         {
                             //Try several times (with 50 ms interval) unless directory and image file were successfully created.
                             int i = 0;
@@ -451,7 +450,6 @@ namespace Arction.Wpf.Charting.Maps
                             writer.Flush();
                             writer.Close();
                             writer = null;
-                            m_lastCacheBase = null;
                             m_nTilesFetched++;
                             // This is a fraction from 0 to 1. Tiles found already cached were
                             // counted too, so it can go past the total only if the total is wrong.
@@ -478,7 +476,6 @@ namespace Arction.Wpf.Charting.Maps
                 catch (Exception)
                 { //Folder or file could not be created or written,
                     //e.g. file is locked by another thread. Later tiles are still written.
-                    m_lastCacheBase = null;
                 }
                 finally
                 {
@@ -599,7 +596,6 @@ namespace Arction.Wpf.Charting.Maps
         //Target
         [NonSerialized] private string cachefolder = "";
         [NonSerialized] private string m_cacheFolder;
-        [NonSerialized] private string m_lastCacheBase;
 
         //Extent of and status of fetching.
         [NonSerialized] private double m_tileFetchedProgress;
