@@ -992,8 +992,7 @@ namespace Arction.Wpf.Charting.Maps
             {
                 // A missing shapefile clears the target entry, leaving null at that index; the count
                 // index has no entry to clear.
-                if (targetLayerIndex < m_aLayers.Length)
-                    ClearLayer(targetLayerIndex);
+                ClearLayer(targetLayerIndex);
                 return MapConverter.ConversionResult.SHPFileNotFound;
             }
             // The shapefile is converted once here only to check it; the real conversion happens
@@ -1036,14 +1035,12 @@ namespace Arction.Wpf.Charting.Maps
             }
             if (!File.Exists(shpFilename))
             {
-                if (targetLayerIndex < m_aLayers.Length)
-                    ClearLayer(targetLayerIndex);
+                ClearLayer(targetLayerIndex);
                 return MapConverter.ConversionResult.SHPFileNotFound;
             }
             if (!File.Exists(configFile))
             {
-                if (targetLayerIndex < m_aLayers.Length)
-                    ClearLayer(targetLayerIndex);
+                ClearLayer(targetLayerIndex);
                 return MapConverter.ConversionResult.ConfigurationFileNotFound;
             }
             MapConverter mapConverter = new MapConverter(true);
@@ -1160,6 +1157,11 @@ namespace Arction.Wpf.Charting.Maps
         /// </summary>
         private void ClearLayer(int layerIndex)
         {
+            // The layer count, where a new layer may be appended, has no entry to clear.
+            if (m_aLayers.Length <= layerIndex)
+            {
+                return;
+            }
             if (this.B != null)
             {
                 this.B.BeginUpdate();
