@@ -673,16 +673,11 @@ namespace Arction.RenderingEngine11
                         int posLen = drawDataPos.Length;
                         if (useIndices){posLen = indicesCount;}
 
-                        int iNumV5 = posLen;
-                        for (int i = 0; i < posLen; i += 3)
+                        for (int i = 0; i + 2 < posLen; i += 3)
                         {
                             int temp = i;
                             int temp2 = temp + 1;
                             int temp3 = temp + 2;
-                            if (iNumV5 <= temp3)
-                            {
-                                break;
-                            }
                             if (useIndices)
                             {
                                 temp = (int)drawData.m_indices[i];
