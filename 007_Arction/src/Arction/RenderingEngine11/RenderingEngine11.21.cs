@@ -971,12 +971,11 @@ namespace Arction.RenderingEngine11
 			// The vertices form a grid of x columns by y rows, indexed row * x + column.
 			RenderingEngine11.fjtqn<T> gridState = new RenderingEngine11.fjtqn<T>();
 			gridState.eknry = vertices;
-			int colStart = x - 1;
 			float triangleOrientation = (rightToLeft) ? -1.0f : 1.0f;
 
 			for (int row = 0; (row < y); row++)
 			{
-				colStart = x - 1;
+				int colStart = x - 1;
 				float centerX;
 				float centerY;
 				float centerZ;
