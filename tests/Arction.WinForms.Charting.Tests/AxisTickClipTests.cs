@@ -37,8 +37,7 @@ namespace Arction.WinForms.Charting.Tests
         [Fact]
         public void AHiddenCustomTickIsSaved()
         {
-            var tick = (Axes.CustomAxisTick)FormatterServices.GetUninitializedObject(typeof(Axes.CustomAxisTick));
-            GC.SuppressFinalize(tick);
+            var tick = Uninitialized.Make<Axes.CustomAxisTick>();
 
             Assert.True(System.ComponentModel.TypeDescriptor.GetProperties(tick)["Visible"].ShouldSerializeValue(tick));
         }
