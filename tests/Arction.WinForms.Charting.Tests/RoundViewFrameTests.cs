@@ -262,14 +262,7 @@ namespace Arction.WinForms.Charting.Tests
             }
             void Give(params GridOptionsSmithExtraLine[] lines)
             {
-                try
-                {
-                    options.CustomGridLines = lines.ToList();
-                }
-                catch (TypeInitializationException)
-                {
-                    // The setter's change report reaches ChartNode, which does not load here.
-                }
+                GiveCustomGridLines(options, lines.ToList());
             }
 
             Give();
@@ -288,24 +281,26 @@ namespace Arction.WinForms.Charting.Tests
         public void SmithCustomGridLinesGivenBackKeepTheirLines()
         {
             GridOptionsSmith options = Uninitialized.Make<GridOptionsSmith>();
-            void Give(List<GridOptionsSmithExtraLine> lines)
-            {
-                try
-                {
-                    options.CustomGridLines = lines;
-                }
-                catch (TypeInitializationException)
-                {
-                    // The setter's change report reaches ChartNode, which does not load here.
-                }
-            }
 
-            Give(new List<GridOptionsSmithExtraLine> { Uninitialized.Make<GridOptionsSmithExtraLine>() });
+            GiveCustomGridLines(options, new List<GridOptionsSmithExtraLine> { Uninitialized.Make<GridOptionsSmithExtraLine>() });
             List<GridOptionsSmithExtraLine> edited = options.CustomGridLines;
             edited.Add(Uninitialized.Make<GridOptionsSmithExtraLine>());
-            Give(edited);
+            GiveCustomGridLines(options, edited);
 
             Assert.Equal(2, options.CustomGridLines.Count);
+        }
+
+        /// <summary>Gives the lines to the Smith grid options' CustomGridLines setter, as they are (the list itself).</summary>
+        private static void GiveCustomGridLines(GridOptionsSmith options, List<GridOptionsSmithExtraLine> lines)
+        {
+            try
+            {
+                options.CustomGridLines = lines;
+            }
+            catch (TypeInitializationException)
+            {
+                // The setter's change report reaches ChartNode, which does not load here.
+            }
         }
 
         /// <summary>A line the engine makes, as the angle step makes its ticks and grid.</summary>
