@@ -254,28 +254,21 @@ namespace Arction.WinForms.Charting
             float fYCoord = 0.0f;
             if (ChartTools.IB(_axisY.m_miniScale.DT))
             {
-                if (ChartTools.IB(_axisY.m_miniScale.DT))
+                if (_axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Left)
                 {
-                    if (_axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Left)
-                    {
-                        iXCoord = this.m_viewXY.m_iMarginLeft + _axisY.m_miniScale.m_offset.X;
-                    }
-                    else if (_axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Center)
-                    {
-                        iXCoord =
-                            (int)(this.m_viewXY.m_iMarginLeft + (this.au - this.m_viewXY.m_iMarginRight)) / 2 +
-                            _axisY.m_miniScale.m_offset.X - iMSWidth / 2;
-                    }
-                    else if (_axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Right)
-                    {
-                        iXCoord = this.au - this.m_viewXY.m_iMarginRight + _axisY.m_miniScale.m_offset.X - iMSWidth;
-                    }
-                    iXCoord += iViewGraphLeft;
+                    iXCoord = this.m_viewXY.m_iMarginLeft + _axisY.m_miniScale.m_offset.X;
                 }
-                else
+                else if (_axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Center)
                 {
-                    iXCoord = (int)axisX.XMD(_axisY.m_miniScale.DT, false);
+                    iXCoord =
+                        (int)(this.m_viewXY.m_iMarginLeft + (this.au - this.m_viewXY.m_iMarginRight)) / 2 +
+                        _axisY.m_miniScale.m_offset.X - iMSWidth / 2;
                 }
+                else if (_axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Right)
+                {
+                    iXCoord = this.au - this.m_viewXY.m_iMarginRight + _axisY.m_miniScale.m_offset.X - iMSWidth;
+                }
+                iXCoord += iViewGraphLeft;
             }
             else
             {
@@ -285,28 +278,21 @@ namespace Arction.WinForms.Charting
 
             if (ChartTools.IB(_axisY.m_miniScale.ET))
             {
-                if (ChartTools.IB(_axisY.m_miniScale.ET))
+                if (_axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Top)
                 {
-                    if (_axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Top)
-                    {
-                        fYCoord = fViewGraphTop + _axisY.m_miniScale.m_offset.Y;
-                    }
-                    else if (_axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Center)
-                    {
-                        fYCoord =
-                            (fViewGraphTop + fViewGraphBottom) / 2 +
-                            _axisY.m_miniScale.m_offset.Y - iMSHeight / 2;
-                    }
-                    else if (_axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Bottom)
-                    {
-                        fYCoord = fViewGraphBottom + _axisY.m_miniScale.m_offset.Y - iMSHeight;
-                    }
-                    fYCoord += iViewGraphRight;
+                    fYCoord = fViewGraphTop + _axisY.m_miniScale.m_offset.Y;
                 }
-                else
+                else if (_axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Center)
                 {
-                    fYCoord = _axisY.XMD(_axisY.m_miniScale.ET);
+                    fYCoord =
+                        (fViewGraphTop + fViewGraphBottom) / 2 +
+                        _axisY.m_miniScale.m_offset.Y - iMSHeight / 2;
                 }
+                else if (_axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Bottom)
+                {
+                    fYCoord = fViewGraphBottom + _axisY.m_miniScale.m_offset.Y - iMSHeight;
+                }
+                fYCoord += iViewGraphRight;
             }
             else
             {
