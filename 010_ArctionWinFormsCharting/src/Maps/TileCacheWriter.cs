@@ -423,9 +423,8 @@ namespace Arction.WinForms.Charting.Maps
                 {
                     lock (tile.UQB)
                     {
-                        // m_cacheFolderOld is cleared after a write error, so later saves are still
-                        // attempted.
-                        if (tile.TY != null && (m_cacheFolderOld != m_cacheFolderTemp))
+                        // A write error does not stop later saves; each tile is tried on its own.
+                        if (tile.TY != null && m_cacheFolderTemp != null)
                         {
                             int cnt = 0;
                             bool bDirCreated = false;
@@ -462,9 +461,6 @@ namespace Arction.WinForms.Charting.Maps
                             oFile.Flush();
                             oFile.Close();
                             oFile = null;
-                            // A successful write clears the failed-folder mark so later writes try
-                            // again.
-                            m_cacheFolderOld = null;
 
                             m_iTilesWritten++;
                             // Shared counter, also bumped by the worker for tiles already on disk.
@@ -488,9 +484,7 @@ namespace Arction.WinForms.Charting.Maps
                 }
                 catch (Exception)
                 {
-                    // The failed-folder mark is cleared, so later tiles are still written.
-                    m_cacheFolderOld = null;
-
+                    // Later tiles are still written.
                     return;
                 }
                 finally
@@ -516,9 +510,6 @@ namespace Arction.WinForms.Charting.Maps
         //Folder for current layer cache
         [NonSerialized]
         private string m_cacheFolderTemp;
-        //Folder where the last write failed
-        [NonSerialized]
-        private string m_cacheFolderOld;
         [NonSerialized]
         private List<Tile> m_tiles = new List<Tile>(1000);
         [NonSerialized]
