@@ -361,8 +361,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 							xAxis.targetMinimum = dZoomedXVal2;
 							xAxis.targetMaximum = xAxis.m_dZoomOrigin + ( xAxis.m_dZoomOrigin - dZoomedXVal2 );
 						} else {
-							xAxis.targetMinimum = dZoomedXVal2;
-							xAxis.targetMaximum = dZoomedXVal1;
+							xAxis.targetMinimum = Math.Min( dZoomedXVal1, dZoomedXVal2 );
+							xAxis.targetMaximum = Math.Max( dZoomedXVal1, dZoomedXVal2 );
 						}
 					} else {
 						xAxis.targetMinimum = xAxis.m_dMinimum;
@@ -384,8 +384,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 							yAxis.targetMinimum = dZoomedYVal1;
 							yAxis.targetMaximum = yAxis.m_dZoomOrigin + ( yAxis.m_dZoomOrigin - dZoomedYVal1 );
 						} else {
-							yAxis.targetMinimum = dZoomedYVal1;
-							yAxis.targetMaximum = dZoomedYVal2;
+							yAxis.targetMinimum = Math.Min( dZoomedYVal1, dZoomedYVal2 );
+							yAxis.targetMaximum = Math.Max( dZoomedYVal1, dZoomedYVal2 );
 						}
 					} else {
 						yAxis.targetMinimum = yAxis.m_dMinimum;
