@@ -218,9 +218,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 			Double yScale = 0;
 			
 			A.EE transform = axisX.UYB;
-			// This is min - max, not max - min. When the X axis has no transform, the X scale is
-			// therefore negative for an ascending range.
-			Double range = min - max;
+			// When the X axis has no transform, the X scale is derived from this value range.
+			Double range = max - min;
 			
 			Single left = (Single)0;
 			Single right = (Single)0;
