@@ -60,7 +60,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                 {
                     // Only the bitmap part of a fill holds a releasable resource. Fills without a
                     // bitmap are left alone.
-                    if (data.m_fill != null && data.m_fill.m_bitmapFill != null)
+                    if (data != null && data.m_fill != null && data.m_fill.m_bitmapFill != null)
                     {
                         data.m_fill.m_bitmapFill.AJC();
                     }
@@ -201,7 +201,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                 foreach (IntensityGridSeries data in m_listIntensityGridSeries)
                 {
                     // title fill
-                    if (data.m_title != null && data.m_title.m_fill != null && data.m_title.m_fill.m_bitmapFill != null)
+                    if (data != null && data.m_title != null && data.m_title.m_fill != null && data.m_title.m_fill.m_bitmapFill != null)
                     {
                         data.m_title.m_fill.m_bitmapFill.AJC();
                     }
