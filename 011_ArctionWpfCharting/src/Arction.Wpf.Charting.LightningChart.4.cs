@@ -585,7 +585,7 @@ namespace Arction.Wpf.Charting
 									DrawData.DisposeAndNull(ref excludeData);
 									polygonSeries.cjkks = iSHIGHLIGHTED_CACHED;
 									DrawData outlineData = null;
-									if (drawMode == 0 && null != polygonSeries.cjljd && polygonSeries.cjljd.Count > 0 && polygonSeries.cjljd[dataIndex].bwbgt.Count > 0)
+									if (drawMode == 0 && 0 <= dataIndex && null != polygonSeries.cjljd && polygonSeries.cjljd.Count > 0 && polygonSeries.cjljd[dataIndex].bwbgt.Count > 0)
 									{
 										outlineData = polygonSeries.cjljd[dataIndex].bwbgt[0];
 									}
