@@ -485,9 +485,9 @@ public sealed partial class LightningChart : ContentControl, IWeakEventListener,
 					// cjkzk is temporarily replaced by the measured text rectangle, which
 					// BatchTextDrawItem receives by ref. It is restored further down.
 					RectangleRD textLayoutRect = drawSeries.m_labelStyle.cjkzk;
-					drawSeries.m_labelStyle.cjkzk = wtejf(drawSeries.m_aValues[barIndex].Text, sharedFont);
-					BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem(drawSeries, null, drawSeries.m_aValues[barIndex].Text, new PointFloat(hAlignCoord, vAlignCoord), sharedFont, drawSeries.m_labelStyle.cjkkl, hAlign, vAlign, drawSeries.m_labelStyle.m_dAngle, ref drawSeries.m_labelStyle.cjkzk);
-					batchTextDrawItem.m_rectFTextMeasured = wtejf(drawSeries.m_aValues[barIndex].Text, sharedFont);
+					drawSeries.m_labelStyle.cjkzk = wtejf(drawSeries.m_aValues[pointIndex].Text, sharedFont);
+					BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem(drawSeries, null, drawSeries.m_aValues[pointIndex].Text, new PointFloat(hAlignCoord, vAlignCoord), sharedFont, drawSeries.m_labelStyle.cjkkl, hAlign, vAlign, drawSeries.m_labelStyle.m_dAngle, ref drawSeries.m_labelStyle.cjkzk);
+					batchTextDrawItem.m_rectFTextMeasured = wtejf(drawSeries.m_aValues[pointIndex].Text, sharedFont);
 					PointFloat labelCenter = dmwph(batchTextDrawItem, wtejf);
 					// The background rectangle has the measured text size and is centred on the
 					// label centre.
