@@ -683,8 +683,8 @@ namespace Arction.CustomControls.Wpf
         {
             suspendUpdates(true);
 
-            updateSlices(true);
             updateNeedleAngles();
+            updateSlices(true);
             changeInnerCircleAngles();
 
             suspendUpdates(false);
@@ -1061,18 +1061,17 @@ namespace Arction.CustomControls.Wpf
 
                 var _overHover = false;
                 var _hoverSectorID = 0;
-                // Parallel.For with Break does not guarantee which matching index is written last.
-                // Overlapping sectors, such as the marker lying on top of a slice, can therefore
-                // report either one.
-                Parallel.For(0, _sectors.Count, (i, state) =>
+                // The search starts at the first slice, so a slice under the marker or inner
+                // circle is still found.
+                for (int i = 2; i < _sectors.Count; i++)
                 {
                     if (_sectors[i].IsPositionOver((int)_pointerPosition.X, (int)_pointerPosition.Y, true))
                     {
                         _overHover = true;
                         _hoverSectorID = i;
-                        state.Break();
+                        break;
                     }
-                });
+                }
 
 
                 // Indices 0 and 1 are the marker and inner circle, so they never show a tooltip.
@@ -1476,6 +1475,12 @@ namespace Arction.CustomControls.Wpf
             // Total number of enquiries 
             var _total = this.changeStartOfMarkerText();
 
+            if (_total == 0d)
+            {
+                suspendUpdates(false);
+                return;
+            }
+
             // Calculate percentage and sector 1 size.
             if (_startAngle + ((_endAngle - _startAngle) * (value / _total)) > _endAngle)
             {
@@ -1538,6 +1543,12 @@ namespace Arction.CustomControls.Wpf
 
                 // Total number of enquiries 
                 var _total = this.changeStartOfMarkerText();
+
+                if (_total == 0d)
+                {
+                    suspendUpdates(false);
+                    return;
+                }
 
                 // The needle uses the 180-shifted frame (_startCalculation/_endCalculation)
                 // because the arrow's target angle is measured there. Clamping keeps it on the arc
