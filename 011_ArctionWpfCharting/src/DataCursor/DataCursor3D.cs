@@ -1348,7 +1348,10 @@ namespace Arction.Wpf.Charting.DataCursor
             // DrawHaircross rebuilds it with the new width, pattern and color.
             if (objVariable == this.m_lineStyle)
             {
-                this.m_lineDrawData.DisposeDrawData();
+                if (this.m_lineDrawData != null)
+                {
+                    this.m_lineDrawData.DisposeDrawData();
+                }
                 this.m_lineDrawData = null;
             }
 
