@@ -336,6 +336,7 @@ namespace Arction.Wpf.Charting.DataCursor
 
             // DrawSmall writes its own draw data into m_imgSmithBoxDrawData through the out
             // parameter, so the result is what that call returns.
+            m_imgSmithBoxDrawData.TryDispose();
             theAxis.DrawSmall(realLabelValue.m_Real, AxisSmith.RingPosition.Inner, m_Configure.m_ImgLineStyle, new RenderingDefinitions.SharedFont(Fonts.Arial, 12), (ColorRD)Color.FromArgb(255, 255, 255, 255), viewAreaf, delta, out m_imgSmithBoxDrawData, out textSmallCircle, ref angle2, out pointPolar);
         }
         /// <summary>
@@ -602,7 +603,7 @@ namespace Arction.Wpf.Charting.DataCursor
         {
             base.Draw_Override(renderingEngine);
 
-            if (m_bShowSmithAxisIndicator && m_trackingData.trackingPointSerie != null)
+            if (m_bShowSmithAxisIndicator && m_trackingData != null && m_trackingData.trackingPointSerie != null && m_Configure != null)
             {
 
                 ColorRD backgroundLabelRealColor;
