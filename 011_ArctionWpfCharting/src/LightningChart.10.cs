@@ -533,9 +533,9 @@ namespace Arction.Wpf.Charting
 
 							lightVector.Normalize();
 
-							m_rd.CurrentEffectSetValue("m_vecDirectionalLightDirections" + directionalLightCounter.ToString() + "]", lightVector);
-							m_rd.CurrentEffectSetValue<RawColor4>("m_colDirectionalLightAmbients" + directionalLightCounter.ToString() + "]", light.cjkvc.qiqxl());
-							m_rd.CurrentEffectSetValue<RawColor4>("m_colDirectionalLightDiffuses" + directionalLightCounter.ToString() + "]", light.cjkvd.qiqxl());
+							m_rd.CurrentEffectSetValue("m_vecDirectionalLightDirections[" + directionalLightCounter.ToString() + "]", lightVector);
+							m_rd.CurrentEffectSetValue<RawColor4>("m_colDirectionalLightAmbients[" + directionalLightCounter.ToString() + "]", light.cjkvc.qiqxl());
+							m_rd.CurrentEffectSetValue<RawColor4>("m_colDirectionalLightDiffuses[" + directionalLightCounter.ToString() + "]", light.cjkvd.qiqxl());
 
 							directionalLightCounter++;
 						}
@@ -551,13 +551,13 @@ namespace Arction.Wpf.Charting
 								pointLocation = view.m_camera.cjkuh;
 							}
 
-							m_rd.CurrentEffectSetValue("m_vecPointLightLocations" + pointLightCounter.ToString() + "]", pointLocation);
-							m_rd.CurrentEffectSetValue<RawColor4>("m_colPointLightAmbients" + pointLightCounter.ToString() + "]", light.cjkvc.qiqxl());
-							m_rd.CurrentEffectSetValue<RawColor4>("m_colPointLightDiffuses" + pointLightCounter.ToString() + "]", light.cjkvd.qiqxl());
+							m_rd.CurrentEffectSetValue("m_vecPointLightLocations[" + pointLightCounter.ToString() + "]", pointLocation);
+							m_rd.CurrentEffectSetValue<RawColor4>("m_colPointLightAmbients[" + pointLightCounter.ToString() + "]", light.cjkvc.qiqxl());
+							m_rd.CurrentEffectSetValue<RawColor4>("m_colPointLightDiffuses[" + pointLightCounter.ToString() + "]", light.cjkvd.qiqxl());
 
 							// The three attenuation factors are packed as x = Attn0, y = Attn1, z
 							// = Attn2.
-							m_rd.CurrentEffectSetValue("m_vecPointLightAttenuations" + pointLightCounter.ToString() + "]", new Vector3((float)light.m_dAttn0, (float)light.m_dAttn1, (float)light.m_dAttn2));
+							m_rd.CurrentEffectSetValue("m_vecPointLightAttenuations[" + pointLightCounter.ToString() + "]", new Vector3((float)light.m_dAttn0, (float)light.m_dAttn1, (float)light.m_dAttn2));
 
 							pointLightCounter++;
 						}
