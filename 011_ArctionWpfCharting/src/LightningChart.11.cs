@@ -1496,6 +1496,7 @@ namespace Arction.Wpf.Charting
                     m_rd.SetViewAndProjectionMatrix(m_view3D.m_camera.m_viewprojection);
                 }
 
+                int customTickIndex = 0;
                 for (int i = 0; i < axisPointsGridCount; i++)
                 {
                     double val = axis.m_renderCache_AxisPoints[i];
@@ -1538,9 +1539,14 @@ namespace Arction.Wpf.Charting
                         }
 
                         CustomAxisTick customShapes = null;
-                        if (i < ctCount)
+                        while (customTickIndex < ctCount && !(ct[customTickIndex].m_bVisible
+                            && axis.m_dMinimum <= ct[customTickIndex].m_dValue && ct[customTickIndex].m_dValue <= axis.m_dMaximum))
                         {
-                            customShapes = ct[i];
+                            customTickIndex++;
+                        }
+                        if (customTickIndex < ctCount)
+                        {
+                            customShapes = ct[customTickIndex++];
                         }
 
                         // For Both, Tick and Grid styles, the start end is moved by startMajor
