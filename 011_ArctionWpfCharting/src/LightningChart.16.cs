@@ -430,7 +430,7 @@ namespace Arction.Wpf.Charting
                         {
                             foreach (SeriesPolar.Sector sector in m_viewPolar.m_listSectors ?? fxpjw<Arction.Wpf.Charting.SeriesPolar.Sector>.fiqbw)
                             {
-                                if (sector.cjklt == axis)
+                                if (sector.cjklt == axis && sector.m_bShowInLegendBox)
                                 {
                                     entries.Add(new fxplb(sector.m_title.m_strTitleText, RectangleRD.Empty));
                                     entryObjects.Add(sector);
