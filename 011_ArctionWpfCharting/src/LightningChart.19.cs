@@ -490,9 +490,16 @@ namespace Arction.Wpf.Charting
                 // pieces.
                 _OffsetDrawData(region.drawdataF, map.m_lastDragX, map.m_lastDragY);
 
-                List<DrawData> listDrawDataCombined = new List<DrawData>(region.drawdataF);
-                region.drawdataCombined = m_rd.CombineDrawData(listDrawDataCombined, false, false);
-                listDrawDataCombined.Clear();
+                if (region.drawdataF != null)
+                {
+                    List<DrawData> listDrawDataCombined = new List<DrawData>(region.drawdataF);
+                    if (region.drawdataCombined != null)
+                    {
+                        ExtensionsClass.DisposeDrawData(region.drawdataCombined);
+                    }
+                    region.drawdataCombined = m_rd.CombineDrawData(listDrawDataCombined, false, false);
+                    listDrawDataCombined.Clear();
+                }
 
                 if (region.MapRegionLatestRectanglesWithArea != null)
                 {
