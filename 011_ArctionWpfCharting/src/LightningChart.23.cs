@@ -230,7 +230,7 @@ namespace Arction.Wpf.Charting
 
 
             // Disable drawing outside graph's margins.
-            RectangleRD rectClipRectWas = RectangleRD.Empty;
+            RectangleRD rectClipRectWas = m_rd.GetClipRect();
             // The clip defaults to the (0,0,wtefr,wtefq) rectangle, or the XY view area when one
             // exists. It is applied only when the label is limited inside the graph margins.
             RectangleRD rectClipRectNew = new RectangleRD(0, 0, wtefr, wtefq);
