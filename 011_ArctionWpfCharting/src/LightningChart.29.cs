@@ -943,7 +943,10 @@ namespace Arction.Wpf.Charting
                         serieBase.m_lastXTopYValue = translationX;
                     }
 
-                    translationPixels = RoundScrollingPixel(serieBase, translationPixels);
+                    if (serieBase.m_bScrollModeShiftPixelRounding)
+                    {
+                        translationPixels = RoundScrollingPixel(serieBase, translationPixels);
+                    }
                 }
                 // A point texture id of 0 or above means the points come from the texture, so no
                 // draw data is combined.
