@@ -57,9 +57,9 @@ namespace Arction.Wpf.Charting
 
                 if (highLowSeries.m_bVisible || bForce)
                 {
-                    // A series is drawn only when it has a Y axis and m_bHideWhenYAxisNotVisible
-                    // is false.
-                    if (highLowSeries.m_yAxis != null && !highLowSeries.m_bHideWhenYAxisNotVisible)
+                    // A series is drawn only when it has a Y axis, and either m_bHideWhenYAxisNotVisible
+                    // is false or that Y axis is visible.
+                    if (highLowSeries.m_yAxis != null && (!highLowSeries.m_bHideWhenYAxisNotVisible || highLowSeries.m_yAxis.Visible))
                     {
                         if (!highLowSeries.IsYAxisAssigned(m_viewXY))
                         {
