@@ -206,6 +206,7 @@ namespace Arction.Wpf.Charting
 					{
 						this.wtenx.qpnho();
 					}
+					DrawData.Dispose(seriesClip);
 				}
 				List<List<BatchTextDrawItem>> deferredLabelItems = new List<List<BatchTextDrawItem>>();
 				List<BarSeries> deferredSeries = new List<BarSeries>();
@@ -670,6 +671,7 @@ namespace Arction.Wpf.Charting
 					this.wtenx.qpnif(previousClip);
 					drawSeries.FreeDrawData(false);
 				}
+				DrawData.Dispose(graphMask);
 				// The deferred lists are parallel, since all five get an entry in the same branch,
 				// so index q refers to one label in each.
 				if (0 < deferredSeries.Count)
