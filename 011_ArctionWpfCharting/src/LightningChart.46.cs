@@ -389,7 +389,7 @@ namespace Arction.Wpf.Charting
                             // exclusion ranges were applied.
                             if (polySeries.cjljn != null)
                             {
-                                wtenx.qpnhl();
+                                wtenx.qpnho();
                             }
 
 
