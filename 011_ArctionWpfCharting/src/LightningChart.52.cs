@@ -358,10 +358,11 @@ namespace Arction.Wpf.Charting
 			int pointIndex = 0;
 
 			if (vertical) {
-				for (float offsetX = width; 0f <= offsetX; offsetX -= stepX) {
+				for (float offsetX = width; 0f < offsetX - stepX / 2.0f; offsetX -= stepX) {
 					if (useGradient) {
 						// The percentage is divided by columnCount, so the last column stays below
-						// 100%. For example, with 11 columns the last one gets 10/11, about 90.9%.
+						// 100%. For example, width 100 and stepX 10 give columnCount 11 and ten
+						// columns, the last one getting 9/11, about 81.8%.
 						double percent = 100.0f * stepCounter / columnCount;
 						currentColor = colorFrom.CalculateGradient(colorTo, percent);
 						stepCounter++;
@@ -369,7 +370,7 @@ namespace Arction.Wpf.Charting
 
 					for (float offsetY = 0.0f; offsetY < height; offsetY += stepY) {
 						colors[pointIndex] = currentColor;
-						points[pointIndex++] = new Arction.RenderingDefinitions.PointFloat(left + offsetX + stepX / 2.0f, top + offsetY + stepY / 2.0f);
+						points[pointIndex++] = new Arction.RenderingDefinitions.PointFloat(left + offsetX - stepX / 2.0f, top + offsetY + stepY / 2.0f);
 					}
 				}
 			} else if (ascending) {
