@@ -252,7 +252,7 @@ namespace Arction.Wpf.Charting
             // BitmapFrame.Create throws.
             using (Stream stream = assembly.GetManifestResourceStream(resourceName))
             {
-                return BitmapFrame.Create(stream);
+                return BitmapFrame.Create(stream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
             }
         }
 
