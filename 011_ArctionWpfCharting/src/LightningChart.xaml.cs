@@ -415,6 +415,8 @@ namespace Arction.Wpf.Charting
 												this.wtenx.qpnhk(surfaceData);
 												this.wtenx.qpnhn(maskData);
 												this.wtenx.qpnhm();
+												RenderingEngine.DrawData.Dispose(maskData);
+												RenderingEngine.DrawData.Dispose(surfaceData);
 											}
 
 											if (clipFirst == false)
@@ -549,6 +551,8 @@ namespace Arction.Wpf.Charting
 												this.wtenx.qpnhk(surfaceData);
 												this.wtenx.qpnhn(maskData);
 												this.wtenx.qpnhm();
+												RenderingEngine.DrawData.Dispose(maskData);
+												RenderingEngine.DrawData.Dispose(surfaceData);
 											}
 
 											if (clipFirst == false)
@@ -711,9 +715,10 @@ namespace Arction.Wpf.Charting
 			if (annotation.cjmcy != null)
 			{
 				this.wtenx.qpnif(calloutRect);
+				bool calloutClipped = true;
 
-				// Either branch is closed by EndAnnotationClip, which calls qpnho when cjmdc or
-				// clipData is present.
+				// A clip pushed by either branch is closed by EndAnnotationClip, which calls qpnho
+				// when cjmdc or clipData is present.
 				if (annotation.hxnrs() && annotation.cjmdc != null)
 				{
 					this.wtenx.qpnjd(this.wteif); // To prevent callout (Line) to go to inside callout annotation.
@@ -728,7 +733,7 @@ namespace Arction.Wpf.Charting
 					this.wtenx.qpnhm();
 				}
 				else
-					this.BeginAnnotationClip(annotation, clipData);
+					calloutClipped = this.BeginAnnotationClip(annotation, clipData);
 
 				this.wtenx.qpnhf(annotation.cjmcy);
 
@@ -738,7 +743,8 @@ namespace Arction.Wpf.Charting
 				if (annotation.cjmda != null)
 					this.wtenx.qpnhf(annotation.cjmda);
 
-				this.EndAnnotationClip(annotation.cjmdc, clipData);
+				if (calloutClipped)
+					this.EndAnnotationClip(annotation.cjmdc, clipData);
 			}
 
 			//=== 3. Indicator. Visible if indicator is enabled and geometry defined. ===
