@@ -482,7 +482,7 @@ namespace Arction.Wpf.Charting
 
                     // In the Layered layout the index is forced to 0, so the series is drawn even
                     // when its Y axis is not in m_listYAxes. Other layouts skip such a series.
-                    if (m_viewXY.m_axisLayout.m_YAxesLayout == YAxesLayout.Layered)
+                    if (axisYLayout == YAxesLayout.Layered)
                     {
                         indexOfYAxis_ = 0;
                     }
@@ -577,6 +577,7 @@ namespace Arction.Wpf.Charting
                                 }
 
                                 wtenx.DrawPath(pathRdVisitor, true);
+                                pathRdVisitor.Dispose();
 
                                 // OptimizedCandleStick draws the same body as CandleStick but
                                 // without a border.
@@ -626,6 +627,7 @@ namespace Arction.Wpf.Charting
                                             new Arction.RenderingDefinitions.PointFloat(currentStockPointVisitor.Low.X, currentStockPointVisitor.Range.Bottom);
                                         pathRdVisitor = wtenx.CreateLinePath(new Arction.RenderingDefinitions.PointFloat[] { pointA, pointB }, true, lineStyle_, false);
                                         wtenx.DrawPath(pathRdVisitor, true);
+                                        pathRdVisitor.Dispose();
 
                                         Arction.RenderingDefinitions.PointFloat pointC =
                                             new Arction.RenderingDefinitions.PointFloat(currentStockPointVisitor.Low.X, currentStockPointVisitor.Range.Top);
@@ -639,6 +641,7 @@ namespace Arction.Wpf.Charting
 
                                         pathRdVisitor = wtenx.CreateLinePath(new Arction.RenderingDefinitions.PointFloat[] { pointC, pointD }, true, lineStyle_, false);
                                         wtenx.DrawPath(pathRdVisitor, true);
+                                        pathRdVisitor.Dispose();
                                     }
                                     else
                                     {
@@ -655,6 +658,7 @@ namespace Arction.Wpf.Charting
 
                                         pathRdVisitor = wtenx.CreateLinePath(new Arction.RenderingDefinitions.PointFloat[] { pointA, pointB }, true, lineStyle_, false);
                                         wtenx.DrawPath(pathRdVisitor, true);
+                                        pathRdVisitor.Dispose();
 
                                         Arction.RenderingDefinitions.PointFloat pointC =
                                             new Arction.RenderingDefinitions.PointFloat(currentStockPointVisitor.Low.X, currentStockPointVisitor.Range.Bottom);
@@ -667,6 +671,7 @@ namespace Arction.Wpf.Charting
 
                                         pathRdVisitor = wtenx.CreateLinePath(new Arction.RenderingDefinitions.PointFloat[] { pointC, pointD }, true, lineStyle_, false);
                                         wtenx.DrawPath(pathRdVisitor, true);
+                                        pathRdVisitor.Dispose();
                                     }
                                 }
                             }
@@ -683,6 +688,7 @@ namespace Arction.Wpf.Charting
                     }
                 }
             }
+            graphAreaPath.Dispose();
         }
 
         #endregion
