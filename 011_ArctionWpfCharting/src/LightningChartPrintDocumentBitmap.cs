@@ -123,8 +123,8 @@ namespace Arction.Wpf.Charting
 
             if (disposing)
             {
-                m_fillPrintBackground.CleanUp();
-                m_fillMargin.CleanUp();
+                if (m_fillPrintBackground != null) m_fillPrintBackground.CleanUp();
+                if (m_fillMargin != null) m_fillMargin.CleanUp();
 
                 if (m_fontHeaderText != null)
                 {
