@@ -149,7 +149,7 @@ namespace Arction.Wpf.Charting
                     downData = m_rd.ShiftDataX(series.cjlkh[bufferIndex].bwbgt, shiftX);
                     candleData = m_rd.ShiftDataX(series.cjlki[bufferIndex].bwbgt, shiftX);
                     points = series.cjlkm[bufferIndex][0];
-                    series.cjlkm.Clear();
+                    series.cjlkm[bufferIndex].Clear();
                     series.hhfum(ref points, shiftX);
                 }
                 else
