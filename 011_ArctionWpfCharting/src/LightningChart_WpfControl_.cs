@@ -74,10 +74,9 @@ namespace Arction.Wpf.Charting
 							line.AttachAssignedItems(m_viewXY);
 						}
 
-						// bVertOffsetsCalculated goes by ref into GetY0NBoundariesNGraphArea. Once
-						// that call sets it true, no later collection passes this test in the same
-						// call.
-						if (line.m_assignedXAxis == axis && !bVertOffsetsCalculated)
+						// bVertOffsetsCalculated goes by ref into GetY0NBoundariesNGraphArea. Every
+						// collection on the axis is drawn.
+						if (line.m_assignedXAxis == axis)
 						{
 							//get Y axis of the series
 							Arction.Wpf.Charting.Axes.AxisY renderingAxisY = line.m_assignedYAxis;
