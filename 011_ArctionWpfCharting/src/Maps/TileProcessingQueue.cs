@@ -303,13 +303,18 @@ namespace Arction.Wpf.Charting.Maps
                     }
 
                     // Layer type
-                    var zoomLevel = m_tileLayer.m_layerType;
+                    var tileLayer = m_tileLayer;
+                    if (tileLayer == null)
+                    {
+                        break;
+                    }
+                    var zoomLevel = tileLayer.m_layerType;
 
                     for (int i = 0; i < lstTilesCopy.Count; i++)
                     {
                         // Layer type changed?
                         // Stop processing. We have new tiles to download. Old tiles can be forgotten.
-                        if (m_tileLayer.m_layerType != zoomLevel || !m_isQueueProcessingEnabled)
+                        if (!m_isQueueProcessingEnabled || tileLayer.m_layerType != zoomLevel)
                         {
                             break;
                         }
@@ -322,7 +327,7 @@ namespace Arction.Wpf.Charting.Maps
                         // Decoding is staggered per position in the copy: 500 ms plus 100 ms per
                         // index, so index 0 starts at 500 ms and index 3 at 800 ms.
                         tile.BeginDecode(m_nTileDecodeDelay + i * 100);
-                        m_tileLayer.m_activeTilesCount++;
+                        tileLayer.m_activeTilesCount++;
                     }
                 }
             }
@@ -367,7 +372,11 @@ namespace Arction.Wpf.Charting.Maps
                 // No longer listen to loaded events.
                 e.Source.Loaded -= Tile_ThreadProcessingDone;
 
-                m_tileLayer.ReleaseTile(e.Source.TileId);
+                var tileLayer = m_tileLayer;
+                if (tileLayer != null)
+                {
+                    tileLayer.ReleaseTile(e.Source.TileId);
+                }
                 return;
             }
 
