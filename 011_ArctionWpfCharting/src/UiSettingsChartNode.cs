@@ -19,6 +19,8 @@ internal abstract class UiSettingsChartNode : Arction.Wpf.Charting.ChartNode, fx
     }
 
     protected override void Dispose(bool disposing) {
+        if (m_uiSettings != null)
+            m_uiSettings.rdxys(this);
         m_uiSettings = null;
         base.Dispose(disposing);
     }
