@@ -548,6 +548,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             if (aoPoints == null || aoPoints.Length != iRowCount || aoPoints[0].Length != iColumnCount)
             {
                 aoPoints = new Arction.RenderingDefinitions.IntensityRenderingPoint[iRowCount][];
+                for (int r = 0; r < iRowCount; r++)
+                    aoPoints[r] = new Arction.RenderingDefinitions.IntensityRenderingPoint[iColumnCount];
             }
             Arction.RenderingDefinitions.IntensityRenderingPoint[][] points = aoPoints;
 
@@ -564,7 +566,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                     dModifierX = (cjkkj.wtefr - 1 - m_iMarginLeft - m_iMarginRight) / (xMax - xMin);
 
                 if (axisY.m_dMaximum - axisY.m_dMinimum != 0)
-                    dModifierY = (fRelateToLayoutHeight - 1) / (axisY.m_dMinimum - axisY.m_dMaximum);
+                    dModifierY = (fRelateToLayoutHeight - 1) / (axisY.m_dMaximum - axisY.m_dMinimum);
 
                 float xStart = m_iMarginLeft;
                 float xEnd = cjkkj.wtefr - m_iMarginRight;
@@ -591,7 +593,6 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 {
                     x = xEnd;
                     dModifierX = -dModifierX;
-                    xModify = -xModify;
                 }
 
                 double y = fRelateToLayoutY + fRelateToLayoutHeight - 1;
@@ -792,7 +793,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             double dModifierY = 0;
 
             fxplw freq = axisX.cjlzu;
-            double dRange = xMin - xMax;
+            double dRange = xMax - xMin;
 
             // Relate pos. to right edge of graph.
             float fMinimumX = 0;
