@@ -235,7 +235,8 @@ internal class nhven
 
 	/// <summary>
 	/// Maps a box to a slot in jlmtw/jlmtx. Layered always uses 0. Stacked uses the box's segment
-	/// index when it is a valid Y axis index, and 0 otherwise. Segmented uses the index as given.
+	/// index when it is a valid Y axis index, and 0 otherwise. Segmented uses the box's segment
+	/// index when it is a valid segment slot, and 0 otherwise.
 	/// </summary>
 	private int GetSegmentIndex(YAxesLayout layout, LegendBoxXY legendBox)
 	{
@@ -252,7 +253,10 @@ internal class nhven
 		}
 		else if (layout == YAxesLayout.Segmented)
 		{
-			return legendBox.m_iSegmentIndex;
+			if (0 <= legendBox.m_iSegmentIndex && legendBox.m_iSegmentIndex < jlmtw.Length)
+			{
+				return legendBox.m_iSegmentIndex;
+			}
 		}
 		return 0;
 	}
@@ -1308,8 +1312,11 @@ internal class nhven
 								widestLabel = (int)labelBounds.Width;
 							}
 						}
-						labelBounds = measureText(intensityLayer.m_palette.vigjt[stepCount - 1].m_dMaxValue.ToString(intensityLayer.m_strLegendBoxValuesFormat), labelFont);
-						maxLabelWidth = (int)labelBounds.Width;
+						if (0 < stepCount)
+						{
+							labelBounds = measureText(intensityLayer.m_palette.vigjt[stepCount - 1].m_dMaxValue.ToString(intensityLayer.m_strLegendBoxValuesFormat), labelFont);
+							maxLabelWidth = (int)labelBounds.Width;
+						}
 						if (widestLabel < minLabelWidth)
 						{
 							widestLabel = minLabelWidth;
