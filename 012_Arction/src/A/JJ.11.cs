@@ -862,12 +862,14 @@ namespace A
                 {
                     int start = 0;
                     int chunk = 0;
-                    while (start < count)
+                    while (start < indices.Length)
                     {
-                        chunk = count - start;
+                        chunk = indices.Length - start;
                         if (chunk > this.AD) chunk = this.AD;
                         chunk -= chunk % verticesPerPrimitive;
-                        TD.DrawIndexedUserPrimitives<TIndex, TVertex>(type, start, chunk, chunk / verticesPerPrimitive, indices, format, points);
+                        if (chunk == 0)
+                            break;
+                        TD.DrawIndexedUserPrimitives<TIndex, TVertex>(type, start, 0, count, chunk / verticesPerPrimitive, indices, format, points);
                         start += chunk;
                     }
                 }
