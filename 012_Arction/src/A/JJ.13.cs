@@ -375,8 +375,11 @@ namespace A
             }
             else if (data.A == global::A.EI.C || data.A == global::A.EI.F)
             {
-                format = VertexFormat.Position | VertexFormat.Diffuse;
-                size = data.C.Length * 16;
+                if (data.C != null)
+                {
+                    format = VertexFormat.Position | VertexFormat.Diffuse;
+                    size = data.C.Length * 16;
+                }
             }
 
             // Same grow-only reuse rule as JK. Unlike JK, a null incoming buffer is always
