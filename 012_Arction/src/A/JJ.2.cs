@@ -354,6 +354,10 @@ namespace A
                         this.CD = previousMultisampleCount;
                         this.JB = previousMultisampleQuality;
                         direct3D.Dispose();
+                        lock (this.ZD)
+                        {
+                            this.YD = false;
+                        }
                         return global::A.FJ.I;
                     }
                     // These values are not restored from the saved copies, so a successful retry
@@ -561,6 +565,15 @@ namespace A
                 {
                     device.Dispose();
                 }
+                if (this.TD == device)
+                {
+                    this.TD = null;
+                }
+                if (this.XC == direct3D)
+                {
+                    this.XC = null;
+                }
+                initialized = false;
                 this.CD = previousMultisampleCount;
                 this.JB = previousMultisampleQuality;
                 this.PG();
