@@ -100,9 +100,8 @@ namespace A
                         // set opacity
                         if (opacityValueFromFillPlusColor != 255)
                         {
-                            // Opacity is applied here on the stream path and then again below for
-                            // every non-null result. On this path the opacity is therefore applied
-                            // twice.
+                            // Opacity is applied here on the stream path. The block below covers
+                            // only the direct-copy path.
                             LF.I(bitmap.G, opacityValueFromFillPlusColor);
                         }
 
@@ -114,7 +113,8 @@ namespace A
                     }
 
                     // set opacity
-                    if ((bitmap != null) && (opacityValueFromFillPlusColor != 255))
+                    if ((bitmap != null) && (opacityValueFromFillPlusColor != 255) &&
+                        (image.Width <= DC) && (image.Height <= EC))
                     {
                         LF.I(bitmap.G, opacityValueFromFillPlusColor);
                     }
@@ -378,13 +378,15 @@ namespace A
         {
             if (mesh != null)
             {
-                VertexElement element = new VertexElement();
-                mesh.GetDeclaration(element);
+                VertexElement[] elements = mesh.GetDeclaration();
 
                 TD.SetRenderState(RenderState.FillMode, FillMode.Wireframe);
-                TD.VertexDeclaration = new VertexDeclaration(TD, new VertexElement[] { element });
+                using (VertexDeclaration declaration = new VertexDeclaration(TD, elements))
+                {
+                    TD.VertexDeclaration = declaration;
 
-                mesh.DrawSubset(0);
+                    mesh.DrawSubset(0);
+                }
 
                 // Fill mode is set back to solid so that later draws are not left in wireframe.
                 TD.SetRenderState(RenderState.FillMode, FillMode.Solid);
