@@ -376,26 +376,26 @@ namespace A
 				}
 
 				// colors of corners 0, 1 and 2; Down and Vertical by default
-				int colorCorner0 = color1_argb;
+				int colorCorner0 = color2_argb;
 				int colorCorner1 = color2_argb;
-				int colorCorner2 = color2_argb;
+				int colorCorner2 = color1_argb;
 				if (pointShapeStyle.m_enumLinearGradientDirection == Direction.Up)
+				{
+					colorCorner0 = color1_argb;
+					colorCorner1 = color1_argb;
+					colorCorner2 = color2_argb;
+				}
+				else if (pointShapeStyle.m_enumLinearGradientDirection == Direction.Right || pointShapeStyle.m_enumLinearGradientDirection == Direction.Horizontal)
 				{
 					colorCorner0 = color2_argb;
 					colorCorner1 = color1_argb;
 					colorCorner2 = color1_argb;
 				}
-				else if (pointShapeStyle.m_enumLinearGradientDirection == Direction.Right || pointShapeStyle.m_enumLinearGradientDirection == Direction.Horizontal)
+				else if (pointShapeStyle.m_enumLinearGradientDirection == Direction.Left)
 				{
 					colorCorner0 = color1_argb;
 					colorCorner1 = color2_argb;
 					colorCorner2 = color1_argb;
-				}
-				else if (pointShapeStyle.m_enumLinearGradientDirection == Direction.Left)
-				{
-					colorCorner0 = color1_argb;
-					colorCorner1 = color1_argb;
-					colorCorner2 = color2_argb;
 				}
 
 				a = new YI[unShapeNum * 3];
