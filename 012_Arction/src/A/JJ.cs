@@ -378,10 +378,11 @@ namespace A
             }
 
             // A reference count of zero or less means the control is hidden or its dispatcher is
-            // shutting down. The Lock at the end is skipped too, so End must take its early path
-            // that unlocks.
-            if (this.m_deviceRefs <= 0)
+            // shutting down. With no device either, the image surface is locked and the setup is
+            // skipped, so End must take its early path that unlocks.
+            if ((this.m_deviceRefs <= 0) || (this.m_device == null))
             {
+                this.m_zenControl.m_d3dImageWPF.Lock();
                 return;
             }
 
@@ -478,10 +479,11 @@ namespace A
         /// </summary>
         internal void End()
         {
-            // When presents are disabled, the method returns without unlocking, so the lock taken
-            // in Initialize stays held.
+            // When presents are disabled, the lock taken in Initialize is released and the method
+            // returns without presenting.
             if (this.m_zenControl != null && this.m_zenControl.m_bTweakPresentsDisabled)
             {
+                this.m_zenControl.m_d3dImageWPF.Unlock();
                 return;
             }
 
@@ -589,6 +591,7 @@ namespace A
             }
 
             this.ReallocateRenderSurfaces();
+            this.ReallocateFactoryResources2();
         }
 
         internal void ReleaseZenDepthStencil()
