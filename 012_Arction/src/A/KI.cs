@@ -80,7 +80,10 @@ namespace A
                 this.comboBoxEncoding.Items.Add(DK.B(54866));
                 // Setting the indices raises the change handlers, which fill the value list and
                 // reread the file with the first encoding.
-                this.comboBoxField.SelectedIndex = 0;
+                if (0 < this.comboBoxField.Items.Count)
+                {
+                    this.comboBoxField.SelectedIndex = 0;
+                }
                 this.comboBoxEncoding.SelectedIndex = 0;
                 // Set only when the file produced records.
                 this.m_loaded = true;
