@@ -28,7 +28,7 @@ namespace A
       }
       set
       {
-        B[DK.B(14203)] = (object) value.ToString();
+        B[DK.B(14203)] = (object) value;
       }
     }
 
