@@ -333,6 +333,15 @@ namespace A
                             chart.ViewXY.YAxes.RemoveAt(pls.AssignYAxisIndex);
 
                             break;
+                        case SeriesType.SampleDataSeries:
+                            var sds = G[item] as SampleDataSeries;
+                            chart.ViewXY.SampleDataSeries.Remove(sds);
+                            G.Remove(item);
+                            H.Remove(sds);
+
+                            chart.ViewXY.YAxes.RemoveAt(sds.AssignYAxisIndex);
+
+                            break;
                         case SeriesType.StockSeries:
                             var ss = G[item] as StockSeries;
                             chart.ViewXY.StockSeries.Remove(ss);
@@ -356,13 +365,15 @@ namespace A
                 foreach (var p in e.OldItems)
                 {
                     item = p as ISeriesData;
+                    var newItem = e.NewItems[e.OldItems.IndexOf(p)] as ISeriesData;
+                    (item as System.Collections.Specialized.INotifyCollectionChanged).CollectionChanged -= new NotifyCollectionChangedEventHandler(CollectionChangedPLS);
 
                     int index = -1;
                     // Clamps an out-of-range axis index to the last existing axis. Example: with 3
                     // axes, an index of 5 becomes 2.
-                    if (item.YAxisIndex >= chart.ViewXY.YAxes.Count)
+                    if (newItem.YAxisIndex >= chart.ViewXY.YAxes.Count)
                     {
-                        item.YAxisIndex = chart.ViewXY.YAxes.Count - 1;
+                        newItem.YAxisIndex = chart.ViewXY.YAxes.Count - 1;
                     }
 
                     switch (item.Type)
@@ -377,10 +388,12 @@ namespace A
                                 H.Remove(pls);
                                 chart.ViewXY.PointLineSeries.Remove(pls);
 
-                                pls = new PointLineSeries(chart.ViewXY, chart.ViewXY.XAxes[0], chart.ViewXY.YAxes[item.YAxisIndex]);
+                                pls = new PointLineSeries(chart.ViewXY, chart.ViewXY.XAxes[0], chart.ViewXY.YAxes[newItem.YAxisIndex]);
+                                pls.OldDataDropped += PointLineOldDataDropped;
+                                (newItem as System.Collections.Specialized.INotifyCollectionChanged).CollectionChanged += new NotifyCollectionChangedEventHandler(CollectionChangedPLS);
                                 chart.ViewXY.PointLineSeries.Insert(index, pls);
-                                G[item] = pls;
-                                H[pls] = item;
+                                G[newItem] = pls;
+                                H[pls] = newItem;
                                 break;
                             }
                         case SeriesType.StockSeries:
@@ -391,10 +404,10 @@ namespace A
                                 H.Remove(ss);
                                 chart.ViewXY.StockSeries.Remove(ss);
 
-                                ss = new StockSeries(chart.ViewXY, chart.ViewXY.XAxes[0], chart.ViewXY.YAxes[item.YAxisIndex]);
+                                ss = new StockSeries(chart.ViewXY, chart.ViewXY.XAxes[0], chart.ViewXY.YAxes[newItem.YAxisIndex]);
                                 chart.ViewXY.StockSeries.Insert(index, ss);
-                                G[item] = ss;
-                                H[ss] = item;
+                                G[newItem] = ss;
+                                H[ss] = newItem;
                                 break;
                             }
                         default:
