@@ -52,6 +52,7 @@ namespace A
             m_mre = new ManualResetEvent(false);
             m_thread = new Thread(new ThreadStart(Run));
             m_thread.Name = "Tile load thread " + index.ToString();
+            m_thread.IsBackground = true;
             m_thread.Start();
         }
         ~TileCacheThread()
