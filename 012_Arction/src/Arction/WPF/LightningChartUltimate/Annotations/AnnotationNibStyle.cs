@@ -44,7 +44,7 @@ namespace Arction.Wpf.Charting.Annotations
             DependencyProperty.Register(
             "Color", typeof(System.Windows.Media.Color),
             typeof(AnnotationNibStyle), new PropertyMetadata(
-                System.Windows.Media.Colors.White, new PropertyChangedCallback(ColorChanged)));
+                System.Windows.Media.Color.FromArgb(200, 255, 255, 255), new PropertyChangedCallback(ColorChanged)));
 
 
         public static readonly DependencyProperty AlphaProperty =
