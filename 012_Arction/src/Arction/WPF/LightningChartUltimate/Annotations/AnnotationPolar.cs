@@ -858,6 +858,7 @@ namespace Arction.Wpf.Charting.Annotations
             }
 
             // Identify nodes as their owner first.
+            bNodesChanged |= m_locationAxisValues.SetSubNodeOwners(this);
             bNodesChanged |= m_pnTargetAxisValues.SetSubNodeOwners(this);
 
             return bNodesChanged;
