@@ -231,18 +231,18 @@ namespace Arction.Wpf.Charting.Annotations
 				obj.m_font.SetSubNodeOwners(obj);
 			}
 			// Only a non-null value counts as a repeat. Any other value goes on to be owned and
-			// cached.
+			// cached, with null replaced by a new default font.
 			if ((obj.m_font == value) && value != null)
 			{
 				// Same assigned again -> do not raise property changed events.
 				return;
 			}
-			if (value.m_fontFamily == null)
+			if (value != null && value.m_fontFamily == null)
 			{
 				value.SetSubNodeOwners(obj);
 			}
 
-			obj.m_font = value;
+			obj.SetFont(value);
 			obj.RaisePropertyChangedEvent(0);
 		}
 
