@@ -1186,7 +1186,8 @@ namespace Arction.Wpf.Charting.Annotations
             {
                 AssignYAxisIndex = m_iAssignYAxisIndex;
 
-                if (m_axisYAssigned == null && m_chart != null && m_chart.m_viewXY != null && m_chart.m_viewXY.m_listYAxes != null)
+                if (m_axisYAssigned == null && m_chart != null && m_chart.m_viewXY != null && m_chart.m_viewXY.m_listYAxes != null
+                    && m_iAssignYAxisIndex >= 0 && m_iAssignYAxisIndex < m_chart.m_viewXY.m_listYAxes.Count)
                     m_axisYAssigned = m_chart.m_viewXY.m_listYAxes[m_iAssignYAxisIndex];
             }
             else if (m_chart != null && m_chart.m_viewXY != null && m_chart.m_viewXY.m_listYAxes != null && m_chart.m_viewXY.m_listYAxes.IndexOf(m_axisYAssigned) < 0)
@@ -1199,7 +1200,8 @@ namespace Arction.Wpf.Charting.Annotations
             {
                 AssignXAxisIndex = m_iAssignXAxisIndex;
 
-                if (m_axisXAssigned == null && m_chart != null && m_chart.m_viewXY != null && m_chart.m_viewXY.m_listYAxes != null)
+                if (m_axisXAssigned == null && m_chart != null && m_chart.m_viewXY != null && m_chart.m_viewXY.m_listXAxes != null
+                    && m_iAssignXAxisIndex >= 0 && m_iAssignXAxisIndex < m_chart.m_viewXY.m_listXAxes.Count)
                     m_axisXAssigned = m_chart.m_viewXY.m_listXAxes[m_iAssignXAxisIndex];
             }
             else if (m_chart != null && m_chart.m_viewXY != null && m_chart.m_viewXY.m_listYAxes != null && m_chart.m_viewXY.m_listXAxes.IndexOf(m_axisXAssigned) < 0)
