@@ -81,6 +81,7 @@ namespace Arction.WPF.LightningChartUltimate.Axes {
 		internal static object CoerceSize(DependencyObject d, object value) {
 			AxisDragNib _This = (AxisDragNib)d;
 			SizeFloatXY _NewSize = (SizeFloatXY)value;
+			if(_NewSize == null) return null;
 			// Fractions are truncated toward zero and negatives clamped to 0, e.g. 3.7 by -2
 			// becomes 3 by 0.
 			int iHeight = (int)_NewSize.m_fHeight;
