@@ -3799,10 +3799,9 @@ namespace Arction.Wpf.Charting.Axes
                 }
 
                 m_dNewMinValue = Math.Pow(this.m_dLogBase, dValue);
-                // The log maximum adds the new span to m_dLogMinLimitBase, not to the log of the
-                // new minimum.
+                // The log maximum adds the new span to the log of the new minimum.
                 m_dNewMaxValue = Math.Pow(this.m_dLogBase,
-                  m_dLogMinLimitBase + dShouldBe);
+                  dValue + dShouldBe);
             }
 
             // Check that max range value is higher than min range
