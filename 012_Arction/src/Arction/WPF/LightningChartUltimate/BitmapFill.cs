@@ -316,6 +316,7 @@ namespace Arction.WPF.LightningChartUltimate
                         m_bitmapFillBrush.Dispose();
                     }
                 }
+                m_bitmapFillBrush = null;
 
 
 
@@ -371,8 +372,9 @@ namespace Arction.WPF.LightningChartUltimate
                 m_btImageAlpha = btImageAlpha;
 
                 // A new alpha discards the current brush.
-                if (m_bitmapFillBrush != null)
+                if (m_bitmapFillBrush != null && !m_bitmapFillBrush.m_bSharedResource)
                     m_bitmapFillBrush.Dispose();
+                m_bitmapFillBrush = null;
             }
         }
 
@@ -397,6 +399,11 @@ namespace Arction.WPF.LightningChartUltimate
         protected void OnDeserialized(StreamingContext context)
         {
             SetSubNodeOwners(this);
+            if (m_image != null)
+            {
+                m_iImageWidth = m_image.Width;
+                m_iImageHeight = m_image.Height;
+            }
         }
 
         /// <summary>
