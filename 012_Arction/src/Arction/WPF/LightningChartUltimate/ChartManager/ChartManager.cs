@@ -319,8 +319,8 @@ namespace Arction.WPF.LightningChartUltimate.ChartManager
             foreach (LightningChartUltimate LightningChart in m_listCharts)
             {
                 // The point is converted separately for each chart, because hit tests on a chart's
-                // axes use that chart's screen position.
-                pointc_Screen2 = LightningChart.PointToScreen(new Point(point.X, point.Y));
+                // axes use that chart's own coordinates.
+                pointc_Screen2 = LightningChart.PointFromScreen(chart_dragFrom.PointToScreen(new Point(point.X, point.Y)));
                 point_c = new System.Drawing.Point((int)pointc_Screen2.X, (int)pointc_Screen2.Y);
 
                 // Only XY views support moving a series. For other views the loop finds nothing.
