@@ -65,9 +65,11 @@ namespace Arction.WPF.LightningChartUltimate
             pngEncoder.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(sourceImage));
             pngEncoder.Save(ms);
             ms.Position = 0;
-            System.Drawing.Image ret = System.Drawing.Image.FromStream(ms);
-            // Image.FromStream normally needs its stream left open for the life of the image, and
-            // here the stream is disposed right after loading.
+            System.Drawing.Image ret;
+            using (System.Drawing.Image loaded = System.Drawing.Image.FromStream(ms))
+                ret = new System.Drawing.Bitmap(loaded);
+            // Image.FromStream normally needs its stream left open for the life of the image, so
+            // the pixels are copied into a new bitmap before the stream is disposed.
             ms.Dispose();
             return ret;
         }
@@ -87,7 +89,9 @@ namespace Arction.WPF.LightningChartUltimate
             pngEncoder.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(sourceImage));
             pngEncoder.Save(ms);
             ms.Position = 0;
-            System.Drawing.Image ret = System.Drawing.Image.FromStream(ms);
+            System.Drawing.Image ret;
+            using (System.Drawing.Image loaded = System.Drawing.Image.FromStream(ms))
+                ret = new System.Drawing.Bitmap(loaded);
             ms.Dispose();
             return ret;
         }
@@ -106,9 +110,9 @@ namespace Arction.WPF.LightningChartUltimate
             // PNG is used so transparency carries over to WPF.
             sourceImage.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
             ms.Position = 0;
-            // BitmapFrame.Create with default options may decode lazily from the stream, and the
-            // stream is disposed right after.
-            System.Windows.Media.Imaging.BitmapFrame ret = System.Windows.Media.Imaging.BitmapFrame.Create(ms);
+            // BitmapFrame.Create with OnLoad caching decodes fully from the stream before the
+            // stream is disposed.
+            System.Windows.Media.Imaging.BitmapFrame ret = System.Windows.Media.Imaging.BitmapFrame.Create(ms, System.Windows.Media.Imaging.BitmapCreateOptions.None, System.Windows.Media.Imaging.BitmapCacheOption.OnLoad);
             ms.Dispose();
             return ret;
         }
