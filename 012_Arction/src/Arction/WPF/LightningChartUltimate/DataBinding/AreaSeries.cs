@@ -73,11 +73,11 @@ namespace Arction.WPF.LightningChartUltimate.DataBinding
 		{
 			get
 			{
-				return m_yaxisIndex;
+				return m_yAxisIndex;
 			}
 			set
 			{
-				m_yaxisIndex = value;
+				m_yAxisIndex = value;
 			}
 		}
 
