@@ -99,5 +99,16 @@ namespace Arction.WPF.LightningChartUltimate.DataBinding
                 UnhandledCollectionChangedEvents.Add(e);
             }
         }
+
+        /// <summary>
+        /// Clears the Parent of each item before the items are removed.
+        /// </summary>
+        protected override void ClearItems()
+        {
+            if (this.m_root != null)
+                foreach (ISeriesData item in this)
+                    item.Parent = null;
+            base.ClearItems();
+        }
     }
 }
