@@ -195,7 +195,10 @@ namespace Arction.WPF.LightningChartUltimate.EventMarkers
 							// X follows the snapped point only with SnapToPoints. With AtXValue
 							// the marker keeps its X and only Y snaps.
 							if (m_enumHorizPosition == SeriesEventMarkerHorizontalPosition.SnapToPoints) 
+							{
 								series.m_axX.CoordToValue((int)pt.X, out m_dXValue, true);
+								SetCurrentValue(XValueProperty, m_dXValue);
+							}
 							
 							series.m_axY.CoordToValue(pt.Y, out m_dYValue);
 							
