@@ -115,8 +115,9 @@ namespace Arction.WPF.LightningChartUltimate
 		#region Internal static functions
 
 		/// <summary>
-		/// Only the mirror fields are copied. The dependency property values of the new Fill keep
-		/// their metadata defaults. Returns null for a null source.
+		/// Only the mirror fields are copied, plus the Color dependency property. The other
+		/// dependency property values of the new Fill keep their metadata defaults. Returns null
+		/// for a null source.
 		/// </summary>
 		internal static Fill Clone(Fill Source,bool bCloneEvents)
 		{
@@ -133,6 +134,7 @@ namespace Arction.WPF.LightningChartUltimate
 			}
 
 			dest.m_color = Source.m_color;
+			dest.SetCurrentValue(ColorProperty, Source.Color);
 			dest.m_colorGradient = Source.m_colorGradient;
 			dest.m_dGradientDirection = Source.m_dGradientDirection;
 			dest.m_enumGradientFillType = Source.m_enumGradientFillType;
@@ -148,7 +150,7 @@ namespace Arction.WPF.LightningChartUltimate
 
 		~Fill()
 		{
-			Dispose();
+			Dispose(false);
 		}
 
 		/// <summary>
@@ -156,6 +158,14 @@ namespace Arction.WPF.LightningChartUltimate
 		/// </summary>
 		public void Dispose()
 		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		private void Dispose(bool bDisposing)
+		{
+			if(!bDisposing)
+				return;
 			System.Windows.Forms.MethodInvoker method;
 			// The owner is released first, so the fill no longer refers to the chart once disposal
 			// starts.
@@ -171,7 +181,7 @@ namespace Arction.WPF.LightningChartUltimate
 			}
 
 			// Dependency property values may only be set on the dispatcher thread, and Dispose can
-			// also run from the finalizer. Off that thread the clearing is queued with
+			// be called from another thread. Off that thread the clearing is queued with
 			// BeginInvoke, so it happens after Dispose returns.
 			if(System.Threading.Thread.CurrentThread == Dispatcher.Thread)
 			{
