@@ -896,16 +896,19 @@ namespace Arction.WPF.LightningChartUltimate
 								}
 								// The highlighted copies are 2 pixels larger with fill colors and
 								// tint blended halfway; the border color is kept, and an existing
-								// texture and bitmap clone are reused. usedPointShapeStyleHigh is
-								// not checked for null, so this path fails when only low points
-								// are visible.
-								PointShapeStyle pointShapeStyleHigh2 = new PointShapeStyle(null, usedPointShapeStyleHigh.m_enumShape, ChartTools.CalcGradient(usedPointShapeStyleHigh.m_color1, tColor, 50), ChartTools.CalcGradient(usedPointShapeStyleHigh.m_color2, tColor, 50), ChartTools.CalcGradient(usedPointShapeStyleHigh.m_color3, tColor, 50), usedPointShapeStyleHigh.m_colorBorder, usedPointShapeStyleHigh.m_fWidth + 2, usedPointShapeStyleHigh.m_fHeight + 2, usedPointShapeStyleHigh.m_fBorderWidth, usedPointShapeStyleHigh.m_fAngle, usedPointShapeStyleHigh.m_enumGradientFill, usedPointShapeStyleHigh.m_enumLinearGradientDirection, null);
-								pointShapeStyleHigh2.ST = false;
-								if (usedPointShapeStyleHigh.m_bitmapImage != null) pointShapeStyleHigh2.m_bitmapImage = (SD.Image)usedPointShapeStyleHigh.m_bitmapImage.Clone();
-								pointShapeStyleHigh2.PT = usedPointShapeStyleHigh.PT;
-								pointShapeStyleHigh2.QT = usedPointShapeStyleHigh.QT;
-								pointShapeStyleHigh2.TT = usedPointShapeStyleHigh.TT;
-								pointShapeStyleHigh2.m_colorBitmapImageTint = ChartTools.CalcGradient(usedPointShapeStyleHigh.m_colorBitmapImageTint, tColor, 50);
+								// texture and bitmap clone are reused. Each copy is made only
+								// when its style is in use.
+								PointShapeStyle pointShapeStyleHigh2 = null;
+								if (usedPointShapeStyleHigh != null)
+								{
+									pointShapeStyleHigh2 = new PointShapeStyle(null, usedPointShapeStyleHigh.m_enumShape, ChartTools.CalcGradient(usedPointShapeStyleHigh.m_color1, tColor, 50), ChartTools.CalcGradient(usedPointShapeStyleHigh.m_color2, tColor, 50), ChartTools.CalcGradient(usedPointShapeStyleHigh.m_color3, tColor, 50), usedPointShapeStyleHigh.m_colorBorder, usedPointShapeStyleHigh.m_fWidth + 2, usedPointShapeStyleHigh.m_fHeight + 2, usedPointShapeStyleHigh.m_fBorderWidth, usedPointShapeStyleHigh.m_fAngle, usedPointShapeStyleHigh.m_enumGradientFill, usedPointShapeStyleHigh.m_enumLinearGradientDirection, null);
+									pointShapeStyleHigh2.ST = false;
+									if (usedPointShapeStyleHigh.m_bitmapImage != null) pointShapeStyleHigh2.m_bitmapImage = (SD.Image)usedPointShapeStyleHigh.m_bitmapImage.Clone();
+									pointShapeStyleHigh2.PT = usedPointShapeStyleHigh.PT;
+									pointShapeStyleHigh2.QT = usedPointShapeStyleHigh.QT;
+									pointShapeStyleHigh2.TT = usedPointShapeStyleHigh.TT;
+									pointShapeStyleHigh2.m_colorBitmapImageTint = ChartTools.CalcGradient(usedPointShapeStyleHigh.m_colorBitmapImageTint, tColor, 50);
+								}
 								PointShapeStyle pointShapeStyleLow2 = null;
 								if (usedPointShapeStyleLow != null)
 								{
