@@ -922,8 +922,11 @@ namespace Arction.WPF.LightningChartUltimate
             }
             if (ebs == null)
             {
-                // This return and the one above happen after rendering was paused, so rendering is
-                // left paused in those cases.
+                // Anti-aliasing (DG) is switched back on before this return if it was on.
+                if (bWasRunning)
+                {
+                    m_rd.DG(true);
+                }
                 return;
             }
 
