@@ -545,7 +545,7 @@ namespace Arction.WPF.LightningChartUltimate
                                     if (annotation.m_bLayerGrouping)
                                     {
                                         annotation.m_textLayeredChart.Add(new SharpDXD3D9TextQueueItem(annotation,
-                                            null, strRow, textPoint, font, annotation.m_textStyle.m_color, Alignment.Center, Alignment.Center,
+                                            null, strRow, textPoint, font, annotation.m_textStyle.m_shadow.m_color, Alignment.Center, Alignment.Center,
                                             annotation.m_dAngle, ref rectTextConstraint) { m_RotationCenter = ptHotspot });
                                     }
                                     else
@@ -572,7 +572,7 @@ namespace Arction.WPF.LightningChartUltimate
                                         if (annotation.m_bLayerGrouping)
                                         {
                                             annotation.m_textLayeredChart.Add(new SharpDXD3D9TextQueueItem(annotation,
-                                                null, strRow, textPoint, font, annotation.m_textStyle.m_color, Alignment.Center, Alignment.Center,
+                                                null, strRow, textPoint, font, annotation.m_textStyle.m_shadow.m_contrastColor, Alignment.Center, Alignment.Center,
                                                 annotation.m_dAngle, ref rectTextConstraint) { m_RotationCenter = ptHotspot });
                                         }
                                         else
@@ -584,6 +584,10 @@ namespace Arction.WPF.LightningChartUltimate
                                     }
                                 }
                             }
+                        }
+                        else
+                        {
+                            drawStartY += rectLocalConstraint.Height;
                         }
                     }
                     // Reset the row cursor, because the shadow loop moved it past the last row and
