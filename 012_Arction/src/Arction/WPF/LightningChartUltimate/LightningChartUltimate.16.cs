@@ -443,9 +443,8 @@ namespace Arction.WPF.LightningChartUltimate
 					for (int seriesIndex = 0; seriesIndex < seriesCount; seriesIndex++)
 					{
 						Arction.WPF.LightningChartUltimate.SeriesXY.BarSeries series = seriesList[seriesIndex];
-						// Unlike location grouping, this branch reads m_aValues with no null
-						// check.
-						if (valueIndex < series.m_aValues.Length)
+						// As in location grouping, series without values are skipped.
+						if (series.m_aValues != null && valueIndex < series.m_aValues.Length)
 						{
 							double key = valueIndex;
 							int existingCount = groups.Count;
