@@ -414,7 +414,7 @@ namespace Arction.WPF.LightningChartUltimate
 					{
 						SeriesXY.BarSeries barSeries3 = barSeriesList[m];
 						// A series shorter than the index adds nothing to that index group.
-						if (l < barSeries3.m_aValues.Length)
+						if (barSeries3.m_aValues != null && l < barSeries3.m_aValues.Length)
 						{
 							double index = (double)l;
 							found = false;
