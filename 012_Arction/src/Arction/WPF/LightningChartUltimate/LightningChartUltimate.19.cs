@@ -39,9 +39,9 @@ namespace Arction.WPF.LightningChartUltimate
                 // Create images for Image shapes.
                 if (evt.m_symbol.m_enumShape == Shape.Bitmap)
                 {
-                    // A bitmap texture is rebuilt when none exists yet, or when the renderer
-                    // reports the current one and a source image is set.
-                    if (evt.m_symbol.TT == null || this.m_rd.QH(evt.m_symbol.TT) && evt.m_symbol.m_bitmapImage != null)
+                    // A bitmap texture is rebuilt when a source image is set and either none
+                    // exists yet or the renderer reports the current one.
+                    if ((evt.m_symbol.TT == null || this.m_rd.QH(evt.m_symbol.TT)) && evt.m_symbol.m_bitmapImage != null)
                     {
                         // Check for alpha level.
                         evt.m_symbol.TT = this.m_rd.JH(evt.m_symbol.m_bitmapImage, evt.m_symbol.m_btBitmapAlphaLevel, false);
