@@ -132,10 +132,9 @@ namespace Arction.WPF.LightningChartUltimate
                 xCoords = series.IB.ZFC(xValues, xMin, xMax);
                 for (int index = 0; index < xCount; index += 2)
                 {
-                    // The margin arrays hold one entry per value, two per area, yet are read at
-                    // index / 2; the per-value and per-area positions differ from the second area
-                    // on.
-                    int areaIndex = index / 2;
+                    // The margin arrays hold one entry per value, two per area, and are read at
+                    // index, the position of the area's first value.
+                    int areaIndex = index;
                     float low;
                     float high;
                     // Begin may map to a larger pixel coordinate than End, for instance on a
@@ -183,7 +182,7 @@ namespace Arction.WPF.LightningChartUltimate
                 yCoords = series.JB.ZFC(yValues, yMin, yMax);
                 for (int index = 0; index < yCount; index += 2)
                 {
-                    int areaIndex = index / 2;
+                    int areaIndex = index;
                     float low;
                     float high;
                     if (yCoords[index] < yCoords[index + 1])
