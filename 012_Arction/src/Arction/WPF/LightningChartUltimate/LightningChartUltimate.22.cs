@@ -62,7 +62,7 @@ namespace Arction.WPF.LightningChartUltimate
 						titleLocation.X = titleLocation.X + 19;
 						scaleLocation.X = scaleLocation.X + 19;
 					}
-					boxSize = new PointInt(scaleLocation.X + scaleLength + 4 + margin, scaleLocation.Y);
+					boxSize = new PointInt(scaleLocation.X + scaleLength + 4 + margin, scaleLocation.Y + scaleThickness + 4 + margin);
 				}
 			}
 			else
@@ -131,7 +131,7 @@ namespace Arction.WPF.LightningChartUltimate
 				}
 				else
 				{
-					boxSize = new PointInt(scaleLocation.X + margin + 4, scaleLocation.Y + verticalScaleLength + 4 + margin);
+					boxSize = new PointInt(scaleLocation.X + verticalScaleThickness + margin + 4, scaleLocation.Y + verticalScaleLength + 4 + margin);
 				}
 			}
 		}
