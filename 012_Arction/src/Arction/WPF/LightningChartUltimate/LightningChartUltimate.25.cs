@@ -656,6 +656,11 @@ namespace Arction.WPF.LightningChartUltimate
 			}
 
 			int splitLayerIndex = map.m_iRenderIntensitySeriesBeforeLayerIndex;
+			// -1 draws the intensity series after all map layers, so every layer goes below them.
+			if( splitLayerIndex < 0 && map.BI != null )
+			{
+				splitLayerIndex = map.BI.Length;
+			}
 
 			bool renderLayers = !( ( map.m_mapType == Arction.WPF.LightningChartUltimate.Maps.Map.MapType.Polygon ) ||
 				( map.BI == null ) );
