@@ -127,7 +127,7 @@ namespace Arction.WPF.LightningChartUltimate
                                             // titleY at 0 here. Its position is worked out later
                                             // by YRC.
                                             if (!(series is PolygonSeries) || seriesTitle.m_enumHorizAlign != AlignmentHorizontal.Center)
-                                                titleY = (segmentTop + segmentHeight) / 2f;
+                                                titleY = segmentTop + segmentHeight / 2f;
                                             alignVert = Alignment.Center; break;
                                         default:	// AlignmentVertical.Bottom:
                                             titleY = segmentTop + segmentHeight;
