@@ -221,8 +221,9 @@ namespace Arction.WPF.LightningChartUltimate
 						1,
 						h_rep_ser.m_iFirstIndex);
 
-					// No points -> next series.
-					if (a_pnt_repet == null) continue;
+					// The line is drawn only when points were found.
+					if (a_pnt_repet != null)
+					{
 						
 					// The configured width is saved because the compression step below overwrites
 					// the style's width in place. It is restored after drawing.
@@ -275,6 +276,7 @@ namespace Arction.WPF.LightningChartUltimate
 					// The width and the index state are put back so the next normal draw sees the
 					// series' own values.
 					h_rep_ser.m_lineStyle.m_fWidth = line_series_width;
+					}
 					h_rep_ser.m_dMinVisible = dMinStore;
 					h_rep_ser.m_nIndexBegin = index_begin_store;
 					if (h_freeform_point_line_series != null)
@@ -986,7 +988,7 @@ namespace Arction.WPF.LightningChartUltimate
 				LineStyle h_line_style = h_rep_ser.m_lineStyle;
 				LineStyle h_line_style_low = h_rep_ser.m_lineStyleLow;
 
-				bool s_reversedAxesY = h_rep_ser.XAxis.m_bReversed;
+				bool s_reversedAxesY = h_rep_ser.YAxis.m_bReversed;
 
 				List<XGraphic> a_g_high_bars = new List<XGraphic>();
 				List<XGraphic> a_g_low_bars = new List<XGraphic>();
