@@ -56,10 +56,10 @@ int bottomEdge=RZ-m_viewXY.m_iMarginBottom;
 int boundaryIndex=-1;
 boundaryIndex=JPC(axisY,positionCount,positions,bottomEdge,boundaryIndex);
 positionCount=IPC(axisX,axisY,positionCount,zeroCoord,positions,boundaryIndex);
-// The vertical axis extremes are cleared here, while the horizontal axis gets the first and last
-// position; with an empty list axisX keeps its previous values.
-axisY.AS=null;
-axisY.BS=null;
+// The horizontal axis extremes are cleared here and then set to the first and last position, so after
+// the loop they hold those of the last vertical axis; with an empty list they stay null.
+axisX.AS=null;
+axisX.BS=null;
 if(positions.Count>0){
 axisX.AS=positions[0];
 axisX.BS=positions[positions.Count-1];
