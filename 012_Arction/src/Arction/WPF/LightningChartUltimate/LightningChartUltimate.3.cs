@@ -653,6 +653,10 @@ namespace Arction.WPF.LightningChartUltimate
 
                 if (bPaintData0 == true)
                 {                    
+                    if (lineLayer.m_lineVertexData0 != null)
+                    {
+                        this.DisposeTriangleStripsArray(lineLayer.m_lineVertexData0, (float)map.MapRectX_Min, (float)map.MapRectY_Min);
+                    }
                     lineLayer.m_lineVertexData0 = null;
                 }
 
