@@ -314,9 +314,9 @@ namespace Arction.WPF.LightningChartUltimate
                      for (int i = 0; i < allDynamicSize; i++)
                      {
                         // Reads m_listBarValues with an index taken from the fill count. The fill
-                        // list is at least as long as the rectangle list, so this needs a value
-                        // for every fill.
-                        if (bs.m_listBarValues[i] < 0)
+                        // list is at least as long as the rectangle list, so fills without a
+                        // value are skipped.
+                        if (i < bs.m_listBarValues.Count && bs.m_listBarValues[i] < 0)
                         {
                            // For a negative bar the gradient is mirrored from the series
                            // direction. For example, a direction of 30 becomes 330, and 400
