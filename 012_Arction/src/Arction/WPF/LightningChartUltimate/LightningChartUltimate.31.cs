@@ -145,7 +145,7 @@ namespace Arction.WPF.LightningChartUltimate
               // A Y-bound band is drawn only if its value range overlaps the Y axis range; a band
               // with no Y axis passes this test.
               if (band.JB == null
-              || (band.m_enumBinding != AxisBinding.YAxis || !(band.JB.m_dMaximum < band.m_dValueBegin)) && !(band.m_dValueEnd < band.JB.m_dMinimum)) {
+              || band.m_enumBinding != AxisBinding.YAxis || (!(band.JB.m_dMaximum < band.m_dValueBegin) && !(band.m_dValueEnd < band.JB.m_dMinimum))) {
                 System.Drawing.Color color = band.m_fill.m_color;
                 System.Drawing.Color colorGradient = band.m_fill.m_colorGradient;
                 System.Drawing.Color imageTintColor = band.m_fill.m_bitmapFill.m_imageTintColor;
@@ -585,7 +585,7 @@ namespace Arction.WPF.LightningChartUltimate
                     strLine,
                     shadowPos,
                     font,
-                    annotation.m_textStyle.m_color,
+                    annotation.m_textStyle.m_shadow.m_color,
                     Alignment.Center,
                     Alignment.Center,
                     annotation.m_dAngle,
@@ -619,7 +619,7 @@ namespace Arction.WPF.LightningChartUltimate
                       strLine,
                       shadowPos,
                       font,
-                      annotation.m_textStyle.m_color,
+                      annotation.m_textStyle.m_shadow.m_contrastColor,
                       Alignment.Center,
                       Alignment.Center,
                       annotation.m_dAngle,
