@@ -134,11 +134,10 @@ namespace Arction.WPF.LightningChartUltimate {
                             stepWidth++;
                             remainder--;
                         }
-                        // On the last band, the width is limited to the distance from the scale
-                        // start to stepRect.Right. stepRect still holds the first band's rectangle
-                        // here.
-                        if((gradientStep==stepCount-1)&&(stepRect.Right<(left+offsetX+stepWidth))) {
-                            stepWidth=stepRect.Right-left-offsetX;
+                        // On the last band, the width is limited to the distance from the band
+                        // start to the right edge of the gradient bar.
+                        if((gradientStep==stepCount-1)&&(gradientRect.Right<(left+offsetX+stepWidth))) {
+                            stepWidth=gradientRect.Right-left-offsetX;
                         }
                         
                         if(0<stepWidth) {
