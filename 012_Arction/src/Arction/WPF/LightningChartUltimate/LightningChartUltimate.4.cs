@@ -302,7 +302,7 @@ namespace Arction.WPF.LightningChartUltimate
 				// and offsets bounds and draw extents by the same amount. The region is added to
 				// the visible list without a cull test.
 				XLC(region.HLB, (float)map.BJ, (float)map.CJ);
-				region.JLB = m_rd.UI(new List<A.XI>(region.HLB));
+				region.JLB = region.HLB != null ? m_rd.UI(new List<A.XI>(region.HLB)) : null;
 				if (region.LLB != null)
 				{
 					for (int i = 0; i < region.LLB.Length; i++)
