@@ -786,7 +786,7 @@ namespace Arction.WPF.LightningChartUltimate
                                         ref markerList);
 
                                 }
-                                else
+                                else if (seriesArray[drawCnt].m_surfacePlotOptions != null)
                                 {
                                     SurfaceSeries3DBase surfaceSeries = seriesArray[drawCnt] as SurfaceSeries3DBase;
                                     // Labels use the number or the time format, depending on the
