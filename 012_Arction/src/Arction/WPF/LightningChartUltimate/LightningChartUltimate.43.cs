@@ -404,6 +404,7 @@ namespace Arction.WPF.LightningChartUltimate
                     // The shared value label style is rewritten for each instance just before
                     // drawing, so its text is only valid for the current instance.
                     series.m_valueLabelStyle.m_strTitleText = instance.ValueLabel;
+                    series.m_valueLabelStyle.m_rectTextBounds = RectangleF.Empty;
 
                     //Shade mode has to be set to Gouraud!
                     if (this.m_view3D.m_bUseFlatShading)
