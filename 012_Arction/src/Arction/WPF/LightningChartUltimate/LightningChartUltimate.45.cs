@@ -807,7 +807,12 @@ namespace Arction.WPF.LightningChartUltimate
 				// load again on its next call.
 				if (myImageStream != null)
 				{
-					System.Drawing.Image image = System.Drawing.Image.FromStream(myImageStream);
+					// The image reads from its source stream for its whole lifetime, so it gets an
+					// in-memory copy that outlives the resource stream.
+					var imageCopyStream = new System.IO.MemoryStream();
+					myImageStream.CopyTo(imageCopyStream);
+					imageCopyStream.Position = 0;
+					System.Drawing.Image image = System.Drawing.Image.FromStream(imageCopyStream);
 
 					m_flashImg = new StreamImg(m_watch.ElapsedMilliseconds, image);
 					imgCount++;
@@ -923,6 +928,8 @@ namespace Arction.WPF.LightningChartUltimate
             // SetDwmInfo runs only when the display orientation is DefaultVsync60.
             if (m_UsedDisplayOrientation == DisplayOrientation.DefaultVsync60)
                 SetDwmInfo();
+
+            m_effectControllerTimer.Start();
 		} // m_effectControllerTimer_Tick(..)
 		#endregion
 
