@@ -653,6 +653,17 @@ namespace Arction.WPF.LightningChartUltimate
                 }
                 else
                 {
+                    lock (this.m_lenderingHaltOrderedTimesLock)
+                    {
+                        this.m_renderingHaltState = RenderingHaltState.RenderingStopped;
+                        this.m_lastRenderThreadExitCode = 0;
+                    }
+
+                    if (this.m_bNotInDesignMode && this.UpdateCompleted != null)
+                    {
+                        this.UpdateCompleted();
+                    }
+
                     return;
                 }
 
