@@ -379,8 +379,8 @@ namespace Arction.WPF.LightningChartUltimate
             ls.m_fWidth = Style.m_fWidth;
 
             // A paletted waterfall wireframe takes the colour of the current step instead of the
-            // configured line colour. Here nCurrentIndex has to be a valid step index.
-            if (enumType == WaterfallWireframeType.WireframePaletted)
+            // configured line colour. When nCurrentIndex is out of range, the configured colour stays.
+            if (enumType == WaterfallWireframeType.WireframePaletted && nCurrentIndex < Steps.Count)
             {
                 ls.m_color = Steps[nCurrentIndex].m_color;
             }
