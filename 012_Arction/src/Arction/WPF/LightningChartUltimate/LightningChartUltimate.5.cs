@@ -254,7 +254,10 @@ namespace Arction.WPF.LightningChartUltimate
                     // rebuilt below with the matching flipped image.
                     if ((map.ZI.m_bReversed != item.YGB) || (map.AJ.m_bReversed != item.ZGB))
                     {
-                        item.TT.Dispose();
+                        if (item.TT != null)
+                        {
+                            item.TT.Dispose();
+                        }
                         item.TT = null;
                     }
 
