@@ -714,6 +714,7 @@ namespace Arction.WPF.LightningChartUltimate
                         }
                         // The stream stays open until SetImage has used the Image, because
                         // Image.FromStream reads from the stream.
+                        stream.Position = 0L;
                         System.Drawing.Image image = System.Drawing.Image.FromStream(stream);
                         System.Windows.Forms.Clipboard.SetImage(image);
                         stream.Close();
