@@ -1102,7 +1102,7 @@ namespace Arction.WPF.LightningChartUltimate
 
 				if (scrollBar.m_buttonOptions.m_symbol.m_enumShape == Shape.Bitmap)
 				{
-					if (scrollBar.m_buttonOptions.m_symbol.m_cachedBitmap == null || m_rd.HasSurface(scrollBar.m_buttonOptions.m_symbol.m_cachedBitmap))
+					if (scrollBar.m_buttonOptions.m_symbol.m_cachedBitmap == null || !m_rd.HasSurface(scrollBar.m_buttonOptions.m_symbol.m_cachedBitmap))
 					{
 						scrollBar.m_buttonOptions.m_symbol.m_cachedBitmap = m_rd.AddTextureFromWPFBitmap(scrollBar.m_buttonOptions.m_symbol.m_bitmapImage, scrollBar.m_buttonOptions.m_symbol.m_btBitmapAlphaLevel, false);
 					}
