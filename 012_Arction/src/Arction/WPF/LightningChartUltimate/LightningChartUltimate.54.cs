@@ -691,14 +691,14 @@ namespace Arction.WPF.LightningChartUltimate
 								{
 									color = (series as AreaSeriesPolar).m_fillColor;
 
-									if ((mouseOverSeries == series && series.K != RolloverEnabled.None) || series.SE)
+									if (highlight && ((mouseOverSeries == series && series.K != RolloverEnabled.None) || series.SE))
 									{
 										(series as AreaSeriesPolar).m_fillColor = ChartTools.CalcGradient(color, mouseColor, 50);
 									}
 								}
 								else
 								{
-									if ((mouseOverSeries == series && series.K != RolloverEnabled.None) || series.SE)
+									if (highlight && ((mouseOverSeries == series && series.K != RolloverEnabled.None) || series.SE))
 									{
 										series.m_lineStyle.m_color = ChartTools.CalcGradient(color, mouseColor, 50);
 									}
