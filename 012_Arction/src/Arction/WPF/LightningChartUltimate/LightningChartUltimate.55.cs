@@ -97,9 +97,10 @@ namespace Arction.WPF.LightningChartUltimate
             int longestCat = 1;
             int longestText = 1;
             int cellCount = 1;
-            // Both start at int.MinValue, so the first measured width always replaces them. If
-            // nothing is shown in the legend, they keep that value.
-            int nWidestKeyIndex = int.MinValue;
+            // nWidestKeyIndex starts at 0 and longestCategory at int.MinValue, so the first
+            // measured width always replaces them. If nothing is shown in the legend, they keep
+            // that value.
+            int nWidestKeyIndex = 0;
             int longestCategory = int.MinValue;
             //Use these bools to indicate which categories are going to be shown
             bool areaSeriesCat = false;
@@ -500,7 +501,7 @@ namespace Arction.WPF.LightningChartUltimate
                             foreach (AxisPolar axisPolar in m_viewPolar.m_listAxesPolar)
                             {
                                 // In Axes mode, each axis header is followed by its visible series
-                                // and then every sector assigned to that axis.
+                                // and then its sectors shown in the legend.
                                 vLdxBoxLines.Add(new HeadAndURect("_" + axisPolar.m_title.m_strTitleText, new RectangleF()));
                                 //Add here all its' series that are marked visible for legend
                                 List<SeriesBasePolar> listAllSeries = m_viewPolar.GetAllPolarSeries(axisPolar);
@@ -515,7 +516,7 @@ namespace Arction.WPF.LightningChartUltimate
                                 }
                                 foreach (Arction.WPF.LightningChartUltimate.SeriesPolar.Sector pSector in m_viewPolar.m_listSectors)
                                 {
-                                    if (pSector.AssignedAxis == axisPolar)
+                                    if (pSector.AssignedAxis == axisPolar && pSector.m_bShowInLegendBox)
                                     {
                                         vLdxBoxLines.Add(new HeadAndURect(pSector.m_title.m_strTitleText, new RectangleF()));
                                         vLdxSLOBs.Add(pSector);
