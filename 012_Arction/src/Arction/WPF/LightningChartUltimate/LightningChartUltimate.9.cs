@@ -18,7 +18,7 @@ namespace Arction.WPF.LightningChartUltimate
             horizontalAlignment = Alignment.Center;
             // Default position, used when the title has no X axis to position against.
             PointFloat gpuPoint = new PointFloat(title.T + title.V, title.U + title.AB);
-            if (title.GB.X != double.NaN)
+            if (!double.IsNaN(title.GB.X))
             {
                 Arction.WPF.LightningChartUltimate.Axes.AxisX xNode = title.IB;
                 Arction.WPF.LightningChartUltimate.Axes.AxisY yNode = title.JB;
