@@ -496,7 +496,7 @@ namespace Arction.WPF.LightningChartUltimate
 			{
 				// Text.
 				System.Drawing.RectangleF rect = System.Drawing.RectangleF.Empty;
-				var text = new HH(m_viewXY.m_legendBox, null,
+				var text = new HH(legendBox, null,
 					strText,
 					new PointFloat(iTextX, iTextY),
 					font,
@@ -513,7 +513,7 @@ namespace Arction.WPF.LightningChartUltimate
 				if (bCheckBoxVisible)
 				{
 					// Checkbox.
-					HY.VB(iCellX, iCellY, iCellHeight, 2, series.m_bVisible, m_viewXY.m_legendBox.m_colorCheckBox, m_viewXY.m_legendBox.m_colorCheckMark);
+					HY.VB(iCellX, iCellY, iCellHeight, 2, series.m_bVisible, legendBox.m_colorCheckBox, legendBox.m_colorCheckMark);
 					// The check box is square with sides of the cell height and sits at the start
 					// of the cell. This rectangle is stored on the series.
 					series.VE.A = new System.Drawing.Rectangle(iCellX, iCellY, iCellHeight, iCellHeight);
