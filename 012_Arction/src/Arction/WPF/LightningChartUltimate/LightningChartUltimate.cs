@@ -16,21 +16,30 @@ namespace Arction.WPF.LightningChartUltimate
 		/// Renders one frame of the XY view. Order matters: layout and margins, then maps,
 		/// background grids, series behind annotations, X-axis segments, foreground series,
 		/// alignment restore, then cursors, overlays and zoom rectangles. Every path that starts
-		/// rendering must reach EndRender. The empty-axis returns below leave without calling it;
-		/// only the too-small-size path calls it explicitly.
+		/// rendering must reach EndRender. The empty-axis returns below and the too-small-size
+		/// path call it explicitly.
 		/// </summary>
 		void RenderViewXY()
 		{
 			BeginRender();
 
 			if (m_viewXY == null)
+			{
+				EndRender();
 				return;
+			}
 			if (m_viewXY.m_owner == null || m_viewXY.m_chart == null)
 				m_viewXY.SetSubNodeOwners(this);
 			if (m_viewXY.m_listXAxes == null || m_viewXY.m_listXAxes.Count < 1)
+			{
+				EndRender();
 				return;
+			}
 			if (m_viewXY.m_listYAxes == null || m_viewXY.m_listYAxes.Count < 1)
+			{
+				EndRender();
 				return;
+			}
 			foreach (AxisX axis in m_viewXY.m_listXAxes)
 			{
 				if (axis.m_owner == null || axis.m_chart == null)
