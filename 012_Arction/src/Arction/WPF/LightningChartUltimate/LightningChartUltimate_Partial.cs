@@ -410,6 +410,7 @@ namespace Arction.WPF.LightningChartUltimate
 					if (add)
 					{
 						refined.Add(pt);
+						iCount++;
 					}
 
 					//! Prevent removal of first line.
@@ -435,12 +436,14 @@ namespace Arction.WPF.LightningChartUltimate
 					if (add)
 					{
 						refined.Add(pt);
+						iCount++;
 					}
 
 					add = (0 < iCount && ((refined[iCount - 1].X != points[i1].X) || (refined[iCount - 1].Y != points[i1].Y)));
 					if (add)
 					{
 						refined.Add(points[i1]);
+						iCount++;
 					}
 
 					// The for increment adds one, so the next pass starts at i1.
