@@ -574,13 +574,16 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 			FenteToLegendBox owner = (FenteToLegendBox)d;
 			WPFFont newValue = (WPFFont)e.NewValue;
 
-			// The old title font is disposed before the new one is stored. Setting null leaves the
-			// title with no font until one is set again.
+			// The old title font is disposed before the new one is stored. Setting null creates a
+			// default 10 pt bold sans-serif title font.
 			if (owner.m_fontTitle == newValue && newValue != null)
 				return;
 			if (owner.m_fontTitle != null)
 				owner.m_fontTitle.Dispose ();
 			owner.m_fontTitle = newValue;
+
+			if (owner.m_fontTitle == null)
+				owner.Init_BoundTitleFont ();
 
 			owner.Changed (0);
 		}
@@ -700,6 +703,9 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 				owner.m_fontUnits.Dispose ();
 			owner.m_fontUnits = newValue;
 
+			if (owner.m_fontUnits == null)
+				owner.Init_BoundUnitsFont ();
+
 			owner.Changed (16);
 		}
 
@@ -746,9 +752,8 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 
 		~FenteToLegendBox ()
 		{
-			// The finalizer calls the full Dispose, which also disposes the fonts, the fill and
-			// the device image through the chart.
-			Dispose ();
+			// Fonts, the fill and the device image are managed objects and are released by
+			// Dispose only, so the finalizer has nothing of its own to release.
 		}
 		#endregion
 
@@ -811,6 +816,8 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 			m_ownerWBOptions = null;
 			m_chart = null;
 			m_ownerNode = null;
+
+			GC.SuppressFinalize (this);
 
 		}
 		#endregion
@@ -1647,12 +1654,14 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 				{
 					System.Drawing.Point point1 = m_listPoints[i];
 					if (m_fontValue.m_fontWinforms == null) m_fontValue.VLD ();
-					// DrawString places text by its top-left corner, while the stored points are
-					// label centres, so GDI output is offset from the Direct3D output.
-					m_chart.HY.B.DrawString (m_listStrings[i], m_fontValue.m_fontWinforms, brush, iX + point1.X, iY + point1.Y);
+					// The stored points are label centres, so DrawString is given a centred format
+					// to match the Direct3D output.
+					using (StringFormat format = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
+						m_chart.HY.B.DrawString (m_listStrings[i], m_fontValue.m_fontWinforms, brush, iX + point1.X, iY + point1.Y, format);
 				}
 			}
 
+			brush.Dispose ();
 			brush = new SolidBrush (m_colorTitle);
 			if (m_strTitle != null && m_strTitle.Length > 0)
 			{
@@ -1660,12 +1669,14 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 				m_chart.HY.B.DrawString (m_strTitle, m_fontTitle.m_fontWinforms, brush, iX + m_pointTitle.X, iY + m_pointTitle.Y);
 			}
 
+			brush.Dispose ();
 			brush = new SolidBrush (m_colorUnits);
 			if (m_strUnits != null && m_strUnits.Length > 0)
 			{
 				if (m_fontUnits.m_fontWinforms == null) m_fontUnits.VLD ();
 				m_chart.HY.B.DrawString (m_strUnits, m_fontUnits.m_fontWinforms, brush, iX + m_pointUnits.X, iY + m_pointUnits.Y);
 			}
+			brush.Dispose ();
 
 			DisposeImage ();
 		}
