@@ -50,7 +50,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             DependencyProperty.Register("LongitudeMin",
                                         typeof(Double),
 										typeof(MapBackground),
-										new PropertyMetadata(0.0, new PropertyChangedCallback(LongitudeMinChanged)));
+										new PropertyMetadata(-180.0, new PropertyChangedCallback(LongitudeMinChanged)));
 
 
 
@@ -112,7 +112,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 			DependencyProperty.Register("LongitudeMax",
 										typeof(double),
 										typeof(MapBackground),
-										new PropertyMetadata(0.0, new PropertyChangedCallback(LongitudeMaxChanged)));
+										new PropertyMetadata(180.0, new PropertyChangedCallback(LongitudeMaxChanged)));
 
 
 		internal static void LongitudeMaxChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -152,7 +152,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 			DependencyProperty.Register("LatitudeMin",
 										typeof(double),
 										typeof(MapBackground),
-										new PropertyMetadata(0.0, new PropertyChangedCallback(LatitudeMinChanged)));
+										new PropertyMetadata(-90.0, new PropertyChangedCallback(LatitudeMinChanged)));
 
 
 		internal static void LatitudeMinChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -192,7 +192,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 			DependencyProperty.Register("LatitudeMax",
 										typeof(double),
 										typeof(MapBackground),
-										new PropertyMetadata(0.0, new PropertyChangedCallback(LatitudeMaxChanged)));
+										new PropertyMetadata(90.0, new PropertyChangedCallback(LatitudeMaxChanged)));
 
 
 		internal static void LatitudeMaxChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
