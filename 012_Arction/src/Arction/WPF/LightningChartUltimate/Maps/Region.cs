@@ -346,7 +346,7 @@ namespace Arction.Wpf.Charting.Maps
 					// checked makes an overflowing byte size throw instead of wrapping to a small
 					// buffer.
 					buffer = new byte[checked(nPointCount * iBytesInFloat * 2)];
-					reader.Read(buffer, 0, buffer.Length);
+					ReadExact(reader, buffer);
 
 					offset = 0;
 					for (int jj = 0; jj < nPointCount; jj++)
@@ -399,7 +399,7 @@ namespace Arction.Wpf.Charting.Maps
 				m_pRegions[ii] = new PointFloat[checked(iSRegionCount * 3)];
 				buffer = new byte[checked(iSRegionCount * iBytesInFloat * 2 * 3)];
 				int offset = 0;
-				reader.Read(buffer, 0, buffer.Length);
+				ReadExact(reader, buffer);
 
 				for( int jj = 0; jj < iSRegionCount; jj++)
 				{
@@ -467,6 +467,23 @@ namespace Arction.Wpf.Charting.Maps
 		}
 
 		/// <summary>
+		/// Fills the whole buffer from the stream, reading repeatedly as needed.
+		/// </summary>
+		private static void ReadExact(BinaryReader reader, byte[] buffer)
+		{
+			int total = 0;
+			while (total < buffer.Length)
+			{
+				int n = reader.Read(buffer, total, buffer.Length - total);
+				if (n <= 0)
+				{
+					throw new EndOfStreamException();
+				}
+				total += n;
+			}
+		}
+
+		/// <summary>
 		/// Reads item from the stream.
 		/// </summary>
 		/// <param name="reader">Stream reader.</param>
@@ -509,13 +526,13 @@ namespace Arction.Wpf.Charting.Maps
 
 			if (m_fillArea != null)
 			{
-				// Fill and border are re-owned by the parent chart rather than by this region.
-				r |= m_fillArea.SetSubNodeOwners(this.m_parentChart);
+				// Fill and border are owned by this region.
+				r |= m_fillArea.SetSubNodeOwners(this);
 			}
 			
 			if (this.m_lineStyleBorder != null)
 			{
-				r |= m_lineStyleBorder.SetSubNodeOwners(this.m_parentChart);
+				r |= m_lineStyleBorder.SetSubNodeOwners(this);
 			}
 			
 			return r;
