@@ -149,9 +149,9 @@ namespace Arction.Wpf.Charting.Maps
                 for (int i = 0; i < n; i++)
                 {
                     int layerIndex = m_listMapLayers[i];
-                    // Each listed index must lie within both the map layer array and LFB. Hidden
-                    // layers add nothing.
-                    if (aLayers[layerIndex].m_bVisible)
+                    // Listed indexes outside the map layer array are skipped; the others must lie
+                    // within LFB. Hidden layers add nothing.
+                    if (layerIndex >= 0 && layerIndex < aLayers.Length && aLayers[layerIndex].m_bVisible)
                     {
                         if (chart.m_viewXY.LFB != null)
                         {
