@@ -106,7 +106,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             if(!m_strCacheFolder.EndsWith(@"\"))
                 m_strCacheFolder += @"\";
 
-            string directory = Path.GetDirectoryName(cacheFolder);
+            string directory = Path.GetDirectoryName(m_strCacheFolder);
             if(!Directory.Exists(directory))
                 Directory.CreateDirectory(directory);
 
@@ -212,13 +212,13 @@ namespace Arction.WPF.LightningChartUltimate.Maps
         /// </summary>
         int CalculateMaxTilesCount(int startZoomLevel, int endZoomLevel)
         {
-            int result = 0;
+            long result = 0;
             for(int i = startZoomLevel; i <= endZoomLevel; i++)
             {
-                int mod = Tile.CompMinMaxXYZoomFactor(i);
+                long mod = Tile.CompMinMaxXYZoomFactor(i);
                 result += mod*mod;
             }
-            return result;
+            return (int)Math.Min(result, int.MaxValue);
         }
 
         /// <summary>Calculate minimum x and y of tiles that for given maximum area.</summary>
@@ -249,9 +249,9 @@ namespace Arction.WPF.LightningChartUltimate.Maps
                 bool cancelled = false;
                 if(Progress != null)
                     Progress(m_dPercDone*100.0, ref cancelled);
-                // Completion leaves the writer running only if the handler sets cancel; otherwise
-                // the event is set so the waiting thread wakes, sees m_bRunning false and exits.
-                m_bRunning = cancelled;
+                // Completion always stops the writer; the event is set so the waiting thread
+                // wakes, sees m_bRunning false and exits.
+                m_bRunning = false;
                 if(!m_bRunning)
                     m_mreNewData.Set();
                 return;
@@ -337,10 +337,10 @@ namespace Arction.WPF.LightningChartUltimate.Maps
         /// <summary>Creates and starts the writing thread.</summary>
         void StartWritingThread()
         {
-            m_bRunning = true;
             m_mreNewData = new ManualResetEvent(false);
             m_threadWriter = new Thread(new ThreadStart(StartWritingThreadFunction));
             m_threadWriter.Name = global::A.DK.B(39901);
+            m_bRunning = true;
             m_threadWriter.Start();
         }
 
@@ -361,6 +361,8 @@ namespace Arction.WPF.LightningChartUltimate.Maps
                 // A Set from StopWriting also wakes this wait; m_bRunning is checked right after,
                 // so a stop never processes another batch.
                 m_mreNewData.WaitOne();
+                if(m_threadWriter != Thread.CurrentThread)
+                    return;
 								if(!m_bRunning)
 										return;
 								m_mreNewData.Reset();
@@ -545,7 +547,8 @@ namespace Arction.WPF.LightningChartUltimate.Maps
                             Progress(m_dPercDone*100.0, ref cancelled);
                         // A handler setting cancel stops writing; the event is set so the writer
                         // thread wakes and returns instead of waiting forever.
-                        m_bRunning = !cancelled;
+                        if(cancelled)
+                            m_bRunning = false;
                         if(!m_bRunning)
                             m_mreNewData.Set();
                     }
