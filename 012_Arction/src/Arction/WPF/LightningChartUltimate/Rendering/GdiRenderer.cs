@@ -434,8 +434,8 @@ namespace Arction.WPF.LightningChartUltimate.Rendering
                                 for (int start = 0; start < length; start += 7999)
                                 {
                                     int chunkLength = 8000;
-                                    if (primitive.Points.Count - start < 8000)
-                                    { chunkLength = primitive.Points.Count - start; }
+                                    if (length - start < 8000)
+                                    { chunkLength = length - start; }
 
                                     PointF[] chunk = new PointF[chunkLength];
                                     Array.Copy(strip, start, chunk, 0, chunkLength);
@@ -2310,10 +2310,10 @@ namespace Arction.WPF.LightningChartUltimate.Rendering
             corners[1] = new PointFloat(halfWidth, halfHeight);
             corners[2] = new PointFloat(-halfWidth, halfHeight);
             corners[3] = new PointFloat(-halfWidth, -halfHeight);
-            // This angle is passed to Rotate without a conversion to radians, unlike the other
+            // This angle is converted to radians before it is passed to Rotate, like the other
             // callers in this file.
             for (int index = 0; index < cornerCount; index++)
-            { corners[index] = ChartTools.Rotate(corners[index], -style.m_fAngle); }
+            { corners[index] = ChartTools.Rotate(corners[index], MathRoutines.DegreesAsRadians(-style.m_fAngle)); }
 
             // Solid and linear fills need only two triangles per rectangle. Other gradients use a
             // fan of four triangles from the center, so the center vertex can have its own color.
