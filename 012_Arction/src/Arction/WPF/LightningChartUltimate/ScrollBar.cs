@@ -165,6 +165,12 @@ namespace Arction.WPF.LightningChartUltimate
             // Maximum's coercion depends on Minimum, so it is re-run after each Minimum change to
             // keep Maximum above it.
             scrollBar.CoerceValue(MaximumProperty);
+            ulong shownValue = (ulong)scrollBar.GetValue(ValueProperty);
+            scrollBar.CoerceValue(ValueProperty);
+            if (shownValue != (ulong)scrollBar.GetValue(ValueProperty) && scrollBar.B != null)
+            {
+                scrollBar.B.YXC(scrollBar.m_valueChanged, new object[] { scrollBar, null });
+            }
             scrollBar.FQB(512u);
         }
 
@@ -222,6 +228,7 @@ namespace Arction.WPF.LightningChartUltimate
             scrollBar.m_ulMaximum = newValue;
             // Minimum's coercion depends on Maximum, so it is re-run after each Maximum change.
             scrollBar.CoerceValue(MinimumProperty);
+            scrollBar.CoerceValue(ValueProperty);
             scrollBar.FQB(512u);
         }
 
@@ -1221,7 +1228,7 @@ namespace Arction.WPF.LightningChartUltimate
         /// <returns>True if event requests full re-rendering in order to be handled.</returns>
         internal override bool LOB(System.Windows.Input.MouseEventArgs e, MouseEventType meType, global::A.HI mice, bool bUpdateIsMouseOver, bool bMouseOverRelationsCreated)
         {
-            if (!m_bMouseInteraction || !m_bVisible)
+            if (!m_bMouseInteraction || !m_bVisible || !m_bEnabled)
             {
                 return false;
             }
