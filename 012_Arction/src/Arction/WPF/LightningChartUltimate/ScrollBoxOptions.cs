@@ -288,9 +288,17 @@ namespace Arction.WPF.LightningChartUltimate
         {
             base.ClonePrivates(sourceFreezable);
             ScrollBoxOptions source = sourceFreezable as ScrollBoxOptions;
-            // This copies the reference, so the clone and the source draw with the same
-            // PointShapeStyle instance.
-            this.m_buttonShape = source.m_buttonShape;
+            // The shape values are copied into this instance's own PointShapeStyle.
+            this.m_buttonShape.m_color1 = source.m_buttonShape.m_color1;
+            this.m_buttonShape.m_color2 = source.m_buttonShape.m_color2;
+            this.m_buttonShape.m_color3 = source.m_buttonShape.m_color3;
+            this.m_buttonShape.m_colorBorder = source.m_buttonShape.m_colorBorder;
+            this.m_buttonShape.m_enumLinearGradientDirection = source.m_buttonShape.m_enumLinearGradientDirection;
+            this.m_buttonShape.m_enumGradientFill = source.m_buttonShape.m_enumGradientFill;
+            this.m_buttonShape.m_enumShape = source.m_buttonShape.m_enumShape;
+            this.m_buttonShape.m_fHeight = source.m_buttonShape.m_fHeight;
+            this.m_buttonShape.m_fWidth = source.m_buttonShape.m_fWidth;
+            this.m_buttonShape.m_fBorderWidth = source.m_buttonShape.m_fBorderWidth;
             this.m_enumOwnerScrollBar = source.m_enumOwnerScrollBar;
         }
 
@@ -399,7 +407,10 @@ namespace Arction.WPF.LightningChartUltimate
             // Height value.
             if (m_bAutoSize)
             {
-                m_buttonShape.m_fHeight = m_enumOwnerScrollBar.m_size.Height;
+                if (m_enumOwnerScrollBar != null)
+                {
+                    m_buttonShape.m_fHeight = m_enumOwnerScrollBar.m_size.Height;
+                }
             }
             else
             {
