@@ -233,7 +233,7 @@ namespace Arction.WPF.LightningChartUltimate
         /// </summary>
         private void SetSymbol(PointShapeStyle symbol)
         {
-            if (m_symbol != null)
+            if (m_symbol != null && (object)m_symbol != (object)symbol)
             {
                 m_symbol.Dispose();
             }
