@@ -1048,7 +1048,7 @@ namespace Arction.Wpf.Charting.Series3D
                         + global::A.DK.B(1084));
 
                     //go through all points and format it to text line
-                    int iCount = m_aValues.Length;
+                    int iCount = m_iPointsInArray;
                     for (int i = 0; i < iCount; i++)
                     {
                         value = m_aValues[i];
