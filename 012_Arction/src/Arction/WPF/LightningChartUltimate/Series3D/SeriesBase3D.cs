@@ -556,9 +556,9 @@ namespace Arction.Wpf.Charting.Series3D
 
         {
 
-            // Only highlighting set by the chart counts, and a hidden series never reports itself
-            // as highlighted.
-            return isHighlightSetByChart == true && this.m_bVisible == true;
+            // Highlighting set by the chart or by the legend box counts, and a hidden series never
+            // reports itself as highlighted.
+            return (isHighlightSetByChart == true || isHighlightSetByLegendBoxEvent == true) && this.m_bVisible == true;
 
         }
 
