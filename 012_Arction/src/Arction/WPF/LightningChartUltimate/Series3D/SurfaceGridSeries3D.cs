@@ -626,6 +626,9 @@ namespace Arction.Wpf.Charting.Series3D
             SetCurrentValue(RangeMinXProperty, m_dXMin);
             SetCurrentValue(RangeMaxXProperty, m_dXMax);
 
+            AJ.SetCurrentValue(AxisBase.MinimumProperty, AJ.m_dMinimum);
+            AJ.SetCurrentValue(AxisBase.MaximumProperty, AJ.m_dMaximum);
+
             AJ.XOB();
 
             int dataSizeX = m_iSizeX;
