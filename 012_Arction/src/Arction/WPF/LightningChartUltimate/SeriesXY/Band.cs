@@ -1238,9 +1238,9 @@ namespace Arction.Wpf.Charting.SeriesXY
 			if (m_enumState == MouseItemBase.ObjectMouseState.Drag)
 			{
 				bMouseItemRequireRendering = true;
-				// If the bound axis is missing, both values stay at double.MinValue and are passed
-				// on to SetValues as they are.
-				double dNewValueBegin = double.MinValue, dNewValueEnd = double.MinValue;
+				// If the bound axis is missing, both values stay at double.NaN and SetValues is
+				// not called.
+				double dNewValueBegin = double.NaN, dNewValueEnd = double.NaN;
 				if (m_enumBinding == AxisBinding.YAxis)
 				{
 					if (m_dstAxisY != null)
@@ -1404,7 +1404,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 											float fFirstPixelForBeginValue = m_dstAxisX.ValueToCoord(m_dMinLimit) + fLength;
 											double dV;
 											// If the pixel conversion fails, dNewValueEnd keeps
-											// double.MinValue, which then goes to SetValues.
+											// double.NaN, and SetValues is not called.
 											if (m_dstAxisX.CoordToValue((int)fFirstPixelForBeginValue, out dV, false))
 											{
 												//Calculate the real end value and store it
@@ -1479,7 +1479,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 				}
 				// SetValues writes both values in one step, so ValuesChanged fires once per move
 				// with a consistent pair.
-				this.SetValues(dNewValueBegin, dNewValueEnd);
+				if (!double.IsNaN(dNewValueBegin) && !double.IsNaN(dNewValueEnd)) this.SetValues(dNewValueBegin, dNewValueEnd);
 			}
 			else if (m_enumState == MouseItemBase.ObjectMouseState.Resize)
 			{
