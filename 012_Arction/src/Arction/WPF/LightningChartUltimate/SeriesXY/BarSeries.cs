@@ -361,7 +361,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 			
 			lock ( series.m_lockValues )
 			{
-				series.m_aValues = aValues;
+				series.m_aValues = aValues ?? new BarSeriesValue[ 0 ];
 			}
 
 			// Any explicit assignment of values marks them as real data, so OnDeserialized will
