@@ -290,9 +290,13 @@ namespace Arction.WPF.LightningChartUltimate.SeriesXY
 			}
 			this.m_dYMin = minY;
 			this.m_dYMax = maxY;
+			this.SetCurrentValue(IntensityGridSeries.RangeMinXProperty, minX);
+			this.SetCurrentValue(IntensityGridSeries.RangeMaxXProperty, maxX);
+			this.SetCurrentValue(IntensityGridSeries.RangeMinYProperty, minY);
+			this.SetCurrentValue(IntensityGridSeries.RangeMaxYProperty, maxY);
 			
-			// Unlike the property setters, this writes the fields directly without updating the
-			// dependency properties and notifies once for all four ranges.
+			// Unlike the property setters, this writes the fields first, so the dependency
+			// property callbacks return early, and notifies once for all four ranges.
 			if (m_bPixelRendering == false)
 			{
 				RecalculateDataCoordinates();
