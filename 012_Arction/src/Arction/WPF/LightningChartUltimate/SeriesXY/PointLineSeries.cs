@@ -292,7 +292,7 @@ namespace Arction.Wpf.Charting.SeriesXY
             PointLineSeries series = (PointLineSeries)d;
             ErrorBarSettings errorBarSettings = (ErrorBarSettings)e.NewValue;
             if (series.m_errorBarSettings == errorBarSettings && errorBarSettings != null) return;
-            series.m_errorBarSettings = errorBarSettings;
+            series.SetErrorBarSettings(errorBarSettings);
             series.FQB(32u);
         }
 
@@ -1940,11 +1940,11 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         public override bool GetMinMaxFromXRange(out double yMin, out double yMax, double xRangeMin, double xRangeMax, bool ignoreZeros)
         {
-            // A seek result of -1 (no data at or after xRangeMin) is clamped to 0, so the scan
-            // still runs from the start. The return value is always true; with no qualifying point
+            // A seek result of -1 (no data at or after xRangeMin) moves the scan start past the
+            // last point, so nothing is scanned. The return value is always true; with no qualifying point
             // the outputs stay at double.MaxValue and double.MinValue.
             int seekIndex = SeekVisibleRangeStartPointIndex(xRangeMin, 0);
-            if (seekIndex < 0) seekIndex = 0;
+            if (seekIndex < 0) seekIndex = XE;
             double tmpYMin = double.MaxValue;
             double tmpYMax = double.MinValue;
             double tmpVal;
