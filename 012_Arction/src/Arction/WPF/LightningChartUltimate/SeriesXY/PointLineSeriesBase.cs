@@ -985,7 +985,7 @@ namespace Arction.Wpf.Charting.SeriesXY
                     // Gap between data...
                     if (posA < posB)
                     {
-                        if (solveArr[posA].PointCount == 0 || (0 < solveArr[posA].PointCount && solveArr[posA].X < x))
+                        if (solveArr[posA].PointCount == 0 || (0 < solveArr[posA].PointCount && (m_xAxis.m_bReversed ? x < solveArr[posA].X : solveArr[posA].X < x)))
                         {
                             posA++;
                             continue;
@@ -1002,9 +1002,8 @@ namespace Arction.Wpf.Charting.SeriesXY
                             if (0 >= solveArr[posB].PointCount)
                                 continue;
 
-                            // posB already holds data at or right of x, so it is kept as the right
-                            // bound rather than dropped.
-                            if (x >= solveArr[posB].X)
+                            // posB is kept when its data lies at or before x in the buckets' order.
+                            if (m_xAxis.m_bReversed ? solveArr[posB].X >= x : x >= solveArr[posB].X)
                                 continue;
                         }
 
