@@ -171,7 +171,6 @@ namespace Arction.WPF.LightningChartUltimate.Titles
         {
             if (m_font != null)
             {
-                m_font.Dispose();
                 m_font = null;
             }
         }
@@ -330,15 +329,18 @@ namespace Arction.WPF.LightningChartUltimate.Titles
 
         #region ClonePrivates
         /// <summary>
-        /// Base state is cloned first. The renderer reference and the drawn rectangle are then
-        /// taken from the source.
+        /// Base state is cloned first. The clone then gets its own renderer, and the drawn
+        /// rectangle is taken from the source.
         /// </summary>
         protected override void ClonePrivates(Freezable sourceFreezable)
         {
             base.ClonePrivates(sourceFreezable);
 
             var source = sourceFreezable as LegendBoxItemTitle;
-            this.m_titleRenderer = source.m_titleRenderer;
+            this.m_titleRenderer = new BorderedFilledTitle(this);
+            this.m_titleRenderer.m_strTitleText = this.m_strTitleText;
+            this.m_titleRenderer.m_font = this.m_font;
+            this.m_titleRenderer.m_color = this.m_color;
             this.m_rectDrawn = source.m_rectDrawn;
         }
         #endregion
