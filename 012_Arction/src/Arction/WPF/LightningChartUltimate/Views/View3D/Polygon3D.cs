@@ -167,6 +167,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                 return;
 
             t.SetMaterial(newPoints);
+            t.MarkCurrentDataArrayStateAsChanged();
             t.NotifyViewOfChanges(0u);
         }
 
@@ -350,6 +351,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             // set.
             SetPoints(new Polygon3DPoint[0]);            
             this.SetCurrentValue(PointsProperty, m_aPoints);
+            NotifyViewOfChanges(32u);
         }
 
         /// <summary>
