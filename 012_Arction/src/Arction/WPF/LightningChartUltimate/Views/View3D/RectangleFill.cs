@@ -215,6 +215,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 				if( m_imageHandle != null )
 				{
 					m_imageHandle.Dispose();
+					m_imageHandle = null;
 				}
 				// The size is taken from the converted image, so it matches what a new handle will
 				// hold.
