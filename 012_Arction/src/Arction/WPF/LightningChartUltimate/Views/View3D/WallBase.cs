@@ -1274,10 +1274,10 @@ namespace Arction.Wpf.Charting.Views.View3D
             Vector3 p3;
             Vector3 p4;
 
-            // The strip normal is +X only for the Front wall type. Left and Right, the walls that
-            // call this, both get -X.
+            // The Left wall's strips face +X toward the chart, so their normal is +X. The Right
+            // wall's strips face -X.
             float signZ = -1;
-            if (m_wallType == WallType.Front)
+            if (m_wallType == WallType.Left)
             {
                 signZ = 1;
             }
@@ -1806,7 +1806,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 			
             // Regeneration is requested only when the base reports that owners changed. Material
             // owner changes do not set the flag.
-            this.m_bNeedsUpdate = done;
+            this.m_bNeedsUpdate |= done;
 
             // Handle subnodes
             if (m_material != null)
