@@ -186,7 +186,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <summary>
         /// Zoom factor. This is a dependency property.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty ZoomFactorProperty = DependencyProperty.Register("ZoomFactor", typeof(double), typeof(ZoomPanOptions3D), new PropertyMetadata((double)1.0, new PropertyChangedCallback(ZoomPanOptions3D.ZoomFactorChanged), new CoerceValueCallback(ZoomPanOptions3D.CoerceZoomFactor)));
+        public static readonly System.Windows.DependencyProperty ZoomFactorProperty = DependencyProperty.Register("ZoomFactor", typeof(double), typeof(ZoomPanOptions3D), new PropertyMetadata((double)1.1, new PropertyChangedCallback(ZoomPanOptions3D.ZoomFactorChanged), new CoerceValueCallback(ZoomPanOptions3D.CoerceZoomFactor)));
         internal double m_dZoomFactor = 1.1;
         /// <summary>
         /// Gets or sets zoom factor. This is a dependency property.
