@@ -159,13 +159,13 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 		{
 			// Fills both the fields and the native material, so the two agree before any property
 			// callback runs.
-			m_ambientColor = System.Drawing.Color.Black;
+			m_ambientColor = System.Drawing.Color.LightGray;
 			mNativeMaterial.Ambient = ToColor4(m_ambientColor);
 
 			m_emissiveColor = System.Drawing.Color.Black;
 			mNativeMaterial.Emissive = ToColor4(m_emissiveColor);
 
-			m_specularColor = System.Drawing.Color.LightGray;
+			m_specularColor = System.Drawing.Color.Gray;
 			mNativeMaterial.Specular = ToColor4(m_specularColor);
 
 			mNativeMaterial.Power = m_power = 5.0f;
