@@ -101,7 +101,10 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPolar
             owner.m_iMarginBottom = (int)owner.m_margins.Bottom;
             // The cached drawable rectangle must be recomputed after the integer margins change,
             // because it is built from them.
-            owner.m_drawRoundMarginsRect = owner.GetMarginsRect();
+            if (owner.owner != null)
+            {
+                owner.m_drawRoundMarginsRect = owner.GetMarginsRect();
+            }
 
             // The margins move the center and radius, so axis and sector caches must be rebuilt,
             // followed by the series caches below.
@@ -1068,7 +1071,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewPolar
                 {
                     if (arrTouchDrawTitles[idx].Key is Titles.TitleBase)
                     {
-                        Titles.TitleBase tData = arrTouchDrawTitles[idx].Title;
+                        Titles.TitleBase tData = arrTouchDrawTitles[idx].Key as Titles.TitleBase;
                         if (HandleMouseDownAction(eventArguments, bIsOutsideGraphArea, tData))
                         {
                             return true;
