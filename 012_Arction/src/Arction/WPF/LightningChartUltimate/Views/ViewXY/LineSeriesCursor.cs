@@ -461,6 +461,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 			if (owner.Owner != null)
 			{
 				this.m_iAssignXAxisIndex = owner.m_listXAxes.IndexOf(axisX);
+				this.SetCurrentValue(AssignXAxisIndexProperty, this.m_iAssignXAxisIndex);
 			}
 
 			InitializeComponent();
