@@ -36,7 +36,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
 
 		#region DependencyProperty AntiAliasing
 
-		public static readonly DependencyProperty AntiAliasingProperty = DependencyProperty.Register("AntiAliasing", typeof(Boolean), typeof(PersistentSeriesRenderingLayerBase), new PropertyMetadata(true, AntiAliasingChanged));
+		public static readonly DependencyProperty AntiAliasingProperty = DependencyProperty.Register("AntiAliasing", typeof(Boolean), typeof(PersistentSeriesRenderingLayerBase), new PropertyMetadata(false, AntiAliasingChanged));
 
 
 		/// <summary>
@@ -253,8 +253,14 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
 						}
 					}
 
-					this.m_viewXY.m_chart.InvalidateInternal(validSeriesList, this.m_xAxis);
-					this.m_viewXY.m_chart.RevertActiveRenderingState(this);
+					try
+					{
+						this.m_viewXY.m_chart.InvalidateInternal(validSeriesList, this.m_xAxis);
+					}
+					finally
+					{
+						this.m_viewXY.m_chart.RevertActiveRenderingState(this);
+					}
 
 					this.NotifyOwnerChartToStartBackgroundRenderThreadIfSafe();
 
