@@ -83,8 +83,8 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
 		}
 		/// <summary>
 		/// Resolves the series axis and its index against listAxes and keeps the two consistent.
-		/// Returns false only when the list or the series is null; every other path assigns an
-		/// axis.
+		/// Returns false when the list or the series is null, or when the list is empty; every
+		/// other path assigns an axis.
 		/// </summary>
 		bool SetAxisIndexForSeries<T>(IList<T> listAxes, SeriesBaseXY series, ref T axis, ref int iAssignedAxisIndex) where T: AxisXYBase {
 			if (listAxes == null || series == null) {
@@ -121,6 +121,9 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
 			}
 			//no axis is ready; if the index is out of range, force to one available
 			iAssignedAxisIndex = -1;
+			if (iCount <= 0) {
+				return false;
+			}
 			
 			// Clamps the fallback into the list range. Example: stored index 5 with 3 axes checks
 			// 4, which is clamped to 2; stored index 0 checks -1, which is clamped to 0.
