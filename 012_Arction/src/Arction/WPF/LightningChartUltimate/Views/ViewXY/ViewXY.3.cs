@@ -40,9 +40,9 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
 					if (hitBand == null && series is SeriesXY.Band band && band.ZU)
 					{
 						hitBand = band;
-						// The loop stops at the qualifying band, so series after it are never
-						// hit-tested on this release.
-						break;
+						// The loop goes on past the qualifying band, so series after it are still
+						// hit-tested on this release and later set idle.
+						continue;
 					}
 					else if (hitSeries == null)
 					{
