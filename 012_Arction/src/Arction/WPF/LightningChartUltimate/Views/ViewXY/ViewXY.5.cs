@@ -1074,8 +1074,8 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
 			#endregion
 
 			// The map item under the mouse is read before the hover check, so the old and new map
-			// items can be compared afterwards. Note that the map is read before its null check.
-			var r_mouseOverMapItem = m_map.PI;
+			// items can be compared afterwards. Without a map there is no previous map item.
+			var r_mouseOverMapItem = m_map != null ? m_map.PI : null;
 			var r_bMouseOverItems = IDD(eventArguments);
 
 			if (m_map != null)
