@@ -881,14 +881,18 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
 						dYDiff = dXDiff / dViewAspectRatio;
 					}
 
-					// Adjust axis minimums.
+					// Adjust axis minimums and maximums.
 					axisX.m_dMinimum = xMiddle - dXDiff/2.0;
 					// SetCurrentValue publishes the new minimum through the dependency property
 					// without replacing any binding that is set on it.
 					axisX.SetCurrentValue(AxisBase.MinimumProperty, axisX.m_dMinimum);
+					axisX.m_dMaximum = xMiddle + dXDiff/2.0;
+					axisX.SetCurrentValue(AxisBase.MaximumProperty, axisX.m_dMaximum);
 					axisY.m_dMinimum = dYMiddle - dYDiff/2.0;
-					// Only the minimums are set here, even though both spans have changed.
+					// Both the minimums and the maximums are set, since both spans have changed.
 					axisY.SetCurrentValue(AxisBase.MinimumProperty, axisY.m_dMinimum);
+					axisY.m_dMaximum = dYMiddle + dYDiff/2.0;
+					axisY.SetCurrentValue(AxisBase.MaximumProperty, axisY.m_dMaximum);
 				}
 						
 
