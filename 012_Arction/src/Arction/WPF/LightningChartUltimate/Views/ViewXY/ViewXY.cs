@@ -840,6 +840,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
                     if (m_listXAxes[iX].XM)
                     {
                         m_listXAxes.RemoveAt(iX);
+                        break;
                     }
                 }
             }
@@ -850,6 +851,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
                     if (m_listYAxes[iY].XM)
                     {
                         m_listYAxes.RemoveAt(iY);
+                        break;
                     }
                 }
             }
