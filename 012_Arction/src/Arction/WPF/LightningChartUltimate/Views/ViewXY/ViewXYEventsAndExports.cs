@@ -293,12 +293,12 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
 				m_listBands.Clear();
 			}
 
-			// Series are not disposed here, only measured again. Bands were handled above and
-			// their list has been cleared.
+			// The remaining series are disposed here. Bands were handled above and their list
+			// has been cleared.
 			IList<SeriesBaseXY> seriesList = GetAll2DSeries();
 			foreach(SeriesBaseXY series in seriesList)
 			{
-				series.RenewMeasures();
+				series.Dispose();
 			}
 
 			if(m_listXAxes != null)
