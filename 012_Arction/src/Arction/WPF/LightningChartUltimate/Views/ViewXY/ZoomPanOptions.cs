@@ -1313,6 +1313,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
                         // Keeps the earlier action. For example, if the left button was set to Pan
                         // and Zoom is requested while an axis sweeps, the action stays Pan.
                         newvalue = m_mouseButtonActionLeft;
+                        this.SetCurrentValue(LeftMouseButtonActionProperty, newvalue);
                         m_chart.ReportError(ErrorType.InvalidPropertySetting, this, "info_sweeping_axis_not_supported_in_mouse_zoom", "", true);
                     }
                 } else
