@@ -63,6 +63,8 @@ namespace Arction.WPF.LightningChartUltimate
 				break;
 			}
 			this.Construct();
+			base.SetCurrentValue(WPFFont.BoldProperty, this.m_bBold);
+			base.SetCurrentValue(WPFFont.ItalicProperty, this.m_bItalic);
 			this.Height = (int)(this.m_dFontSize * 96.0 / 72.0);
 			base.SetCurrentValue(WPFFont.HeightProperty, this.Height);
 			base.SetCurrentValue(WPFFont.FamilyProperty, this.m_ffWPFFontFamily);
@@ -134,7 +136,18 @@ namespace Arction.WPF.LightningChartUltimate
 				this.m_fontStyle = System.Windows.FontStyles.Normal;
 				break;
 			}
+			if ((fontStyle & FontStyle.Bold) != 0)
+			{
+				this.m_bBold = true;
+			}
+			if ((fontStyle & FontStyle.Italic) != 0)
+			{
+				this.m_fontStyle = System.Windows.FontStyles.Italic;
+				this.m_bItalic = true;
+			}
 			this.Construct();
+			base.SetCurrentValue(WPFFont.BoldProperty, this.m_bBold);
+			base.SetCurrentValue(WPFFont.ItalicProperty, this.m_bItalic);
 			this.Height = (int)emSize;
 			base.SetCurrentValue(WPFFont.HeightProperty, this.Height);
 			base.SetCurrentValue(WPFFont.FamilyProperty, this.m_ffWPFFontFamily);
@@ -170,6 +183,10 @@ namespace Arction.WPF.LightningChartUltimate
 			bool flag = object.ReferenceEquals(font.m_ffWPFFontFamily, newFamily) && newFamily != null;
 			if (!flag)
 			{
+				if (newFamily != null)
+				{
+					font.m_ffWinforms = null;
+				}
 				font.m_ffWPFFontFamily = newFamily;
 				bool flag2 = font.m_ffWPFFontFamily == null;
 				if (flag2)
