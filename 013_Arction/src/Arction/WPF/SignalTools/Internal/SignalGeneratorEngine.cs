@@ -83,6 +83,8 @@ internal sealed class SignalGeneratorEngine
 		squareComponents=new List<SquareComponent>();
 		sineComponents=new List<SineComponent>();
 		triangleComponents=new List<TriangleComponent>();
+		frequencySineSweeps=new List<FrequencySineSweepComponent>();
+		amplitudeSineSweeps=new List<AmplitudeSineSweepComponent>();
 
 		stopRequested=true;
 	}
