@@ -39,9 +39,11 @@ namespace Licensing
             {
                 oldValue.CollectionChanged -= ctrl.newValue_CollectionChanged;
             }
+            ctrl.newValue_CollectionChanged(oldValue, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
             if (newValue != null)
             {
                 newValue.CollectionChanged += ctrl.newValue_CollectionChanged;
+                ctrl.newValue_CollectionChanged(newValue, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, new List<FrequencySineSweepComponent>(newValue)));
             }
         }
 
