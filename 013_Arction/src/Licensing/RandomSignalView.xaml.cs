@@ -108,6 +108,41 @@ namespace Licensing
             }
             else if(e.Action == NotifyCollectionChangedAction.Replace)
             {
+                // The row of each replaced item is swapped, at the same position, for a row of its new item.
+                for (int i = 0; i < e.OldItems.Count && i < e.NewItems.Count; i++)
+                {
+                    RandomNoiseComponent oldRandom = e.OldItems[i] as RandomNoiseComponent;
+                    if (oldRandom == null)
+                    {
+                        continue;
+                    }
+
+                    int index = -1;
+                    for (int j = 0; j < NoisesPanel.Children.Count; j++)
+                    {
+                        NoiseItem oldItem = NoisesPanel.Children[j] as NoiseItem;
+                        if (oldItem != null && oldItem.RandomNoiseComponent != null && oldItem.RandomNoiseComponent.Id == oldRandom.Id)
+                        {
+                            oldItem.OnDeletePressed -= ctrl_OnDeletePressed;
+                            index = j;
+                            break;
+                        }
+                    }
+
+                    if (index >= 0)
+                    {
+                        NoiseItem ctrl = new NoiseItem();
+                        ctrl.OnDeletePressed += ctrl_OnDeletePressed;
+
+                        RandomNoiseComponent random = e.NewItems[i] as RandomNoiseComponent;
+                        if (random != null)
+                        {
+                            ctrl.RandomNoiseComponent = random;
+                        }
+                        NoisesPanel.Children.RemoveAt(index);
+                        NoisesPanel.Children.Insert(index, ctrl);
+                    }
+                }
             }
             else if(e.Action == NotifyCollectionChangedAction.Reset)
             {
