@@ -847,7 +847,7 @@ namespace Licensing
                 return SignalReader.WavHeaderReadResult.InvalidWavFormat;
             }
 
-            if (info.sChannels <= 0 || info.iSampleRate <= 0 || info.sBitsPerSample < 8)
+            if (info.sChannels <= 0 || info.iSampleRate <= 0 || (info.sBitsPerSample != 8 && info.sBitsPerSample != 16))
             {
                 return SignalReader.WavHeaderReadResult.InvalidWavFormat;
             }
