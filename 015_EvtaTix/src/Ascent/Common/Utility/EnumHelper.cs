@@ -145,9 +145,9 @@ namespace EvtaTix.Ascent.Common.Utility
 
         public static IDictionary<TEnum, string> GetResourceValuesDictionary<TEnum>(string resourceGroupIdentifier = null)
         {
-            // Enum members that share a value appear twice in Enum.GetValues, which makes
-            // ToDictionary throw ArgumentException.
-            return Enum.GetValues(typeof(TEnum)).Cast<object>().ToDictionary(element => (TEnum)element, element => ((Enum)element).GetResourceValue<TEnum>(resourceGroupIdentifier));
+            // Enum members that share a value appear twice in Enum.GetValues, so repeated
+            // values are dropped before building the dictionary.
+            return Enum.GetValues(typeof(TEnum)).Cast<object>().Distinct().ToDictionary(element => (TEnum)element, element => ((Enum)element).GetResourceValue<TEnum>(resourceGroupIdentifier));
         }
         #endregion
 
