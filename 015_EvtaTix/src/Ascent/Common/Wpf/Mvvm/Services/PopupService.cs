@@ -30,6 +30,11 @@ namespace EvtaTix.Ascent.Common.Wpf.Mvvm.Services
         /// <param name="dataTemplateKey">The data template key.</param>
         public static async Task<bool> ShowModalAsync(InteractionViewModelBase viewModel, string dataTemplateKey = null)
         {
+            if (!IsHonoringRequests)
+            {
+                return false;
+            }
+
             // Registered before the window is shown, so the view model's interaction task exists
             // before any interaction can end.
             var tcs = new TaskCompletionSource<bool>();
