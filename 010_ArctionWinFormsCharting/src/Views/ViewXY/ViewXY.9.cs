@@ -175,7 +175,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                 {
 
                     // title fill
-                    if (data.m_title != null && data.m_title.m_fill != null && data.m_title.m_fill.m_bitmapFill != null)
+                    if (data != null && data.m_title != null && data.m_title.m_fill != null && data.m_title.m_fill.m_bitmapFill != null)
                     {
                         data.m_title.m_fill.m_bitmapFill.AJC();
                     }
@@ -213,7 +213,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                 foreach (IntensityMeshSeries data in m_listIntensityMeshSeries)
                 {
                     // title fill
-                    if (data.m_title != null && data.m_title.m_fill != null && data.m_title.m_fill.m_bitmapFill != null)
+                    if (data != null && data.m_title != null && data.m_title.m_fill != null && data.m_title.m_fill.m_bitmapFill != null)
                     {
                         data.m_title.m_fill.m_bitmapFill.AJC();
                     }
@@ -225,7 +225,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                 foreach (LineCollection data in m_listLineCollections)
                 {
                     // title fill
-                    if (data.m_title != null && data.m_title.m_fill != null && data.m_title.m_fill.m_bitmapFill != null)
+                    if (data != null && data.m_title != null && data.m_title.m_fill != null && data.m_title.m_fill.m_bitmapFill != null)
                     {
                         data.m_title.m_fill.m_bitmapFill.AJC();
                     }
@@ -237,7 +237,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                 foreach (PointLineSeries data in m_listPointLineSeries)
                 {
                     // title fill
-                    if (data.m_title != null && data.m_title.m_fill != null && data.m_title.m_fill.m_bitmapFill != null)
+                    if (data != null && data.m_title != null && data.m_title.m_fill != null && data.m_title.m_fill.m_bitmapFill != null)
                     {
                         data.m_title.m_fill.m_bitmapFill.AJC();
                     }
@@ -267,7 +267,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                 foreach (SampleDataSeries data in m_listSampleDataSeries)
                 {
                     // title fill
-                    if (data.m_title != null && data.m_title.m_fill != null && data.m_title.m_fill.m_bitmapFill != null)
+                    if (data != null && data.m_title != null && data.m_title.m_fill != null && data.m_title.m_fill.m_bitmapFill != null)
                     {
                         data.m_title.m_fill.m_bitmapFill.AJC();
                     }
@@ -279,7 +279,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                 foreach (StockSeries data in m_listStockStickSeries)
                 {
                     // title fill
-                    if (data.m_title != null && data.m_title.m_fill != null && data.m_title.m_fill.m_bitmapFill != null)
+                    if (data != null && data.m_title != null && data.m_title.m_fill != null && data.m_title.m_fill.m_bitmapFill != null)
                     {
                         data.m_title.m_fill.m_bitmapFill.AJC();
                     }
