@@ -1152,7 +1152,7 @@ namespace Arction.SignalTools
                 return WavHeaderReadResult.InvalidWavFormat;
             }
 
-            if (wavInfo.sChannels <= 0 || wavInfo.iSampleRate <= 0 || wavInfo.sBitsPerSample < 8)
+            if (wavInfo.sChannels <= 0 || wavInfo.iSampleRate <= 0 || (wavInfo.sBitsPerSample != 8 && wavInfo.sBitsPerSample != 16))
             {
                 return WavHeaderReadResult.InvalidWavFormat;
             }
@@ -1380,8 +1380,7 @@ namespace Arction.SignalTools
             }
             int iIndex = 0;
             
-            // Only 8- and 16-bit PCM is decoded. For other widths the arrays stay zero-filled,
-            // iValidSampleCount stays 0, and only the end-of-file status moves things forward.
+            // Only 8- and 16-bit PCM is decoded; the header read refuses other widths.
             if (iByteCounts == 1)
             {
                 for (i = 0; i < NumberOfBytesRead; i += iByteCounts)
