@@ -17,8 +17,8 @@ namespace Licensing
       InitializeComponent();
     }
     /// <summary>
-    /// Moves the change listener from the old collection to the new one. Rows are created only from
-    /// later Add notifications.
+    /// Moves the change listener from the old collection to the new one and rebuilds the rows from
+    /// the new collection.
     /// </summary>
     private static void SinesChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
@@ -27,8 +27,12 @@ namespace Licensing
       ObservableCollection<Arction.WPF.SignalTools.SineComponent> oldVal = e.OldValue as ObservableCollection<Arction.WPF.SignalTools.SineComponent>;
       if (oldVal != null)
         oldVal.CollectionChanged -= userCtrl.newValue_CollectionChanged;
+      userCtrl.newValue_CollectionChanged(userCtrl, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
       if (newVal != null)
+      {
         newVal.CollectionChanged += userCtrl.newValue_CollectionChanged;
+        userCtrl.newValue_CollectionChanged(newVal, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, newVal));
+      }
     }
     /// <summary>
     /// Keeps one row per component: Add creates rows, while Remove and Reset drop them.
@@ -80,7 +84,9 @@ namespace Licensing
       }
       else if (e.Action == NotifyCollectionChangedAction.Replace)
       {
-        // Not used here.
+        // The old item's row is removed and a row for the new item is added.
+        newValue_CollectionChanged(sender, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, e.OldItems));
+        newValue_CollectionChanged(sender, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, e.NewItems));
       }
       else if (e.Action == NotifyCollectionChangedAction.Reset)
       {
