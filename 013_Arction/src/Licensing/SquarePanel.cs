@@ -18,7 +18,7 @@ namespace Licensing
     }
     /// <summary>
     /// Moves the change listener from the old collection to the new one, so rows follow only the
-    /// assigned collection. Rows are created only from later Add notifications.
+    /// assigned collection. The rows are rebuilt from the new collection.
     /// </summary>
     private static void SquaresChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
@@ -27,8 +27,12 @@ namespace Licensing
       ObservableCollection<Arction.WPF.SignalTools.SquareComponent> oldVal = e.OldValue as ObservableCollection<Arction.WPF.SignalTools.SquareComponent>;
       if (oldVal != null)
         oldVal.CollectionChanged -= userCtrl.newValue_CollectionChanged;
+      userCtrl.newValue_CollectionChanged(userCtrl, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
       if (newVal != null)
+      {
         newVal.CollectionChanged += userCtrl.newValue_CollectionChanged;
+        userCtrl.newValue_CollectionChanged(newVal, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, newVal));
+      }
     }
     public ObservableCollection<Arction.WPF.SignalTools.SquareComponent> Squares
     {
@@ -92,7 +96,9 @@ namespace Licensing
       }
       else if (e.Action == NotifyCollectionChangedAction.Replace)
       {
-        // Not used here.
+        // The old item's row is removed and a row for the new item is added.
+        newValue_CollectionChanged(sender, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, e.OldItems));
+        newValue_CollectionChanged(sender, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, e.NewItems));
       }
       else if (e.Action == NotifyCollectionChangedAction.Reset)
       {
