@@ -68,6 +68,9 @@ namespace Licensing {
 			}
 			else if (e.Action == NotifyCollectionChangedAction.Replace)
             {
+				// The old item's row is removed and a row for the new item is added.
+				newValue_CollectionChanged(sender, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, e.OldItems));
+				newValue_CollectionChanged(sender, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, e.NewItems));
             }
 			else if (e.Action == NotifyCollectionChangedAction.Reset)
             {
@@ -109,7 +112,7 @@ namespace Licensing {
 
 		/// <summary>
 		/// Moves the change handler to the new collection so the previous one stops driving this
-		/// panel; a null side is skipped.
+		/// panel, and rebuilds the rows from the new collection; a null side is skipped.
 		/// </summary>
 		private static void TrianglesChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
 			TriangleListControl ctrl = d as TriangleListControl;
@@ -120,9 +123,11 @@ namespace Licensing {
 			if (oldValue != null) {
 				oldValue.CollectionChanged -= ctrl.newValue_CollectionChanged;
 			}
+			ctrl.newValue_CollectionChanged(ctrl, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
 
 			if (newValue != null) {
 				newValue.CollectionChanged += ctrl.newValue_CollectionChanged;
+				ctrl.newValue_CollectionChanged(newValue, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, newValue));
 			}
 		}
 		#endregion
