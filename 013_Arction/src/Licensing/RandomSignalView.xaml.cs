@@ -15,8 +15,7 @@ namespace Licensing
     {
         #region Dependency property
         /// <summary>
-        /// The callback only moves the change handler, so rows come solely from collection changes
-        /// made after binding.
+        /// The callback moves the change handler and rebuilds the rows from the new collection.
         /// </summary>
         public static readonly DependencyProperty NoisesProperty =
             DependencyProperty.Register("Noises", typeof(ObservableCollection<RandomNoiseComponent>), typeof(NoiseListControl), new PropertyMetadata(NoisesChanged));
@@ -48,10 +47,12 @@ namespace Licensing
             {
                 oldValue.CollectionChanged -= ctrl.newValue_CollectionChanged;
             }
+            ctrl.newValue_CollectionChanged(ctrl, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
 
             if (newValue != null)
             {
                 newValue.CollectionChanged += ctrl.newValue_CollectionChanged;
+                ctrl.newValue_CollectionChanged(newValue, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, newValue));
             }
         }
 
