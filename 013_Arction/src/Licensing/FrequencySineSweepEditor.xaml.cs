@@ -55,7 +55,7 @@ namespace Licensing
         }
 
         /// <summary>
-        /// Keeps ItemsPanel in step with the list. Only Add, Remove and Reset change the rows.
+        /// Keeps ItemsPanel in step with the list. Add, Remove, Replace and Reset change the rows.
         /// </summary>
         private void newValue_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
@@ -115,7 +115,9 @@ namespace Licensing
             //Replace existing with another item
             else if (e.Action == NotifyCollectionChangedAction.Replace)
             {
-
+                // The old item's row is removed and a row for the new item is added.
+                newValue_CollectionChanged(sender, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, e.OldItems));
+                newValue_CollectionChanged(sender, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, e.NewItems));
             }
             //Collection cleared
             else if (e.Action == NotifyCollectionChangedAction.Reset)
