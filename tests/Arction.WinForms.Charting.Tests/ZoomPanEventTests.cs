@@ -75,6 +75,48 @@ namespace Arction.WinForms.Charting.Tests
         }
 
         /// <summary>
+        /// The same chart with a fixed aspect ratio, zoomed by Zoom from right to left (290,90 to 130,210) during a
+        /// rectangle zoom, Y zooming off: the X axis's new range runs from the value at the left edge to the value at
+        /// the right edge (2.005..6.015), minimum below maximum. The handler cancels, as above.
+        /// </summary>
+        [Fact]
+        public void AnAspectRatioZoomFromRightToLeftGivesTheXAxisAnAscendingRange()
+        {
+            var chart = Uninitialized.Make<LightningChartUltimate>();
+            typeof(LightningChartUltimate).GetField("m_chartDrawOrMouseMutex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(chart, new object());
+            chart.m_lockRenderDeviceClear = new object();
+            typeof(Control).GetField("bounds", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(chart, new Rectangle(0, 0, 500, 360));
+            var view = Uninitialized.Make<ViewXY>();
+            chart.m_viewXY = view;
+            view.m_chart = chart;
+            view.m_iMarginLeft = view.m_iMarginRight = 50;
+            view.m_iMarginTop = view.m_iMarginBottom = 30;
+            view.OT = new AXYViewEvents();
+            view.OT.MouseDownReason = MouseDownReasonX.RectangleZooming;
+            view.m_zoomPanOptions = Uninitialized.Make<ZoomPanOptions>();
+            view.m_zoomPanOptions.m_rectangleZoomingThreshold = Uninitialized.Make<PointIntXY>();
+            view.m_zoomPanOptions.m_aspectRatio = Uninitialized.Make<AspectRatioOptions>();
+            view.m_zoomPanOptions.m_aspectRatio.m_aspectRatio = ViewAspectRatio.Manual;
+            view.m_axisLayout = Uninitialized.Make<AxisLayout>();
+            var x = Uninitialized.Make<AxisX>();
+            x.m_chart = chart;
+            x.m_dMaximum = 10;
+            x.m_bZoomingEnabled = true;
+            view.m_listXAxes = new List<AxisX> { x };
+            var y = Uninitialized.Make<AxisY>();
+            y.m_dMaximum = 100;
+            view.m_listYAxes = new List<AxisY> { y };
+            BeforeZoomingXYEventArgs args = null;
+            view.BeforeZooming += (s, e) => { args = e; e.Cancel = true; };
+
+            view.Zoom(290, 90, 130, 210);
+
+            RangeChangeInfo xChange = Assert.Single(args.XRanges);
+            Assert.Equal(2.005, xChange.NewMin, 3);
+            Assert.Equal(6.015, xChange.NewMax, 3);
+        }
+
+        /// <summary>
         /// A series dropped onto the second Y axis of another chart: the drop has made the series the target
         /// chart's (SetTargetViewXY) and bound it to the axis dropped on (AssignYAxisIndex = 1), then raises
         /// SeriesDragFinished, whose handler gets that chart and that axis. The drop's hit test works in screen
