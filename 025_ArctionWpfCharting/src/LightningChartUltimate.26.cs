@@ -711,7 +711,7 @@ namespace Arction.Wpf.Charting
                         // Draw border
                         polygonSeries.HB = highlighted;
                         Arction.RenderingEngine.DrawData objBorderDrawData = null;
-                        if ((drawMode == 0) && polygonSeries.XB != null && polygonSeries.XB.Count > 0 && polygonSeries.XB[polFigureIndex].L.Count > 0)
+                        if ((drawMode == 0) && 0 <= polFigureIndex && polygonSeries.XB != null && polygonSeries.XB.Count > 0 && polygonSeries.XB[polFigureIndex].L.Count > 0)
                         {
                             objBorderDrawData = polygonSeries.XB[polFigureIndex].L[0];
                         }
