@@ -962,13 +962,14 @@ namespace Arction.Wpf.Charting
                 }
 
                 // This replaces the speed with the IPC distance from the last point build's axis
-                // max to the current one, always rounded through BHD.
+                // max to the current one, rounded through BHD when shift pixel rounding is on.
                 if (recalcShift && xax.VK && !series.m_bLineVisible && xax.m_enumScrollMode == XAxisScrollMode.Scrolling)
                 {
                     fUnitXScrollSpeed = xax.IPC(series.NLB, false) - xax.IPC(pAxisXMax, false);
                     if (pointsScrolled)
                         series.KMB = minSizeUsefull;
-                    fUnitXScrollSpeed = BHD(series, fUnitXScrollSpeed);
+                    if (series.m_bScrollModeShiftPixelRounding)
+                        fUnitXScrollSpeed = BHD(series, fUnitXScrollSpeed);
                 }
 
                 if (useScrolling || recalcShift)
