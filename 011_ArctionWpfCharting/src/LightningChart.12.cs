@@ -246,7 +246,7 @@ namespace Arction.Wpf.Charting
                                         legendBox3D.m_bShowCheckboxes, ref batchTextForDrawList);
                                 }
                                 // Draw surface series: Surface and possible Contour shading.                                      
-                                else
+                                else if (SeriesToDrawLegendObjects[iSeriesIndex].cjkwc != null)
                                 {
                                     Arction.Wpf.Charting.Series3D.SurfaceSeries3DBase surfaceSeries = SeriesToDrawLegendObjects[iSeriesIndex] as Arction.Wpf.Charting.Series3D.SurfaceSeries3DBase;
 
