@@ -586,24 +586,24 @@ namespace Arction.Wpf.Charting
 										{
 											if (s.m_bPointsVisibleLow && 0 < s.m_pointListsLow.Count)
 											{
-												pointsLow = m_rd.ShiftDataX(s.m_pointListsLow[index].segmentList, s.m_dataOffset_Y);
+												pointsLow = m_rd.ShiftDataX(s.m_pointListsLow[index].segmentList, s.m_dataOffset_X);
 											}
 
 											if (s.m_bPointsVisibleHigh && 0 < s.m_pointListsHigh.Count)
 											{
-												pointsHigh = m_rd.ShiftDataX(s.m_pointListsHigh[index].segmentList, s.m_dataOffset_Y);
+												pointsHigh = m_rd.ShiftDataX(s.m_pointListsHigh[index].segmentList, s.m_dataOffset_X);
 											}
 										}
 										else
 										{
 											if (s.m_bPointsVisibleLow && 0 < s.m_pointListsLow.Count)
 											{
-												pointsLow = m_rd.CombineDrawData(s.m_pointListsLow[index].segmentList, s.m_dataOffset_Y, true);
+												pointsLow = m_rd.CombineDrawData(s.m_pointListsLow[index].segmentList, s.m_dataOffset_X, true);
 											}
 
 											if (s.m_bPointsVisibleHigh && 0 < s.m_pointListsHigh.Count)
 											{
-												pointsHigh = m_rd.CombineDrawData(s.m_pointListsHigh[index].segmentList, s.m_dataOffset_Y, true);
+												pointsHigh = m_rd.CombineDrawData(s.m_pointListsHigh[index].segmentList, s.m_dataOffset_X, true);
 											}
 										}
 									}
