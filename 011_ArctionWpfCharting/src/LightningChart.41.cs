@@ -407,8 +407,9 @@ namespace Arction.Wpf.Charting
                 {
                     continue;
                 }
-                fxplx layoutRange = axisX.cjlzr.nwegk[axisX.cjlzo];
                 int layoutRangeCount = axisX.cjlzr.nwegk.Count;
+                bool hasLayoutRange = 0 <= axisX.cjlzo && axisX.cjlzo < layoutRangeCount;
+                fxplx layoutRange = hasLayoutRange ? axisX.cjlzr.nwegk[axisX.cjlzo] : null;
                 RectangleRD clipRect = rectangleData;
                 if (1 < blockSeriesBase.cjlas)
                 {
@@ -416,9 +417,9 @@ namespace Arction.Wpf.Charting
                     if (blockSeriesBase.m_eLimitYToSegment == LimitYToSegment.Clip && (yAxesLayout == YAxesLayout.Stacked || yAxesLayout == YAxesLayout.Segmented))
                     {
                         RectangleRD rectangleData3 = default(RectangleRD);
-                        // With the border rendered behind series, the band takes the layout
-                        // range's horizontal extent instead of cjkrp.
-                        if (!m_viewXY.Border.m_RenderBehindSeries)
+                        // With the border rendered behind series and a layout range at cjlzo, the band
+                        // takes the layout range's horizontal extent instead of cjkrp.
+                        if (!m_viewXY.Border.m_RenderBehindSeries || !hasLayoutRange)
                         {
                             rectangleData3 = new RectangleRD(m_viewXY.cjkrp.Left, top, m_viewXY.cjkrp.Width, height);
                         }
