@@ -237,7 +237,7 @@ namespace Arction.Wpf.Charting
 			{
 				pts = new PointFloatRD[nLinePts * 2];
 				int iPtIndex = 0;
-				for (int i = 0; i < nPts; i += 2)
+				for (int i = 0; i < nLinePts * 2; i += 2)
 				{
 					if (bHorizontal)
 					{
