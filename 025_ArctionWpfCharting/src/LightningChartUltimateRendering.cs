@@ -152,7 +152,7 @@ namespace Arction.Wpf.Charting {
             if (pairCount != 0) {
                 result = new PointFloat[pairCount * 2];
                 int index = 0;
-                for (int i = 0; i < count; i += 2) {
+                for (int i = 0; i < pairCount * 2; i += 2) {
                     if (vertical) {
                         result[index].X = points[i].X;
                         result[index++].Y = start;
