@@ -4076,10 +4076,11 @@ namespace Arction.Wpf.Charting
                 {
                     qpnif(clipRect);
                 }
-                // Unlike qpnjh, these clip paths are not cleared first; qpnjd does nothing here.
+                // As in qpnjh, the clip paths are cleared first; qpnjd does nothing here.
                 if (props.ClipAreas != null && props.ClipAreas[i] != null)
                 {
                     qpnjd(props.StencilClearColor);
+                    qpnhl();
                     qpnhi(props.Fill as fxpqn);
                     qpnhn(props.ClipAreas[i] as fxpqn);
                     qpnhm();
