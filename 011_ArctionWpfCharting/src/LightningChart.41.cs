@@ -454,6 +454,7 @@ namespace Arction.Wpf.Charting
                         if (drawPerSeries)
                         {
                             wtenx.qpnjd(wteif);
+                            wtenx.qpnhl();
                             wtenx.qpnhi(wtenz);
                             wtenx.qpnhn(clipArea);
                             wtenx.qpnhm();
