@@ -963,7 +963,7 @@ namespace Arction.Wpf.Charting
 						m_obj3_ = m_rd.ShiftDataX(series.YRB[m_iRowIndex_].L, m_fShiftInPixels_);
 
 						m_fillData_ = series.CSB[m_iRowIndex_][0];
-						series.CSB.Clear();
+						series.CSB[m_iRowIndex_].Clear();
 
 						series.BXD(ref m_fillData_, m_fShiftInPixels_);
 					}
