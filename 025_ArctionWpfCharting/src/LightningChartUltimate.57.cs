@@ -981,8 +981,8 @@ namespace Arction.Wpf.Charting
             System.Drawing.Color color2 = 1 <= iPaletteIndex ? listPaletteSteps[iPaletteIndex - 1].m_color : color1;
 
             // The counts are floor(size / cell) + 1, held as whole numbers in floats. Example:
-            // width 100, cell 25 gives 5 columns, matching the 100, 75, 50, 25, 0 positions of the
-            // right-to-left loop.
+            // width 100, cell 25 gives 5 columns, enough for the right-to-left loop's dots at 87.5,
+            // 62.5, 37.5 and 12.5.
             float fColumnCount = (int)(fWidthArea / fXWidthCellSize + 1);
             float fRowCount = (int)(fDepthArea / fYWidthCellSize + 1);
             int iPointersItems = (int)(Math.Max(1, fColumnCount) * Math.Max(1, fRowCount));
@@ -1011,12 +1011,12 @@ namespace Arction.Wpf.Charting
             if (byColumns)
             {
                 //columns from right to left
-                for (float iix = fWidthArea; 0 <= iix; iix -= fXWidthCellSize)
+                for (float iix = fWidthArea; 0 < iix - (fXWidthCellSize / 2f); iix -= fXWidthCellSize)
                 {
                     if (isGradientSurface)
                     {
                         // The percent grows by 100 / fColumnCount per column from the right. With
-                        // 5 columns the values are 0, 20, 40, 60, 80, so even the leftmost column
+                        // 5 columns the values are 0, 20, 40, 60, so even the leftmost column
                         // stops short of color1.
                         double dResult = 100 * dRectStep / fColumnCount;
                         colorDot = ExtensionsClass.CalculateGradient(color2, color1, dResult);
@@ -1028,7 +1028,7 @@ namespace Arction.Wpf.Charting
                         colors[iAllC] = colorDot;
                         ref PointFloat point1 = ref pointBuff[iAllC++];
                         point1 = new PointFloat(
-                                                fXofTickMark + iix + (fXWidthCellSize / 2f),
+                                                fXofTickMark + iix - (fXWidthCellSize / 2f),
                                                 fYofTickMark + iiz + (fYWidthCellSize / 2f)
                                                 );
                     }
