@@ -605,8 +605,7 @@ namespace Arction.WinForms.Charting.Maps
 					m_ppfMultiBorders[iChunk] = new PointFloat[iPointsCount];
 					// Each point is a longitude/latitude pair of floats: 2 × 4 = 8 bytes per
 					// point.
-					vbArrayPoints = new byte[iPointsCount * iBytesInFloat * 2];
-					reader.Read(vbArrayPoints, 0, vbArrayPoints.Length);
+					vbArrayPoints = reader.ReadBytes(iPointsCount * iBytesInFloat * 2);
 					iByteIndx = 0;
 					for (int iPoint = 0; iPoint < iPointsCount; iPoint++)
 					{
@@ -643,9 +642,8 @@ namespace Arction.WinForms.Charting.Maps
                 int iPoints = reader.ReadInt32();
                 CheckCount(reader, iPoints, (long)iBytesInFloat * 2 * 3);
                 m_ppfMultiRegions[iChunk] = new PointFloat[iPoints * 3];
-                byte[] vbArrayPoints = new byte[iPoints * iBytesInFloat * 2 * 3];
+                byte[] vbArrayPoints = reader.ReadBytes(iPoints * iBytesInFloat * 2 * 3);
                 int iByteIndx = 0;
-                reader.Read(vbArrayPoints, 0, vbArrayPoints.Length);
                 float x = 0;
                 float y = 0;
                 for (int iPoint = 0; iPoint < iPoints; iPoint++)
