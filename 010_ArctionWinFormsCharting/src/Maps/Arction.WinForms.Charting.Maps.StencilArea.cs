@@ -136,7 +136,7 @@ namespace Arction.WinForms.Charting.Maps
 				for (int layerCount = m_listMapLayers.Count, index = 0; index < layerCount; index++)
 				{
 					int layerIndex = m_listMapLayers[index];
-					if (mapLayers[layerIndex].m_bVisible && chart.m_viewXY.FU != null)
+					if (layerIndex >= 0 && layerIndex < mapLayers.Length && mapLayers[layerIndex].m_bVisible && chart.m_viewXY.FU != null)
 					{
 						MapItem[] regions = chart.m_viewXY.FU[layerIndex];
 						if (regions != null && regions.Length > 0)
