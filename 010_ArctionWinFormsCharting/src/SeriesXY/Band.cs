@@ -734,8 +734,8 @@ namespace Arction.WinForms.Charting.SeriesXY
             if (m_mouseState == MouseItemBase.ObjectMouseState.Drag)
             {
                 bInvalidate = true;
-                double newValueBegin = double.MinValue;
-                double newValueEnd = double.MinValue;
+                double newValueBegin = double.NaN;
+                double newValueEnd = double.NaN;
                 if (m_enumBinding == AxisBinding.YAxis)
                 {
                     if (m_axisY != null)
@@ -1006,8 +1006,10 @@ namespace Arction.WinForms.Charting.SeriesXY
                     }
                 }
                 // This goes through SetValues, so limits apply again and ValuesChanged is raised
-                // once for both values.
-                SetValues(newValueBegin, newValueEnd);
+                // once for both values. A value left unset (no bound axis, a failed conversion)
+                // keeps the band where it is.
+                if (!double.IsNaN(newValueBegin) && !double.IsNaN(newValueEnd))
+                    SetValues(newValueBegin, newValueEnd);
             }
             else if (m_mouseState == MouseItemBase.ObjectMouseState.Resize)
             {
