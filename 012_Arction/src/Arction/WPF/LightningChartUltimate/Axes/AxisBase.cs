@@ -3060,7 +3060,7 @@ namespace Arction.Wpf.Charting.Axes
 				if (valueType == AxisValueType.MapCoordsDegPadMinSecNESW)
 				{
 					// The padded variant prints at least two digits for each part.
-					tmpCoordStr = string.Format("{0:00\u00B0 00' 00''}" + coordType, valDeg, valMin, valSec);
+					tmpCoordStr = string.Format("{0:00}\u00B0 {1:00}' {2:00}''" + coordType, valDeg, valMin, valSec);
 				}
 				else
 				{
