@@ -513,6 +513,7 @@ namespace Arction.Wpf.Charting.Maps
             this.SetCurrentValue(SimpleHighlightColorProperty, System.Windows.Media.Color.FromArgb(100, System.Windows.Media.Colors.Lime.R, System.Windows.Media.Colors.Lime.G, System.Windows.Media.Colors.Lime.B));
             this.SetCurrentValue(TileLayersProperty, m_listTileLayers);
             m_listActiveTileLayers = new List<TileLayer>();
+            m_listPendingImports = new List<LayerImport>();
         }
 
         // Init background properties
@@ -1016,8 +1017,8 @@ namespace Arction.Wpf.Charting.Maps
             import.LayerIndex = targetLayerIndex;
             import.ConfigFileName = mapConverter.F;
             import.IsTempConfigFile = mapConverter.G;
-            // The import is queued, not applied; the list is created in SetSubNodeOwners, so
-            // before an owner is set this throws.
+            // The import is queued, not applied; it is applied once a map is loaded or an owner
+            // is set.
             m_listPendingImports.Add(import);
             return MapConverter.ConversionResult.OK;
         }
