@@ -616,6 +616,7 @@ namespace Arction.WinForms.Charting.Maps
 			m_strPath = System.IO.Path.Combine(Text, "LorroNix", "LightningChartUltimate", "Maps");
 			m_listMapHeaders = ReadMapHeaders();
 			m_listActiveTileLayers = new List<TileLayer>();
+			m_listPendingImports = new List<PendingImport>();
 		}
 
 		private void CreateDefaultCityOptions()
