@@ -2276,6 +2276,8 @@ namespace Arction.Wpf.Charting.Series3D
 				SetCurrentValue(DataProperty, m_data);
 				SetCurrentValue(SizeXProperty, m_iSizeX);
 				SetCurrentValue(SizeZProperty, m_iSizeZ);
+				m_bMinMaxCalculated = false;
+				SD = true;
 			}
 			ChildPropertyChanged(this, this, 32u, "");
 			return true;
@@ -2415,9 +2417,9 @@ namespace Arction.Wpf.Charting.Series3D
 						item.X = TVB(parts[0]);
 						item.Y = TVB(parts[1]);
 						item.Z = TVB(parts[2]);
-						// The colour integer is read as R, G, B, A from high byte to low byte,
+						// The colour integer is read as A, R, G, B from high byte to low byte,
 						// which is the layout this class writes on save.
-						item.Color = System.Windows.Media.Color.FromArgb((byte)colorValue, (byte)(colorValue >> 24), (byte)(colorValue >> 16), (byte)(colorValue >> 8));
+						item.Color = System.Windows.Media.Color.FromArgb((byte)(colorValue >> 24), (byte)(colorValue >> 16), (byte)(colorValue >> 8), (byte)colorValue);
 						list.Add(item);
 						text = streamReader.ReadLine();
 					}
