@@ -772,6 +772,7 @@ namespace Arction.WinForms.Charting.Series3D
 
         this.m_iSizeX = gridSizeX;
         this.m_iSizeZ = gridSizeZ;
+        this.m_bMinMaxCalculated = false;
       }
 
       this.ChildPropertyChanged(this, this, 32, "");
@@ -945,9 +946,9 @@ namespace Arction.WinForms.Charting.Series3D
             dataPoint.X = ChartTools.ParseDouble(xyzRGB[0], cDecimalChar);
             dataPoint.Y = ChartTools.ParseDouble(xyzRGB[1], cDecimalChar);
             dataPoint.Z = ChartTools.ParseDouble(xyzRGB[2], cDecimalChar);
-            // The stored integer is read as RGBA packed high to low, with alpha in the low byte.
-            // Example: 0xFF000080 gives alpha 0x80 and red 0xFF.
-            dataPoint.Color = Color.FromArgb((byte)iRGB, (byte)(iRGB >> 24), (byte)(iRGB >> 16), (byte)(iRGB >> 8));
+            // The stored integer is read as ARGB packed high to low, as SaveToCSV writes it.
+            // Example: 0x80FF0000 gives alpha 0x80 and red 0xFF.
+            dataPoint.Color = Color.FromArgb((byte)(iRGB >> 24), (byte)(iRGB >> 16), (byte)(iRGB >> 8), (byte)iRGB);
 
             surfaceDataPoints.Add(dataPoint);
             strLine = sr.ReadLine();
