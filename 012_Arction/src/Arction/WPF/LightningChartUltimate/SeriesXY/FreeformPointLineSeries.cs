@@ -661,7 +661,11 @@ namespace Arction.Wpf.Charting.SeriesXY
 					if (m_pointsType == PointsType.Points)
 						iPreviousPointCount = m_aPoints.Length;
 					else
+					{
+						if (m_aPointsWithErrors == null)
+							m_aPointsWithErrors = new SeriesErrorPoint[0];
 						iPreviousPointCount = m_aPointsWithErrors.Length;
+					}
 
 					// Shrinking to the limit keeps the newest m_iPointCountLimit points and drops
 					// the oldest, in both layouts.
@@ -967,11 +971,11 @@ namespace Arction.Wpf.Charting.SeriesXY
 
 						Array.Copy(points, 0, m_aPoints, iIndexOfFirstPointInArray, countToCopy);
 						m_iPointCount += countToCopy;
-						this.SetCurrentValue(FreeformPointLineSeries.PointCountProperty, m_iPointCount);
 						// The count can never pass the limit. Excess points only advance the
 						// oldest index.
 						if (m_iPointCount > m_iPointCountLimit)
 							m_iPointCount = m_iPointCountLimit;
+						this.SetCurrentValue(FreeformPointLineSeries.PointCountProperty, m_iPointCount);
 
 						if (bDontShiftEnd == false)
 						{
@@ -2295,8 +2299,11 @@ namespace Arction.Wpf.Charting.SeriesXY
 
 				#region X coordinate
 
-				// Only m_aPoints is read here. The parallel path reads the plain point array.
-				xValue = m_aPoints[actualIndex].X;
+				// The array matching the points type is read.
+				if (m_pointsType == PointsType.Points)
+					xValue = m_aPoints[actualIndex].X;
+				else
+					xValue = m_aPointsWithErrors[actualIndex].X;
 				if (bXLogarithmic)
 				{
 					if (bXReversed)
@@ -2313,7 +2320,10 @@ namespace Arction.Wpf.Charting.SeriesXY
 
 				#region Y coordinate
 
-				yValue = m_aPoints[actualIndex].Y;
+				if (m_pointsType == PointsType.Points)
+					yValue = m_aPoints[actualIndex].Y;
+				else
+					yValue = m_aPointsWithErrors[actualIndex].Y;
 				if (bYLogarithmic)
 				{
 					if (bYReversed)
