@@ -226,7 +226,7 @@ namespace Arction.Wpf.Charting.SeriesXY
                DK.B(5820),
                typeof(bool),
                typeof(IntensitySeriesBase),
-               new PropertyMetadata(false, TraceMouseCellChanged)
+               new PropertyMetadata(true, TraceMouseCellChanged)
                );
 
         #endregion
@@ -532,7 +532,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         #endregion
         #region TraceMouseCell
 
-        [DefaultValue(false)]
+        [DefaultValue(true)]
         [Description("Gets or sets if trace the surface cell mouse is over. This is a dependency property.")]
 
         public bool TraceMouseCell
@@ -3098,9 +3098,9 @@ namespace Arction.Wpf.Charting.SeriesXY
                         point.X = TVB(tokens[0]);
                         point.Y = TVB(tokens[1]);
                         point.Value = TVB(tokens[2]);
-                        // The stored integer is decoded in RGBA byte order, with alpha as its low
-                        // byte, unlike the ARGB int produced by ConversionRoutines.C when saving.
-                        point.Color = Color.FromArgb((byte)(argb), (byte)(argb >> 24), (byte)(argb >> 16), (byte)(argb >> 8));
+                        // The stored integer is decoded in ARGB byte order, matching the ARGB int
+                        // produced by ConversionRoutines.C when saving.
+                        point.Color = Color.FromArgb((byte)(argb >> 24), (byte)(argb >> 16), (byte)(argb >> 8), (byte)(argb));
 
                         points.Add(point);
                         line = sr.ReadLine();
