@@ -1296,9 +1296,9 @@ namespace Arction.Wpf.Charting.SeriesXY
       yMin = ytest1;
       yMax = ytest2;
 
-      // True is returned even with no data or all zeros ignored; yMin and yMax are then left at
+      // False is returned with no data or all zeros ignored; yMin and yMax are then left at
       // double.MaxValue and double.MinValue.
-      return true;
+      return ytest1 <= ytest2;
 
     }
 
@@ -1531,6 +1531,8 @@ namespace Arction.Wpf.Charting.SeriesXY
       bool bResult = true;
 
       List<double> doubleArray = new List<double>();
+      double dFirstStamp = m_dFirstSampleTimeStamp;
+      double dRate = m_dSamplingFrequency;
 
       char cSeparator1, cSeparator2;
 
@@ -1553,10 +1555,8 @@ namespace Arction.Wpf.Charting.SeriesXY
           d1 = StrToDouble(words[0]);
           d2 = StrToDouble(words[1]);
           doubleArray.Add(d2);
-          // The first time stamp is set even if a later line fails, so a failed load can still
-          // move the series start.
-          m_dFirstSampleTimeStamp = d1;
-          this.SetCurrentValue(SampleDataSeries.FirstSampleTimeStampProperty, m_dFirstSampleTimeStamp);
+          // The first time stamp is kept aside and applied only when the whole load succeeds.
+          dFirstStamp = d1;
 
           line = r.ReadLine();
           while (line != null)
@@ -1573,9 +1573,10 @@ namespace Arction.Wpf.Charting.SeriesXY
           }
 
           // The rate is derived from the first and last time stamps only. Example: 11 rows from 0
-          // to 1 gives 10 / 1 = 10 Hz. A single row divides zero by zero, which gives NaN. The
-          // field is set directly, so the SamplingFrequency property is not updated.
-          m_dSamplingFrequency = (doubleArray.Count - 1) / (d1 - m_dFirstSampleTimeStamp);
+          // to 1 gives 10 / 1 = 10 Hz. A single row keeps the current rate. The rate is applied
+          // only when the whole load succeeds.
+          if (doubleArray.Count > 1)
+            dRate = (doubleArray.Count - 1) / (d1 - dFirstStamp);
 
         }
       }
@@ -1586,6 +1587,10 @@ namespace Arction.Wpf.Charting.SeriesXY
 
       if (bResult)
       {
+        m_dFirstSampleTimeStamp = dFirstStamp;
+        this.SetCurrentValue(SampleDataSeries.FirstSampleTimeStampProperty, m_dFirstSampleTimeStamp);
+        m_dSamplingFrequency = dRate;
+        this.SetCurrentValue(SampleDataSeries.SamplingFrequencyProperty, m_dSamplingFrequency);
         if (m_enumSampleFormat == SampleFormat.DoubleFloat)
         {
           // Assigning through the property runs the change callback, which sets the count and the
@@ -1717,7 +1722,9 @@ namespace Arction.Wpf.Charting.SeriesXY
       nearestSampleXValue = 0;
       nearestSampleYValue = 0;
 
-      // The count is read once, without the data lock, so the loops do not see concurrent appends.
+      lock (m_lockDataPoints)
+      {
+      // The count is read once under the data lock, so count and arrays stay consistent.
       int iCount = this.m_iPointCount;
 
       if (null == _axisX || null == _axisY || null == _owner || null == _owner.m_viewXY)
@@ -1816,6 +1823,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
       // Nearest point NOT found
       return false;
+      }
 
     }
 
