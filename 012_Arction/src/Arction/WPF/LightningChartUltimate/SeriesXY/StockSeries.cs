@@ -2731,7 +2731,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 							ChartTools.ConvertDouble(seriesPoint.Close, CSVdecimalSeparator),
 							ChartTools.ConvertDouble(seriesPoint.High, CSVdecimalSeparator),
 							ChartTools.ConvertDouble(seriesPoint.Low, CSVdecimalSeparator),
-							ChartTools.ConvertDouble((float)seriesPoint.Volume, CSVdecimalSeparator),
+							seriesPoint.Volume.ToString(),
 							ChartTools.ConvertDouble(seriesPoint.Transaction, CSVdecimalSeparator)
 							);
 						writer.WriteLine(line);
