@@ -429,6 +429,8 @@ namespace Arction.Wpf.Charting.Views.View3D
 			{
 				ConstructFill();
 			}
+
+			m_bLevelsDirty = true;
 		}
 
 		private void
