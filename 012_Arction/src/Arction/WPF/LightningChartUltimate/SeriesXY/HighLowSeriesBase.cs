@@ -409,15 +409,15 @@ namespace Arction.Wpf.Charting.SeriesXY
 		}
 
 		/// <summary>
-		/// Starts the scan at the seeked index, or 0 when none was found, and stops at the first
-		/// point past xRangeMax. When ignoreZeros is set, high or low values of exactly 0 are left
+		/// Starts the scan at the seeked index, scanning nothing when no point is at or after
+		/// xRangeMin, and stops at the first point past xRangeMax. When ignoreZeros is set, high or low values of exactly 0 are left
 		/// out of the min and max, but the point still counts as found.
 		/// </summary>
 		public override bool GetMinMaxFromXRange(out double yMin, out double yMax, double xRangeMin, double xRangeMax, bool ignoreZeros)
 		{
 			//start search from lower point
 			int iPointIndex = SeekVisibleRangeStartPointIndex(xRangeMin, 0);
-			if (iPointIndex < 0) iPointIndex = 0;
+			if (iPointIndex < 0) iPointIndex = m_iPointCount;
 
 			// With no qualifying value, the result keeps MaxValue as the minimum and MinValue as
 			// the maximum.
