@@ -2182,11 +2182,11 @@ namespace Arction.Wpf.Charting.SeriesXY
 			}
 
 			// Steps are searched from index 0; a -1 result, meaning no point at or after
-			// xRangeMin, clamps to 0. The loop then exits once X passes xRangeMax.
+			// xRangeMin, leaves nothing to scan. The loop exits once X passes xRangeMax.
 			int searchFrom = FindDrawStartingPoint(xRangeMin, 0);
 			if (searchFrom < 0)
 			{
-				searchFrom = 0;
+				searchFrom = m_iPointCount;
 			}
 
 			double calculatedMinValue = double.MaxValue;
