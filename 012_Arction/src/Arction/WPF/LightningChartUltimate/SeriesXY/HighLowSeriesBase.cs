@@ -1964,16 +1964,13 @@ namespace Arction.Wpf.Charting.SeriesXY
 		}
 
 		/// <summary>
-		/// Takes the indexes of the series' axes in the owner view's lists (-1 for an axis not in them).
+		/// Keeps the indexes of the series' axes in the owner view's lists in its fields and properties (-1 for an axis not in them).
 		/// </summary>
 		private void Init(ViewXY owner)
 		{
 			if (owner == null)
 				return;
-			if (m_axisX != null)
-				m_iAssignXAxisIndex = owner.m_listXAxes.IndexOf(m_axisX);
-			if (m_axisY != null)
-				m_iAssignYAxisIndex = owner.m_listYAxes.IndexOf(m_axisY);
+			UpdateAxisIndexes(owner);
 		}
 
 		// Steps after the data or the properties changed; the area series overrides them.
