@@ -194,6 +194,13 @@ namespace Arction.Wpf.Charting
 			// Any texture id from before saving is meaningless after loading, so it is reset to -1
 			// above.
 			this.TDC(this);			
+
+			// The image size is not serialized; it is taken from the loaded image.
+			if (m_image != null)
+			{
+				m_iImageWidth = m_image.Width;
+				m_iImageHeight = m_image.Height;
+			}
 		}
 
 		/// <summary>
