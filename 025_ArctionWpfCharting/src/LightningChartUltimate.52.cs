@@ -603,7 +603,7 @@ namespace Arction.Wpf.Charting
 				RectangleF nzee = Rectangle.Empty;
 				RenderingDefinitions.BatchTextDrawItem batchItemShadowM = new RenderingDefinitions.BatchTextDrawItem(polygonSeries, title, title.m_strTitleText,
 					pShadow, transformedFont,
-					title.m_color, align_h, align_v, title.m_dAngle, ref nzee);
+					title.m_shadow.m_color, align_h, align_v, title.m_dAngle, ref nzee);
 				//Measure
 				batchItemShadowM.m_rectFTextMeasured = (RectangleF)TV.Invoke(title.m_strTitleText, transformedFont);
 				batchTextList.Add(batchItemShadowM);
