@@ -399,11 +399,10 @@ namespace Arction.Wpf.Charting
                                 stepWidth++;
                                 remainder--;
                             }
-                            // The last step's width may be cut back against stepRect, which still
-                            // holds the first step's rect.
-                            if (stepIndex == stepCount - 1 && stepRect.Right < x + offsetX + stepWidth)
+                            // The last step's width is cut back to the right edge of the scale.
+                            if (stepIndex == stepCount - 1 && scaleRect.Right < x + offsetX + stepWidth)
                             {
-                                stepWidth = stepRect.Right - x - offsetX;
+                                stepWidth = scaleRect.Right - x - offsetX;
                             }
                             if (0f < stepWidth)
                             {
