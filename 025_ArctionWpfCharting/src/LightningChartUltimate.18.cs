@@ -613,6 +613,7 @@ namespace Arction.Wpf.Charting
 						// The series style is shared, so each piece overwrites its text before
 						// drawing.
 						bs.m_valueLabelStyle.m_strTitleText = pob.m_strLabelForValue;
+						bs.m_valueLabelStyle.m_rect = System.Drawing.RectangleF.Empty;
 
 						//FlatShading
 						if (m_view3D.m_bUseFlatShading)
