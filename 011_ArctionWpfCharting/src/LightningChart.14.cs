@@ -528,6 +528,7 @@ namespace Arction.Wpf.Charting
                     // The shared value label style takes each bar's text in turn and keeps the
                     // last one after the loop.
                     series.m_valueLabelStyle.m_strTitleText = bar.anurh;
+                    series.m_valueLabelStyle.m_rect = System.Drawing.RectangleF.Empty;
                     // With flat shading on, labels are drawn with Gouraud and flat is restored
                     // afterwards.
                     if (this.m_view3D.m_bUseFlatShading)
