@@ -515,12 +515,12 @@ namespace Arction.Wpf.Charting
 						{
 							AreaSeriesPolar areaSeriesPulse = (series as AreaSeriesPolar);
 							highlightFill = areaSeriesPulse.m_areaStyle.m_fillArea;
-							if (series.IsHighlighted())
+							if (highlighted)
 								areaSeriesPulse.m_areaStyle.m_fillArea = highlightFill.CalculateGradient(blinkFill, 50);
 						}
 						else
 						{
-							if (series.IsHighlighted())
+							if (highlighted)
 								series.m_lineStyle.m_fill = highlightFill.CalculateGradient(blinkFill, 50);
 						}
 					}
