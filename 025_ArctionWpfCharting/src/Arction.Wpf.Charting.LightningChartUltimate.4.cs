@@ -82,14 +82,14 @@ namespace Arction.Wpf.Charting
                                 // the restore below writes back the fill and leaves the line
                                 // colour untouched.
                                 storeColor = ((s as AreaSeriesPolar).m_fillColor);
-                                if (s.IsHighlighted() == true)
+                                if (isHightlighted == true)
                                 {
                                     (s as AreaSeriesPolar).m_fillColor = ExtensionsClass.CalculateGradient(storeColor, highlightColor, 50.0);
                                 }
                             }
                             else
                             {
-                                if (s.IsHighlighted() == true)
+                                if (isHightlighted == true)
                                 {
                                     s.m_lineStyle.m_color = ExtensionsClass.CalculateGradient(storeColor, highlightColor, 50.0);
                                 }
