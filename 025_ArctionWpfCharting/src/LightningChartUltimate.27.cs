@@ -538,6 +538,7 @@ namespace Arction.Wpf.Charting
 				bool bChartOpenGLFix = bRecalculateAllVisibleItems || line.YBB == null || line.RBB;
 				if(bChartOpenGLFix)
 				{
+					DrawData.Dispose(line.YBB);
 					line.YBB = null;
 				}
 
