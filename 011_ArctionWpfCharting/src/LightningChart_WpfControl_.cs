@@ -565,6 +565,7 @@ namespace Arction.Wpf.Charting
 				bool bCoordsNeedRecreateNow = bCoordsNeedRecreate || line.m_listDrawDatas == null || line.m_bOffScreenClipped;
 				if (bCoordsNeedRecreateNow)
 				{
+					DrawData.Dispose(line.m_listDrawDatas);
 					line.m_listDrawDatas = null;
 				}
 
