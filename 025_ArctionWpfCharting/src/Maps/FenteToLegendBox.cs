@@ -932,11 +932,13 @@ namespace Arction.Wpf.Charting.Maps
                     if (m_fontValue.m_fontWinforms == null)
                         m_fontValue.CalculateWinformsFont();
 
-                    // GDI+ DrawString places the point at the top-left of the text.
-                    m_chart.m_gdiExport.Graphics.DrawString(m_values[i], m_fontValue.m_fontWinforms, solidBrush, left + point.X, top + point.Y);
+                    // Label points are centres, so DrawString is given a centred format, as in Draw.
+                    using (StringFormat format = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
+                        m_chart.m_gdiExport.Graphics.DrawString(m_values[i], m_fontValue.m_fontWinforms, solidBrush, left + point.X, top + point.Y, format);
                 } // if
             } // for i
 
+            solidBrush.Dispose();
             solidBrush = new System.Drawing.SolidBrush(m_colorTitle);
             if (m_strTitle != null && 0 < m_strTitle.Length)
             {
@@ -946,6 +948,7 @@ namespace Arction.Wpf.Charting.Maps
                 m_chart.m_gdiExport.Graphics.DrawString(m_strTitle, m_fontTitle.m_fontWinforms, solidBrush, left + m_pointTextTitle.X, top + m_pointTextTitle.Y);
             }
 
+            solidBrush.Dispose();
             solidBrush = new System.Drawing.SolidBrush(m_colorUnits);
             if (m_strUnits != null && 0 < m_strUnits.Length)
             {
@@ -954,6 +957,7 @@ namespace Arction.Wpf.Charting.Maps
 
                 m_chart.m_gdiExport.Graphics.DrawString(m_strUnits, m_fontUnits.m_fontWinforms, solidBrush, left + m_pointUnitsTxt.X, top + m_pointUnitsTxt.Y);
             }
+            solidBrush.Dispose();
 
             DisposeBitmap();
         }
