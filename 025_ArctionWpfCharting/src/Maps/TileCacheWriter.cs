@@ -112,14 +112,14 @@ namespace Arction.Wpf.Charting.Maps
         /// </summary>
         private int getTilesTotal(int startZoomLevel, int endZoomLevel)
         {
-            int nTD = 0;
+            long nTD = 0;
 
             for (int i = startZoomLevel; i <= endZoomLevel; i++)
             {
-                int sd = Tile.EPD(i);
+                long sd = Tile.EPD(i);
                 nTD += sd * sd;
             }
-            return nTD;
+            return (int)Math.Min(nTD, int.MaxValue);
         }
 
         /// <summary>
@@ -162,9 +162,8 @@ namespace Arction.Wpf.Charting.Maps
                     Progress(this, args);
                     cancel = args.Cancel;
                 }
-                // Here a handler that sets Cancel keeps isRunning true, and leaving Cancel false
-                // ends the run.
-                isRunning = cancel;
+                // Completion always ends the run, whether or not a handler sets Cancel.
+                isRunning = false;
                 if (!isRunning)
                 {
                     threadEvent.Set();
@@ -465,7 +464,8 @@ namespace Arction.Wpf.Charting.Maps
                             }
                             // Here Cancel set by a handler stops the run, and the event wakes the
                             // thread so it can exit.
-                            isRunning = !cancel;
+                            if (cancel)
+                                isRunning = false;
                             if (!isRunning)
                             {
                                 threadEvent.Set();
