@@ -948,6 +948,7 @@ namespace Arction.Wpf.Charting.Titles
 			// internally.
 			m_color = ExtensionsClass.ToWinFormsColor(color);
 			if(m_shadow != null) m_shadow.SetOwner(this);
+			if(m_font != null) m_font.SetOwner(this);
 		}
 
 		// IChartNode Related
