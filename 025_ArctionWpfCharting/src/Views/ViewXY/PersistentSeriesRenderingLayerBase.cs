@@ -222,8 +222,14 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 						item.m_lineStyle.m_color = System.Drawing.Color.White;
 					}
 				}
-				QB.H.WGD(list, this.MB);
-				QB.H.VGD(this);
+				try
+				{
+					QB.H.WGD(list, this.MB);
+				}
+				finally
+				{
+					QB.H.VGD(this);
+				}
 				RKE();
 				return result;
 			}
