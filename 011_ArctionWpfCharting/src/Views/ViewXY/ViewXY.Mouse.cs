@@ -898,8 +898,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
         /// <summary>
         /// Runs the release hit-test over every series and makes at most one of them the moused
-        /// item; any other series that reports a hit is set idle. A band over other series wins
-        /// outright and stops the scan. Returns true when any series left the idle state.
+        /// item; any other series that reports a hit is set idle. The first band over other series
+        /// wins over every other hit. Returns true when any series left the idle state.
         /// </summary>
         private bool HandleSeriesMouseUp(MouseEventArgs eventArguments, MouseEventType eventType, bool mouseNotOverGraph, ref bool isItemFree, List<SeriesBaseXY> seriesList)
         {
@@ -914,10 +914,10 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 if (series.MouseState == MouseItemBase.ObjectMouseState.Idle)
                     continue;
                 anyHit = true;
-                if (series is Band && (series as Band).m_bOverlapsOtherSeries)
+                if (hitBand == null && series is Band && (series as Band).m_bOverlapsOtherSeries)
                 {
                     hitBand = series as Band;
-                    break;
+                    continue;
                 }
                 if (hitSeries == null)
                     hitSeries = series;
