@@ -126,6 +126,8 @@ namespace Arction.Wpf.Charting
 			// which substitutes a default family.
 			if (font.m_ffWpfFontFamily == ff && ff != null)
 				return;
+			if (ff != null)
+				font.m_ffWinforms = null;
 			font.m_ffWpfFontFamily = ff;
 			if (font.m_ffWpfFontFamily == null)
 			{
@@ -499,6 +501,8 @@ namespace Arction.Wpf.Charting
 			SetCurrentValue(FamilyProperty, m_ffWpfFontFamily);
 
 			Construct();
+			SetCurrentValue(BoldProperty, m_bBold);
+			SetCurrentValue(ItalicProperty, m_bItalic);
 		}
 
 		/// <summary>
@@ -530,9 +534,17 @@ namespace Arction.Wpf.Charting
 					m_fontStyle = FontStyles.Normal;
 					break;
 			}
+			if ((fontStyle & System.Drawing.FontStyle.Bold) != 0)
+				m_bBold = true;
+			if ((fontStyle & System.Drawing.FontStyle.Italic) != 0)
+			{
+				m_fontStyle = FontStyles.Italic;
+				m_bItalic = true;
+			}
 
 			Construct();
-
+			SetCurrentValue(BoldProperty, m_bBold);
+			SetCurrentValue(ItalicProperty, m_bItalic);
 		}
 
 		/// <summary>
