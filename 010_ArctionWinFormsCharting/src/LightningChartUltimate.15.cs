@@ -181,7 +181,7 @@ namespace Arction.WinForms.Charting
                                     // keep this mapping.
                                     this.DrawLegendBox3DSeriesItem(legendBox, seriesList[seriesIndex], items[itemIndex].A, colorLegendText, layout.HB, sizeIcon, sizeShapeCheckbox, legendBox.RQ, offsetForNextItemX, offsetForNextItemY, layout.NB, layout.OB, width, height, legendBox.m_bShowCheckboxes, ref textDrawItemList);
                                 }
-                                else
+                                else if (seriesList[seriesIndex].AZ != null)
                                 {
                                     SurfaceSeries3DBase surfaceSeries3DBase = seriesList[seriesIndex] as SurfaceSeries3DBase;
                                     // The spacing is the constant 4. The units text is null when
