@@ -29,7 +29,7 @@ namespace Arction.WinForms.Charting
 
                 #region Draw OverlayLabel box
                 //Reduce clip to graph area
-                RectangleF clip1F = RectangleF.Empty;
+                RectangleF clip1F = this.m_rd.GetClipRect();
 
                 // Without an XY view, the clip area is a rectangle at the origin sized au by at.
                 System.Drawing.Rectangle rect = new Rectangle(0, 0, au, at);
@@ -146,9 +146,7 @@ namespace Arction.WinForms.Charting
                 //Restore clip
                 if (ol.m_bLimitInsideGraphMargins || bClipTextToBorder)
                 {
-                    // clip1F holds the clip saved before narrowing only when the label is limited
-                    // to the graph margins. Otherwise it is still RectangleF.Empty when it is
-                    // restored here.
+                    // clip1F holds the clip that was set before the label narrowed it.
                     this.m_rd.SetClipRect(clip1F);
                 }
             }
