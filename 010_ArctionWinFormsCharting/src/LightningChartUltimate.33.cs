@@ -852,7 +852,8 @@ namespace Arction.WinForms.Charting
                lineShift = xAxis.ValueToPixelPosCoordR(seriesBase.PointsLastXMax, false) - xAxis.ValueToPixelPosCoordR(xMax, false);
                if (axisShifting)
                   seriesBase.YAxisStart_PixelHeight = height;
-               lineShift = ShiftPixelRounding(seriesBase, lineShift);
+               if (seriesBase.m_bScrollModeShiftPixelRounding)
+                  lineShift = ShiftPixelRounding(seriesBase, lineShift);
 
             }
 
