@@ -276,7 +276,7 @@ namespace Arction.WinForms.Charting
 				// Layered layout treats every stock as on axis index 0, so it is drawn even when
 				// its Y axis is absent from the list.
 				int iYIndex = m_viewXY.m_listYAxes == null ? -1 : m_viewXY.m_listYAxes.IndexOf(stock.EP);
-				if (m_viewXY.m_axisLayout.m_YAxesLayout == YAxesLayout.Layered)
+				if (yAxesLayout == YAxesLayout.Layered)
 					iYIndex = 0;
 
 				if (iYIndex >= 0)
@@ -429,6 +429,7 @@ namespace Arction.WinForms.Charting
 					stock.QEC(false);
 				}
 			}
+			Arction.RenderingEngine.DrawData.Dispose(clipTarget);
 		}
 
         private void SAD(Axes.AxisX X, double svPointXStart, double svPointXEnd, int svIndexFirst, double svStep, int svSkipPointsIndex)
