@@ -207,6 +207,7 @@ namespace Arction.WinForms.Charting
 
                     if (hasClip)
                         GN.NB();
+                    Arction.RenderingEngine.DrawData.Dispose(seriesClipData);
                 }
                 #endregion
 
