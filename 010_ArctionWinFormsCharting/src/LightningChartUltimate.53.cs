@@ -359,7 +359,7 @@ namespace Arction.WinForms.Charting
 									}
 
 									if (sc.XJB != null)
-										GN.KB();//Restore clip rect.
+										GN.NB();//Restore clip rect.
 
 									//Title.
 									if (sc.m_title.m_bVisible == true)
