@@ -145,10 +145,10 @@ namespace Arction.WinForms.Charting
 
             if (byColumns)
             {
-                // Columns run from x = width down to 0 inclusive, and each column gets one colour.
-                // The gradient therefore runs across columns, with dPercent as the column counter
-                // over loopX.
-                for (float x = width; x >= 0; x -= stepX)
+                // Columns run from x = width back towards 0 and stop once a dot centre would fall
+                // at or left of left, and each column gets one colour. The gradient therefore runs
+                // across columns, with dPercent as the column counter over loopX.
+                for (float x = width; x - stepX / 2f > 0; x -= stepX)
                 {
                     if (usePaletteGradient)
                     {
@@ -160,7 +160,7 @@ namespace Arction.WinForms.Charting
                     for (float z = 0; z < height; z += stepY)
                     {
                         colors[iPoint] = dotColor;
-                        points[iPoint++] = new PointFloat(left + x + stepX / 2f, top + z + stepY / 2f);
+                        points[iPoint++] = new PointFloat(left + x - stepX / 2f, top + z + stepY / 2f);
                     }
                 }
             }
