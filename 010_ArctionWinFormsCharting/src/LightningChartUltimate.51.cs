@@ -523,6 +523,8 @@ namespace Arction.WinForms.Charting
 												GN.IB(canvas);
 												GN.MB(imageData);
 												GN.LB();
+												Arction.RenderingEngine.DrawData.Dispose(imageData);
+												Arction.RenderingEngine.DrawData.Dispose(canvas);
 											}
 
 											BBD(rectList, fillList, 0, band.m_fBorderWidth, band.m_colorBorder, foreignImage);
@@ -668,6 +670,8 @@ namespace Arction.WinForms.Charting
 												GN.IB(canvas);
 												GN.MB(imageData);
 												GN.LB();
+												Arction.RenderingEngine.DrawData.Dispose(imageData);
+												Arction.RenderingEngine.DrawData.Dispose(canvas);
 											}
 
 											//Draw the vertical range band rectangle.
