@@ -597,9 +597,11 @@ namespace Arction.WinForms.Charting
 			bool bIsAutoPositioning = m_viewXY.m_bAutoSpaceLegendBoxes;
 			int segmentIndex = legendBox.m_iSegmentIndex; 
 			YAxesLayout yAxesLayout = m_viewXY.m_axisLayout.m_YAxesLayout;
-			// Layered layouts, and stacked layouts whose segment index is past the last Y axis,
-			// fall back to segment 0 so the SegmentTops and SegmentBottoms lookups stay in range.
-			if(yAxesLayout == YAxesLayout.Layered || (yAxesLayout == YAxesLayout.Stacked && m_viewXY.m_listYAxes.Count-1 < segmentIndex))
+			// Layered layouts, stacked layouts whose segment index is past the last Y axis, and
+			// segmented layouts whose segment index is no segment, fall back to segment 0 so the
+			// SegmentTops and SegmentBottoms lookups stay in range.
+			if(yAxesLayout == YAxesLayout.Layered || (yAxesLayout == YAxesLayout.Stacked && m_viewXY.m_listYAxes.Count-1 < segmentIndex)
+				|| (yAxesLayout == YAxesLayout.Segmented && !(0 <= segmentIndex && segmentIndex < graphSegmentInfo.SegmentTops.Length)))
 			{
 				segmentIndex = 0;
 			}
