@@ -48,5 +48,29 @@ namespace Arction.WinForms.Charting.Tests
 
             Assert.Equal(new float[] { 42, 0 }, layouter.m_SegmentedTopAbsMaxHeightArray);
         }
+
+        /// <summary>
+        /// In a segmented layout of two segments, a box docked at the graph's top left with segment index 2 (no such
+        /// segment) is placed in segment 0: one pixel below its top of 30.
+        /// </summary>
+        [Fact]
+        public void GraphDockedBoxWithSegmentIndexPastTheSegmentsIsPlacedInTheFirstSegment()
+        {
+            var chart = Uninitialized.Make<LightningChartUltimate>();
+            var view = Uninitialized.Make<ViewXY>();
+            chart.m_viewXY = view;
+            var layout = Uninitialized.Make<AxisLayout>();
+            layout.m_YAxesLayout = YAxesLayout.Segmented;
+            view.m_axisLayout = layout;
+            view.WT = new GraphSegmentInfo { SegmentCount = 2, SegmentTops = new float[] { 30, 130 }, SegmentBottoms = new float[] { 120, 220 } };
+            var box = Uninitialized.Make<LegendBoxXY>();
+            box.m_position = LegendBoxPosition.GraphTopLeft;
+            box.m_iSegmentIndex = 2;
+            box.QS = Uninitialized.Make<global::A.YD>();
+
+            chart.LayoutLegendBox(box);
+
+            Assert.Equal(31, box.QS.C);
+        }
     }
 }
