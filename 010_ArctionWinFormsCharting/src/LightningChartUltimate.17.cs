@@ -457,6 +457,7 @@ namespace Arction.WinForms.Charting {
 					// The shared label style takes each bar's text, so after the loop it holds the
 					// text of the last labelled bar.
 					series.m_valueLabelStyle.m_strTitleText = bar.A;
+					series.m_valueLabelStyle.ICB = RectangleF.Empty;
 
 					// Labels are drawn with Gouraud shading, and Flat shading is restored after
 					// each one.
