@@ -416,9 +416,9 @@ namespace Arction.WinForms.Charting {
 						}
 						if (ser is Arction.WinForms.Charting.SeriesPolar.AreaSeriesPolar == true) {
 							hiddenColor = ((Arction.WinForms.Charting.SeriesPolar.AreaSeriesPolar)ser).m_fillColor;
-							if (ser.IsHighlighted() == true) ((Arction.WinForms.Charting.SeriesPolar.AreaSeriesPolar)ser).m_fillColor = ExtensionsClass.CalculateGradient(hiddenColor, highLightCol, 50);
+							if (bHighlighted == true) ((Arction.WinForms.Charting.SeriesPolar.AreaSeriesPolar)ser).m_fillColor = ExtensionsClass.CalculateGradient(hiddenColor, highLightCol, 50);
 						} else {
-							if (ser.IsHighlighted() == true) ser.m_lineStyle.m_color = ExtensionsClass.CalculateGradient(hiddenColor, highLightCol, 50);
+							if (bHighlighted == true) ser.m_lineStyle.m_color = ExtensionsClass.CalculateGradient(hiddenColor, highLightCol, 50);
 						}
 					} else {
 						ser.m_bBlinking = false;
