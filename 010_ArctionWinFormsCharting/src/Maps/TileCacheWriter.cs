@@ -149,15 +149,15 @@ namespace Arction.WinForms.Charting.Maps
         }
         #endregion
 
-        int GetTotalNumberOfTiles(int startZoomLevel, int endZoomLevel)
+        long GetTotalNumberOfTiles(int startZoomLevel, int endZoomLevel)
         {
-            int iNum = 0;
+            long iNum = 0;
             for (int n = startZoomLevel; n <= endZoomLevel; n++)
             {
                 int nRow = Tile.LFE(n);
                 // Each level adds nRow squared tiles; with nRow = 2^n, zoom levels 0..2 give 1 + 4
                 // + 16 = 21.
-                iNum = iNum + (nRow * nRow);
+                iNum = iNum + ((long)nRow * nRow);
             }
             return iNum;
         }
@@ -189,8 +189,7 @@ namespace Arction.WinForms.Charting.Maps
             }
             else
             {
-                // Past the last zoom level: progress is reported as 100% and the loop is stopped
-                // unless a handler sets Cancel.
+                // Past the last zoom level: progress is reported as 100% and the loop is stopped.
                 m_dWriteProgress = 1;
 
                 bool bIscanceled = false;
@@ -202,10 +201,10 @@ namespace Arction.WinForms.Charting.Maps
                     Progress(this, args);
                     bIscanceled = args.Cancel;
                 }
-                m_bAlive = bIscanceled;
+                m_bAlive = false;
 
                 // Releases the worker so it sees the stop flag and leaves its wait.
-                if (!m_bAlive) { m_resetEvent.Set(); }
+                m_resetEvent.Set();
                 return;
             }
 
@@ -477,7 +476,7 @@ namespace Arction.WinForms.Charting.Maps
 
                             // A handler that sets Cancel stops the run, and the worker is woken so
                             // it can exit.
-                            m_bAlive = !bIscanceled;
+                            if (bIscanceled) { m_bAlive = false; }
                             if (!m_bAlive) { m_resetEvent.Set(); }
                         }
                     }
@@ -570,7 +569,7 @@ namespace Arction.WinForms.Charting.Maps
         private TileLayer.LayerType m_layerType;
         [NonSerialized]
         //total number of tiles to write
-        private int m_iMaxNumberOfTiles = 0;
+        private long m_iMaxNumberOfTiles = 0;
         [NonSerialized]
         //number of tiles written
         private int m_iTilesWritten = 0;
