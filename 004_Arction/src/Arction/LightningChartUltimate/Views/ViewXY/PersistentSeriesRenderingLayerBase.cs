@@ -252,9 +252,14 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                         }
                     }
 
-                    m_viewXY.m_ownerNode.PrepareDataForMainGraphDrawing_PreCalculate(allSeries, this.m_axisX);
-
-                    m_viewXY.m_ownerNode.DEngine_Present_DoForAllViews(this);
+                    try
+                    {
+                        m_viewXY.m_ownerNode.PrepareDataForMainGraphDrawing_PreCalculate(allSeries, this.m_axisX);
+                    }
+                    finally
+                    {
+                        m_viewXY.m_ownerNode.DEngine_Present_DoForAllViews(this);
+                    }
 
                     DoRefresh();
 
