@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using System.Reflection;
+using System.Threading;
 using Arction.WinForms.Charting.Maps;
 using Xunit;
 
@@ -32,6 +35,42 @@ namespace Arction.WinForms.Charting.Tests
             var writer = new TileCacheWriter("tile-cache");
 
             Assert.NotNull(writer);
+        }
+
+        /// <summary>
+        /// A writer whose area's one tile (zoom 0) is already in the cache folder reports 100 % at once; a Progress
+        /// handler that sets Cancel there still ends the run: the writer's thread ends.
+        /// </summary>
+        [Fact]
+        public void CancelAtCompletionEndsTheWriterThread()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "tile-cache-" + Guid.NewGuid().ToString("N"));
+            string tileFile = Path.Combine(folder, "OpenStreetMap", "0", "0", "0.png");
+            Directory.CreateDirectory(Path.GetDirectoryName(tileFile));
+            File.WriteAllBytes(tileFile, new byte[0]);
+            var writer = new TileCacheWriter(folder);
+            Thread writerThread = null;
+            var completed = new ManualResetEvent(false);
+            writer.Progress += (sender, e) =>
+            {
+                if (e.Percentage < 100)
+                    return;
+                e.Cancel = true;
+                writerThread = Thread.CurrentThread;
+                completed.Set();
+            };
+            try
+            {
+                Assert.True(writer.StartWriting(-180, 180, -80, 80, 0, 0, TileLayer.LayerType.OpenStreetMap));
+                Assert.True(completed.WaitOne(5000));
+
+                Assert.True(writerThread.Join(5000));
+            }
+            finally
+            {
+                writer.StopWriting();
+                Directory.Delete(folder, true);
+            }
         }
     }
 }
