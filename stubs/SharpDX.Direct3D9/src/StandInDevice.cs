@@ -570,6 +570,12 @@ namespace SharpDX.Direct3D9
         public void DrawIndexedUserPrimitives<S, T>(PrimitiveType primitiveType, int minimumVertexIndex, int vertexCount, int primitiveCount, S[] indexData, Format indexDataFormat, T[] vertexData)
             where S : struct where T : struct
         {
+            DrawIndexedUserPrimitives(primitiveType, 0, minimumVertexIndex, vertexCount, primitiveCount, indexData, indexDataFormat, vertexData);
+        }
+
+        public void DrawIndexedUserPrimitives<S, T>(PrimitiveType primitiveType, int startIndex, int minimumVertexIndex, int vertexCount, int primitiveCount, S[] indexData, Format indexDataFormat, T[] vertexData)
+            where S : struct where T : struct
+        {
             if (indexData == null || vertexData == null)
                 throw new ArgumentNullException(indexData == null ? "indexData" : "vertexData");
             Draw(primitiveCount);

@@ -712,17 +712,17 @@ namespace Arction.RenderingEngine9
 				int verticesCount = aVertices.Length;
 				int pointSize = 3;
 
-				// Meshes above swukh vertices are drawn in several calls, each limited to swukh
-				// vertices.
+				// Meshes above swukh vertices are drawn in several calls, each taking the next at most
+				// swukh indices.
 				if (verticesCount > swukh)
 				{
 					int verticesPos = 0;
 					int restCount = 0;
 
 
-					while (verticesPos < verticesCount)
+					while (verticesPos < indices.Length)
 					{
-						restCount = verticesCount - verticesPos;
+						restCount = indices.Length - verticesPos;
 						if (restCount > swukh)
 						{
 							restCount = swukh;
@@ -741,7 +741,8 @@ namespace Arction.RenderingEngine9
 						(
 							primitive, 
 							verticesPos, 
-							restCount, 
+							0, 
+							verticesCount, 
 							restCount / pointSize, 
 							indices, 
 							format, 
