@@ -2505,7 +2505,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                         point.X = UAE(fields[0]);
                         point.Y = UAE(fields[1]);
                         point.Value = UAE(fields[2]);
-                        point.Color = Color.FromArgb((Byte)((argb >> 0) & 0xff), (Byte)((argb >> 24) & 0xff), (Byte)((argb >> 16) & 0xff), (Byte)((argb >> 8) & 0xff));
+                        point.Color = Color.FromArgb((Byte)((argb >> 24) & 0xff), (Byte)((argb >> 16) & 0xff), (Byte)((argb >> 8) & 0xff), (Byte)((argb >> 0) & 0xff));
 
                         listPoints.Add(point);
 
