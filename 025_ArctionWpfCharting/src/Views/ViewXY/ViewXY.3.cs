@@ -614,8 +614,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                         axisX273.KPC(X273, out dTmp, false);
                         axisX273.KPC(Right273, out dMinX, false);
 
-                        // The ordered pair set here is overwritten right below, by either the
-                        // about-origin branch or the plain branch.
+                        // The ordered pair set here is overwritten right below by the about-origin
+                        // branch; the plain branch keeps it ordered.
                         if (dTmp < dMinX)
                         {
                             axisX273.EG = dTmp;
@@ -632,8 +632,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                         }
                         else
                         {
-                            axisX273.EG = dTmp;
-                            axisX273.FG = dMinX;
+                            axisX273.EG = Math.Min(dTmp, dMinX);
+                            axisX273.FG = Math.Max(dTmp, dMinX);
                         }
 
                     }
@@ -671,8 +671,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                         }
                         else
                         {
-                            axisY273.EG = dTmp;
-                            axisY273.FG = dMinY;
+                            axisY273.EG = Math.Min(dTmp, dMinY);
+                            axisY273.FG = Math.Max(dTmp, dMinY);
                         }
 
                     }
