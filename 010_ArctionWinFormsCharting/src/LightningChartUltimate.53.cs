@@ -657,7 +657,7 @@ namespace Arction.WinForms.Charting
 					t.m_strTitleText,	//Text.
 					pnLocation,//Location.
 					font,		//Font.
-					t.m_color,		//Text color.
+					t.m_shadow.m_color,		//Text color.
 					horiz,	//Align.
 					vert,
 					t.m_dAngle,		//Angle.
