@@ -1160,10 +1160,10 @@ namespace Arction.WinForms.Charting.SeriesXY
             {
                 lock (this.m_lockValues)
                 {
-                    // The caller's array is stored by reference. Clearing
+                    // The caller's array is stored by reference, null as an empty array. Clearing
                     // m_bValuesCreatedByDesignerRandomizer below keeps these values from being
                     // dropped in OnDeserialized.
-                    this.m_aValues = value;
+                    this.m_aValues = value ?? new BarSeriesValue[0];
                 } // End lock
 
                 this.m_bValuesCreatedByDesignerRandomizer = false;
