@@ -2877,11 +2877,12 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// <returns>true if Y-values found, false if no points in X-range</returns>
         public override bool GetMinMaxFromXRange(out double yMin, out double yMax, double xRangeMin, double xRangeMax, bool ignoreZeros)
         {
-            // A negative start index (no points or all before the range) is treated as 0.
+            // A negative start index (no points or all before the range) starts the scan past the
+            // last point, so nothing is scanned.
             int index = SeekVisibleRangeStartPointIndex(xRangeMin, 0);
 
             if (index < 0)
-                index = 0;
+                index = numPoints;
 
             double minY = double.MaxValue;
             double maxY = double.MinValue;
@@ -2934,9 +2935,9 @@ namespace Arction.WinForms.Charting.SeriesXY
             yMin = minY;
             yMax = maxY;
 
-            // Returns true even when no point lies in the range. yMin then stays double.MaxValue
+            // Returns false when no point lies in the range. yMin then stays double.MaxValue
             // and yMax stays double.MinValue.
-            return true;
+            return minY <= maxY;
         }
 
         public override bool GetMinMaxFromXRangeIgnoreValue(out double yMin, out double yMax, double xRangeMin, double xRangeMax, double dIgnoreValue)
@@ -2944,7 +2945,7 @@ namespace Arction.WinForms.Charting.SeriesXY
             int index = SeekVisibleRangeStartPointIndex(xRangeMin, 0);
 
             if (index < 0)
-                index = 0;
+                index = numPoints;
 
             double minY = double.MaxValue;
             double maxY = double.MinValue;
@@ -2997,7 +2998,7 @@ namespace Arction.WinForms.Charting.SeriesXY
             yMin = minY;
             yMax = maxY;
 
-            return true;
+            return minY <= maxY;
         }
 
         #endregion
