@@ -73,5 +73,23 @@ namespace Arction.WinForms.Charting.Tests
                 Assert.Equal(2, factors[1], 6);
             }
         }
+
+        /// <summary>
+        /// The points (0,1), (1,3), (2,5) hold no point in the X range 5..8, after the last one: GetMinMaxFromXRange
+        /// finds none, rather than the Y range 1..5 of the points before it.
+        /// </summary>
+        [Fact]
+        public void RangeAfterTheLastPointFindsNoValues()
+        {
+            var series = Uninitialized.Make<PointLineSeries>();
+            series.m_points = new[] { new SeriesPoint(0, 1), new SeriesPoint(1, 3), new SeriesPoint(2, 5) };
+            series.numPoints = 3;
+
+            double yMin, yMax;
+            bool found = series.GetMinMaxFromXRange(out yMin, out yMax, 5, 8, false);
+
+            Assert.False(found);
+            Assert.Equal(double.MaxValue, yMin);
+        }
     }
 }
