@@ -396,6 +396,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         public void Clear()
         {
             SetSource(new Polygon3DPoint[0]);
+            WEC(this, this, 32u, "");
         }
 
         /// <summary>
@@ -1103,6 +1104,7 @@ namespace Arction.WinForms.Charting.Views.View3D
             set
             {
                 this.SetMaterial(value);
+                this.InvalidateDrawObjects();
                 WEC(this, this, 0u, "");
             }
         }
