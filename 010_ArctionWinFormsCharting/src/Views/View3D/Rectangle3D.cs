@@ -335,12 +335,15 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// <param name="rectangleFill"></param>
         void SetProperty_rectangleFill(RectangleFill rectangleFill)
         {
-            // Assigning null replaces the fill with a new default RectangleFill.
+            // Assigning null replaces the fill with a new default RectangleFill. A new fill always
+            // requires the draw data to be rebuilt.
             m_rectangleFill = rectangleFill;
             if (m_rectangleFill != null)
                 m_rectangleFill.AttachTo(this);
             else
                 Init_rectangleFill();
+
+            m_bNeedRecreateDrawData = true;
         }
 
         void SetProperty_size(SizeDoubleXY size)
@@ -1004,6 +1007,9 @@ namespace Arction.WinForms.Charting.Views.View3D
                 //free existing image data
                 if (0 <= image_drawdata)
                     RenderingEngine.FreeImageData(ref image_drawdata);
+                // The frame's texture of the old image is released too, so the frame makes one
+                // of the new image.
+                RenderingEngine.DisposeTexture(ref J);
 
                 m_iImageWidth = m_image.Width;
                 m_iImageHeight = m_image.Height;
