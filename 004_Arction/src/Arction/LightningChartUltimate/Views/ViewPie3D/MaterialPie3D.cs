@@ -56,12 +56,12 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 		private void Construct()
 		{
 			// Each color field is mirrored into the Direct3D material, and the two must change
-			// together. Defaults are black ambient and emissive, light gray specular and power 5.
-			m_ambientColor = Color.Black;
+			// together. Defaults are light gray ambient, black emissive, gray specular and power 5.
+			m_ambientColor = Color.LightGray;
 			m_material.Ambient = ToColor4(m_ambientColor);
 			m_emissiveColor = Color.Black;
 			m_material.Emissive = ToColor4(m_emissiveColor);
-			m_specularColor = Color.LightGray;
+			m_specularColor = Color.Gray;
 			m_material.Specular = ToColor4(m_specularColor);
 			m_power = 5f;
 			m_material.Power = m_power;
