@@ -687,7 +687,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 			double[] samplesDouble = this.m_aSamplesDouble;
 			float[] samplesSingle = this.m_aSamplesSingle;
 			// With no matching samples, or an empty series, the result stays MaxValue/MinValue and
-			// the method still returns true.
+			// the method returns false.
 			if (this.m_enumSampleFormat == SampleFormat.DoubleFloat)
 			{
 				for (long i = iStartIndex; i <= lLastIndex; i++)
@@ -719,7 +719,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 			}
 			yMin = dMin;
 			yMax = dMax;
-			return true;
+			return dMin <= dMax;
 		}
 
 		public override bool GetMinMaxFromXRangeIgnoreValue(out double yMin, out double yMax, double xRangeMin, double xRangeMax, double dIgnoreValue)
@@ -767,7 +767,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 			}
 			yMin = dMin;
 			yMax = dMax;
-			return true;
+			return dMin <= dMax;
 		}
 
         //Deletes cached rendering data before the given X value, or after it when the X axis is reversed.
@@ -975,6 +975,8 @@ namespace Arction.WinForms.Charting.SeriesXY
 				return false;	// Bad filename given.
 			bool bFileLoadedOk = true;
 			System.Collections.Generic.List<double> samples = new System.Collections.Generic.List<double>();
+			double dFirstStamp = this.m_dFirstSampleTimeStamp;
+			double dRate = this.m_dSamplingFrequency;
 			try
 			{
 				using (System.IO.StreamReader sr = new System.IO.StreamReader(fileName))
@@ -997,7 +999,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 					double dSample = ParseCsvDouble(aValues[1]);
 
 					samples.Add(dSample);
-					this.m_dFirstSampleTimeStamp = fTimeStampFirst;
+					dFirstStamp = fTimeStampFirst;
 					// Read following samples.
 					text = sr.ReadLine();
 					while (text != null)
@@ -1018,8 +1020,9 @@ namespace Arction.WinForms.Charting.SeriesXY
 						// Read next line.
 						text = sr.ReadLine();
 					}
-					// Calculate sampling frequency.
-					this.m_dSamplingFrequency = (double)(samples.Count - 1) / (fTimeStampFirst - m_dFirstSampleTimeStamp);
+					// Calculate sampling frequency. A single row keeps the current one.
+					if (samples.Count > 1)
+						dRate = (double)(samples.Count - 1) / (fTimeStampFirst - dFirstStamp);
 				}
 			}
 			catch
@@ -1028,10 +1031,11 @@ namespace Arction.WinForms.Charting.SeriesXY
 			}
 
 			// Assigning through the properties updates the point count, statistics and change
-			// notifications. Time stamp and frequency, however, are already set even on a later
-			// failure.
+			// notifications. Time stamp and frequency are set only when the whole file loaded.
 			if (bFileLoadedOk)
 			{
+				this.m_dFirstSampleTimeStamp = dFirstStamp;
+				this.m_dSamplingFrequency = dRate;
 				// Update to sample series. Choose sample format to use.
 				if (this.m_enumSampleFormat == SampleFormat.DoubleFloat)
 				{
@@ -1154,9 +1158,17 @@ namespace Arction.WinForms.Charting.SeriesXY
 			nearestIndex = -1;
 			nearestSampleXValue = 0;
 			nearestSampleYValue = 0;
-			double[] samplesDouble = this.m_aSamplesDouble;
-			float[] samplesSingle = this.m_aSamplesSingle;
-			int iPointCount = this.m_iPointsCount;
+			double[] samplesDouble;
+			float[] samplesSingle;
+			int iPointCount;
+			// The count and arrays are read together under the data lock, so the count never
+			// passes the arrays read.
+			lock (this.m_lockDataPoints)
+			{
+				samplesDouble = this.m_aSamplesDouble;
+				samplesSingle = this.m_aSamplesSingle;
+				iPointCount = this.m_iPointsCount;
+			}
 
 			if (m_axisX == null || m_axisY == null || this.m_viewXY == null || this.m_viewXY.m_viewXY == null)
 				return false;
