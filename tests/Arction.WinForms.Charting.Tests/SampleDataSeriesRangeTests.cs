@@ -45,5 +45,28 @@ namespace Arction.WinForms.Charting.Tests
 
             Assert.Equal(double.MaxValue, yMin);
         }
+
+        /// <summary>
+        /// A CSV file of one sample row (time 2, value 7) loads that sample and keeps the sampling frequency 1: one row
+        /// gives no interval to take a rate from.
+        /// </summary>
+        [Fact]
+        public void OneRowFileKeepsTheSamplingFrequency()
+        {
+            var series = Series();
+            string file = System.IO.Path.GetTempFileName();
+            try
+            {
+                System.IO.File.WriteAllLines(file, new[] { "X;Y", "2;7" });
+
+                Assert.True(series.LoadFromCSV(file, SeparatorCSV.Semicolon));
+                Assert.Equal(new double[] { 7 }, series.m_aSamplesDouble);
+                Assert.Equal(1, series.m_dSamplingFrequency);
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
     }
 }
