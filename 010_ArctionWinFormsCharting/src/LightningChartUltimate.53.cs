@@ -359,7 +359,7 @@ namespace Arction.WinForms.Charting
 									}
 
 									if (sc.XJB != null)
-										GN.KB();//Restore clip rect.
+										GN.NB();//Restore clip rect.
 
 									//Title.
 									if (sc.m_title.m_bVisible == true)
@@ -657,7 +657,7 @@ namespace Arction.WinForms.Charting
 					t.m_strTitleText,	//Text.
 					pnLocation,//Location.
 					font,		//Font.
-					t.m_color,		//Text color.
+					t.m_shadow.m_color,		//Text color.
 					horiz,	//Align.
 					vert,
 					t.m_dAngle,		//Angle.

@@ -39,9 +39,11 @@ namespace Licensing
             {
                 oldValue.CollectionChanged -= ctrl.newValue_CollectionChanged;
             }
+            ctrl.newValue_CollectionChanged(oldValue, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
             if (newValue != null)
             {
                 newValue.CollectionChanged += ctrl.newValue_CollectionChanged;
+                ctrl.newValue_CollectionChanged(newValue, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, new List<FrequencySineSweepComponent>(newValue)));
             }
         }
 
@@ -53,7 +55,7 @@ namespace Licensing
         }
 
         /// <summary>
-        /// Keeps ItemsPanel in step with the list. Only Add, Remove and Reset change the rows.
+        /// Keeps ItemsPanel in step with the list. Add, Remove, Replace and Reset change the rows.
         /// </summary>
         private void newValue_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
@@ -113,7 +115,9 @@ namespace Licensing
             //Replace existing with another item
             else if (e.Action == NotifyCollectionChangedAction.Replace)
             {
-
+                // The old item's row is removed and a row for the new item is added.
+                newValue_CollectionChanged(sender, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, e.OldItems));
+                newValue_CollectionChanged(sender, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, e.NewItems));
             }
             //Collection cleared
             else if (e.Action == NotifyCollectionChangedAction.Reset)

@@ -15,8 +15,7 @@ namespace Licensing
     {
         #region Dependency property
         /// <summary>
-        /// The callback only moves the change handler, so rows come solely from collection changes
-        /// made after binding.
+        /// The callback moves the change handler and rebuilds the rows from the new collection.
         /// </summary>
         public static readonly DependencyProperty NoisesProperty =
             DependencyProperty.Register("Noises", typeof(ObservableCollection<RandomNoiseComponent>), typeof(NoiseListControl), new PropertyMetadata(NoisesChanged));
@@ -48,10 +47,12 @@ namespace Licensing
             {
                 oldValue.CollectionChanged -= ctrl.newValue_CollectionChanged;
             }
+            ctrl.newValue_CollectionChanged(ctrl, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
 
             if (newValue != null)
             {
                 newValue.CollectionChanged += ctrl.newValue_CollectionChanged;
+                ctrl.newValue_CollectionChanged(newValue, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, newValue));
             }
         }
 
@@ -108,6 +109,41 @@ namespace Licensing
             }
             else if(e.Action == NotifyCollectionChangedAction.Replace)
             {
+                // The row of each replaced item is swapped, at the same position, for a row of its new item.
+                for (int i = 0; i < e.OldItems.Count && i < e.NewItems.Count; i++)
+                {
+                    RandomNoiseComponent oldRandom = e.OldItems[i] as RandomNoiseComponent;
+                    if (oldRandom == null)
+                    {
+                        continue;
+                    }
+
+                    int index = -1;
+                    for (int j = 0; j < NoisesPanel.Children.Count; j++)
+                    {
+                        NoiseItem oldItem = NoisesPanel.Children[j] as NoiseItem;
+                        if (oldItem != null && oldItem.RandomNoiseComponent != null && oldItem.RandomNoiseComponent.Id == oldRandom.Id)
+                        {
+                            oldItem.OnDeletePressed -= ctrl_OnDeletePressed;
+                            index = j;
+                            break;
+                        }
+                    }
+
+                    if (index >= 0)
+                    {
+                        NoiseItem ctrl = new NoiseItem();
+                        ctrl.OnDeletePressed += ctrl_OnDeletePressed;
+
+                        RandomNoiseComponent random = e.NewItems[i] as RandomNoiseComponent;
+                        if (random != null)
+                        {
+                            ctrl.RandomNoiseComponent = random;
+                        }
+                        NoisesPanel.Children.RemoveAt(index);
+                        NoisesPanel.Children.Insert(index, ctrl);
+                    }
+                }
             }
             else if(e.Action == NotifyCollectionChangedAction.Reset)
             {

@@ -409,15 +409,15 @@ namespace Arction.Wpf.Charting.SeriesXY
 		}
 
 		/// <summary>
-		/// Starts the scan at the seeked index, or 0 when none was found, and stops at the first
-		/// point past xRangeMax. When ignoreZeros is set, high or low values of exactly 0 are left
+		/// Starts the scan at the seeked index, scanning nothing when no point is at or after
+		/// xRangeMin, and stops at the first point past xRangeMax. When ignoreZeros is set, high or low values of exactly 0 are left
 		/// out of the min and max, but the point still counts as found.
 		/// </summary>
 		public override bool GetMinMaxFromXRange(out double yMin, out double yMax, double xRangeMin, double xRangeMax, bool ignoreZeros)
 		{
 			//start search from lower point
 			int iPointIndex = SeekVisibleRangeStartPointIndex(xRangeMin, 0);
-			if (iPointIndex < 0) iPointIndex = 0;
+			if (iPointIndex < 0) iPointIndex = m_iPointCount;
 
 			// With no qualifying value, the result keeps MaxValue as the minimum and MinValue as
 			// the maximum.
@@ -1964,16 +1964,13 @@ namespace Arction.Wpf.Charting.SeriesXY
 		}
 
 		/// <summary>
-		/// Takes the indexes of the series' axes in the owner view's lists (-1 for an axis not in them).
+		/// Keeps the indexes of the series' axes in the owner view's lists in its fields and properties (-1 for an axis not in them).
 		/// </summary>
 		private void Init(ViewXY owner)
 		{
 			if (owner == null)
 				return;
-			if (m_axisX != null)
-				m_iAssignXAxisIndex = owner.m_listXAxes.IndexOf(m_axisX);
-			if (m_axisY != null)
-				m_iAssignYAxisIndex = owner.m_listYAxes.IndexOf(m_axisY);
+			UpdateAxisIndexes(owner);
 		}
 
 		// Steps after the data or the properties changed; the area series overrides them.
