@@ -615,7 +615,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                         axisX273.KPC(Right273, out dMinX, false);
 
                         // The ordered pair set here is overwritten right below by the about-origin
-                        // branch; the plain branch keeps it ordered.
+                        // branch.
                         if (dTmp < dMinX)
                         {
                             axisX273.EG = dTmp;
@@ -629,11 +629,6 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                         {
                             axisX273.EG = dTmp;
                             axisX273.FG = axisX273.m_dZoomOrigin + (axisX273.m_dZoomOrigin - dTmp);
-                        }
-                        else
-                        {
-                            axisX273.EG = Math.Min(dTmp, dMinX);
-                            axisX273.FG = Math.Max(dTmp, dMinX);
                         }
 
                     }
@@ -668,11 +663,6 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                         {
                             axisY273.EG = dTmp;
                             axisY273.FG = axisY273.m_dZoomOrigin + (axisY273.m_dZoomOrigin - dTmp);
-                        }
-                        else
-                        {
-                            axisY273.EG = Math.Min(dTmp, dMinY);
-                            axisY273.FG = Math.Max(dTmp, dMinY);
                         }
 
                     }
