@@ -1941,8 +1941,8 @@ namespace Arction.Wpf.Charting.SeriesXY
         public override bool GetMinMaxFromXRange(out double yMin, out double yMax, double xRangeMin, double xRangeMax, bool ignoreZeros)
         {
             // A seek result of -1 (no data at or after xRangeMin) moves the scan start past the
-            // last point, so nothing is scanned. The return value is always true; with no qualifying point
-            // the outputs stay at double.MaxValue and double.MinValue.
+            // last point, so nothing is scanned. With no qualifying point false is returned and the
+            // outputs stay at double.MaxValue and double.MinValue.
             int seekIndex = SeekVisibleRangeStartPointIndex(xRangeMin, 0);
             if (seekIndex < 0) seekIndex = XE;
             double tmpYMin = double.MaxValue;
@@ -1984,7 +1984,7 @@ namespace Arction.Wpf.Charting.SeriesXY
             }
             yMin = tmpYMin;
             yMax = tmpYMax;
-            return true;
+            return tmpYMin <= tmpYMax;
         }
 
         internal bool GetDrawDataEdgeCoord(AxisX xAxis, out float edgeCoord)
