@@ -360,9 +360,6 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 						if ( m_zoomPanOptions.m_bRectangleZoomAboutOrigin ) {
 							xAxis.targetMinimum = dZoomedXVal2;
 							xAxis.targetMaximum = xAxis.m_dZoomOrigin + ( xAxis.m_dZoomOrigin - dZoomedXVal2 );
-						} else {
-							xAxis.targetMinimum = Math.Min( dZoomedXVal1, dZoomedXVal2 );
-							xAxis.targetMaximum = Math.Max( dZoomedXVal1, dZoomedXVal2 );
 						}
 					} else {
 						xAxis.targetMinimum = xAxis.m_dMinimum;
@@ -383,9 +380,6 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 						if ( m_zoomPanOptions.m_bRectangleZoomAboutOrigin ) {
 							yAxis.targetMinimum = dZoomedYVal1;
 							yAxis.targetMaximum = yAxis.m_dZoomOrigin + ( yAxis.m_dZoomOrigin - dZoomedYVal1 );
-						} else {
-							yAxis.targetMinimum = Math.Min( dZoomedYVal1, dZoomedYVal2 );
-							yAxis.targetMaximum = Math.Max( dZoomedYVal1, dZoomedYVal2 );
 						}
 					} else {
 						yAxis.targetMinimum = yAxis.m_dMinimum;
