@@ -238,7 +238,6 @@ namespace Arction.Wpf.Charting
                 rectClipRectNew = m_viewXY.m_rectangleViewArea;
             if (labeli.m_bLimitInsideGraphMargins)
             {
-                rectClipRectWas = m_rd.GetClipRect();
                 m_rd.SetClipRect(rectClipRectNew);
             }
 
