@@ -2300,10 +2300,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 				#region X coordinate
 
 				// The array matching the points type is read.
-				if (m_pointsType == PointsType.Points)
-					xValue = m_aPoints[actualIndex].X;
-				else
-					xValue = m_aPointsWithErrors[actualIndex].X;
+				xValue = m_pointsType == PointsType.Points ? m_aPoints[actualIndex].X : m_aPointsWithErrors[actualIndex].X;
 				if (bXLogarithmic)
 				{
 					if (bXReversed)
@@ -2320,10 +2317,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
 				#region Y coordinate
 
-				if (m_pointsType == PointsType.Points)
-					yValue = m_aPoints[actualIndex].Y;
-				else
-					yValue = m_aPointsWithErrors[actualIndex].Y;
+				yValue = m_pointsType == PointsType.Points ? m_aPoints[actualIndex].Y : m_aPointsWithErrors[actualIndex].Y;
 				if (bYLogarithmic)
 				{
 					if (bYReversed)
