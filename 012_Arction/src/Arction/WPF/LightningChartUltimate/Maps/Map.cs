@@ -2068,8 +2068,8 @@ namespace Arction.Wpf.Charting.Maps
                     changed |= mapBackground.SetSubNodeOwners(this);
                 }
             }
-            // The pending import list is created lazily here; imports queued before this point are
-            // processed once an owner is set.
+            // A deserialized map gets its pending import list here; imports queued before this
+            // point are processed once an owner is set.
             if (m_listPendingImports == null)
             {
                 m_listPendingImports = new List<LayerImport>();
