@@ -1,5 +1,6 @@
 // Written from its callers (TC, which names it PrimitivePaintObject, and the chart's GDI paint path, which names it
-// A.QC): one primitive packet for the GDI painter: its kind, its vertices, colours, pen, brush and image.
+// A.QC): one primitive packet for the GDI painter: its kind, its vertices, colours, pen, brush and image. It is draw
+// data, as 011's twin fxpqn is, so the chart releases its packets with DrawData.Dispose.
 global using PrimitivePaintObject = A.QC;
 global using GLFigure = A.QC;
 global using Graphics2DGL = A.QC;
@@ -10,7 +11,7 @@ using System.Drawing;
 
 namespace A
 {
-    internal class QC : IDisposable
+    internal class QC : Arction.RenderingEngine.DrawData
     {
         /// <summary>What the vertices of a packet make.</summary>
         internal enum PrimitiveType
@@ -176,18 +177,22 @@ namespace A
         }
 
         /// <summary>Releases the pen and the brush (the image belongs to its owner).</summary>
-        public void Dispose()
+        protected override void Dispose(bool disposing)
         {
-            if (Pen != null)
+            if (disposing)
             {
-                Pen.Dispose();
-                Pen = null;
+                if (Pen != null)
+                {
+                    Pen.Dispose();
+                    Pen = null;
+                }
+                if (Brush != null)
+                {
+                    Brush.Dispose();
+                    Brush = null;
+                }
             }
-            if (Brush != null)
-            {
-                Brush.Dispose();
-                Brush = null;
-            }
+            base.Dispose(disposing);
         }
     }
 }
