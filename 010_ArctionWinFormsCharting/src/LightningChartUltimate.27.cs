@@ -45,7 +45,6 @@ namespace Arction.WinForms.Charting
                 // text is drawn.
                 if (ol.m_bLimitInsideGraphMargins)
                 {
-                    clip1F = this.m_rd.GetClipRect();
                     this.m_rd.SetClipRect(rect);
                 }
 
