@@ -192,14 +192,11 @@ namespace Arction.WinForms.Charting.Maps
                 // Past the last zoom level: progress is reported as 100% and the loop is stopped.
                 m_dWriteProgress = 1;
 
-                bool bIscanceled = false;
                 if (Progress != null)
                 {
                     TileFetchProgressEventArgs args = new TileFetchProgressEventArgs();
-                    args.Cancel = bIscanceled;
                     args.Percentage = m_dWriteProgress*100;
                     Progress(this, args);
-                    bIscanceled = args.Cancel;
                 }
                 m_bAlive = false;
 
