@@ -430,7 +430,7 @@ namespace Arction.Wpf.Charting
                         rectangleData3.Intersect(rectangleData);
                         clipRect = rectangleData3;
                     }
-                    if (parameters.rykhf == 0 && 0 <= axisX.cjlzo && axisX.cjlzo < layoutRangeCount)
+                    if (parameters.rykhf == 0 && hasLayoutRange)
                     {
                         RectangleRD rectangleData4 = layoutRange.jrdul;
                         rectangleData4.Intersect(clipRect);
