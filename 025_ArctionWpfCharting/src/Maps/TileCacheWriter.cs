@@ -153,21 +153,15 @@ namespace Arction.Wpf.Charting.Maps
             {
                 // Past the last zoom level the work is complete, so progress is reported as 100%.
                 m_tileFetchedProgress = 1;
-                bool cancel = false;
                 if (Progress != null)
                 {
                     TileFetchProgressEventArgs args = new TileFetchProgressEventArgs();
-                    args.Cancel = cancel;
                     args.Percentage = m_tileFetchedProgress * 100;
                     Progress(this, args);
-                    cancel = args.Cancel;
                 }
                 // Completion always ends the run, whether or not a handler sets Cancel.
                 isRunning = false;
-                if (!isRunning)
-                {
-                    threadEvent.Set();
-                }
+                threadEvent.Set();
 
                 return;
             }
