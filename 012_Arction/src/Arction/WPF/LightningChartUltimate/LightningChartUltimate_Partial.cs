@@ -250,7 +250,6 @@ namespace Arction.WPF.LightningChartUltimate
 			int iLast = points.Length - 1;
 			PointFloat ivLast = points[iLast];
 			List<PointFloat> refined = new List<PointFloat>(iLast + 1);
-			int iCount = 0;
 
 			// Graph area in pixels; points outside these limits are candidates for removal.
 			int origLeft = m_viewXY.m_iMarginLeft;
@@ -405,12 +404,11 @@ namespace Arction.WPF.LightningChartUltimate
 				else
 				{
 					//! Inside X and Y.
-					add = (iCount == 0 ||
-						(0 < iCount && ((refined[iCount - 1].X != pt.X) || (refined[iCount - 1].Y != pt.Y))));
+					add = (refined.Count == 0 ||
+						(0 < refined.Count && ((refined[refined.Count - 1].X != pt.X) || (refined[refined.Count - 1].Y != pt.Y))));
 					if (add)
 					{
 						refined.Add(pt);
-						iCount++;
 					}
 
 					//! Prevent removal of first line.
@@ -431,19 +429,17 @@ namespace Arction.WPF.LightningChartUltimate
 				if (i != i1)
 				{
 					//! If skipped points, add last seen and current as marker has a hole.
-					add = (iCount == 0 ||
-						(0 < iCount && ((refined[iCount - 1].X != pt.X) || (refined[iCount - 1].Y != pt.Y))));
+					add = (refined.Count == 0 ||
+						(0 < refined.Count && ((refined[refined.Count - 1].X != pt.X) || (refined[refined.Count - 1].Y != pt.Y))));
 					if (add)
 					{
 						refined.Add(pt);
-						iCount++;
 					}
 
-					add = (0 < iCount && ((refined[iCount - 1].X != points[i1].X) || (refined[iCount - 1].Y != points[i1].Y)));
+					add = (0 < refined.Count && ((refined[refined.Count - 1].X != points[i1].X) || (refined[refined.Count - 1].Y != points[i1].Y)));
 					if (add)
 					{
 						refined.Add(points[i1]);
-						iCount++;
 					}
 
 					// The for increment adds one, so the next pass starts at i1.
