@@ -123,18 +123,9 @@ namespace Arction.WPF.LightningChartUltimate
 			this.m_dFontSize = emSize * 96.0 / 72.0;
 			base.SetCurrentValue(WPFFont.SizeProperty, this.m_dFontSize);
 			this.m_fontStyleWF = fontStyle;
-			switch (fontStyle)
+			if (fontStyle == FontStyle.Regular)
 			{
-			case FontStyle.Bold:
-				this.m_bBold = true;
-				break;
-			case FontStyle.Italic:
-				this.m_fontStyle = System.Windows.FontStyles.Italic;
-				this.m_bItalic = true;
-				break;
-			case FontStyle.Regular:
 				this.m_fontStyle = System.Windows.FontStyles.Normal;
-				break;
 			}
 			if ((fontStyle & FontStyle.Bold) != 0)
 			{
