@@ -252,8 +252,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
                 // Completion always stops the writer; the event is set so the waiting thread
                 // wakes, sees m_bRunning false and exits.
                 m_bRunning = false;
-                if(!m_bRunning)
-                    m_mreNewData.Set();
+                m_mreNewData.Set();
                 return;
             }
 
