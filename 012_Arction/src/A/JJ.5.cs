@@ -82,6 +82,12 @@ namespace A
                             // untouched.
                             sourceBitmap.Dispose();
                         }
+
+                        // set opacity
+                        if ((bitmap != null) && (opacityValueFromFillPlusColor != 255))
+                        {
+                            LF.I(bitmap.G, opacityValueFromFillPlusColor);
+                        }
                     }
                     else
                     {
@@ -100,8 +106,8 @@ namespace A
                         // set opacity
                         if (opacityValueFromFillPlusColor != 255)
                         {
-                            // Opacity is applied here on the stream path. The block below covers
-                            // only the direct-copy path.
+                            // Opacity is applied here on the stream path, and at the end of the
+                            // branch above on the direct-copy path.
                             LF.I(bitmap.G, opacityValueFromFillPlusColor);
                         }
 
@@ -110,13 +116,6 @@ namespace A
 
                         // close stream
                         stream.Close();
-                    }
-
-                    // set opacity
-                    if ((bitmap != null) && (opacityValueFromFillPlusColor != 255) &&
-                        (image.Width <= DC) && (image.Height <= EC))
-                    {
-                        LF.I(bitmap.G, opacityValueFromFillPlusColor);
                     }
 
                     // Registers the texture with the component, so KH can later remove it with
