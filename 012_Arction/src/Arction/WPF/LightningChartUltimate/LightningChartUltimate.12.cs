@@ -894,12 +894,6 @@ namespace Arction.WPF.LightningChartUltimate
                 return;
             }
 
-            // Stop rendering.
-            bool bWasRunning = m_rd.FC;
-            // Rendering is paused so the primitive lists are not drawn while they are being
-            // replaced.
-            m_rd.DG(false);
-
             A.XI ep = null;
 
             // Select appropriate point-array.
@@ -922,13 +916,14 @@ namespace Arction.WPF.LightningChartUltimate
             }
             if (ebs == null)
             {
-                // Anti-aliasing (DG) is switched back on before this return if it was on.
-                if (bWasRunning)
-                {
-                    m_rd.DG(true);
-                }
                 return;
             }
+
+            // Stop rendering.
+            bool bWasRunning = m_rd.FC;
+            // Rendering is paused so the primitive lists are not drawn while they are being
+            // replaced.
+            m_rd.DG(false);
 
             if (ebs.m_bShowXError)
             {
