@@ -152,8 +152,6 @@ namespace Arction.WinForms.Charting
 							gDirection = fill.m_dGradientDirection % 360.0;
 							float w1 = rect.Width;
 							float h1 = rect.Height;
-							gg = rect.Width;
-							hh = rect.Height;
 							if(gDirection < 0)
 							{
 								gDirection += 360.0;
