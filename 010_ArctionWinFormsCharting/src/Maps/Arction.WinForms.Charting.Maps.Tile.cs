@@ -510,7 +510,7 @@ namespace Arction.WinForms.Charting.Maps
                     // A response to an older request leaves the current request and its state untouched.
                     if (m_request != null && state.Request != m_request)
                         return;
-                    if (m_request == null || m_bRequestAborted || state.Request != m_request || m_state == TileState.ReDownload || m_state == TileState.Discarded)
+                    if (m_request == null || m_bRequestAborted || m_state == TileState.ReDownload || m_state == TileState.Discarded)
                     {
                         m_state = TileState.ReDownload;
                         DisposeImage(true);
