@@ -88,7 +88,7 @@ namespace Arction.LightningChartUltimate.EventMarkers
         {
           // define amplitude and angle based on mouse position
           this.EB.CWB(this.m_iMouseX + this.m_iDragOffsetX, this.m_iMouseY + this.m_iDragOffsetY, this.EB.IH / 2.0, out this.m_dAngleRad, out this.m_dAmplitude);
-          this.m_dAngleUI = this.m_dAngleRad * 180.0 / Math.PI;
+          this.m_dAngleUI = MathRoutines.RadiansAsDegrees(this.m_dAngleRad);
           this.AB = new PointDouble2D(this.m_dAngleRad, this.m_dAmplitude);
         }
         catch
