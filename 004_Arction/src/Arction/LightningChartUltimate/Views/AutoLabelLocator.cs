@@ -961,12 +961,11 @@ namespace Arction.LightningChartUltimate.Views
             
                 if (nCount == 0) 
                     lpDirectionalVectors.Add(point1);
-
-                // The screen candidates are assigned here when fixed items are present, and in the
-                // branch below otherwise.
-                locationData.m_pointScreen1 = lpDirectionalVectors.ToArray();
             }//if (0 < nCount && 0 < m_iCountNonMovableItems) 
-            else if (0 < nCount)
+
+            // The screen candidates are assigned whenever at least one is left; the filter above
+            // always leaves one when it started with any.
+            if (0 < lpDirectionalVectors.Count)
                 locationData.m_pointScreen1 = lpDirectionalVectors.ToArray();
 
             SetMathematicalCoordsForIterativeLocationData(locationData);
