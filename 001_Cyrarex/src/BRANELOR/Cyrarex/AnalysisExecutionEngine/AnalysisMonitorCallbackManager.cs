@@ -39,12 +39,8 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
         private EventWaitHandle _eventReset;
 
         /// <summary>
-        /// Controls the timed reset event. Tracks the number of monitoring interfaces that are currently communicating.
-        /// </summary>
-        private int _eventResetCount;
-
-        /// <summary>
-        /// Number of completion subscriptions that WaitForCompletion holds on each communicator.
+        /// Controls the timed reset event: the number of completion subscriptions that WaitForCompletion holds on
+        /// each communicator still communicating. The event is set when it becomes empty.
         /// </summary>
         private Dictionary<Communicator<AnalysisMonitorCallbackClient>, int> _eventResetSubscriptions;
 
@@ -62,8 +58,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
             // every use.
             this._debugReporter = debugReporter;
             // Counts the communicators that WaitForCompletion has subscribed to and that have not
-            // yet raised Finished or Error. The event is set when this count drops back to zero.
-            this._eventResetCount = 0;
+            // yet raised Finished or Error. The event is set when no count is left.
             this._eventResetSubscriptions = new Dictionary<Communicator<AnalysisMonitorCallbackClient>, int>();
             this._monitorsLock = new ReaderWriterResourceLock();
             // AutoReset means one successful WaitOne consumes the signal. A Set with no waiter
@@ -134,12 +129,10 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
                             _eventResetSubscriptions.Remove(communicator);
                         }
 
-                        // decrement reset events
-                        _eventResetCount--;
                         // Only the last outstanding communicator releases the waiter. For example,
                         // with three subscribed, the count goes 3 → 2 → 1 → 0 and the event is set
                         // only on the third callback.
-                        if (_eventResetCount == 0)
+                        if (_eventResetSubscriptions.Count == 0)
                         {
                             // With no waiter the signal stays pending; WaitForCompletion clears
                             // it before it counts again.
@@ -286,13 +279,12 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
                                 int subscriptions;
                                 _eventResetSubscriptions.TryGetValue(monitorInfo.Value, out subscriptions);
                                 _eventResetSubscriptions[monitorInfo.Value] = subscriptions + 1;
-                                _eventResetCount++;
                             }
                         }
                     }
                 }
 
-                if (_eventResetCount == 0)
+                if (_eventResetSubscriptions.Count == 0)
                 {
                     return true;
                 }
@@ -605,8 +597,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
                         objectToDispose.Error -= Communicator_Finished;
                     }
                     _eventResetSubscriptions.Remove(objectToDispose);
-                    _eventResetCount -= subscriptions;
-                    if (_eventResetCount == 0)
+                    if (_eventResetSubscriptions.Count == 0)
                     {
                         _eventReset.Set();
                     }
