@@ -475,8 +475,7 @@ namespace Arction.RenderingEngine
             Image image = null;
             if (path_file != null)
             {
-                string tuName = "";
-                tuName += string.Join(" ", words, 1, words.Length - 1);
+                string tuName = string.Join(" ", words, 1, words.Length - 1);
                 if (!Path.IsPathRooted(tuName))
                 {
                     string[] pathWords = path_file.Split(pathBreakChars);
