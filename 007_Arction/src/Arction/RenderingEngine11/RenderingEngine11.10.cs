@@ -158,8 +158,7 @@ namespace Arction.RenderingEngine11
 		{
 			if (points == null || points.Length < 1)
 			{
-				DrawDataUtil.Dispose(ddRef);
-				ddRef = null;
+				DrawData.DisposeAndNull(ref ddRef);
 				return;
 			}
 
