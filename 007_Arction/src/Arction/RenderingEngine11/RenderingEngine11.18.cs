@@ -642,13 +642,16 @@ namespace Arction.RenderingEngine11
          // Collect triangle vertexes
          //
          int pairCount = PathPtLen - 1;
+         // Is path closed
+         int lastIndex = in_path.Length - 1;
+         bool closedPath = in_path[0].X == in_path[lastIndex].X && in_path[0].Y == in_path[lastIndex].Y;
          // The triangle count before the vertex factor is 2 per segment plus a disc per inner
          // point. cap_end adds a disc at the end, cap_start one at the start, and loop mode adds
          // extra discs on top.
          int n = (pairCount) * 2 + (pairCount - 1) * SegmentNum;
          if (cap_end) n = (pairCount) * 2 + pairCount * SegmentNum;
          if (cap_start) n += SegmentNum;
-         if (!cap_end && in_path[0].X == in_path[PathPtLen - 1].X && in_path[0].Y == in_path[PathPtLen - 1].Y) n += SegmentNum;
+         if (!cap_end && closedPath) n += SegmentNum;
          if (in_connect_loop)
          {
             n += SegmentNum;
@@ -674,9 +677,6 @@ namespace Arction.RenderingEngine11
          float dx, dy;
          int n2 = 0;
 
-         // Is path closed
-         int lastIndex = in_path.Length - 1;
-         bool closedPath = in_path[0].X == in_path[lastIndex].X && in_path[0].Y == in_path[lastIndex].Y;
          int lastPair = pairCount - 1;
          if (in_connect_loop)
             lastSegment = true;
