@@ -738,7 +738,7 @@ namespace Arction.RenderingEngine11
 					// Normals get the world matrix only, without view. They are normalized again
 					// so that scaling in world does not change their length.
 					SharpDX.Vector3 n = SharpDX.Vector3.TransformNormal(mesh.xaacg[k].iidqt, world);
-					mesh.xaacg[k].iidqt = SharpDX.Vector3.Normalize(new SharpDX.Vector3(n.X, n.Y, n.Z));
+					mesh.xaacg[k].iidqt = SharpDX.Vector3.Normalize(n);
 				}
 			}
 			else if (mesh.xaach != null && mesh.xaach.Length >= 1)
@@ -748,7 +748,7 @@ namespace Arction.RenderingEngine11
 					SharpDX.Vector4 v = SharpDX.Vector3.Transform(mesh.xaach[k].hppay, matr_XwT);
 					mesh.xaach[k].hppay = new SharpDX.Vector3(v.X, v.Y, v.Z);
 					SharpDX.Vector3 n = SharpDX.Vector3.TransformNormal(mesh.xaach[k].hppaz, world);
-					mesh.xaach[k].hppaz = SharpDX.Vector3.Normalize(new SharpDX.Vector3(n.X, n.Y, n.Z));
+					mesh.xaach[k].hppaz = SharpDX.Vector3.Normalize(n);
 				}
 			}
 			else if (mesh.xaaci != null && mesh.xaaci.Length >= 1)
