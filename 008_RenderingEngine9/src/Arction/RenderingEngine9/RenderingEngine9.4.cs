@@ -52,7 +52,7 @@ namespace Arction.RenderingEngine9 {
                     else { dd.vertices = ToVertexBuffer(vertexBuffer); }
                 }
 
-                if (ddRef != null) { ddRef.Dispose(); }
+                DrawData.Dispose(ddRef);
                 ddRef = dd;
             }
             else
