@@ -46,13 +46,18 @@ namespace Arction.RenderingEngine9
                 mR = Matrix.RotationZ((i + 1) * 2f * (float)Math.PI / POINT_COUNT);
             }
             int nSegs = np - 1;
+            int first = 0;
+            int last = points.Length - 1;
+            // The line counts as closed only when the first and last points are exactly equal. A
+            // closed line also gets a fan at its last point.
+            bool closedLine = points[first].X == points[last].X && points[first].Y == points[last].Y;
             // The count is in triangles and the array below multiplies it by three. Each segment
             // gives two quad triangles, and each inner point gives one rounded fan. With
             // allowEndJoint, or for a closed line, the last point gets a fan too, and forceBeginJoint
             // adds a fan at the first point. For example, 3 points and a POINT_COUNT of 6 give
             // 2 * 2 + 1 * 6 = 10 triangles, which is 30 vertices.
             int nVerticesNeeded = nSegs * 2 + (nSegs - 1) * POINT_COUNT;
-            if (allowEndJoint || (points[0].X == points[np - 1].X && points[0].Y == points[np - 1].Y))
+            if (allowEndJoint || closedLine)
             {
                 nVerticesNeeded = nSegs * 2 + nSegs * POINT_COUNT;
             }
@@ -85,11 +90,6 @@ namespace Arction.RenderingEngine9
             float angle2 = 0f;
             int v = 0;
             bool lastSeg = false;
-            int first = 0;
-            int last = points.Length - 1;
-            // The line counts as closed only when the first and last points are exactly equal. A
-            // closed line also gets a fan at its last point.
-            bool closedLine = points[first].X == points[last].X && points[first].Y == points[last].Y;
             int nSegsMinusOne = nSegs - 1;
             if (indiffect)
             {
