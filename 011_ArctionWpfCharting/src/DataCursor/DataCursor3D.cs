@@ -1348,11 +1348,7 @@ namespace Arction.Wpf.Charting.DataCursor
             // DrawHaircross rebuilds it with the new width, pattern and color.
             if (objVariable == this.m_lineStyle)
             {
-                if (this.m_lineDrawData != null)
-                {
-                    this.m_lineDrawData.DisposeDrawData();
-                }
-                this.m_lineDrawData = null;
+                DrawData.DisposeAndNull(ref this.m_lineDrawData);
             }
 
             // Chart and chart node properties.
