@@ -521,19 +521,8 @@ namespace Arction.Wpf.Charting
 			SetCurrentValue(FamilyProperty, m_ffWpfFontFamily);
 			FontSize = emSize * 96.0 / 72.0;
 			m_fontStyleWF = fontStyle;
-			switch (fontStyle)
-			{
-				case System.Drawing.FontStyle.Bold:
-					m_bBold = true;
-					break;
-				case System.Drawing.FontStyle.Italic:
-					m_fontStyle = FontStyles.Italic;
-					m_bItalic = true;
-					break;
-				case System.Drawing.FontStyle.Regular:
-					m_fontStyle = FontStyles.Normal;
-					break;
-			}
+			if (fontStyle == System.Drawing.FontStyle.Regular)
+				m_fontStyle = FontStyles.Normal;
 			if ((fontStyle & System.Drawing.FontStyle.Bold) != 0)
 				m_bBold = true;
 			if ((fontStyle & System.Drawing.FontStyle.Italic) != 0)
