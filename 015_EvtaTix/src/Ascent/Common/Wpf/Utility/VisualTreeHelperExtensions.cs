@@ -143,7 +143,7 @@ namespace EvtaTix.Ascent.Common.Wpf.Utility
         {
             // Compares against the default from the metadata registered for the element's own
             // type.
-            return FindDescendant(element, (Visual e) => !(dp.GetMetadata(e).DefaultValue ?? new object()).Equals(e.GetValue(dp)));
+            return FindDescendant(element, (Visual e) => !object.Equals(dp.GetMetadata(e).DefaultValue, e.GetValue(dp)));
         }
 
        /// <summary>
