@@ -114,6 +114,7 @@ namespace EvtaTix.Ascent.Device.Comm
 
             // Once the queue is nulled, Flush and a repeated Close do nothing.
             _commLogQueue = null;
+            _isLogEnabled = false;
         }
 
         #endregion
