@@ -467,16 +467,17 @@ namespace EvtaTix.Ascent.Device.Comm.Serial
             lock (_lockObj)
             {
                 CommError = VWFAErrorId.NoError;
+                VWFAErrorId writeResult = VWFAErrorId.NoError;
                 // With zero or negative pacing, the whole block goes to the port in one call.
                 if (TicksBetweenTxBytes <= 0)
                 {
                     // write the entire data buffer
-                    WriteThePort(bytesToWrite, bytesToWriteOffset, numBytesToWrite);
+                    writeResult = WriteThePort(bytesToWrite, bytesToWriteOffset, numBytesToWrite);
                 }
                 else
                 {
                     // write each byte independently, with the assigned delay between bytes
-                    for (int i = 0; i < numBytesToWrite; ++i)
+                    for (int i = 0; i < numBytesToWrite && writeResult == VWFAErrorId.NoError; ++i)
                     {
                         // Pacing waits before every byte, the first one included. ElapsedTicks
                         // counts in Stopwatch.Frequency units, not 100 ns TimeSpan ticks, so the
@@ -498,12 +499,16 @@ namespace EvtaTix.Ascent.Device.Comm.Serial
 
                         // write the single byte 
                         byte[] bytes = { bytesToWrite[i + bytesToWriteOffset] };
-                        WriteThePort(bytes, 0, 1);
+                        writeResult = WriteThePort(bytes, 0, 1);
                     }
                 }
 
-                // The Tx total adds the requested count for every write.
-                _totalTxBytes += (uint)numBytesToWrite;
+                CommError = writeResult;
+                // The Tx total adds the requested count for every successful write.
+                if (writeResult == VWFAErrorId.NoError)
+                {
+                    _totalTxBytes += (uint)numBytesToWrite;
+                }
 
                 _commLog.LogTx(bytesToWrite, bytesToWriteOffset, numBytesToWrite);
             }
@@ -583,9 +588,9 @@ namespace EvtaTix.Ascent.Device.Comm.Serial
                 VWFAErrorId readResult = VWFAErrorId.NoError;
                 int currentTimeout = timeout;
                 bool bytesRequestedAreRead = false;
+                long currentTick = System.DateTime.Now.Ticks;
                 while (!bytesRequestedAreRead)
                 {
-                    long currentTick = System.DateTime.Now.Ticks;
                     readResult = ReadThePort(bytesRead, bytesReadOffset + totalBytesRead, (numBytesToRead - totalBytesRead), currentTimeout, cancelToken,
                         out int numBytesRead);
                     // A port error returns at once. totalBytesRead still holds the bytes gathered
@@ -596,8 +601,8 @@ namespace EvtaTix.Ascent.Device.Comm.Serial
                     }
 
                     // DateTime ticks are 100 ns, so dividing by 10,000 gives milliseconds. For
-                    // example, 25,000,000 ticks is 2500 ms. This measures only the ReadThePort
-                    // call just made.
+                    // example, 25,000,000 ticks is 2500 ms. This measures the time since the
+                    // read began.
                     int actualDuration = (int)((System.DateTime.Now.Ticks - currentTick) / 10000);
 
                     if (numBytesRead > 0)
@@ -606,9 +611,9 @@ namespace EvtaTix.Ascent.Device.Comm.Serial
                         _totalRxBytes += (uint)numBytesRead;
                     }
 
-                    // The loop ends when the requested count is reached or when one call took at
-                    // least the full timeout. Otherwise it retries for the remaining bytes with a
-                    // shorter timeout.
+                    // The loop ends when the requested count is reached or when the total time
+                    // has reached the full timeout. Otherwise it retries for the remaining bytes
+                    // with the time left.
                     if (totalBytesRead >= numBytesToRead)
                     {
                         // We have read all the requested bytes, so get out
@@ -709,7 +714,7 @@ namespace EvtaTix.Ascent.Device.Comm.Serial
                         }
                         else
                         {
-                            numMatchedBytes = 0;
+                            numMatchedBytes = (testBytesRead[0] == termBytes[termOffset]) ? 1 : 0;
                         }
 
                         // copy the data into the read buffer from our temp storage
