@@ -212,8 +212,9 @@ namespace EvtaTix.Ascent.Device.Comm.Serial
 
         protected override VWFAErrorId WriteThePort(byte[] bytesToWrite, int bytesToWriteOffset, int numBytesToWrite)
         {
+            // WriteData clears CommError before this call, so the back-off reports the closed port.
             if (IsPortException())
-                return CommError;
+                return VWFAErrorId.ComPortNotOpen;
 
             try
             {
@@ -223,6 +224,7 @@ namespace EvtaTix.Ascent.Device.Comm.Serial
             catch (Exception ex)
             {
                 HandlePortException(ex, "write", VWFAErrorId.CommunicationError);
+                return CommError;
             }
 
             return VWFAErrorId.NoError;
