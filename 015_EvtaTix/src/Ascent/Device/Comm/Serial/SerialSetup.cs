@@ -57,7 +57,7 @@ namespace EvtaTix.Ascent.Device.Comm.Serial
             {
                 if (File.Exists(filename))
                 {
-                    var reader = new BinaryReader(new FileStream(filename, FileMode.Open));
+                    var reader = new BinaryReader(new FileStream(filename, FileMode.Open, FileAccess.Read));
 
                     var fileLength = (int)reader.BaseStream.Length;
 
