@@ -493,6 +493,9 @@ namespace EvtaTix.Ascent.Device.VWFA
         /// <returns>VWFA error ID reflecting the success of starting the loop on the device</returns>
         protected VWFAErrorId DoStartSampling(bool local, bool callDataPendingEvents)
         {
+            // A loop that is still running is stopped first, so its tasks release the queue.
+            if (IsSampling) DoStopSampling();
+
             // Reset production/consumption of legacy data packets
             _numSamplesEnqueued = 0; // no samples in the queue yet, though
             // Counters restart for each loop; ProcessLiveDataPacket derives packet timing from
@@ -727,6 +730,8 @@ namespace EvtaTix.Ascent.Device.VWFA
         {
             if (!IsSampling)
                 return;
+
+            IsSampling = false;
 
             // The producer is stopped first, so its own restart path cannot call
             // StartSampleLoopOnDevice after the device stop below. The consumer is stopped last.
