@@ -39,7 +39,9 @@ namespace EvtaTix.Ascent.Device.VWFA.Zephyr
 
         public override VWFAErrorId Connect(CancellationToken cancelToken)
         {
-            base.Connect(cancelToken);
+            var res = base.Connect(cancelToken);
+            if (res != VWFAErrorId.NoError)
+                return res;
             IsConnected = true;
             return VWFAErrorId.NoError;
         }
