@@ -521,71 +521,79 @@ namespace EvtaTix.Ascent.Device.VWFA.Zephyr
             // On any failure the caller gets an empty list, never null.
             packet = new List<byte>();
 
-            // Allow operation attempt if comm port is open.
-            if (!IsPortReadyToRead())
+            lock (_commLock)
             {
-                // Wait in case a cancellation is pending.
-                return cancelToken.WaitHandle.WaitOne(3000) ? VWFAErrorId.OperationCancelled : VWFAErrorId.PacketTimeoutError;
+                if (_serialCommObj == null)
+                {
+                    return VWFAErrorId.ComPortNotOpen;
+                }
+
+                // Allow operation attempt if comm port is open.
+                if (!IsPortReadyToRead())
+                {
+                    // Wait in case a cancellation is pending.
+                    return cancelToken.WaitHandle.WaitOne(3000) ? VWFAErrorId.OperationCancelled : VWFAErrorId.PacketTimeoutError;
+                }
+
+                // Start with the packet header.
+                int expectedBytes = ZephyrUtility.HeaderLength;
+                int payloadLength = -1;
+                int totalBytesRead = 0;
+                int timeoutMillis = 3000;
+                // CommProtocolId.HxmBt frames have a fixed length, so the whole 3 + 55 + 2 = 60 bytes
+                // are read in one pass. Other protocols read the 3-byte header first. This assumes the
+                // stream is aligned on a packet start, since no STX search is done here.
+                if (ProtocolInUse == CommProtocolId.HxmBt)
+                {
+                    expectedBytes = ZephyrUtility.HeaderLength + ZephyrUtility.HxmPayloadLength + ZephyrUtility.FooterLength;
+                    payloadLength = ZephyrUtility.HxmPayloadLength;
+                }
+
+                VWFAErrorId portResult;
+
+                // Read the packet: header first, then payload, checksum and footer.
+                var message = new byte[expectedBytes];
+                // There is at most one pass for CommProtocolId.HxmBt and two for other protocols
+                // (header, then the rest).
+                while (expectedBytes > 0)
+                {
+                    // The device does not respond instantaneously after request. We will use a primary "slow bandwidth" timeout, 
+                    // followed by a secondary faster timeout while the buffer is being flushed.
+                    portResult = _serialCommObj.ReadData(message, totalBytesRead, expectedBytes, timeoutMillis, cancelToken, out int bytesRead);
+                    if(portResult != VWFAErrorId.NoError)
+                    {
+                        return portResult; // Error case.
+                    }
+
+                    // Any short read fails the whole packet and may trigger the 15 s auto-close.
+                    if (bytesRead < expectedBytes)
+                    {
+                        CheckIfPortIsToAutoClose();
+                        return VWFAErrorId.PacketTimeoutError;
+                    }
+
+                    // First read succeeded!
+                    timeoutMillis = 100;
+                    totalBytesRead = totalBytesRead + bytesRead;
+                    if (payloadLength < 0)
+                    {
+                        // For example, a header of 02 id 0A means 12 more bytes, growing the buffer to
+                        // 15.
+                        payloadLength = message[2];
+                        expectedBytes = payloadLength + ZephyrUtility.FooterLength;
+                        Array.Resize(ref message, message.Length + expectedBytes);
+                    }
+                    else
+                    {
+                        expectedBytes = 0;
+                    }
+                }
+
+                packet = message.ToList();
+                _lastDataPacketRxTicksUtc = DateTime.UtcNow.Ticks;
+
+                return VWFAErrorId.NoError;
             }
-
-            // Start with the packet header.
-            int expectedBytes = ZephyrUtility.HeaderLength;
-            int payloadLength = -1;
-            int totalBytesRead = 0;
-            int timeoutMillis = 3000;
-            // CommProtocolId.HxmBt frames have a fixed length, so the whole 3 + 55 + 2 = 60 bytes
-            // are read in one pass. Other protocols read the 3-byte header first. This assumes the
-            // stream is aligned on a packet start, since no STX search is done here.
-            if (ProtocolInUse == CommProtocolId.HxmBt)
-            {
-                expectedBytes = ZephyrUtility.HeaderLength + ZephyrUtility.HxmPayloadLength + ZephyrUtility.FooterLength;
-                payloadLength = ZephyrUtility.HxmPayloadLength;
-            }
-
-            VWFAErrorId portResult;
-
-            // Read the packet: header first, then payload, checksum and footer.
-            var message = new byte[expectedBytes];
-            // There is at most one pass for CommProtocolId.HxmBt and two for other protocols
-            // (header, then the rest).
-            while (expectedBytes > 0)
-            {
-                // The device does not respond instantaneously after request. We will use a primary "slow bandwidth" timeout, 
-                // followed by a secondary faster timeout while the buffer is being flushed.
-                portResult = _serialCommObj.ReadData(message, totalBytesRead, expectedBytes, timeoutMillis, cancelToken, out int bytesRead);
-                if(portResult != VWFAErrorId.NoError)
-                {
-                    return portResult; // Error case.
-                }
-
-                // Any short read fails the whole packet and may trigger the 15 s auto-close.
-                if (bytesRead < expectedBytes)
-                {
-                    CheckIfPortIsToAutoClose();
-                    return VWFAErrorId.PacketTimeoutError;
-                }
-
-                // First read succeeded!
-                timeoutMillis = 100;
-                totalBytesRead = totalBytesRead + bytesRead;
-                if (payloadLength < 0)
-                {
-                    // For example, a header of 02 id 0A means 12 more bytes, growing the buffer to
-                    // 15.
-                    payloadLength = message[2];
-                    expectedBytes = payloadLength + ZephyrUtility.FooterLength;
-                    Array.Resize(ref message, message.Length + expectedBytes);
-                }
-                else
-                {
-                    expectedBytes = 0;
-                }
-            }
-
-            packet = message.ToList();
-            _lastDataPacketRxTicksUtc = DateTime.UtcNow.Ticks;
-
-            return VWFAErrorId.NoError;
         }
 
         public VWFAErrorId SendCommand(ZephyrMessageID command, IDictionary<ZephyrPayloadField, short> parameters)
@@ -801,8 +809,8 @@ namespace EvtaTix.Ascent.Device.VWFA.Zephyr
             // _hasSentConfigurationCommands.
             if (commResult == VWFAErrorId.NoError)
             {
-                SendConfigurationMessagesIfApplicable();
                 _portAutoClosureTicksUtc = 0;
+                SendConfigurationMessagesIfApplicable();
                 return true;
             }
 
