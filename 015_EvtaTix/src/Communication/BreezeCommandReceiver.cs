@@ -84,9 +84,9 @@ namespace EvtaTix.Communication
                     break;
 
                 default:
-                    // A MessageType member added without a case here throws inside the window
-                    // procedure.
-                    throw new ArgumentOutOfRangeException();
+                    // MessageType members without a case here go to the base window procedure
+                    // unprocessed.
+                    return base.CustomWndProc(hWnd, msg, wParam, lParam);
             }
 
             _logger.Debug($"RX Command: {message} {args.FlagOrValue} {args.DatabaseLocation}");
