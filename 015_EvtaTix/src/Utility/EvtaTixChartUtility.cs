@@ -101,7 +101,9 @@ namespace EvtaTix.Utility
             // survives autoscaling.
             var scaleRange = yaxis.Maximum - yaxis.Minimum;
 
-            double sampleRate = chart.ViewXY.SampleDataSeries[0].SamplingFrequency;
+            double sampleRate = chart.ViewXY.SampleDataSeries.Any()
+                ? chart.ViewXY.SampleDataSeries[0].SamplingFrequency
+                : PointLineSampleRate(chart);
 
             // Visible x span times sample rate gives the number of visible samples. For example, 4
             // units at 252 Hz is 1008 samples.
@@ -130,7 +132,7 @@ namespace EvtaTix.Utility
             }
             else if (chart.ViewXY.PointLineSeries.Any())
             {
-                var pointCount = chart.ViewXY.SampleDataSeries[0].PointCount;
+                var pointCount = chart.ViewXY.PointLineSeries[0].Points.Length;
 
                 var samplesTemp = pointCount >= startIndex + count
                     ? chart.ViewXY.PointLineSeries[0].Points.Skip(startIndex).Take(count)
@@ -155,6 +157,19 @@ namespace EvtaTix.Utility
             }
 
             yaxis.SetRange(median - (scaleRange / 2), median + (scaleRange / 2));
+        }
+
+        /// <summary>
+        /// Points per x-axis unit of the first point-line series, from the spacing of its first two points.
+        /// </summary>
+        private static double PointLineSampleRate(LightningChart chart)
+        {
+            if (!chart.ViewXY.PointLineSeries.Any() || chart.ViewXY.PointLineSeries[0].Points.Length < 2)
+            {
+                return 0;
+            }
+            var points = chart.ViewXY.PointLineSeries[0].Points;
+            return 1.0 / (points[1].X - points[0].X);
         }
     }
 }
