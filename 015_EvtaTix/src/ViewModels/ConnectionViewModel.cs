@@ -138,7 +138,7 @@ namespace EvtaTix.ViewModels
                 EndInteraction();
             }
 
-            ComPorts.Add(0);
+            ComPorts.Add(-2);
         }
 
         private async void ConnectAsync()
