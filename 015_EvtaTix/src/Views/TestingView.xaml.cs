@@ -106,12 +106,21 @@ namespace EvtaTix.Views
             Loaded -= LoadedHandler;
             Unloaded += UnloadedHandler;
             SetUpLightningChart();
+            if (_drawPointTimer == null && DataContext is TestingViewModel)
+            {
+                _drawPointTimer = new Timer(DrawPointsFromQueue, null, 0, 250 / _refreshMultiplier);
+            }
         }
 
         private void UnloadedHandler(object sender, EventArgs args)
         {
             Loaded += LoadedHandler;
             Unloaded -= UnloadedHandler;
+            if (_drawPointTimer != null)
+            {
+                _drawPointTimer.Dispose();
+                _drawPointTimer = null;
+            }
             LightningChartGrid.Children.Clear();
             _chart?.Dispose();
             _chart = null;
@@ -207,7 +216,7 @@ namespace EvtaTix.Views
                 return;
             }
 
-            if (!(DataContext is TestingViewModel viewModel)) return;
+            if (!(DataContext is TestingViewModel viewModel) || _chart == null) return;
 
             _chart.BeginUpdate();
 
