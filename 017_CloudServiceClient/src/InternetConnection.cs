@@ -51,8 +51,9 @@ namespace CloudServiceClient
                 req.Method = "HEAD";
                 using (HttpWebResponse resp = (HttpWebResponse)req.GetResponse())
                 {
+                    bool ok = resp.StatusCode == HttpStatusCode.OK;
                     resp.Close();
-                    return resp.StatusCode == HttpStatusCode.OK;
+                    return ok;
                 }
             }
             catch (Exception)
