@@ -686,30 +686,30 @@ namespace BRANELOR.Cyrarex.Setup
             Util.DebugReport("Info: Adding Firewall Rules.");
 
             string pathName = Path.Combine(_targetDir, @"Bin", EXE_NAME_MAIN_UI);
-            // Each program gets two inbound rules: TCP with both local and remote port 8000, and
+            // Each program gets two inbound rules: TCP with local port 8000 and any remote port, and
             // UDP on any port. Rule names come out as e.g. "Cyrarex UI (TCP-In)", and
             // RemoveFirewallRules must rebuild them exactly.
-            AddFirewallRule(FW_RULE_NAME_MAIN_UI, pathName, @"TCP", FIREWALL_RULE_TCP_PORT, FIREWALL_RULE_TCP_PORT, @"any");
+            AddFirewallRule(FW_RULE_NAME_MAIN_UI, pathName, @"TCP", FIREWALL_RULE_TCP_PORT, @"any", @"any");
             AddFirewallRule(FW_RULE_NAME_MAIN_UI, pathName, @"UDP", @"any", @"any", @"any");
 
             pathName = Path.Combine(_targetDir, @"Bin", EXE_NAME_WAVE_UI);
-            AddFirewallRule(FW_RULE_NAME_WAVE_UI, pathName, @"TCP", FIREWALL_RULE_TCP_PORT, FIREWALL_RULE_TCP_PORT, @"any");
+            AddFirewallRule(FW_RULE_NAME_WAVE_UI, pathName, @"TCP", FIREWALL_RULE_TCP_PORT, @"any", @"any");
             AddFirewallRule(FW_RULE_NAME_WAVE_UI, pathName, @"UDP", @"any", @"any", @"any");
 
             pathName = Path.Combine(_targetDir, @"Bin", EXE_NAME_WIND_UI);
-            AddFirewallRule(FW_RULE_NAME_WIND_UI, pathName, @"TCP", FIREWALL_RULE_TCP_PORT, FIREWALL_RULE_TCP_PORT, @"any");
+            AddFirewallRule(FW_RULE_NAME_WIND_UI, pathName, @"TCP", FIREWALL_RULE_TCP_PORT, @"any", @"any");
             AddFirewallRule(FW_RULE_NAME_WIND_UI, pathName, @"UDP", @"any", @"any", @"any");
 
             pathName = Path.Combine(_targetDir, @"Bin", EXE_NAME_PREKEY);
-            AddFirewallRule(FW_RULE_NAME_PREKEY, pathName, @"TCP", FIREWALL_RULE_TCP_PORT, FIREWALL_RULE_TCP_PORT, @"any");
+            AddFirewallRule(FW_RULE_NAME_PREKEY, pathName, @"TCP", FIREWALL_RULE_TCP_PORT, @"any", @"any");
             AddFirewallRule(FW_RULE_NAME_PREKEY, pathName, @"UDP", @"any", @"any", @"any");
 
             pathName = Path.Combine(_targetDir, @"Bin", EXE_NAME_EXECUTION_ENGINE);
-            AddFirewallRule(FW_RULE_NAME_EE, pathName, @"TCP", FIREWALL_RULE_TCP_PORT, FIREWALL_RULE_TCP_PORT, @"any");
+            AddFirewallRule(FW_RULE_NAME_EE, pathName, @"TCP", FIREWALL_RULE_TCP_PORT, @"any", @"any");
             AddFirewallRule(FW_RULE_NAME_EE, pathName, @"UDP", @"any", @"any", @"any");
 
             pathName = Path.Combine(_targetDir, @"Bin", EXE_NAME_LAUNCHER);
-            AddFirewallRule(FW_RULE_NAME_LAUNCHER, pathName, @"TCP", FIREWALL_RULE_TCP_PORT, FIREWALL_RULE_TCP_PORT, @"any");
+            AddFirewallRule(FW_RULE_NAME_LAUNCHER, pathName, @"TCP", FIREWALL_RULE_TCP_PORT, @"any", @"any");
             AddFirewallRule(FW_RULE_NAME_LAUNCHER, pathName, @"UDP", @"any", @"any", @"any");
         }
 
