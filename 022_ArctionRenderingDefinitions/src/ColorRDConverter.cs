@@ -62,7 +62,7 @@ namespace Arction.RenderingDefinitions
             var v = value as string;
 
             var converter = TypeDescriptor.GetConverter(typeof(int));
-            char c = culture.TextInfo.ListSeparator[0];
+            char c = (culture ?? CultureInfo.CurrentCulture).TextInfo.ListSeparator[0];
             if (v.IndexOf(c, 0) == -1)
             {
                 return new ColorRD((int)converter.ConvertFromString(v));
