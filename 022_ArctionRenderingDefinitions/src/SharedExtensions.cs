@@ -19,9 +19,9 @@ namespace Arction.RenderingDefinitions
             if (e is Enum)
             {
                 System.Type type = e.GetType();
-                foreach (int val in System.Enum.GetValues(type))
+                foreach (object val in System.Enum.GetValues(type))
                 {
-                    if (val == e.ToInt32(System.Globalization.CultureInfo.InvariantCulture))
+                    if (val.Equals(e))
                     {
                         var memInfo = type.GetMember(type.GetEnumName(val)).First();
                         var descriptionAttribute = memInfo.GetCustomAttributes(typeof(System.ComponentModel.DescriptionAttribute), false).FirstOrDefault() as System.ComponentModel.DescriptionAttribute;
