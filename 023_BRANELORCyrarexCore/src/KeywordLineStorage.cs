@@ -73,15 +73,16 @@ namespace BRANELOR.Cyrarex.Core
                 // assignment would add the same include to the top container more than once.
                 if (_type != value)
                 {
+                    var previousIncludedFileName = _includedFileName;
                     _type = value;
                     UpdateIncludeFlag();
                     if (TopContainer != null)
                     {
                         // A change of type can turn the line into an include or stop it being one.
-                        // The file name comes from the current text, so RemoveInclude is also
+                        // RemoveInclude receives the name held before the change, so it is also
                         // called with null when the line was never an include.
                         if (IsInclude) { TopContainer.AddInclude(_includedFileName); }
-                        else { TopContainer.RemoveInclude(_includedFileName); }
+                        else { TopContainer.RemoveInclude(previousIncludedFileName); }
                     }
                 }
             }
@@ -562,6 +563,7 @@ namespace BRANELOR.Cyrarex.Core
 
         public void SetContent(IEnumerable<KeywordEntryStorage> newContent)
         {
+            if (this._content == null) { this._content = new ObservableStorageCollection<KeywordEntryStorage>(this); }
             this._content.Clear();
             if (newContent != null) { this._content.AddRange(newContent); }
         }
