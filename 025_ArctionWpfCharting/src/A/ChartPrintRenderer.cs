@@ -99,10 +99,10 @@ m_previewControl=null;
 }
 internal void Print(Arction.Wpf.Charting.ImageType imageType, bool printBackground, bool printGraphBackground, bool highResolution, string header, string footer, bool keepAspectRatio, System.Drawing.Printing.PageSettings pageSettings)
 {
+if(RasterImage!=(imageType==Arction.Wpf.Charting.ImageType.Raster)||HighResolution!=highResolution||PrintBackground!=printBackground||PrintGraphBackground!=printGraphBackground)
+RefreshImage=true;
 RasterImage=imageType==Arction.Wpf.Charting.ImageType.Raster;
 m_showMargins=false;
-if(HighResolution!=highResolution)
-RefreshImage=true;
 PrintBackground=printBackground;
 PrintGraphBackground=printGraphBackground;
 HighResolution=highResolution;
@@ -318,7 +318,7 @@ m_savedBackgroundFill=null;
 bool deviceRecreated=false;
 if(RefreshImage||m_chartImage==null)
 {
-if(RasterImage)
+if(RasterImage&&m_chart.m_rd!=null)
 {
 // After a raster capture the render device is recreated at the chart's own size, which undoes the
 // doubled size used for upscaling.
