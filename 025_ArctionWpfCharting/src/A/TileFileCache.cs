@@ -232,7 +232,10 @@ namespace A
                             // keeps writers out while the image decodes.
                             reader = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
                             tile.TOD(false);
-                            tile.UEB = System.Drawing.Image.FromStream(reader);
+                            using (System.Drawing.Image loaded = System.Drawing.Image.FromStream(reader))
+                            {
+                                tile.UEB = new System.Drawing.Bitmap(loaded);
+                            }
                             tile.VEB = true;
                             reader.Close();
                             return true;
