@@ -245,15 +245,15 @@ namespace Arction.Wpf.Charting
                     }
 
                     mod3d.UpdateVolumeData();
+                }
 
-                    if (mouseHighlight)
+                if (mouseHighlight)
+                {
+                    if (mod3d.Darkness != null)
                     {
-                        if (mod3d.Darkness != null)
-                        {
-                            mod3d.Darkness.Dispose();
-                        }
-                        mod3d.Darkness = tempDarkness;
+                        mod3d.Darkness.Dispose();
                     }
+                    mod3d.Darkness = tempDarkness;
                 }
 
                 if (mod3d.m_drawData != null)
@@ -287,6 +287,10 @@ namespace Arction.Wpf.Charting
 
                 foreach (Arction.Wpf.Charting.Views.View3D.VolumeModel mod3d in models)
                 {
+                    if (!mod3d.m_bVisible || mod3d.m_drawData == null)
+                    {
+                        continue;
+                    }
                     m_rd.SetTransform(TransformState.World, mod3d.m_worldTransform);
                     m_rd.DrawVolume(mod3d.m_drawData, forceLightning);
                 }
