@@ -408,10 +408,9 @@ namespace Arction.Wpf.Charting
                                     brd.Bars.Add(series.m_aValues[j]);
                                     brd.ByIndexValues.Add(j);
                                     brd.SeriesReferences.Add(series);
-                                    // In this method the group width is the largest thickness in
-                                    // the group, while the by-index branch below and
-                                    // CollectDataByLocation add the thicknesses together.
-                                    brd.BarsWidthHeight = Math.Max(brd.BarsWidthHeight, series.m_iBarThickness);
+                                    // As in the by-index branch below and CollectDataByLocation,
+                                    // the group width is the sum of the member thicknesses.
+                                    brd.BarsWidthHeight += series.m_iBarThickness;
                                     if (barValue < 0.0)
                                     {
                                         brd.BarDataSum += -barValue;
