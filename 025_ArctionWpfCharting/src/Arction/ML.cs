@@ -217,12 +217,12 @@ namespace Arction.Wpf.Charting
                 Type type = e.GetType(); 
                 Array values = System.Enum.GetValues(type); 
           
-                // Casting each value to int assumes an int-compatible underlying type; other enum
-                // types throw here. Flag combinations match no single value and fall back to the
+                // Each value is compared with e as a boxed enum, so any underlying type works.
+                // Flag combinations match no single value and fall back to the
                 // name.
-                foreach (int val in values) 
+                foreach (object val in values) 
                 { 
-                    if (val == e.ToInt32(CultureInfo.InvariantCulture)) 
+                    if (val.Equals(e)) 
                     { 
                         MemberInfo[] memInfo = type.GetMember(type.GetEnumName(val)); 
                         var descriptionAttribute = memInfo[0] 
