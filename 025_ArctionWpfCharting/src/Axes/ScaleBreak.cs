@@ -137,6 +137,7 @@ namespace Arction.Wpf.Charting.Axes
         [System.Runtime.Serialization.OnDeserialized()]
 		protected void OnDeserialized(System.Runtime.Serialization.StreamingContext context)
 		{
+			m_dLength = m_dEnd - m_dBegin;
 			this.TDC(this);
 		}
 
@@ -155,6 +156,7 @@ namespace Arction.Wpf.Charting.Axes
             // of date.
             clone.m_dLength = this.m_dEnd - this.m_dBegin;
 			clone.m_fGap = this.m_fGap;
+			clone.m_fDiagonalLineSpacing = this.m_fDiagonalLineSpacing;
 			// Dispose original.
 			if (clone.m_fill != null)
 			{
@@ -259,12 +261,12 @@ namespace Arction.Wpf.Charting.Axes
 				}
 				else
 				{
-                        // This log branch uses the same formula as FillLocationForValue, not its
-                        // complement.
+                        // This log branch returns the complement of FillLocationForValue, measured
+                        // in log space.
                         double begin = Math.Log(m_dBegin, axis.m_dLogBase);
                         double end = Math.Log(m_dEnd, axis.m_dLogBase);
                         double ov = Math.Log(v, axis.m_dLogBase);
-					return (float)((end - ov) / (end - begin) * m_fGap);
+					return (float)(m_fGap - (end - ov) / (end - begin) * m_fGap);
 				}
 			}
 			}
