@@ -136,11 +136,12 @@ namespace Arction.Wpf.Charting
 						#region Draw one time without scrolling
 						QAB.YB(GDIRectFEmpty);
                         List<Arction.RenderingDefinitions.BatchTextDrawItem> listAfterTickLabels = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
-                        EKD(axis, 0, iTimesToDraw, iIndentDistancePixelsExcess, m_viewXY.WCC.Height, 0, axis.m_dMinimum, axis.m_dMaximum, bToDate, bExtendAxisPastMargins, bDoMajorGrids, bDoMinorGrids, true, ref listAfterTickLabels, ref listMajorTickLabelsBefore, ref listAxisMaximumLabels, null);
+                        List<Arction.RenderingDefinitions.BatchTextDrawItem> listAxisLabels = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
+                        EKD(axis, 0, iTimesToDraw, iIndentDistancePixelsExcess, m_viewXY.WCC.Height, 0, axis.m_dMinimum, axis.m_dMaximum, bToDate, bExtendAxisPastMargins, bDoMajorGrids, bDoMinorGrids, true, ref listAfterTickLabels, ref listMajorTickLabelsBefore, ref listAxisLabels, null);
 						if (listAfterTickLabels.Count > 0)
 							QAB.WB(listAfterTickLabels);
-						if (0 < listMajorTickLabelsAfter.Count)
-							m_viewXY.OCC.AddRange(listMajorTickLabelsAfter);
+						if (0 < listAxisLabels.Count)
+							m_viewXY.OCC.AddRange(listAxisLabels);
 						ExtensionsClass.GB(listAfterTickLabels);
 
 						#endregion
