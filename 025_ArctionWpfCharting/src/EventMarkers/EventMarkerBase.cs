@@ -247,9 +247,8 @@ namespace Arction.Wpf.Charting.EventMarkers
                 if (b)
                 {
                     bool bCancel = false;
-                    // OwnerChart is dereferenced here, so setting a new value needs an owning
-                    // chart.
-                    if (OwnerChart.CanRaiseEvents(false) && m_positionChanged != null)
+                    // The event is raised only when an owning chart exists and allows events.
+                    if (OwnerChart != null && OwnerChart.CanRaiseEvents(false) && m_positionChanged != null)
                     {
                         PositionChangedEventArgs args = new PositionChangedEventArgs();
                         args.CancelRendering = bCancel;
