@@ -92,6 +92,7 @@ namespace Arction.Wpf.Charting.EventMarkers
         /// <summary>
         /// Cursor that is used, when dragging item with mouse.
         /// </summary>
+        [NonSerialized]
         protected System.Windows.Input.Cursor m_cursorDragging = MouseCursors.SizeWE;
 
         /// <summary>
@@ -276,6 +277,7 @@ namespace Arction.Wpf.Charting.EventMarkers
         [System.Runtime.Serialization.OnDeserialized]
         protected void OnDeserialized(System.Runtime.Serialization.StreamingContext context)
         {
+            m_cursorDragging = MouseCursors.SizeWE;
             RelinkOwner(this);
         }
 
