@@ -241,6 +241,7 @@ namespace Arction.Wpf.Charting
 				// Otherwise the image is deep-copied and the texture is rebuilt later, because its
 				// id stays at -1.
 				value.m_image = (System.Drawing.Image)source.m_image.Clone();
+				value.m_bOwnsImage = true;
 			}
 			return value;
 		} //Clone.
