@@ -288,7 +288,8 @@ namespace Arction.Wpf.Charting
 			//Draw opaque objects first, then the translucent ones. Rotation could cause Z-order problems otherwise.
 			int iPass;
 			// Pass 0 draws opaque polygons and pass 1 draws translucent ones. The translucent ones
-			// are drawn in list order, not sorted by distance.
+			// are sorted by distance and drawn farthest first.
+			listTranslucentPolygons.Sort(new Comparison<Arction.Wpf.Charting.Views.View3D.Polygon3D>(_comparePolygons));
 			for (iPass = 0; iPass < 2; iPass++)
 			{
 				List<Arction.Wpf.Charting.Views.View3D.Polygon3D> listPolygons;
