@@ -296,7 +296,10 @@ namespace Arction.Wpf.Charting
 					{
 						textItems.AddRange(annotation.GE);
 					}
-					textItems.AddRange(annotation.GE);
+					else
+					{
+						textItems.AddRange(annotation.GE);
+					}
 				}//end of text
 
 				// Handles are drawn only while L is true. Each one is swapped for a highlighted
