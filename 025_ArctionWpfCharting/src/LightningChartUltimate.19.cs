@@ -477,6 +477,7 @@ namespace Arction.Wpf.Charting
             {
                 SurfaceWireframeType3D type = (series as SurfaceGridSeries3D).m_wireframeType;
                 if (type == SurfaceWireframeType3D.Dots ||
+                    type == SurfaceWireframeType3D.DotsPalettedByValue ||
                     type == SurfaceWireframeType3D.DotsPalettedByY ||
                     type == SurfaceWireframeType3D.DotsSourcePointColored)
                     return true;
@@ -485,6 +486,7 @@ namespace Arction.Wpf.Charting
             {
                 SurfaceWireframeType3D type = (series as SurfaceMeshSeries3D).m_wireframeType;
                 if (type == SurfaceWireframeType3D.Dots ||
+                    type == SurfaceWireframeType3D.DotsPalettedByValue ||
                     type == SurfaceWireframeType3D.DotsPalettedByY ||
                     type == SurfaceWireframeType3D.DotsSourcePointColored)
                     return true;
