@@ -556,7 +556,7 @@ namespace Arction.Wpf.Charting
             }
 
             Dictionary<int, List<int>>.KeyCollection segmentIndices = null;
-            if (yAxesLayout == YAxesLayout.Segmented)
+            if (yAxesLayout == YAxesLayout.Segmented && layout.m_listYAxisSegments != null && 0 < layout.m_listYAxisSegments.Count)
             {
                 // Segments apply only when the layout defines any. The map goes from segment index
                 // to the indices of visible Y axes, in list order.
@@ -1008,6 +1008,15 @@ namespace Arction.Wpf.Charting
                 }
             }
             axis.m_enumLabelsPos = Alignment.Far;
+            axis.m_enumAlignment = AlignmentVertical.Bottom;
+            if (axis.m_majorTickStyle != null)
+            {
+                axis.m_majorTickStyle.m_enumAlignment = Alignment.Far;
+            }
+            if (axis.m_minorTickStyle != null)
+            {
+                axis.m_minorTickStyle.m_enumAlignment = Alignment.Far;
+            }
         }
 
         /// <summary>Sets an X axis to be drawn above the graph.</summary>
