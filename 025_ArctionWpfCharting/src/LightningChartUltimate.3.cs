@@ -926,6 +926,8 @@ namespace Arction.Wpf.Charting
                         AfterRenderEvent afterRenderEvent;
                         lock (m_queueBuffer)
                         {
+                            if (m_queueBuffer.Count == 0)
+                                break;
                             afterRenderEvent = m_queueBuffer.Dequeue();
                         }
                         if (afterRenderEvent.m_eventDelegate != null)
