@@ -393,7 +393,11 @@ namespace Arction.Wpf.Charting
                 // RectangleF.Intersect leaves an empty rectangle when nothing overlaps. A series
                 // whose segment falls outside the axis is therefore skipped here.
                 if (clipRect.Width <= 0)
+                {
+                    if (usePalette)
+                        m_rd.CurrentEffectEnd();
                     continue; // Segment series is outside of axis scope.
+                }
 
                 m_rd.SetClipRect(clipRect);
 
