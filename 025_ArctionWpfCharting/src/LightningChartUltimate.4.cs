@@ -83,14 +83,14 @@ namespace Arction.Wpf.Charting
                         // Scaling both axes by the square root of 2 puts the rectangle's corners
                         // on the ellipse: (w/2)²/(w√2/2)² + (h/2)²/(h√2/2)² = 1/2 + 1/2 = 1. The
                         // extra pixel adds a margin. 200 by 100 becomes about 283.8 by 142.4.
-                        width = (float)(width * Math.Sqrt(2)) + 1; // To preserve ratio
-                        height = (float)(height * Math.Sqrt(2)) + 1; // To preserve ratio
+                        float stencilWidth = (float)(width * Math.Sqrt(2)) + 1; // To preserve ratio
+                        float stencilHeight = (float)(height * Math.Sqrt(2)) + 1; // To preserve ratio
 
                         m_rd.MakeEllipseSectorDrawData(
                             realCenterCoords,
                             0, 2 * Math.PI,
                             MathRoutines.DegreesAsRadians(backAngle),
-                            width, height,
+                            stencilWidth, stencilHeight,
                             fill.m_color, fill.m_colorGradient, sizeCircleStenctil,
                             ref fill.LN);
                     }
