@@ -933,9 +933,9 @@ namespace Arction.Wpf.Charting
                             // Antialiasing for legend series border.
                             if(ps.m_bBorderVisible)
                             {
-                                // The border is rebuilt only when missing or when LB is set.
-                                // Scroll bar PN does not trigger a rebuild here.
-                                if(null == ps.VQB || legendBox.LB)
+                                // The border is rebuilt when missing, when LB is set, or when a
+                                // scroll bar has a nonzero PN.
+                                if(null == ps.VQB || legendBox.LB || bLegendIconUpdateNecessary)
                                 {
                                     DrawData.Dispose(ps.VQB);
 
