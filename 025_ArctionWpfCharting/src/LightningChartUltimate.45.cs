@@ -238,6 +238,7 @@ namespace Arction.Wpf.Charting
 				// The frame is sized from the text measured at 90% of the label font size. That
 				// measurement is stored back into XDB.
 				_mark.m_label.XDB = (RectangleF)(TV(_mark.m_label.m_strTitleText, font));
+				font.Dispose();
 
 				//get anchor point coordinates
 				PointFloat coord = ConvertAnchorToReal(_tdi, TV);
@@ -368,7 +369,7 @@ namespace Arction.Wpf.Charting
 
 					// In the Layered layout the index is forced to 0, so the series is drawn even
 					// if its Y axis is missing from m_listYAxes.
-					if (m_viewXY.m_axisLayout.m_YAxesLayout == YAxesLayout.Layered)
+					if (layoutY == YAxesLayout.Layered)
 					{//always first y-axis!
 						axisY = 0;
 					}
