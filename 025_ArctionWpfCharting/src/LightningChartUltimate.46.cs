@@ -348,7 +348,7 @@ namespace Arction.Wpf.Charting
                                                              m_viewXY.m_iMarginLeft,
                                                              m_viewXY.m_iMarginRight,
                                                              0,
-                                                             minX,
+                                                             widthBetweenPixelsForMinMaxDraw,
                                                              1,
                                                              out ptsLow,                               
                                                              0d,
