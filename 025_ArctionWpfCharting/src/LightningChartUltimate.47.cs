@@ -548,10 +548,10 @@ namespace Arction.Wpf.Charting
 									// rotated middle and label frame use this label's text. It is
 									// put back after drawing.
 									RectangleF rectStored = barSeries.m_labelStyle.XDB;
-									barSeries.m_labelStyle.XDB = (System.Drawing.RectangleF)TV(barSeries.m_aValues[valueIx].Text, m_font2);
+									barSeries.m_labelStyle.XDB = (System.Drawing.RectangleF)TV(barSeries.m_aValues[ixReversed].Text, m_font2);
 
-									BatchTextDrawItem drawItem = new BatchTextDrawItem(barSeries, null, barSeries.m_aValues[valueIx].Text, new PointFloat(iPosX, fPosY), m_font2, barSeries.m_labelStyle.m_color, strAlignment, strLineAlignment, barSeries.m_labelStyle.m_dAngle, ref barSeries.m_labelStyle.XDB);
-									drawItem.m_rectFTextMeasured = (System.Drawing.RectangleF)TV(barSeries.m_aValues[valueIx].Text, m_font2);
+									BatchTextDrawItem drawItem = new BatchTextDrawItem(barSeries, null, barSeries.m_aValues[ixReversed].Text, new PointFloat(iPosX, fPosY), m_font2, barSeries.m_labelStyle.m_color, strAlignment, strLineAlignment, barSeries.m_labelStyle.m_dAngle, ref barSeries.m_labelStyle.XDB);
+									drawItem.m_rectFTextMeasured = (System.Drawing.RectangleF)TV(barSeries.m_aValues[ixReversed].Text, m_font2);
 
 									PointFloat rotatedPositionMiddle = JZC(drawItem, TV);
 
