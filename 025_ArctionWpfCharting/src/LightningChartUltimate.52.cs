@@ -966,6 +966,7 @@ namespace Arction.Wpf.Charting
 					if (bValid)
 					{
 						newPoints.Add(p);
+						newCount++;
 					}
 					firstValidPoint = false;
 					continue;
@@ -983,12 +984,14 @@ namespace Arction.Wpf.Charting
 					if (bValid)
 					{
 						newPoints.Add(p);
+						newCount++;
 					}
 
 					bValid = 0 < newCount && (newPoints[newCount - 1].X != points[nextIndex].X || newPoints[newCount - 1].Y != points[nextIndex].Y);
 					if (bValid)
 					{
 						newPoints.Add(points[nextIndex]);
+						newCount++;
 					}
 					// The loop increment resumes at nextIndex, so the skipped points are not
 					// visited again.
