@@ -253,9 +253,9 @@ namespace Arction.Wpf.Charting
 
                         bool advanceItem;
                         LegendTextItem text = texts[textIndex];
-                        // Only a non-empty category text is drawn as a header here. It consumes no
-                        // item, so advanceItem stays false.
-                        if (text.Text != null && text.Text.Length > 0 && text.IsCategory)
+                        // A category text is a header here, and only a non-empty one is drawn. It
+                        // consumes no item, so advanceItem stays false.
+                        if (text.IsCategory)
                         {
                             advanceItem = false;
                             string categoryText = text.Text ?? "";
@@ -268,7 +268,7 @@ namespace Arction.Wpf.Charting
                             RectangleF textRect = new RectangleF(categoryX, categoryY, textSize.Width, textSize.Height);
                             // A header that falls wholly outside the box is skipped. One that is
                             // clipped narrower than its measured width is shortened to fit.
-                            if (ClipToLegendBox(legendBox, ref textRect, false))
+                            if (categoryText.Length > 0 && ClipToLegendBox(legendBox, ref textRect, false))
                             {
                                 if (textRect.Width < textSize.Width)
                                 {
