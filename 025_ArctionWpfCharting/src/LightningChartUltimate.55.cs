@@ -296,7 +296,7 @@ namespace Arction.Wpf.Charting
 					}
 					lastLabelRect.Location = new Point( (int)labelX, (int)lastLabelY );
 
-					if( steps[stepCount - 1].m_bShowLegendLabel && !EWC( placedLabels, labelRect ) )
+					if( steps[stepIndex - 1].m_bShowLegendLabel && !EWC( placedLabels, labelRect ) )
 					{
 						// A one-item list lets EWC test this label against the estimated maximum
 						// label alone.
