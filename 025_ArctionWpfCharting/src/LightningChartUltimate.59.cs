@@ -129,18 +129,17 @@ namespace Arction.Wpf.Charting
                             foreach (Exception exCheck in lExceptions)
                             {
                                 EngineException eeCheck = exCheck as EngineException;
-                                if (eeCheck != null && eeCheck.MessageType != (EngineMessageType)MessageType.AccessViolationError)
+                                if (eeCheck == null || eeCheck.MessageType != (EngineMessageType)MessageType.AccessViolationError)
                                 {
                                     bAccessViolationsOnly = false;
                                     break;
                                 }
                                 else
                                 {
-                                    bAccessViolationsOnly = false;
-                                    break;
+                                    continue;
                                 }
                             }
-                            // When any initialization exception is listed, the failure is wrapped
+                            // When any listed initialization exception is not an access violation, the failure is wrapped
                             // and rethrown for WPF to handle. Otherwise it is reported as a
                             // recoverable GPU memory error and the control enters the error state.
                             if (!bAccessViolationsOnly)
@@ -798,7 +797,7 @@ namespace Arction.Wpf.Charting
                 }
                 else if (m_chartType == ActiveView.ViewPie3D)
                 {
-                    m_viewPie3D.ZoomViewMultiTouch(Math.Pow(m_view3D.m_zoomPanOptions.m_dZoomFactor, 0.7), dAbsoluteZoomMagnitude < 1 ? -1 : 1);
+                    m_viewPie3D.ZoomViewMultiTouch(Math.Pow(m_viewPie3D.m_zoomPanOptions.m_dZoomFactor, 0.7), dAbsoluteZoomMagnitude < 1 ? -1 : 1);
                 }
                 else if (m_chartType == ActiveView.ViewPolar || m_chartType == ActiveView.ViewSmith)
                 {
@@ -890,7 +889,7 @@ namespace Arction.Wpf.Charting
                             //
                             if (fTranslateX != 0.0f || fTranslateY != 0.0f)
                             {
-                                m_viewXY.Translate((int)m_nMultiTouchPointer_X, (int)m_nMultiTouchPointer_X, (int)fTranslateX, (int)fTranslateY, false, lAxesXModified, lAxesYModified);
+                                m_viewXY.Translate((int)m_nMultiTouchPointer_X, (int)m_nMultiTouchPointer_Y, (int)fTranslateX, (int)fTranslateY, false, lAxesXModified, lAxesYModified);
                             }
                         }
                     }
