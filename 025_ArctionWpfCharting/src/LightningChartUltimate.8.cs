@@ -729,7 +729,9 @@ namespace Arction.Wpf.Charting {
                         }
                     }
                 }
-                OYC(KS, JS);
+                if (m_viewXY == null) {
+                    OYC(KS, JS);
+                }
                 CHC();
             }
             // The flag and the return value both reflect only exception failures.
