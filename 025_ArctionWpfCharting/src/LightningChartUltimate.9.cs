@@ -943,6 +943,7 @@ namespace Arction.Wpf.Charting
                 Enum.TryParse<ErrorType>( messageType.ToString(), out enErrorType );
                 LW(enErrorType, SharedExtensions.ToString<ErrorType>(enErrorType), details, this, source, DateTime.Now);
             }
+            LV = false;
 
             // Malfunction in chart control. Throw the exception
             if( ( m_chartOptions != null && m_chartOptions.m_bThrowOnError && severity > MessageSeverity.Warning ) || throwException || severity == MessageSeverity.Critical )
