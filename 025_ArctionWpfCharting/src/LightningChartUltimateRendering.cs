@@ -199,16 +199,11 @@ namespace Arction.Wpf.Charting {
             float y = 0f;
             if (ChartTools.JB(axisY.m_miniScale.CCC)) {
                 if (axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Left) {
-                    if (axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Left) {
-                        x = m_viewXY.m_iMarginLeft + axisY.m_miniScale.m_offset.X;
-                    } else if (axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Center) {
-                        x = (m_viewXY.m_iMarginLeft + KS - m_viewXY.m_iMarginRight) / 2 + axisY.m_miniScale.m_offset.X - scaleWidth / 2;
-                    } else if (axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Right) {
-                        x = KS - m_viewXY.m_iMarginRight + axisY.m_miniScale.m_offset.X - scaleWidth;
-                    }
-                    x += offsetX;
-                } else {
-                    x = (int)xAxis.IPC(axisY.m_miniScale.CCC, false);
+                    x = m_viewXY.m_iMarginLeft + axisY.m_miniScale.m_offset.X;
+                } else if (axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Center) {
+                    x = (m_viewXY.m_iMarginLeft + KS - m_viewXY.m_iMarginRight) / 2 + axisY.m_miniScale.m_offset.X - scaleWidth / 2;
+                } else if (axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Right) {
+                    x = KS - m_viewXY.m_iMarginRight + axisY.m_miniScale.m_offset.X - scaleWidth;
                 }
                 x += offsetX;
             } else {
@@ -216,18 +211,12 @@ namespace Arction.Wpf.Charting {
             }
             if (ChartTools.JB(axisY.m_miniScale.DCC)) {
                 if (axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Top) {
-                    if (axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Top) {
-                        y = top + axisY.m_miniScale.m_offset.Y;
-                    } else if (axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Center) {
-                        y = (top + bottom) / 2f + axisY.m_miniScale.m_offset.Y - scaleHeight / 2;
-                    } else if (axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Bottom) {
-                        y = bottom + axisY.m_miniScale.m_offset.Y - scaleHeight;
-                    }
-                    y += offsetY;
-                } else {
-                    y = axisY.IPC(axisY.m_miniScale.DCC);
+                    y = top + axisY.m_miniScale.m_offset.Y;
+                } else if (axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Center) {
+                    y = (top + bottom) / 2f + axisY.m_miniScale.m_offset.Y - scaleHeight / 2;
+                } else if (axisY.m_miniScale.m_enumVertAlign == AlignmentVertical.Bottom) {
+                    y = bottom + axisY.m_miniScale.m_offset.Y - scaleHeight;
                 }
-                x += offsetX;
                 y += offsetY;
             } else {
                 y = axisY.IPC(axisY.m_miniScale.DCC);
