@@ -112,8 +112,7 @@ namespace Arction.Wpf.Charting.Maps
                 // The held resource is released before the pictures it may use are disposed.
                 if (0 <= m_iResourceIndex)
                     ExtensionsClass.CC(H, ref m_iResourceIndex); 
-                // Only a converted copy made by this object is disposed. A picture supplied in
-                // 32bppArgb stays with the caller.
+                // Only a picture made by this object from the frame is disposed.
                 if (m_image != null && m_bOwnsConvertedImage)
 				    m_image.Dispose();
 
@@ -305,9 +304,8 @@ namespace Arction.Wpf.Charting.Maps
 			{
                 if (m_image != null && m_bOwnsConvertedImage)
 				{
-                    // The flag is cleared first and set again below only if this object makes its
-                    // own converted copy. A null picture or a caller's 32bppArgb picture leaves it
-                    // false, so such a picture is never disposed here.
+                    // The flag is cleared first and set again below whenever this object makes its
+                    // own picture from the frame. A null picture leaves it false.
                     m_bOwnsConvertedImage = false;
 					m_image.Dispose();
 				}
@@ -345,7 +343,7 @@ namespace Arction.Wpf.Charting.Maps
                         m_bOwnsConvertedImage = true;
                     }
                     else
-                        m_bOwnsConvertedImage = false;
+                        m_bOwnsConvertedImage = true;
 
                     // The size is cached from the final, possibly converted picture. Setting a
                     // null picture keeps the previous size.
