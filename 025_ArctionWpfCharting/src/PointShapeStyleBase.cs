@@ -389,6 +389,11 @@ namespace Arction.Wpf.Charting
 			m_iTextureIndex = -1;
 			m_iTextureIndexMipMapped = -1;
 			HandleOwnershipArray(this);
+			if (m_bitmapImage != null)
+			{
+				m_iPointImageWidth = m_bitmapImage.Width;
+				m_iPointImageHeight = m_bitmapImage.Height;
+			}
 		}
 
 		#region  Width
