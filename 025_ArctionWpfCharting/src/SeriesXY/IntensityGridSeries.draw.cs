@@ -86,7 +86,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 							{
 								for (int index2 = 0; index2 < ySize; index2++)
 								{
-									int textureOffset = (index2 * this.m_iSizeX + index1) * 4;
+									int textureOffset = (index1 * ySize + index2) * 4;
 
 									int color = ConversionRoutines.ConvertArgbColorToInt32(m_data[index1, index2].Color);
 									*(int*)(ptr + textureOffset) = color;
