@@ -44,7 +44,7 @@ namespace Arction.Wpf.Charting
 		/// </summary>
 		protected virtual void Dispose(bool disposing)
 		{
-			if (disposing)
+			if (disposing && m_listeners != null)
 			{
 				// Listener add and remove also lock this list, so clearing is serialized with
 				// them.
