@@ -51,9 +51,8 @@ namespace Arction.Wpf.Charting.Views
 
         internal virtual Boolean ShouldSerialize()
         {
-            // A hidden border is not serialized, so after reload it takes the constructor default,
-            // visible.
-            return m_Visible;
+            // The border is always serialized, so a hidden state is kept after reload.
+            return true;
         }
 
         public override string ToString()
