@@ -208,11 +208,12 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <returns>True if anything was changed.</returns>
         internal override bool TDC(A.A caller)
         {
-            // The size and rotation children are refreshed as well, and the result is true if any
-            // of the three reports a change.
+            // The size, rotation and 2D style children are refreshed as well, and the result is true
+            // if any of them reports a change.
             bool overall = base.TDC(caller);
             overall |= m_size.TDC(this);
             overall |= m_rotation.TDC(this);
+            overall |= m_shape2D.TDC(this);
             return overall;
         }
 
