@@ -249,15 +249,15 @@ namespace Arction.Wpf.Charting.Views.View3D
             foreach (BarSeries3D s in m_listBarSeries3D ?? _EmptyList<BarSeries3D>.Enumeration)
                 if (s.m_bIncludeInAutoFit)
                     series.Add(s);
-            // Unlike the point line and bar loops above, the surface grid, surface mesh and
-            // waterfall lists have no empty-list fallback. They must be non-null when this runs.
-            foreach (SurfaceGridSeries3D s in m_listSurfaceGridSeries3D)
+            // Like the point line and bar loops above, the surface grid, surface mesh and
+            // waterfall lists fall back to an empty list when null.
+            foreach (SurfaceGridSeries3D s in m_listSurfaceGridSeries3D ?? _EmptyList<SurfaceGridSeries3D>.Enumeration)
                 if (s.m_bIncludeInAutoFit)
                     series.Add(s);
-            foreach (SurfaceMeshSeries3D s in m_listSurfaceMeshSeries3D)
+            foreach (SurfaceMeshSeries3D s in m_listSurfaceMeshSeries3D ?? _EmptyList<SurfaceMeshSeries3D>.Enumeration)
                 if (s.m_bIncludeInAutoFit)
                     series.Add(s);
-            foreach (WaterfallSeries3D s in m_listWaterfallSeries3D)
+            foreach (WaterfallSeries3D s in m_listWaterfallSeries3D ?? _EmptyList<WaterfallSeries3D>.Enumeration)
                 if (s.m_bIncludeInAutoFit)
                     series.Add(s);
             return series;
@@ -363,9 +363,9 @@ namespace Arction.Wpf.Charting.Views.View3D
                 }
             }
 
-            // m_listAnnotations is walked without a null check here, unlike
+            // A null m_listAnnotations is treated as empty, as in
             // FreeAnnotationsDrawData.
-            foreach (Annotation3D a in m_listAnnotations)
+            foreach (Annotation3D a in m_listAnnotations ?? _EmptyList<Annotation3D>.Enumeration)
             {
                 if (a.m_axisX == null || a.m_axisY == null || a.m_axisZ == null)
                     a._Prepare3DAxes(this);
