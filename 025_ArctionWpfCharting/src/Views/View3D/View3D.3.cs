@@ -327,12 +327,15 @@ namespace Arction.Wpf.Charting.Views.View3D
             }
             else // log
             {
-                // Log-scale zoom works on exponents: the minimum's exponent is divided by the
-                // factor and the maximum's is multiplied by it. With base 10, range 10..1000 and
+                // Log-scale zoom works on exponents: a non-negative minimum exponent is divided by the
+                // factor and a non-negative maximum exponent is multiplied by it; negative exponents
+                // are scaled the opposite way so the range widens. With base 10, range 10..1000 and
                 // factor 2, exponents 1 and 3 become 0.5 and 6, giving about 3.16..1000000.
-                var newMinVal = Math.Log(yAxisPrimary3D.m_dMinimum, yAxisPrimary3D.m_dLogBase) / zoomFactor;
+                var newMinVal = Math.Log(yAxisPrimary3D.m_dMinimum, yAxisPrimary3D.m_dLogBase);
+                newMinVal = newMinVal >= 0 ? newMinVal / zoomFactor : newMinVal * zoomFactor;
                 var minVal = Math.Pow(yAxisPrimary3D.m_dLogBase, newMinVal);
-                newMinVal = Math.Log(yAxisPrimary3D.m_dMaximum, yAxisPrimary3D.m_dLogBase) * zoomFactor;
+                newMinVal = Math.Log(yAxisPrimary3D.m_dMaximum, yAxisPrimary3D.m_dLogBase);
+                newMinVal = newMinVal >= 0 ? newMinVal * zoomFactor : newMinVal / zoomFactor;
                 var maxVal = Math.Pow(yAxisPrimary3D.m_dLogBase, newMinVal);
                 // A large factor or maximum can overflow Math.Pow to infinity, so the maximum is
                 // capped at double.MaxValue.
