@@ -208,6 +208,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
                 }
 
                 m_zoomPanOptions = value;
+                if (m_zoomPanOptions == null) { CreateZoomPanOptions(); }
                 // Call TDC on the new options with this view as argument.
                 m_zoomPanOptions.TDC(this);
             }
@@ -430,8 +431,8 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
                 for (int i = iCount - 1; i >= 0; i--)
                 {
                     Sector sector = m_listSectors[i];
-                    // Mouse down handles sectors whose m_bIsBehind equals front.
-                    if (sector.m_bIsBehind == !front)
+                    // Mouse down handles sectors whose m_bIsBehind differs from front.
+                    if (sector.m_bIsBehind == front)
                     {
                         continue;
                     }
