@@ -114,15 +114,18 @@ namespace Arction.Wpf.Charting.Views.ViewSmith
                 // The old series are disposed and the old list cleared before the new list is
                 // stored. A caller must not reuse series objects from the previous list after
                 // assigning a new one.
-                foreach (var series in m_listSmithLineSeries)
+                if (value != m_listSmithLineSeries)
                 {
-                    if (series != null)
+                    foreach (var series in m_listSmithLineSeries)
                     {
-                        series.Dispose();
+                        if (series != null)
+                        {
+                            series.Dispose();
+                        }
                     }
-                }
 
-                m_listSmithLineSeries.Clear();
+                    m_listSmithLineSeries.Clear();
+                }
                 m_listSmithLineSeries = value;
 
                 if (m_listSmithLineSeries != null)
