@@ -148,7 +148,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 						double adjust = IsOut ? (1 / factor) * graphWidth : factor * graphWidth;
 
 						int newLeftX = (int)(xCoord - (adjust * leftSide) / graphWidth);
-						int newRightX = (int)(xCoord + (adjust * leftSide) / graphWidth);
+						int newRightX = (int)(xCoord + (adjust * rightSide) / graphWidth);
 
 						double newLeft;
 						xAxis.CoordToValue(newLeftX, out newLeft, true, false);
