@@ -529,7 +529,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                     // The union is stored in a separate local so that finally releases the same
                     // object that was locked.
                     Monitor.Enter(titleunionToBeLocked = m_listTitleUnions[i], ref bLockTaken);
-                    if (m_listTitleUnions[i].Intervals != null && 0 < m_listTitleUnions[i].ValueIntervals.Length)
+                    if (m_listTitleUnions[i].Intervals != null && m_listTitleUnions[i].ValueIntervals != null && 0 < m_listTitleUnions[i].ValueIntervals.Length)
                     {
                         m_listTitleUnions[i].Location = m_listTitleUnions[i].ValueIntervals[0];
                     }
@@ -1844,7 +1844,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 // in parallel, one call for each title index.
                 Monitor.Enter(titleunionToBeLocked = m_listTitleUnions[i], ref bDivempty);
                 TitleToIntervalUnion item = m_listTitleUnions[i];
-                if (item.Intervals != null && 0 < item.Intervals.Length)
+                if (item.Intervals != null && 0 < item.Intervals.Length && item.ValueIntervals != null)
                 {
                     PointFloat[] aPixels = item.Intervals;
                     PointDouble2D[] aValues = item.ValueIntervals;
