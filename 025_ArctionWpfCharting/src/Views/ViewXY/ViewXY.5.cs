@@ -808,10 +808,12 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                     if (axisY.m_dMaximum - axisY.m_dMinimum != 0)
                         dMultiplierYAxis = (height - 1) / (axisY.m_dMaximum - axisY.m_dMinimum);
 
+                    float start = m_iMarginLeft;
                     float end = chart.ActualWidthInt - m_iMarginRight;
 
                     if (iMode == 0 && axisX.SegmentRectangle != null && axisX.LayoutInfo != null)
                     {
+                        start = axisX.SegmentRectangle.Rectangle.Left;
                         end = axisX.SegmentRectangle.Rectangle.Right;
                         dMultiplierXAxis = axisX.LayoutInfo.Transform.Scale;
                         min = axisX.SegmentRectangle.Minimum;
@@ -825,6 +827,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                             for (int j = 0; j < numOfColumnsInMatrix; j++)
                             {
                                 points[i][j].XPos = end - (float)((sourceData[i, j].X - min) * dMultiplierXAxis);
+                                points[i][j].YInd = sourceData[i, j].YInd;
                             }
                         });
                     }
@@ -834,7 +837,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                         {
                             for (int j = 0; j < numOfColumnsInMatrix; j++)
                             {
-                                points[i][j].XPos = m_iMarginLeft + (float)((sourceData[i, j].X - min) * dMultiplierXAxis);
+                                points[i][j].XPos = start + (float)((sourceData[i, j].X - min) * dMultiplierXAxis);
+                                points[i][j].YInd = sourceData[i, j].YInd;
                             }
                         });
                     }
