@@ -721,7 +721,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 if (part.m_bVisible)
                     count++;
 
-            foreach (var part in m_listConstantLineSeries)
+            foreach (var part in m_listConstantLineSeries ?? Empty<ConstantLine>.Instance)
                 if (part.m_bVisible)
                     count++;
 
@@ -733,15 +733,15 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 if (part.m_bVisible)
                     count++;
 
-            foreach (var part in m_listStockStickSeries)
+            foreach (var part in m_listStockStickSeries ?? Empty<StockSeries>.Instance)
                 if (part.m_bVisible)
                     count++;
 
-            foreach (var part in m_listHighLowSeries)
+            foreach (var part in m_listHighLowSeries ?? Empty<HighLowSeries>.Instance)
                 if (part.m_bVisible)
                     count++;
 
-            foreach (var part in m_listAreaSeries)
+            foreach (var part in m_listAreaSeries ?? Empty<AreaSeries>.Instance)
                 if (part.m_bVisible)
                     count++;
 
