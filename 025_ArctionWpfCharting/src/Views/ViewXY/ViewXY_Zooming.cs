@@ -216,7 +216,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
             // The sizes are taken from the normalized values before the bounds are recentred on
             // the start point.
-            if (zoomPanOptions.m_bRectangleZoomAboutOrigin)
+            if (zoomPanOptions != null && zoomPanOptions.m_bRectangleZoomAboutOrigin)
             {
                 int rectDeltaX = maxX - minX;
                 int rectDeltaY = maxY - minY;
