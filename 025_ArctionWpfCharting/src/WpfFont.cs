@@ -546,8 +546,14 @@ namespace Arction.Wpf.Charting
 			SetCurrentValue(FamilyProperty, m_ffWpfFontFamily);
 			FontSize = font.Size * 96.0 / 72.0;
 			// This style is overwritten by RecreateWinformsFont, which rebuilds it from the bold
-			// and italic flags. Bold and italic from the source font are therefore not kept.
+			// and italic flags, so those flags are taken from the source font here.
 			m_fontStyleWF = font.Style;
+			m_bBold = font.Bold;
+			m_bItalic = font.Italic;
+			if (m_bItalic)
+				m_fontStyle = FontStyles.Italic;
+			SetCurrentValue(BoldProperty, m_bBold);
+			SetCurrentValue(ItalicProperty, m_bItalic);
 			Construct();
 		}
 
