@@ -92,7 +92,10 @@ namespace Licensing
             {
                 using (Stream manifestResourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName))
                 {
-                    return new Bitmap(manifestResourceStream);
+                    using (Bitmap streamBitmap = new Bitmap(manifestResourceStream))
+                    {
+                        return new Bitmap(streamBitmap);
+                    }
                 }
             }
             catch
