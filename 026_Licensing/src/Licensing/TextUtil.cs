@@ -62,7 +62,10 @@ namespace Licensing
         {
             using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName))
             {
-                return new Bitmap(stream);
+                using (Bitmap source = new Bitmap(stream))
+                {
+                    return new Bitmap(source);
+                }
             }
         }
         internal static String EscapePattern(String pattern)
