@@ -787,9 +787,9 @@ namespace Infragistics.Controls.Charts
 			}
 
 			double axisInterval = this.Axis.GetAxisInterval();
-			// A NaN or zero interval would stall the stepping loop below, so it falls back to
+			// A NaN or below-one interval would stall the stepping loop below, so it falls back to
 			// every item.
-			if (double.IsNaN(axisInterval) || axisInterval == 0)
+			if (double.IsNaN(axisInterval) || axisInterval < 1)
 			{
 				axisInterval = 1;
 			}
@@ -1867,8 +1867,7 @@ namespace Infragistics.Controls.Charts
 				Rect labelBounds = new Rect(left, top, labelWidth, fontHeight);
 
 				// Labels are dealt round-robin over the rows: with 3 levels, labels 0, 3, 6 go to
-				// row 0 and labels 1, 4, 7 to row 1. Every row needs at least one label, so
-				// staggerLevels must not exceed the label count.
+				// row 0 and labels 1, 4, 7 to row 1. Rows beyond the label count stay empty.
 				_labelMap[i % staggerLevels].Add(labelBounds);
 			}
 
@@ -1876,6 +1875,11 @@ namespace Infragistics.Controls.Charts
 			{
 				for (int i = 0; i < staggerLevels; i++)
 				{
+					if (_labelMap[i].Count == 0)
+					{
+						continue;
+					}
+
 					Rect first = _labelMap[i][0];
 					Rect last = _labelMap[i][_labelMap[i].Count - 1];
 
@@ -2276,7 +2280,7 @@ namespace Infragistics.Controls.Charts
 
 				//by default, font is set as at the start of the arrange labels call to the min font size, so just call
 				//GetBestFont
-				fontSizeToUse = GetBestFontSizeForWrapping(minFontSize, maxFontSize, maxHeight);
+				fontSizeToUse = GetBestFontSizeForWrapping(minFontSize, maxFontSize, h);
 
 				Size tallestWrappedDimension = _currentBestFontLabelSize;
 
