@@ -145,19 +145,28 @@ namespace Infragistics.Controls.Charts
 		{
 			Rect rect;
 			TextBlock textBlock = ConvertToTextBlock(element);
-			this.SetTextBlockFont(textBlock, HorizontalSmartAxisModel.Font);
+			if (textBlock != null)
+			{
+				this.SetTextBlockFont(textBlock, HorizontalSmartAxisModel.Font);
+			}
 
 			if (useWrapping)
 			{
-				textBlock.TextWrapping = TextWrapping.Wrap;
+				if (textBlock != null)
+				{
+					textBlock.TextWrapping = TextWrapping.Wrap;
+				}
 				element.Measure(arrangeBounds.Size());
 				rect = new Rect(arrangeBounds.X, arrangeBounds.Y, arrangeBounds.Width, arrangeBounds.Height);
 			}
 			else
 			{
-				textBlock.TextWrapping = TextWrapping.NoWrap;
+				if (textBlock != null)
+				{
+					textBlock.TextWrapping = TextWrapping.NoWrap;
+				}
 				element .Measure(arrangeBounds.Size()); 
-				rect = new Rect(arrangeBounds.X, arrangeBounds.Y, textBlock.DesiredSize.Width, textBlock.DesiredSize.Height) ;
+				rect = new Rect(arrangeBounds.X, arrangeBounds.Y, element.DesiredSize.Width, element.DesiredSize.Height) ;
 			}
 			// don't want alignment stretch
 			element	.VerticalAlignment = VerticalAlignment.Top;
