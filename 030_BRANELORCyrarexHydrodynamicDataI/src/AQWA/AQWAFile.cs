@@ -189,7 +189,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.AQWA
                 // The first data row sits 7 lines below each force header. Each header is assumed
                 // to be followed by one row per wave period.
                 int contantLine = (_forceRAOLines[i] + 7);
-                for (int j = 0; j < _numWavePeriodLines; j++)
+                for (int j = 0; j < _numWavePeriodLines && j < wp.Count; j++)
                 {
                     // The heading is taken only from the first row of each block and is reused for
                     // every period in that block.
@@ -214,7 +214,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.AQWA
             for (int i = 0; i < _displacementRAOLines.Count; i++)
             {
                 int contantLine = (_displacementRAOLines[i] + 7);
-                for (int j = 0; j < _numWavePeriodLines; j++)
+                for (int j = 0; j < _numWavePeriodLines && j < wp.Count; j++)
                 {
                     //Apparently headings can change with each period, but they don't here. Keeping this in just in case.
                     if (j == 0) heading = AQWAParser.ReadDisplacementRAOHeading(_lines[contantLine + j]);
@@ -282,7 +282,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.AQWA
                 //set the data start line in both scenarios
                 dataStartLine = (contantLine + 15);
 
-                for (int j = 0; j < _numWavePeriodLines; j++)
+                for (int j = 0; j < _numWavePeriodLines && j < wp.Count; j++)
                 {
                     double period = AQWAParser.ReadWaveDriftLoadsPeriod(_lines[dataStartLine + j]);
                     double aqwaPeriod = wp.ElementAt(j);
@@ -290,8 +290,8 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.AQWA
                     {
                         //read the wave drift loads
                         rawMagnitudes = AQWAParser.ReadWaveDriftLoads(_lines[dataStartLine + j]);
-                        // A period that does not match stays null in this array. AddHeading would
-                        // then throw when it indexes that period.
+                        // A period that does not match stays null in this array, and that period
+                        // is then skipped when the headings are added.
                         allmagnitudes[headingCounter][j] = rawMagnitudes;
                     }
                 }
@@ -303,6 +303,8 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.AQWA
             foreach (var period in wp)
             {
                 int periodCounter = Array.FindIndex(wp.ToArray(), val => val.Equals(period));
+                if (allmagnitudes.Take(headingCounter).Any(m => m[periodCounter] == null))
+                    continue;
                 foreach (double heading in headings)
                 {
                     // FindIndex returns the first match, so a repeated heading value maps to the
