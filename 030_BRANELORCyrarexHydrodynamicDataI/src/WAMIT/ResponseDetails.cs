@@ -68,10 +68,10 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.WAMIT
             else if (flag == 3)
             {
                 rddata.Magnitude = responsedetaildata.Magnitude;
-                // Rotational motion is scaled by L and converted from radians to degrees, e.g. L 1
+                // Rotational motion is divided by L and converted from radians to degrees, e.g. L 1
                 // and 0.01 give about 0.573. Translations keep their value unscaled.
                 if (dof == 4 || dof == 5 || dof == 6)
-                    rddata.Magnitude *= lScale * 180 / Math.PI;
+                    rddata.Magnitude *= 180 / (Math.PI * lScale);
                 
                 
                 rddata.Phase = -responsedetaildata.Phase;
