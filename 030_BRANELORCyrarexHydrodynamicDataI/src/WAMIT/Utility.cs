@@ -27,10 +27,10 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.WAMIT
 
         public static double WaveFrequencyToPeriod(double freq)
         {
-            // This divides frequency by 2*pi rather than taking 2*pi over frequency; it is the
-            // inverse of the method above only in name.
+            // This takes 2*pi over frequency; it is the
+            // inverse of the method above.
             double pi = Math.PI;
-            return (freq / (2 * pi));
+            return ((2 * pi) / freq);
         }
         public double CheckWaterDensity(double WaterDensity, double gravity)
         {
