@@ -63,9 +63,10 @@ namespace Arction.Wpf.BindableCharting
     /// </returns>
     public static explicit operator EngineWarning(Arction.RenderingDefinitions.EngineWarning src)
     {
-      // MessageSeverity is not copied, so it keeps its default value after conversion.
+      // All fields are copied from the native message.
       var converted = new EngineWarning();
-      // Only the message type, description, details and time stamp are copied over.
+      // The severity, message type, description, details and time stamp are copied over.
+      converted.MessageSeverity = (MessageSeverity)src.MessageSeverity;
       converted.MessageType = src.MessageType;
       converted.Description = src.Description;
       converted.Details     = src.Details;
