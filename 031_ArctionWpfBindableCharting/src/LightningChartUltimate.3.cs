@@ -426,11 +426,10 @@ namespace Arction.Wpf.BindableCharting
                             point1 = GetPointValue(lineSeries, lastIndex);
                             point2 = GetPointValue(lineSeries, lastIndex + 1);
                             InterpolateCoordinates(lineSeries, axisMin, axisMax, point1, point2, out deltaX, out deltaY, out x1, out x2, out y1, out y2);
-                            // When deltaX is under a pixel, Y is projected back from y2. This
-                            // still divides by the tiny deltaX, and deltaX of 0 gives Infinity or
-                            // NaN before the cast.
+                            // When deltaX is under a pixel, the slope would blow up, so the
+                            // mean Y of the two neighbours is used instead.
                             if (-1.0f < deltaX && deltaX < 1.0f) {
-                                coordY = (int)(y2 + (x2 - coordX) / deltaX * deltaY);
+                                coordY = (int)((y1 + y2) / 2);
                             } else {
                                 coordY = (int)(y1 + (coordX - x1) / deltaX * deltaY);
                             }
