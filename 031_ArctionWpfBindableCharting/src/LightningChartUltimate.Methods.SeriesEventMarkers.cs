@@ -340,7 +340,7 @@ namespace Arction.Wpf.BindableCharting
 										// The call returns the high points and gives the low
 										// points through the out parameter; a null result skips
 										// both.
-										PointFloat[] pointsHigh = seriesXY.TGC(surfaceScale, segmentScale, KS, m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginRight, 0, surfaceScale, 1, out points, cycleOriginDelta, out iEnumPointState);
+										PointFloat[] pointsHigh = seriesXY.TGC(surfaceScale, segmentScale, KS, m_viewXY.m_iMarginLeft, m_viewXY.m_iMarginRight, 0, drawScale, 1, out points, cycleOriginDelta, out iEnumPointState);
 										if(pointsHigh != null)
 										{
 											PointShapeStyle pointStyleLowToDraw;
@@ -567,7 +567,7 @@ namespace Arction.Wpf.BindableCharting
                             }
 
                             // render event markers
-                            RenderSeriesEventMarkersToRenderContextPrivate(surfaceScale, segmentScale, seriesXY, 0);
+                            RenderSeriesEventMarkersToRenderContextPrivate(surfaceScale, segmentScale, seriesXY, targetSurface);
                         }
                     }
                 }
