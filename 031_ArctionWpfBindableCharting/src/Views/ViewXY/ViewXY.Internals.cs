@@ -767,13 +767,15 @@ namespace Arction.Wpf.BindableCharting.Views.ViewXY
                 if (axisY.Maximum - axisY.Minimum != 0)
                     factorY = (fHeight - 1) / (axisY.Maximum - axisY.Minimum);
 
+                float fLeftSide = m_iMarginLeft;
                 float fRightSide = LightningChartUltimate.ChartPlotWidth - m_iMarginRight;
 
-                // The same segment substitution as above applies, but only for buffer 0. Here only
-                // the reversed path uses the segment's right edge; the non-reversed path starts at
-                // the left margin.
+                // The same segment substitution as above applies, but only for buffer 0. The
+                // reversed path uses the segment's right edge; the non-reversed path starts at
+                // the segment's left edge.
                 if (iBufferNr == 0 && axisX.SegmentArea != null && axisX.RenderMapping != null)
                 {
+                    fLeftSide = axisX.SegmentArea.Bounds.Left;
                     fRightSide = axisX.SegmentArea.Bounds.Right;
                     factor = axisX.RenderMapping.Transform.Factor;
                     fX = axisX.SegmentArea.ValueMin;
@@ -799,7 +801,7 @@ namespace Arction.Wpf.BindableCharting.Views.ViewXY
                         for (int j = 0; j < inPointsCountY; j++)
                         {
                             IntensityPoint p = inPoints[i][j];
-                            outPoints[i][j].X = m_iMarginLeft + (float)((p.X - fX) * factor);
+                            outPoints[i][j].X = fLeftSide + (float)((p.X - fX) * factor);
                             outPoints[i][j].Value = (float)p.Value;
                         }
                     }
