@@ -13,11 +13,11 @@ namespace BRANELOR.Cyrarex
     public class DefaultFontSizeCommand : CommandModel
     {
         /// <summary>
-        /// Enabled only while the current size is below the configured maximum.
+        /// Enabled only while the current size is at or below the configured maximum.
         /// </summary>
         protected override void OnCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            if (Settings.Default.EditorFontSize < Settings.Default.EditorFontMaxSize)
+            if (Settings.Default.EditorFontSize <= Settings.Default.EditorFontMaxSize)
             {
                 e.CanExecute = true;
             }
@@ -29,9 +29,9 @@ namespace BRANELOR.Cyrarex
 
         protected override void OnExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            // The same bound is checked again, so at or above the maximum the setting is left
+            // The same bound is checked again, so above the maximum the setting is left
             // unchanged.
-            if (Settings.Default.EditorFontSize < Settings.Default.EditorFontMaxSize)
+            if (Settings.Default.EditorFontSize <= Settings.Default.EditorFontMaxSize)
                 Settings.Default.EditorFontSize = Settings.Default.EditorFontSizeDefault;
 
             // Only keyword-file and plain text documents have an editor; other document types are
