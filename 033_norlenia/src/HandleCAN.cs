@@ -87,12 +87,28 @@ namespace norlenia
         }
 
         /// <summary>
-        /// Only starts the ping timer when Start left Status at OK; it opens nothing itself.
+        /// Reopens the channel when Status is not OK, then starts the ping timer when Status is OK.
         /// </summary>
         private bool Connect()
         {
             try
             {
+                if (Status != PcanStatus.OK)
+                {
+                    lock (thread_lock)
+                    {
+                        Api.Uninitialize(PcanChannel);
+                        Status = Api.Initialize(PcanChannel, bitrate);
+                        if (Status == PcanStatus.OK)
+                        {
+                            uint IO = 0;
+                            Status = Api.SetValue(PcanChannel, PcanParameter.MessageFilter, IO);
+                            Status = Api.FilterMessages(PcanChannel, 0x7FF, 0x7FF, FilterMode.Standard);
+                            Status = Api.FilterMessages(PcanChannel, 0x18000000, 0x18FFFFFF, FilterMode.Extended);
+                        }
+                    }
+                }
+
                 if (Status == PcanStatus.OK)
                     pingTimer.Start();
 
@@ -173,7 +189,9 @@ namespace norlenia
 
                 // The receive loop runs on its own task, so Start returns before the first frame
                 // is read.
-                Task.Factory.StartNew(async () => await StartAsync());
+                cancellationTokenSource = new CancellationTokenSource();
+                var cts = cancellationTokenSource;
+                Task.Factory.StartNew(async () => await RunAsync(cts));
             }
         }
 
@@ -183,10 +201,13 @@ namespace norlenia
             {
                 _isStarted = false;
 
-                // The token source is created inside StartAsync, so Stop issued before that task
-                // runs meets a null source.
+                // The token source is created in Start before the task is launched, so Stop always
+                // finds it.
                 cancellationTokenSource.Cancel();
-                Status = Api.Uninitialize(PcanChannel);
+                lock (thread_lock)
+                {
+                    Status = Api.Uninitialize(PcanChannel);
+                }
             }
         }
 
@@ -196,11 +217,16 @@ namespace norlenia
         /// </summary>
         public async Task StartAsync()
         {
+            cancellationTokenSource = new CancellationTokenSource();
+            await RunAsync(cancellationTokenSource);
+        }
+
+        private async Task RunAsync(CancellationTokenSource cancellationTokenSource)
+        {
             // Drops frames queued before this run, so stale commands are never sent after a
             // restart.
             messagesToSend.Clear();
-            cancellationTokenSource = new CancellationTokenSource();
-            while (Connect() && !cancellationTokenSource.IsCancellationRequested)
+            while (!cancellationTokenSource.IsCancellationRequested && Connect())
             {
                 Connected = true;
                 while (!cancellationTokenSource.IsCancellationRequested)
@@ -211,7 +237,14 @@ namespace norlenia
 
                     while (Read(out var message) && !cancellationTokenSource.IsCancellationRequested)
                     {
-                        MessageReceived?.Invoke(message);
+                        try
+                        {
+                            MessageReceived?.Invoke(message);
+                        }
+                        catch (Exception ex)
+                        {
+                            logger.Error(ex, "HandleCAN MessageReceived error");
+                        }
                         // A read error stops draining so the error is handled below rather than
                         // read again.
                         if (Status != PcanStatus.OK)
@@ -237,7 +270,8 @@ namespace norlenia
                 }
                 await CaltatraHelper.Delay(TimeSpan.FromSeconds(5), cancellationTokenSource.Token);
             }
-            Disconnect();
+            if (cancellationTokenSource == this.cancellationTokenSource)
+                Disconnect();
         }
 
         private bool Read(out PcanMessage message)
