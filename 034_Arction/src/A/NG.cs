@@ -158,6 +158,8 @@ namespace A
                     if(!skiped)
                     {
                         item=this.ExtractItemInfo(fi.GetValue(Item));
+                        item.ItemType=MG.FILEDS;
+                        item.ItemName=fi.Name;
                         item.Skipped=false;
                         skiped=true;
                     }
@@ -196,6 +198,8 @@ namespace A
                 {
                     item.ItemName=pi.Name;
                     item=this.ExtractItemInfo(pi.GetValue(Item,null));
+                    item.ItemType=MG.PROPERTIES;
+                    item.ItemName=pi.Name;
                     item.Skipped=false;
                 }
                 catch(Exception)
