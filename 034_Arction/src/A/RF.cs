@@ -347,10 +347,15 @@ namespace A
 
                     // If the layer type changes during a pass, the rest of the snapshot is dropped
                     // because those tiles belong to the old type.
-                    Maps.TileLayer.LayerType layerType = A.m_layerType;
+                    Maps.TileLayer layer = A;
+                    if (layer == null || !H)
+                    {
+                        return;
+                    }
+                    Maps.TileLayer.LayerType layerType = layer.m_layerType;
                     for (int i = 0; i < tempList.Count; i++)
                     {
-                        if (A.m_layerType != layerType || !H)
+                        if (layer.m_layerType != layerType || !H)
                         {
                             break;
                         }
@@ -363,10 +368,10 @@ namespace A
                         // Requests are staggered by 100 ms each: with the 500 ms base, tile 0
                         // waits 500 ms and tile 3 waits 800 ms.
                         contentTile.FRD(proxy, m_requestDelay + i * 100);
-                        A.IGB++;
+                        layer.IGB++;
                         // The dependency property must be set on the UI dispatcher, so the count
                         // update is posted rather than set here.
-                        A.H.Dispatcher.BeginInvoke(new MethodInvoker(UpdateServerCallCount));
+                        layer.H.Dispatcher.BeginInvoke(new MethodInvoker(UpdateServerCallCount));
                     }
                 }
             }
@@ -492,8 +497,12 @@ namespace A
         /// </summary>
         private void UpdateServerCallCount()
         {
-            A.SetCurrentValue(Maps.TileLayer.MapQuestServerCallCountProperty,
-                A.IGB);
+            Maps.TileLayer layer = A;
+            if (layer != null)
+            {
+                layer.SetCurrentValue(Maps.TileLayer.MapQuestServerCallCountProperty,
+                    layer.IGB);
+            }
         }
     }
 }
