@@ -190,8 +190,8 @@ namespace A
 
 		private void UpdateArc()
 		{
-			// Without the axis transform there is no arc yet; the line stays dirty-free with a
-			// stale or null Arc.
+			// Without the axis transform there is no arc yet; Update keeps the line dirty until
+			// the transform is available.
 			if (Owner.Axis.YI == null)
 			{
 				return;
@@ -456,6 +456,10 @@ namespace A
 		{
 			if (arcDirty)
 			{
+				if (Owner.Axis.YI == null)
+				{
+					return;
+				}
 				UpdateArc();
 				arcDirty = false;
 				pointsDirty = true;
