@@ -70,8 +70,10 @@ namespace A
 			if (ThreadingOptions.Current.MaxDegreeOfParallelism > 0)
 			{
 				// The tighter of the two limits wins, for example a setting of 1 and prev of 4
-				// gives 1. A prev value of -1 gives -1, which means no limit.
-				MaxDegreeOfParallelism = Math.Min(ThreadingOptions.Current.MaxDegreeOfParallelism, prev.MaxDegreeOfParallelism);
+				// gives 1. A prev value of -1 (no limit) keeps the setting.
+				MaxDegreeOfParallelism = prev.MaxDegreeOfParallelism > 0
+					? Math.Min(ThreadingOptions.Current.MaxDegreeOfParallelism, prev.MaxDegreeOfParallelism)
+					: ThreadingOptions.Current.MaxDegreeOfParallelism;
 			}
 			else
 			{
