@@ -640,7 +640,7 @@ namespace A
                   else if (lb_DrawWithPS)
                   {
                     m_xldpGraphics.SB(
-                      drawing.J,
+                      br,
                       (float)(drawing.A[i].X - (drawing.M / 2f)),
                       (float)(drawing.A[i].Y - (drawing.O / 2f)),
                       drawing.M,
@@ -3069,7 +3069,7 @@ namespace A
 
       Int32 noofPoints = points.Length;
       PointFloat startPoint = new PointFloat(points[0].X, points[0].Y);
-      PointFloat endPoint = new PointFloat(points[1].X, points[1].Y);
+      PointFloat endPoint = new PointFloat(points[noofPoints - 1].X, points[noofPoints - 1].Y);
       Color color = lineStyle.m_color;
 
       if (startArrow == ArrowStyle.Arrow || startArrow == ArrowStyle.Caliper)
