@@ -240,7 +240,9 @@ namespace Arction.Wpf.SemibindableCharting
                     {
                         this.QAB.NB();
                     }
+                    DrawData.Dispose(yAxisStyleStore);
                 }
+                DrawData.Dispose(background0);
 
 
                 List<System.Collections.Generic.List<BatchTextDrawItem>> barValuesPointsToProcess = (new List<System.Collections.Generic.List<BatchTextDrawItem>>());
@@ -422,7 +424,7 @@ namespace Arction.Wpf.SemibindableCharting
                             valueIndex = i2;
                         }
 
-                        if (barChart.m_labelStyle.m_bVisible && barChart.m_aValues[i2].Text != null && barChart.m_aValues[i2].Text.Length > 0)
+                        if (barChart.m_labelStyle.m_bVisible && barChart.m_aValues[valueIndex].Text != null && barChart.m_aValues[valueIndex].Text.Length > 0)
                         {
                             if (barChart.m_labelStyle.m_font.m_fontWinforms == null)
                             {
