@@ -499,10 +499,10 @@ namespace Arction.Wpf.SemibindableCharting {
 						// XDB is replaced with this label's measured size for QBD and the draw
 						// item, then put back once the label has been queued or drawn.
 						var dataLabelStyleBoundingBox = curBarS.m_labelStyle.XDB;
-						curBarS.m_labelStyle.XDB = (System.Drawing.RectangleF)this.TV(curBarS.m_aValues[iCurBI].Text, fontQ);
+						curBarS.m_labelStyle.XDB = (System.Drawing.RectangleF)this.TV(curBarS.m_aValues[iCorrespondingBarIndex].Text, fontQ);
 
-						var sgswctdcLabelItem = new Arction.RenderingDefinitions.BatchTextDrawItem(curBarS, null, curBarS.m_aValues[iCurBI].Text, new Arction.RenderingDefinitions.PointFloat(iTitleX, fTitleY), fontQ, curBarS.m_labelStyle.m_color, enumTMHAlign, enumTMVAlign, curBarS.m_labelStyle.m_dAngle, ref curBarS.m_labelStyle.XDB);
-						sgswctdcLabelItem.m_rectFTextMeasured = (System.Drawing.RectangleF)this.TV(curBarS.m_aValues[iCurBI].Text, fontQ);
+						var sgswctdcLabelItem = new Arction.RenderingDefinitions.BatchTextDrawItem(curBarS, null, curBarS.m_aValues[iCorrespondingBarIndex].Text, new Arction.RenderingDefinitions.PointFloat(iTitleX, fTitleY), fontQ, curBarS.m_labelStyle.m_color, enumTMHAlign, enumTMVAlign, curBarS.m_labelStyle.m_dAngle, ref curBarS.m_labelStyle.XDB);
+						sgswctdcLabelItem.m_rectFTextMeasured = (System.Drawing.RectangleF)this.TV(curBarS.m_aValues[iCorrespondingBarIndex].Text, fontQ);
 
 						// Determine text/etc boundbox.
 						var pointTitleC = QBD(sgswctdcLabelItem, this.TV);
