@@ -289,7 +289,7 @@ namespace Arction.Wpf.SemibindableCharting
                     wasClipped = true;
                 }
 
-                if (axisX.ZK.A != null && 0 <= axisX.ZK.A.Count)
+                if (axisX.ZK.A != null && 0 < axisX.ZK.A.Count)
                 {
                     for (int i = 0; i < axisX.ZK.A.Count; i++)
                     {
@@ -488,7 +488,7 @@ namespace Arction.Wpf.SemibindableCharting
                 int index;
                 for (int j = 0; j < i; j += 2)
                 {
-                    index = j / 2;
+                    index = j;
                     marginPixels = (float)px_axis[index];
                     // The pair is ordered by pixel value, whichever of begin or end lies further
                     // left. For example, pixels 300 and 120 with a margin of 2 give a rectangle
@@ -543,7 +543,7 @@ namespace Arction.Wpf.SemibindableCharting
                 int index;
                 for (int j = 0; j < l; j += 2)
                 {
-                    index = j / 2;
+                    index = j;
                     marginPixels = (float)py_axis[index];
 
                     if (pixelCoordinatesY[j] < pixelCoordinatesY[j + 1])
