@@ -293,9 +293,14 @@ namespace Arction.Wpf.SemibindableCharting
 				// Cached path: fill data, their bounds and the draw box are all shifted by the
 				// same pan offset, and the region is always added.
 				RGD(region.DEB, map.FDB, map.GDB);
-				List<object> combined = new List<object>(region.DEB);
-				region.FEB = m_rd.CombineDrawData(combined, false, false);
-				combined.Clear();
+				if(region.DEB != null) {
+					List<object> combined = new List<object>(region.DEB);
+					if(region.FEB != null) {
+						ExtensionsClass.UB(region.FEB as Arction.RenderingEngine.DrawData);
+					}
+					region.FEB = m_rd.CombineDrawData(combined, false, false);
+					combined.Clear();
+				}
 				if(region.HEB != null) {
 					for(int count = region.HEB.Length, i = 0;i < count;i++) {
 						region.HEB[i].Offset(map.FDB, map.GDB);
