@@ -164,6 +164,8 @@ namespace Arction.Wpf.SemibindableCharting
 		{
 			if (label.m_bVisible)
 			{
+				if (label.m_textStyle.m_font.m_fontWinforms == null)
+					label.m_textStyle.m_font.LSE();
 				Rectangle invoke = this.TV.Invoke(label.m_strText, label.m_textStyle.m_font.m_fontWinforms);
 
 				// Measured on every draw and written back into label.m_size before the placement
@@ -171,7 +173,7 @@ namespace Arction.Wpf.SemibindableCharting
 				float width = label.m_size.Width = (float) invoke.Width;
 				float height = label.m_size.Height = (float) invoke.Height;
 
-				RectangleF internalClipRect = RectangleF.Empty;
+				RectangleF internalClipRect = this.m_rd.GetClipRect();
 				// The clip area defaults to the whole chart, KS by JS, and becomes ADC of the XY
 				// view when there is one.
 				Rectangle rectangle = new Rectangle(0, 0, KS, JS);
