@@ -350,7 +350,8 @@ namespace Arction.Wpf.SemibindableCharting
 
                     if (annotation.m_bLayerGrouping == true)
                         textItems.AddRange(annotation.GE);
-                    textItems.AddRange(annotation.GE);
+                    else
+                        textItems.AddRange(annotation.GE);
                 }
 
 
