@@ -497,7 +497,12 @@ namespace Arction.Wpf.SemibindableCharting
                 // segments were skipped last time (RBB).
                 bool hasDrawData = renderAgain || line.YBB == null || line.RBB;
                 if (hasDrawData)
+                {
+                    if (line.YBB != null)
+                        foreach (object oldDrawData in line.YBB)
+                            RenderingEngine.DrawData.Dispose(oldDrawData);
                     line.YBB = null;
+                }
 
                 PointFloat[][] renderArr = line.VBB;
                 int visibleLines = renderArr.Length;
