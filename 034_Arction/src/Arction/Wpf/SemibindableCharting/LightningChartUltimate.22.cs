@@ -368,6 +368,9 @@ namespace Arction.Wpf.SemibindableCharting
                             {
                                 // If the filter effect cannot be loaded, the offscreen frame is
                                 // never drawn to the screen.
+                                m_rd.SetRenderTarget(0, ref iOldRenderTarget, true);
+                                m_rd.SetClipRect(rectOldClip);
+                                m_rd.EnableAntiAlias(false);
                                 return;
                             }
                         }
@@ -730,6 +733,10 @@ namespace Arction.Wpf.SemibindableCharting
                 // series are skipped.
                 if (clipRect.Width <= 0f)
                 {
+                    if (usePalette)
+                    {
+                        m_rd.CurrentEffectEnd();
+                    }
                     continue;
                 }
                 m_rd.SetClipRect(clipRect);
