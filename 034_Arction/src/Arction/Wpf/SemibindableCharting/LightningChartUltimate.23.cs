@@ -944,11 +944,12 @@ namespace Arction.Wpf.SemibindableCharting
                 iAxisYListIndex = 0;
             }
             if (iAxisYListIndex < 0) return;
-            // A pending reset from an earlier pass skips this series, and the flag is then cleared
-            // before the reset check.
-            if (!series.m_bVisible || series.YAxis == null || series.m_bResetMinMipMaps) return;
+            // The flag is cleared before the reset check, so only a reset on this pass skips the
+            // series; a reset from an earlier pass does not.
+            if (!series.m_bVisible || series.YAxis == null) return;
             series.m_bResetMinMipMaps = false;
             series.ResetMinMipMapsIfNeeded(ref series.m_bResetMinMipMaps);
+            if (series.m_bResetMinMipMaps) return;
 
             //Calculate
             PointLineSeriesRawData(series, dXMin, dXMax, iListIndex, dXFirst);
