@@ -304,6 +304,8 @@ namespace Arction.Wpf.SemibindableCharting
 
                             if (replaceCurrentDepthAndStencilSurfaces)
                                 m_rd.SetDepthStencilSurface(depthStencilSurface);
+                            if (depthStencilSurface!=null)
+                                m_rd.DisposeSurface(depthStencilSurface);
                         }
 
                         combPointsForStencilComponentsFilledHigh = null;
