@@ -625,6 +625,7 @@ namespace Arction.Wpf.SemibindableCharting
                             old_rect = new RectangleF(intersect_rect.Left, top, intersect_rect.Width, height);
                             old_rect.Intersect(intersect_rect);
                             m_rd.SetClipRect(old_rect);
+                            intersect_rect = old_rect;
                         }
                         else
                         {
@@ -795,7 +796,7 @@ namespace Arction.Wpf.SemibindableCharting
                         newData2 = m_rd.ShiftDataX(series.ZRB[index].L, x_shift);
                         newData3 = m_rd.ShiftDataX(series.ASB[index].L, x_shift);
                         newData4 = series.ESB[index][0];
-                        series.ESB.Clear();
+                        series.ESB[index].Clear();
                         series.KAE(ref newData4, x_shift);
                     }
                     else
