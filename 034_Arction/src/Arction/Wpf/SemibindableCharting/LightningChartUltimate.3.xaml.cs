@@ -704,7 +704,7 @@ namespace Arction.Wpf.SemibindableCharting
                         //draw border
                         if (theLegend.m_bBorderVisible)
                         {
-                            if ((theLegend.m_drawDataLegendBorder == null) || legend.m_legendBoxDrawIconsAlways)
+                            if ((theLegend.m_drawDataLegendBorder == null) || legend.m_legendBoxDrawIconsAlways || forceScrollRedraw)
                             {
                                 DrawData.Dispose(theLegend.m_drawDataLegendBorder);
                                 LineColorEffect distancecalculationvariable;
