@@ -321,6 +321,13 @@ namespace Arction.Wpf.SemibindableCharting
                         maxY = yMax + (xPos - xMin) / dValX * dY;
                         return;
                     }
+                    else
+                    {
+                        xPos = solveResult.NearestX;
+                        minY = solveResult.CoordBottom;
+                        maxY = solveResult.CoordTop;
+                        return;
+                    }
                 }
             }
             else
@@ -467,7 +474,7 @@ namespace Arction.Wpf.SemibindableCharting
                             out dValX, out dY, out xMin, out xMax, out yMin1, out yMax1);
 
                         if (-1f < dValX && dValX < 1f)
-                            lineCursorYPosI = (int)(yMax1 + (xMax - xPos) / dValX * dY);
+                            lineCursorYPosI = (int)((yMin1 + yMax1) / 2f);
                         else
                         {
                             lineCursorYPosI = (int)(yMin1 + (xPos - xMin) / dValX * dY);
