@@ -321,7 +321,7 @@ namespace Arction.Wpf.SemibindableCharting
                     int iIndex = m_viewXY.m_listYAxes != null ? m_viewXY.m_listYAxes.IndexOf(item.NB) : -1;
                     // In Layered layout iIndex is forced to 0, so a series draws even when its Y
                     // axis is not in m_listYAxes. Only the other layouts skip such a series.
-                    if (m_viewXY.m_axisLayout.m_YAxesLayout == YAxesLayout.Layered)
+                    if (enumYAxesLayout == YAxesLayout.Layered)
                         iIndex = 0;
 
                     if (iIndex >= 0)
