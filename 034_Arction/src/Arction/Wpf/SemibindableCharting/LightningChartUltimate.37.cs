@@ -599,6 +599,8 @@ namespace Arction.Wpf.SemibindableCharting
 
                                             QAB.MB(drawData);
                                             QAB.LB();
+                                            RenderingEngine.DrawData.Dispose(drawData);
+                                            RenderingEngine.DrawData.Dispose(chartBackgroundStrokeBrush);
                                         }
 
                                         //Render to fill
@@ -790,6 +792,8 @@ namespace Arction.Wpf.SemibindableCharting
 
                                             QAB.MB(drawData);
                                             QAB.LB();
+                                            RenderingEngine.DrawData.Dispose(drawData);
+                                            RenderingEngine.DrawData.Dispose(chartBackgroundStrokeBrush);
                                         }
 
                                         // Unlike the Y-bound branch, false is passed here even
@@ -1182,7 +1186,7 @@ namespace Arction.Wpf.SemibindableCharting
                                     rowText, //text
                                     shadowPosition, //point
                                     font, //font
-                                    annotation.m_textStyle.m_color, //color
+                                    annotation.m_textStyle.m_shadow.m_color, //color
                                     RenderingDefinitions.Alignment.Center, //horizontalAlignment
                                     RenderingDefinitions.Alignment.Center, //verticalAlignment
                                     annotation.m_dAngle, //angle
@@ -1229,7 +1233,7 @@ namespace Arction.Wpf.SemibindableCharting
                                         rowText, //text
                                         contrastPosition, //point
                                         font, //font
-                                        annotation.m_textStyle.m_color, //color
+                                        annotation.m_textStyle.m_shadow.m_contrastColor, //color
                                         RenderingDefinitions.Alignment.Center, //horizontalAlignment
                                         RenderingDefinitions.Alignment.Center, //verticalAlignment
                                         annotation.m_dAngle, //angle
