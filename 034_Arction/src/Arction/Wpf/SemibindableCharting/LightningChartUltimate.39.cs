@@ -758,6 +758,7 @@ namespace Arction.Wpf.SemibindableCharting
                         QAB.NB();
                     }
                     l_ls.Dispose();
+                    drawData.Dispose();
                 }
             }
 
