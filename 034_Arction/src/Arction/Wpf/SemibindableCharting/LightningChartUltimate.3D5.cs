@@ -23,6 +23,7 @@ namespace Arction.Wpf.SemibindableCharting {
 						// Icon draw data is kept on the series and rebuilt only when it is missing
 						// or LB is set on the legend box.
 						if ( seriesBase3D.GIB == null || legendBoxSettings.LB ) {
+							Arction.RenderingEngine.DrawData.Dispose(seriesBase3D.GIB);
 							seriesBase3D.GIB = m_rd.Make3DBarShape2DDrawData(new Arction.RenderingDefinitions.PointFloat(iIconX + iIconWidth / 2f, (float)iIconY), new Arction.RenderingDefinitions.SizeFloat(iIconWidth, iIconHeight), (series as BarSeries3D).m_shape, ConversionRoutines.C(seriesBase3D.m_material.DiffuseColor));
 						}
 						RectangleF dest = new RectangleF(iIconX, iIconY - iIconHeight / 2, iIconWidth, iIconHeight);
@@ -258,7 +259,7 @@ namespace Arction.Wpf.SemibindableCharting {
 					PointRGB darkness = volume.Darkness;
 					// While rebuilding, a highlighted model gets Darkness lowered by 0.1 per
 					// channel, so the highlight is baked into the new draw data.
-					if (highlighted)
+					if (highlighted && (volume.VG || volume.PZB == null))
 						volume.Darkness = new PointRGB(darkness.R - 0.1f, darkness.G - 0.1f, darkness.B - 0.1f);
 					if (volume.VG || volume.PZB == null) {
 						if (volume.F == null || volume.H == null) volume.XDC(m_view3D);
@@ -286,6 +287,7 @@ namespace Arction.Wpf.SemibindableCharting {
 					transformChanged = true;
 				}
 				foreach (VolumeModel volume in volumeModels) {
+					if (!volume.m_bVisible || volume.PZB == null) continue;
 					m_rd.SetTransform(Arction.RenderingDefinitions.TransformState.World, volume.DXB);
 					m_rd.DrawVolume(volume.PZB, transformChanged);
 				}
