@@ -1264,6 +1264,7 @@ namespace Arction.Wpf.SemibindableCharting
                 int[] axisTicksColors = null;
                 double[] axisTicksPositions = null;
                 bool majorTicksInited = false;
+                int[] customTickIndices = null;
 
                 Vector3[] axisTicksPoints = null;
 
@@ -1308,6 +1309,7 @@ namespace Arction.Wpf.SemibindableCharting
                         int actTickCount = 0;
                         majorTicksArr = new double[totalTickCnt];
                         axisTicksColors = new int[totalTickCnt];
+                        customTickIndices = new int[totalTickCnt];
                         // There are two points per tick, matching the two vertices of each tick
                         // line.
                         axisTicksPoints = new Vector3[totalTickCnt * 2];
@@ -1328,6 +1330,7 @@ namespace Arction.Wpf.SemibindableCharting
                                 if (axis.m_dMinimum <= value && value <= axis.m_dMaximum)
                                 {
                                     axisTicksColors[actTickCount] = ExtensionsClass.ToArgbInt(axis.m_customTicks[i].m_color);
+                                    customTickIndices[actTickCount] = i;
                                     axisTicksPositions[actTickCount++] = value;
                                 }
                             }
@@ -1339,6 +1342,7 @@ namespace Arction.Wpf.SemibindableCharting
                             Array.Resize(ref axisTicksPositions, actTickCount);
                             Array.Resize(ref majorTicksArr, actTickCount);
                             Array.Resize(ref axisTicksColors, actTickCount);
+                            Array.Resize(ref customTickIndices, actTickCount);
                         }
 
                         // majorTicksInited marks that the custom values are already filtered, so
@@ -1421,6 +1425,10 @@ namespace Arction.Wpf.SemibindableCharting
                 Vector3 lengthOffsetVectorNormalized = new Vector3();
 
                 int tickCount = 0;
+                if (axis.m_majorTickValues == null)
+                {
+                    axis.m_majorTickValues = new double[0];
+                }
                 int tickCount2 = axis.m_majorTickValues.Length;
 
                 axisTicksPositions = new double[tickCount2];
@@ -1504,7 +1512,7 @@ namespace Arction.Wpf.SemibindableCharting
                         // vertices.
                         if (axis.m_bCustomTicksEnabled == true)
                         {
-                            CustomAxisTick customTick = axis.m_customTicks[i];
+                            CustomAxisTick customTick = axis.m_customTicks[customTickIndices[i]];
                             if (customTick.m_style == CustomTickStyle.Normal || customTick.m_style == CustomTickStyle.Tick)
                             {
                                 if (axis.m_dimension == AxisDimension3D.X)
