@@ -88,9 +88,9 @@ namespace Arction.Wpf.SemibindableCharting
                         if (aListCustomTicksPass1Local.Count > 0)
                             this.QAB.WB(aListCustomTicksPass1Local);
 
-                        // Pass 2.
-                        if (0 < aListCustomTicksPass2.Count)
-                            this.m_viewXY.SCC.AddRange(aListCustomTicksPass2);
+                        // Pass 3.
+                        if (0 < aListCustomTicksPass3.Count)
+                            this.m_viewXY.SCC.AddRange(aListCustomTicksPass3);
 
                         ExtensionsClass.GB(aListCustomTicksPass1Local);
                     }
