@@ -651,6 +651,7 @@ namespace Arction.Wpf.SemibindableCharting
               // title. XDB is swapped only while ZMD draws.
               System.Drawing.Font titleFillFont = new System.Drawing.Font(axis.m_title.m_font.m_fontWinforms.FontFamily, axis.m_title.m_font.m_fontWinforms.Size * 0.9f, axis.m_title.m_font.m_fontWinforms.Style);
               axis.m_title.XDB = (System.Drawing.RectangleF)TV.Invoke(axis.m_title.m_strTitleText, titleFillFont);
+              titleFillFont.Dispose();
               System.Drawing.RectangleF titleFillRect = new System.Drawing.RectangleF(titleCenter.X - axis.m_title.XDB.Width / 2f, titleCenter.Y - axis.m_title.XDB.Height / 2f, axis.m_title.XDB.Width, axis.m_title.XDB.Height);
               ZMD(titleFillRect, new PointFloat(0.5f, 0.5f), axis.m_title.m_fill, false, System.Drawing.RectangleF.Empty, axis.m_title.m_dAngle, axis.m_title.m_border.m_style, axis.m_title.m_border.m_fWidth, axis.m_title.m_border.m_color1, axis.m_title.m_border.m_color2);
               axis.m_title.XDB = savedTitleRect;
@@ -699,6 +700,7 @@ namespace Arction.Wpf.SemibindableCharting
               var unitsCenter = QBD(unitsItem, TV);
               System.Drawing.RectangleF savedUnitsRect = axis.m_units.XDB;
               axis.m_units.XDB = (System.Drawing.RectangleF)TV.Invoke(axis.m_units.m_strTitleText, unitsFillFont);
+              unitsFillFont.Dispose();
               System.Drawing.RectangleF unitsFillRect = new System.Drawing.RectangleF(unitsCenter.X - axis.m_units.XDB.Width / 2f, unitsCenter.Y - axis.m_units.XDB.Height / 2f, axis.m_units.XDB.Width, axis.m_units.XDB.Height);
               ZMD(unitsFillRect, new PointFloat(0.5f, 0.5f), axis.m_units.m_fill, false, System.Drawing.RectangleF.Empty, axis.m_units.m_dAngle, axis.m_units.m_border.m_style, axis.m_units.m_border.m_fWidth, axis.m_units.m_border.m_color1, axis.m_units.m_border.m_color2);
               axis.m_units.XDB = savedUnitsRect;
