@@ -343,8 +343,8 @@ namespace Arction.Wpf.SemibindableCharting
 
 						finalTextRect.Location = new Point((int)str_left, (int)(str_topTmp));
 						
-						// final label
-						if (ps[countPaletteSteps - 1].m_bShowLegendLabel)
+						// label before the final one
+						if (ps[contourIndex - 1].m_bShowLegendLabel)
 						{
 							// do not draw number over number
 							if(LegendBoxHasItem(listMeasuredRects, textRect) == false)
