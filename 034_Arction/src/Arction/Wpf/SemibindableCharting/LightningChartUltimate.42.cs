@@ -115,7 +115,7 @@ namespace Arction.Wpf.SemibindableCharting
                             Arction.RenderingDefinitions.Alignment.Near,
                             Arction.RenderingDefinitions.Alignment.Near,
                             0,
-                            ref listJHGeneric[i].C));
+                            ref listJHGeneric[listJHGeneric.Count - 1].C));
                         sizeyLegendBox += iLegendItemHeight;
                         int right = TV(sTxt, fontText).Width;
                         if (sizexLegendBox < right)
@@ -574,8 +574,8 @@ namespace Arction.Wpf.SemibindableCharting
                             }
 
                             // make sure we don't draw outside the palette bitmap
-                            if (i == iStepCount - 1 && rectTemp.Right < iChartLeft + iNormalLegendDrawXOffset + iLeft)
-                                iLeft = rectTemp.Right - iChartLeft - iNormalLegendDrawXOffset;
+                            if (i == iStepCount - 1 && rectGridOriginal.Right < iChartLeft + iNormalLegendDrawXOffset + iLeft)
+                                iLeft = rectGridOriginal.Right - iChartLeft - iNormalLegendDrawXOffset;
 
                             // Steps whose width rounds to zero, including steps with equal maxima,
                             // draw nothing but still move the offset by the strip width.
