@@ -93,6 +93,7 @@ namespace Arction.Wpf.SemibindableCharting
                     foreach (AxisY axisY in yAxes)
                     {
                         // Axis title as category text, when a series of this axis is shown in this legend box.
+                        if (legendBoxInfo.m_boxCalc.m_listSeries != null)
                         foreach (SeriesBaseXY series in legendBoxInfo.m_boxCalc.m_listSeries)
                         {
                             // At most one category title is added per axis, and only when at least
@@ -140,6 +141,7 @@ namespace Arction.Wpf.SemibindableCharting
                 {
                     // Items follow the order of m_listSeries. TryGetLegendBoxText alone decides
                     // which series get an item.
+                    if (legendBoxInfo.m_boxCalc.m_listSeries != null)
                     foreach (SeriesBaseXY series in legendBoxInfo.m_boxCalc.m_listSeries)
                     {
                         if (series.TryGetLegendBoxText(out legendText))
@@ -459,6 +461,12 @@ namespace Arction.Wpf.SemibindableCharting
                                     // legend text height is optimized with main clipping rect
                                     dynLegendTextList.Add(mTextBatchItem);
                                 }
+                            }
+                            else if (listItems[idxItem].isText)
+                            {
+                                // An empty category title takes its cell, draws nothing and
+                                // consumes no listObjects entry.
+                                bMoveToGotoNextSeries = false;
                             }
                             else
                             {
