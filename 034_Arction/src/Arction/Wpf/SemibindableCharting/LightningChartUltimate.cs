@@ -130,7 +130,7 @@ namespace Arction.Wpf.SemibindableCharting
 
 
                         lines.Add(new global::A.JH(m_strAxisValueTextString, Rectangle.Empty, false));
-                        textItems.Add(new BatchTextDrawItem(scale, null, m_strAxisValueTextString, new PointFloat(offsetX + titlePosition.X, offsetY + (i + m_iRadarScaleTitleRow) * m_iRadarScaleTitleTextStringHeight + titlePosition.Y), titleFont, clrSeriesTitle, Alignment.Near, Alignment.Near, 0, ref lines[i].C));
+                        textItems.Add(new BatchTextDrawItem(scale, null, m_strAxisValueTextString, new PointFloat(offsetX + titlePosition.X, offsetY + (i + m_iRadarScaleTitleRow) * m_iRadarScaleTitleTextStringHeight + titlePosition.Y), titleFont, clrSeriesTitle, Alignment.Near, Alignment.Near, 0, ref lines[lines.Count - 1].C));
                         // Bounds of the horizontal block: the height is the sum of the emitted
                         // rows, and the width is the widest emitted row, re-measured after any
                         // shortening.
@@ -163,7 +163,7 @@ namespace Arction.Wpf.SemibindableCharting
                     string m_strAxisValueTextString = MYCTITLE[i];
 
                     lines.Add(new global::A.JH(m_strAxisValueTextString, Rectangle.Empty, false));
-                    textItems.Add(new BatchTextDrawItem(scale, null, m_strAxisValueTextString, new PointFloat(offsetX + (i + m_iRadarScaleTitleRow) * m_iRadarScaleTitleTextStringHeight + titlePosition.X - m_iRadarScaleTitleTextStringHeight / 2, offsetY + titlePosition.Y), titleFont, clrSeriesTitle, Alignment.Near, Alignment.Far, 90, ref lines[i].C));
+                    textItems.Add(new BatchTextDrawItem(scale, null, m_strAxisValueTextString, new PointFloat(offsetX + (i + m_iRadarScaleTitleRow) * m_iRadarScaleTitleTextStringHeight + titlePosition.X - m_iRadarScaleTitleTextStringHeight / 2, offsetY + titlePosition.Y), titleFont, clrSeriesTitle, Alignment.Near, Alignment.Far, 90, ref lines[lines.Count - 1].C));
 
                     Rectangle m_rectangleAxisValueTextString = TV(m_strAxisValueTextString, titleFont);
 
@@ -327,7 +327,7 @@ namespace Arction.Wpf.SemibindableCharting
                         }
 
                         lines.Add(new global::A.JH(m_strAxisValueTextString, Rectangle.Empty, false));
-                        textItems.Add(new BatchTextDrawItem(scale, null, m_strAxisValueTextString, new PointFloat(offsetX + titlePosition.X, offsetY + (i + m_iRadarScaleTitleRow) * m_iRadarScaleTitleTextStringHeight + titlePosition.Y), titleFont, clrSeriesTitle, Alignment.Near, Alignment.Near, 0, ref lines[i].C));
+                        textItems.Add(new BatchTextDrawItem(scale, null, m_strAxisValueTextString, new PointFloat(offsetX + titlePosition.X, offsetY + (i + m_iRadarScaleTitleRow) * m_iRadarScaleTitleTextStringHeight + titlePosition.Y), titleFont, clrSeriesTitle, Alignment.Near, Alignment.Near, 0, ref lines[lines.Count - 1].C));
                         // The block width here comes from nnn as returned by HKD, not from
                         // re-measuring the row text.
                         int poiu = (int)nnn.Width;
@@ -349,7 +349,7 @@ namespace Arction.Wpf.SemibindableCharting
                     string m_strAxisValueTextString = MYCTITLE[i];
 
                     lines.Add(new global::A.JH(m_strAxisValueTextString, Rectangle.Empty, false));
-                    textItems.Add(new BatchTextDrawItem(scale, null, m_strAxisValueTextString, new PointFloat(offsetX + (i + m_iRadarScaleTitleRow) * m_iRadarScaleTitleTextStringHeight + titlePosition.X, offsetY + titlePosition.Y), titleFont, clrSeriesTitle, Alignment.Near, Alignment.Far, 90, ref lines[i].C));
+                    textItems.Add(new BatchTextDrawItem(scale, null, m_strAxisValueTextString, new PointFloat(offsetX + (i + m_iRadarScaleTitleRow) * m_iRadarScaleTitleTextStringHeight + titlePosition.X, offsetY + titlePosition.Y), titleFont, clrSeriesTitle, Alignment.Near, Alignment.Far, 90, ref lines[lines.Count - 1].C));
                     Rectangle m_rectangleAxisValueTextString = TV(m_strAxisValueTextString, titleFont);
                     m_iAxisValueTextLenghthor += m_rectangleAxisValueTextString.Height;
                     int poiu = m_rectangleAxisValueTextString.Width;
