@@ -688,6 +688,7 @@ namespace Arction.Wpf.SemibindableCharting {
                   }
                   if (_flag9_ == true) {
                      m_rd.DrawRect(axis.axisNibMIN, axis.m_scaleNib.m_color);
+                     _Jm_ = ExtensionsClass.CalculateGradient(axis.m_scaleNib.m_color, Color.Black, 50);
                      if (((axis.m_mouseOverPart == AxisXYBase.MouseOverPart.MinimumNib) || (axis.m_dragPart == AxisXYBase.DragPart.MinimumNib))) {
 
                         if (axis.m_mouseHighlight == MouseOverHighlight.Simple)
