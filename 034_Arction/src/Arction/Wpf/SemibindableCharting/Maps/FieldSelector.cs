@@ -195,7 +195,7 @@ namespace Arction.Wpf.SemibindableCharting.Maps
 
         private void comboBoxItemFieldName_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (m_records != null && 0 < m_records.Count)
+            if (m_records != null && 0 < m_records.Count && comboBoxItemFieldName.SelectedItem != null)
             { 
                 List<string> items = new List<string>(m_records.Count);
 
@@ -281,10 +281,9 @@ namespace Arction.Wpf.SemibindableCharting.Maps
                             }
                             else
                             {
-                                // An item is checked when its value differs from any one filter
-                                // value. With filters 'A' and 'B', an item with 'A' differs from
-                                // 'B', so every item is checked.
-                                if (m_records[icls].Keys[i] == strKeyField && m_records[icls].Values[i] != strCheckedItem)
+                                // An item is checked when its value differs from every filter
+                                // value.
+                                if (m_records[icls].Keys[i] == strKeyField && !checkedItems.Contains(m_records[icls].Values[i]))
                                 {
                                     checkedListBoxStoredItems.SetItemChecked(icls, true);
                                 }
