@@ -358,7 +358,7 @@ namespace Arction.Wpf.SemibindableCharting.Maps
             for (int nFile = (nLength - 1); 0 <= nFile; nFile--)
             {
                 bool bSucceeded = false;
-                binReader = new BinaryReader(File.Open(p_dlg.m_sFileName, FileMode.Open));
+                binReader = new BinaryReader(File.Open(p_dlg.m_sFileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
                 int nType = ReadHeader(true, nFile);
                 m_Encoding = p_dlg.m_listLayers[nFile].Encoding;
                 int nSelectedIndex = -1;
@@ -545,6 +545,10 @@ namespace Arction.Wpf.SemibindableCharting.Maps
             for (int m = 0; m < p_colLocationFilterIndex.Count; m++)
             {
                 int nIndexLocationInFields = p_colLocationFilterIndex[m];
+                if (m_List.Count <= nIndexLocationInFields)
+                {
+                    continue;
+                }
                 List<string> colStrings = new List<string>();
                 for (int j = 0; j < p_colSignFilterIndex.Count; j++)
                 {
@@ -964,10 +968,10 @@ namespace Arction.Wpf.SemibindableCharting.Maps
             // header counts from here.
             int nPostLength = m_nPreviousLength;
             int nShapeType = ReadIntegerLittleEndian();
-            // A null shape with zero content length gives a record with nParts 0, which
-            // ReadArcData reads past but does not keep.
+            // A null shape, whose content is only the shape type, gives a record with nParts 0,
+            // which ReadArcData reads past but does not keep.
             if (nShapeType == NULLSHAPE &&
-                ShapeRecInfo.Header.nLength == 0)
+                ShapeRecInfo.Header.nLength == 2)
             {
                 return ShapeRecInfo;
             }
@@ -1096,6 +1100,7 @@ namespace Arction.Wpf.SemibindableCharting.Maps
                 // Only point and null shape records are accepted; any other type stops reading and
                 // keeps the points read so far.
                 if (1 != nTest && 0 != nTest) return;
+                if (0 == nTest) continue;
                 float fX = (float)ReadDouble();
                 float fY = (float)ReadDouble();
                 // Shifts from file.
@@ -1141,10 +1146,10 @@ namespace Arction.Wpf.SemibindableCharting.Maps
             ShapeInfo.Header = ReadRecordHeader();
             ShapeInfo.arBox = new double[4];
             int nShapeType = ReadIntegerLittleEndian();
-            // A null shape with no content is returned with nParts 0 so the caller keeps reading
-            // but does not store it.
+            // A null shape, whose content is only the shape type, is returned with nParts 0 so the
+            // caller keeps reading but does not store it.
             if (nShapeType == NULLSHAPE &&
-                ShapeInfo.Header.nLength == 0)
+                ShapeInfo.Header.nLength == 2)
             {
                 return ShapeInfo;
             }
@@ -1255,7 +1260,7 @@ namespace Arction.Wpf.SemibindableCharting.Maps
             }
             m_nPreviousLength = 0;
             string sFilename2 = sFileName.Substring(0, (sFileName.LastIndexOf(".")) ) + ".DBF";
-            binReader = new BinaryReader(File.Open(sFilename2, FileMode.Open));
+            binReader = new BinaryReader(File.Open(sFilename2, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
             // The table header's fixed fields are read only to move past them; just the record
             // count is kept.
             binReader.ReadByte(); // Header type version code.
@@ -1417,6 +1422,10 @@ namespace Arction.Wpf.SemibindableCharting.Maps
                 ShapeFilePolygonRecord arBox = arPolygons[i].Record;
                 for (int j = 0; j < Record.arPoints.Length; j++)
                 {
+                    if (Record.arPoints[j] == null)
+                    {
+                        continue;
+                    }
                     foreach (PointDouble2D Point in Record.arPoints[j])
                     {
                         if (IsInside(arBox.arBox, Point))
