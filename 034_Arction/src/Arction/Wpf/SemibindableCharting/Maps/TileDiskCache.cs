@@ -321,6 +321,10 @@ namespace Arction.Wpf.SemibindableCharting.Maps
                             }
                             else
                             {
+                                if (bitmapFileStream != null)
+                                {
+                                    bitmapFileStream.Close();
+                                }
                                 tile.DisposeBitmap(true);
                                 tile.m_bRefreshTexture = true;
                                 System.Threading.Thread.Sleep(50);
