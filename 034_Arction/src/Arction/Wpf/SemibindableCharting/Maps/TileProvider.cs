@@ -111,6 +111,11 @@ namespace Arction.Wpf.SemibindableCharting.Maps
             // Wakes the reader so it sees m_bRunning false and returns instead of waiting on the
             // event forever.
             m_eventWaitForRequestStart.Set();
+            // The reader must finish its current batch before its state is released below.
+            if (m_threadReader != null && m_threadReader != Thread.CurrentThread)
+            {
+                m_threadReader.Join();
+            }
 
 
             // If disposing, the method has been called directly or indirectly by
@@ -537,7 +542,11 @@ namespace Arction.Wpf.SemibindableCharting.Maps
                 e.Tile.TileReady -= new Tile.TileDataReadyHandler(tile_TileReady);
                 // After shutdown the tile's texture is handed to the owner for disposal instead of
                 // being used.
-                m_owner.AddTileTextureToToBeDisposedList(e.Tile.m_texture);
+                TileLayer owner = m_owner;
+                if (owner != null)
+                {
+                    owner.AddTileTextureToToBeDisposedList(e.Tile.m_texture);
+                }
                 return;
             }
 
