@@ -170,6 +170,9 @@ namespace Arction.Wpf.SemibindableCharting.SvgNet.SvgTypes
 				// A token that is not a letter repeats the last command, so "L 1 2 3 4" gives two
 				// LINETO segments. Too few numbers or a non-numeric token throws.
 				for (int m=0 ; m < argnum ; m++) {
+					while (arr[k + m] == "") {
+						k++;
+					}
                     newarr[m] = Single.Parse(arr[k + m], _cultureInfo); //Lets use this to trap format errors.
 				}
 				// add the PathSeg to the list
