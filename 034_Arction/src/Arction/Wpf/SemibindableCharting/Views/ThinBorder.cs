@@ -46,6 +46,7 @@ namespace Arction.Wpf.BindableCharting.Views
         public ThinBorder(IChartNode Owner, bool Visible = true) : base(Owner)
         {
             m_Visible = Visible;
+            SetValue(VisibleProperty, Visible);
         }
 
         #endregion
@@ -135,8 +136,8 @@ namespace Arction.Wpf.BindableCharting.Views
             bool newValue = (bool)e.NewValue;
             ThinBorder tb1 = (ThinBorder)d;
             // The field can already hold the new value even when the dependency property changes.
-            // For example, a constructor given false leaves the property at its registered default
-            // of true, so a later set to false returns here without calling CEC.
+            // For example, the constructor stores the field before setting the property, so that
+            // set returns here without calling CEC.
             if (tb1.m_Visible == newValue) return;
             tb1.m_Visible = newValue;
             tb1.CEC();
