@@ -532,9 +532,8 @@ namespace Arction.Wpf.SemibindableCharting.Views.ViewXY
 						axisX.FG = valueXFrom;
 					}
 
-					// Whether or not zooming about the origin, the final EG uses the value at
-					// xCoord1 and is not reordered. The ordered values set just above are
-					// overwritten.
+					// When zooming about the origin, the final EG uses the value at xCoord1 and
+					// is not reordered. The ordered values set just above are overwritten.
 					if(m_zoomPanOptions.m_bRectangleZoomAboutOrigin)
 					{
 						axisX.EG = valueXFrom;
@@ -542,8 +541,8 @@ namespace Arction.Wpf.SemibindableCharting.Views.ViewXY
 					}
 					else
 					{
-						axisX.EG = valueXFrom;
-						axisX.FG = valueXTo;
+						axisX.EG = Math.Min(valueXFrom, valueXTo);
+						axisX.FG = Math.Max(valueXFrom, valueXTo);
 					}
 				}
 				else
@@ -576,8 +575,8 @@ namespace Arction.Wpf.SemibindableCharting.Views.ViewXY
 					}
 					else
 					{
-						axisY.EG = valueYFrom;
-						axisY.FG = valueYTo;
+						axisY.EG = Math.Min(valueYFrom, valueYTo);
+						axisY.FG = Math.Max(valueYFrom, valueYTo);
 					}
 				}
 				else
