@@ -169,6 +169,7 @@ namespace Arction.Wpf.SemibindableCharting
                         for (int j = 0; j < iter2; j++) {
                             BarSeriesValue3D value = groups[i].m_viewbarValues[j];
                             value.m_offsetY = temp;
+                            value.m_x = 0;
                             temp += value.Y;
                         }
                     }
