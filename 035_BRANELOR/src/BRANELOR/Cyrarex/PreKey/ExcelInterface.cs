@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using Microsoft.Office.Interop.Excel;
 
 namespace BRANELOR.Cyrarex.PreKey
@@ -58,6 +59,7 @@ namespace BRANELOR.Cyrarex.PreKey
             catch (Exception ex)
             {
                 errorMessage = string.Format("Error setting DisplayAlerts to false. Error: {0}", ex.Message);
+                QuitExcel(xlApp);
                 return false;
             }
 
@@ -71,6 +73,7 @@ namespace BRANELOR.Cyrarex.PreKey
             catch (Exception ex)
             {
                 errorMessage = string.Format("Error opening workbook '{0}'. Original error: {1}", workbookName, ex.Message);
+                QuitExcel(xlApp);
                 return false;
             }
 
@@ -90,6 +93,7 @@ namespace BRANELOR.Cyrarex.PreKey
                     errorMessage = string.Format("Error getting the active worksheet. Original error: {0}", ex.Message);
                 }
                 xlWorkbook.Close(false);
+                QuitExcel(xlApp);
                 return false;
             }
 
@@ -105,6 +109,7 @@ namespace BRANELOR.Cyrarex.PreKey
             {
                 errorMessage = string.Format("Worksheet range '{0}' does not exist. Original error: {1}", worksheetRange, ex.Message);
                 xlWorkbook.Close(false);
+                QuitExcel(xlApp);
                 return false;
             }
 
@@ -162,6 +167,7 @@ namespace BRANELOR.Cyrarex.PreKey
                         {
                             errorMessage = string.Format("Excel cell at row {0} and column {1} contains no valid value.", horizontal ? row : rangeIndex, horizontal ? rangeIndex : row);
                             xlWorkbook.Close(false);
+                            QuitExcel(xlApp);
                             return false;
                         }
 
@@ -183,6 +189,7 @@ namespace BRANELOR.Cyrarex.PreKey
                             // range, not the cell.
                             errorMessage = "Value of Excel cell [" + worksheetRange + "] is empty.";
                             xlWorkbook.Close(false);
+                            QuitExcel(xlApp);
                             return false;
                         }
                     }
@@ -192,13 +199,21 @@ namespace BRANELOR.Cyrarex.PreKey
             {
                 errorMessage = "Unexpected error reading variation data from Excel worksheet: " + ex.Message;
                 xlWorkbook.Close(false);
+                QuitExcel(xlApp);
                 return false;
             }
 
-            // Only the workbook is closed; the Excel application object is not quit here.
+            // The workbook is closed, then the Excel application object is quit and released.
             xlWorkbook.Close(false);
+            QuitExcel(xlApp);
 
             return true;
+        }
+
+        private static void QuitExcel(Microsoft.Office.Interop.Excel.Application xlApp)
+        {
+            xlApp.Quit();
+            Marshal.ReleaseComObject(xlApp);
         }
 
         /// <summary>

@@ -37,6 +37,9 @@ namespace Microsoft.Office.Interop.Excel
             [return: MarshalAs(UnmanagedType.Interface)]
             get;
         }
+
+        [DispId(302)]
+        void Quit();
     }
 
     [ComImport]
