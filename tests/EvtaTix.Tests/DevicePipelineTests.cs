@@ -92,6 +92,23 @@ namespace EvtaTix.Tests
         }
 
         [Fact]
+        public void NoPacketIsParsedAfterSamplingStops()
+        {
+            var sensor = new ZephyrSerialSensor(ZephyrSerialSensor.GeneralPacket(72, 85));
+            using (var recording = new Recording(sensor, _folder))
+            {
+                // The caller parses the queued packets itself.
+                Assert.Equal(VWFAErrorId.NoError, recording.Connect(callDataPendingEvents: true));
+                Assert.True(recording.WaitFor(() => { recording.ProcessPendingDataPackets(1); return recording.HeartRates.Count == 1; }));
+                Thread.Sleep(300);
+
+                recording.StopSampling();
+                recording.ProcessPendingDataPackets(100);
+                lock (recording.Blob) Assert.Single(recording.HeartRates);
+            }
+        }
+
+        [Fact]
         public void MistakesTheCodeChecks()
         {
             // No serial port behind the configured COM port.
@@ -172,7 +189,7 @@ namespace EvtaTix.Tests
             public List<VWFAErrorId> Errors { get; } = new List<VWFAErrorId>();
             public int Battery { get; private set; }
 
-            public VWFAErrorId Connect()
+            public VWFAErrorId Connect(bool callDataPendingEvents = false)
             {
                 var token = CancellationToken.None;
                 VWFAErrorId error = _bootstrap.Connect(true, token);
@@ -182,13 +199,17 @@ namespace EvtaTix.Tests
                 if (error != VWFAErrorId.NoError) return error;
                 error = _vwfa.Ping(token);
                 if (error != VWFAErrorId.NoError) return error;
-                error = _vwfa.StartSampling(false);
+                error = _vwfa.StartSampling(callDataPendingEvents);
                 if (error != VWFAErrorId.NoError) return error;
                 _vwfa.GeneralDataPacket += HandleGeneralData;
                 _vwfa.EcgDataPacket += HandleEcgData;
                 _vwfa.SampleLoopErrorEvent += HandleError;
                 return VWFAErrorId.NoError;
             }
+
+            public void ProcessPendingDataPackets(int count) => _vwfa.ProcessPendingDataPackets(count);
+
+            public void StopSampling() => _vwfa.StopSampling();
 
             public bool WaitFor(Func<bool> condition)
             {
