@@ -53,9 +53,9 @@ namespace Arction.WinForms.Charting
             if ( e is Enum )
             {
                 Type type = e.GetType();
-                foreach ( int val in System.Enum.GetValues( type ) )
+                foreach ( object val in System.Enum.GetValues( type ) )
                 {
-                    if ( val == e.ToInt32( System.Globalization.CultureInfo.InvariantCulture ) )
+                    if ( val.Equals( e ) )
                     {
                         var memInfo = type.GetMember( type.GetEnumName( val ) );
                         var descriptionAttribute = memInfo[ 0 ]
