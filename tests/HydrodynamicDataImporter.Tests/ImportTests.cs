@@ -199,10 +199,10 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.Tests
             Assert.Equal(1.6 * rhoG * 4, haskind[0], 6);
             Assert.Equal(80, haskind[1]);
             Assert.Equal(4.6 * rhoG * 8, haskind[6], 6);
-            // Motion RAOs keep their heading; rotations become degrees per metre times L.
+            // Motion RAOs keep their heading; rotations become degrees per metre divided by L.
             double[] raos = Row(Path.Combine(output, "Displacements_RAOs.dat"), 270, 0.1);
             Assert.Equal(0.901, raos[0], 4);
-            Assert.Equal(0.011 * 2 * 180 / Math.PI, raos[8], 4);
+            Assert.Equal(0.011 / 2 * 180 / Math.PI, raos[8], 4);
             // Drift loads: heading 90 gives -90; surge scaled by rho g L and by cos(180).
             Assert.Equal(-1.5 * rhoG * 2, Row(Path.Combine(output, "Wave_Drift_Loads.dat"), -90, 0.1)[0], 6);
             string[] damping = File.ReadAllLines(Path.Combine(output, "Radiation_Damping.dat"));
