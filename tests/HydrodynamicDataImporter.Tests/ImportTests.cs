@@ -75,6 +75,19 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.Tests
         }
 
         [Fact]
+        public void Aqwa_DriftLoadRowOfAnotherFrequencyLeavesThatPeriodOutOfTheDriftLoads()
+        {
+            string input = Path.Combine(_tempDir, "driftfrequency.LIS");
+            File.WriteAllLines(input, File.ReadAllLines(Path.Combine(DataDir, "AQWA", "sample.LIS")).Select(l => l == "   1.2566      201.00000      401.00000" ? "   1.3566      201.00000      401.00000" : l));
+
+            string output = Import("AQWA", input);
+
+            string driftLoads = Path.Combine(output, "Wave_Drift_Loads.dat");
+            Assert.Equal(new double[] { -200, -400, -1200 }, Row(driftLoads, 270, 0.1));
+            Assert.Equal(2, File.ReadAllLines(driftLoads).Count(l => l.Trim().Length > 0));
+        }
+
+        [Fact]
         public void Nemoh_CalculationFolderIsWrittenByFrequencyAndHeading()
         {
             string output = Import("NEMOH", Path.Combine(DataDir, "NEMOH", "Nemoh.cal"));
