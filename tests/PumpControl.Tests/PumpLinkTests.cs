@@ -286,5 +286,29 @@ namespace PumpControl.Tests
                 }
             }
         }
+
+        [Fact]
+        public void Can_SubscriberThatThrows_LeavesTheReceiveLoopRunning()
+        {
+            using (var bus = new VirtualCanBus(0))
+            {
+                System.Environment.SetEnvironmentVariable("PCAN_VIRTUAL_BUS_PORT", bus.Port.ToString());
+                using (var pump = new CaltatraPump(bus.Port, "P0001", 0x05))
+                {
+                    var handleCAN = new norlenia.HandleCAN();
+                    int received = 0;
+                    handleCAN.MessageReceived += message => { received++; throw new System.InvalidOperationException("subscriber fault"); };
+                    handleCAN.Start();
+                    try
+                    {
+                        WaitFor(() => received >= 3, what: "frames after a subscriber fault");
+                    }
+                    finally
+                    {
+                        handleCAN.Stop();
+                    }
+                }
+            }
+        }
     }
 }
