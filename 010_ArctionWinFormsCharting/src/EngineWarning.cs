@@ -69,6 +69,7 @@ namespace Arction.WinForms.Charting
         { 
             return new EngineWarning
             {
+                MessageSeverity = src.MessageSeverity,
                 MessageType = src.MessageType,
                 Description = src.Description,
                 Details = src.Details,
