@@ -34,17 +34,6 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                 C[column][row].Color = A[column, row].Color.ToArgb();
             }
 
-            /// <summary>Linear X, not reversed, from the left margin.</summary>
-            internal void T(int column)
-            {
-                float left = Q.m_iMarginLeft;
-                for (int row = 0; row < M; row++)
-                {
-                    C[column][row].X = left + (float)((A[column, row].X - F) * H);
-                    SetValue(column, row);
-                }
-            }
-
             /// <summary>Linear Y, reversed: the minimum at the top.</summary>
             internal void U(int column)
             {
@@ -155,7 +144,18 @@ namespace Arction.WinForms.Charting.Views.ViewXY
         internal class FF
         {
             internal float A;
+            internal float B;
             internal BF C;
+
+            /// <summary>X of the other scale types, not reversed: from the left edge.</summary>
+            internal void G(int column)
+            {
+                for (int row = 0; row < C.M; row++)
+                {
+                    C.C[column][row].X = B + (float)((C.A[column, row].X - C.F) * C.H);
+                    C.SetValue(column, row);
+                }
+            }
 
             /// <summary>X of the other scale types, reversed: from the right edge.</summary>
             internal void F(int column)
