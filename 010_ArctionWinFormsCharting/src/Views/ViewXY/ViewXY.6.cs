@@ -134,12 +134,14 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 					otherState.C.H = (O.au - 1 - m_iMarginLeft - m_iMarginRight) / (xMax - otherState.C.F);
 				if ((otherState.C.J.m_dMaximum - otherState.C.J.m_dMinimum) != 0)
 					otherState.C.K = (otherState.C.O - 1f) / (otherState.C.J.m_dMaximum - otherState.C.J.m_dMinimum);
-				// Only the right edge is kept here, because the reversed worker measures from it.
+				// The reversed worker measures from the right edge, the other one from the left edge.
 				otherState.A = O.au - m_iMarginRight;
+				otherState.B = m_iMarginLeft;
 
 				if ((mode == 0) && (A.FE.O(otherState.C.P.VYB, null)) && (otherState.C.P.RYB != null))
 				{
 					otherState.A = otherState.C.P.VYB.J.Right;
+					otherState.B = otherState.C.P.VYB.J.Left;
 					otherState.C.H = otherState.C.P.RYB.F.I;
 					otherState.C.F = otherState.C.P.VYB.A;
 					xMax = otherState.C.P.VYB.C;
@@ -151,7 +153,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 				}
 				else
 				{
-					System.Threading.Tasks.Parallel.For(0, otherState.C.L, A.NE.I, new Action<int>(otherState.C.T));
+					System.Threading.Tasks.Parallel.For(0, otherState.C.L, A.NE.I, new Action<int>(otherState.G));
 				}
 			}
 
