@@ -665,10 +665,12 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 if (axisY.m_dMaximum - axisY.m_dMinimum != 0)
                     dModifierY = (fRelateToLayoutHeight - 1) / (axisY.m_dMaximum - axisY.m_dMinimum);
 
+                float xStart = m_iMarginLeft;
                 float xInverseFixedPosition = cjkkj.wtefr - m_iMarginRight;
 
                 if (iPointCountX == 0 && axisX.cjlzv != null && axisX.cjlzr != null)
                 {
+                    xStart = axisX.cjlzv.jrdul.Left;
                     xInverseFixedPosition = axisX.cjlzv.jrdul.Right;
 
                     dModifierX = axisX.cjlzr.nwegm.mkfmq;
@@ -698,7 +700,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                         for (int i = 0, mTo = iColumnCount; i < mTo; i++)
                         {
                             PointImg ptImg = ChartTools.CalcPointImg(vIntensityValues[k, i].X, bInvert, bTransposeGrid);
-                            oPoints[i].X = (float)(m_iMarginLeft + (ptImg.X - xMin) * dModifierX);
+                            oPoints[i].X = (float)(xStart + (ptImg.X - xMin) * dModifierX);
                         }
                     });
                 }
