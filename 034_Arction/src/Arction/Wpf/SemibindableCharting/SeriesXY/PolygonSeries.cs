@@ -273,8 +273,8 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
                 if (m_lineStyle != null)
                     m_lineStyle.Dispose();
             }
-            // After disposal m_aPoints is null, not empty. GetMinMaxValues, CalculateTriangles and
-            // SaveToCSV check for null; HZD does not.
+            // After disposal m_aPoints is null, not empty. GetMinMaxValues, CalculateTriangles,
+            // SaveToCSV and HZD check for null.
             m_bTrianglesDirty = true;
             m_title = null;
             m_fill = null;
@@ -431,6 +431,7 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
                 // DJB is the point count set together with m_aPoints in SetDataPoints, and both
                 // are read under the same lock.
                 int iDataPoints = DJB;
+                if (iDataPoints < 1) return;
                 HRB.PointCount = iDataPoints;
                 for (int i = 0; i < iDataPoints; i++)
                 {
@@ -600,7 +601,7 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
         /// </summary>
         internal bool HZD(out double iMinimum, out double iMaximum, double dGraphMinX, double dGraphMaxX, bool bIgnoreZero)
         {
-            int pointCount = m_aPoints.Length;
+            int pointCount = m_aPoints != null ? m_aPoints.Length : 0;
             iMinimum = double.MaxValue;
             iMaximum = double.MinValue;
             for (int i = 0; i < pointCount; i++)
