@@ -301,6 +301,8 @@ namespace Arction.WinForms.Charting.SeriesXY
 				// The count is read under the same lock that PSD uses, so it matches the array
 				// being scanned.
 				int PC = m_bufferCountPoints;
+				if (PC < 1)
+					return;
 				m_statistics.PointCount = PC;
 
 				for (int i = 0; i < PC; i++)
@@ -465,7 +467,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 
 		internal bool PZD(out double minY, out double maxY, double minX, double maxX, bool skipZeroY)
 		{
-			int arrayLength = m_aPoints.Length;
+			int arrayLength = m_aPoints != null ? m_aPoints.Length : 0;
 
 			minY = double.MaxValue;
 			maxY = double.MinValue;
