@@ -24,5 +24,20 @@ namespace Arction.WinForms.Charting.Tests
             Assert.Equal(MessageSeverity.Warning, received.Value.MessageSeverity);
             Assert.Equal("details", received.Value.Details);
         }
+
+        /// <summary>
+        /// An engine warning of severity Warning, taken over from the rendering engine's own record (as the chart's
+        /// engine warning list converts them), keeps its severity beside its type and texts.
+        /// </summary>
+        [Fact]
+        public void AnEngineWarningKeepsItsSeverity()
+        {
+            var native = new Arction.RenderingDefinitions.EngineWarning { MessageSeverity = MessageSeverity.Warning, Description = "low memory" };
+
+            EngineWarning warning = (EngineWarning)native;
+
+            Assert.Equal(MessageSeverity.Warning, warning.MessageSeverity);
+            Assert.Equal("low memory", warning.Description);
+        }
     }
 }
