@@ -1000,10 +1000,9 @@ namespace Arction.Wpf.Charting
                     clipRectSet = true;
                 }
 
-                // Count is never negative, so any non-null segpath takes this branch, and an empty
-                // segpath sets no range. Only a null segpath falls back to the axis minimum and
-                // maximum with segment 0.
-                if (ax.m_layoutSegment.segpath != null && 0 <= ax.m_layoutSegment.segpath.Count)
+                // Each layout segment sets its own range; a null or empty segpath falls back to
+                // the axis minimum and maximum with segment 0.
+                if (ax.m_layoutSegment.segpath != null && 0 < ax.m_layoutSegment.segpath.Count)
                 {
                     for (int i = 0; i < ax.m_layoutSegment.segpath.Count; i++)
                     {
