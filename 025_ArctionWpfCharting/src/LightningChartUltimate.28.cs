@@ -384,9 +384,16 @@ namespace Arction.Wpf.Charting
 			{
 				PanDrawData(mr.CEB, (float)map.FDB, (float)map.GDB);
 
-				var listCombined = new System.Collections.Generic.List<Arction.RenderingEngine.DrawData>(mr.CEB);
-				mr.EEB = m_rd.CombineDrawData(listCombined, false, false);
-				listCombined.Clear();
+				if (mr.CEB != null)
+				{
+					var listCombined = new System.Collections.Generic.List<Arction.RenderingEngine.DrawData>(mr.CEB);
+					if (mr.EEB != null)
+					{
+						ExtensionsClass.UB(mr.EEB as DrawData);
+					}
+					mr.EEB = m_rd.CombineDrawData(listCombined, false, false);
+					listCombined.Clear();
+				}
 
 				if (mr.GEB != null)
 				{
