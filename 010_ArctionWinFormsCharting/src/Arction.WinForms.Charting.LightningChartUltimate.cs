@@ -374,7 +374,11 @@ namespace Arction.WinForms.Charting
                 // RectangleF.Intersect leaves an empty rectangle when there is no overlap, so a
                 // series whose clip collapses to zero width is skipped.
                 if (clipRect.Width <= 0f)
+                {
+                    if (usePalette)
+                        this.m_rd.CurrentEffectEnd();
                     continue;
+                }
 
                 this.m_rd.SetClipRect(clipRect);
 
