@@ -1066,14 +1066,15 @@ namespace Arction.Wpf.Charting
                 return;
             }
 
-            // A flag still set from an earlier pass ends the method before the flag is cleared and
-            // checked again.
-            if (!serieBase.m_bVisible || serieBase.m_axisY == null || serieBase.m_shouldUpdateAllDrawDataInAddFilter)
+            // The flag is cleared before it is checked, so only a value set on this pass ends the
+            // method.
+            if (!serieBase.m_bVisible || serieBase.m_axisY == null)
             {
                 return;
             }
             serieBase.m_shouldUpdateAllDrawDataInAddFilter = false;
             serieBase.CheckUpdateAllDrawData(ref serieBase.m_shouldUpdateAllDrawDataInAddFilter);
+            if (serieBase.m_shouldUpdateAllDrawDataInAddFilter) return;
             CalculateStockSeriesDrawData(serieBase, startValue, endValue, renderingListIndex, visibleXMin);
         }
 
