@@ -1114,15 +1114,14 @@ namespace Arction.Wpf.Charting
                 return;
             }
 
-            // WLB is tested before ITD runs here, so the value ITD leaves takes effect on the next
-            // call.
+            // WLB is cleared before ITD may set it, so only a true value from this call skips
+            // the series.
+            series.WLB = false;
+            series.ITD(ref series.WLB);
             if (series.WLB)
             {
                 return;
             }
-
-            series.WLB = false;
-            series.ITD(ref series.WLB);
 
             FHD(series, fTransitionX, pAxisXMax, iAssignXAxis, dNegativeBarBase);
         }
