@@ -775,6 +775,7 @@ namespace Arction.Wpf.Charting
 				{
 					if (series3D.FIB == null || legendBox.LB)
 					{
+						Arction.RenderingEngine.DrawData.Dispose(series3D.FIB);
 						series3D.FIB = m_rd.Make3DBarShape2DDrawData(new PointFloat(iIconLeft + iIconWidth / 2f, iIconTop),
 							new SizeFloat(iIconWidth, iIconHeight), (series as BarSeries3D).m_shape,
 							ConversionRoutines.C(series3D.m_material.DiffuseColor));
