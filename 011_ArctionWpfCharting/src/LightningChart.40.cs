@@ -77,8 +77,8 @@ namespace Arction.Wpf.Charting
 
 						if (listBreakDrawItems_XAxisMultilineCoords.Count > 0)
 							wtenx.qpnid(listBreakDrawItems_XAxisMultilineCoords);
-						if (listXAxisRulerCoords.Count > 0)
-							m_viewXY.cjkrg.AddRange(listXAxisRulerCoords);
+						if (listMultilineCoords.Count > 0)
+							m_viewXY.cjkrg.AddRange(listMultilineCoords);
 						ExtensionsClass.qiqug(listBreakDrawItems_XAxisMultilineCoords);
 					}
 					else
