@@ -879,6 +879,7 @@ namespace Arction.WinForms.Charting
                 Font tempFont  = new Font(a.m_title.m_font.FontFamily, a.m_title.m_font.Size * 0.9f, a.m_title.m_font.Style);
                 
                 a.m_title.ICB = BG(a.m_title.m_strTitleText, tempFont);
+                tempFont.Dispose();
                 
                 RectangleF rect = new System.Drawing.RectangleF(titleOffset.X - a.m_title.ICB.Width / 2, 
                   titleOffset.Y - a.m_title.ICB.Height/2, 
@@ -957,6 +958,7 @@ namespace Arction.WinForms.Charting
                 // restored afterwards.
                 RectangleF previousTextSize = a.m_units.ICB;
                 a.m_units.ICB = BG(a.m_units.m_strTitleText, dummyFont);
+                dummyFont.Dispose();
 
                 RectangleF rect = new System.Drawing.RectangleF(titleOffset.X - a.m_units.ICB.Width / 2, 
                   titleOffset.Y - a.m_units.ICB.Height/2,
