@@ -317,7 +317,7 @@ namespace Arction.WinForms.Charting
                     string lastText = global::A.WE.ZB(series, palette, stepCount - 1);
                     Rectangle lastRect = this.BG(lastText, valueFont);
                     lastRect.Location = new Point((int)(labelX + stepWidth), (int)labelY);
-                    if (steps[stepCount - 1].m_bShowLegendLabel && !this.YMC(labels, textRect))
+                    if (steps[k - 1].m_bShowLegendLabel && !this.YMC(labels, textRect))
                     {
                         if (!this.YMC(new List<global::A.JD>
                         {
