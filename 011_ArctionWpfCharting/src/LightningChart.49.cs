@@ -647,7 +647,7 @@ namespace Arction.Wpf.Charting
                         lastLabelY -= lastLabelRect.Height / 2;
                     }
                     lastLabelRect.Location = new PointFloat((float)((int)labelX), (float)((int)lastLabelY));
-                    if (steps[count - 1].m_bShowLegendLabel && !dmwkg(texts, labelRect))
+                    if (steps[i - 1].m_bShowLegendLabel && !dmwkg(texts, labelRect))
                     {
                         if (!dmwkg(new List<fxplb>()
                         {
