@@ -287,7 +287,7 @@ namespace Arction.Wpf.Charting
 					string lastLabel = fxpmp.tltgy(series, palette, stepCount - 1);
 					Arction.RenderingDefinitions.RectangleRD lastLabelRect = this.wtejf.Invoke(lastLabel, font);
 					lastLabelRect.Location = new Arction.RenderingDefinitions.PointFloat((int)(labelX + stepWidth), (int)labelY);
-					if (steps[stepCount - 1].m_bShowLegendLabel && !this.dmwkg(labels, labelRect))
+					if (steps[stepIndex - 1].m_bShowLegendLabel && !this.dmwkg(labels, labelRect))
 					{
 						if (!this.dmwkg(new System.Collections.Generic.List<fxplb> { new fxplb(label, labelRect, false) }, lastLabelRect))
 						{
