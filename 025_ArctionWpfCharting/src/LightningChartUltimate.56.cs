@@ -602,7 +602,7 @@ namespace Arction.Wpf.Charting
                     string lastLabel = global::A.HK.ZB(series, palette, stepCount - 1);
                     System.Drawing.Rectangle lastLabelRect = TV(lastLabel, valueFont);
                     lastLabelRect.Location = new System.Drawing.Point((int)(labelLeft + stepWidth), (int)labelTop);
-                    if (steps[stepCount - 1].m_bShowLegendLabel && !EWC(textRects, labelRect))
+                    if (steps[stepIndex - 1].m_bShowLegendLabel && !EWC(textRects, labelRect))
                     {
                         System.Collections.Generic.List<global::A.ZG> labelOnly = new System.Collections.Generic.List<global::A.ZG>();
                         labelOnly.Add(new global::A.ZG(label, labelRect, false));
