@@ -807,6 +807,7 @@ namespace Arction.Wpf.Charting
                         {
                             //Draw nib on the min side
                             m_rd.DrawRect(axis.NJ, axis.m_scaleNib.m_color);
+                            nibColor = ExtensionsClass.CalculateGradient(axis.m_scaleNib.m_color, Color.Black, 50);
 
                             if (axis.SH == AxisXYBase.ab.F
                                 || axis.LJ == AxisXYBase.t.F)
