@@ -802,6 +802,7 @@ namespace Arction.WinForms.Charting
                         if (atMinimum)
                         {
                             this.m_rd.DrawRect(axis.FZB, axis.m_scaleNib.m_color);
+                            nibColor = axis.m_scaleNib.m_color.CalculateGradient(Color.Black, (double) 50.0);
                             if ((axis.KVB == AxisXYBase.TL.F) || (axis.PP == AxisXYBase.RL.F))
                             {
                                 if (axis.m_mouseHighlight == MouseOverHighlight.Simple)
