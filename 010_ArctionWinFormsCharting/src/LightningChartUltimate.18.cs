@@ -182,9 +182,10 @@ namespace Arction.WinForms.Charting
                         {
                             BarSeriesValue3D point = overlappedValues[i].m_overlappedSeries[j];
 
-                            // Bases accumulate as in the other stacked modes; the slot index is
-                            // not touched here.
+                            // Bases accumulate as in the other stacked modes, and all bars share
+                            // slot 0.
                             point.m_dYBase = offSet;
+                            point.m_customDataIndex = 0;
                             offSet += point.Y;
                         }
                     }
