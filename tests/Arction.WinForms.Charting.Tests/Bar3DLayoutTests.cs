@@ -42,6 +42,36 @@ namespace Arction.WinForms.Charting.Tests
         }
 
         /// <summary>
+        /// Three 3D bar series laid out grouped by index stand in slots 0, 1 and 2; switched to stacked stretched to sum
+        /// they all stand in slot 0, one column. The chart, view and series are made without their constructors.
+        /// </summary>
+        [Fact]
+        public void StackedStretchedToSumPutsBarsOfAnEarlierGroupingInOneColumn()
+        {
+            var chart = Uninitialized.Make<LightningChartUltimate>();
+            chart.m_view3D = Uninitialized.Make<View3D>();
+            chart.m_view3D.m_dimensions = Uninitialized.Make<PointFloatXYZ>();
+            chart.m_view3D.m_barViewOptions = Uninitialized.Make<BarViewOptions3D>();
+            chart.m_view3D.m_barViewOptions.m_enumViewGrouping = BarViewGrouping3D.GroupedIndexed;
+            var list = new List<BarSeries3D>();
+            for (int i = 1; i <= 3; i++)
+            {
+                var series = Uninitialized.Make<BarSeries3D>();
+                series.m_bVisible = true;
+                series.m_dBarWidth = 1;
+                series.m_aValues = new[] { new BarSeriesValue3D(5, i, 0, "") { m_owner = series } };
+                series.m_iActualPointCount = 1;
+                list.Add(series);
+            }
+            chart.YSC(list);
+
+            chart.m_view3D.m_barViewOptions.m_enumViewGrouping = BarViewGrouping3D.StackedStretchedToSum;
+            chart.YSC(list);
+
+            Assert.Equal(new[] { 0.0, 0.0, 0.0 }, list.ConvertAll(s => (double)s.m_aValues[0].dBarXIndex));
+        }
+
+        /// <summary>
         /// A stacked bar series with its title shown and no values (as a CSV file of only a header leaves it) has its
         /// shape made again (DisposeShape): no bar and no title are made, as the title stands on the first value. The
         /// chart (GDI engine), view, axes, title and series are made without their constructors.
