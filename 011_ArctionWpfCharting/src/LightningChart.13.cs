@@ -225,15 +225,15 @@ namespace Arction.Wpf.Charting
                     {
                         volume.updateData(m_view3D);
                         volume.UpdateError();
-                        //mouse highlight
-                        if (isHighlightedVolume)
-                        {
-                            // The temporary darkened value is disposed before the original
-                            // instance is restored.
-                            if (volume.Darkness != null)
-                                volume.Darkness.Dispose();
-                            volume.Darkness = oldDarkness;
-                        }
+                    }
+                    //mouse highlight
+                    if (isHighlightedVolume)
+                    {
+                        // The temporary darkened value is disposed before the original
+                        // instance is restored.
+                        if (volume.Darkness != null)
+                            volume.Darkness.Dispose();
+                        volume.Darkness = oldDarkness;
                     }
                     //count valid
                     if (volume.m_layeredColorModel != null)
