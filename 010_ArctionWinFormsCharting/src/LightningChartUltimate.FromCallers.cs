@@ -1567,11 +1567,11 @@ namespace Arction.WinForms.Charting
             }
         }
 
-        /// <summary>The horizontal bars' groups (the first step; by location all locations, a group as wide as its
-        /// widest bar).</summary>
+        /// <summary>The horizontal bars' groups (the first step; by location all locations, a group as wide as the
+        /// sum of its bars).</summary>
         internal int QQC(List<BarSeries> seriesList, int maxCount, ref List<OD> groups)
         {
-            return CollectBarGroups(seriesList, maxCount, groups, double.MinValue, double.MaxValue, true);
+            return CollectBarGroups(seriesList, maxCount, groups, double.MinValue, double.MaxValue, false);
         }
 
         /// <summary>The horizontal bar groups' centres along the Y axis (the second step): at the location, or the
