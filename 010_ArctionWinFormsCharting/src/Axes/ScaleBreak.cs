@@ -182,6 +182,7 @@ namespace Arction.WinForms.Charting.Axes
 			// The divisor is recomputed from the copied range rather than copied from the source.
 			b.tempBreakLength = this.m_dEnd - this.m_dBegin;
 			b.m_fGap = this.m_fGap;
+			b.m_fDiagonalLineSpacing = this.m_fDiagonalLineSpacing;
 			
 			if(b.m_fill != null)
 			{
