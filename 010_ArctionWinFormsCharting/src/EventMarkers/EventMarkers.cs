@@ -169,6 +169,7 @@ namespace Arction.WinForms.Charting.EventMarkers
 		internal int m_iLastX;
 		[NonSerialized]
 		internal int m_iLastY;
+		[NonSerialized]
 		protected Cursor m_cursorDragging = MouseCursors.SizeWE;
 
 		#endregion
@@ -352,6 +353,7 @@ namespace Arction.WinForms.Charting.EventMarkers
 		[System.Runtime.Serialization.OnDeserialized()]
 		protected void OnDeserialized( System.Runtime.Serialization.StreamingContext context )
 		{
+			m_cursorDragging = MouseCursors.SizeWE;
 		}
 		#endregion
 
