@@ -302,6 +302,7 @@ namespace Arction.WinForms.Charting
 				{
 					// A cloned image gets no cached native index (it stays -1).
 					dst.m_image = (Image)src.m_image.Clone();
+					dst.m_bCreatedInternalImageFromNonArgb32Type = true;
 				}
 			}
 			return dst;
