@@ -1207,8 +1207,8 @@ namespace Arction.Wpf.Charting
                             int textWidth1 = 0, textWidth2 = 0, titleItemWidth = 0;
 
                             // The first value text uses the minimum formatted with the layer's
-                            // format. It assumes the palette has at least one step, since the last
-                            // step is indexed below.
+                            // format. The last step's text is measured only when the palette has
+                            // steps.
                             string s1 = iL.m_palette.m_dMinValue.ToString(iL.m_strLegendBoxValuesFormat);
                             System.Drawing.Rectangle textSize = from(s1, fontValuesText);
                             titleItemWidth = textSize.Width;
@@ -1224,8 +1224,11 @@ namespace Arction.Wpf.Charting
                                 }
                             }
 
-                            textSize = from(iL.m_palette.ITB[maxval - 1].m_dMaxValue.ToString(iL.m_strLegendBoxValuesFormat), fontValuesText);
-                            textWidth2 = textSize.Width;
+                            if (0 < maxval)
+                            {
+                                textSize = from(iL.m_palette.ITB[maxval - 1].m_dMaxValue.ToString(iL.m_strLegendBoxValuesFormat), fontValuesText);
+                                textWidth2 = textSize.Width;
+                            }
 
                             //Get max texts size
                             if (textWidth1 < titleItemWidth)
