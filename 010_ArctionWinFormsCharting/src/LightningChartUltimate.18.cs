@@ -533,7 +533,7 @@ namespace Arction.WinForms.Charting
                 work = (ser as SurfaceGridSeries3D).m_wireframeType;
 
                 if (work == SurfaceWireframeType3D.Dots || work == SurfaceWireframeType3D.DotsPalettedByY ||
-                    work == SurfaceWireframeType3D.DotsSourcePointColored)
+                    work == SurfaceWireframeType3D.DotsSourcePointColored || work == SurfaceWireframeType3D.DotsPalettedByValue)
                     return true;
 
                 return false;
@@ -544,7 +544,7 @@ namespace Arction.WinForms.Charting
                 work = (ser as SurfaceMeshSeries3D).m_wireframeType;
 
                 if (work == SurfaceWireframeType3D.Dots || work == SurfaceWireframeType3D.DotsPalettedByY ||
-                    work == SurfaceWireframeType3D.DotsSourcePointColored)
+                    work == SurfaceWireframeType3D.DotsSourcePointColored || work == SurfaceWireframeType3D.DotsPalettedByValue)
                     return true;
 
                 return false;
