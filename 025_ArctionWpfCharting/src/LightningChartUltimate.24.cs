@@ -524,8 +524,7 @@ namespace Arction.Wpf.Charting
 				int li = 0;
 				for (; li < iX; li += 2)
 				{
-					int iClip = li / 2;
-					float pixelMargin = clipAreaMarginArrayX[iClip];
+					float pixelMargin = clipAreaMarginArrayX[li];
 
 					// Begin may map to a larger pixel than end, so the pair is ordered before the
 					// margin widens it on both sides.
@@ -573,8 +572,7 @@ namespace Arction.Wpf.Charting
 				int li = 0;
 				for (; li < iY; li += 2)
 				{
-					int iClip = li / 2;
-					float pixelMargin = clipAreaMarginArrayY[iClip];
+					float pixelMargin = clipAreaMarginArrayY[li];
 
 					if (pixelPositionsY[li] < pixelPositionsY[li + 1])
 					{
