@@ -730,10 +730,10 @@ namespace Arction
 
 					Dictionary<int, List<int>>.KeyCollection keys = null;
 
-					if (yAxesLayout == YAxesLayout.Segmented)
+					if (yAxesLayout == YAxesLayout.Segmented && m_axisLayoutExtended.m_listYAxisSegments != null && 0 < m_axisLayoutExtended.m_listYAxisSegments.Count)
 					{
-						// EM maps a segment index to positions in XM. With no segments EM stays
-						// empty, so ZUC measures no axis on this path.
+						// EM maps a segment index to positions in XM. Without segments the
+						// axes are measured on the path below.
 						containsSegments = m_axisLayoutExtended.m_listYAxisSegments != null && 0 < m_axisLayoutExtended.m_listYAxisSegments.Count;
 						if (containsSegments)
 						{
