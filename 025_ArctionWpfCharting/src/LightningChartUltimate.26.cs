@@ -758,7 +758,7 @@ namespace Arction.Wpf.Charting
                                 float titleX = 0;
                                 float titleY = 0;
 
-                                RectangleF editableArea = polygonSeries.JRB[polFigureIndex];
+                                RectangleF editableArea = (drawMode == 0 && 0 <= polFigureIndex) ? polygonSeries.JRB[polFigureIndex] : RectangleF.Empty;
                                 if (drawMode == 1)
                                 {
                                     editableArea = polygonSeries.KRB;
