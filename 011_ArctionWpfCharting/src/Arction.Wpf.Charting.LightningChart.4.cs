@@ -618,7 +618,7 @@ namespace Arction.Wpf.Charting
 										}
 										float titleX = 0f;
 										float titleY = 0f;
-										RectangleRD polygonRect = polygonSeries.cjljh[dataIndex];
+										RectangleRD polygonRect = (drawMode == 0 && 0 <= dataIndex) ? polygonSeries.cjljh[dataIndex] : RectangleRD.Empty;
 										if (drawMode == 1)
 										{
 											polygonRect = polygonSeries.cjlji;
