@@ -181,6 +181,7 @@ namespace Arction.WinForms.Charting
 				// which the text item took by ref above.
 				Font exFont = new Font(markEvent.m_label.m_font.FontFamily, markEvent.m_label.m_font.Size * 0.9f, markEvent.m_label.m_font.Style);
 				markEvent.m_label.ICB = (RectangleF)BG(markEvent.m_label.m_strTitleText, exFont);
+				exFont.Dispose();
                 
 				PointFloat pxPoint = LQC(textDraw, BG);
 				// The box is centred on the point returned for the text item.
