@@ -202,6 +202,7 @@ namespace Arction.Wpf.Charting
                     if (hasClipping)
                     {
                         QAB.NB();
+                        Arction.RenderingEngine.DrawData.Dispose(clipShape);
                     }
                 }
                 graphMask.Dispose();
