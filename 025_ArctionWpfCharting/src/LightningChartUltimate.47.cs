@@ -200,6 +200,7 @@ namespace Arction.Wpf.Charting
 					}
 					else
 						barSeries.HOB = null;
+					Arction.RenderingEngine.DrawData.Dispose(colorBandAreaFill);
 				}
 				
 				List<List<BatchTextDrawItem>> renderBarLabel = new List<List<BatchTextDrawItem>>();
@@ -657,6 +658,7 @@ namespace Arction.Wpf.Charting
 					// The clip in force before this series is restored, so settings do not carry
 					// over to the next series.
 					QAB.YB(prevClip);
+					Arction.RenderingEngine.DrawData.Dispose(colorBandAreaFill);
 
 					barSeries.GEC(false);
 
