@@ -237,6 +237,8 @@ namespace Arction.Wpf.Charting
 											QAB.IB(maskData);
 											QAB.MB(gradientData);
 											QAB.LB();
+											Arction.RenderingEngine.DrawData.Dispose(gradientData);
+											Arction.RenderingEngine.DrawData.Dispose(maskData);
 										}
 										XJD(rects, fills, 0, band.m_fBorderWidth, band.m_colorBorder, hasGradient);
 										if (band.m_title.m_bVisible)
@@ -357,6 +359,8 @@ namespace Arction.Wpf.Charting
 											QAB.IB(maskData);
 											QAB.MB(gradientData);
 											QAB.LB();
+											Arction.RenderingEngine.DrawData.Dispose(gradientData);
+											Arction.RenderingEngine.DrawData.Dispose(maskData);
 										}
 										XJD(rects, fills, 0, band.m_fBorderWidth, band.m_colorBorder, false);
 										// The recorded rectangle is clipped to graphArea and kept
@@ -787,7 +791,7 @@ namespace Arction.Wpf.Charting
 							{
 								gap = -1f;
 								reversed = axisX.m_bReversed;
-								if (0 <= axisX.AL.I)
+								if (global::A.VH.O(axisX.AL, null) && 0 <= axisX.AL.I)
 								{
 									scaleBreak = axisX.IL[axisX.AL.I];
 									gap = scaleBreak.m_fGap;
