@@ -75,7 +75,7 @@ namespace Arction.Wpf.Charting
 								// edge one pixel inward on either side.
 								float gap = -1.0f; // No gap defined for an axis.
 								bool reversed = axisX.m_bReversed;
-								if (0 <= axisX.cjlzv.jrduk)
+								if (axisX.cjlzv != null && 0 <= axisX.cjlzv.jrduk)
 									gap = (float)axisX.cjmad[axisX.cjlzv.jrduk].m_dGap;
 
 								float left = axisIndex == 0 ? line.cjklr.cjlzm.Left : line.cjklr.cjlzn.Left;
