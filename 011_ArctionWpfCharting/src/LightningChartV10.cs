@@ -485,7 +485,7 @@ namespace Arction.Wpf.Charting
                             m_rd.EnableAntiAlias((line.m_lineStyle.m_enumAntiAliasing == LineAntialias.Normal) ? true : false);
                             var gap = -1.0f;
                             var reversed = axisX.m_bReversed;
-                            if (0 <= axisX.cjlzv.jrduk)
+                            if (axisX.cjlzv != null && 0 <= axisX.cjlzv.jrduk)
                             {
                                 gap = (float)(axisX.cjmad[axisX.cjlzv.jrduk].m_dGap);
                             }
