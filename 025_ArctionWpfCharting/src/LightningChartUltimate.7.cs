@@ -55,6 +55,7 @@ namespace Arction.Wpf.Charting
 					if (!m_rd.IsValidDevice())
 					{
 						MessageHandler(MessageSeverity.Warning, MessageType.CantCompleteOperation, this, Strings.CantCompleteOperation, new System.Diagnostics.StackTrace().ToString(), false, null);
+						Return_ResetState(updateState);
 						return false;
 					}
 				}
@@ -165,23 +166,29 @@ namespace Arction.Wpf.Charting
 						System.IO.FileStream fs = System.IO.File.OpenRead(tempFile);
 						if (null != fs)
 						{
-							// get length of file...
-							long length = fs.Length;
+							try
+							{
+								// get length of file...
+								long length = fs.Length;
 
-							// The whole exported file is held in memory before it is copied to the
-							// target stream.
-							byte[] bytes = new byte[length];
+								// The whole exported file is held in memory before it is copied to the
+								// target stream.
+								byte[] bytes = new byte[length];
 
-							// move data to stream...
-							fs.Read(bytes, 0, (int)length);
-							stream.SetLength(length);
-							stream.Write(bytes, 0, (int)length);
-							fs.Close();
+								// move data to stream...
+								fs.Read(bytes, 0, (int)length);
+								stream.SetLength(length);
+								stream.Write(bytes, 0, (int)length);
+							}
+							finally
+							{
+								fs.Close();
 
-							// The temp file is removed only after its bytes have been copied.
-							if (System.IO.File.Exists(tempFile))
-								System.IO.File.Delete(tempFile);
-							Return_ResetState(updateState);
+								// The temp file is removed once the copy is done or has failed.
+								if (System.IO.File.Exists(tempFile))
+									System.IO.File.Delete(tempFile);
+								Return_ResetState(updateState);
+							}
 							// all done...
 							return true;
 						}
