@@ -950,6 +950,11 @@ namespace Arction.Wpf.BindableCharting
         {            
             this.iBitmapAlphaLevelHash = -1;
             this.iImageTintColorHash = -1;
+            if (this.m_bitmapImage != null)
+            {
+                this.iBitmapWidth = this.m_bitmapImage.Width;
+                this.iBitmapHeight = this.m_bitmapImage.Height;
+            }
 
             this._SetChangedOnDeserialized(this);
         }
