@@ -357,29 +357,36 @@ namespace Arction.WinForms.Charting.Views.View3D
                 }
             }
 
-            // Unlike the point-line and bar lists above, the surface and waterfall lists are
-            // enumerated without a null check, so they must be non-null here.
-            foreach (SurfaceGridSeries3D series in m_listSurfaceGridSeries3D)
+            if (m_listSurfaceGridSeries3D != null)
             {
-                if (series.m_bIncludeInAutoFit)
+                foreach (SurfaceGridSeries3D series in m_listSurfaceGridSeries3D)
                 {
-                    listOut.Add(series);
+                    if (series.m_bIncludeInAutoFit)
+                    {
+                        listOut.Add(series);
+                    }
                 }
             }
 
-            foreach (SurfaceMeshSeries3D series in m_listSurfaceMeshSeries3D)
+            if (m_listSurfaceMeshSeries3D != null)
             {
-                if (series.m_bIncludeInAutoFit)
+                foreach (SurfaceMeshSeries3D series in m_listSurfaceMeshSeries3D)
                 {
-                    listOut.Add(series);
+                    if (series.m_bIncludeInAutoFit)
+                    {
+                        listOut.Add(series);
+                    }
                 }
             }
 
-            foreach (WaterfallSeries3D series in m_listWaterfallSeries3D)
+            if (m_listWaterfallSeries3D != null)
             {
-                if (series.m_bIncludeInAutoFit)
+                foreach (WaterfallSeries3D series in m_listWaterfallSeries3D)
                 {
-                    listOut.Add(series);
+                    if (series.m_bIncludeInAutoFit)
+                    {
+                        listOut.Add(series);
+                    }
                 }
             }
 
