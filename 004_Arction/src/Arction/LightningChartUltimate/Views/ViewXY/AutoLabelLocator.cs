@@ -572,7 +572,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 			for (int ind = range.StartIndex; ind <= max; ind++) {
 				lock (m_listTitleLocationData[ind]) {
 
-					if (m_listTitleLocationData[ind].m_listPointCoords != null) {
+					if (m_listTitleLocationData[ind].m_listPointCoords != null && m_listTitleLocationData[ind].m_listPointCoordsFValue != null) {
 
 						PointFloat[] points = m_listTitleLocationData[ind].m_listPointCoords;
 						PointDouble2D[] pointsFValue = m_listTitleLocationData[ind].m_listPointCoordsFValue;
@@ -755,7 +755,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 			
 				lock (data) {
 
-					if (m_listTitleLocationData[i].m_listPointCoords != null) {
+					if (m_listTitleLocationData[i].m_listPointCoords != null && m_listTitleLocationData[i].m_listPointCoordsFValue != null) {
 						// Index 0 is the candidate ordered farthest from the other titles when
 						// CalculateMaxDistances has run.
 						m_listTitleLocationData[i].m_pointCoords = m_listTitleLocationData[i].m_listPointCoordsFValue[0];
