@@ -35,5 +35,29 @@ namespace Arction.WinForms.Charting.Tests
             Assert.NotNull(data.m_listPointCoords);
             Assert.NotEmpty(data.m_listPointCoords);
         }
+
+        /// <summary>
+        /// A title with candidate places whose axes were not resolved has no value candidates; applying the first
+        /// candidates passes over it (its place stays as it was) instead of throwing.
+        /// </summary>
+        [Fact]
+        public void FirstCandidateSkipsTitleWithoutValueCandidates()
+        {
+            var locator = Uninitialized.Make<AutoLabelLocator>();
+            var line = Uninitialized.Make<ConstantLine>();
+            var size = new RectangleF(0, 0, 40, 20);
+            var data = new SWITitleLocationData(new SWINonMovableRectangleData(line, null, "", new PointFloat(), null, Color.Black,
+                Alignment.Center, Alignment.Center, 0, ref size));
+            data.m_listPointCoords = new[] { new PointFloat(10, 20) };
+            data.m_listPointCoordsFValue = null;
+            data.m_pointCoords = new PointDouble2D(3, 4);
+            locator.m_listTitleLocationData = new System.Collections.Generic.List<SWITitleLocationData> { data };
+            typeof(AutoLabelLocator).GetField("m_iCountListItems", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(locator, 1);
+
+            typeof(AutoLabelLocator).GetMethod("ApplyFirstCandidateLocations", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(locator, null);
+
+            Assert.Equal(3, data.m_pointCoords.X);
+            Assert.Equal(4, data.m_pointCoords.Y);
+        }
     }
 }
