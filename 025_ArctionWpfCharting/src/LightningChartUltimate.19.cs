@@ -180,9 +180,10 @@ namespace Arction.Wpf.Charting
                             {
                                 BarSeriesValue3D valueItem = listGroups[iGroup].C[index];
 
-                                // This is the same running base as in stacked mode, but A is left
-                                // as DefineBarGroups set it.
+                                // This is the same running base as in stacked mode, and all bars
+                                // share slot 0.
                                 valueItem.F = value;
+                                valueItem.A = 0.0;
 
                                 value += valueItem.Y;
                             }
