@@ -182,9 +182,10 @@ namespace Arction.WinForms.Charting
                         {
                             BarSeriesValue3D point = overlappedValues[i].m_overlappedSeries[j];
 
-                            // Bases accumulate as in the other stacked modes; the slot index is
-                            // not touched here.
+                            // Bases accumulate as in the other stacked modes, and all bars share
+                            // slot 0.
                             point.m_dYBase = offSet;
+                            point.m_customDataIndex = 0;
                             offSet += point.Y;
                         }
                     }
@@ -532,7 +533,7 @@ namespace Arction.WinForms.Charting
                 work = (ser as SurfaceGridSeries3D).m_wireframeType;
 
                 if (work == SurfaceWireframeType3D.Dots || work == SurfaceWireframeType3D.DotsPalettedByY ||
-                    work == SurfaceWireframeType3D.DotsSourcePointColored)
+                    work == SurfaceWireframeType3D.DotsSourcePointColored || work == SurfaceWireframeType3D.DotsPalettedByValue)
                     return true;
 
                 return false;
@@ -543,7 +544,7 @@ namespace Arction.WinForms.Charting
                 work = (ser as SurfaceMeshSeries3D).m_wireframeType;
 
                 if (work == SurfaceWireframeType3D.Dots || work == SurfaceWireframeType3D.DotsPalettedByY ||
-                    work == SurfaceWireframeType3D.DotsSourcePointColored)
+                    work == SurfaceWireframeType3D.DotsSourcePointColored || work == SurfaceWireframeType3D.DotsPalettedByValue)
                     return true;
 
                 return false;

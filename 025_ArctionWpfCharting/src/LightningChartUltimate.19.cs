@@ -180,9 +180,10 @@ namespace Arction.Wpf.Charting
                             {
                                 BarSeriesValue3D valueItem = listGroups[iGroup].C[index];
 
-                                // This is the same running base as in stacked mode, but A is left
-                                // as DefineBarGroups set it.
+                                // This is the same running base as in stacked mode, and all bars
+                                // share slot 0.
                                 valueItem.F = value;
+                                valueItem.A = 0.0;
 
                                 value += valueItem.Y;
                             }
@@ -477,6 +478,7 @@ namespace Arction.Wpf.Charting
             {
                 SurfaceWireframeType3D type = (series as SurfaceGridSeries3D).m_wireframeType;
                 if (type == SurfaceWireframeType3D.Dots ||
+                    type == SurfaceWireframeType3D.DotsPalettedByValue ||
                     type == SurfaceWireframeType3D.DotsPalettedByY ||
                     type == SurfaceWireframeType3D.DotsSourcePointColored)
                     return true;
@@ -485,6 +487,7 @@ namespace Arction.Wpf.Charting
             {
                 SurfaceWireframeType3D type = (series as SurfaceMeshSeries3D).m_wireframeType;
                 if (type == SurfaceWireframeType3D.Dots ||
+                    type == SurfaceWireframeType3D.DotsPalettedByValue ||
                     type == SurfaceWireframeType3D.DotsPalettedByY ||
                     type == SurfaceWireframeType3D.DotsSourcePointColored)
                     return true;
