@@ -39,11 +39,7 @@ namespace EvtaTix.Ascent.Device.VWFA.Zephyr
 
         public override VWFAErrorId Connect(CancellationToken cancelToken)
         {
-            var res = base.Connect(cancelToken);
-            if (res != VWFAErrorId.NoError)
-                return res;
-            IsConnected = true;
-            return VWFAErrorId.NoError;
+            return base.Connect(cancelToken);
         }
 
         protected override VWFAErrorId StartSampleLoopOnDevice(bool restart)
