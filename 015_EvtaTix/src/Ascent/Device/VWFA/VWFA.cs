@@ -541,8 +541,8 @@ namespace EvtaTix.Ascent.Device.VWFA
 
             if (!_sampleLoopToCallDataPendingEvents && _packetConsumerTask == null)
             {
-                // A consumer already running from an earlier loop is reused; it reads the
-                // _packetQueue field on every pass, so it picks up the new queue.
+                // DoStopSampling above has stopped any consumer of an earlier loop; the null
+                // check keeps StartPacketConsumer from throwing if that stop was cut short.
                 StartPacketConsumer();
             }
 
