@@ -120,14 +120,12 @@ namespace EvtaTix.Reporting
                 
                 // UseShellExecute must be false for CreateNoWindow and RedirectStandardOutput to
                 // take effect.
-                string converterOutput = p.StandardOutput.ReadToEnd();
+                LogManager.Info(p.StandardOutput.ReadToEnd());
 
                 if (p != null && !p.HasExited)
                 {
                     p.WaitForExit();
                 }
-
-                LogManager.Info(converterOutput);
 
                 // FileInfo caches Exists and Length, so it must be refreshed to see the
                 // converter's output.
