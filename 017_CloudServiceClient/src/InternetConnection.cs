@@ -51,9 +51,7 @@ namespace CloudServiceClient
                 req.Method = "HEAD";
                 using (HttpWebResponse resp = (HttpWebResponse)req.GetResponse())
                 {
-                    bool ok = resp.StatusCode == HttpStatusCode.OK;
-                    resp.Close();
-                    return ok;
+                    return resp.StatusCode == HttpStatusCode.OK;
                 }
             }
             catch (Exception)
