@@ -73,17 +73,13 @@ namespace BRANELOR.Cyrarex.Core
                 // assignment would add the same include to the top container more than once.
                 if (_type != value)
                 {
-                    var previousIncludedFileName = _includedFileName;
+                    // A change of type can turn the line into an include or stop it being one. As
+                    // in OriginalLine, the old include is unregistered before the change and the
+                    // new one registered after it.
+                    if (IsInclude && TopContainer != null) { TopContainer.RemoveInclude(_includedFileName); }
                     _type = value;
                     UpdateIncludeFlag();
-                    if (TopContainer != null)
-                    {
-                        // A change of type can turn the line into an include or stop it being one.
-                        // RemoveInclude receives the name held before the change, so it is also
-                        // called with null when the line was never an include.
-                        if (IsInclude) { TopContainer.AddInclude(_includedFileName); }
-                        else { TopContainer.RemoveInclude(previousIncludedFileName); }
-                    }
+                    if (IsInclude && TopContainer != null) { TopContainer.AddInclude(_includedFileName); }
                 }
             }
         }
