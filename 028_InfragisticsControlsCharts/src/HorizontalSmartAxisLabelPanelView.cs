@@ -148,23 +148,16 @@ namespace Infragistics.Controls.Charts
 			if (textBlock != null)
 			{
 				this.SetTextBlockFont(textBlock, HorizontalSmartAxisModel.Font);
+				textBlock.TextWrapping = useWrapping ? TextWrapping.Wrap : TextWrapping.NoWrap;
 			}
 
 			if (useWrapping)
 			{
-				if (textBlock != null)
-				{
-					textBlock.TextWrapping = TextWrapping.Wrap;
-				}
 				element.Measure(arrangeBounds.Size());
 				rect = new Rect(arrangeBounds.X, arrangeBounds.Y, arrangeBounds.Width, arrangeBounds.Height);
 			}
 			else
 			{
-				if (textBlock != null)
-				{
-					textBlock.TextWrapping = TextWrapping.NoWrap;
-				}
 				element .Measure(arrangeBounds.Size()); 
 				rect = new Rect(arrangeBounds.X, arrangeBounds.Y, element.DesiredSize.Width, element.DesiredSize.Height) ;
 			}
