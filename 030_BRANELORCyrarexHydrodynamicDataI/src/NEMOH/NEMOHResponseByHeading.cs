@@ -99,13 +99,8 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.NEMOH
                 convertdata[key] = rdsdata.ConvertNEMOHResponseDetails(grav, lScale, wDensity, flag, rdsdata);
                 
 
-                double headingkey = 0;
-                // Headings up to 180 move down by 180 and larger ones move up and wrap into -180 to
-                // 180, e.g. 90 becomes -90 and 270 becomes 90.
-                if (key <= 180)
-                    headingkey = key - 180;
-                else
-                    headingkey = key + 180 - 360;
+                // Headings turn by 180 into -180 to 180, e.g. 90 becomes -90 and 270 becomes 90.
+                double headingkey = key - 180;
 
                 // For QTFs (flag 2) negative headings are wrapped into 0 to 360, e.g. -90 becomes
                 // 270.
