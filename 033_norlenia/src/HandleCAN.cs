@@ -98,14 +98,7 @@ namespace norlenia
                     lock (thread_lock)
                     {
                         Api.Uninitialize(PcanChannel);
-                        Status = Api.Initialize(PcanChannel, bitrate);
-                        if (Status == PcanStatus.OK)
-                        {
-                            uint IO = 0;
-                            Status = Api.SetValue(PcanChannel, PcanParameter.MessageFilter, IO);
-                            Status = Api.FilterMessages(PcanChannel, 0x7FF, 0x7FF, FilterMode.Standard);
-                            Status = Api.FilterMessages(PcanChannel, 0x18000000, 0x18FFFFFF, FilterMode.Extended);
-                        }
+                        InitializeChannel();
                     }
                 }
 
@@ -169,16 +162,7 @@ namespace norlenia
                 {
                     try
                     {
-                        // Status is overwritten by each call, so only the result of the last
-                        // filter call is left in Status.
-                        Status = Api.Initialize(PcanChannel, bitrate);
-                        uint IO = 0;
-                        Status = Api.SetValue(PcanChannel, PcanParameter.MessageFilter, IO);
-                        // Standard frames are limited to the single ID 0x7FF, while extended
-                        // frames pass from 0x18000000 to 0x18FFFFFF, the range the pump frames
-                        // use.
-                        Status = Api.FilterMessages(PcanChannel, 0x7FF, 0x7FF, FilterMode.Standard);
-                        Status = Api.FilterMessages(PcanChannel, 0x18000000, 0x18FFFFFF, FilterMode.Extended);
+                        InitializeChannel();
                     }
                     catch (Exception ex)
                     {
@@ -193,6 +177,22 @@ namespace norlenia
                 var cts = cancellationTokenSource;
                 Task.Factory.StartNew(async () => await RunAsync(cts));
             }
+        }
+
+        /// <summary>
+        /// Initializes the channel and sets its filters; the caller holds thread_lock.
+        /// </summary>
+        private void InitializeChannel()
+        {
+            // Status is overwritten by each call, so only the result of the last filter call is
+            // left in Status.
+            Status = Api.Initialize(PcanChannel, bitrate);
+            uint IO = 0;
+            Status = Api.SetValue(PcanChannel, PcanParameter.MessageFilter, IO);
+            // Standard frames are limited to the single ID 0x7FF, while extended frames pass from
+            // 0x18000000 to 0x18FFFFFF, the range the pump frames use.
+            Status = Api.FilterMessages(PcanChannel, 0x7FF, 0x7FF, FilterMode.Standard);
+            Status = Api.FilterMessages(PcanChannel, 0x18000000, 0x18FFFFFF, FilterMode.Extended);
         }
 
         public void Stop()
