@@ -1421,7 +1421,7 @@ namespace Arction.WinForms.Charting
         /// </summary>
         internal int RQC(List<BarSeries> seriesList, int maxCount, ref List<OD> groups, double minimum, double maximum)
         {
-            return CollectBarGroups(seriesList, maxCount, groups, minimum, maximum, false);
+            return CollectBarGroups(seriesList, maxCount, groups, minimum, maximum);
         }
 
         /// <summary>The group centres along the X axis (the second step; the groups by location sorted by it): at
@@ -1571,7 +1571,7 @@ namespace Arction.WinForms.Charting
         /// sum of its bars).</summary>
         internal int QQC(List<BarSeries> seriesList, int maxCount, ref List<OD> groups)
         {
-            return CollectBarGroups(seriesList, maxCount, groups, double.MinValue, double.MaxValue, false);
+            return CollectBarGroups(seriesList, maxCount, groups, double.MinValue, double.MaxValue);
         }
 
         /// <summary>The horizontal bar groups' centres along the Y axis (the second step): at the location, or the
@@ -1694,9 +1694,8 @@ namespace Arction.WinForms.Charting
             }
         }
 
-        /// <summary>The groups of RQC and QQC; by location a group is as wide as the sum of its bars, or with widestBar
-        /// as its widest bar.</summary>
-        private int CollectBarGroups(List<BarSeries> seriesList, int maxCount, List<OD> groups, double minimum, double maximum, bool widestBar)
+        /// <summary>The groups of RQC and QQC; by location a group is as wide as the sum of its bars.</summary>
+        private int CollectBarGroups(List<BarSeries> seriesList, int maxCount, List<OD> groups, double minimum, double maximum)
         {
             if (m_viewXY.m_barViewOptions.m_enumGrouping == BarsGrouping.ByLocation)
             {
@@ -1714,7 +1713,7 @@ namespace Arction.WinForms.Charting
                     {
                         int index = series.m_aValues == null ? -1 : Array.FindIndex(series.m_aValues, value => value.Location == location);
                         if (index >= 0)
-                            AddToBarGroup(group, series, index, widestBar);
+                            AddToBarGroup(group, series, index);
                     }
                     groups.Add(group);
                 }
@@ -1733,7 +1732,7 @@ namespace Arction.WinForms.Charting
                             group = new OD { A = i };
                             groups.Add(group);
                         }
-                        AddToBarGroup(group, series, i, false);
+                        AddToBarGroup(group, series, i);
                     }
                 }
             }
@@ -1742,12 +1741,12 @@ namespace Arction.WinForms.Charting
 
         /// <summary>A series' value joins a group: its value, index and series, the group's width and value sum (the
         /// distance from the base level).</summary>
-        private static void AddToBarGroup(OD group, BarSeries series, int index, bool widestBar)
+        private static void AddToBarGroup(OD group, BarSeries series, int index)
         {
             group.C.Add(series.m_aValues[index]);
             group.ValueIndexes.Add(index);
             group.Series.Add(series);
-            group.J = widestBar ? Math.Max(group.J, series.m_iBarThickness) : group.J + series.m_iBarThickness;
+            group.J += series.m_iBarThickness;
             group.ValueSum += Math.Abs(series.m_aValues[index].Value - series.m_dBaseLevel);
         }
 
