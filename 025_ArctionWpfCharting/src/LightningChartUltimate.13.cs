@@ -292,11 +292,8 @@ namespace Arction.Wpf.Charting
 					// appending to the previous frame's.
 					annotation.GE.Clear();
 					this.KHD(annotation, textTopLeft, textBottomRight);
+					// KHD draws ungrouped text itself and fills GE only when grouping.
 					if (annotation.m_bLayerGrouping == true)
-					{
-						textItems.AddRange(annotation.GE);
-					}
-					else
 					{
 						textItems.AddRange(annotation.GE);
 					}
