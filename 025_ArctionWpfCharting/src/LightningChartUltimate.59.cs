@@ -134,10 +134,6 @@ namespace Arction.Wpf.Charting
                                     bAccessViolationsOnly = false;
                                     break;
                                 }
-                                else
-                                {
-                                    continue;
-                                }
                             }
                             // When any listed initialization exception is not an access violation, the failure is wrapped
                             // and rethrown for WPF to handle. Otherwise it is reported as a
