@@ -728,8 +728,7 @@ namespace Arction.Wpf.Charting {
                             m_rd.MakeRectangle(m_viewXY.XCC, 0d, System.Drawing.Color.White, System.Drawing.Color.White, ref FZ);
                         }
                     }
-                }
-                if (m_viewXY == null) {
+                } else {
                     OYC(KS, JS);
                 }
                 CHC();
