@@ -340,10 +340,8 @@ namespace Arction.Wpf.Charting.Maps
                         // A picture in any other pixel format is replaced by a 32bppArgb copy that
                         // this object owns and disposes.
                         m_image = ChartTools.ConvertImageToFormat32bppArgb(m_image);
-                        m_bOwnsConvertedImage = true;
                     }
-                    else
-                        m_bOwnsConvertedImage = true;
+                    m_bOwnsConvertedImage = true;
 
                     // The size is cached from the final, possibly converted picture. Setting a
                     // null picture keeps the previous size.
