@@ -338,8 +338,11 @@ namespace Arction.Wpf.Charting.Maps
                     if (m_image.PixelFormat != System.Drawing.Imaging.PixelFormat.Format32bppArgb)
                     {
                         // A picture in any other pixel format is replaced by a 32bppArgb copy that
-                        // this object owns and disposes.
-                        m_image = ChartTools.ConvertImageToFormat32bppArgb(m_image);
+                        // this object owns and disposes. The picture made from the frame is then
+                        // disposed here, since nothing else holds it.
+                        System.Drawing.Image frameImage = m_image;
+                        m_image = ChartTools.ConvertImageToFormat32bppArgb(frameImage);
+                        frameImage.Dispose();
                     }
                     m_bOwnsConvertedImage = true;
 
