@@ -1066,12 +1066,12 @@ namespace Arction.Wpf.Charting
                 return;
             }
 
-            // The flag is cleared before it is checked, so only a value set on this pass ends the
-            // method.
             if (!serieBase.m_bVisible || serieBase.m_axisY == null)
             {
                 return;
             }
+            // The flag is cleared before it is checked, so only a value set on this pass ends the
+            // method.
             serieBase.m_shouldUpdateAllDrawDataInAddFilter = false;
             serieBase.CheckUpdateAllDrawData(ref serieBase.m_shouldUpdateAllDrawDataInAddFilter);
             if (serieBase.m_shouldUpdateAllDrawDataInAddFilter) return;
