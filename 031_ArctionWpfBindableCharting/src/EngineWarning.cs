@@ -63,7 +63,6 @@ namespace Arction.Wpf.BindableCharting
     /// </returns>
     public static explicit operator EngineWarning(Arction.RenderingDefinitions.EngineWarning src)
     {
-      // All fields are copied from the native message.
       var converted = new EngineWarning();
       // The severity, message type, description, details and time stamp are copied over.
       converted.MessageSeverity = (MessageSeverity)src.MessageSeverity;
