@@ -348,7 +348,7 @@ namespace A
                     // If the layer type changes during a pass, the rest of the snapshot is dropped
                     // because those tiles belong to the old type.
                     Maps.TileLayer layer = A;
-                    if (layer == null || !H)
+                    if (layer == null)
                     {
                         return;
                     }
