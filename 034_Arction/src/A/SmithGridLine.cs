@@ -190,12 +190,6 @@ namespace A
 
 		private void UpdateArc()
 		{
-			// Without the axis transform there is no arc yet; Update keeps the line dirty until
-			// the transform is available.
-			if (Owner.Axis.YI == null)
-			{
-				return;
-			}
 			Arc = new WL
 			{
 				I = ComputeRadius(),
@@ -456,6 +450,8 @@ namespace A
 		{
 			if (arcDirty)
 			{
+				// Without the axis transform there is no arc yet; the line stays dirty until the
+				// transform is available.
 				if (Owner.Axis.YI == null)
 				{
 					return;
