@@ -183,7 +183,6 @@ namespace Arction.Wpf.SemibindableCharting
 				}
 			    if (label.m_bLimitInsideGraphMargins)
 			    {
-			        internalClipRect = this.m_rd.GetClipRect();
 			        this.m_rd.SetClipRect(rectangle);
 			    }
 
