@@ -226,8 +226,6 @@ namespace Arction.Wpf.SemibindableCharting
 				    }
 					RectangleF rectangleF2 = new RectangleF();
 
-					if (label.m_textStyle.m_font.m_fontWinforms == null)
-						label.m_textStyle.m_font.LSE();
 					Font font = label.m_textStyle.m_font.m_fontWinforms;
 
 					if (label.m_textStyle.m_shadow.m_style == TextShadowStyle.DropShadow)
