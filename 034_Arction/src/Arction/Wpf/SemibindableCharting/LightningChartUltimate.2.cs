@@ -350,8 +350,6 @@ namespace Arction.Wpf.SemibindableCharting
 
                     if (annotation.m_bLayerGrouping == true)
                         textItems.AddRange(annotation.GE);
-                    else
-                        textItems.AddRange(annotation.GE);
                 }
 
 
