@@ -498,9 +498,7 @@ namespace Arction.Wpf.SemibindableCharting
                 bool hasDrawData = renderAgain || line.YBB == null || line.RBB;
                 if (hasDrawData)
                 {
-                    if (line.YBB != null)
-                        foreach (object oldDrawData in line.YBB)
-                            RenderingEngine.DrawData.Dispose(oldDrawData);
+                    RenderingEngine.DrawData.Dispose(line.YBB);
                     line.YBB = null;
                 }
 
