@@ -257,11 +257,11 @@ namespace Arction.Wpf.SemibindableCharting {
 				if (volume.m_bVisible) {
 					bool highlighted = m_view3D.VUB.Item == (object) volume && volume.m_mouseHighlight != MouseOverHighlight.None;
 					PointRGB darkness = volume.Darkness;
-					// While rebuilding, a highlighted model gets Darkness lowered by 0.1 per
-					// channel, so the highlight is baked into the new draw data.
-					if (highlighted && (volume.VG || volume.PZB == null))
-						volume.Darkness = new PointRGB(darkness.R - 0.1f, darkness.G - 0.1f, darkness.B - 0.1f);
 					if (volume.VG || volume.PZB == null) {
+						// While rebuilding, a highlighted model gets Darkness lowered by 0.1 per
+						// channel, so the highlight is baked into the new draw data.
+						if (highlighted)
+							volume.Darkness = new PointRGB(darkness.R - 0.1f, darkness.G - 0.1f, darkness.B - 0.1f);
 						if (volume.F == null || volume.H == null) volume.XDC(m_view3D);
 						volume.HKE();
 						if (highlighted) {
