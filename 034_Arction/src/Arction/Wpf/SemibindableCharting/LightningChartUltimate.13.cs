@@ -485,11 +485,9 @@ namespace Arction.Wpf.SemibindableCharting
 
                 float rectMin, rectMax;
                 float marginPixels;
-                int index;
                 for (int j = 0; j < i; j += 2)
                 {
-                    index = j;
-                    marginPixels = (float)px_axis[index];
+                    marginPixels = (float)px_axis[j];
                     // The pair is ordered by pixel value, whichever of begin or end lies further
                     // left. For example, pixels 300 and 120 with a margin of 2 give a rectangle
                     // from 118 to 302.
@@ -540,11 +538,9 @@ namespace Arction.Wpf.SemibindableCharting
                 float rectMin, rectMax;
                 float marginPixels;
 
-                int index;
                 for (int j = 0; j < l; j += 2)
                 {
-                    index = j;
-                    marginPixels = (float)py_axis[index];
+                    marginPixels = (float)py_axis[j];
 
                     if (pixelCoordinatesY[j] < pixelCoordinatesY[j + 1])
                     {
