@@ -539,11 +539,6 @@ namespace Arction.Wpf.SemibindableCharting.Views.ViewXY
 						axisX.EG = valueXFrom;
 						axisX.FG = axisX.m_dZoomOrigin + (axisX.m_dZoomOrigin - valueXFrom);
 					}
-					else
-					{
-						axisX.EG = Math.Min(valueXFrom, valueXTo);
-						axisX.FG = Math.Max(valueXFrom, valueXTo);
-					}
 				}
 				else
 				{
@@ -572,11 +567,6 @@ namespace Arction.Wpf.SemibindableCharting.Views.ViewXY
 					{
 						axisY.EG = valueYFrom;
 						axisY.FG = axisY.m_dZoomOrigin + (axisY.m_dZoomOrigin - valueYFrom);
-					}
-					else
-					{
-						axisY.EG = Math.Min(valueYFrom, valueYTo);
-						axisY.FG = Math.Max(valueYFrom, valueYTo);
 					}
 				}
 				else
