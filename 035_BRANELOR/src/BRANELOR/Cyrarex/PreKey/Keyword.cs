@@ -149,7 +149,6 @@ namespace BRANELOR.Cyrarex.PreKey
             if (fullpath == null)
             {
                 AnalysisRunner.reporter.AddMessage(AnalysisMessageTypes.Error, $@"Error in the external include syntax. [{line.OriginalLine}]", BoundStorage.Name, -1);
-                ++expandIndex;
                 return false;
             }
 
@@ -164,7 +163,6 @@ namespace BRANELOR.Cyrarex.PreKey
                 AnalysisRunner.reporter.AddMessage(AnalysisMessageTypes.Error
                                                   , $@"{line.OriginalLine} : {ex.Message}", BoundStorage.Name, -1);
 
-                ++expandIndex;
                 return false;
             }
 
