@@ -169,6 +169,8 @@ namespace BRANELOR.Cyrarex.PreKey
         private void Copy(KeywordFile source)
         {
             filename = source.filename;
+            unitSystem = source.unitSystem;
+            unitSystemFromInput = source.unitSystemFromInput;
             supplementaryDefinitions = source.supplementaryDefinitions;
             // The storage and the supplementary definitions are shared by reference with the
             // source. Only the parameter dictionary and the sections are new objects.
@@ -1253,15 +1255,15 @@ namespace BRANELOR.Cyrarex.PreKey
             float strain = 0.5f;
             float internalDiameter = geomInfo.GetInternalDiameter(strain);
 
-            // The displaced term is π·(d/2)²·viscosity, with d taken from the buoyancy diameter at
-            // the fixed strain. For example, d = 0.2 gives π·0.01 ≈ 0.0314 times the viscosity
+            // The displaced term is π·(d/2)²·seaWaterDensity, with d taken from the buoyancy diameter at
+            // the fixed strain. For example, d = 0.2 gives π·0.01 ≈ 0.0314 times the sea-water density
             // value.
-            double displacedMass = Math.PI * Math.Pow(geomInfo.GetBuoyancyDiameter(strain) / 2, 2) * viscosity;
+            double displacedMass = Math.PI * Math.Pow(geomInfo.GetBuoyancyDiameter(strain) / 2, 2) * seaWaterDensity;
             double internalFluidMass = (inFluidInfo == null) ? 0.0 : inFluidInfo.GetInternalFluidMassPerUnitLength(internalDiameter);
 
-            // The net mass per length is scaled by both the sea-water density argument and the air
-            // density read from the ocean keyword. A zero from either one makes the result zero.
-            return (geomInfo.GetMassPerUnitLength(strain) + internalFluidMass - displacedMass) * seaWaterDensity * airDensity;
+            // The result is the net mass per length (structure plus internal fluid minus the
+            // displaced sea water) times gravity, the third ocean value (GetGravity reads it so).
+            return (geomInfo.GetMassPerUnitLength(strain) + internalFluidMass - displacedMass) * airDensity;
         }
 
         /// <summary>
