@@ -52,6 +52,7 @@ namespace BRANELOR.Cyrarex.PreKey
 
         private void ParsePyCurveData()
         {
+            m_Data.Clear();
             List<Tuple<String, Boolean>> lines = (from string j in Lines
                                                   select new Tuple<String, Boolean>(j, false)).ToList();
             // The header is put in front so the text parses as a full PYCURVE keyword. Units are
