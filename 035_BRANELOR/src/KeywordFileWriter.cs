@@ -83,7 +83,7 @@ sealed class KeywordFileWriter
             string path = GetOutputPath() + extension;
             string directory = Path.GetDirectoryName(path);
 
-            if (!Directory.Exists(directory))
+            if (!string.IsNullOrEmpty(directory) && !Directory.Exists(directory))
             {
                 try
                 {
