@@ -116,7 +116,7 @@ internal sealed class IntegerTableKeyword : Keyword
     /// </summary>
     internal void AddRecord(int index, double value, double? firstValue, double? secondValue, int extraValue)
     {
-        string line = string.Format(OptimizationResource.GetString("TABLE_RECORD_FORMAT"),
+        string line = string.Format(OptimizationResource.GetString("TABLE_RECORD_FORMAT") + ", {4}",
                                     index,
                                     BRANELORNumberToStringHandler.ToStringStandard(value),
                                     !firstValue.HasValue ? OptimizationResource.GetString("TABLE_EMPTY_VALUE") : BRANELORNumberToStringHandler.ToStringStandard(firstValue.Value),

@@ -32,5 +32,15 @@ namespace fl3.Tests
             Assert.Contains(AnalysisRunner.reporter.Messages,
                 m => m.Type == AnalysisMessageTypes.Error && m.Location == "*TOWER" && m.Message.Contains("width"));
         }
+
+        [Fact]
+        public void IntegerTableRowKeepsTheExtraColumn()
+        {
+            var keyword = new IntegerTableKeyword();
+
+            keyword.AddRecord(3, 1.5, null, 2.0, 7);
+
+            Assert.Equal("3, 1.5, , 2, 7", keyword.GetLines().Last());
+        }
     }
 }
