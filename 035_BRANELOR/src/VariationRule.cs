@@ -101,8 +101,8 @@ sealed class VariationRule : VariationInstruction
         if (line.GetEntryEvaluatedValue(DecodeCache.DecodeString(-1542689354), out value))
         {
             value = CommonOperations.StripQuotes(value, true);
-            // An empty string after stripping quotes would throw here.
-            if (value[0] != '*')
+            // An empty string after stripping quotes gets only the prefix.
+            if (value.Length == 0 || value[0] != '*')
             {
                 // A prefix is added when the name does not start with '*', so names given with or
                 // without it end up the same.
@@ -123,7 +123,7 @@ sealed class VariationRule : VariationInstruction
         {
             value = CommonOperations.StripQuotes(value, true);
             // Same prefixing as for the keyword, using '$' as the marker.
-            if (value[0] != '$')
+            if (value.Length == 0 || value[0] != '$')
             {
                 rule.SetValueName(DecodeCache.DecodeString(-1542693233) + value);
             }
