@@ -147,14 +147,22 @@ namespace BRANELOR.Cyrarex.Wind
             switch (e.Key)
             {
                 case Key.Escape:
-                    DialogResult = false;
+                    try
+                    {
+                        DialogResult = false;
+                    }
+                    catch { }
                     Close();
                     break;
                 case Key.Return:
                     if (CanCommit)
                     {
                         Commit();
-                        DialogResult = true;
+                        try
+                        {
+                            DialogResult = true;
+                        }
+                        catch { }
                         Close();
                     }
                     break;
