@@ -231,6 +231,9 @@ namespace BRANELOR.Cyrarex.Wind.Project
 		}
 
 		public void NewProject(string fullFileName, bool prePopulate = true) {
+			if (!CloseProject())
+				return;
+
 			if (!File.Exists(fullFileName))
 				UnManagedFileDM.CreateFile(fullFileName);
 
@@ -270,6 +273,9 @@ namespace BRANELOR.Cyrarex.Wind.Project
 			if (IsInitialized && fullFileName.Equals(ProjectFileItem.FullName, StringComparison.OrdinalIgnoreCase))
 				return;
 
+			if (!CloseProject())
+				return;
+
 			PrepareProjectForInitialization(fullFileName);
 
 			XElement existingData = null;
@@ -280,7 +286,7 @@ namespace BRANELOR.Cyrarex.Wind.Project
 					existingData = doc.Element(XML_NODE_ROOT);
 					// Initialize from XML data if exist.
 					if (existingData == null)
-						return;
+						throw new InvalidDataException("The file is not a valid Cyrarex Wind project file.");
 
 					var environmentData = existingData.Element("Environment");
 					if (environmentData != null) {
@@ -299,7 +305,20 @@ namespace BRANELOR.Cyrarex.Wind.Project
 					}
 				}
 			}
-			catch (Exception) { return; }
+			catch (Exception ex) {
+				ProjectFileItem = null;
+				GlobalEnvironment = null;
+				Structure = null;
+				while (_simulations.Count > 0) { _simulations.RemoveAt(0); }
+
+				MessageBox.Show(
+					Application.Current.MainWindow,
+					$"Failed to open project file.\n{ex.Message}",
+					"Open Project",
+					MessageBoxButton.OK,
+					MessageBoxImage.Error);
+				return;
+			}
 
 			State = ModelStates.INITIALIZED;
 			IsDirty = HasDirtyComponents();
@@ -415,7 +434,6 @@ namespace BRANELOR.Cyrarex.Wind.Project
 		#region Initialize Methods
 
 		void PrepareProjectForInitialization(string fullFileName) {
-			CloseProject();
 			ProjectFileItem = new UnManagedFileDM(fullFileName);
 			GlobalEnvironment = new EnvironmentData();
 			GlobalEnvironment.SetParent(this);
