@@ -91,7 +91,7 @@ namespace BRANELOR.Cyrarex.Wind
 					else
 					{
 						// force activation before removing event handlers from the control
-						vm.IsActive = f.IsLoaded;
+						vm.IsActive = true;
 
 						f.Loaded -= OnElementLoaded;
 						f.Unloaded -= OnElementUnloaded;
@@ -285,7 +285,7 @@ namespace BRANELOR.Cyrarex.Wind
 				{
 					// Off the UI thread the notification is deferred through DelayRun, so
 					// observers receive it asynchronously.
-					this.DelayRun(() => ObserverNotification(this, EventArgs.Empty));
+					this.DelayRun(() => { var h = ObserverNotification; if (h != null) h(this, EventArgs.Empty); });
 				}
 			}
 		}
