@@ -150,7 +150,7 @@ public partial class MainView : BaseView
         var asciiLogTabItems = vm.Model.AsciiLogs.Select(asciiLog => new
         {
             asciiLog,
-            existingTabItem = asciiLogTabItemsToLeave.FirstOrDefault(t => ((UserControl)t.Content).DataContext.Equals(asciiLog))
+            existingTabItem = asciiLogTabItemsToLeave.FirstOrDefault(t => t.Header is Border { Child: TextBlock tb } && Equals(BindingOperations.GetBinding(tb, TextBlock.TextProperty)?.Source, asciiLog))
         }).Select(a => a.existingTabItem ?? CreateAsciiLogTabItem(a.asciiLog)).ToList();
         // Reversed for the same reason: inserting at index 0 restores the AsciiLogs order.
         asciiLogTabItems.Reverse();
