@@ -96,7 +96,7 @@ namespace NorvaDor.Dsmps.Desktop.UniversalModule.Views
 
         private void Label_Drop(object sender, DragEventArgs e)
         {
-            if (!(sender is Label senderLabel)) return;
+            if (!(e.Data.GetData(typeof(Label)) is Label senderLabel)) return;
             if (!(senderLabel.DataContext is SignalChannel signalChannel)) return;
 
             // Measured against the image, the same space as the labels' TranslateTransform, not
