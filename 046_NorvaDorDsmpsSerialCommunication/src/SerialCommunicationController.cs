@@ -88,8 +88,8 @@ namespace NorvaDor.Dsmps.SerialCommunication
         {
             _logger.Info("Refresh communication handlers");
 
-            // Removal runs before the two refreshes so that a port that was dropped for being
-            // inactive is added back as a new handler in the same pass.
+            // Removal runs before the two refreshes so that handlers of unplugged ports are gone
+            // before new ports are added in the same pass.
             var eventPublish = RemoveUnpluggedCommunicationHandlers();
 
             // The non-short-circuit |= makes sure each refresh step runs even when an earlier one
@@ -134,10 +134,9 @@ namespace NorvaDor.Dsmps.SerialCommunication
             // forward index would skip the element that slides into the removed slot.
             for (var i = _serialHandlers.Count - 1; i >= 0; i--)
             {
-                // A handler is dropped either when its port name is no longer reported or when it
-                // is no longer Active, so a deactivated port is removed and rebuilt as a fresh
-                // handler on the next refresh.
-                if (!ports.Contains(_serialHandlers[i].PortName) || !_serialHandlers[i].Active)
+                // A handler is dropped when its port name is no longer reported; a deactivated
+                // port keeps its handler and mappings.
+                if (!ports.Contains(_serialHandlers[i].PortName))
                 {
                     var serialHandler = _serialHandlers[i];
                     // Mappings that point at this port are removed before the handler itself, so
