@@ -307,7 +307,7 @@ namespace ComponentAnalysisEditor
         {
             // The lazy value with a trailing \s* drops trailing spaces; an empty value after the
             // colon matches and yields "", which callers treat as unset.
-            var m = Regex.Match(text, @"(?im)^\s*" + keyPattern + @"\s*:\s*(?<value>.*?)\s*$");
+            var m = Regex.Match(text, @"(?im)^\s*" + keyPattern + @"\s*:[ \t]*(?<value>.*?)\s*$");
             if (!m.Success)
                 return defaultValue;
             return StripConfigQuotes(m.Groups["value"].Value.Trim());
