@@ -16,9 +16,11 @@ namespace ComponentAnalysisEditor
         {
             string sampleName = System.IO.Path.GetFileNameWithoutExtension(filePath);
             List<CompoundData> compoundDataList = new List<CompoundData>();
-            // The HiveFile is never disposed here, unlike in ReadFile, so the file handle stays
-            // with the object until it is collected.
+            // The HiveFile is disposed once the analyses have been read, as in ReadFile, so the
+            // file handle is released.
             var measurement = new HiveFile(filePath);
+            try
+            {
             int numOfMeasure = measurement.MeasurementCollection.Count;
 
             // Indexing [0] throws when the file holds no measurement, and the exception is not
@@ -63,6 +65,11 @@ namespace ComponentAnalysisEditor
                 {
                     compoundDataList.Add(cmpData);
                 }
+            }
+            }
+            finally
+            {
+                measurement.Dispose();
             }
             Sample sample = new Sample(sampleName, compoundDataList);
             // UpdateMap runs after the whole list is built, so that lookups by Id see every
