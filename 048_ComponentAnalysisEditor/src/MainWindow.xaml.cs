@@ -1798,11 +1798,11 @@ namespace ComponentAnalysisEditor
                             double p = 0;
                             foreach (var cd in UIManager.Instance.CurrentSelectedCompounds)
                             {
-                                if (p == 0)
+                                if (p < 1 * 10000 * i)
                                 {
-                                    // p is set only while it is still 0, so the first compound
-                                    // gets 0 and the next gets 10000. After that p is not 0 any
-                                    // more and every later compound keeps 10000.
+                                    // p is raised to 10000 * i for each compound, so the first
+                                    // compound gets 0 and each later one sits 10000 above the
+                                    // one before it.
                                     p = 1 * 10000 * i;
                                 }
                                 cd.Y_Alignment = p;
