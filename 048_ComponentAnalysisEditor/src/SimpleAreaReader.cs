@@ -177,7 +177,7 @@ namespace ComponentAnalysisEditor
                                             if (cell_alignment.StringCellValue.Contains("#"))
                                             { compData.Alignment = 0.0d; }//if (cell.StringCellValueがExcelのエラー値)
                                             else
-                                            { compData.Alignment = cell_alignment.NumericCellValue; }
+                                            { compData.Alignment = double.Parse(cell_alignment.StringCellValue); }
                                             break;
                                     }
                                     switch (timeFromcell.CellType)
@@ -189,7 +189,7 @@ namespace ComponentAnalysisEditor
                                             if (timeFromcell.StringCellValue.Contains("#"))
                                             { compData.TimeFrom = 0.0d; }//if (cell.StringCellValueがExcelのエラー値)
                                             else
-                                            { compData.TimeFrom = timeFromcell.NumericCellValue; }
+                                            { compData.TimeFrom = double.Parse(timeFromcell.StringCellValue); }
                                             break;
                                     }
                                     switch (timeTocell.CellType)
@@ -201,7 +201,7 @@ namespace ComponentAnalysisEditor
                                             if (timeTocell.StringCellValue.Contains("#"))
                                             { compData.TimeTo = 0.0d; }//if (cell.StringCellValueがExcelのエラー値)
                                             else
-                                            { compData.TimeTo = timeTocell.NumericCellValue; }
+                                            { compData.TimeTo = double.Parse(timeTocell.StringCellValue); }
                                             break;
                                     }
 
