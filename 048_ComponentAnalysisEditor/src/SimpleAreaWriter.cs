@@ -17,7 +17,7 @@ namespace ComponentAnalysisEditor
         private const int AreaDetailColumnCount = 12;
 
         /// <summary>
-        /// All exceptions are swallowed, so the caller cannot tell a failed save from a successful
+        /// Exceptions are passed on to the caller, so a failed save can be told from a successful
         /// one.
         /// </summary>
         public void WriteArea(List<Sample> samples, string filePath)
@@ -239,6 +239,7 @@ namespace ComponentAnalysisEditor
             }
             catch
             {
+                throw;
             }
         }
     }
