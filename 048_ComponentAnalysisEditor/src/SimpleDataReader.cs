@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -159,7 +160,7 @@ namespace ComponentAnalysisEditor
                             if (points == null) points = new Arction.Wpf.Charting.SeriesPoint[num];
                             for(int i = 2; i < subsubvalues.Length; i++)
                             {
-                                points[i - 2].X = double.Parse(subsubvalues[i]) / time_unit;
+                                points[i - 2].X = double.Parse(subsubvalues[i], CultureInfo.InvariantCulture) / time_unit;
                             }
 
 
@@ -178,7 +179,7 @@ namespace ComponentAnalysisEditor
                         if (points == null) points = new Arction.Wpf.Charting.SeriesPoint[num];
                         for (int i = 2; i < subsubvalues.Length; i++)
                         {
-                            points[i - 2].Y = double.Parse(subsubvalues[i]);
+                            points[i - 2].Y = double.Parse(subsubvalues[i], CultureInfo.InvariantCulture);
                         }
 
 
