@@ -579,9 +579,8 @@ namespace ComponentAnalysisEditor
                     {
                         var src = compound.SeriesPoints[i];
                         ptsRaw[i].X = src.X + compound.Alignment + displayOffsetX;
-                        // The displayed Y adds Y_Alignmentt, which is set to -Y_Alignment further
-                        // down after each draw.
-                        ptsRaw[i].Y = src.Y + compound.Y_Alignment + compound.Y_Alignmentt + stackOffset + displayOffsetY;
+                        // The displayed Y adds Y_Alignment, in the same way as X adds Alignment.
+                        ptsRaw[i].Y = src.Y + compound.Y_Alignment + stackOffset + displayOffsetY;
                     });
 
                     double sigma = GetSigmaOrDefault(Instance.SmoothSigmaBox, Instance.SmoothSigma);
