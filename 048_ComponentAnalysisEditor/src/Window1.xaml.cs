@@ -1280,9 +1280,11 @@ namespace ComponentAnalysisEditor
                 Uri baseUri = new Uri(basePath);
                 Uri fullUri = new Uri(fullPath);
 
-                // When the schemes differ, for example a UNC share against a local base, the
-                // absolute path is kept because a relative URI cannot be made.
+                // When the schemes, hosts or drives differ, for example a UNC share against a
+                // local base, the absolute path is kept because a relative URI cannot be made.
                 if (!string.Equals(baseUri.Scheme, fullUri.Scheme, StringComparison.OrdinalIgnoreCase))
+                    return fullPath;
+                if (baseUri.MakeRelativeUri(fullUri).IsAbsoluteUri)
                     return fullPath;
 
                 // MakeRelativeUri percent-escapes characters such as spaces, so the result is
