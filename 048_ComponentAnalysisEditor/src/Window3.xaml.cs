@@ -311,14 +311,28 @@ namespace ComponentAnalysisEditor
         {
             List<List<string>> rows = new List<List<string>>();
             string[] lines = ReadAllLinesWithFallback(path);
+            string pending = null;
             foreach (string line in lines)
             {
-                if (string.IsNullOrWhiteSpace(line))
+                string current = pending == null ? line : pending + "\n" + line;
+                if (current.Count(ch => ch == '"') % 2 != 0)
+                {
+                    pending = current;
+                    continue;
+                }
+
+                pending = null;
+                if (string.IsNullOrWhiteSpace(current))
                 {
                     continue;
                 }
 
-                rows.Add(ParseCsvLine(line));
+                rows.Add(ParseCsvLine(current));
+            }
+
+            if (pending != null)
+            {
+                rows.Add(ParseCsvLine(pending));
             }
 
             return rows;
