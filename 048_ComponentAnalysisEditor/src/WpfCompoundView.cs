@@ -164,12 +164,16 @@ namespace ComponentAnalysisEditor
 		public void UpdateCompoundListParam(List<CompoundData> data)
 		{
 			// Digit count is read from the decimal box; unparsable text leaves 0 and values above
-			// 9 are capped at 9. Negative values are not clamped.
+			// 9 are capped at 9. Negative values are raised to 0.
 			int digitsDisplay = 0;
 			int.TryParse(UIManager.Instance.decimal123.Text, out digitsDisplay);
 			if (digitsDisplay > 9)
 			{
 				digitsDisplay = 9;
+			}
+			if (digitsDisplay < 0)
+			{
+				digitsDisplay = 0;
 			}
 			// Rows are matched to data by position, so data must hold at least Data.Count entries
 			// in the same order as the list.
@@ -397,8 +401,8 @@ namespace ComponentAnalysisEditor
 						UIManager.Instance.CurrentSelectedCompounds = compounds;
 					}
 
-					// Throws if every lookup above was skipped and compounds stayed empty.
-					UIManager.Instance.CurrentDisplayedCompound = compounds[0];
+					// Stays null if every lookup above was skipped and compounds stayed empty.
+					UIManager.Instance.CurrentDisplayedCompound = compounds.Count > 0 ? compounds[0] : null;
 				}
 				else
 				{
@@ -416,7 +420,7 @@ namespace ComponentAnalysisEditor
 
 
 			//チャートエディタのTextBox1に対象の名前を反映する
-			if (UIManager.Instance.CurrentSelectedSamples != null)
+			if (UIManager.Instance.CurrentSelectedSamples != null && UIManager.Instance.CurrentSelectedSamples.Count > 0)
 			{
 				UIManager.Instance.TextBox1.Text = UIManager.Instance.CurrentSelectedSamples[0].Name;
 			}
