@@ -20,10 +20,10 @@ namespace PumpControl_UI.UserControls
         #endregion
 
         #region Properties
-        private static readonly DependencyProperty PressedRepeatingProperty = DependencyProperty.Register("PressedRepeating", typeof(bool), typeof(PressReleaseButton), new PropertyMetadata(null));
-        private static readonly DependencyProperty PressedRepeatingDelayMsProperty = DependencyProperty.Register("PressedRepeatingDelayMs", typeof(double), typeof(PressReleaseButton), new PropertyMetadata(null));
-        private static readonly DependencyProperty PressedRepeatingPeriodMsProperty = DependencyProperty.Register("PressedRepeatingPeriodMs", typeof(double), typeof(PressReleaseButton), new PropertyMetadata(null));
-        private static readonly DependencyProperty ReleaseDelayedDelayMsProperty = DependencyProperty.Register("ReleaseDelayedDelayMs", typeof(double), typeof(PressReleaseButton), new PropertyMetadata(null));
+        private static readonly DependencyProperty PressedRepeatingProperty = DependencyProperty.Register("PressedRepeating", typeof(bool), typeof(PressReleaseButton), new PropertyMetadata(false));
+        private static readonly DependencyProperty PressedRepeatingDelayMsProperty = DependencyProperty.Register("PressedRepeatingDelayMs", typeof(double), typeof(PressReleaseButton), new PropertyMetadata(0.0));
+        private static readonly DependencyProperty PressedRepeatingPeriodMsProperty = DependencyProperty.Register("PressedRepeatingPeriodMs", typeof(double), typeof(PressReleaseButton), new PropertyMetadata(0.0));
+        private static readonly DependencyProperty ReleaseDelayedDelayMsProperty = DependencyProperty.Register("ReleaseDelayedDelayMs", typeof(double), typeof(PressReleaseButton), new PropertyMetadata(0.0));
         public bool PressedRepeating { get { return (bool)GetValue(PressedRepeatingProperty); } set { SetValue(PressedRepeatingProperty, value); } }
         public double PressedRepeatingDelayMs { get { return (double)GetValue(PressedRepeatingDelayMsProperty); } set { SetValue(PressedRepeatingDelayMsProperty, value); } }
         public double PressedRepeatingPeriodMs { get { return (double)GetValue(PressedRepeatingPeriodMsProperty); } set { SetValue(PressedRepeatingPeriodMsProperty, value); } }
@@ -41,6 +41,10 @@ namespace PumpControl_UI.UserControls
         /// leave also releases.
         /// </summary>
         private bool _isPressed = false;
+        /// <summary>
+        /// Identifies the current repeat loop; a loop stops once a newer press has started.
+        /// </summary>
+        private int _pressId = 0;
 
         #region Overrides
         protected override void OnTouchDown(TouchEventArgs e)
@@ -104,6 +108,7 @@ namespace PumpControl_UI.UserControls
                     // background task.
                     int pressedDelay = (int)PressedRepeatingDelayMs;
                     int pressedRepPeriod = (int)PressedRepeatingPeriodMs;
+                    int pressId = ++_pressId;
                     // The delay is waited in 20 ms steps so a release ends the wait early; with
                     // 100 ms that is five checks before repeating starts.
                     Task.Run(() =>
@@ -112,16 +117,16 @@ namespace PumpControl_UI.UserControls
                         for (int i = 0; i < pressedDelay; i += 20)
                         {
                             Task.Delay(20).Wait();
-                            if (!_isPressed) return;
+                            if (!_isPressed || pressId != _pressId) return;
                         }
 
                         // start repeated press
-                        while (_isPressed)
+                        while (_isPressed && pressId == _pressId)
                         {
                             // The first repeat fires one period after the delay, not at its end; a
                             // release during the wait suppresses the pending fire.
                             Task.Delay(pressedRepPeriod).Wait();
-                            if (_isPressed)
+                            if (_isPressed && pressId == _pressId)
                                 syncContext.Post(
                                     state =>
                                     {
