@@ -210,7 +210,7 @@ namespace PumpControl
                     }
                     else
                     {
-                        MinAlarmActive = true;
+                        MinAlarmActive = _minAlarmActive;
                     }
                 }
             }
@@ -239,7 +239,7 @@ namespace PumpControl
                     }
                     else
                     {
-                        MaxAlarmActive = true;
+                        MaxAlarmActive = _maxAlarmActive;
                     }
                 }
             }
