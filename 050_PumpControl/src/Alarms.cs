@@ -26,8 +26,7 @@ namespace PumpControl
             MPCDiagnosticMessages = mpcDiagnosticMessages;
 
             // Creating the alarm subscribes its handlers only after the constructor's first
-            // evaluation, so an alarm active at creation does not reach the diag messages until it
-            // changes.
+            // evaluation, so NewAlarm reports the initial state to the diag messages itself.
             AlarmList.Add(NewAlarm(device, settings.EngineOilPressure, device.DeviceData.EngineOilPressure));
             // Forced on each start, overriding the stored value; the resulting PropertyChanged
             // re-evaluates this alarm.
@@ -68,6 +67,8 @@ namespace PumpControl
             var alarm = new Alarm(device, settings, channel);
             alarm.MinAlarmStateChanged += Alarm_MinAlarmStateChanged;
             alarm.MaxAlarmStateChanged += Alarm_MaxAlarmStateChanged;
+            Alarm_MinAlarmStateChanged(alarm);
+            Alarm_MaxAlarmStateChanged(alarm);
 
             return alarm;
         }
