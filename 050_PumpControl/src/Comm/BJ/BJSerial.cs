@@ -789,13 +789,14 @@ namespace PumpControl.Comm.BJ
             //messages are in line3 of first screen e.g. (M1) OK
             if (device.DeviceData.DisplayLine3.Length >= 5)
             {
-                // Example: "(M3) ..." gives "3" as the message count. Position 4 must be ")", so
-                // only a two-character count is read.
+                // Example: "(M3) ..." gives "3" as the message count. The ")" may sit at position
+                // 3 or 4, so a one- or two-character count is read.
+                var closingIndex = device.DeviceData.DisplayLine3.IndexOf(')');
                 if (device.DeviceData.DisplayLine3.Substring(0, 2) == "(M" &&
-                    device.DeviceData.DisplayLine3.Substring(4, 1) == ")")
+                    (closingIndex == 3 || closingIndex == 4))
                 {
                     var key = MESSAGES;
-                    var val = device.DeviceData.DisplayLine3.Substring(2, 2);
+                    var val = device.DeviceData.DisplayLine3.Substring(2, closingIndex - 2);
                     AssignValue(key, val);
                 }
             }
@@ -962,7 +963,7 @@ namespace PumpControl.Comm.BJ
                 {
                     if (short.TryParse(valStr2, out var currentGearTry))
                         currentGear = currentGearTry;
-                    else
+                    else if (valStr2.Length > 0)
                     {
                         valStr2 = valStr2.Remove(0, 1);
                         if (short.TryParse(valStr2, out var currentGearTry2))
