@@ -207,9 +207,9 @@ namespace PumpControl.Comm.Dragon
         }
 
         /// <summary>
-        /// Take control is cleared before the token is cancelled, so the pump is not left under
-        /// remote engine and gear control. The clear is only queued here, and it goes out only if
-        /// the exchange loop picks it up before it stops.
+        /// Take control is cleared when the session ends on a user stop, so the pump is not left
+        /// under remote engine and gear control. The clear is also queued here, but the exchange
+        /// loop may stop before it picks it up.
         /// </summary>
         public override void Stop()
         {
@@ -319,6 +319,16 @@ namespace PumpControl.Comm.Dragon
             }
             finally
             {
+                //pump cannot control engine/gear when take control mode is disabled
+                if (isCancelledByUser && device.DeviceData.Connected)
+                {
+                    try
+                    {
+                        await modbusClient.WriteSingleCoilAsync(device.DeviceSettings.UnitID, CONNECT_BIT, false, CancellationToken.None);
+                    }
+                    catch { }    //do not mind
+                }
+
                 // The device is marked disconnected on every exit, including a user stop.
                 device.DeviceData.Connected = false;
                 device.DeviceData.ReadOrWriteData = false;
@@ -350,7 +360,10 @@ namespace PumpControl.Comm.Dragon
 
                         // Start makes a new token source. The current session's token is already
                         // cancelled and cannot be reused.
-                        Start();
+                        if (!isCancelledByUser)
+                        {
+                            Start();
+                        }
                     }
                 }
                 else
@@ -824,7 +837,7 @@ namespace PumpControl.Comm.Dragon
 
             // Raw 2 maps to 4, and every other raw value maps to 2.
             device.DeviceData.TransmissionLockup = Helper.GetShort(rawData0, TRANSMISSION_LOCKUP, offset) == 2 ? (short)4 : (short)2;
-            device.DeviceData.TransmissionLockupHighlight = device.DeviceData.TransmissionLockup == 1;
+            device.DeviceData.TransmissionLockupHighlight = device.DeviceData.TransmissionLockup == 4;
             #region track LOCKUP INHIBIT
             device.DeviceData.TransmissionLockupInhibitHighlight = device.DeviceData.LockupInhibit; // Lockup Inhibit Indicator
             #endregion
