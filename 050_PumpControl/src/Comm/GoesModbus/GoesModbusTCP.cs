@@ -106,10 +106,9 @@ namespace PumpControl.Comm.GoesModbus
 
         public override void SetOverpressureSetpoint(CommandModel commandModel)
         {
-            // This path writes the overpressure setpoint directly on its own task. It runs outside
-            // the command queue handled in ExchangeDataAsync and is not followed by a control
-            // read.
-            Task.Run(() => SetOverpressureAsync(commandModel), cancelTokenSource.Token);
+            // The overpressure setpoint goes through the command queue handled in
+            // ExchangeDataAsync, so the write shares the exchange loop's Modbus sequence.
+            device.DeviceCommands.SendCommand(commandModel);
         }
 
         //===========================================================================================================
@@ -237,7 +236,8 @@ namespace PumpControl.Comm.GoesModbus
                         // Start replaces cancelTokenSource with a fresh source and launches a new
                         // StartAsync and a new CheckIfCancelled. This call then returns and lets
                         // the old task end.
-                        Start();
+                        if (!isCancelledByUser)
+                            Start();
                     }
                 }
                 else
