@@ -37,6 +37,14 @@ namespace PumpControl.Tests
             }
             Assert.Equal(10, taken);
 
+            // The release half of a press-and-release is queued although two of the same command wait.
+            device.DeviceCommands.SendCommand(new CommandModel(Commands.EStop, CommandModes.SetAndRelease, 100));
+            device.DeviceCommands.SendCommand(new CommandModel(Commands.EStop, CommandModes.Set));
+            WaitFor(() => offered == 15, what: "release");
+            CommandModel last = null;
+            while (device.DeviceCommands.GetCommandToWrite(out var command)) last = command;
+            Assert.Equal(CommandModes.Clear, last.Mode);
+
             device.DeviceData.Connected = false;
             device.DeviceCommands.SendCommand(new CommandModel(Commands.TakeControl, CommandModes.Set));
             Assert.False(device.DeviceCommands.GetCommandToWrite(out _));

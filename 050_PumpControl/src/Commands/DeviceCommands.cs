@@ -72,7 +72,7 @@ public class DeviceCommands
         this.device = device;
     }
 
-    public void SendCommand(CommandModel newCommand)
+    public void SendCommand(CommandModel newCommand, bool release = false)
     {
         // TakeControl passes even without control so the operator can acquire it; everything else
         // is dropped silently.
@@ -86,15 +86,15 @@ public class DeviceCommands
                 {
                     if (newCommand.Mode == CommandModes.SetAndRelease)
                     {
-                        // Press-and-release runs off the lock; its Set and Clear halves come back
-                        // through SendCommand and are queued separately, so either half can be
-                        // dropped by the same checks.
+                        // Press-and-release runs off the lock; its Set half comes back through
+                        // SendCommand and can be dropped by the same checks, while the Clear half
+                        // is queued past the queue limits.
                         Task.Run(() => { SetAndReleaseCommandTask(newCommand); });
                     }
                     else
                     {
                         // A full queue drops the command, but NewCommand is still raised below.
-                        if(CommandsQueue.Count < MAX_COMMANDS_IN_QUEUE)
+                        if(release || CommandsQueue.Count < MAX_COMMANDS_IN_QUEUE)
                         {
                             if(newCommand.Command == Commands.TakeControl)
                             {
@@ -109,7 +109,7 @@ public class DeviceCommands
                                     // At most two copies of one command may wait, so repeated
                                     // presses cannot pile up, e.g. a third GearUp while two are
                                     // queued is dropped.
-                                    if (CommandsInBuffer(newCommand) < MAX_SAME_COMMANDS_IN_QUEUE) CommandsQueue.Add(newCommand);
+                                    if (release || CommandsInBuffer(newCommand) < MAX_SAME_COMMANDS_IN_QUEUE) CommandsQueue.Add(newCommand);
                                 }
                             }
 
@@ -146,7 +146,7 @@ public class DeviceCommands
             // Blocks a pool thread for the whole delay.
             Task.Delay((int)(delay)).Wait();
             var releaseCommand = new CommandModel(command.Command, CommandModes.Clear);
-            SendCommand(releaseCommand);
+            SendCommand(releaseCommand, true);
         });
     }
     public bool GetCommandToWrite(out CommandModel? command)
