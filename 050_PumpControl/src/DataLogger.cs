@@ -38,6 +38,7 @@ namespace PumpControl
         // Contains the data buffer for the datapoints not saved in file yet
         RingBuffer dataBuffer = new RingBuffer(MAX_RECORDS_IN_BUFFER, true);
         private bool isStarted = false;
+        private readonly object streamLock = new object();
 
         public DataLogger(MultiPumpControl multiPumpControl)
         {
@@ -56,24 +57,27 @@ namespace PumpControl
         // This is called one time per second
         private void SendTimer_Elapsed(object? sender, ElapsedEventArgs e)
         {
-            // Create a new file, if this one reached the maximum number of lines or
-            // the buffer is reached it maximum
-            if (Data.DataRows - (Data.FilePart * MAX_RECORDS_PER_FILE) >= MAX_RECORDS_PER_FILE
-                || dataBuffer.IsOverloaded)
-                Data.FilePart++;
-
-            // If file doesn't exists creates and writes the headers and units lines
-            if (!File.Exists(Data.Filepath))
+            lock (streamLock)
             {
-                // A part that does not exist yet gets its header and units lines before its first
-                // data row.
-                CreateFile();
+                // Create a new file, if this one reached the maximum number of lines or
+                // the buffer is reached it maximum
+                if (Data.DataRows - (Data.FilePart * MAX_RECORDS_PER_FILE) >= MAX_RECORDS_PER_FILE
+                    || dataBuffer.IsOverloaded)
+                    Data.FilePart++;
+
+                // If file doesn't exists creates and writes the headers and units lines
+                if (!File.Exists(Data.Filepath))
+                {
+                    // A part that does not exist yet gets its header and units lines before its first
+                    // data row.
+                    CreateFile();
+                }
+
+                // Writes the data
+                Data.DataStream = GetDataString();
+
+                WriteData(Data.DataStream);
             }
-
-            // Writes the data
-            Data.DataStream = GetDataString();
-
-            WriteData(Data.DataStream);
         }
 
         #region Public Methods
@@ -101,8 +105,14 @@ namespace PumpControl
                 // If we can create the file, goes to file saving and send timer
                 if (!CreateFile())
                 {
+                    isStarted = false;
                     return;
                 }
+            }
+            else
+            {
+                // An existing file is reopened so that writing appends to it.
+                NewStream();
             }
 
             // Starts the timers
@@ -149,14 +159,14 @@ namespace PumpControl
             }
             else
             {
-                // Clear the data buffer and close the file
-                dataBuffer.Clear();
-                // The file is open for writing with only FileShare.Read, so it has to be closed
-                // before it can be moved.
-                streamWriter?.Close();
-
-                lock (streamWriter)
+                lock (streamLock)
                 {
+                    // Clear the data buffer and close the file
+                    dataBuffer.Clear();
+                    // The file is open for writing with only FileShare.Read, so it has to be closed
+                    // before it can be moved.
+                    streamWriter?.Close();
+
                     // RenameFiles sets the new suffix first, so NewStream then opens Data.Filepath
                     // under the new name and logging carries on in the renamed file.
                     RenameFiles(newFilenameSuffix);
