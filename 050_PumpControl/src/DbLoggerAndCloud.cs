@@ -263,15 +263,14 @@ namespace PumpControl
             
             // The countdown ticks once a second. Example: a setting of 10 starts the main job
             // about 10 s after this call, as long as the state stays Idle and autostart stays on.
-            Data.StartCountdownCounter = Settings.DBAutostartCountdownTime;
+            Data.StartCountdownCounter = Math.Max(1, Settings.DBAutostartCountdownTime);
             while (Data.DBState == DbLoggerAndCloudData.DBStates.Idle && !dbCancellationTokenSource.IsCancellationRequested)
             {
                 await Helper.Delay(TimeSpan.FromSeconds(1), dbCancellationTokenSource.Token);
                 if (Settings.DbAutostart)
                 {
-                    // A countdown time of 0 skips the "> 0" guard, so the counter goes negative
-                    // and never equals 0. Autostart then waits until the state leaves Idle or the
-                    // countdown is cancelled.
+                    // A countdown time of 0 is counted from 1, so the main job starts on the
+                    // first tick.
                     if (Data.StartCountdownCounter > 0 || Settings.DBAutostartCountdownTime == 0)
                     {
                         Data.StartCountdownCounter--;
@@ -355,6 +354,7 @@ namespace PumpControl
         private async Task MainJob(string jobName = "")
         {
             Debug.WriteLine("Main job started");
+            var token = dbCancellationTokenSource!.Token;
             JobModel job = GenerateMainJob(jobName);
             logger.Info($"DB start main job. Job name: '{jobName}'");
              
@@ -371,7 +371,7 @@ namespace PumpControl
 
                 // One record is written per second. An insert failure is reported but does not end
                 // the loop; the next tick tries again.
-                while (!dbCancellationTokenSource!.Token.IsCancellationRequested)
+                while (!token.IsCancellationRequested)
                 {
 
                     UpdateCombinedData();
@@ -388,7 +388,7 @@ namespace PumpControl
                                 DiagMessageModel.MessageType.Error, true, "");
                         logger.Error("Insert data to main job error. Job: '" + jobName + "'");
                     }
-                    await Helper.Delay(TimeSpan.FromSeconds(1), dbCancellationTokenSource.Token);
+                    await Helper.Delay(TimeSpan.FromSeconds(1), token);
                 }
             }
             else
