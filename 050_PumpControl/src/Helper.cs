@@ -41,7 +41,7 @@ namespace PumpControl
         {
             try
             {
-                var bytes = data.Slice(registerAddress - offset, 2).Span;
+                var bytes = data.Slice(registerAddress - offset, 2).ToArray().AsSpan();
                 bytes.Reverse(); // change non-Intel byte order to Intel byte order
                 var value = MemoryMarshal.Cast<ushort, float>(bytes)[0];
 
@@ -83,7 +83,7 @@ namespace PumpControl
         {
             try
             {
-                var bytes = data.Slice(registerAddress - offset, 2).Span;
+                var bytes = data.Slice(registerAddress - offset, 2).ToArray().AsSpan();
                 bytes.Reverse(); // change non-Intel byte order to Intel byte order
                 var value = MemoryMarshal.Cast<ushort, int>(bytes)[0];
 
@@ -127,7 +127,7 @@ namespace PumpControl
         {
             try
             {
-                var bytes = data.Slice(registerAddress - offset, 2).Span;
+                var bytes = data.Slice(registerAddress - offset, 2).ToArray().AsSpan();
                 bytes.Reverse(); // change non-Intel byte order to Intel byte order
                 var value = MemoryMarshal.Cast<ushort, uint>(bytes)[0];
 
