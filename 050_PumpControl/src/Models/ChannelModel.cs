@@ -274,8 +274,8 @@ namespace PumpControl.Models
 
         public void EnableTimeout()
         {
-            // Each call creates a new timer and never stops the previous one, so repeated calls
-            // speed up the countdown.
+            // Each call replaces the previous timer with a new one.
+            timer?.Dispose();
             timer = new Timer(1000);
             timer.Elapsed += Timer_Elapsed;
             timer.Start();
