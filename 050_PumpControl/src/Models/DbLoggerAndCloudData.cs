@@ -76,14 +76,16 @@ public class DbLoggerAndCloudData : INotifyPropertyChanged
     public bool CloudAvailable
     {
         get => _cloudAvailable;
-        // CloudAllowStart and CloudAllowStop depend on this flag but are not re-notified when it
-        // changes, so bindings refresh only on the next CloudExportState change.
+        // CloudAllowStart and CloudAllowStop depend on this flag and are re-notified when it
+        // changes.
         set
         {
             if (_cloudAvailable != value)
             {
                 _cloudAvailable = value;
                 OnPropertyChanged(nameof(CloudAvailable));
+                OnPropertyChanged(nameof(CloudAllowStart));
+                OnPropertyChanged(nameof(CloudAllowStop));
             }
         }
     }
