@@ -363,7 +363,10 @@ namespace BRANELOR.Cyrarex.UnitsImporter
             // CreateDirectory also creates any missing parent folders.
             if (!dhOutput.Exists)
             {
-                if (!Directory.CreateDirectory(dhOutput.FullPath).Exists)
+                bool created;
+                try { created = Directory.CreateDirectory(dhOutput.FullPath).Exists; }
+                catch (Exception) { created = false; }
+                if (!created)
                 {
                     MessageManager.Add(MessageLevel.Error, "Could not create the output directory. Check that you have permission to create a directory at the nominated location.");
                     return;
