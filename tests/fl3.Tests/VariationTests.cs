@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using BRANELOR.Cyrarex.Core;
 using BRANELOR.Cyrarex.MathsParser;
 using BRANELOR.Cyrarex.PreKey;
@@ -35,6 +37,20 @@ namespace fl3.Tests
 
             Assert.Empty(variations);
             Assert.Contains(AnalysisRunner.reporter.Messages, m => m.Type == AnalysisMessageTypes.Error && m.Message.Contains("'depth'"));
+        }
+
+        [Fact]
+        public async Task EqualLimitsWithNegativeStepAreReported()
+        {
+            string path = TestFiles.Copy("variation.dat");
+            File.WriteAllText(path, File.ReadAllText(path).Replace("SAMPLE_UPPER_LIMIT = 300, SAMPLE_STEP = 100", "SAMPLE_UPPER_LIMIT = 100, SAMPLE_STEP = -100"));
+            var storage = TestFiles.Parse(path);
+
+            var run = Task.Run(() => KeywordFileVariation.CreateVariations(null, VariationSection(storage), storage.EvaluatedParameters));
+
+            Assert.Same(run, await Task.WhenAny(run, Task.Delay(10000)));
+            Assert.Empty(await run);
+            Assert.Contains(AnalysisRunner.reporter.Messages, m => m.Type == AnalysisMessageTypes.Error && m.Message.Contains("never reaches"));
         }
     }
 }
