@@ -198,5 +198,26 @@ namespace NorvaDor.Dsmps.SerialCommunication.Tests
             Assert.Empty(_controller.HandlerMappings);
             Assert.False(client.IsMapped);
         }
+
+        [Fact]
+        public void APortPluggedInLeavesTheMappingOfAnInactivePort()
+        {
+            var serialHandler = _controller.SerialHandlers.Single();
+            var client = _controller.RegisterNewClientHandler("Test device", Handler, CRCValidation.Pid);
+            _controller.AddHandlerMapping(serialHandler, client);
+            while (_events.TryTake(out _))
+            {
+            }
+
+            using (var second = new SerialDeviceStandIn(Path.Combine(_folder, "ttyUSB1")))
+            {
+                second.Start();
+
+                Assert.True(_events.TryTake(out _, Timeout), "no event after plugging in");
+                Assert.Contains(serialHandler, _controller.SerialHandlers);
+                Assert.Same(serialHandler, Assert.Single(_controller.HandlerMappings).SerialHandler);
+                Assert.True(client.IsMapped);
+            }
+        }
     }
 }
