@@ -556,7 +556,17 @@ namespace ComponentAnalysisEditor
 
                 // DataFactoryのWriteArea関数呼び出し
                 // 引数: サンプルリストとファイルパス
-                DataFactory.Instance.WriteArea(samples, path);
+                try
+                {
+                    if (!DataFactory.Instance.WriteArea(samples, path))
+                    {
+                        System.Windows.MessageBox.Show("Export failed: " + path, Properties.Resources.Error, MessageBoxButton.OK, MessageBoxImage.Error);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    System.Windows.MessageBox.Show("Export failed: " + ex.Message, Properties.Resources.Error, MessageBoxButton.OK, MessageBoxImage.Error);
+                }
             }
         }
 
