@@ -91,5 +91,13 @@ namespace ComponentAnalysisEditor.Tests
                 Assert.Equal("SRM SIC Q1=500 Q3=200", row.GetCell(9).StringCellValue);
             }
         }
+
+        /// <summary>A table that can't be written reaches Export as an error, not as a silent success.</summary>
+        [Fact]
+        public void FailedPeakTableSaveIsReported()
+        {
+            string table = Path.Combine(folder, "missing", "peaks.xlsx");
+            Assert.ThrowsAny<IOException>(() => new SimpleAreaWriter().WriteArea(new List<Sample> { ReadTraceWithPeak() }, table));
+        }
     }
 }
