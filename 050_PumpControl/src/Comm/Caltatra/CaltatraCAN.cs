@@ -191,7 +191,8 @@ namespace PumpControl.Comm.Caltatra
                     {
                         logger.Error(device.LogPrefix + "Reading proccess exited. Reconnecting.");
                         await Task.Delay(1000);
-                        Start();
+                        if (!isCancelledByUser)
+                            Start();
                     }
                 }
                 else
