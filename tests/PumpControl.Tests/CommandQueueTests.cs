@@ -68,5 +68,19 @@ namespace PumpControl.Tests
                 device.Stop();
             }
         }
+
+        [Fact]
+        public void StopDuringTheReconnectWait_EndsTheRetries()
+        {
+            int port;
+            using (var closed = new GoesPump()) port = closed.Port;
+            var device = NewDevice(DeviceSettings.CommTypes.GOESModbusTCP, port);
+            device.Start();
+            WaitFor(() => device.DeviceData.ErrorMessage?.Contains("Connecting/reading error") == true, what: "first failure");
+            System.Threading.Thread.Sleep(200);
+            device.Stop();
+            System.Threading.Thread.Sleep(5000);
+            Assert.False(device.DeviceData.ConnectingFailed);
+        }
     }
 }

@@ -176,6 +176,8 @@ namespace PumpControl.Tests
                     WaitFor(() => pump.EStop && !pump.EngineRunning && device.DeviceData.EStop, what: "e-stop");
                     commands.SendCommand(new CommandModel(Commands.ConfirmDM1Messages));
                     WaitFor(() => !device.DeviceData.EngineDM1MessagesNewOrChanged, what: "acknowledge");
+                    device.Stop();
+                    WaitFor(() => !pump.Connected, what: "control released at stop");
                 }
                 finally
                 {
