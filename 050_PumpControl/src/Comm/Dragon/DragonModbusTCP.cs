@@ -229,9 +229,9 @@ namespace PumpControl.Comm.Dragon
 
         public override void SetOverpressureSetpoint(CommandModel commandModel)
         {
-            // This runs outside the exchange loop, on the current token. It is cancelled together
-            // with the session.
-            Task.Run(() => SetOverpressureAsync(commandModel), cancelTokenSource.Token);
+            // The overpressure setpoint goes through the command queue handled in
+            // ExchangeDataAsync, so the write shares the exchange loop's Modbus sequence.
+            device.DeviceCommands.SendCommand(commandModel);
 
         }
 
