@@ -59,6 +59,38 @@ namespace PumpControl.Tests
             }
         }
 
+        [Fact]
+        public void DataLoggerStartsAfterAFailedCreate_AndAppendsWhenRestartedInTheSameSecond()
+        {
+            NewDataFolder();
+            UseOutputFolder();
+            var mpc = new MultiPumpControl();
+            var logger = mpc.DataLogger;
+            try
+            {
+                Directory.Delete(logger.Data.Folder);
+                WaitFor(() => System.DateTime.Now.Millisecond < 300, what: "start of a second");
+                logger.Start();
+                Assert.False(File.Exists(logger.Data.Filepath));
+
+                Directory.CreateDirectory(logger.Data.Folder);
+                logger.Start();
+                var path = logger.Data.Filepath;
+                Assert.True(File.Exists(path));
+
+                logger.Restart("");
+                Assert.Equal(path, logger.Data.Filepath);
+                WaitFor(() => logger.Data.Recording, what: "recording");
+                var lines = ReadShared(path);
+                Assert.StartsWith("Datetime;", lines[0]);
+                Assert.True(lines.Length >= 3);
+            }
+            finally
+            {
+                mpc.Stop();
+            }
+        }
+
         private static string[] ReadShared(string path)
         {
             using (var reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
