@@ -1126,7 +1126,7 @@ namespace ComponentAnalysisEditor
         {
             Match m = Regex.Match(
                 text,
-                @"(?im)^\s*" + keyPattern + @"\s*:\s*(?<value>.*?)\s*$"
+                @"(?im)^\s*" + keyPattern + @"\s*:[ \t]*(?<value>.*?)\s*$"
             );
             if (!m.Success) return defaultValue;
 
