@@ -209,7 +209,6 @@ namespace BRANELOR.Cyrarex.PreKey
                 AnalysisRunner.reporter.AddMessage(AnalysisMessageTypes.Error, $@"Unexpected error while try to expand the file. [{line.OriginalLine}]", BoundStorage.Name, -1);
             }
 
-            ++expandIndex;
             return false;
         }
 
