@@ -284,7 +284,7 @@ namespace BRANELOR.Cyrarex.Wind.Project
 				if (doc != null)
 				{
 					existingData = doc.Element(XML_NODE_ROOT);
-					// Initialize from XML data if exist.
+					// A file without the project root is no project file; the catch below reports it.
 					if (existingData == null)
 						throw new InvalidDataException("The file is not a valid Cyrarex Wind project file.");
 
