@@ -881,7 +881,7 @@ namespace ComponentAnalysisEditor
         private static string UpsertAreaUnitBaseLine(string original, int aub, string newline)
         {
             // 行全体を置き換える正規表現（大文字小文字無視、行頭マッチ）
-            var regex = new Regex(@"(?im)^\s*(area[\s_]*unit[\s_]*base)\s*:\s*.*?$");
+            var regex = new Regex(@"(?im)^\s*(area[\s_]*unit[\s_]*base)\s*:[ \t]*.*?$");
 
             // 既存のキー表記に合わせて置き換える
             if (regex.IsMatch(original))
@@ -925,7 +925,7 @@ namespace ComponentAnalysisEditor
         private static string UpsertLegendModeLine(string original, int legendMode, string newline)
         {
             // 行全体を置き換える正規表現（大文字小文字無視、行頭マッチ）
-            var regex = new Regex(@"(?im)^\s*legend[\s_]*(mode)?\s*:\s*.*?$");
+            var regex = new Regex(@"(?im)^\s*legend[\s_]*(mode)?\s*:[ \t]*.*?$");
 
             // ここでは config に書く値は数値で保存する
             if (regex.IsMatch(original))
@@ -954,7 +954,7 @@ namespace ComponentAnalysisEditor
 
         private static string UpsertDataCursorModeLine(string original, int dataCursorMode, string newline)
         {
-            var regex = new Regex(@"(?im)^\s*data[\s_]*cursor[\s_]*(mode)?\s*:\s*.*?$");
+            var regex = new Regex(@"(?im)^\s*data[\s_]*cursor[\s_]*(mode)?\s*:[ \t]*.*?$");
 
             if (regex.IsMatch(original))
             {
@@ -985,7 +985,7 @@ namespace ComponentAnalysisEditor
             string escapedKey = Regex.Escape(key).Replace("_", @"[\s_]*");
             // The trailing .*?$ under Multiline stops before \n but not before \r, so the \r of a
             // CRLF line is kept after the replaced text and the file's line endings survive.
-            var regex = new Regex(@"(?im)^\s*" + escapedKey + @"\s*:\s*.*?$");
+            var regex = new Regex(@"(?im)^\s*" + escapedKey + @"\s*:[ \t]*.*?$");
 
             if (regex.IsMatch(original))
             {
