@@ -984,7 +984,7 @@ namespace ComponentAnalysisEditor
             // underscore form of the key.
             string escapedKey = Regex.Escape(key).Replace("_", @"[\s_]*");
             // The trailing .*?$ under Multiline stops before \n but not before \r, so the \r of a
-            // CRLF line is kept after the replaced text and the file's line endings survive.
+            // CRLF line is part of the match and the replaced line ends in \n alone.
             var regex = new Regex(@"(?im)^\s*" + escapedKey + @"\s*:[ \t]*.*?$");
 
             if (regex.IsMatch(original))
