@@ -1239,7 +1239,7 @@ namespace ComponentAnalysisEditor
             string fullPath = ResolveXicSheetPathForDisplay(path);
             string defaultPath = AppConfig.GetDefaultXicSheetPath();
             // The default sheet is saved in its relative form. Any other path is saved relative to
-            // the application folder when it shares the URI scheme.
+            // the application folder when it shares the folder's URI scheme, host and drive.
             if (AreSameFile(fullPath, defaultPath))
                 return MakeRelativePathFromApplicationBase(defaultPath);
 
