@@ -72,7 +72,9 @@ public class DeviceCommands
         this.device = device;
     }
 
-    public void SendCommand(CommandModel newCommand, bool release = false)
+    public void SendCommand(CommandModel newCommand) => SendCommand(newCommand, false);
+
+    private void SendCommand(CommandModel newCommand, bool release)
     {
         // TakeControl passes even without control so the operator can acquire it; everything else
         // is dropped silently.
