@@ -105,8 +105,8 @@ namespace ComponentAnalysisEditor
             if (areaWriterMap.TryGetValue(extension, out var writer))
             {
                 writer.WriteArea(samples, filePath);
-                // true means only that a writer was found; WriteArea itself returns no result
-                // here.
+                // true means that a writer was found; WriteArea returns no result and passes a
+                // failed save on as an exception.
                 return true;
             }
             return false;
