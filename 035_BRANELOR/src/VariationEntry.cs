@@ -141,7 +141,7 @@ internal sealed class VariationEntry : VariationInstruction
 
                 // Rejects a step that points away from the upper limit, and a zero step, because
                 // either would keep the loop below from ever reaching the limit.
-                if (((sampleUpperLimit >= sampleLowerLimit || BRANELOR.Cyrarex.Util.DoubleComparer.AlmostEquals(sampleLowerLimit, sampleUpperLimit, 0.001)) && sampleStep < 0) ||
+                if (((sampleUpperLimit > sampleLowerLimit || BRANELOR.Cyrarex.Util.DoubleComparer.AlmostEquals(sampleLowerLimit, sampleUpperLimit, 0.001)) && sampleStep < 0) ||
                     (sampleUpperLimit < sampleLowerLimit && sampleStep > 0) ||
                     sampleStep == 0)
                 {
