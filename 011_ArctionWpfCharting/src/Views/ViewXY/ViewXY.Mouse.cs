@@ -1,5 +1,6 @@
-// From 012's ViewXY (ViewXY.4.cs MouseDown, ViewXY.3.cs MouseUp and its steps, ViewXY.2.cs MouseOverGraph and
-// MouseClicked; the series step's body, cut short in 012, from 004's twin), under this build's names.
+// From 012's ViewXY (ViewXY.MouseDown.cs MouseDown, ViewXY.MouseUp.cs MouseUp and its steps,
+// ViewXY.SeriesQueriesAndMouseOver.cs MouseOverGraph and MouseClicked; the series step's body, cut short in 012, from
+// 004's twin), under this build's names.
 using System.Collections.Generic;
 using System.Windows.Input;
 using Arction.RenderingDefinitions;
