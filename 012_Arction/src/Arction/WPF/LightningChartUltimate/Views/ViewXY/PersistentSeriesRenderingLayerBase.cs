@@ -388,7 +388,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
 		/// Stays false until the texture has been shown on the backbuffer at least once; the old
 		/// contents are upscaled into a new texture only after that.
 		/// </summary>
-		internal bool m_bTexturePresentedOnBackbufferAtLeastOnce = false; // issue #461. If the upscale occurs, then we should destroy the old texture once the first upscaled layer is actually rendered on backbuffer.
+		internal bool m_bTexturePresentedOnBackbufferAtLeastOnce = false; // If the upscale occurs, then we should destroy the old texture once the first upscaled layer is actually rendered on backbuffer.
 		internal bool m_bAntiAliasing = false;
 		internal System.Drawing.Color m_clearColor = System.Drawing.Color.Transparent;
 		internal float m_fAlphaFactor = 1.0f; // 1.0f, no changes
