@@ -1030,9 +1030,9 @@ namespace BRANELOR.Cyrarex.PreKey
             return null;
         }
 
-        public bool TryGetCableDimensions(out double density, out double viscosity, out double airDensity)
+        public bool TryGetCableDimensions(out double density, out double viscosity, out double gravity)
         {
-            density = viscosity = airDensity = 0;
+            density = viscosity = gravity = 0;
 
             ControlSection controlSection = GetSection<ControlSection>(false);
             if (null == controlSection)
@@ -1042,7 +1042,7 @@ namespace BRANELOR.Cyrarex.PreKey
             if (null == oceanSection)
                 return false;
 
-            return oceanSection.TryGetOcean(out density, out viscosity, out airDensity);
+            return oceanSection.TryGetOcean(out density, out viscosity, out gravity);
         }
 
         public void AddNodeDirect(int nodeNumber, double x, double? y, double? z, int reference)
@@ -1236,9 +1236,9 @@ namespace BRANELOR.Cyrarex.PreKey
             if (seaWaterDensity <= 0)
                 return 0.0;
 
-            double density, viscosity, airDensity;
+            double density, viscosity, gravity;
 
-            if (!TryGetCableDimensions(out density, out viscosity, out airDensity))
+            if (!TryGetCableDimensions(out density, out viscosity, out gravity))
                 return 0.0;
 
             // Each lookup tries the set id itself first, then the sets that overlap it. The first
@@ -1263,7 +1263,7 @@ namespace BRANELOR.Cyrarex.PreKey
 
             // The result is the net mass per length (structure plus internal fluid minus the
             // displaced sea water) times gravity, the third ocean value (GetGravity reads it so).
-            return (geomInfo.GetMassPerUnitLength(strain) + internalFluidMass - displacedMass) * airDensity;
+            return (geomInfo.GetMassPerUnitLength(strain) + internalFluidMass - displacedMass) * gravity;
         }
 
         /// <summary>
