@@ -29,7 +29,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.AQWA
             var content = Parser.ParseNumbers(line, new char[] { ' ' }, " ");
             // A row without exactly 15 numbers yields the sentinel value instead of a heading.
             if (content.GetLength(0) != 15)
-                return -99999.999;
+                return ILLEGAL_VALUE;
 
             double heading = content[2];
             // Shifts the heading by 180 degrees into the range -180 to 180. For example, 45
@@ -72,7 +72,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.AQWA
             //Line example:('  SURGE       45.00'        
             var content = Parser.ParseNumbers(line, new char[] { ' ' }, " ");
             if (content.Length != 15) //something wrong with this contantLine
-                return -99999.999;
+                return ILLEGAL_VALUE;
 
             double heading = content[2];
             if (heading <= 0.0)
@@ -100,7 +100,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.AQWA
             var content = Parser.ParseNumbers(line, new char[] { ' ' }, " ");
             //line example: 1.0000      0.0000     14.2257      0.0000      0.0000      0.0000      0.0000      0.0000      0.0000      0.0000      0.0000      0.0000      0.0000     -0.4088     -0.1923     14.2132
             if (content.Length < 14)
-                return -99999.999;
+                return ILLEGAL_VALUE;
 
             return WAMIT.Utility.PeriodToFrequency(content[0]);
         }
