@@ -1,6 +1,6 @@
 // Some files of the engine call its readable classes by other names: tgkww is DrawData11; tgkya, TextureUV11,
 // TextureUVData, TextureUVItem, _RE_TextureUV and TextureUV are Texture11, the engine's texture in its texture container (tgkxa
-// and gwuih: RenderingEngine11_Extension.2.cs). Each name is the same class; the obfuscated member
+// and gwuih: RenderingEngine11_Extension.ObfuscatedNames.cs). Each name is the same class; the obfuscated member
 // names below are the readable members they stand for (fields in declaration order, by reference).
 global using tgkww = DrawData11;
 global using tgkya = Texture11;
