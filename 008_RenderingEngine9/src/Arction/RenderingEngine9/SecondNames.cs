@@ -211,7 +211,7 @@ namespace Arction.RenderingEngine9
         internal ref System.Drawing.Color color => ref lineColor;
         internal ref int patternScale => ref patternFactor;
 
-        // Names of the first draw-data file (RenderingEngine9.5.cs), where DrawData is this class.
+        // Names of the first draw-data file (RenderingEngine9.Shapes3D.cs), where DrawData is this class.
         internal ref DrawDataType3D DrawType => ref dataType;
         internal ref vertexdata3dPerPolygon[] vertDataPerPolygon => ref vertexArray1;
         internal ref vertexDataPerPoint[] vertDataPerPoint => ref vertexArray2;

@@ -101,7 +101,7 @@ namespace Arction.RenderingEngine9
 
     /// <summary>
     /// The vertices of the 3D draw data, nested in it under the names of its readable build (the first draw-data
-    /// file, RenderingEngine9.5.cs). Each is also known by an obfuscated name (SecondNames.cs) and its fields by
+    /// file, RenderingEngine9.Shapes3D.cs). Each is also known by an obfuscated name (SecondNames.cs) and its fields by
     /// the names the other files use; each set of names lies on the same bytes.
     /// </summary>
     partial class MeshDrawData
