@@ -1,6 +1,6 @@
 // The engine's files come from several builds of one source and call some of its classes by other names. Each
 // name below is the same class:
-// - MeshDrawData (3D meshes, lzpRr6jyNv3OYw_1nF.cs) is dyhwa, DrawData3D, DrawData3DObject, DrawDataPrim9_3D and
+// - MeshDrawData (3D meshes, MeshAndSeriesDrawData.cs) is dyhwa, DrawData3D, DrawData3DObject, DrawDataPrim9_3D and
 //   DrawData3DWith3D (boxes, spheres, cylinders, tori, axes, 3D lines and model meshes); SeriesDrawData (2D lines, areas and
 //   markers) is dyhwb; their base EngineDrawData is DrawDataIndexIntoBuffer, the data an index buffer is filled from.
 //   The files of other builds call MeshDrawData DrawData9, DrawDataD9 and DrawData3D_Internal (DrawDataLogic is
