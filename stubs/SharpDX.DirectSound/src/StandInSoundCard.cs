@@ -48,7 +48,7 @@ namespace SharpDX.DirectSound
         internal RingMemory(int size)
         {
             if (size <= 0)
-                throw new SharpDXException(unchecked((int)0x80070057), "Invalid buffer size.");
+                throw new SharpDXException(Result.InvalidArg, "Invalid buffer size.");
             Size = size;
             Pointer = Marshal.AllocHGlobal(size);
             Clear();
@@ -62,7 +62,7 @@ namespace SharpDX.DirectSound
         internal DataStream Lock(int offset, int sizeBytes, out DataStream secondPart)
         {
             if (offset < 0 || offset >= Size || sizeBytes < 0 || sizeBytes > Size)
-                throw new SharpDXException(unchecked((int)0x80070057), "Invalid lock range.");
+                throw new SharpDXException(Result.InvalidArg, "Invalid lock range.");
             int first = Math.Min(sizeBytes, Size - offset);
             secondPart = sizeBytes > first ? new DataStream(Pointer, sizeBytes - first, true, true) : null;
             return new DataStream(Pointer + offset, first, true, true);
@@ -214,7 +214,7 @@ namespace SharpDX.DirectSound
         {
             byte[] all = File.ReadAllBytes(path);
             if (all.Length < 44 || all[0] != 'R' || all[1] != 'I' || all[2] != 'F' || all[3] != 'F')
-                throw new SharpDXException(unchecked((int)0x80004005), "Not a WAV file: " + path);
+                throw new SharpDXException(Result.Fail, "Not a WAV file: " + path);
             data = new byte[all.Length - 44];
             Array.Copy(all, 44, data, 0, data.Length);
         }
