@@ -308,7 +308,7 @@ internal sealed class SignalGeneratorEngine
 		double dt=1.0/fs;
 		long sampleIndex=0;
 
-		double time=(double)dt;
+		double time=dt;
 		while(!stopRequested)
 		{
 			try
@@ -600,7 +600,7 @@ internal sealed class SignalGeneratorEngine
 			for(int i1=0;i1<p.SineComponentCount;i1++)
 			{
 				SineComponent c=p.WaveFormSinComponents[i1];
-				dfreq+=c.m_dOffset+c.m_dAmplitude*Math.Sin((2.0*Math.PI)*c.m_dFrequency*(tSine-(double)c.m_dDelayMs/1000));
+				dfreq+=c.m_dOffset+c.m_dAmplitude*Math.Sin((2.0*Math.PI)*c.m_dFrequency*(tSine-c.m_dDelayMs/1000));
 			}
 			for(int i1=0;i1<p.RandomNoiseComponentCount;i1++)
 			{
@@ -612,7 +612,7 @@ internal sealed class SignalGeneratorEngine
 			for(int i1=0;i1<p.SquareComponentCount;i1++)
 			{
 				SquareComponent c=p.WaveFormSquareComponents[i1];
-				double time=((double)tSine-(double)c.m_dDelayMs/1000);
+				double time=(tSine-c.m_dDelayMs/1000);
 				// Position within the period. With a negative time, after a delay larger than the
 				// elapsed time, the C# remainder is negative, so it falls in the first, high part
 				// of the cycle.
@@ -630,7 +630,7 @@ internal sealed class SignalGeneratorEngine
 			for(int i1=0;i1<p.TriangleComponentCount;i1++)
 			{
 				TriangleComponent c=p.WaveFormTriangleComponents[i1];
-				double time=((double)tSine-(double)c.m_dDelayMs/1000d);
+				double time=(tSine-c.m_dDelayMs/1000d);
 				double period=1d/c.m_dFrequency;
 
 				double t=time%period;
