@@ -191,8 +191,7 @@ namespace PumpControl
 
         private EventModel GetEvent(DiagMessageModel message)
         {
-            var e = new EventModel(message.Timestamp, message.Text);
-            return e;
+            return new EventModel(message.Timestamp, message.Text);
         }
 
         private void InternetConnectionStateChanged()
