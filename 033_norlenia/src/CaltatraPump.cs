@@ -226,8 +226,7 @@ namespace norlenia
         private uint GetCanId(byte cmi)
         {
             // Example: address 0x05 and cmi 0x80 give 0x18000000 + 0x050000 + 0x8000 = 0x18058000.
-            var canId = (uint)(0x18000000 + (PumpAddress << 16)) + ((uint)cmi << 8);
-            return canId;
+            return (uint)(0x18000000 + (PumpAddress << 16)) + ((uint)cmi << 8);
         }
 
         private int GetCmiFromID(uint id)
