@@ -2,6 +2,7 @@
 // (namespace Unity) does the registering and constructor injection; this layer gives it the Unity 4 names the
 // DSMPS parts call, and the service-locator adapter the shell sets.
 using System;
+using System.Collections.Generic;
 using Microsoft.Practices.ServiceLocation;
 
 namespace Microsoft.Practices.Unity
@@ -13,6 +14,8 @@ namespace Microsoft.Practices.Unity
         IUnityContainer RegisterInstance(Type t, string name, object instance);
 
         object Resolve(Type t, string name);
+
+        IEnumerable<object> ResolveAll(Type t);
     }
 
     public class UnityContainer : IUnityContainer
@@ -40,6 +43,11 @@ namespace Microsoft.Practices.Unity
         public object Resolve(Type t, string name)
         {
             return _container.Resolve(t, name);
+        }
+
+        public IEnumerable<object> ResolveAll(Type t)
+        {
+            return global::Unity.UnityContainerExtensions.ResolveAll(_container, t);
         }
 
         public void Dispose()
@@ -79,7 +87,7 @@ namespace Microsoft.Practices.Unity
     /// <summary>
     /// Serves ServiceLocator.Current from a Unity container.
     /// </summary>
-    public class UnityServiceLocator : IServiceLocator
+    public class UnityServiceLocator : ServiceLocatorImplBase
     {
         private readonly IUnityContainer _container;
 
@@ -88,19 +96,14 @@ namespace Microsoft.Practices.Unity
             _container = container;
         }
 
-        public object GetInstance(Type serviceType)
+        protected override object DoGetInstance(Type serviceType, string key)
         {
-            return _container.Resolve(serviceType, null);
+            return _container.Resolve(serviceType, key);
         }
 
-        public TService GetInstance<TService>()
+        protected override IEnumerable<object> DoGetAllInstances(Type serviceType)
         {
-            return (TService)GetInstance(typeof(TService));
-        }
-
-        public object GetService(Type serviceType)
-        {
-            return GetInstance(serviceType);
+            return _container.ResolveAll(serviceType);
         }
     }
 }
