@@ -265,7 +265,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 		}
 
 
-#if ARCTION_004_VIEWXY_EVENTS // second copies: 010 declares these four events (ViewXY.9.cs), built once from there
+#if ARCTION_004_VIEWXY_EVENTS // second copies: 010 declares these four events (ViewXY.AxesLayoutAndProperties.cs), built once from there
 		#region BeforeZooming
 
 		/// <summary>
