@@ -1,4 +1,4 @@
-// Written for this build from its callers: the mouse hit tests the 3D view (View3D.4.cs) asks of a series under its names.
+// Written for this build from its callers: the mouse hit tests the 3D view (View3D.MouseDownAndMove.cs) asks of a series under its names.
 using SharpDX;
 
 namespace Arction.WinForms.Charting.Series3D

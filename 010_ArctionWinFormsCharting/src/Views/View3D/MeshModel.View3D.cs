@@ -1,4 +1,4 @@
-// Written for this build from its callers (the 3D view frees these in View3D.2.cs; the mesh hands its fill bitmap to the engine): no other file of the
+// Written for this build from its callers (the 3D view frees these in View3D.SeriesListsAndConversions.cs; the mesh hands its fill bitmap to the engine): no other file of the
 // tree declares them.
 namespace Arction.WinForms.Charting.Views.View3D
 {

@@ -226,7 +226,7 @@ namespace Arction.WinForms.Charting.Views.View3D
             m_invalidateModelGeometry();
         }
 
-        // What the view's mouse handling (View3D.4/.5.cs) asks under the other build's names.
+        // What the view's mouse handling (View3D.MouseDownAndMove.cs, .WheelPanZoom.cs) asks under the other build's names.
 
         /// <summary>The camera and dimension change events (CameraViewChanged, DimensionsChanged).</summary>
         internal CameraViewChangedHandler QW { get { return CameraViewChanged; } }

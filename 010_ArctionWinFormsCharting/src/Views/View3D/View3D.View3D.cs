@@ -1,4 +1,4 @@
-// Written for this build from its callers (View3D.3.cs: the view's reaction to changes of its parts, and its mouse
+// Written for this build from its callers (View3D.GeometryUpdatesAndMouseUp.cs: the view's reaction to changes of its parts, and its mouse
 // press and release): no other file of the tree declares these members.
 using System.Collections.Generic;
 using System.Windows.Forms;
