@@ -4,7 +4,7 @@ namespace Arction.WinForms.Charting
 {
     /// <summary>
     /// The automatic placement of series titles (band and constant line titles), as the chart's title layout uses
-    /// it; written for this build from its callers (LightningChartUltimate.26.cs): the state a title starts its
+    /// it; written for this build from its callers (LightningChartUltimate.SeriesTitles.cs): the state a title starts its
     /// placement in, the state of the placement pass, and a title's reference for the label locator.
     /// </summary>
     internal static class AutoShiftLocalizer

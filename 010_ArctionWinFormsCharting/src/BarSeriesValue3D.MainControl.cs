@@ -1,4 +1,4 @@
-// Written for this build from its callers: what the main control's 3D bar layout (LightningChartUltimate.18.cs)
+// Written for this build from its callers: what the main control's 3D bar layout (LightningChartUltimate.Bars3DAndPie3D.cs)
 // works out for a bar value: its index among overlapping values, the base it stands on when stacked, its X place
 // after synchronising the series, the group of values it is laid out with, and its series.
 namespace Arction.WinForms.Charting

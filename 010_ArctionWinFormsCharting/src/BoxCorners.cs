@@ -1,5 +1,5 @@
 // Written for this build from its callers: the eight corners of a 3D view's dimension box, as the main control's 3D
-// axis placement (LightningChartUltimate.14.cs) reads them.
+// axis placement (LightningChartUltimate.Axis3DDrawData.cs) reads them.
 using SharpDX;
 
 namespace Arction.WinForms.Charting

@@ -1,5 +1,5 @@
 // Written for this build from its callers: an item of the main control's 3D pie depth sort
-// (LightningChartUltimate.18.cs): its slice, draw data, normal and barycentre vectors and distance from the camera.
+// (LightningChartUltimate.Bars3DAndPie3D.cs): its slice, draw data, normal and barycentre vectors and distance from the camera.
 using Arction.RenderingEngine;
 using SharpDX;
 

@@ -4,7 +4,7 @@ namespace Arction.WinForms.Charting
 {
     /// <summary>
     /// A text of the 3D pie legend box with the rectangle it takes and whether it was wrapped, written for this
-    /// build from its caller (LightningChartUltimate.18.cs, which keeps one per legend entry).
+    /// build from its caller (LightningChartUltimate.Bars3DAndPie3D.cs, which keeps one per legend entry).
     /// </summary>
     internal class DrawTextParams
     {

@@ -1,6 +1,6 @@
 // Written for this build from its callers: the squared length of a point's vector, with which the main control's
-// round-view drawing (LightningChartUltimate.20.cs, .22.cs) tests whether a place lies outside the unit circle, and
-// the engine's warnings as the chart's (LightningChartUltimate.7.cs), and the emptying of the views' text lists
+// round-view drawing (LightningChartUltimate.PolarSectorsMarkersAnnotations.cs, .SmithDrawing.cs) tests whether a place lies outside the unit circle, and
+// the engine's warnings as the chart's (LightningChartUltimate.ScrollBarsMessagesAndDevice.cs), and the emptying of the views' text lists
 // (ViewBase).
 using System.Collections.Generic;
 using Arction.RenderingDefinitions;

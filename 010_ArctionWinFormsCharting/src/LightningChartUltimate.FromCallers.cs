@@ -658,7 +658,7 @@ namespace Arction.WinForms.Charting
 
         /// <summary>
         /// Builds one line series' line and point draw data for a part of its X axis (DrawPointLineSeries of
-        /// LightningChartUltimate.33.cs) and hands them to the slots the line drawing reads: KIB and OIB at the
+        /// LightningChartUltimate.PointLineSeriesGeometry.cs) and hands them to the slots the line drawing reads: KIB and OIB at the
         /// series' slot for the main part, LIB and PIB for the sweeping second part.
         /// </summary>
         internal void SXC(PointLineSeriesBase pointLineSeriesBase, int value, double value2, double value3, double value4, int value5, bool flag)

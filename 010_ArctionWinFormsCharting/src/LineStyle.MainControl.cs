@@ -1,5 +1,5 @@
 // Written for this build from its callers: the line style's joint as the engine takes it and its colour, under the
-// names the main control's point-line drawing (LightningChartUltimate.33.cs) uses.
+// names the main control's point-line drawing (LightningChartUltimate.PointLineSeriesGeometry.cs) uses.
 using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting

@@ -1,5 +1,5 @@
 // Written for this build from its callers: the layout of a 3D pie's legend box as the main control's pie legend
-// drawing (LightningChartUltimate.18.cs) reads it: item size and spacing, rows and columns, symbol widths.
+// drawing (LightningChartUltimate.Bars3DAndPie3D.cs) reads it: item size and spacing, rows and columns, symbol widths.
 namespace Arction.WinForms.Charting
 {
     internal class MarginsDelta

@@ -1,7 +1,7 @@
 namespace Arction.WinForms.Charting
 {
     /// <summary>
-    /// Accessor of the 3D view's message texts (written for this build from its caller, LightningChartUltimate.12.cs).
+    /// Accessor of the 3D view's message texts (written for this build from its caller, LightningChartUltimate.Annotations3DAndWalls.cs).
     /// The texts are not part of the source: they read as null, as the chart's other string tables.
     /// </summary>
     internal static class Strings3D

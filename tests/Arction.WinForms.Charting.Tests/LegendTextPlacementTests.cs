@@ -11,7 +11,7 @@ namespace Arction.WinForms.Charting.Tests
     public class LegendTextPlacementTests
     {
         /// <summary>
-        /// A two-slice pie legend as Pie_DrawLegendItem (LightningChartUltimate.19.cs) lays it out, drawn with the GDI
+        /// A two-slice pie legend as Pie_DrawLegendItem (LightningChartUltimate.PieLegendItemAndPolarFrame.cs) lays it out, drawn with the GDI
         /// engine: check box at x 4 (16 px), icon 24..44 centred in the row, and the title queued with the legend's
         /// spelling (BottomLeft) at its top-left corner, x 48, 4 px into its 24 px row. Each title's ink lies right of the
         /// icon, inside its own row. The chart's legend steps and the engine's icon builder (MakeRectangle) do not run under

@@ -1,4 +1,4 @@
-// Written for this build from its callers: what the main control's 3D axis drawing (LightningChartUltimate.14.cs)
+// Written for this build from its callers: what the main control's 3D axis drawing (LightningChartUltimate.Axis3DDrawData.cs)
 // asks of a 3D axis under the other build's names: its divisions (automatic, logarithmic, by length), label format
 // and longest label, custom label text, the placement results it keeps, and its view.
 using SharpDX;

@@ -1,4 +1,4 @@
-// Written for this build from its callers: what the main control's polar frame (LightningChartUltimate.19.cs) draws
+// Written for this build from its callers: what the main control's polar frame (LightningChartUltimate.PieLegendItemAndPolarFrame.cs) draws
 // of an amplitude axis, under the other build's names: the axis line, circle, grids, ticks and labels this build's
 // axis keeps, its mouse-over area, and the frame's update steps (this build's axis makes its draw data itself).
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
-// Written for this build from its callers: what the main control's round-view drawing (LightningChartUltimate.19/
-// .21/.38.cs) names on the round axes: the other build's mouse-over area names, read as this build's mouse-over
+// Written for this build from its callers: what the main control's round-view drawing (LightningChartUltimate.PieLegendItemAndPolarFrame.cs,
+// .SmithFrameAndRoundLegend.cs, .AnnotationXYDrawing.cs) names on the round axes: the other build's mouse-over area names, read as this build's mouse-over
 // states, the mouse-over area under its name, and the rotation of a point about a pivot.
 using Arction.RenderingDefinitions;
 

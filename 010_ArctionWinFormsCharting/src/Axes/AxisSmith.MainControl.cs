@@ -1,4 +1,4 @@
-// Written for this build from its callers: what the main control's Smith frame (LightningChartUltimate.22.cs) draws
+// Written for this build from its callers: what the main control's Smith frame (LightningChartUltimate.SmithDrawing.cs) draws
 // of a Smith axis under its names: the real and imaginary grids, the axis line, the grid and axis labels.
 using System.Collections.Generic;
 using Arction.RenderingDefinitions;

@@ -1,5 +1,5 @@
 // Written for this build from its caller: the marker's centre under the name the main control's Smith marker drawing
-// (LightningChartUltimate.22.cs) reads it by.
+// (LightningChartUltimate.SmithDrawing.cs) reads it by.
 using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting.EventMarkers

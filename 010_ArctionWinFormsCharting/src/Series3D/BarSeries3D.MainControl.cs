@@ -1,5 +1,5 @@
-// Written for this build from its callers: what the main control's 3D bar drawing (LightningChartUltimate.17.cs,
-// .18.cs) reads of a bar series under its names. This build's bar series builds its draw data per bar into
+// Written for this build from its callers: what the main control's 3D bar drawing (LightningChartUltimate.Series3DPlotting.cs,
+// .Bars3DAndPie3D.cs) reads of a bar series under its names. This build's bar series builds its draw data per bar into
 // m_dxDrawDataArray (DisposeShape); the frame draws them from its bar list (ULB), made from that array.
 using System.Collections.Generic;
 

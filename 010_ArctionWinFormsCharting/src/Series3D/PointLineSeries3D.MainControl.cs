@@ -1,5 +1,5 @@
 // Written for this build from its callers: the series' draw data, meshes, sorted points and legend icons under the
-// names the main control's 3D frame and legend boxes (LightningChartUltimate.15.cs, .17.cs) use.
+// names the main control's 3D frame and legend boxes (LightningChartUltimate.LegendBox3D.cs, .Series3DPlotting.cs) use.
 using System.Collections.Generic;
 using Arction.RenderingEngine;
 

@@ -1,4 +1,4 @@
-// Written for this build from its callers: the main control's polar sector drawing (LightningChartUltimate.20.cs)
+// Written for this build from its callers: the main control's polar sector drawing (LightningChartUltimate.PolarSectorsMarkersAnnotations.cs)
 // marks a sector it drew highlighted; the sector keeps its legend box entry.
 namespace Arction.WinForms.Charting.SeriesPolar
 {

@@ -1,4 +1,4 @@
-// Written for this build from its callers: what the main control's polar frame (LightningChartUltimate.19.cs) reads
+// Written for this build from its callers: what the main control's polar frame (LightningChartUltimate.PieLegendItemAndPolarFrame.cs) reads
 // of a polar series under the other build's names: its axis, draw data (FLB, GLB, HLB) and highlight state.
 using Arction.RenderingEngine;
 using Arction.WinForms.Charting.Axes;

@@ -1,5 +1,5 @@
 // Written for this build from its callers: a round series' legend entry under the names the main control's legend
-// boxes (LightningChartUltimate.4.cs, .21.cs) use: its mouse object, its icons' draw data and its title place.
+// boxes (LightningChartUltimate.PaletteScaleLegendVertical.cs, .SmithFrameAndRoundLegend.cs) use: its mouse object, its icons' draw data and its title place.
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using Arction.WinForms.Charting.Views;

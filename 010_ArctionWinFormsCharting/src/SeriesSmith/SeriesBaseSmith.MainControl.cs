@@ -1,4 +1,4 @@
-// Written for this build from its callers: what the main control's Smith frame (LightningChartUltimate.22.cs) reads
+// Written for this build from its callers: what the main control's Smith frame (LightningChartUltimate.SmithDrawing.cs) reads
 // of a Smith series under its names: its axis, its draw data and its highlight state.
 using Arction.RenderingEngine;
 using Arction.WinForms.Charting.Axes;

@@ -1,5 +1,5 @@
 // Written for this build from its callers: the band's drawn areas under the names the main control's band
-// drawing (LightningChartUltimate.23.cs, .37.cs) uses, and the join of an X band over scale-break segments.
+// drawing (LightningChartUltimate.XYFrame.cs, .ConstantLinesAndBands.cs) uses, and the join of an X band over scale-break segments.
 using System.Collections.Generic;
 using System.Drawing;
 

@@ -1,5 +1,5 @@
 // Written for this build from its callers: the draw data, buffers, labels and axes of an intensity series under
-// the names the main control's intensity drawing (LightningChartUltimate.32.cs) reads them by. Page 0 keeps its
+// the names the main control's intensity drawing (LightningChartUltimate.IntensitySeries.cs) reads them by. Page 0 keeps its
 // draw data per X axis view (lists of HE), page 1 ("Z1") single objects, as GHC builds them.
 using System.Collections.Generic;
 using A;

@@ -1,5 +1,5 @@
 // Written for this build from its callers: the chart's free title placement asks whether a title belongs to a series
-// (LightningChartUltimate.31.cs reads the title's owner node as Owner; the mouse object's Owner is the chart).
+// (LightningChartUltimate.AxisTitlesAndScaleBreaks.cs reads the title's owner node as Owner; the mouse object's Owner is the chart).
 namespace Arction.WinForms.Charting.Titles
 {
     public partial class BorderedFilledTitle

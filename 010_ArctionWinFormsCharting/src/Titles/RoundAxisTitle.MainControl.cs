@@ -1,5 +1,5 @@
 // Written for this build from its callers: the measured size of a round axis title under the name the main
-// control's polar drawing (LightningChartUltimate.19.cs) uses (empty: to be measured again).
+// control's polar drawing (LightningChartUltimate.PieLegendItemAndPolarFrame.cs) uses (empty: to be measured again).
 using System.Drawing;
 
 namespace Arction.WinForms.Charting.Titles

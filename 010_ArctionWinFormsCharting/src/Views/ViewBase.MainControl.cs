@@ -1,5 +1,5 @@
 // Written for this build from its callers: the item under the mouse of a view as the main control reads it
-// (LightningChartUltimate.cs) and the making of the view's mouse item handle when it has none (.26.cs).
+// (LightningChartUltimate.cs) and the making of the view's mouse item handle when it has none (.SeriesTitles.cs).
 namespace Arction.WinForms.Charting.Views
 {
     public abstract partial class ViewBase

@@ -1,5 +1,5 @@
 // Written for this build from its callers: the camera's place and matrices under the names the main control's 3D
-// and 3D pie frames (LightningChartUltimate.14.cs, .18.cs) read them by.
+// and 3D pie frames (LightningChartUltimate.Axis3DDrawData.cs, .Bars3DAndPie3D.cs) read them by.
 using Arction.RenderingDefinitions;
 using SharpDX;
 

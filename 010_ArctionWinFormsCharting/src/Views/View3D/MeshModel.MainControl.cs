@@ -1,5 +1,5 @@
 // Written for this build from its callers: the model's meshes, rebuild, world matrix and texture addressing under
-// the names the main control's 3D frame (LightningChartUltimate.17.cs) uses.
+// the names the main control's 3D frame (LightningChartUltimate.Series3DPlotting.cs) uses.
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;
 using SharpDX;

@@ -1,5 +1,5 @@
 // Written for this build from its callers: the polygon's draw data, rebuild, model matrix and axes under the names
-// the main control's 3D frame (LightningChartUltimate.11.cs) uses.
+// the main control's 3D frame (LightningChartUltimate.View3DShapesAndLights.cs) uses.
 using Arction.RenderingEngine;
 using Arction.WinForms.Charting.Axes;
 using SharpDX;

@@ -1,5 +1,5 @@
 // Written for this build from its callers: the texture the main control's 3D rectangle drawing
-// (LightningChartUltimate.11.cs) makes of a rectangle fill's image (-1: none made yet).
+// (LightningChartUltimate.View3DShapesAndLights.cs) makes of a rectangle fill's image (-1: none made yet).
 namespace Arction.WinForms.Charting.Views.View3D
 {
     public partial class RectangleFill

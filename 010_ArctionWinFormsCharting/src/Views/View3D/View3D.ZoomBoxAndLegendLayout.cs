@@ -438,7 +438,7 @@ namespace Arction.WinForms.Charting.Views.View3D
             return planeYZ.Intersects(ref ray, out vec3IntersectYZ);
         }
 
-#if VIEW3D_OTHER_BUILD // the other build's own 3D frame (ChartArea3D, m_viewMain3D.DoRender3D, textures rebuilt after a device reset, view resize); nothing calls it in this build (the chart draws the 3D view in LightningChartUltimate.10.cs)
+#if VIEW3D_OTHER_BUILD // the other build's own 3D frame (ChartArea3D, m_viewMain3D.DoRender3D, textures rebuilt after a device reset, view resize); nothing calls it in this build (the chart draws the 3D view in LightningChartUltimate.ChartInfoAndRender3D.cs)
         /// <summary>
         /// Called after the device reset, when earlier textures are no longer usable. Each bitmap
         /// fill rebuilds its texture, and fills are marked dirty so they are regenerated on the

@@ -1,5 +1,5 @@
 // Written for this build from its callers: the wall's draw data, dirty state, rebuild and camera distance under the
-// names the main control's 3D frame (LightningChartUltimate.10/.12/.15.cs, LightningChartUltimate3D.cs) uses.
+// names the main control's 3D frame (LightningChartUltimate.ChartInfoAndRender3D.cs, .Annotations3DAndWalls.cs, .LegendBox3D.cs, LightningChartUltimate3D.cs) uses.
 using Arction.RenderingEngine;
 using SharpDX;
 

@@ -1,5 +1,5 @@
 // Written for this build from its callers: what the main control's 3D pie frame and pie legend
-// (LightningChartUltimate.18.cs, .19.cs) read of a slice under the other build's names: its draw item for the depth
+// (LightningChartUltimate.Bars3DAndPie3D.cs, .PieLegendItemAndPolarFrame.cs) read of a slice under the other build's names: its draw item for the depth
 // sort, its geometry state, title places, explode vector, legend rectangles and highlight.
 using System.Drawing;
 using Arction.RenderingEngine;
