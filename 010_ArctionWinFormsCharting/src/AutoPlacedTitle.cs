@@ -4,7 +4,7 @@ namespace Arction.WinForms.Charting
 {
     /// <summary>
     /// A series title as the automatic label placement keeps it, written for this build from the chart's title
-    /// layout (LightningChartUltimate.46.cs): its draw item, its placed position (NaN until placed) and the
+    /// layout (LightningChartUltimate.ExportSeriesTitles.cs): its draw item, its placed position (NaN until placed) and the
     /// placement's own data for it.
     /// </summary>
     internal class AutoPlacedTitle

@@ -1,5 +1,5 @@
 // Written for this build from its callers: the fill brush of a GDI drawing item (J) under the name the main
-// control's map region painting (LightningChartUltimate.45.cs) sets it by.
+// control's map region painting (LightningChartUltimate.ExportMapsTitleAndIntensity.cs) sets it by.
 using System.Drawing;
 
 namespace A

@@ -3288,7 +3288,7 @@ namespace Arction.WinForms.Charting
 
         internal void HCD(int value, int value2, int value3, object item, bool flag, double value4, Color color, SurfaceFillStyle surfaceFillStyle, ValueRangePalette valueRangePalette, LegendBoxBase legendBoxBase, PointInt pointInt, List<JD> list, List<BatchTextDrawItem> list2)
         {
-            // The vertical palette scale of a legend entry: its only caller, OCD (.56.cs), is called by nothing in this build.
+            // The vertical palette scale of a legend entry: its only caller, OCD (.ExportLegendEntries.cs), is called by nothing in this build.
         }
 
         /// <summary>DrawPaletteScale (a series' palette scale in its legend box entry, through the export drawing) under the

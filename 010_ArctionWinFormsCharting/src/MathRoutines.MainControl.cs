@@ -1,5 +1,5 @@
 // Written for this build from its callers: the geometry the main control's drawing and touch handling
-// (LightningChartUltimate.14/.18/.21/.25/.45/.59.cs, LightningChartUltimate.SeriesPainting.cs) asks of MathRoutines:
+// (LightningChartUltimate.Axis3DDrawData.cs, .Bars3DAndPie3D.cs, .SmithFrameAndRoundLegend.cs, .Maps.cs, .ExportMapsTitleAndIntensity.cs, .TouchAndCapture.cs, LightningChartUltimate.SeriesPainting.cs) asks of MathRoutines:
 // angles and distances of points, line intersection, a circle holding a polygon, the border point of a rectangle in
 // a direction, and the overlap of rotated rectangles (labels).
 using System;

@@ -1,5 +1,5 @@
 // Written for this build from its callers: the shadow's text items under the names the main control's title, axis
-// and map label drawing (LightningChartUltimate.14/.31/.45/.46.cs) asks for them by.
+// and map label drawing (LightningChartUltimate.Axis3DDrawData.cs, .AxisTitlesAndScaleBreaks.cs, .ExportMapsTitleAndIntensity.cs, .ExportSeriesTitles.cs) asks for them by.
 using Arction.RenderingDefinitions;
 
 namespace Arction.WinForms.Charting

@@ -1,5 +1,5 @@
 // Written for this build from their callers: the tick values of an axis segment (FE.L) as the main control's axis
-// drawing (LightningChartUltimate.AxisXTicksAndLabels.cs, .52.cs) reads them, and the label record's measured extent (EE.H), which
+// drawing (LightningChartUltimate.AxisXTicksAndLabels.cs, .ExportAxisX.cs) reads them, and the label record's measured extent (EE.H), which
 // the chart resets before it measures the labels again (Arction/LightningChartUltimate.cs); the segment as the series
 // read it, a sub axis of the X axis (PointLineSeries, FreeformPointLineSeries, LightningChartUltimate.ChartInfoAndRender3D.cs).
 namespace A

@@ -1,4 +1,4 @@
-// Written for this build from its callers: what the main control's notice annotation (LightningChartUltimate.45.cs)
+// Written for this build from its callers: what the main control's notice annotation (LightningChartUltimate.ExportMapsTitleAndIntensity.cs)
 // sets and reads on an XY annotation: attaching it to the view, its changed-parameter flags, its X axis.
 using Arction.WinForms.Charting.Axes;
 using Arction.WinForms.Charting.Views.ViewXY;

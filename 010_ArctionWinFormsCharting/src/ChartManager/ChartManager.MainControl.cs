@@ -1,5 +1,5 @@
 // Written for this build from its caller: a chart joins (T) and leaves (U) its chart manager when its ChartManager
-// property is set (LightningChartUltimate.59.cs).
+// property is set (LightningChartUltimate.TouchAndCapture.cs).
 namespace Arction.WinForms.Charting.ChartManager
 {
     public sealed partial class ChartManager

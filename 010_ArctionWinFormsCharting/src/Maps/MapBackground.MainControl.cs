@@ -1,4 +1,4 @@
-// Written for this build from its caller: the main control's map background drawing (LightningChartUltimate.45.cs)
+// Written for this build from its caller: the main control's map background drawing (LightningChartUltimate.ExportMapsTitleAndIntensity.cs)
 // tells the background that its Y axis runs reversed, so the image is drawn flipped.
 namespace Arction.WinForms.Charting.Maps
 {

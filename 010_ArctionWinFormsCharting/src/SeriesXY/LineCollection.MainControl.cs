@@ -1,5 +1,5 @@
 // Written for this build from its callers: what the main control's line collection drawing (LightningChartUltimate.LegendIconsXY.cs
-// legend icon, .53.cs GDI painting) keeps on a line collection under its names. This build draws line collections
+// legend icon, .ExportPolygonsAndLineCollections.cs GDI painting) keeps on a line collection under its names. This build draws line collections
 // through the engine; the GDI path's curves per tile (YGB, ZGB) are not made here, so that path draws none.
 using Arction.RenderingEngine;
 

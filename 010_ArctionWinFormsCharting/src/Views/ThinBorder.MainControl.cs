@@ -1,5 +1,5 @@
 // Written for this build from its callers: whether a border is drawn, and whether the XY graph border is drawn
-// behind the series, under the names the main control's frame (LightningChartUltimate.44.cs, .SeriesPainting.cs,
+// behind the series, under the names the main control's frame (LightningChartUltimate.ExportPass.cs, .SeriesPainting.cs,
 // Arction.WinForms.Charting.LightningChartUltimate.cs) uses.
 namespace Arction.WinForms.Charting.Views
 {

@@ -1,5 +1,5 @@
-// Written for this build from its callers: what the main control's 3D frame (LightningChartUltimate.6/.10/.11/.12/.14/
-// .16/.17/.59.cs, LightningChartUltimate3D.cs) reads of the view under its names: the series and model lists, the
+// Written for this build from its callers: what the main control's 3D frame (LightningChartUltimate.LegendSamplesEventsAndHints.cs, .ChartInfoAndRender3D.cs, .View3DShapesAndLights.cs, .Annotations3DAndWalls.cs, .Axis3DDrawData.cs,
+// .SurfaceSeries3D.cs, .Series3DPlotting.cs, .TouchAndCapture.cs, LightningChartUltimate3D.cs) reads of the view under its names: the series and model lists, the
 // zoom box draw data, the default materials, the viewport, projection of a world point, zoom by the wheel factor,
 // the legend box's layout and margins, the overlays' device state and the view's steps after a device reset.
 using System;

@@ -1,5 +1,5 @@
 // Written for this build from its callers: what the main control's 3D frame and touch handling
-// (LightningChartUltimate.11/.12/.14/.17/.18/.59.cs) read of a 3D view under their names: default materials, the
+// (LightningChartUltimate.View3DShapesAndLights.cs, .Annotations3DAndWalls.cs, .Axis3DDrawData.cs, .Series3DPlotting.cs, .Bars3DAndPie3D.cs, .TouchAndCapture.cs) read of a 3D view under their names: default materials, the
 // camera look point's draw data, the corners of the dimension box, projection of a world point, touch panning.
 using Arction.RenderingEngine;
 using SharpDX;

@@ -1,5 +1,5 @@
 // Written for this build from its callers: what the main control's 3D pie frame (LightningChartUltimate.Bars3DAndPie3D.cs,
-// .59.cs, LightningChartUltimate.cs) reads of the pie view under the other build's names: slice count and sum,
+// .TouchAndCapture.cs, LightningChartUltimate.cs) reads of the pie view under the other build's names: slice count and sum,
 // viewport, material, wheel zoom, the legend frame, the slices' layout and its checksum, the camera for the frame.
 using System.Drawing;
 using Arction.WinForms.Charting.Views.View3D;

@@ -1,5 +1,5 @@
 // Written for this build from its callers: what the main control's polar frame, legend box and touch handling
-// (LightningChartUltimate.19/.20/.21/.59.cs, LightningChartUltimate.cs) read of the polar view under their names.
+// (LightningChartUltimate.PieLegendItemAndPolarFrame.cs, .PolarSectorsMarkersAnnotations.cs, .SmithFrameAndRoundLegend.cs, .TouchAndCapture.cs, LightningChartUltimate.cs) read of the polar view under their names.
 // The view's series, axes and layout are forwarded; the other build's frame steps set the axes' angles and clip shapes
 // (the layout for the graph area, the touch pan and the frame's end steps are ViewRoundBase's, shared with Smith).
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
-// Written for this build from its callers: what the main control's Smith frame (LightningChartUltimate.21/.22/.23/
-// .59.cs, LightningChartUltimate.cs) reads of the Smith view under its names: pending updates, drawn series, the
+// Written for this build from its callers: what the main control's Smith frame (LightningChartUltimate.SmithFrameAndRoundLegend.cs, .SmithDrawing.cs, .XYFrame.cs,
+// .TouchAndCapture.cs, LightningChartUltimate.cs) reads of the Smith view under its names: pending updates, drawn series, the
 // clip kept over the graph fill, gathered texts and draw data, and the frame's steps before and after drawing.
 using System.Collections.Generic;
 using System.Drawing;

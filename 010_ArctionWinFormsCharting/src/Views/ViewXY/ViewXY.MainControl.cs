@@ -1,6 +1,6 @@
 // Written for this build from its callers: what the main control asks of the XY view under the other build's
 // names: attaching it to the chart, the map lines' places on screen (ValuesToScreenCoords), and frame steps that
-// have nothing to do in this build (LightningChartUltimate.cs, .XYFrame.cs, .45.cs).
+// have nothing to do in this build (LightningChartUltimate.cs, .XYFrame.cs, .ExportMapsTitleAndIntensity.cs).
 using Arction.RenderingDefinitions;
 using Arction.WinForms.Charting.Axes;
 
