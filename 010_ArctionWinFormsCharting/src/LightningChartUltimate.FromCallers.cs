@@ -658,7 +658,7 @@ namespace Arction.WinForms.Charting
 
         /// <summary>
         /// Builds one line series' line and point draw data for a part of its X axis (DrawPointLineSeries of
-        /// LightningChartUltimate.33.cs) and hands them to the slots the line drawing reads: KIB and OIB at the
+        /// LightningChartUltimate.PointLineSeriesGeometry.cs) and hands them to the slots the line drawing reads: KIB and OIB at the
         /// series' slot for the main part, LIB and PIB for the sweeping second part.
         /// </summary>
         internal void SXC(PointLineSeriesBase pointLineSeriesBase, int value, double value2, double value3, double value4, int value5, bool flag)
@@ -3288,7 +3288,7 @@ namespace Arction.WinForms.Charting
 
         internal void HCD(int value, int value2, int value3, object item, bool flag, double value4, Color color, SurfaceFillStyle surfaceFillStyle, ValueRangePalette valueRangePalette, LegendBoxBase legendBoxBase, PointInt pointInt, List<JD> list, List<BatchTextDrawItem> list2)
         {
-            // The vertical palette scale of a legend entry: its only caller, OCD (.56.cs), is called by nothing in this build.
+            // The vertical palette scale of a legend entry: its only caller, OCD (.ExportLegendEntries.cs), is called by nothing in this build.
         }
 
         /// <summary>DrawPaletteScale (a series' palette scale in its legend box entry, through the export drawing) under the
