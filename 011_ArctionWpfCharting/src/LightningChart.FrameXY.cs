@@ -1,4 +1,4 @@
-// Written from their callers (025's RenderGDI and its 011 twin in LightningChart.17): the steps of the XY frame. Each is
+// Written from their callers (025's RenderGDI and its 011 twin in LightningChart.ZoomAnimationFrame.cs): the steps of the XY frame. Each is
 // made of the chart's own drawing methods that draw that part of the frame through the engine (m_rd) and that nothing
 // called; both halves' names of a step run the same code.
 using System.Drawing;

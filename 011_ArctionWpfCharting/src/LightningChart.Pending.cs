@@ -355,7 +355,7 @@ namespace Arction.Wpf.Charting
         }
         internal void DisplayFailedAutorunDescriptors(string p0)
         {
-            // Only caller: 011's SegmentDrawLoop (LightningChart.18.cs), reached only from MarginLoopFrame, which nothing calls.
+            // Only caller: 011's SegmentDrawLoop (LightningChart.SegmentFrame.cs), reached only from MarginLoopFrame, which nothing calls.
         }
         internal void DisposeDXGraphics()
         {
@@ -1208,7 +1208,7 @@ namespace Arction.Wpf.Charting
         }
         internal void SetUpSplit()
         {
-            // Only caller: 011's MarginLoopFrame (LightningChart.18.cs), which nothing calls.
+            // Only caller: 011's MarginLoopFrame (LightningChart.SegmentFrame.cs), which nothing calls.
         }
         /// <summary>Whether what is drawn next writes depth (the depth test stays as set).</summary>
         internal void SetZWriteEnable(bool enable)
@@ -1217,7 +1217,7 @@ namespace Arction.Wpf.Charting
         }
         internal void SetupMissingSSegmentPath()
         {
-            // Only caller: 011's MarginLoopFrame (LightningChart.18.cs), which nothing calls.
+            // Only caller: 011's MarginLoopFrame (LightningChart.SegmentFrame.cs), which nothing calls.
         }
         /// <summary>The chart's area of the given size as the draw data FZ the stencils start from (OYC).</summary>
         internal void ShowGraphRegion(int width, int height)
@@ -1679,7 +1679,7 @@ namespace Arction.Wpf.Charting
         }
         internal System.Drawing.Rectangle calculateTimeRect(AxisX p0)
         {
-            // Only caller: 011's xAxisDrawing (LightningChart.17.cs), reached only from paintZoomAnimation2, which nothing calls.
+            // Only caller: 011's xAxisDrawing (LightningChart.ZoomAnimationFrame.cs), reached only from paintZoomAnimation2, which nothing calls.
             return default(System.Drawing.Rectangle);
         }
         internal void dmwin(fxpqq painter)

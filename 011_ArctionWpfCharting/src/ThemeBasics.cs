@@ -1,4 +1,4 @@
-// Written from its callers (the chart's colour themes, LightningChart.5/.6/.7): the colours, images and palette of one
+// Written from its callers (the chart's colour themes, LightningChart.ColorThemes.cs, LightningChart.DynamicThemes.cs, LightningChart.DynamicThemeApplying.cs): the colours, images and palette of one
 // dynamic colour theme.
 using System.Windows.Media;
 using System.Windows.Media.Imaging;

@@ -1,4 +1,4 @@
-// Written from its callers (the chart's theme list, LightningChart.6): the prepared dynamic themes that have a background
+// Written from its callers (the chart's theme list, LightningChart.DynamicThemes.cs): the prepared dynamic themes that have a background
 // image of their own. The colours are the plain ones each image's name suggests.
 using Color = System.Windows.Media.Color;
 

@@ -96,7 +96,7 @@ namespace Arction.Wpf.Charting.SeriesXY
                 get { return m_series.m_listValueIndexes; }
             }
 
-            // The bar layout of LightningChart.8 names the lists so.
+            // The bar layout of LightningChart.BarLayoutAndWallColors.cs names the lists so.
             internal List<RectangleRD> Rectangles
             {
                 get { return wfikf; }

@@ -1,4 +1,4 @@
-// Written from its callers (the chart's digital line drawing, LightningChart.18, and cursor tracking): a block series
+// Written from its callers (the chart's digital line drawing, LightningChart.SegmentFrame.cs, and cursor tracking): a block series
 // of digital (two-level) samples drawn as rectangles. The callers only read what the drawing of the series keeps;
 // nothing in this tree adds samples to one, so its rectangles stay empty.
 using System.Windows;

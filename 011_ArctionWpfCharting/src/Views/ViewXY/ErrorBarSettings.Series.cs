@@ -1,5 +1,5 @@
 // Written from its callers (the chart's error bar drawing, LightningChart.41, and its theme colouring,
-// LightningChart.7): the bar colours under 011's names and their theme (WPF) colours.
+// LightningChart.DynamicThemeApplying.cs): the bar colours under 011's names and their theme (WPF) colours.
 using Arction.RenderingDefinitions;
 
 namespace Arction.Wpf.Charting.Views.ViewXY
