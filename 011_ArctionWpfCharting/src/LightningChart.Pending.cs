@@ -167,7 +167,7 @@ namespace Arction.Wpf.Charting
         }
         internal PointFloat ApplyTitleShadowOffsetBand(Titles.SeriesTitle p0, ref Alignment p1, ref Alignment p2)
         {
-            // Only caller: 011's DrawBandSeriesTitle (LightningChart.33.cs), which nothing calls (the frame titles bands with dmxbl).
+            // Only caller: 011's DrawBandSeriesTitle (LightningChart.BandSeries.cs), which nothing calls (the frame titles bands with dmxbl).
             return default(PointFloat);
         }
         /// <summary>A sector's fill over its bounds (the sector's stencil keeps it inside the sector): AFD's drawing.</summary>

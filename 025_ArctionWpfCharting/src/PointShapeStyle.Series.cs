@@ -8,7 +8,7 @@ namespace Arction.Wpf.Charting
     public partial class PointShapeStyle
     {
         /// <summary>
-        /// 011's construction of a highlighted point style (LightningChart.31): sizes as doubles and a WPF bitmap frame
+        /// 011's construction of a highlighted point style (LightningChart.HighLowDataAndLayers.cs): sizes as doubles and a WPF bitmap frame
         /// (set after the base took no GDI image).
         /// </summary>
         internal PointShapeStyle(IChartNode owner, Shape shape, System.Windows.Media.Color color1, System.Windows.Media.Color color2,

@@ -1,4 +1,4 @@
-// Written from its callers (011's line series cursor tracking, LightningChart.37): one enumeration over several
+// Written from its callers (011's line series cursor tracking, LightningChart.GridLinesAndCursors.cs): one enumeration over several
 // series lists in turn.
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Written from its callers (011's series event marker drawing, LightningChart.35): whether the series' data slides
+// Written from its callers (011's series event marker drawing, LightningChart.EventMarkerRegistration.cs): whether the series' data slides
 // (repeats old samples when scrolled), handed to the marker positioning.
 namespace Arction.Wpf.Charting.SeriesXY
 {

@@ -1,4 +1,4 @@
-// Written from its callers: 011's intensity layer drawing (LightningChart.31/.32.cs) names the layer's
+// Written from its callers: 011's intensity layer drawing (LightningChart.HighLowDataAndLayers.cs, LightningChart.RenderLayersAndErrorBars.cs) names the layer's
 // textures with its own spellings; they are the members 025's drawing uses.
 namespace Arction.Wpf.Charting.Views.ViewXY
 {

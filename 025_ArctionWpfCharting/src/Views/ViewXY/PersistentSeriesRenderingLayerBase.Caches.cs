@@ -1,4 +1,4 @@
-// Written from its callers: 011's layer drawing (LightningChart.31/.32.cs) names the layer's textures and
+// Written from its callers: 011's layer drawing (LightningChart.HighLowDataAndLayers.cs, LightningChart.RenderLayersAndErrorBars.cs) names the layer's textures and
 // steps with its own spellings; they are the members 025's drawing uses.
 using Arction.Wpf.Charting.Axes;
 
