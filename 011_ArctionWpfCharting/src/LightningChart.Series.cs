@@ -1,4 +1,4 @@
-// Written from its callers (011's XY drawing, LightningChart.EffectFrame.cs and LightningChart.41; 012's area series): the parameter sets the
+// Written from its callers (011's XY drawing, LightningChart.EffectFrame.cs and LightningChart.VectorLineAndBlockSeries.cs; 012's area series): the parameter sets the
 // parallel series drawing hands to Parallel.For (each Body draws or prepares one series as the sequential loop
 // beside it does), the one-series drawing steps those loops call, and the error report without the message flag.
 using System;

@@ -1,4 +1,4 @@
-// Written from its callers (the chart's drawing of axes and line cursors, LightningChart.YAxisDrawing.cs, LightningChart.GridLinesAndCursors.cs, LightningChart.40): whether the item
+// Written from its callers (the chart's drawing of axes and line cursors, LightningChart.YAxisDrawing.cs, LightningChart.GridLinesAndCursors.cs, LightningChart.VectorCursors.cs): whether the item
 // is drawn highlighted.
 namespace Arction.Wpf.Charting
 {

@@ -42,7 +42,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
-        /// 011's GDI point drawing (LightningChart.42) asks the style for its marker style under this name; on a point
+        /// 011's GDI point drawing (LightningChart.VectorHighLowAndBarChart.cs) asks the style for its marker style under this name; on a point
         /// shape style it hides the base's engine shape of the same name (which the base's shape data still uses).
         /// </summary>
         internal new fxpma ToRenderingShape()

@@ -1,5 +1,5 @@
 // Written from its callers (the block series drawing of 011's LightningChart.SegmentFrame.cs, its parallel step (cjlcc, ycwnq),
-// the event marker drawing of LightningChart.41.cs and the theme setting of LightningChart.DynamicThemeApplying.cs): what that drawing
+// the event marker drawing of LightningChart.VectorLineAndBlockSeries.cs and the theme setting of LightningChart.DynamicThemeApplying.cs): what that drawing
 // asks of a block series. A sample data block series hands the engine its samples in the drawn X range as one block of
 // Y values (the engine's multi-series draw data, as the vector export reads it: X from the first sample's time and the
 // sampling frequency), with the mapping of values to pixels.

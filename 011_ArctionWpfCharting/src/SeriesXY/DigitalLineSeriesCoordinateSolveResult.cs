@@ -1,4 +1,4 @@
-// Written from its callers (the chart's line series cursor tracking, LightningChart.GridLinesAndCursors.cs, LightningChart.40): the result of solving a
+// Written from its callers (the chart's line series cursor tracking, LightningChart.GridLinesAndCursors.cs, LightningChart.VectorCursors.cs): the result of solving a
 // digital line series at an X coordinate.
 namespace Arction.Wpf.Charting.SeriesXY
 {

@@ -1,5 +1,5 @@
 // Written from its callers (the chart's event marker drawing and line series cursor tracking, LightningChart.EventMarkerRegistration.cs, LightningChart.GridLinesAndCursors.cs,
-// LightningChart.40, LightningChart.41): a line series whose data slides as it progresses; it solves its line at an X coordinate. No series of
+// LightningChart.VectorCursors.cs, LightningChart.VectorLineAndBlockSeries.cs): a line series whose data slides as it progresses; it solves its line at an X coordinate. No series of
 // this tree derives from it.
 namespace Arction.Wpf.Charting.SeriesXY
 {

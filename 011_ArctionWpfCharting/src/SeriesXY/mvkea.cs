@@ -1,4 +1,4 @@
-// Written from its callers (011's series event marker drawing, LightningChart.41): the twin of SampleDataRepetition
+// Written from its callers (011's series event marker drawing, LightningChart.VectorLineAndBlockSeries.cs): the twin of SampleDataRepetition
 // under 011's name, whether the series' data slides, handed to the marker positioning.
 namespace Arction.Wpf.Charting.SeriesXY
 {

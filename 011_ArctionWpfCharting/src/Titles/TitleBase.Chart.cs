@@ -1,4 +1,4 @@
-// Written from its callers (the chart's series title and axis title drawing, 011 Arction.Wpf.Charting.LightningChart.SeriesTitlesXY.cs, LightningChart.48): the title's
+// Written from its callers (the chart's series title and axis title drawing, 011 Arction.Wpf.Charting.LightningChart.SeriesTitlesXY.cs, LightningChart.VectorAxisTitlesAndBackgrounds.cs): the title's
 // font as the engine's shared font.
 using Arction.RenderingDefinitions;
 

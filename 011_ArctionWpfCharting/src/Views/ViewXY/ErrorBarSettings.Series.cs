@@ -1,4 +1,4 @@
-// Written from its callers (the chart's error bar drawing, LightningChart.41, and its theme colouring,
+// Written from its callers (the chart's error bar drawing, LightningChart.VectorLineAndBlockSeries.cs, and its theme colouring,
 // LightningChart.DynamicThemeApplying.cs): the bar colours under 011's names and their theme (WPF) colours.
 using Arction.RenderingDefinitions;
 
