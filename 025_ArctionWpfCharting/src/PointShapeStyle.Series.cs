@@ -8,7 +8,7 @@ namespace Arction.Wpf.Charting
     public partial class PointShapeStyle
     {
         /// <summary>
-        /// 011's construction of a highlighted point style (LightningChart.31): sizes as doubles and a WPF bitmap frame
+        /// 011's construction of a highlighted point style (LightningChart.HighLowDataAndLayers.cs): sizes as doubles and a WPF bitmap frame
         /// (set after the base took no GDI image).
         /// </summary>
         internal PointShapeStyle(IChartNode owner, Shape shape, System.Windows.Media.Color color1, System.Windows.Media.Color color2,
@@ -42,7 +42,7 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
-        /// 011's GDI point drawing (LightningChart.42) asks the style for its marker style under this name; on a point
+        /// 011's GDI point drawing (LightningChart.VectorHighLowAndBarChart.cs) asks the style for its marker style under this name; on a point
         /// shape style it hides the base's engine shape of the same name (which the base's shape data still uses).
         /// </summary>
         internal new fxpma ToRenderingShape()
