@@ -32,7 +32,7 @@ namespace Arction.WinForms.Charting
     /// </summary>
     public sealed partial class LightningChartUltimate
     {
-        /// <summary>Measures a text in a font (as 004's LightningChartUltimate.45.cs declares it).</summary>
+        /// <summary>Measures a text in a font (as 004's LightningChartUltimate.DelegatesAndMapItems.cs declares it).</summary>
         internal delegate System.Drawing.Rectangle MeasureTextHandler(string str, Font font);
 
         /// <summary>Measures a text with the rendering engine (the shape of IRenderingEngine.MeasureString).</summary>

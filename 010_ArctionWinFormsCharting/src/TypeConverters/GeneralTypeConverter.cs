@@ -5,7 +5,7 @@ namespace Arction.WinForms.Charting.TypeConverters
 {
 	/// <summary>
 	/// The chart's property-grid converter, as 004 holds it (004_Arction/src/Arction/LightningChartUltimate/
-	/// Arction.LightningChartUltimate.5.cs, a file that also holds classes this assembly has in newer versions).
+	/// TriggeringAndValueRangePalette.cs, a file that also holds classes this assembly has in newer versions).
 	/// </summary>
 	[Serializable, Description("General type converter.")]
 	public class GeneralTypeConverter : TypeConverter
