@@ -272,7 +272,7 @@ namespace Arction.Wpf.Charting
         }
         internal void ConstructLabel(ref string p0, System.Drawing.Font p1, object p2, ref System.Drawing.RectangleF p3)
         {
-            // Only caller: 025's DrawLegendBoxNodeOrIcon (LightningChartUltimate.8.cs), which nothing calls.
+            // Only caller: 025's DrawLegendBoxNodeOrIcon (LightningChartUltimate.LegendBoxNodeOrIcon.cs), which nothing calls.
         }
         internal object ConvertVertices(object points, bool isXAxis)
         {

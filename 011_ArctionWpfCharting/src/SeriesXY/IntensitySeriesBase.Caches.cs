@@ -1,5 +1,5 @@
 // Written from its callers (the intensity drawing of the chart in 011's LightningChart.27/.28.cs and 025's
-// LightningChartUltimate.5.cs, and ChartManager): what that drawing reads and keeps on the series, under its names.
+// LightningChartUltimate.IntensitySeriesDrawing.cs, and ChartManager): what that drawing reads and keeps on the series, under its names.
 using System.Collections.Generic;
 using Arction.RenderingDefinitions;
 using Arction.RenderingEngine;

@@ -1,4 +1,4 @@
-// Written from its callers (025's point-line drawing, LightningChartUltimate.6): the copies of a line's points and
+// Written from its callers (025's point-line drawing, LightningChartUltimate.PointLineAndStockDrawData): the copies of a line's points and
 // point colours handed to the engine for wide lines (the same class name as 012's string table accessor).
 namespace A
 {

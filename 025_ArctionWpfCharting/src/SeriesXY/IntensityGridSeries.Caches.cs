@@ -1,5 +1,5 @@
 // Written from its callers (the intensity grid drawing in 011's LightningChart.27.cs and 025's
-// LightningChartUltimate.5.cs hands these to the palette effect).
+// LightningChartUltimate.IntensitySeriesDrawing.cs hands these to the palette effect).
 namespace Arction.Wpf.Charting.SeriesXY
 {
 	public partial class IntensityGridSeries
