@@ -1,4 +1,4 @@
-// Written from its callers (the chart's engine creation, LightningChartUltimate.10): one engine the chart tries, in
+// Written from its callers (the chart's engine creation, LightningChartUltimate.EngineStartAndPrinting): one engine the chart tries, in
 // order, when it creates its rendering device.
 using Arction.RenderingDefinitions;
 

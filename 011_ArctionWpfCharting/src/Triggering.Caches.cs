@@ -1,5 +1,5 @@
 // Written from its callers (the static X grid drawing of 011's LightningChartLib.cs and 025's
-// LightningChartUltimate.29.cs, and ViewXY's freeing of it): the draw data of the triggering's minor and major
+// LightningChartUltimate.AxisGridsAndMiniScale.cs, and ViewXY's freeing of it): the draw data of the triggering's minor and major
 // static X grid, kept between frames, under the names of both drawings.
 using Arction.RenderingEngine;
 

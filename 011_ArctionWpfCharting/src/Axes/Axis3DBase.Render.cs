@@ -1,5 +1,5 @@
 // Written from its callers (the chart's 3D axis drawing: 011's LightningChart.11 under readable names and 025's
-// LightningChartUltimate.15 under letters): the axis' render caches, which part of it the mouse is over or drags, and
+// LightningChartUltimate.Axis3DDrawing under letters): the axis' render caches, which part of it the mouse is over or drags, and
 // its tick positions and labels. The letters are the same caches under 025's names.
 using System;
 using System.Collections.Generic;

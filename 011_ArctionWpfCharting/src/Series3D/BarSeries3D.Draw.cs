@@ -1,4 +1,4 @@
-// Written from its callers (the chart's 3D bar drawing, 011's LightningChart.14 and 025's LightningChartUltimate.18/19,
+// Written from its callers (the chart's 3D bar drawing, 011's LightningChart.14 and 025's LightningChartUltimate.PointLineAndBarSeries3D/Bar3DLayoutAndPie3D,
 // sorts and draws the bars of all bar series under these names): a bar series' draw items (fxpmv, 025's PieceOfBar)
 // made from the bars, value labels and titles the series builds (EPB), the bars as engine draw data.
 using System;

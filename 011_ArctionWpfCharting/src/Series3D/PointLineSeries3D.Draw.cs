@@ -1,4 +1,4 @@
-// Written from its callers (the chart's point-line drawing, 011's LightningChart.14 and 025's LightningChartUltimate.18,
+// Written from its callers (the chart's point-line drawing, 011's LightningChart.14 and 025's LightningChartUltimate.PointLineAndBarSeries3D,
 // draws a 3D point-line series' points, line and line joints under these names): the series' engine draw data, built
 // from the world positions, colours and point transforms the series keeps (ManageResources).
 using System;

@@ -1,4 +1,4 @@
-// Written from its callers (the chart's surface drawing, 011's LightningChart.2 and 025's LightningChartUltimate.17,
+// Written from its callers (the chart's surface drawing, 011's LightningChart.2 and 025's LightningChartUltimate.SurfaceSeries3D,
 // draws a surface's fill, wireframe and contours under these names): the surface's engine draw data, built from its
 // data grid by the rendering engine.
 using System;

@@ -1,4 +1,4 @@
-// Written from its callers (the chart's mouse leave, LightningChartUltimate.7): the view forgets its moused items.
+// Written from its callers (the chart's mouse leave, LightningChartUltimate.ExportKeyboardAndMouse): the view forgets its moused items.
 namespace Arction.Wpf.Charting.Views
 {
     public abstract partial class ViewBase

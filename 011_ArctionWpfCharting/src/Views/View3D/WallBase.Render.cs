@@ -1,4 +1,4 @@
-// Written from its callers (the chart's 3D drawing: 011's LightningChart.10/13 and 025's LightningChartUltimate.3/12
+// Written from its callers (the chart's 3D drawing: 011's LightningChart.10/13 and 025's LightningChartUltimate.View3DWallsAndSeries/View3DPolygonsAndLights
 // sort the walls by their distance to the camera and draw each as an engine box with its grid lines): the wall's
 // engine draw data, built from the box and grid renderables the wall makes of its view.
 using System;
