@@ -704,7 +704,7 @@ namespace Arction.Wpf.Charting
         }
         internal void HKD(AxisX p0, A.BC p1, double p2, double p3, int p4, System.Drawing.Rectangle p5)
         {
-            // Only caller: 025's PaintGridX (LightningChartUltimate.43.cs), reached only from PaintEventCore, which nothing calls.
+            // Only caller: 025's PaintGridX (LightningChartUltimate.PainterFrame.cs), reached only from PaintEventCore, which nothing calls.
         }
         internal void HXC(string message)
         {
@@ -744,7 +744,7 @@ namespace Arction.Wpf.Charting
         }
         internal void KKD(AxisX p0, double p1, double p2, int p3, System.Drawing.Rectangle p4, bool p5, bool p6)
         {
-            // Only caller: 025's PaintGridX (LightningChartUltimate.43.cs), reached only from PaintEventCore, which nothing calls.
+            // Only caller: 025's PaintGridX (LightningChartUltimate.PainterFrame.cs), reached only from PaintEventCore, which nothing calls.
         }
         /// <summary>The chart's background under a round or pie view's frame (011's dmwls).</summary>
         internal void KXC()

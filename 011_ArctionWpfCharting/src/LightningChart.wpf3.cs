@@ -1,6 +1,6 @@
-// Written from its callers (025's palette legend, LightningChartUltimate.56): the scale label step with 025's lists,
+// Written from its callers (025's palette legend, LightningChartUltimate.PaletteScaleEntry): the scale label step with 025's lists,
 // labels as A.ZG and separator rectangles as System.Drawing rectangles; it runs 011's step (dmxcx) on 011's twins of
-// those lists and hands the labels and separators it adds back in 025's types. And (025's touch pan, LCU.59) the view
+// those lists and hands the labels and separators it adds back in 025's types. And (025's touch pan, LightningChartUltimate.WpfImageAndTouch) the view
 // the emulated 3D mouse goes to: the 3D view (012's twin pans its 3D view there).
 using System.Collections.Generic;
 using Arction.RenderingDefinitions;

@@ -1,4 +1,4 @@
-// Written from its callers (025's error bar shift on scroll, LightningChartUltimate.PointLineAndStockDrawData and .35, which keep the Y bars as
+// Written from its callers (025's error bar shift on scroll, LightningChartUltimate.PointLineAndStockDrawData and LightningChartUltimate.LayerEffectsErrorBarsAndStock, which keep the Y bars as
 // objects): the engine's shift and combining of draw data along X for such a list.
 using System.Collections.Generic;
 using Arction.RenderingEngine;

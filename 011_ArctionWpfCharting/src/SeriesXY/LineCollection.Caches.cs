@@ -1,5 +1,5 @@
 // Written from its callers (the line collection drawing of 011's LightningChart_WpfControl_.cs/LightningChart.46.cs
-// and 025's LightningChartUltimate.LineCollectionsAndMapLines.cs/.52.cs): the steps and draw data that drawing asks of the collection. The
+// and 025's LightningChartUltimate.LineCollectionsAndMapLines.cs/PolygonSeriesAndLineCollections.cs): the steps and draw data that drawing asks of the collection. The
 // geometry is the collection's own (EPB, for the visible X range of a pass); blinking builds it again with the
 // chart's blink colour.
 using System.Collections.Generic;

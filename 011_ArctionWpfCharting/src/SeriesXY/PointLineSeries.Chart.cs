@@ -1,4 +1,4 @@
-// Written from its callers (025's cursor tracking, LightningChartUltimate.42): the series' points under the names
+// Written from its callers (025's cursor tracking, LightningChartUltimate.CursorTrackingAndHitOrder): the series' points under the names
 // that code uses.
 namespace Arction.Wpf.Charting.SeriesXY
 {

@@ -1,4 +1,4 @@
-// Written from its callers (the chart's error bar drawing in 011 and 025, LightningChart.32/.41, LCU.35): the error
+// Written from its callers (the chart's error bar drawing in 011 and 025, LightningChart.32/.41, LightningChartUltimate.LayerEffectsErrorBarsAndStock): the error
 // points within the view in pixels under the names that code uses, and the error bar draw data lists.
 using System.Collections.Generic;
 using Arction.RenderingEngine;

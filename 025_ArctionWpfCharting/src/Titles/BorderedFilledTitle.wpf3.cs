@@ -1,4 +1,4 @@
-// Written from its callers (025's series title drawing, LightningChartUltimate.44): a locked auto-placed title's
+// Written from its callers (025's series title drawing, LightningChartUltimate.ChartAndSeriesTitles): a locked auto-placed title's
 // position in axis values (011's m_customPosition) as 025 reads it, A the X value and C the Y value.
 namespace Arction.Wpf.Charting.Titles
 {

@@ -1,4 +1,4 @@
-// Written from its callers (the chart's touch pan, LightningChartUltimate.59): the pan by fingers as an emulated mouse.
+// Written from its callers (the chart's touch pan, LightningChartUltimate.WpfImageAndTouch): the pan by fingers as an emulated mouse.
 // The press starts the pan as a mouse press does (the pending action, and KHC keeps the start camera and ranges); each
 // move pans by the world distance the fingers moved in the plane through the start target, facing the camera (LHC).
 using SharpDX;

@@ -1,4 +1,4 @@
-// Written from its callers (025's line collection drawing, LightningChartUltimate.44): a line collection's points
+// Written from its callers (025's line collection drawing, LightningChartUltimate.ChartAndSeriesTitles): a line collection's points
 // are kept for the title placement under the main control's name, as a line series' are (VIE).
 using Arction.Wpf.Charting.SeriesXY;
 
