@@ -1,4 +1,4 @@
-// Written from its callers (View3D.3 mouse picking, ViewPolar wheel handling, the chart's 3D drawing): a control location
+// Written from its callers (View3D.MouseButtons mouse picking, ViewPolar wheel handling, the chart's 3D drawing): a control location
 // as a vector and as whole pixels; colours and the shading mode as the 3D drawing hands them to the engine.
 using System;
 using Arction.RenderingDefinitions;
