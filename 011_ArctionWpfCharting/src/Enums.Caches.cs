@@ -1,7 +1,7 @@
 // Written from their callers: 011's graph border sets a line style's LinePatternType; 012's line collection passes
 // SeriesInvalidateFlags to its change notice FQB, which takes uint flags; 012's and 025's fills name GradientFill and
 // BitmapSmoothing in the chart's namespace, GradientFill with the engine's values. The main control hands a fill's
-// smoothing to the engine as its TextureFilter: the fill keeps it so (Fill.2.cs), BitmapSmoothing's values match, and
+// smoothing to the engine as its TextureFilter: the fill keeps it so (Fill.StyleAndConstruction.cs), BitmapSmoothing's values match, and
 // 025's annotation drawing spells TextureFilter.None as BitmapSmoothingFilter.NoFiltering; 025's rectangle fill spells
 // BitmapFillLayout.PositionSize as ImageLayout.Origin_Stretched_Repeated.
 namespace Arction.Wpf.Charting
