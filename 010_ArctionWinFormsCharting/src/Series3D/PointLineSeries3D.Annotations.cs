@@ -1,4 +1,4 @@
-// Written for this build from its callers (View3DBase.GetCoordinatesW, View3D.2's point solving): the series' axes,
+// Written for this build from its callers (View3DBase.GetCoordinatesW, View3D.SeriesListsAndConversions.cs's point solving): the series' axes,
 // point count and data breaking switch under the names those lines read them by.
 namespace Arction.WinForms.Charting.Series3D
 {

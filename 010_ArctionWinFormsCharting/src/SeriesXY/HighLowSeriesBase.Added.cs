@@ -170,7 +170,7 @@ namespace Arction.WinForms.Charting.SeriesXY
         [NonSerialized]
         internal DrawDataList UEB = new DrawDataList();
 
-        /// <summary>The same lists under the names of the chart's other high-low drawing (LightningChartUltimate.34).</summary>
+        /// <summary>The same lists under the names of the chart's other high-low drawing (LightningChartUltimate.HighLowSeries.cs).</summary>
         internal List<global::A.HE> m_listsDataHigh { get { return JEB; } }
         internal List<global::A.HE> m_listsDataLow { get { return LEB; } }
         internal List<global::A.HE> m_listsDataLowDisconnected { get { return FEB; } }

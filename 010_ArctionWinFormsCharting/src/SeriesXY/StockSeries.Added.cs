@@ -9,7 +9,7 @@ using Arction.WinForms.Charting.Views.ViewXY;
 namespace Arction.WinForms.Charting.SeriesXY
 {
     /// <summary>
-    /// Written from the chart's stock drawing (LightningChartUltimate.36, .33, .41, .47): the names it reads the
+    /// Written from the chart's stock drawing (LightningChartUltimate.LayerTexturesAndStockSeries.cs, .PointLineSeriesGeometry.cs, .LegendIconsXY.cs, .ExportLineAndStockSeries.cs): the names it reads the
     /// stock series taken from 004 by. The chart keeps the draw data of the X axis part in view (slot FZD) for the
     /// first pass (line index 0: GKB up lines, HKB down lines, IKB candle fills, MKB candle coordinates) and in
     /// flat lists for the second pass (JKB, KKB, LKB, NKB). DBE makes them with 004's CreateRenderData, which
