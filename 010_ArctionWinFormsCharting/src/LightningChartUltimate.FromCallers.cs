@@ -496,13 +496,13 @@ namespace Arction.WinForms.Charting
 
         internal List<TwoPointIntegerArray> GetGridLineRenderPolygons(float value, float value2, float value3, float value4, LineStyle lineStyle, object item, List<PaletteStep> list, int value5, float value6, float value7, bool flag, bool flag2)
         {
-            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimate.LegendBoxOrganizer.cs).
             return new List<TwoPointIntegerArray>();
         }
 
         internal List<TwoPointIntegerArray> GetGridLineRenderPolygons(float value, float value2, float value3, float value4, float value5, float value6, LineStyle lineStyle, WaterfallWireframeType waterfallWireframeType, List<PaletteStep> list, int value7, float value8, float value9, bool flag, bool flag2)
         {
-            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimate.LegendBoxOrganizer.cs).
             return new List<TwoPointIntegerArray>();
         }
 
@@ -1955,25 +1955,25 @@ namespace Arction.WinForms.Charting
 
         internal void LayoutLegendBoxValueScale(int value, int value2, int value3, int value4, object item, object item2, bool flag, bool flag2, float value5, Color color, object item3, SeriesTitle seriesTitle, ValueRangePalette valueRangePalette, string text, string text2, int value6, object item4, object item5, object item6, object item7, List<TitleItem> list, List<BatchTextDrawItem> list2, LegendBoxXY legendBoxXY)
         {
-            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimate.LegendBoxOrganizer.cs).
         }
 
         internal void RenderLegend(LegendBoxXY legendBoxXY, SeriesBaseXY seriesBaseXY, object item, Color color, object item2, int value, int value2, object item3, int value3, int value4, object item4, object item5, int value5, int value6, bool flag, List<BatchTextDrawItem> list)
         {
-            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimate.LegendBoxOrganizer.cs).
         }
 
         /// <summary>GetLegendBoxContentRect (the box's content area the entry texts are clipped to) under the name the
         /// other build's legend drawing uses.</summary>
         internal RectangleF SetCheckValidRect(LegendBoxXY legendBoxXY, bool flag)
         {
-            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimate.LegendBoxOrganizer.cs).
             return RectangleF.Empty;
         }
 
         internal void LayoutLegendBoxPointColor(int value, int value2, object item, object item2, object item3, bool flag, int value3, int value4, bool flag2, bool flag3, float value5, Color color, object item4, SeriesTitle seriesTitle, ValueRangePalette valueRangePalette, string text, int value6, object item5, object item6, object item7, object item8, List<TitleItem> list, List<BatchTextDrawItem> list2, LegendBoxXY legendBoxXY)
         {
-            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimate.LegendBoxOrganizer.cs).
         }
 
         /// <summary>CreatePaletteStepFill under the name its callers use.</summary>
@@ -3529,32 +3529,32 @@ namespace Arction.WinForms.Charting
 
         internal void RenderLegendBoxFrame(LegendBoxXY legendBoxXY, int value, int value2, object item, object item2, int value3, bool flag)
         {
-            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimate.LegendBoxOrganizer.cs).
         }
 
         internal void AddSingleCategoryTypeTitlesToAxisTitles(object item, List<TitleItem> list, List<object> list2, int value)
         {
-            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimate.LegendBoxOrganizer.cs).
         }
 
         internal void RenderCategoryTitle(LegendBoxXY legendBoxXY, int value, int value2, int value3, int value4, object item, object item2, int value5, int value6, int value7, object item3, Color color, List<TitleItem> list, int value8, bool flag, List<BatchTextDrawItem> list2)
         {
-            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimate.LegendBoxOrganizer.cs).
         }
 
         internal void GetLegendEntryLayoutHorizontal(LegendBoxXY legendBoxXY, int value, int value2, int value3, int value4, int value5, int value6, int value7, object item, object item2, object item3, bool flag, bool flag2, int value8, int value9, int value10, int value11, int value12, int value13, int value14, int value15, object item4)
         {
-            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimate.LegendBoxOrganizer.cs).
         }
 
         internal void TrimTextToValidWidth(string text, object item, object item2, RectangleF rectangleF, int value)
         {
-            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimate.LegendBoxOrganizer.cs).
         }
 
         internal void GetLegendEntryLayoutVertical(LegendBoxXY legendBoxXY, int value, int value2, int value3, int value4, int value5, int value6, int value7, object item, object item2, object item3, bool flag, bool flag2, int value8, int value9, int value10, int value11, int value12, int value13, int value14, int value15, object item4)
         {
-            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimateV2.cs).
+            // Called only by the other build's legend box drawing, kept out with #if LEGEND_ORGANIZER (LightningChartUltimate.LegendBoxOrganizer.cs).
         }
 
         /// <summary>DrawFill (a filled, bordered rectangle, its bitmap included) under the name its callers use.</summary>

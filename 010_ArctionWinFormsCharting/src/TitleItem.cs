@@ -5,7 +5,7 @@ namespace Arction.WinForms.Charting
 {
     /// <summary>
     /// A title of a legend box entry as the legend layout keeps it, written for this build from its callers
-    /// (LightningChartUltimateV2.cs): its text, the rectangle its text takes (the draw item measures into it), and
+    /// (LightningChartUltimate.LegendBoxOrganizer.cs): its text, the rectangle its text takes (the draw item measures into it), and
     /// whether it is a category title.
     /// </summary>
     internal class TitleItem
