@@ -415,7 +415,7 @@ namespace Arction.Wpf.Charting
 
         #endregion
 
-        #region Fields the 3D views, 3D series and their settings use (wpf3)
+        #region Fields the 3D views, 3D series and their settings use
 
         /// <summary>Locks of the change-notice nesting counts (only the outermost notice redraws).</summary>
         internal readonly object m_objUpdateLock = new object();

@@ -65,8 +65,7 @@ namespace Arction.Wpf.Charting
         }
     
 
-        // The members below were written by both this group and the main control's (wpf2); each merge kept the
-        // other's and both were dropped: they are kept here once.
+        // The members below are read by both this group and the main control's drawing; they are declared here once.
 
         /// <summary>Chart height, pixels.</summary>
         internal int ChartHeight
