@@ -1,5 +1,4 @@
-// Written from its callers (011's legend box layout and drawing): the series a legend box lists, kept apart from
-// fxplq.cs because the series classes are not yet compiling.
+// Written from its callers (011's legend box layout and drawing): the series a legend box lists.
 using System.Collections.Generic;
 using Arction.Wpf.Charting.SeriesXY;
 
