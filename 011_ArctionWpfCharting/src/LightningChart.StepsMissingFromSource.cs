@@ -167,7 +167,7 @@ namespace Arction.Wpf.Charting
         }
         internal PointFloat ApplyTitleShadowOffsetBand(Titles.SeriesTitle p0, ref Alignment p1, ref Alignment p2)
         {
-            // Only caller: 011's DrawBandSeriesTitle (LightningChart.33.cs), which nothing calls (the frame titles bands with dmxbl).
+            // Only caller: 011's DrawBandSeriesTitle (LightningChart.BandSeries.cs), which nothing calls (the frame titles bands with dmxbl).
             return default(PointFloat);
         }
         /// <summary>A sector's fill over its bounds (the sector's stencil keeps it inside the sector): AFD's drawing.</summary>
@@ -272,7 +272,7 @@ namespace Arction.Wpf.Charting
         }
         internal void ConstructLabel(ref string p0, System.Drawing.Font p1, object p2, ref System.Drawing.RectangleF p3)
         {
-            // Only caller: 025's DrawLegendBoxNodeOrIcon (LightningChartUltimate.8.cs), which nothing calls.
+            // Only caller: 025's DrawLegendBoxNodeOrIcon (LightningChartUltimate.LegendBoxNodeOrIcon.cs), which nothing calls.
         }
         internal object ConvertVertices(object points, bool isXAxis)
         {
@@ -355,7 +355,7 @@ namespace Arction.Wpf.Charting
         }
         internal void DisplayFailedAutorunDescriptors(string p0)
         {
-            // Only caller: 011's SegmentDrawLoop (LightningChart.18.cs), reached only from MarginLoopFrame, which nothing calls.
+            // Only caller: 011's SegmentDrawLoop (LightningChart.SegmentFrame.cs), reached only from MarginLoopFrame, which nothing calls.
         }
         internal void DisposeDXGraphics()
         {
@@ -704,7 +704,7 @@ namespace Arction.Wpf.Charting
         }
         internal void HKD(AxisX p0, A.BC p1, double p2, double p3, int p4, System.Drawing.Rectangle p5)
         {
-            // Only caller: 025's PaintGridX (LightningChartUltimate.43.cs), reached only from PaintEventCore, which nothing calls.
+            // Only caller: 025's PaintGridX (LightningChartUltimate.PainterFrame.cs), reached only from PaintEventCore, which nothing calls.
         }
         internal void HXC(string message)
         {
@@ -744,7 +744,7 @@ namespace Arction.Wpf.Charting
         }
         internal void KKD(AxisX p0, double p1, double p2, int p3, System.Drawing.Rectangle p4, bool p5, bool p6)
         {
-            // Only caller: 025's PaintGridX (LightningChartUltimate.43.cs), reached only from PaintEventCore, which nothing calls.
+            // Only caller: 025's PaintGridX (LightningChartUltimate.PainterFrame.cs), reached only from PaintEventCore, which nothing calls.
         }
         /// <summary>The chart's background under a round or pie view's frame (011's dmwls).</summary>
         internal void KXC()
@@ -1208,7 +1208,7 @@ namespace Arction.Wpf.Charting
         }
         internal void SetUpSplit()
         {
-            // Only caller: 011's MarginLoopFrame (LightningChart.18.cs), which nothing calls.
+            // Only caller: 011's MarginLoopFrame (LightningChart.SegmentFrame.cs), which nothing calls.
         }
         /// <summary>Whether what is drawn next writes depth (the depth test stays as set).</summary>
         internal void SetZWriteEnable(bool enable)
@@ -1217,7 +1217,7 @@ namespace Arction.Wpf.Charting
         }
         internal void SetupMissingSSegmentPath()
         {
-            // Only caller: 011's MarginLoopFrame (LightningChart.18.cs), which nothing calls.
+            // Only caller: 011's MarginLoopFrame (LightningChart.SegmentFrame.cs), which nothing calls.
         }
         /// <summary>The chart's area of the given size as the draw data FZ the stencils start from (OYC).</summary>
         internal void ShowGraphRegion(int width, int height)
@@ -1679,7 +1679,7 @@ namespace Arction.Wpf.Charting
         }
         internal System.Drawing.Rectangle calculateTimeRect(AxisX p0)
         {
-            // Only caller: 011's xAxisDrawing (LightningChart.17.cs), reached only from paintZoomAnimation2, which nothing calls.
+            // Only caller: 011's xAxisDrawing (LightningChart.ZoomAnimationFrame.cs), reached only from paintZoomAnimation2, which nothing calls.
             return default(System.Drawing.Rectangle);
         }
         internal void dmwin(fxpqq painter)
