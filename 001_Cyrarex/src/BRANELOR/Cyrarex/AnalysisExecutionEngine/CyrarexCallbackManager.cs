@@ -740,7 +740,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
         {
           return;
         }
-        CyrarexCallbackManager.logName = DebugReporting.GenerateLogName( @"CyrarexCallbackManager", (string)null );
+        CyrarexCallbackManager.logName = DebugReporting.GenerateLogName( @"CyrarexCallbackManager", null);
         CyrarexCallbackManager.logMutex = MutexHelper.SafeCreateMutex( false, CyrarexCallbackManager.logName, true );
         DebugReporting.PrepareLogFile( CyrarexCallbackManager.logMutex, CyrarexCallbackManager.logName );
       }

@@ -158,7 +158,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
             {
                 // The cast lets Select project each element to its file name; the names come back
                 // in the order the manager returns them.
-                return ((IEnumerable<ExecutionElement>)_executionManager.GetElements(projectRoot, skip, take, looseElementsOnly)).Select(e => e.GetFileName()).ToArray();
+                return _executionManager.GetElements(projectRoot, skip, take, looseElementsOnly).Select(e => e.GetFileName()).ToArray();
             }
             catch (Exception e)
             {

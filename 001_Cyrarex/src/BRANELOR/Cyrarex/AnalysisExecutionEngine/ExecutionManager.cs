@@ -548,7 +548,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
 
               // Free space must be strictly greater than the configured minimum; DriveInfo objects
               // are cached per drive letter and the cache is cleared when the worker ends.
-              return _DriveInfos[_drive].AvailableFreeSpace > (long)_MinimumFreeDiskSpace;
+              return _DriveInfos[_drive].AvailableFreeSpace > _MinimumFreeDiskSpace;
             }
           }
         }

@@ -840,7 +840,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
                 if (!DebugReporting.IsEnabled || (ExecutionQueue.g_Mutex != null && ExecutionQueue.g_MutexName != null))
                     return;
 
-                ExecutionQueue.g_MutexName = DebugReporting.GenerateLogName("ExecutionQueue_DebugReport.txt", (String)null);
+                ExecutionQueue.g_MutexName = DebugReporting.GenerateLogName("ExecutionQueue_DebugReport.txt", null);
                 ExecutionQueue.g_Mutex = BRANELOR.Cyrarex.Util.MutexHelper.SafeCreateMutex(false, ExecutionQueue.g_MutexName, false);
                 DebugReporting.PrepareLogFile(ExecutionQueue.g_Mutex, ExecutionQueue.g_MutexName);
             }
