@@ -234,7 +234,7 @@ namespace Arction.WinForms.Charting
 			{
 				get
 				{
-					return m_viewOwner as ViewXY;
+					return m_viewOwner;
 				}
 			}
 
@@ -574,7 +574,7 @@ namespace Arction.WinForms.Charting
 							foreach(Fill barFill in bar.m_listBarFills)
 								barFill.Dispose();
 							for(int i = 0 ; i < bar.m_listBarFills.Count ; i++)
-								bar.m_listBarFills[i] = new Fill((IChartNode)bar.m_fill);
+								bar.m_listBarFills[i] = new Fill(bar.m_fill);
 
 							flags |= Flags.REFRESH;
 							flags |= Flags.DATA_AREAS;
@@ -625,7 +625,7 @@ namespace Arction.WinForms.Charting
 						return false;
 				}
 
-				ViewXY viewXY = this.m_viewOwner as ViewXY;
+				ViewXY viewXY = m_viewOwner;
 				if (viewXY != null
 					&& m_chartOwner != null)
 				{
@@ -728,7 +728,7 @@ namespace Arction.WinForms.Charting
 				if (type == MouseEventType.Clicked || type == MouseEventType.DoubleClicked)
 				{
 					//if series mouse is OVER
-					if ((int)m_MouseStatePrev != 0)
+					if (m_MouseStatePrev != 0)
 					{
 						// The same 5-pixel Manhattan limit separates a click from a drag; a
 						// release farther than that from the press point is not reported as
@@ -753,7 +753,7 @@ namespace Arction.WinForms.Charting
 					}
 
 					//if series mouse is OVER
-					if ((int)m_MouseStatePrev != 0)
+					if (m_MouseStatePrev != 0)
 					{
 						//Object still hovered selected and still down but mouse down not over object
 						if (m_bMouseOver && (Math.Abs(m_iMouseDownX - m_iMouseX) + Math.Abs(m_iMouseDownY - m_iMouseY) <= 5 ))

@@ -242,12 +242,12 @@ namespace Arction.WinForms.Charting.Axes
 				var div = (double) (m_axisOwner.Width - 1 - m_axisOwner.m_viewXY.m_iMarginLeft - m_axisOwner.m_viewXY.m_iMarginRight);
 				if(m_bReversed)
 				{
-					double temp = logMax - ((double) xCoord - (double) m_axisOwner.m_viewXY.m_iMarginLeft) * (logMax - logMin) / div;
+					double temp = logMax - (xCoord - (double) m_axisOwner.m_viewXY.m_iMarginLeft) * (logMax - logMin) / div;
 					xValue = Math.Pow(m_dLogBase, temp);
 				}
 				else
 				{
-					double temp = logMin + ((double) xCoord - (double) m_axisOwner.m_viewXY.m_iMarginLeft) * (logMax - logMin) / div;
+					double temp = logMin + (xCoord - (double) m_axisOwner.m_viewXY.m_iMarginLeft) * (logMax - logMin) / div;
 					xValue = Math.Pow(m_dLogBase, temp);
 				}
 			}
@@ -314,7 +314,7 @@ namespace Arction.WinForms.Charting.Axes
 				{
 					for(int p = 0; p < count; p++)
 					{
-						double temp = logMax - ((double)xCoords[p] - (double)m_axisOwner.m_viewXY.m_iMarginLeft) * (logMax - logMin) / div;
+						double temp = logMax - (xCoords[p] - (double)m_axisOwner.m_viewXY.m_iMarginLeft) * (logMax - logMin) / div;
 						xValues[p] = Math.Pow(m_dLogBase, temp);
 					}
 				}
@@ -322,7 +322,7 @@ namespace Arction.WinForms.Charting.Axes
 				{
 					for(int p = 0; p < count; p++)
 					{
-						double temp = logMin + ((double)xCoords[p] - (double)m_axisOwner.m_viewXY.m_iMarginLeft) * (logMax - logMin) / div;
+						double temp = logMin + (xCoords[p] - (double)m_axisOwner.m_viewXY.m_iMarginLeft) * (logMax - logMin) / div;
 						xValues[p] = Math.Pow(m_dLogBase, temp);
 					}
 				}
@@ -351,7 +351,7 @@ namespace Arction.WinForms.Charting.Axes
 			{
 				// The log range uses the cached m_dZeroMinLog and m_dZeroMaxLog instead of the
 				// current minimum and maximum.
-				float temp = (float)((CalcLogValue(xValue) - this.m_dZeroMinLog) * (float)(m_axisOwner.Width - 1 - m_axisOwner.m_viewXY.m_iMarginLeft - m_axisOwner.m_viewXY.m_iMarginRight) / (m_dZeroMaxLog - m_dZeroMinLog));
+				float temp = (float)((CalcLogValue(xValue) - this.m_dZeroMinLog) * (m_axisOwner.Width - 1 - m_axisOwner.m_viewXY.m_iMarginLeft - m_axisOwner.m_viewXY.m_iMarginRight) / (m_dZeroMaxLog - m_dZeroMinLog));
 				if(m_bReversed)
 				{
 					return (float) (m_axisOwner.Width - m_axisOwner.m_viewXY.m_iMarginRight - 1 - temp);
@@ -386,7 +386,7 @@ namespace Arction.WinForms.Charting.Axes
 				{
 					return (float) width - (float) temp;
 				}
-				return (float) this.m_axisOwner.m_viewXY.m_iMarginLeft + (float) temp;
+				return m_axisOwner.m_viewXY.m_iMarginLeft + (float) temp;
 			}
 		}
 
@@ -423,7 +423,7 @@ namespace Arction.WinForms.Charting.Axes
 				var temp = (double) ((CalcLogValue(xValue) - this.m_dZeroMinLog) * (m_axisOwner.Width - 1 - m_axisOwner.m_viewXY.m_iMarginLeft - m_axisOwner.m_viewXY.m_iMarginRight) / (m_dZeroMaxLog - m_dZeroMinLog));
 				if(m_bReversed)
 				{
-					return  (double) m_axisOwner.Width - (double) m_axisOwner.m_viewXY.m_iMarginRight - temp - 1;
+					return m_axisOwner.Width - (double) m_axisOwner.m_viewXY.m_iMarginRight - temp - 1;
 				}
 				return  (double) (m_axisOwner.m_viewXY.m_iMarginLeft + temp);
 			}
@@ -441,11 +441,11 @@ namespace Arction.WinForms.Charting.Axes
 
 				if(m_bReversed)
 				{
-					return  (double) (m_axisOwner.Width - m_axisOwner.m_viewXY.m_iMarginRight) - temp - 1;
+					return m_axisOwner.Width - m_axisOwner.m_viewXY.m_iMarginRight - temp - 1;
 				}
 				else
 				{
-					return  (double) m_axisOwner.m_viewXY.m_iMarginLeft + temp;
+					return m_axisOwner.m_viewXY.m_iMarginLeft + temp;
 				}
 			}
 		}
@@ -482,7 +482,7 @@ namespace Arction.WinForms.Charting.Axes
 
 			double zeroMinLog = CalcLogValue(xMin);
 			double zeroMaxLog = CalcLogValue(xMax);
-			var logTemp = (float) ((CalcLogValue(xValue) - zeroMinLog) * (float)(m_axisOwner.Width - 1 - m_axisOwner.m_viewXY.m_iMarginLeft - m_axisOwner.m_viewXY.m_iMarginRight) / (zeroMaxLog - zeroMinLog));
+			var logTemp = (float) ((CalcLogValue(xValue) - zeroMinLog) * (m_axisOwner.Width - 1 - m_axisOwner.m_viewXY.m_iMarginLeft - m_axisOwner.m_viewXY.m_iMarginRight) / (zeroMaxLog - zeroMinLog));
 			if(m_bReversed)
 			{
 				return m_axisOwner.Width - m_axisOwner.m_viewXY.m_iMarginRight - logTemp - 1f;
@@ -539,7 +539,7 @@ namespace Arction.WinForms.Charting.Axes
 
 				for(int p = 0; p < count; p++)
 				{
-					float fTemp = (float) ((CalcLogValue(xValues[p]) - zeroMinLog) * (float) (m_axisOwner.Width - 1 - m_axisOwner.m_viewXY.m_iMarginLeft - m_axisOwner.m_viewXY.m_iMarginRight) / (zeroMaxLog - zeroMinLog));
+					float fTemp = (float) ((CalcLogValue(xValues[p]) - zeroMinLog) * (m_axisOwner.Width - 1 - m_axisOwner.m_viewXY.m_iMarginLeft - m_axisOwner.m_viewXY.m_iMarginRight) / (zeroMaxLog - zeroMinLog));
 					if(m_bReversed)
 					{
 						xCoords[p] = m_axisOwner.Width - m_axisOwner.m_viewXY.m_iMarginRight - fTemp - 1f;
@@ -908,7 +908,7 @@ namespace Arction.WinForms.Charting.Axes
 							// A temporary axis with only the bar span is used to convert the side
 							// bar widths in pixels into axis units, so the outer bars are not
 							// clipped.
-							var tempAxis = new AxisX((Arction.WinForms.Charting.Views.ViewXY.ViewXY) null);
+							var tempAxis = new AxisX(null);
 							tempAxis.m_dMinimum = minBar;
 							tempAxis.m_dMaximum = maxBar;
 							minBar -= view.PixelsToAxisRange(tempAxis, lowSideWidth, 0);
@@ -1071,7 +1071,7 @@ namespace Arction.WinForms.Charting.Axes
 					ChartEventMarker marker = m_axisOwner.m_viewXY.m_listChartEventMarkers[i];
 					// Chart markers are removed backwards so removals do not shift indexes still
 					// to be visited.
-					if((object) marker.AssignedXAxis == (object) this && marker.m_dXValue < x0Min)
+					if(marker.AssignedXAxis == this && marker.m_dXValue < x0Min)
 					{
 						m_axisOwner.m_viewXY.m_listChartEventMarkers.RemoveAt(i);
 					}
@@ -1647,7 +1647,7 @@ namespace Arction.WinForms.Charting.Axes
 			float thickness = (float) m_dAxisThickness;
 			if(m_minorTickStyle != null)
 			{
-				thickness = Math.Max(thickness, (float) m_minorTickStyle.m_iLineLength);
+				thickness = Math.Max(thickness, m_minorTickStyle.m_iLineLength);
 			}
 			thickness = Math.Max(thickness, m_scaleNib.m_size.m_fHeight);
 			thickness = Math.Max(thickness, spaceUsed);
@@ -1893,12 +1893,12 @@ namespace Arction.WinForms.Charting.Axes
 
 		internal override bool PointFitsInside(int xDisplay, int yDisplay)
 		{
-			if(m_rectScaleNib.Contains((float) xDisplay, (float) yDisplay))
+			if(m_rectScaleNib.Contains(xDisplay, yDisplay))
 			{
 				return false;
 			}
 
-			if(m_rectScrollNib.Contains((float) xDisplay, (float) yDisplay))
+			if(m_rectScrollNib.Contains(xDisplay, yDisplay))
 			{
 				return false;
 			}

@@ -886,11 +886,11 @@ namespace Arction.WinForms.Charting.Maps
                             // Points
                             //
 
-                            shapefileWriter.Write((Int32)0);
+                            shapefileWriter.Write(0);
 
                             // Write entity count
                             Int32 entityCount = mentities[i].Length;
-                            shapefileWriter.Write((Int32)entityCount);
+                            shapefileWriter.Write(entityCount);
                             Int32 colorClassIdx = a_scon.m_colorClassAttributeIndices[i];
                             Int32 nameIdx = a_scon.m_nameAttributeIndices[i];
                             for (Int32 c = 0; c < entityCount; c++)
@@ -911,13 +911,13 @@ namespace Arction.WinForms.Charting.Maps
                                 {
                                     name = cae.AttributeValues[nameIdx];
                                 }
-                                shapefileWriter.Write((string)name);
+                                shapefileWriter.Write(name);
 
                                 // Point color class (LUT index)
-                                UInt32 axisColorClass = (UInt32)0;
+                                UInt32 axisColorClass = 0;
                                 if (0 <= colorClassIdx)
                                 {
-                                    double axisColorClassTemp = (double)0;
+                                    double axisColorClassTemp = 0;
                                     // Parsing uses the invariant culture and allows no sign or
                                     // exponent; text such as "-3" fails and leaves class 0. A
                                     // value like "12.7" is truncated to 12.
@@ -926,29 +926,29 @@ namespace Arction.WinForms.Charting.Maps
                                         axisColorClass = (UInt32)axisColorClassTemp;
                                     }
                                 }
-                                shapefileWriter.Write((UInt32)axisColorClass);
+                                shapefileWriter.Write(axisColorClass);
 
                                 // Write point
                                 shapefileWriter.Write((float)cae.Point.X);
                                 shapefileWriter.Write((float)cae.Point.Y);
 
                                 // Write attribute count...
-                                shapefileWriter.Write((Int32)cae.Attributes.Count);
+                                shapefileWriter.Write(cae.Attributes.Count);
 
                                 // ...and attributes
                                 for (Int32 j = 0; j < cae.Attributes.Count; ++j)
                                 {
-                                    shapefileWriter.Write((System.String)cae.Attributes[j]);
-                                    shapefileWriter.Write((System.String)cae.AttributeValues[j]);
+                                    shapefileWriter.Write(cae.Attributes[j]);
+                                    shapefileWriter.Write(cae.AttributeValues[j]);
                                 }
                             }
                         }
                         else if (polylineConverter[i] != null && 0 < polylineConverter[i].Length)
                         {
-                            shapefileWriter.Write((Int32)1);
+                            shapefileWriter.Write(1);
 
                             // Write entity count
-                            shapefileWriter.Write((Int32)(polylineConverter[i].Length));
+                            shapefileWriter.Write(polylineConverter[i].Length);
 
                             for (Int32 j = 0; j < polylineConverter[i].Length; ++j)
                             {
@@ -958,16 +958,16 @@ namespace Arction.WinForms.Charting.Maps
                                 shapefileWriter.Write(cae.EntityName);
 
                                 // LColor - r
-                                shapefileWriter.Write((float)cae.PolyLine.Color[0]);
+                                shapefileWriter.Write(cae.PolyLine.Color[0]);
 
                                 // LColor - b
-                                shapefileWriter.Write((float)cae.PolyLine.Color[1]);
+                                shapefileWriter.Write(cae.PolyLine.Color[1]);
 
                                 // LColor - g
-                                shapefileWriter.Write((float)cae.PolyLine.Color[2]);
+                                shapefileWriter.Write(cae.PolyLine.Color[2]);
 
                                 // LColor - a
-                                shapefileWriter.Write((float)cae.PolyLine.Color[3]);
+                                shapefileWriter.Write(cae.PolyLine.Color[3]);
 
                                 shapefileWriter.Write(cae.LinePattern);
 
@@ -977,10 +977,10 @@ namespace Arction.WinForms.Charting.Maps
                         }
                         else if (polygonConverter[i] != null && 0 < polygonConverter[i].Length)
                         {
-                            shapefileWriter.Write((Int32)2);
+                            shapefileWriter.Write(2);
 
                             // Write entity count
-                            shapefileWriter.Write((Int32)(polygonConverter[i].Length));
+                            shapefileWriter.Write(polygonConverter[i].Length);
 
                             for (Int32 j = 0; j < polygonConverter[i].Length; ++j)
                             {
@@ -990,16 +990,16 @@ namespace Arction.WinForms.Charting.Maps
                                 shapefileWriter.Write(cae.EntityName);
 
                                 // Color - r
-                                shapefileWriter.Write((float)cae.Polygon.Color[0]);
+                                shapefileWriter.Write(cae.Polygon.Color[0]);
 
                                 // Color - b
-                                shapefileWriter.Write((float)cae.Polygon.Color[1]);
+                                shapefileWriter.Write(cae.Polygon.Color[1]);
 
                                 // Color - g
-                                shapefileWriter.Write((float)cae.Polygon.Color[2]);
+                                shapefileWriter.Write(cae.Polygon.Color[2]);
 
                                 // Color - a
-                                shapefileWriter.Write((float)cae.Polygon.Color[3]);
+                                shapefileWriter.Write(cae.Polygon.Color[3]);
 
                                 // Save polygon data
                                 SavePolygon(shapefileWriter, cae);
@@ -1166,10 +1166,10 @@ namespace Arction.WinForms.Charting.Maps
             PointDouble2D[][] pdArrays = new PointDouble2D[c][];
 
             // Write line count
-            bw.Write((Int32)c);
+            bw.Write(c);
 
             // Write attribute count
-            bw.Write((Int32)cws.Attributes.Count);
+            bw.Write(cws.Attributes.Count);
 
             // CleanPoints
             for (Int32 i = 0; i < c; ++i)
@@ -1188,7 +1188,7 @@ namespace Arction.WinForms.Charting.Maps
                 {
                     ccount = pdArrays[n].Length;
                 }
-                bw.Write((Int32)ccount);
+                bw.Write(ccount);
                 for (Int32 i = 0; i < ccount; ++i)
                 {
                     // Coordinates are narrowed from double to float in the file, which keeps about
@@ -1201,8 +1201,8 @@ namespace Arction.WinForms.Charting.Maps
             // Write attributes
             for (Int32 i = 0; i < cws.Attributes.Count; ++i)
             {
-                bw.Write((System.String)cws.Attributes[i]);
-                bw.Write((System.String)cws.AttributeValues[i]);
+                bw.Write(cws.Attributes[i]);
+                bw.Write(cws.AttributeValues[i]);
             }
         }
 
@@ -1222,7 +1222,7 @@ namespace Arction.WinForms.Charting.Maps
             PointDouble2D[][] pdPatternArrays = new PointDouble2D[c][];
 
             // Write polygon count
-            bw.Write((Int32)c);
+            bw.Write(c);
 
             // Stays (0,0) when the polygon has no rings, and that value is then written as the
             // marker.
@@ -1300,10 +1300,10 @@ namespace Arction.WinForms.Charting.Maps
             }
 
 			// Write mark count
-			bw.Write((Int32)marks.Count);
+			bw.Write(marks.Count);
 
             // Write attribute count
-            bw.Write((Int32)polygon.Attributes.Count);
+            bw.Write(polygon.Attributes.Count);
 
             // Marker position
             if (polygon.EntityName == StringTable.Get(32899))
@@ -1345,7 +1345,7 @@ namespace Arction.WinForms.Charting.Maps
                 {
                     ccount = pdArrays[n].Length;
                 }
-                bw.Write((Int32)ccount);
+                bw.Write(ccount);
                 for (Int32 i = 0; i < ccount; ++i)
                 {
                     bw.Write((float)pdArrays[n][i].X);
@@ -1363,9 +1363,9 @@ namespace Arction.WinForms.Charting.Maps
                 }
                 // Triangles are stored as a count followed by three points each; for example, 12
                 // points are written as count 4.
-                bw.Write((Int32)ccount / 3);
+                bw.Write(ccount / 3);
                 // Points are written only when at least one whole triangle exists.
-                if ((Int32)ccount / 3 != 0)
+                if (ccount / 3 != 0)
                 {
                     for (Int32 i = 0; i < ccount; ++i)
                     {
@@ -1379,14 +1379,14 @@ namespace Arction.WinForms.Charting.Maps
 			// Write mark indices
 			for (Int32 i = 0; i < marks.Count; ++i)
 			{
-				bw.Write((Int32)marks[i]);
+				bw.Write(marks[i]);
 			}
 
 			// Write attributes
 			for (Int32 i = 0; i < polygon.Attributes.Count; ++i)
             {
-                bw.Write((System.String)polygon.Attributes[i]);
-                bw.Write((System.String)polygon.AttributeValues[i]);
+                bw.Write(polygon.Attributes[i]);
+                bw.Write(polygon.AttributeValues[i]);
             }
         }
 

@@ -696,11 +696,11 @@ namespace Arction.WinForms.Charting.SeriesXY
 			bool bReversedX = m_axisX.m_bReversed;
 			bool bReversedY = m_axisY.m_bReversed;
 
-			double xstart = (double)marginLeft;
-			double xend = (double)(width - marginRight);
+			double xstart = marginLeft;
+			double xend = width - marginRight;
 			if (bReversedX)
 				xend--;
-			double xrange = (double)(width - xstart - (double)(marginRight));
+			double xrange = (double)(width - xstart - marginRight);
 
 			// The names are swapped relative to their values: yTopMax holds the axis minimum and
 			// yTopMin holds the maximum. The Y mapping below measures from the axis minimum.
@@ -948,8 +948,8 @@ namespace Arction.WinForms.Charting.SeriesXY
 			// whether the X-axis is growing from left to right or otherwise
 			bool bReversedX = !axisX.m_bReversed;
 
-			float a = (float)float.MaxValue;
-			float d = (float)float.MinValue;
+			float a = float.MaxValue;
+			float d = float.MinValue;
 			float c;
 			List<DrawStrip> collections = new List<DrawStrip>();
 
@@ -1041,12 +1041,12 @@ namespace Arction.WinForms.Charting.SeriesXY
 			if (bReversedX)
 			{
 				coord = a;
-				return coord < (float)float.MaxValue;
+				return coord < float.MaxValue;
 			}
 			else
 			{
 				coord = d;
-				return coord > (float)float.MinValue;
+				return coord > float.MinValue;
 			}
 		}
 
@@ -1804,7 +1804,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 			}
 
 
-			ViewXY view = m_view as ViewXY;
+			ViewXY view = m_view;
 			if (view != null && m_chart != null)
 			{
 				if (y < view.m_iMarginTop || y > m_chart.m_iHeight - view.m_iMarginBottom || x < view.m_iMarginLeft || x > m_chart.m_iWidth - view.m_iMarginRight)

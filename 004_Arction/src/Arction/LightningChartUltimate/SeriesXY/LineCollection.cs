@@ -222,7 +222,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 			// 2, so a width of 2 is drawn as 4, and the color is the 50 gradient step between the
 			// line color and the highlight color. Any other highlight mode keeps the width and
 			// grades the line color against itself.
-			if ((int)this.m_mouseOverState != 0 || this.m_bSelected)
+			if (m_mouseOverState != 0 || this.m_bSelected)
 			{
 				Color rgbaClr = DefaultColors.SimpleHighlightGradient;
 				float fAddWidth = 0.0f;
@@ -325,7 +325,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 			// first.
 			m_axisY.GetGraphSegmentTopAndHeight(out fSegmentTop, out fSegmentHeight);
 			PointFloat[] pointsRemaped = view.UWB(aPts, fSegmentTop, fSegmentHeight, limitMinX, limitMaxX, m_axisX, m_axisY);
-			if ((int)this.m_mouseOverState != 0 || this.m_bSelected)
+			if (m_mouseOverState != 0 || this.m_bSelected)
 			{
 				Color rgbaClr = DefaultColors.SimpleHighlightGradient;
 				float fAddWidth = 0.0f;

@@ -644,7 +644,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                         }
                         // Only items whose body overlaps the horizontal span from the left margin
                         // to the margin plus the plot width are emitted.
-                        if (xCoord + halfItemWidth >= base.B.m_viewXY.m_iMarginLeft && ((float)base.B.au + (float)base.B.m_viewXY.m_iMarginLeft >= xCoord - halfItemWidth))
+                        if (xCoord + halfItemWidth >= base.B.m_viewXY.m_iMarginLeft && (B.au + (float)base.B.m_viewXY.m_iMarginLeft >= xCoord - halfItemWidth))
                         {
                             float yOpen = ValueToCoord(plotAreaTop, plotAreaH, yScale, dMinimum, yReversed, yLogarithmic, data.Open);
                             float yClose = ValueToCoord(plotAreaTop, plotAreaH, yScale, dMinimum, yReversed, yLogarithmic, data.Close);
@@ -666,7 +666,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                             }
                             (*current).Index = i;
                             (*current).CloseAboveOpen = (data.Open < data.Close);
-                            (*current).Range = new RectangleF(xCoord - halfItemWidth, (yOpen < yClose) ? yOpen : yClose, (float)m_iItemWidth, Math.Abs(yOpen - yClose));
+                            (*current).Range = new RectangleF(xCoord - halfItemWidth, (yOpen < yClose) ? yOpen : yClose, m_iItemWidth, Math.Abs(yOpen - yClose));
                             (*current).Low = new PointFloat(xCoord, yLow);
                             (*current).High = new PointFloat(xCoord, yHigh);
                             (*current).Transaction = data.Transaction;
@@ -956,7 +956,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                 // the other; the sides swap when the X axis is reversed.
                 if (m_style == StockStyle.Bars)
                 {
-                    float halfWidth = (float)m_aiItemWidths[offset + i] / 2f;
+                    float halfWidth = m_aiItemWidths[offset + i] / 2f;
                     float leftX = x - halfWidth;
                     float rightX = x + halfWidth;
                     float top = coord.Range.Top;
@@ -1394,7 +1394,7 @@ namespace Arction.WinForms.Charting.SeriesXY
             }
             float px = x;
             float py = y;
-            PointF point = new PointF((float)x, (float)y);
+            PointF point = new PointF(x, y);
             int count = m_listPointCoordinates.Count;
             int i = 0;
             while (i < count)
@@ -1410,7 +1410,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                         return false;
                     }
                     coord.Range.X = center - m_aiItemWidths[i] / 2f;
-                    coord.Range.Width = (float)m_aiItemWidths[i];
+                    coord.Range.Width = m_aiItemWidths[i];
                 }
                 if (m_style == StockStyle.CandleStick || m_style == StockStyle.OptimizedCandleStick)
                 {
@@ -1422,8 +1422,8 @@ namespace Arction.WinForms.Charting.SeriesXY
                 }
                 // The stick hit box is the stick width around the stick line, spanning from high
                 // to low.
-                float x1 = coord.High.X - (float)(m_iStickWidth / 2);
-                float x2 = x1 + (float)m_iStickWidth;
+                float x1 = coord.High.X - m_iStickWidth / 2;
+                float x2 = x1 + m_iStickWidth;
                 float y1 = Math.Min(coord.High.Y, coord.Low.Y);
                 float y2 = y1 + Math.Abs(coord.High.Y - coord.Low.Y);
                 if (x1 <= px && px <= x2 && y1 <= py && py <= y2)
@@ -1437,12 +1437,12 @@ namespace Arction.WinForms.Charting.SeriesXY
                 {
                     if (coord.CloseAboveOpen)
                     {
-                        y1 = coord.Range.Bottom - (float)(m_iStickWidth / 2);
+                        y1 = coord.Range.Bottom - m_iStickWidth / 2;
                         if (DB.m_bReversed)
                         {
-                            y1 = coord.Range.Top - (float)(m_iStickWidth / 2);
+                            y1 = coord.Range.Top - m_iStickWidth / 2;
                         }
-                        y2 = y1 + (float)m_iStickWidth;
+                        y2 = y1 + m_iStickWidth;
                         if (CB.m_bReversed)
                         {
                             x2 = Math.Max(coord.Range.Left, coord.Low.X);
@@ -1460,12 +1460,12 @@ namespace Arction.WinForms.Charting.SeriesXY
                             m_iMouseOverIndex = coord.Index;
                             return true;
                         }
-                        y1 = coord.Range.Top - (float)(m_iStickWidth / 2);
+                        y1 = coord.Range.Top - m_iStickWidth / 2;
                         if (DB.m_bReversed)
                         {
-                            y1 = coord.Range.Bottom - (float)(m_iStickWidth / 2);
+                            y1 = coord.Range.Bottom - m_iStickWidth / 2;
                         }
-                        y2 = y1 + (float)m_iStickWidth;
+                        y2 = y1 + m_iStickWidth;
                         if (CB.m_bReversed)
                         {
                             x1 = Math.Min(coord.Range.Left, coord.Low.X);
@@ -1486,12 +1486,12 @@ namespace Arction.WinForms.Charting.SeriesXY
                     }
                     else
                     {
-                        y1 = coord.Range.Top - (float)(m_iStickWidth / 2);
+                        y1 = coord.Range.Top - m_iStickWidth / 2;
                         if (DB.m_bReversed)
                         {
-                            y1 = coord.Range.Bottom - (float)(m_iStickWidth / 2);
+                            y1 = coord.Range.Bottom - m_iStickWidth / 2;
                         }
-                        y2 = y1 + (float)m_iStickWidth;
+                        y2 = y1 + m_iStickWidth;
                         if (CB.m_bReversed)
                         {
                             x2 = Math.Max(coord.Range.Left, coord.Low.X);
@@ -1509,12 +1509,12 @@ namespace Arction.WinForms.Charting.SeriesXY
                             m_iMouseOverIndex = coord.Index;
                             return true;
                         }
-                        y1 = coord.Range.Bottom - (float)(m_iStickWidth / 2);
+                        y1 = coord.Range.Bottom - m_iStickWidth / 2;
                         if (DB.m_bReversed)
                         {
-                            y1 = coord.Range.Top - (float)(m_iStickWidth / 2);
+                            y1 = coord.Range.Top - m_iStickWidth / 2;
                         }
-                        y2 = y1 + (float)m_iStickWidth;
+                        y2 = y1 + m_iStickWidth;
                         if (CB.m_bReversed)
                         {
                             x1 = Math.Min(coord.Range.Left, coord.Low.X);

@@ -39,7 +39,7 @@ namespace Arction.WinForms.Charting.Titles
         }
         private void CreateWorldOffset()
         {
-            this.m_worldOffset = new PointFloatXYZ((IChartNode)this, 0.0f, 0.0f, 0.0f);
+            this.m_worldOffset = new PointFloatXYZ(this, 0.0f, 0.0f, 0.0f);
         }
         /// <summary>
         /// A null offset is replaced with a zero offset; a given one gets this title as its owner.
@@ -66,7 +66,7 @@ namespace Arction.WinForms.Charting.Titles
             }
             else
             {
-                this.m_worldOffset = new PointFloatXYZ((IChartNode)this, 0.0f, 0.0f, 0.0f);
+                this.m_worldOffset = new PointFloatXYZ(this, 0.0f, 0.0f, 0.0f);
                 flag = true;
             }
 

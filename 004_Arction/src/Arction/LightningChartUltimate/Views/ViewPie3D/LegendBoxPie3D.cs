@@ -84,7 +84,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 					expected = actual;
 					SeriesTitleMouseMoveOverOnHandler newValue = (SeriesTitleMouseMoveOverOnHandler)System.Delegate.Combine(expected, value);
 					actual = System.Threading.Interlocked.CompareExchange(ref e_mouseMoveOverOn, newValue, expected);
-				} while ((object)actual != (object)expected);
+				} while (actual != (object)expected);
 			}
 			remove
 			{
@@ -97,7 +97,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 					expected = actual;
 					SeriesTitleMouseMoveOverOnHandler newValue = (SeriesTitleMouseMoveOverOnHandler)System.Delegate.Remove(expected, value);
 					actual = System.Threading.Interlocked.CompareExchange(ref e_mouseMoveOverOn, newValue, expected);
-				} while ((object)actual != (object)expected);
+				} while (actual != (object)expected);
 			}
 		}
 		#endregion
@@ -128,7 +128,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 					expected = actual;
 					SeriesTitleMouseMoveOverOffHandler newValue = (SeriesTitleMouseMoveOverOffHandler)System.Delegate.Combine(expected, value);
 					actual = System.Threading.Interlocked.CompareExchange(ref e_mouseMoveOverOff, newValue, expected);
-				} while ((object)actual != (object)expected);
+				} while (actual != (object)expected);
 			}
 			remove
 			{
@@ -139,7 +139,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 					expected = actual;
 					SeriesTitleMouseMoveOverOffHandler newValue = (SeriesTitleMouseMoveOverOffHandler)System.Delegate.Remove(expected, value);
 					actual = System.Threading.Interlocked.CompareExchange(ref e_mouseMoveOverOff, newValue, expected);
-				} while ((object)actual != (object)expected);
+				} while (actual != (object)expected);
 			}
 		}
 		#endregion

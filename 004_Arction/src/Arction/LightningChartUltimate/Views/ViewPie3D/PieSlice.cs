@@ -34,7 +34,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 		/// PieSlice constructor with value.
 		/// </summary>
 		public PieSlice(string title, Color color, double value, ViewPie3D owner, bool addToOwner)
-			: base((IChartNode)owner)
+			: base(owner)
 		{
 			// Construct must run first because it creates the default title whose text is set
 			// next.
@@ -353,7 +353,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 
 			if(m_title == null)
 			{
-				m_title = new SeriesTitle3D((IChartNode)this);
+				m_title = new SeriesTitle3D(this);
 				m_title.m_strTitleText = Name; // This is a default value for name. So it can be changed later.
 				m_title.m_color = Color.White;
 				m_title.m_bVisible = true;
@@ -410,7 +410,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 			float width = m_pieView.m_dimensions.m_fX / 2f;
 			width = Math.Min(width, m_pieView.m_dimensions.m_fZ / 2f);
 
-			float height = (float)m_pieView.m_dimensions.m_fY;
+			float height = m_pieView.m_dimensions.m_fY;
 			int spokeCount = (int)(((radianTo - radianFrom) / (2 * Math.PI)) * 360);
 			// Very thin slices still get one spoke.
 			if (spokeCount < 1)

@@ -503,13 +503,13 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 					data.m_iIndexCandidateForTitlePos = -1;
 					
 					TitleBase titlebase = data.m_source.m_title;
-					if ((object)titlebase is SeriesTitle) {
+					if (titlebase is SeriesTitle) {
 						SeriesTitle seriesTitle = ((object)titlebase as SeriesTitle);
 						if (seriesTitle.m_bLockAutoPosition == false) {
 							data.m_pointFValueCoords = new PointDouble2D(double.NaN, double.NaN);
 						}
 					}
-					else if ((object)titlebase is PolygonSeriesTitle) {
+					else if (titlebase is PolygonSeriesTitle) {
 						PolygonSeriesTitle polySerTitle = ((object)titlebase as PolygonSeriesTitle);
 						if (polySerTitle.m_bLockAutoPosition == false) {
 							data.m_pointFValueCoords = new PointDouble2D(double.NaN, double.NaN);
@@ -1042,10 +1042,10 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 				rotated = ChartTools.Rotate(new PointFloat(halfWidth, halfHeight), angle);
 				PointFloat itemBottomRight = new PointFloat(rotated.X + centerX, rotated.Y + centerY);
 
-				PointFloat boxTopLeft = new PointFloat((float)candidateBox.Left, (float)candidateBox.Top);
-				PointFloat boxTopRight = new PointFloat((float)candidateBox.Right, (float)candidateBox.Top);
-				PointFloat boxBottomLeft = new PointFloat((float)candidateBox.Left, (float)candidateBox.Bottom);
-				PointFloat boxBottomRight = new PointFloat((float)candidateBox.Right, (float)candidateBox.Bottom);
+				PointFloat boxTopLeft = new PointFloat(candidateBox.Left, candidateBox.Top);
+				PointFloat boxTopRight = new PointFloat(candidateBox.Right, candidateBox.Top);
+				PointFloat boxBottomLeft = new PointFloat(candidateBox.Left, candidateBox.Bottom);
+				PointFloat boxBottomRight = new PointFloat(candidateBox.Right, candidateBox.Bottom);
 
 				// Edges are top, left, bottom, right for the box and the matching corner pairs for
 				// the rotated item.
@@ -1269,7 +1269,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 			if (fitsAbove) {
 				int x = this.m_chart.m_viewXY.m_iMarginLeft + width / 2;
 				while (x < maxX) {
-					candidates.Add(new PointFloat((float)x, (float)yAbove));
+					candidates.Add(new PointFloat(x, yAbove));
 					x += width;
 				}
 			}
@@ -1277,7 +1277,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 			if (fitsBelow) {
 				int x = this.m_chart.m_viewXY.m_iMarginLeft + width / 2;
 				while (x < maxX) {
-					candidates.Add(new PointFloat((float)x, (float)yBelow));
+					candidates.Add(new PointFloat(x, yBelow));
 					x += width;
 				}
 			}
@@ -1442,7 +1442,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 
 			// Line collections convert each segment into two consecutive points: A at 2i and B at
 			// 2i+1.
-			if ((object)series is LineCollection) {
+			if (series is LineCollection) {
 				LineCollection lineCollection = ((object)series as LineCollection);
 				SegmentLine[] segments = lineCollection.m_aLineSegments;
 				int segmentAmount = segments.Length;
@@ -1468,10 +1468,10 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 			FreeformPointLineSeries duplicateFreeFormPointLineSeries = null;
 			PointLineSeries duplicatePointLineSeries = null;
 
-			if ((object)series is PointLineSeries) {
+			if (series is PointLineSeries) {
 				duplicatePointLineSeries = ((object)series as PointLineSeries);
 			}
-			else if ((object)series is FreeformPointLineSeries) {
+			else if (series is FreeformPointLineSeries) {
 				duplicateFreeFormPointLineSeries = ((object)series as FreeformPointLineSeries);
 			}
 
@@ -1507,7 +1507,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 			backupSeries.m_dExclusiveXValueMin = backupSeries.m_axisX.m_dMinimum;
 
 			PointFloat[] points = null;
-			if ((object)backupSeries is HighLowSeriesBase) {
+			if (backupSeries is HighLowSeriesBase) {
 				PointFloat[] points2 = null;
 				points = ((object)backupSeries as HighLowSeriesBase).
 							GetSeriesPolygonPointsFromLeftToRight(
@@ -1739,7 +1739,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 				}
 				else {
 					bool overlaps = false;
-					if ((object)series is PointLineSeriesBase) {
+					if (series is PointLineSeriesBase) {
 						PointLineSeriesBase seriesBase = ((object)series as PointLineSeriesBase);
 
 						if (seriesBase.m_bLineVisible) {
@@ -1767,7 +1767,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 							}
 						}
 					}
-					else if ((object)series is LineCollection) {
+					else if (series is LineCollection) {
 						LineCollection lineCollection = ((object)series as LineCollection);
 
 						if (lineCollection.m_bVisible) {
@@ -2085,13 +2085,13 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 
 				// The title's bound object decides which axes convert the position. Anything else
 				// falls back to the first X and Y axes of the view.
-				if ((object)srcTitle.bound is SeriesBaseXY) {
-					SeriesBaseXY seriesBase = (object)srcTitle.bound as SeriesBaseXY;
+				if (srcTitle.bound is SeriesBaseXY) {
+					SeriesBaseXY seriesBase = srcTitle.bound as SeriesBaseXY;
 					axisX = seriesBase.m_axisX;
 					axisY = seriesBase.m_axisY;
 				}
-				else if ((object)srcTitle.bound is LineCollection) {
-					LineCollection lineCollection = (object)srcTitle.bound as LineCollection;
+				else if (srcTitle.bound is LineCollection) {
+					LineCollection lineCollection = srcTitle.bound as LineCollection;
 					axisX = lineCollection.m_axisX;
 					axisY = lineCollection.m_axisY;
 				}
@@ -2161,7 +2161,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 								);
 
 						// Selected title is drawn with selection color.
-						if (this.m_chart.m_viewXY.m_dataSelection.Item == (object)srcTitle) {
+						if (this.m_chart.m_viewXY.m_dataSelection.Item == srcTitle) {
 							titleData.m_titleColor = this.m_chart.GetSelectedTitleColor(srcTitle);
 						}
 
@@ -2240,21 +2240,21 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 					srcTitle = (source.m_item as LineCollection).m_title;
 				}
 
-				if ((object)srcTitle.bound is SeriesBaseXY) {
-					SeriesBaseXY seriesBase = ((object)srcTitle.bound as SeriesBaseXY);
+				if (srcTitle.bound is SeriesBaseXY) {
+					SeriesBaseXY seriesBase = (srcTitle.bound as SeriesBaseXY);
 					axisX = seriesBase.m_axisX;
 					axisY = seriesBase.m_axisY;
 				}
-				else if ((object)srcTitle.bound is LineCollection) {
-					LineCollection lineCollection = ((object)srcTitle.bound as LineCollection);
+				else if (srcTitle.bound is LineCollection) {
+					LineCollection lineCollection = (srcTitle.bound as LineCollection);
 					axisX = lineCollection.m_axisX;
 					axisY = lineCollection.m_axisY;
 				}
-				else if ((object)srcTitle.bound is AxisY) {
-					axisY = ((object)srcTitle.bound as AxisY);
+				else if (srcTitle.bound is AxisY) {
+					axisY = (srcTitle.bound as AxisY);
 				}
-				else if ((object)srcTitle.bound is AxisX) {
-					axisX = ((object)srcTitle.bound as AxisX);
+				else if (srcTitle.bound is AxisX) {
+					axisX = (srcTitle.bound as AxisX);
 				}
 				else {
 					axisX = defAxisX;

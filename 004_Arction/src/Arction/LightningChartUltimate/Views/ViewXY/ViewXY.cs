@@ -586,19 +586,19 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 			int lCount = m_listSampleDataSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listSampleDataSeries[i] as PointLineSeriesBase);
+				list.Add(m_listSampleDataSeries[i]);
 			}
 
 			lCount = m_listPointLineSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listPointLineSeries[i] as PointLineSeriesBase);
+				list.Add(m_listPointLineSeries[i]);
 			}
 
 			lCount = m_listFreeformPointLineSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listFreeformPointLineSeries[i] as PointLineSeriesBase);
+				list.Add(m_listFreeformPointLineSeries[i]);
 			}
 
 			return list;
@@ -759,31 +759,31 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 			int lCount = m_listSampleDataSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listSampleDataSeries[i] as PointLineSeriesBase);
+				list.Add(m_listSampleDataSeries[i]);
 			}
 
 			lCount = m_listPointLineSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listPointLineSeries[i] as PointLineSeriesBase);
+				list.Add(m_listPointLineSeries[i]);
 			}
 
 			lCount = m_listFreeformPointLineSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listFreeformPointLineSeries[i] as PointLineSeriesBase);
+				list.Add(m_listFreeformPointLineSeries[i]);
 			}
 
 			lCount = m_listHighLowSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listHighLowSeries[i] as PointLineSeriesBase);
+				list.Add(m_listHighLowSeries[i]);
 			}
 
 			lCount = m_listAreaSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listAreaSeries[i] as PointLineSeriesBase);
+				list.Add(m_listAreaSeries[i]);
 			}
 
 			return list;
@@ -803,13 +803,13 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 			int lCount = m_listHighLowSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listHighLowSeries[i] as HighLowSeriesBase);
+				list.Add(m_listHighLowSeries[i]);
 			}
 
 			lCount = m_listAreaSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listAreaSeries[i] as HighLowSeriesBase);
+				list.Add(m_listAreaSeries[i]);
 			}
 
 			return list;
@@ -887,74 +887,74 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 			int lCount = m_listFreeformPointLineSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listFreeformPointLineSeries[i] as SeriesBaseXY);
+				list.Add(m_listFreeformPointLineSeries[i]);
 			}
 
 			lCount = m_listPointLineSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listPointLineSeries[i] as SeriesBaseXY);
+				list.Add(m_listPointLineSeries[i]);
 			}
 
 			lCount = m_listSampleDataSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listSampleDataSeries[i] as SeriesBaseXY);
+				list.Add(m_listSampleDataSeries[i]);
 			}
 
 			lCount = m_listLineCollections.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listLineCollections[i] as SeriesBaseXY);
+				list.Add(m_listLineCollections[i]);
 			}
 
 			lCount = m_listConstantLineSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listConstantLineSeries[i] as SeriesBaseXY);
+				list.Add(m_listConstantLineSeries[i]);
 			}
 
 			lCount = m_listBarSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listBarSeries[i] as SeriesBaseXY);
+				list.Add(m_listBarSeries[i]);
 			}
 			lCount = m_listBands.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listBands[i] as SeriesBaseXY);
+				list.Add(m_listBands[i]);
 			}
 			lCount = m_listStockStickSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listStockStickSeries[i] as SeriesBaseXY);
+				list.Add(m_listStockStickSeries[i]);
 			}
 			lCount = m_listHighLowSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listHighLowSeries[i] as SeriesBaseXY);
+				list.Add(m_listHighLowSeries[i]);
 			}
 			lCount = m_listAreaSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listAreaSeries[i] as SeriesBaseXY);
+				list.Add(m_listAreaSeries[i]);
 			}
 
 			lCount = m_listIntensityGridSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listIntensityGridSeries[i] as SeriesBaseXY);
+				list.Add(m_listIntensityGridSeries[i]);
 			}
 
 			lCount = m_listIntensityMeshSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listIntensityMeshSeries[i] as SeriesBaseXY);
+				list.Add(m_listIntensityMeshSeries[i]);
 			}
 			lCount = m_listPolygonSeries.Count;
 			for (int i = 0; i < lCount; i++)
 			{
-				list.Add(m_listPolygonSeries[i] as SeriesBaseXY);
+				list.Add(m_listPolygonSeries[i]);
 			}
 			return list;
 		}
