@@ -20,9 +20,9 @@ namespace Arction.MathCore
     {
       // Casting truncates toward zero, so adding or subtracting 0.5 first rounds halves away from
       // zero: 2.5 gives 3, -2.5 gives -3, -2.4 gives -2.
-      if (x > (double)int.MaxValue)
+      if (x > int.MaxValue)
         return int.MaxValue;
-      else if (x < (double)int.MinValue)
+      else if (x < int.MinValue)
         return int.MinValue;
       else if (x < 0)
         return (int)(x - 0.5);
@@ -32,9 +32,9 @@ namespace Arction.MathCore
     [Description("Convert float value to nearest integer. The fast way.")]
     public static int RoundToInt(float x)
     {
-      if (x > (float)int.MaxValue)
+      if (x > int.MaxValue)
         return int.MaxValue;
-      else if (x < (float)int.MinValue)
+      else if (x < int.MinValue)
         return int.MinValue;
       else if (x < 0)
         return (int)(x - 0.5);
