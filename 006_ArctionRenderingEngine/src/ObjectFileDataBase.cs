@@ -533,7 +533,7 @@ namespace Arction.RenderingEngine
                             else if (elements[0] == "kd")
                             {
                                 mtlmbTemp.material.m_diffuseColor
-                                = ColorRD.FromArgb((int)mtlmbTemp.material.m_diffuseColor.A,
+                                = ColorRD.FromArgb(mtlmbTemp.material.m_diffuseColor.A,
                                     (int)(255.0f * float.Parse(elements[1], CultureInfo.InvariantCulture)),
                                     (int)(255.0f * float.Parse(elements[2], CultureInfo.InvariantCulture)),
                                     (int)(255.0f * float.Parse(elements[3], CultureInfo.InvariantCulture)));

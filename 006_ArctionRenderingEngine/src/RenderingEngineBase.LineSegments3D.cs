@@ -178,24 +178,24 @@ namespace Arction.RenderingEngine
 					scale = Matrix.Scaling(psd.Size3D.Width, psd.Size3D.Height, psd.Size3D.Depth);
 					break;
 				case PointShape3D.Cylinder:
-					ddShapeInstanceObj = CreateCylinder(0.5f, 0.5f, 1.0f, (int)psd.DetailLevel, 1);
+					ddShapeInstanceObj = CreateCylinder(0.5f, 0.5f, 1.0f, psd.DetailLevel, 1);
 					scale = Matrix.Scaling(psd.Size3D.Width, psd.Size3D.Depth, psd.Size3D.Height);
 					break;
 				case PointShape3D.Cone:
-					ddShapeInstanceObj = CreateCylinder(0.0f, 0.5f, 1.0f, (int)psd.DetailLevel, 1);
+					ddShapeInstanceObj = CreateCylinder(0.0f, 0.5f, 1.0f, psd.DetailLevel, 1);
 					scale = Matrix.Scaling(psd.Size3D.Width, psd.Size3D.Depth, psd.Size3D.Height);
 					break;
 				case PointShape3D.Sphere:
-					ddShapeInstanceObj = CreateSphere(0.5f, (int)psd.DetailLevel, (int)psd.DetailLevel);
+					ddShapeInstanceObj = CreateSphere(0.5f, psd.DetailLevel, psd.DetailLevel);
 					scale = Matrix.Scaling(psd.Size3D.Width, psd.Size3D.Width, psd.Size3D.Width);
 					break;
 				case PointShape3D.Torus:
-					ddShapeInstanceObj = CreateTorus(0.25f, 0.5f, (int)psd.DetailLevel, (int)psd.DetailLevel);
+					ddShapeInstanceObj = CreateTorus(0.25f, 0.5f, psd.DetailLevel, psd.DetailLevel);
 					scale = Matrix.Scaling(psd.Size3D.Width, psd.Size3D.Width, psd.Size3D.Width);
 					break;
 				// Rectangle builds a sphere mesh scaled non-uniformly.
 				case PointShape3D.Rectangle:
-					ddShapeInstanceObj = CreateSphere(0.5f, (int)psd.DetailLevel, (int)psd.DetailLevel);
+					ddShapeInstanceObj = CreateSphere(0.5f, psd.DetailLevel, psd.DetailLevel);
 					scale = Matrix.Scaling(psd.Size3D.Width, psd.Size3D.Height, psd.Size3D.Depth);
 					break;
 			}
