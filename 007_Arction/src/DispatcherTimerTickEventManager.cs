@@ -18,12 +18,12 @@ internal partial class DispatcherTimerTickEventManager : System.Windows.WeakEven
         // One manager is kept per type; a registered manager of another type under this key is
         // rejected instead of replaced.
         System.Windows.WeakEventManager existing = System.Windows.WeakEventManager.GetCurrentManager(typeof(DispatcherTimerTickEventManager));
-        if ((object)existing == null) {
+        if (existing == null) {
             manager = new DispatcherTimerTickEventManager();
-            System.Windows.WeakEventManager.SetCurrentManager(typeof(DispatcherTimerTickEventManager), (System.Windows.WeakEventManager)manager);
+            System.Windows.WeakEventManager.SetCurrentManager(typeof(DispatcherTimerTickEventManager), manager);
         } else {
             manager = (object)existing as DispatcherTimerTickEventManager;
-            if ((object)manager == null) {
+            if (manager == null) {
                 throw new System.ArgumentException(StringResources.Get(21890));
             }
         }

@@ -409,7 +409,7 @@ internal partial class DrawData11 : Arction.RenderingEngine.DrawData
 
         // Adds a native COM reference for the shared texture so each copy's dispose releases only
         // its own.
-        if ((object)m_texture != null && m_texture.glcxe)
+        if (m_texture != null && m_texture.glcxe)
         {
             Marshal.AddRef(this.m_texture.wfavo.NativePointer);
         }

@@ -173,7 +173,7 @@ internal struct TextRenderKey
             // Length is compared first as a quick rejection before the full string comparison.
             return obj.IsValid &&
                    m_text.Length == obj.m_text.Length &&
-                   Math.Abs(m_angle - obj.m_angle) < (double)AngleTolerance &&
+                   Math.Abs(m_angle - obj.m_angle) < AngleTolerance &&
                    Math.Abs(m_font.Size - obj.m_font.Size) < (double)0.01 &&
                    m_text.Equals(obj.m_text) &&
                    m_font.Family.Equals(obj.m_font.Family) &&
@@ -186,7 +186,7 @@ internal struct TextRenderKey
             // Invalid path: compares the fallback values through the properties, so it never reads
             // null fields.
             return Text.Length == obj.Text.Length &&
-                   Math.Abs(Angle - obj.Angle) < (double)AngleTolerance &&
+                   Math.Abs(Angle - obj.Angle) < AngleTolerance &&
                    Math.Abs(Font.Size - obj.Font.Size) < (double)0.01 &&
                    Text.Equals(obj.Text) &&
                    Font.Family.Equals(obj.Font.Family) &&

@@ -16,14 +16,14 @@ internal partial class Texture11 : Arction.RenderingEngine.TextureUVBase {
     /// <summary>
     /// With a null texture the size stays at its base value and nothing is referenced.
     /// </summary>
-    public Texture11(SharpDX.Direct3D11.Texture2D sourceTexture, bool addReference = false) : base((object)null) {
+    public Texture11(SharpDX.Direct3D11.Texture2D sourceTexture, bool addReference = false) : base(null) {
         ownsReference = addReference;
-        if ((object)sourceTexture != null) {
+        if (sourceTexture != null) {
             texture = sourceTexture;
             // AddRef is called only for a non-null native pointer; the later release path expects
             // this extra reference to exist.
-            if (addReference && ((SharpDX.CppObject)texture).NativePointer != System.IntPtr.Zero) {
-                System.Runtime.InteropServices.Marshal.AddRef(((SharpDX.CppObject)texture).NativePointer);
+            if (addReference && texture.NativePointer != System.IntPtr.Zero) {
+                System.Runtime.InteropServices.Marshal.AddRef(texture.NativePointer);
             }
             m_iHeight = sourceTexture.Description.Height;
             m_iWidth = sourceTexture.Description.Width;
@@ -35,29 +35,29 @@ internal partial class Texture11 : Arction.RenderingEngine.TextureUVBase {
     protected override void Dispose(bool disposing) {
         // Native release is skipped for an already disposed wrapper or a zero pointer, but the
         // field is cleared in every case.
-        if (disposing && (object)texture != null && !((SharpDX.DisposeBase)texture).IsDisposed && ((SharpDX.CppObject)texture).NativePointer != System.IntPtr.Zero) {
-            ((SharpDX.Direct3D11.DeviceChild)texture).DebugName = (string)null;
+        if (disposing && texture != null && !texture.IsDisposed && texture.NativePointer != System.IntPtr.Zero) {
+            texture.DebugName = null;
             ReleaseTexture(true);
         }
         texture = null;
         base.Dispose(disposing);
     }
     internal void ReleaseTexture(bool disposing = false) {
-        if ((object)texture == null) {
+        if (texture == null) {
             return;
         }
         // The reference count is read by adding one reference and releasing it again, because
         // Release returns the count that remains; with no other holders this yields 1.
-        int referenceCount = System.Runtime.InteropServices.Marshal.AddRef(((SharpDX.CppObject)texture).NativePointer);
-        referenceCount = System.Runtime.InteropServices.Marshal.Release(((SharpDX.CppObject)texture).NativePointer);
+        int referenceCount = System.Runtime.InteropServices.Marshal.AddRef(texture.NativePointer);
+        referenceCount = System.Runtime.InteropServices.Marshal.Release(texture.NativePointer);
         // A count of 1 means this wrapper holds the last native reference, so the managed wrapper
         // is disposed and the native texture goes with it.
         if (referenceCount == 1) {
-            ((SharpDX.Direct3D11.DeviceChild)texture).DebugName = (string)null;
-            ((SharpDX.DisposeBase)texture).Dispose();
+            texture.DebugName = null;
+            texture.Dispose();
             texture = null;
             if (disposing) {
-                System.GC.SuppressFinalize((object)this);
+                System.GC.SuppressFinalize(this);
                 m_renderDevice = null;
                 m_object = null;
                 return;
@@ -65,7 +65,7 @@ internal partial class Texture11 : Arction.RenderingEngine.TextureUVBase {
         } else if (1 < referenceCount && ownsReference) {
             // Other holders remain, so this drops only the reference this wrapper took, leaving
             // the texture alive for the rest.
-            System.Runtime.InteropServices.Marshal.Release(((SharpDX.CppObject)texture).NativePointer);
+            System.Runtime.InteropServices.Marshal.Release(texture.NativePointer);
         }
     }
     public override Arction.RenderingEngine.TextureUVBase ShallowCopy() {
@@ -77,11 +77,11 @@ internal partial class Texture11 : Arction.RenderingEngine.TextureUVBase {
         // The caller gets the texture with one added reference, and this instance is marked as
         // owning a reference from then on.
         ownsReference = true;
-        System.Runtime.InteropServices.Marshal.AddRef(((SharpDX.CppObject)texture).NativePointer);
+        System.Runtime.InteropServices.Marshal.AddRef(texture.NativePointer);
         return texture;
     }
     public override unsafe void UpdateFromStream(System.IO.Stream stream) {
-        if ((object)texture != null) {
+        if (texture != null) {
             ReleaseTexture(false);
         }
         byte[] data = new byte[stream.Length];
@@ -96,7 +96,7 @@ internal partial class Texture11 : Arction.RenderingEngine.TextureUVBase {
         throw new System.Exception(StringResources.Get(22015));
     }
     public override void UpdateSize() {
-        if ((object)texture != null && !((SharpDX.DisposeBase)texture).IsDisposed) {
+        if (texture != null && !texture.IsDisposed) {
             m_iWidth = texture.Description.Width;
             m_iHeight = texture.Description.Height;
             return;
@@ -109,7 +109,7 @@ internal partial class Texture11 : Arction.RenderingEngine.TextureUVBase {
             Texture11 other = obj as Texture11;
             // Two wrappers are equal only when they share both the base object and the same
             // texture wrapper instance.
-            return (object)other.m_object == (object)m_object && (object)other.texture == (object)texture;
+            return other.m_object == m_object && other.texture == texture;
         }
         return false;
     }
@@ -118,7 +118,7 @@ internal partial class Texture11 : Arction.RenderingEngine.TextureUVBase {
     }
     internal bool HasTexture {
         get {
-            return (object)texture != null;
+            return texture != null;
         }
     }
 }

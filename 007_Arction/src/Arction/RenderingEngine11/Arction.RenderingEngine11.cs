@@ -253,7 +253,7 @@ namespace Arction.RenderingEngine11
                     textureUV.m_fV = 1f;
                     // alphaLevel is scaled to the 0..1 range, so 255 gives 1.0 and 128 gives about
                     // 0.5.
-                    textureUV.m_fAlpha = (float)alphaLevel / 255f;
+                    textureUV.m_fAlpha = alphaLevel / 255f;
                 }
                 catch (SharpDXException ex)
                 {
@@ -978,7 +978,7 @@ namespace Arction.RenderingEngine11
             // variable is set to null.
             if (t != null)
             {
-                ((DisposableItem)t).Dispose();
+                t.Dispose();
                 t = null;
             }
         }
@@ -1069,10 +1069,10 @@ namespace Arction.RenderingEngine11
             {
                 num3 += num2;
             }
-            float num4 = (float)x;
-            float num5 = (float)y;
-            float num6 = (float)size;
-            float num7 = (float)borderWidth;
+            float num4 = x;
+            float num5 = y;
+            float num6 = size;
+            float num7 = borderWidth;
             VertexPositionColorSingle[] array;
             if (this.kmkiv == null)
             {

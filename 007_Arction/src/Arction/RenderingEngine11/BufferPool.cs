@@ -361,7 +361,7 @@ namespace Arction.RenderingEngine11
                         stats.InUse += 1;
                     }
 
-                    if ((descriptor.biwuf <= (long)currentFrameId - oldFrameCount))
+                    if ((descriptor.biwuf <= currentFrameId - oldFrameCount))
                     {
                         stats.Old += 1;
                     }
@@ -838,7 +838,7 @@ namespace Arction.RenderingEngine11
                 for (int index = descriptors.Count - 1; index >= 0; index--)
                 {
                     descriptor = descriptors[index];
-                    if (descriptor.biwui != currentFrameId && ((long)descriptor.exubx(currentFrameId) > garbageFrameCount))
+                    if (descriptor.biwui != currentFrameId && (descriptor.exubx(currentFrameId) > garbageFrameCount))
                     {
                         // A busy descriptor is only removed from the list, because its buffer is
                         // still in use. An idle one is removed and disposed.
@@ -871,7 +871,7 @@ namespace Arction.RenderingEngine11
             if (useDispatcher && engineRef.Target != null && engineRef.Target.bjikj != null)
             {
                 System.Threading.ThreadStart worker = CollectGarbageWorker;
-                engineRef.Target.bjikj.BeginInvoke((Delegate)worker);
+                engineRef.Target.bjikj.BeginInvoke(worker);
             }
             else
             {
@@ -930,7 +930,7 @@ namespace Arction.RenderingEngine11
                 {
                     for (int index = descriptors.Count - 1; index >= 0; index--)
                     {
-                        if ((long)descriptors[index].exubx(currentFrameId) > garbageFrameCount)
+                        if (descriptors[index].exubx(currentFrameId) > garbageFrameCount)
                         {
                             RemoveAndDisposeDescriptor(index);
                         }

@@ -344,7 +344,7 @@ namespace Arction.RenderingEngine11
                         positionedPoints[index++] = new VertexPositionColor(left, temp2top, colorValue, 0, 0, 0);
 
                         //darker part
-                        colorValue = new ColorRD((byte)255, (byte)(3 * color.R / 4), (byte)(3 * color.G / 4), (byte)(3 * color.B / 4)).ToArgb();
+                        colorValue = new ColorRD(255, (byte)(3 * color.R / 4), (byte)(3 * color.G / 4), (byte)(3 * color.B / 4)).ToArgb();
 
                         // The darker lower part starts at temp4bottom/temp5bottom, which the
                         // lighter part ends on. It continues down to bottom between temp2right and
@@ -544,7 +544,7 @@ namespace Arction.RenderingEngine11
 
                         //darker part
                         colorValue = new ColorRD(
-                            (byte)255, (byte)(3 * color.R / 4), (byte)(3 * color.G / 4), (byte)(3 * color.B / 4)).ToArgb();
+                            255, (byte)(3 * color.R / 4), (byte)(3 * color.G / 4), (byte)(3 * color.B / 4)).ToArgb();
 
                         // From here on, the darker part's outer vertices sit one unit inside the
                         // lighter part's outer edge. These two steps only affect vertices that use

@@ -1109,13 +1109,13 @@ namespace Arction.RenderingEngine11
                     item.vxksq = limit;
                     // The item is written back into the list, so a changed copy of a value type is
                     // stored there.
-                    items[i] = item as object;
+                    items[i] = item;
                     continue;
                 }
                 if ((!clampAbove) && (item.vxksq < limit))
                 {
                     item.vxksq = limit;
-                    items[i] = item as object;
+                    items[i] = item;
                     continue;
                 }
                 break;

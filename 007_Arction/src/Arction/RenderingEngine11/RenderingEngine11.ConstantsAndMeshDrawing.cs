@@ -372,7 +372,7 @@ namespace Arction.RenderingEngine11
             {
                 rotationArray[i] = vector2Circle;
                 rotationArray[i] = Vector2.TransformCoordinate(rotationArray[i], m_PRM * m_PSM);
-                m_PRM = Matrix.RotationZ((i + 1) * 2 * (float)Math.PI / (float)fBufferPixelTo2pi);
+                m_PRM = Matrix.RotationZ((i + 1) * 2 * (float)Math.PI / fBufferPixelTo2pi);
             }
             var tG = new ConstantBuffer
             {

@@ -233,7 +233,7 @@ namespace Arction.RenderingEngine11
         /// </summary>
         private void SetHairLine3DData(ref DrawData11 drawData, ref Vector3[] points, int color, LinePattern linePattern, int patternLength, bool separateLines)
         {
-            drawData.HairLineVertices = base.CreatePatterned3DHairLine(points, (uint[])null, separateLines, linePattern, patternLength, color);
+            drawData.HairLineVertices = base.CreatePatterned3DHairLine(points, null, separateLines, linePattern, patternLength, color);
             drawData.VertexCount = drawData.HairLineVertices.Length;
             drawData.VertexStride = 16;
             drawData.Format = DrawData11.DataFormat.HairLine3D;
@@ -244,7 +244,7 @@ namespace Arction.RenderingEngine11
         /// </summary>
         private void SetHairLine3DData(ref DrawData11 drawData, ref Vector3[] points, int[] colors, LinePattern linePattern, int patternLength, bool separateLines)
         {
-            drawData.HairLineVertices = base.CreatePatterned3DHairLine(points, (uint[])null, separateLines, linePattern, patternLength, colors);
+            drawData.HairLineVertices = base.CreatePatterned3DHairLine(points, null, separateLines, linePattern, patternLength, colors);
             drawData.VertexCount = drawData.HairLineVertices.Length;
             drawData.VertexStride = 16;
             drawData.Format = DrawData11.DataFormat.HairLine3D;

@@ -64,13 +64,13 @@ namespace Arction.RenderingEngine11
             }
             if (kmkjq != kmkkr)
             {
-                ((CommonShaderStage<PixelShader>)kmkbn.PixelShader).Set(kmkkr);
+                kmkbn.PixelShader.Set(kmkkr);
                 kmkjq = kmkkr;
             }
 
             if (kmkjs != kmkks)
             {
-                ((CommonShaderStage)kmkbn.PixelShader).SetSampler(0, kmkks);
+                kmkbn.PixelShader.SetSampler(0, kmkks);
                 kmkjs = kmkks;
             }
             if (kmkjt != kmkkz)
@@ -94,22 +94,22 @@ namespace Arction.RenderingEngine11
                 // The view is created once and kept on the model, so later draws reuse it.
                 model.xaadm = new ShaderResourceView(kmkcn, model.xaacw.wfavo, kmkkx);
             }
-            ((CommonShaderStage)kmkbn.PixelShader).SetShaderResource(1, model.xaadm);
+            kmkbn.PixelShader.SetShaderResource(1, model.xaadm);
 
-            ((CommonShaderStage)kmkbn.PixelShader).SetConstantBuffer(2, kmkkt);
+            kmkbn.PixelShader.SetConstantBuffer(2, kmkkt);
 
             // A geometry shader left from an earlier draw would otherwise run on this model's
             // vertices.
             if (kmkjr != null)
             {
-                kmkbn.GeometryShader.Set((GeometryShader)null);
+                kmkbn.GeometryShader.Set(null);
                 kmkjr = null;
             }
 
             kmkbn.Draw(model.xaadf, 0);
 
-            ((CommonShaderStage)kmkbn.PixelShader).SetSampler(0, null);
-            ((CommonShaderStage)kmkbn.PixelShader).SetShaderResource(1, null);
+            kmkbn.PixelShader.SetSampler(0, null);
+            kmkbn.PixelShader.SetShaderResource(1, null);
             // The sampler slot was cleared above. Resetting the cache forces the next draw to bind
             // it again, even if it is the same object.
             kmkjs = null;
@@ -297,7 +297,7 @@ namespace Arction.RenderingEngine11
             try
             {
                 renderTarget = new D2DRenderTarget(factory, surface, properties);
-                ((CppObject)renderTarget).Tag = "Depth " + depth;
+                renderTarget.Tag = "Depth " + depth;
 
             }
             catch (SharpDXException sde)

@@ -734,7 +734,7 @@ namespace Arction.RenderingEngine11
 
 			SharpDX.Vector2[] points = new SharpDX.Vector2[spikeCount * spikePointCount];
 
-			float angleStep = ((2 * (float)Math.PI) / (float)spikeCount);
+			float angleStep = ((2 * (float)Math.PI) / spikeCount);
 
 			for (int i = 0; i < spikeCount; i++)
 			{

@@ -469,7 +469,7 @@ namespace Arction.RenderingEngine11
 						// direction.
 						double num = Math.Atan2(y.X, y.Z);
 						Matrix xf = Matrix.RotationYawPitchRoll((float)num,
-							(float)(Math.Acos((double)y.Y) + Math.PI / 2), 0f);
+							(float)(Math.Acos(y.Y) + Math.PI / 2), 0f);
 						this.SetQuadLineMatrices(ref ddInternal, ref xf, ref m);
 						segments[i] = ddInternal;
 					});
@@ -503,7 +503,7 @@ namespace Arction.RenderingEngine11
 						secondVector.Normalize();
 						double num = Math.Atan2(secondVector.X, secondVector.Z);
 						Matrix xf = Matrix.RotationYawPitchRoll((float)num,
-							(float)(Math.Acos((double)secondVector.Y) + Math.PI / 2), 0f);
+							(float)(Math.Acos(secondVector.Y) + Math.PI / 2), 0f);
 						this.SetQuadLineMatrices(ref ddInternal, ref xf, ref m);
 						segments[i] = ddInternal;
 					});
@@ -538,7 +538,7 @@ namespace Arction.RenderingEngine11
 						secondVector.Normalize();
 						double num = Math.Atan2(secondVector.X, secondVector.Z);
 						Matrix xf = Matrix.RotationYawPitchRoll((float)num,
-							(float)(Math.Acos((double)secondVector.Y) + Math.PI / 2), 0f);
+							(float)(Math.Acos(secondVector.Y) + Math.PI / 2), 0f);
 						this.SetQuadLineMatrices(ref ddInternal, ref xf, ref m);
 						segments[i] = ddInternal;
 					});
@@ -568,7 +568,7 @@ namespace Arction.RenderingEngine11
 							secondVector.Normalize();
 							double num = Math.Atan2(secondVector.X, secondVector.Z);
 							Matrix xf = Matrix.RotationYawPitchRoll((float)num,
-								(float)(Math.Acos((double)secondVector.Y) + Math.PI / 2), 0f);
+								(float)(Math.Acos(secondVector.Y) + Math.PI / 2), 0f);
 							this.SetQuadLineMatrices(ref ddInternal, ref xf, ref m);
 							segments[i] = ddInternal;
 						});
@@ -681,7 +681,7 @@ namespace Arction.RenderingEngine11
 						y.Normalize();
 						double num = Math.Atan2(y.X, y.Z);
 						Matrix xf = Matrix.RotationYawPitchRoll((float)num,
-							(float)(Math.Acos((double)y.Y) + Math.PI / 2), 0f);
+							(float)(Math.Acos(y.Y) + Math.PI / 2), 0f);
 						this.SetQuadLineMatrices(ref ddInternal, ref xf, ref m);
 						segments[i] = ddInternal;
 					}
@@ -718,7 +718,7 @@ namespace Arction.RenderingEngine11
 						secondVector.Normalize();
 						double num = Math.Atan2(secondVector.X, secondVector.Z);
 						Matrix xf = Matrix.RotationYawPitchRoll((float)num,
-							(float)(Math.Acos((double)secondVector.Y) + Math.PI / 2), 0f);
+							(float)(Math.Acos(secondVector.Y) + Math.PI / 2), 0f);
 						this.SetQuadLineMatrices(ref ddInternal, ref xf, ref m);
 						segments[i] = ddInternal;
 					});
@@ -757,7 +757,7 @@ namespace Arction.RenderingEngine11
 						secondVector.Normalize();
 						double num = Math.Atan2(secondVector.X, secondVector.Z);
 						Matrix xf = Matrix.RotationYawPitchRoll((float)num,
-						(float)(Math.Acos((double)secondVector.Y) + Math.PI / 2), 0f);
+						(float)(Math.Acos(secondVector.Y) + Math.PI / 2), 0f);
 						this.SetQuadLineMatrices(ref ddInternal, ref xf, ref m);
 						list.Add(ddInternal);
 					}
@@ -774,7 +774,7 @@ namespace Arction.RenderingEngine11
 						secondVector.Normalize();
 						double num = Math.Atan2(secondVector.X, secondVector.Z);
 						Matrix xf = Matrix.RotationYawPitchRoll((float)num,
-						(float)(Math.Acos((double)secondVector.Y) + Math.PI / 2), 0f);
+						(float)(Math.Acos(secondVector.Y) + Math.PI / 2), 0f);
 						this.SetQuadLineMatrices(ref ddInternal, ref xf, ref m);
 						list.Add(ddInternal);
 					}
@@ -885,8 +885,8 @@ namespace Arction.RenderingEngine11
 				// coordinates past 1; other layouts stretch a single copy.
 				if (fillLayout == BitmapFillLayout.tiled)
 				{
-					tileX = (float)tileCountWidth;
-					tileY = (float)tileCountHeight;
+					tileX = tileCountWidth;
+					tileY = tileCountHeight;
 				}
 
 				PointFloat[] points = new PointFloat[]

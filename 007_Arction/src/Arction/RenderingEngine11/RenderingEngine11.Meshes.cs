@@ -315,10 +315,10 @@ namespace Arction.RenderingEngine11
 			// 1.
 			for (int slice = 1; slice <= slices; slice++)
 			{
-				indices[index++] = (uint)(0);
+				indices[index++] = 0;
 				if (slice == slices)
 				{
-					indices[index++] = (uint)1;
+					indices[index++] = 1;
 				}
 				else
 				{
@@ -512,10 +512,10 @@ namespace Arction.RenderingEngine11
 							conecolor = colorStart;
 						else
 						{
-							lastColorRate = (float)j / (float)(stacks - 1);
+							lastColorRate = j / (float)(stacks - 1);
 							conecolor = ColorLerp(colorStart, colorEnd, lastColorRate);
 						}
-						lastColorRate = (float)(j + 1) / (float)(stacks - 1);
+						lastColorRate = (j + 1) / (float)(stacks - 1);
 						if (1.0f <= lastColorRate)
 							previousConeColor = colorEnd;
 						else
@@ -901,9 +901,9 @@ namespace Arction.RenderingEngine11
 								int vi2 = vi + i;
 								int rdi = currentMesh.VerticeIndex[vi2];
 								rdVertices.pos = objectFileData.Vertices[rdi];
-								if (currentMesh.TUIndex != null && (int)vi2 < currentMesh.TUIndex.Count)
+								if (currentMesh.TUIndex != null && vi2 < currentMesh.TUIndex.Count)
 								{
-									int tui = (int)currentMesh.TUIndex[vi2];
+									int tui = currentMesh.TUIndex[vi2];
 									if (tui < objectFileData.TU.Length)
 										rdVertices.tu = objectFileData.TU[tui];
 								}

@@ -601,37 +601,37 @@ namespace Arction.RenderingEngine11
             // A zero enum value is not a valid Direct3D 11 blend operation or option, so each such
             // field is treated as unset and replaced with an alpha-blending default. Only render
             // target 0 is checked.
-            if ( ( description.RenderTarget [ 0 ].BlendOperation ) == ( BlendOperation )0 )
+            if ( ( description.RenderTarget [ 0 ].BlendOperation ) == 0)
             {
                 description.RenderTarget [ 0 ].BlendOperation = BlendOperation.Add ;
             }
 
-            if ( ( description.RenderTarget [ 0 ].AlphaBlendOperation ) == ( BlendOperation )0 )
+            if ( ( description.RenderTarget [ 0 ].AlphaBlendOperation ) == 0)
             {
                 description.RenderTarget [ 0 ].AlphaBlendOperation = BlendOperation.Add ;
             }
 
-            if ( ( description.RenderTarget [ 0 ].DestinationAlphaBlend ) == ( BlendOption )0 )
+            if ( ( description.RenderTarget [ 0 ].DestinationAlphaBlend ) == 0)
             {
                 description.RenderTarget [ 0 ].DestinationAlphaBlend = BlendOption.InverseSourceAlpha ;
             }
 
-            if ( ( description.RenderTarget [ 0 ].DestinationBlend ) == ( BlendOption )0 )
+            if ( ( description.RenderTarget [ 0 ].DestinationBlend ) == 0)
             {
                 description.RenderTarget [ 0 ].DestinationBlend = BlendOption.InverseSourceAlpha ;
             }
 
-            if ( ( description.RenderTarget [ 0 ].RenderTargetWriteMask ) == ( ColorWriteMaskFlags )0 )
+            if ( ( description.RenderTarget [ 0 ].RenderTargetWriteMask ) == 0)
             {
                 description.RenderTarget [ 0 ].RenderTargetWriteMask = ColorWriteMaskFlags.All ;
             }
 
-            if ( ( description.RenderTarget [ 0 ].SourceAlphaBlend ) == ( BlendOption )0 )
+            if ( ( description.RenderTarget [ 0 ].SourceAlphaBlend ) == 0)
             {
                 description.RenderTarget [ 0 ].SourceAlphaBlend = BlendOption.SourceAlpha ;
             }
 
-            if ( ( description.RenderTarget [ 0 ].SourceBlend ) == ( BlendOption )0 )
+            if ( ( description.RenderTarget [ 0 ].SourceBlend ) == 0)
             {
                 description.RenderTarget [ 0 ].SourceBlend = BlendOption.SourceAlpha ;
             }

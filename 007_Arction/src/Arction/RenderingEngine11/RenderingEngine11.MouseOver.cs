@@ -347,9 +347,9 @@ namespace Arction.RenderingEngine11
 
                     if (positions != null)
                     {
-                        vector = (Vector3)positions[index];
-                        vector2 = (Vector3)positions[index2];
-                        vector3 = (Vector3)positions[index3];
+                        vector = positions[index];
+                        vector2 = positions[index2];
+                        vector3 = positions[index3];
                     }
                     else if (drawDataMesh.m_verticesPositionNormalTextured != null)
                     {
@@ -411,9 +411,9 @@ namespace Arction.RenderingEngine11
 
                     if (positions != null)
                     {
-                        vector = (Vector3)positions[index];
-                        vector2 = (Vector3)positions[index2];
-                        vector3 = (Vector3)positions[index3];
+                        vector = positions[index];
+                        vector2 = positions[index2];
+                        vector3 = positions[index3];
                     }
                     else if (drawDataMesh.m_verticesPositionNormalTextured != null)
                     {

@@ -287,7 +287,7 @@ namespace Arction.RenderingEngine11
                 {
                     // Positions are narrowed to float, because GPU instance offsets are single
                     // precision.
-                    vd.m_coordsW[i] = new Vector3((float)coords[i].Position.X, (float)coords[i].Position.Y, (float)coords[i].Position.Z);
+                    vd.m_coordsW[i] = new Vector3(coords[i].Position.X, coords[i].Position.Y, coords[i].Position.Z);
                 });
                 // The offsets must exist before the instance colors and buffers are built from
                 // them.
@@ -580,8 +580,8 @@ namespace Arction.RenderingEngine11
                     float temp = rectF.Left + (rectF.Width / 2.0f) - (rectF.Height / 2.0f);
                     float temp2 = rectF.Top - (rectF.Width / 2.0f) + (rectF.Height / 2.0f);
                     float temp3 = rectF.Width;
-                    rectF.X = (float)temp;
-                    rectF.Y = (float)temp2;
+                    rectF.X = temp;
+                    rectF.Y = temp2;
                     rectF.Width = rectF.Height;
                     rectF.Height = temp3;
                 }
@@ -603,8 +603,8 @@ namespace Arction.RenderingEngine11
                     float temp = rectF.Left + (rectF.Width / 2.0f) - (rectF.Height / 2.0f);
                     float temp2 = rectF.Top - (rectF.Width / 2.0f) + (rectF.Height / 2.0f);
                     float temp3 = rectF.Width;
-                    rectF.X = (float)temp;
-                    rectF.Y = (float)temp2;
+                    rectF.X = temp;
+                    rectF.Y = temp2;
                     rectF.Width = rectF.Height;
                     rectF.Height = temp3;
                 }

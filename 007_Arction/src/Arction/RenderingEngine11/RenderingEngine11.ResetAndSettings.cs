@@ -50,7 +50,7 @@ namespace Arction.RenderingEngine11
 				// Wall entries are offset by regularVertCount so they follow the regular ones,
 				// carrying the wall vertex's Z in X.
 				result.VSSetConstantBuffer[regularVertCount + i].WorldNormal =
-                    new Vector4((float)aGridWallVerts[i].Z, 0f, 0f, -1f);
+                    new Vector4(aGridWallVerts[i].Z, 0f, 0f, -1f);
 			});
 			result.VertexCount = regularVertCount + wallVertCount;
 			// The stride of 28 bytes must match the vertex layout used for PerVertexNoTexturing
@@ -538,7 +538,7 @@ namespace Arction.RenderingEngine11
 
 			// Changing the factor reinitializes the engine, and factor is then set to the value
 			// stored after initialization.
-			Initialize(kmkdk ?? (object)(kmkdl), CreateInitSettings());
+			Initialize(kmkdk ?? kmkdl, CreateInitSettings());
 
             factor = m_uiAntiAliasFactor;
 		}

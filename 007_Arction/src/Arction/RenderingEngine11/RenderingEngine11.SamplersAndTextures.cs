@@ -434,9 +434,9 @@ namespace Arction.RenderingEngine11
             // cached references.
             if (texture < 0)
             {
-                ((SharpDX.Direct3D11.CommonShaderStage)kmkbn.PixelShader).SetSampler(0, null);
+                kmkbn.PixelShader.SetSampler(0, null);
                 kmkjs = null;
-                ((SharpDX.Direct3D11.CommonShaderStage)kmkbn.PixelShader).SetShaderResource(0, null);
+                kmkbn.PixelShader.SetShaderResource(0, null);
                 kmkiu = null;
                 return;
             }

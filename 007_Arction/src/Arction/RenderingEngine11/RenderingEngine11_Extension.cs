@@ -194,7 +194,7 @@ namespace Arction.RenderingEngine11
 		}
 		internal static SharpDX.Vector2 ToDXSize(this RectangleRD r)
 		{
-			return new SharpDX.Vector2((float)r.Width, (float)r.Height);
+			return new SharpDX.Vector2(r.Width, r.Height);
 		}
 		/// <summary>
 		/// Gets unique int containing all styling information about a font.

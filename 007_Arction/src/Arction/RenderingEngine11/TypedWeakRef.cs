@@ -1,6 +1,6 @@
 namespace Arction.RenderingEngine11 {
     public class TypedWeakRef<T> : System.WeakReference where T : class {
-        public TypedWeakRef(T Target = null) : base((object)Target) {
+        public TypedWeakRef(T Target = null) : base(Target) {
         }
         public T Target {
             get {
@@ -11,13 +11,13 @@ namespace Arction.RenderingEngine11 {
                 // A live target of the wrong type throws instead of reading as null, keeping null
                 // to mean only a collected or unset target.
                 T typedTarget = target as T;
-                if ((object)typedTarget == null) {
+                if (typedTarget == null) {
                     throw new System.Exception(StringResources.Get(21929));
                 }
                 return typedTarget;
             }
             set {
-                base.Target = (object)value;
+                base.Target = value;
             }
         }
     }
