@@ -28,7 +28,7 @@ namespace Arction.RenderingEngine9 {
 		internal int IndexCount {
 			get {
 				if (indices16 != null) return indices16.Length;
-				if (indices32 != null) return (int)indices32.Length;
+				if (indices32 != null) return indices32.Length;
 				return 0;
 			}
 		}
@@ -135,13 +135,13 @@ namespace Arction.RenderingEngine9 {
 			if (disposing) {
 				//free NATIVE RESOURCES
 				if (null != vertexBuffer)
-					((SharpDX.DisposeBase)vertexBuffer).Dispose();
+                    vertexBuffer.Dispose();
 				if (null != indexBuffer)
-					((SharpDX.DisposeBase)indexBuffer).Dispose();
+                    indexBuffer.Dispose();
 				if (null != vertexBuffer2)
-					((SharpDX.DisposeBase)vertexBuffer2).Dispose();
+                    vertexBuffer2.Dispose();
 				if (null != vertexBuffer3)
-					((SharpDX.DisposeBase)vertexBuffer3).Dispose();
+                    vertexBuffer3.Dispose();
 			}
 			//FREE OTHER RESOURCES
 			vertexBuffer = null;
@@ -197,9 +197,9 @@ namespace Arction.RenderingEngine9 {
 				Array.Resize(ref this.vertexArray5, vertexCount);
 
 			if (null != indices16)
-				Array.Resize(ref indices16, (int)indexCount);
+				Array.Resize(ref indices16, indexCount);
 			else if (null != indices32)
-				Array.Resize(ref indices32, (int)indexCount);
+				Array.Resize(ref indices32, indexCount);
 		}
 		/// <summary>
 		/// The target arrays must already be large enough, for example through ResizeArrays, and be

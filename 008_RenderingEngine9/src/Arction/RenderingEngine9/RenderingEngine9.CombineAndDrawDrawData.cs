@@ -413,9 +413,9 @@ namespace Arction.RenderingEngine9
                 list.Add(noInt as DrawData3D);
             }
             for (int index = 1; index < arrNotNull.Count; index++)
-                Arction.RenderingEngine.DrawData.Dispose((object)arrNotNull[index]);
+                Arction.RenderingEngine.DrawData.Dispose(arrNotNull[index]);
             arrNotNull.Clear();
-            arrNotNull = (List<DrawData3D>)null;
+            arrNotNull = null;
             combDD = list[0];
             int count = list.Count;
             #endregion //check
@@ -480,8 +480,8 @@ namespace Arction.RenderingEngine9
                     }
                     catch (OutOfMemoryException)
                     {
-                        EmitEngineMessage(MessageSeverity.Error, EngineMessageType.OutOfMemory, SharedExtensions.ToString<EngineMessageType>(EngineMessageType.OutOfMemory), "No space for vertex position resizing", this, (object)combDD, DateTime.Now);
-                        return (Arction.RenderingEngine.DrawData)null;
+                        EmitEngineMessage(MessageSeverity.Error, EngineMessageType.OutOfMemory, SharedExtensions.ToString<EngineMessageType>(EngineMessageType.OutOfMemory), "No space for vertex position resizing", this, combDD, DateTime.Now);
+                        return null;
                     }
                 }
                 for (int index2 = 1; index2 < count; ++index2)
@@ -501,7 +501,7 @@ namespace Arction.RenderingEngine9
                 #endregion
             }
 
-            return (Arction.RenderingEngine.DrawData)combDD;
+            return combDD;
 		}
 
 		/// <summary>
@@ -517,7 +517,7 @@ namespace Arction.RenderingEngine9
             if (combDD.indices != null && ddCur.indices != null)
             {
                 int num = ddCur.indices.Length;
-                Array.Copy((Array)ddCur.indices, 0, (Array)combDD.indices, combIndicesCount, num);
+                Array.Copy(ddCur.indices, 0, combDD.indices, combIndicesCount, num);
                 for (int index = combIndicesCount; index < combIndicesCount + num; ++index)
                     combDD.indices[index] += (ushort)destVertexOffset;
                 combIndicesCount += num;
@@ -526,7 +526,7 @@ namespace Arction.RenderingEngine9
             if (combDD.indicesI == null || ddCur.indicesI == null)
                 return;
             int length = ddCur.indicesI.Length;
-            Array.Copy((Array)ddCur.indicesI, 0, (Array)combDD.indicesI, combIndicesCount, length);
+            Array.Copy(ddCur.indicesI, 0, combDD.indicesI, combIndicesCount, length);
             for (int index = combIndicesCount; index < combIndicesCount + length; ++index)
                 combDD.indicesI[index] += (uint)destVertexOffset;
             combIndicesCount += length;
@@ -562,7 +562,7 @@ namespace Arction.RenderingEngine9
         public override Arction.RenderingEngine.DrawData CombineDrawData(List<Arction.RenderingEngine.DrawData> listData, float oldShiftX, bool isMiteredThickPolyLine = false)
         {
             if (listData == null || listData.Count == 0 || listData[0] == null)
-                return (Arction.RenderingEngine.DrawData)null;
+                return null;
             List<DrawData2D> list = new List<DrawData2D>();
             foreach (Arction.RenderingEngine.DrawData noInt in listData)
             {
@@ -576,25 +576,25 @@ namespace Arction.RenderingEngine9
                 }
             }
             if (list.Count == 0 || list[0] == null)
-                return (Arction.RenderingEngine.DrawData)null;
+                return null;
             int count = list.Count;
             // With one valid batch there is nothing to merge, so only the shift is applied.
             if (count == 1)
                 return this.ShiftDataX(listData, oldShiftX);
             listData.Clear();
-            listData = (List<Arction.RenderingEngine.DrawData>)null;
+            listData = null;
             DrawData2D drawData2D1 = list[0];
             List<Arction.RenderingEngine.DrawData> drawDataList = new List<Arction.RenderingEngine.DrawData>(count);
-            drawDataList.Add((Arction.RenderingEngine.DrawData)drawData2D1);
+            drawDataList.Add(drawData2D1);
             // Only the first batch is shifted, because the rest are appended as they are.
             // ShiftDataX also empties drawDataList, which is why the shifted result is added back
             // to it after this call.
             DrawData2D drawData2D2 = this.ShiftDataX(drawDataList, oldShiftX) as DrawData2D;
             list.RemoveAt(0);
-            drawDataList.Add((Arction.RenderingEngine.DrawData)drawData2D2);
-            drawDataList.AddRange((IEnumerable<Arction.RenderingEngine.DrawData>)list);
+            drawDataList.Add(drawData2D2);
+            drawDataList.AddRange(list);
             list.Clear();
-            list = (List<DrawData2D>)null;
+            list = null;
             return this.CombineDrawData(drawDataList, isMiteredThickPolyLine, true);
         }
 
@@ -606,13 +606,13 @@ namespace Arction.RenderingEngine9
         public override Arction.RenderingEngine.DrawData ShiftDataX(List<Arction.RenderingEngine.DrawData> listData, float oldShiftX)
         {
             if (listData == null || listData.Count == 0)
-                return (Arction.RenderingEngine.DrawData)null;
+                return null;
             // An entry with no elements is disposed and null is returned.
             if ((listData[0] as DrawData2D).Count < 1)
             {
                 (listData[0] as DrawData2D).Dispose();
                 listData.Clear();
-                return (Arction.RenderingEngine.DrawData)null;
+                return null;
             }
             DrawData2D drawData2D = listData[0] as DrawData2D;
             for (int index = 1; index < listData.Count; ++index)
@@ -622,16 +622,16 @@ namespace Arction.RenderingEngine9
             if (oldShiftX == 0f)
             {
                 if (drawData2D.IsValid(false))
-                    return (Arction.RenderingEngine.DrawData)drawData2D;
+                    return drawData2D;
                 drawData2D.Dispose();
-                return (Arction.RenderingEngine.DrawData)null;
+                return null;
             }
             if (drawData2D != null)
             {
                 if (!drawData2D.IsValid(false))
                 {
                     drawData2D.Dispose();
-                    return (Arction.RenderingEngine.DrawData)null;
+                    return null;
                 }
                 // Each data type keeps X in a different array, so the shift has to match the type.
                 // The thin-line arrays follow swuia, as in the merge.
@@ -668,9 +668,9 @@ namespace Arction.RenderingEngine9
                     for (int index = 0; index < length; ++index)
                         drawData2D.vertexXYZWUVs[index].ModelPosX += oldShiftX;
                 }
-                return (Arction.RenderingEngine.DrawData)drawData2D;
+                return drawData2D;
             }
-            return (Arction.RenderingEngine.DrawData)null;
+            return null;
         }
 
         /// <summary>
@@ -783,7 +783,7 @@ namespace Arction.RenderingEngine9
                                 // between batches.
                                 swuki.Width = dd.size;
                                 swuki.Pattern = (int)dd.pattern;
-                                swuki.PatternScale = (float)dd.patternScale;
+                                swuki.PatternScale = dd.patternScale;
                                 swuki.Antialias = (m_AntiAliasState == AntialiasState.Enabled);
                                 RawVector2[] ps = new RawVector2[2];
 
@@ -819,7 +819,7 @@ namespace Arction.RenderingEngine9
                             {
                                 swuki.Width = dd.size;
                                 swuki.Pattern = (int)dd.pattern;
-                                swuki.PatternScale = (float)dd.patternScale;
+                                swuki.PatternScale = dd.patternScale;
                                 swuki.Antialias = (m_AntiAliasState == AntialiasState.Enabled);
                                 // The color is copied channel by channel into the BGRA layout the
                                 // drawer expects.
@@ -893,7 +893,7 @@ namespace Arction.RenderingEngine9
 
                     case DrawDataType2D.imageXYZWUV:
                         {
-                            if (dd.vertexXYZWUVs != null && dd.vertexXYZWUVs.Length >= 3 && dd.texture != null && !((Arction.RenderingEngine.DisposableItem)dd.texture).IsDisposed)
+                            if (dd.vertexXYZWUVs != null && dd.vertexXYZWUVs.Length >= 3 && dd.texture != null && !dd.texture.IsDisposed)
                             {
                                 // The texture is bound to stage 0 only for this draw. It is
                                 // unbound afterwards so later untextured draws do not pick it up.

@@ -243,11 +243,11 @@ namespace Arction.RenderingEngine9
                 // built first so they can be recoloured too.
                 while (drawData != null)
                 {
-                    var engineData = (drawData as EngineMesh).DrawData as Direct3DData3D;
+                    var engineData = drawData.DrawData as Direct3DData3D;
                     if (engineData == null)
                     {
-                        UpdateMeshDrawData((drawData as EngineMesh));
-                        engineData = (drawData as EngineMesh).DrawData as Direct3DData3D;
+                        UpdateMeshDrawData(drawData);
+                        engineData = drawData.DrawData as Direct3DData3D;
                     }
                     // newColor is overwritten for each part, so the value returned comes from the
                     // last part that has vertices. It stays 0 if no part has any.

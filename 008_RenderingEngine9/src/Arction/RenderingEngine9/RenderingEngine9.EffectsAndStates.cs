@@ -368,7 +368,7 @@ namespace Arction.RenderingEngine9
         }
         public override void PrepareFor3D(bool flatShading)
         {
-            m_engine.VertexFormat = (SharpDX.Direct3D9.VertexFormat)(SharpDX.Direct3D9.VertexFormat.Position | SharpDX.Direct3D9.VertexFormat.Normal | SharpDX.Direct3D9.VertexFormat.Diffuse);
+            m_engine.VertexFormat = SharpDX.Direct3D9.VertexFormat.Position | SharpDX.Direct3D9.VertexFormat.Normal | SharpDX.Direct3D9.VertexFormat.Diffuse;
             m_engine.VertexDeclaration = m_dxVertexDeclaration;
             m_engine.SetRenderState(SharpDX.Direct3D9.RenderState.CullMode, SharpDX.Direct3D9.Cull.Counterclockwise);
             if (flatShading)
@@ -517,10 +517,10 @@ namespace Arction.RenderingEngine9
         {
             SharpDX.Direct3D9.Material matDX9 = new SharpDX.Direct3D9.Material();
             // 0–255 byte channels are mapped to 0–1 floats. Example: 128 becomes about 0.502.
-            matDX9.Ambient = new SharpDX.Mathematics.Interop.RawColor4((float)material.Ambient.R / 255.0f, (float)material.Ambient.G / 255.0f, (float)material.Ambient.B / 255.0f, (float)material.Ambient.A / 255.0f);
-            matDX9.Diffuse = new SharpDX.Mathematics.Interop.RawColor4((float)material.Diffuse.R / 255.0f, (float)material.Diffuse.G / 255.0f, (float)material.Diffuse.B / 255.0f, (float)material.Diffuse.A / 255.0f);
-            matDX9.Emissive = new SharpDX.Mathematics.Interop.RawColor4((float)material.Emissive.R / 255.0f, (float)material.Emissive.G / 255.0f, (float)material.Emissive.B / 255.0f, (float)material.Emissive.A / 255.0f);
-            matDX9.Specular = new SharpDX.Mathematics.Interop.RawColor4((float)material.Specular.R / 255.0f, (float)material.Specular.G / 255.0f, (float)material.Specular.B / 255.0f, (float)material.Specular.A / 255.0f);
+            matDX9.Ambient = new SharpDX.Mathematics.Interop.RawColor4(material.Ambient.R / 255.0f, material.Ambient.G / 255.0f, material.Ambient.B / 255.0f, material.Ambient.A / 255.0f);
+            matDX9.Diffuse = new SharpDX.Mathematics.Interop.RawColor4(material.Diffuse.R / 255.0f, material.Diffuse.G / 255.0f, material.Diffuse.B / 255.0f, material.Diffuse.A / 255.0f);
+            matDX9.Emissive = new SharpDX.Mathematics.Interop.RawColor4(material.Emissive.R / 255.0f, material.Emissive.G / 255.0f, material.Emissive.B / 255.0f, material.Emissive.A / 255.0f);
+            matDX9.Specular = new SharpDX.Mathematics.Interop.RawColor4(material.Specular.R / 255.0f, material.Specular.G / 255.0f, material.Specular.B / 255.0f, material.Specular.A / 255.0f);
             matDX9.Power = material.Power;
 
             m_engine.Material = matDX9;
@@ -821,8 +821,8 @@ namespace Arction.RenderingEngine9
 
             // Texture rectangles are clipped to the area between the margins: left/top margins to
             // the back buffer size minus the right/bottom margins.
-            float nMaxValue_x = (float)(m_iBackBufferW - m_iMarginRight);
-            float nMaxValue_y = (float)(m_iBackBufferH - m_iMarginBottom);
+            float nMaxValue_x = m_iBackBufferW - m_iMarginRight;
+            float nMaxValue_y = m_iBackBufferH - m_iMarginBottom;
 
             // The transposed path skips margin clipping. Positions and UVs come only from the
             // 90-degree rotation helper.

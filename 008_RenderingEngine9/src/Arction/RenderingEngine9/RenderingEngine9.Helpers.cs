@@ -380,7 +380,7 @@ namespace Arction.RenderingEngine9
         /// </summary>
         private void MakePatternedLineVertices(ref DrawData3DObject dd, ref Vector3[] coords, int[] colors, LinePattern linePattern, int patternScale, bool separateLines)
         {
-            var dashes = CreatePatterned3DHairLine(coords, (uint[])null, separateLines, linePattern, patternScale, colors);
+            var dashes = CreatePatterned3DHairLine(coords, null, separateLines, linePattern, patternScale, colors);
             var vertices = new dyhwo[dashes.Length];
             for (int i = 0; i < dashes.Length; i++)
             {
@@ -843,7 +843,7 @@ namespace Arction.RenderingEngine9
             Font result;
             if (!swuhz.Fonts.TryGetValue(font, out result) || result == null || result.IsDisposed)
             {
-                result = new Font(swukp, (System.Drawing.Font)font.ToPlatFont());
+                result = new Font(swukp, font.ToPlatFont());
                 swuhz.Fonts[font] = result;
             }
             return result;

@@ -652,7 +652,7 @@ namespace Arction.RenderingEngine9
             }
             else if (swulj == null || swulj.NativePointer == IntPtr.Zero ||
                      m_d3dImageWPF.Width < 1 || m_d3dImageWPF.Height < 1 ||
-                     m_d3dImageWPF.Width != (double)m_iBackBufferW || m_d3dImageWPF.Height != (double)m_iBackBufferH ||
+                     m_d3dImageWPF.Width != m_iBackBufferW || m_d3dImageWPF.Height != m_iBackBufferH ||
                      useBetterCompatibilityMethod)
             {
                 int renderTargetIndex = -1;

@@ -86,7 +86,7 @@ namespace Arction.RenderingEngine9
 						data.triangleVertices[k].Z = 1;	// 2D plane, so always the same for all vertexes
 
 						// 2.3) Store value of surface vertex
-						data.triangleVertices[k].RHW = (float)renderingPoints[j][i].Value;
+						data.triangleVertices[k].RHW = renderingPoints[j][i].Value;
 
 						// 2.5) Define intensity colored surface
 						if (intensityColored)
@@ -309,8 +309,8 @@ namespace Arction.RenderingEngine9
 					{ 
 						// Set correct texture
 						texture = m_TextureUVContainer.GetID(data.triangleTextures);
-						data.triangleTextures.ID = (int)texture;
-						data.textureID = (int)texture;
+						data.triangleTextures.ID = texture;
+						data.textureID = texture;
 					}
 					else
 						texture = -1;

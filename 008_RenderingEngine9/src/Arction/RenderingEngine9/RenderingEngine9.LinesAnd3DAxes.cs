@@ -517,7 +517,7 @@ namespace Arction.RenderingEngine9 {
                 }
                 else
                 {
-                    var HLS = CreatePatterned3DHairLine(coordsW, (uint[])null, separateLines, linePattern, patternScale, accentColor);
+                    var HLS = CreatePatterned3DHairLine(coordsW, null, separateLines, linePattern, patternScale, accentColor);
                     coordsCnt = HLS.Length;
                     if (0 < coordsCnt)
                     {
@@ -578,7 +578,7 @@ namespace Arction.RenderingEngine9 {
                 }
                 else
                 {
-                    var HLS = CreatePatterned3DHairLine(coordsW, (uint[])null, separateLines, linePattern, patternScale, accentColor);
+                    var HLS = CreatePatterned3DHairLine(coordsW, null, separateLines, linePattern, patternScale, accentColor);
                     coordsCnt = HLS.Length;
                     if (0 < coordsCnt)
                     {
@@ -726,7 +726,7 @@ namespace Arction.RenderingEngine9 {
                         colorsInt[i] = aColors[i].ToArgb();
                     }
 
-                    var HLS = CreatePatterned3DHairLine(coordsW, (uint[])null, separateLines, linePattern, patternScale, colorsInt);
+                    var HLS = CreatePatterned3DHairLine(coordsW, null, separateLines, linePattern, patternScale, colorsInt);
                     length = HLS.Length;
                     if (0 < length)
                     {
@@ -765,7 +765,7 @@ namespace Arction.RenderingEngine9 {
                     cnt = aColors.Length;
                     var colorsInt = new int[cnt];
                     for (int i = 0; i < cnt; i++) { colorsInt[i] = aColors[i].ToArgb(); }
-                    var HLS = CreatePatterned3DHairLine(coordsW, (uint[])null, separateLines, linePattern, patternScale, colorsInt);
+                    var HLS = CreatePatterned3DHairLine(coordsW, null, separateLines, linePattern, patternScale, colorsInt);
                     cnt = HLS.Length;
                     for (int i = 0; i < cnt - 1; i += 2)
                     {

@@ -305,7 +305,7 @@ namespace Arction.RenderingEngine9
         {
             if (mesh != null)
             {
-                RenderingEngine.EngineMesh m = mesh as RenderingEngine.EngineMesh;
+                RenderingEngine.EngineMesh m = mesh;
                 m.UpdateColors(colors);
                 UpdateMeshDrawData(m);
             }

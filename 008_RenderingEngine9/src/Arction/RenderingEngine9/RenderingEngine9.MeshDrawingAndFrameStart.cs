@@ -332,7 +332,7 @@ namespace Arction.RenderingEngine9
 						// The unchecked cast keeps the pattern's bit layout even when its value
 						// does not fit into a signed int.
 						swuki.Pattern = unchecked((int)data.hdrut);
-						swuki.PatternScale = (float)data.hdruu;
+						swuki.PatternScale = data.hdruu;
 						swuki.Antialias = data.hdruv ? true : false;
 						var lineColor = data.hdruw;
 
@@ -398,7 +398,7 @@ namespace Arction.RenderingEngine9
 					{
 						swuki.Width = data.hdrus;
 						swuki.Pattern = unchecked((int)data.hdrut);
-						swuki.PatternScale = (float)data.hdruu;
+						swuki.PatternScale = data.hdruu;
 						swuki.Antialias = data.hdruv ? true : false;
 						var lineColor = data.hdruw;
 
@@ -448,7 +448,7 @@ namespace Arction.RenderingEngine9
 							data.hdrvj = StoreIndexBufferDataFromIndices(data.hdrvj, data, true) as IndexBuffer9;
 						}
 
-						swukp.Indices = data.hdrvj as IndexBuffer;
+						swukp.Indices = data.hdrvj;
 						// Stream 0 repeats the 12-byte quad vertices xknlv times, while stream 1
 						// advances one 16-byte record per instance; both frequencies are reset
 						// after the draw so later non-instanced draws are not affected.

@@ -44,7 +44,7 @@ namespace Arction.RenderingEngine9
 					DrawData.DisposeAndNull(ref dd);
 					return;
 				}
-				dyhxa[] textureVertices = yehaw(new PointFloat[] { new PointFloat((float)x, (float)y) }, width, height, borderWidth, angle, colorBitmapTint);
+				dyhxa[] textureVertices = yehaw(new PointFloat[] { new PointFloat(x, y) }, width, height, borderWidth, angle, colorBitmapTint);
 				int length = textureVertices.Length;
 				for (int i = 0; i < length; i++)
 				{
@@ -93,7 +93,7 @@ namespace Arction.RenderingEngine9
 				if (borderWidth > 0f)
 				{
 					Vector2[] sectorVectors;
-					PointFloatColored[] sectorVertices = TriangulateSector(new PointFloat((float)x, (float)y), textureUV, antialiasing, outerWidth, outerHeight, borderWidth, angle, out sectorVectors, colorBorder);
+					PointFloatColored[] sectorVertices = TriangulateSector(new PointFloat(x, y), textureUV, antialiasing, outerWidth, outerHeight, borderWidth, angle, out sectorVectors, colorBorder);
 					int circleVertexCount = sectorVectors.Length * 3;
 					// The earlier fill array is reused when it has exactly the length needed for
 					// the circle triangles plus the border sector, so a redraw with the same
@@ -109,7 +109,7 @@ namespace Arction.RenderingEngine9
 					// The circle triangles fill the first circleVertexCount entries; the border
 					// sector vertices are copied in after them, so the border is drawn over the
 					// fill.
-					TriangulateCircleList<dyhwf>(new PointFloat((float)x, (float)y), textureUV, antialiasing, width, height, borderWidth, angle, sectorVectors, ref fillVertices, color1, color2, fillPoint);
+					TriangulateCircleList<dyhwf>(new PointFloat(x, y), textureUV, antialiasing, width, height, borderWidth, angle, sectorVectors, ref fillVertices, color1, color2, fillPoint);
 					for (int i = 0; i < sectorVertices.Length; i++)
 					{
 						fillVertices[i + circleVertexCount].ysllo = sectorVertices[i].X;
@@ -119,7 +119,7 @@ namespace Arction.RenderingEngine9
 				}
 				else
 				{
-					fillVertices = yegxo(new PointFloat[] { new PointFloat((float)x, (float)y) }, shape, textureUV, antialiasing, width, height, borderWidth, angle, (ArgbColorArray)color1, (ArgbColorArray)color2, gradientFillPoint);
+					fillVertices = yegxo(new PointFloat[] { new PointFloat(x, y) }, shape, textureUV, antialiasing, width, height, borderWidth, angle, (ArgbColorArray)color1, (ArgbColorArray)color2, gradientFillPoint);
 				}
 			}
 			else if (shape == Shape.RectangleRotated)
@@ -130,12 +130,12 @@ namespace Arction.RenderingEngine9
 					// The border ring is built at the outer size and returns the inner corners.
 					// The fill is then built on those inner corners so fill and border share edges
 					// with no gap or overlap.
-					borderVertices = CreateRectangleBorderVertices(new PointFloat[] { new PointFloat((float)x, (float)y) }, shape, textureUV, antialiasing, outerWidth, outerHeight, borderWidth, angle, out innerCorners, (ArgbColorArray)colorBorder);
-					fillVertices = CreateRectangleFillVertices(new PointFloat((float)x, (float)y), shape, textureUV, antialiasing, width, height, borderWidth, angle, innerCorners, color1, color2, fillPoint, gradientDirection);
+					borderVertices = CreateRectangleBorderVertices(new PointFloat[] { new PointFloat(x, y) }, shape, textureUV, antialiasing, outerWidth, outerHeight, borderWidth, angle, out innerCorners, (ArgbColorArray)colorBorder);
+					fillVertices = CreateRectangleFillVertices(new PointFloat(x, y), shape, textureUV, antialiasing, width, height, borderWidth, angle, innerCorners, color1, color2, fillPoint, gradientDirection);
 				}
 				else
 				{
-					fillVertices = CreateRectangleVertices(new PointFloat[] { new PointFloat((float)x, (float)y) }, shape, textureUV, antialiasing, width, height, borderWidth, angle, (ArgbColorArray)color1, (ArgbColorArray)color2, fillPoint, gradientDirection);
+					fillVertices = CreateRectangleVertices(new PointFloat[] { new PointFloat(x, y) }, shape, textureUV, antialiasing, width, height, borderWidth, angle, (ArgbColorArray)color1, (ArgbColorArray)color2, fillPoint, gradientDirection);
 				}
 			}
 			else if (shape == Shape.TriangleRotated)
@@ -143,19 +143,19 @@ namespace Arction.RenderingEngine9
 				if (borderWidth > 0f)
 				{
 					Vector2[] innerCorners;
-					borderVertices = CreateTriangleBorderVertices(new PointFloat[] { new PointFloat((float)x, (float)y) }, shape, textureUV, antialiasing, outerWidth, outerHeight, borderWidth, angle, out innerCorners, (ArgbColorArray)colorBorder);
-					fillVertices = CreateTriangleFillVertices(new PointFloat[] { new PointFloat((float)x, (float)y) }, shape, textureUV, antialiasing, width, height, borderWidth, angle, innerCorners, (ArgbColorArray)color1, (ArgbColorArray)color2, fillPoint, gradientDirection);
+					borderVertices = CreateTriangleBorderVertices(new PointFloat[] { new PointFloat(x, y) }, shape, textureUV, antialiasing, outerWidth, outerHeight, borderWidth, angle, out innerCorners, (ArgbColorArray)colorBorder);
+					fillVertices = CreateTriangleFillVertices(new PointFloat[] { new PointFloat(x, y) }, shape, textureUV, antialiasing, width, height, borderWidth, angle, innerCorners, (ArgbColorArray)color1, (ArgbColorArray)color2, fillPoint, gradientDirection);
 				}
 				else
 				{
-					fillVertices = CreateTriangleVertices(new PointFloat[] { new PointFloat((float)x, (float)y) }, shape, textureUV, antialiasing, width, height, borderWidth, angle, (ArgbColorArray)color1, (ArgbColorArray)color2, fillPoint, gradientDirection);
+					fillVertices = CreateTriangleVertices(new PointFloat[] { new PointFloat(x, y) }, shape, textureUV, antialiasing, width, height, borderWidth, angle, (ArgbColorArray)color1, (ArgbColorArray)color2, fillPoint, gradientDirection);
 				}
 			}
 			else if (shape == Shape.Cross)
 			{
 				// Crosses, spikes and flags take colours and border width directly and triangulate
 				// their own geometry, so they never produce a separate border array.
-				PointFloatColored[] crossVertices = TriangulateCrossList(new PointFloat((float)x, (float)y), width, height, angle, borderWidth, shape, gradientFillPoint, color1, color2, color3, colorBorder, bodyThickness);
+				PointFloatColored[] crossVertices = TriangulateCrossList(new PointFloat(x, y), width, height, angle, borderWidth, shape, gradientFillPoint, color1, color2, color3, colorBorder, bodyThickness);
 				int crossVertexCount = crossVertices.Length;
 				fillVertices = new dyhwf[crossVertexCount];
 				for (int i = 0; i < crossVertexCount; i++)
@@ -167,11 +167,11 @@ namespace Arction.RenderingEngine9
 			}
 			else if (shape == Shape.MultiSpike)
 			{
-				fillVertices = yegxm(new PointFloat[] { new PointFloat((float)x, (float)y) }, shape, textureUV, antialiasing, width, height, borderWidth, (ArgbColorArray)colorBorder, angle, (ArgbColorArray)color1, (ArgbColorArray)color2, gradientFillPoint);
+				fillVertices = yegxm(new PointFloat[] { new PointFloat(x, y) }, shape, textureUV, antialiasing, width, height, borderWidth, (ArgbColorArray)colorBorder, angle, (ArgbColorArray)color1, (ArgbColorArray)color2, gradientFillPoint);
 			}
 			else if (shape == Shape.Spike2Colors || shape == Shape.Spike3Colors)
 			{
-				PointFloatColored[] spikeVertices = TriangulateFlagList(new PointFloat((float)x, (float)y), shape, width, height, borderWidth, angle, (ArgbColorArray)color1, (ArgbColorArray)color2, (ArgbColorArray)color3, (ArgbColorArray)colorBorder, bodyThickness);
+				PointFloatColored[] spikeVertices = TriangulateFlagList(new PointFloat(x, y), shape, width, height, borderWidth, angle, (ArgbColorArray)color1, (ArgbColorArray)color2, (ArgbColorArray)color3, (ArgbColorArray)colorBorder, bodyThickness);
 				int spikeVertexCount = spikeVertices.Length;
 				fillVertices = new dyhwf[spikeVertexCount];
 				for (int i = 0; i < spikeVertexCount; i++)
@@ -183,31 +183,31 @@ namespace Arction.RenderingEngine9
 			}
 			else if (shape == Shape.FlagRight)
 			{
-				fillVertices = yehbr(new PointFloat[] { new PointFloat((float)x, (float)y) }, shape, width, height, angle, color1);
+				fillVertices = yehbr(new PointFloat[] { new PointFloat(x, y) }, shape, width, height, angle, color1);
 			}
 			else if (shape == Shape.FlagLeft)
 			{
-				fillVertices = yehbo(new PointFloat[] { new PointFloat((float)x, (float)y) }, shape, width, height, angle, color1);
+				fillVertices = yehbo(new PointFloat[] { new PointFloat(x, y) }, shape, width, height, angle, color1);
 			}
 			else if (shape == Shape.FlagStraight)
 			{
-				fillVertices = yehbq(new PointFloat[] { new PointFloat((float)x, (float)y) }, shape, width, height, angle, color1);
+				fillVertices = yehbq(new PointFloat[] { new PointFloat(x, y) }, shape, width, height, angle, color1);
 			}
 			else if (shape == Shape.FlagDownRight)
 			{
-				fillVertices = yehbp(new PointFloat[] { new PointFloat((float)x, (float)y) }, shape, width, height, angle, color1);
+				fillVertices = yehbp(new PointFloat[] { new PointFloat(x, y) }, shape, width, height, angle, color1);
 			}
 			else if (shape == Shape.FlagDown)
 			{
-				fillVertices = yehbs(new PointFloat[] { new PointFloat((float)x, (float)y) }, shape, width, height, angle, color1);
+				fillVertices = yehbs(new PointFloat[] { new PointFloat(x, y) }, shape, width, height, angle, color1);
 			}
 			else if (shape == Shape.FlagUp)
 			{
-				fillVertices = yehbt(new PointFloat[] { new PointFloat((float)x, (float)y) }, shape, width, height, angle, color1);
+				fillVertices = yehbt(new PointFloat[] { new PointFloat(x, y) }, shape, width, height, angle, color1);
 			}
 			else if (shape == Shape.FlagUpRight)
 			{
-				fillVertices = yehbu(new PointFloat[] { new PointFloat((float)x, (float)y) }, shape, width, height, angle, color1);
+				fillVertices = yehbu(new PointFloat[] { new PointFloat(x, y) }, shape, width, height, angle, color1);
 			}
 			// The border triangles come first in the merged array, with the fill after them.
 			if (borderVertices != null)

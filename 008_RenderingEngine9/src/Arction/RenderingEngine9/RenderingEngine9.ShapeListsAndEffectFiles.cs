@@ -714,7 +714,7 @@ namespace Arction.RenderingEngine9
                 Stream program_sp = Assembly.GetExecutingAssembly().GetManifestResourceStream(singlePassShaderManifestName);
                 // No defines are passed here, so this resource must already be built for use as it
                 // stands.
-                SharpDX.Direct3D9.Effect returnvalue = SharpDX.Direct3D9.Effect.FromStream(swukp, program_sp, (Macro[])null, (SharpDX.Direct3D9.Include)null, (string)null, flags);
+                SharpDX.Direct3D9.Effect returnvalue = SharpDX.Direct3D9.Effect.FromStream(swukp, program_sp, null, null, null, flags);
                 program = program_sp;
                 return returnvalue;
             }
@@ -724,13 +724,13 @@ namespace Arction.RenderingEngine9
                 {
                     if (stream != null)
                     {
-                        using (SharpDX.Direct3D9.EffectCompiler effectCompiler = SharpDX.Direct3D9.EffectCompiler.FromStream(stream, defines, (SharpDX.Direct3D9.Include)null, flags))
+                        using (SharpDX.Direct3D9.EffectCompiler effectCompiler = SharpDX.Direct3D9.EffectCompiler.FromStream(stream, defines, null, flags))
                         {
                             program = effectCompiler.CompileEffect(flags);
                         }
                         if (program != null)
                         {
-                            return SharpDX.Direct3D9.Effect.FromStream(swukp, program, (Macro[])null, (SharpDX.Direct3D9.Include)null, (string)null, flags);
+                            return SharpDX.Direct3D9.Effect.FromStream(swukp, program, null, null, null, flags);
                         }
                     }
                 }

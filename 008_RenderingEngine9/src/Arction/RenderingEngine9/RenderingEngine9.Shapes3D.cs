@@ -419,9 +419,9 @@ namespace Arction.RenderingEngine9
             // DrawDataPerPoint data is 2D shape output. The first non-null array among
             // vertDataPerPoint, DataPerPolygon, postransdata and colordata is copied into the 3D
             // target.
-            if ((object)dd is DrawDataPerPoint)
+            if (dd is DrawDataPerPoint)
             {
-                if ((object)target == null)
+                if (target == null)
                 {
                     target = new DrawData(this);
                 }
@@ -506,9 +506,9 @@ namespace Arction.RenderingEngine9
                     m_TextureUVContainer.AddRef(target.TextureIndex, 1);
                 }
             }
-            else if ((object)dd is DrawData)
+            else if (dd is DrawData)
             {
-                if ((object)target == null)
+                if (target == null)
                 {
                     // With no existing target, the built DrawData itself becomes the target and
                     // must not be disposed below. useDrawShapePoints stays false on this path.
@@ -807,7 +807,7 @@ namespace Arction.RenderingEngine9
             float heightEnd = center.Y + height / 2f;
             float xConstant = center.X;
             float zConstant = center.Z;
-            double circleSec = Math.PI / (double)sectorCount * 2.0;
+            double circleSec = Math.PI / sectorCount * 2.0;
             // Each sector takes 12 vertices: 6 for the side, 3 for the top cap and 3 for the
             // bottom cap.
             int len = sectorCount * 12;

@@ -149,7 +149,7 @@ namespace Arction.RenderingEngine9
                         }
                         else if (result == ResultCode.DeviceLost)
                         {
-                            EmitEngineMessage(MessageSeverity.Critical, EngineMessageType.DeviceLost, EngineMessageType.DeviceLost.ToString<EngineMessageType>(), "Please try reinitialization of RenderingEngine9", (IRenderingEngine)this, this, DateTime.Now);
+                            EmitEngineMessage(MessageSeverity.Critical, EngineMessageType.DeviceLost, EngineMessageType.DeviceLost.ToString<EngineMessageType>(), "Please try reinitialization of RenderingEngine9", this, this, DateTime.Now);
                             return EnumEndDrawingFrameResult.DeviceLost;
                         }
                         else
@@ -201,7 +201,7 @@ namespace Arction.RenderingEngine9
                 if (swukw == null)
                     swukw = System.Drawing.Graphics.FromHwnd(m_parentHandle);
 
-                var sz = swukw.MeasureString(text, ((System.Drawing.Font)font.ToPlatFont()));
+                var sz = swukw.MeasureString(text, font.ToPlatFont());
                 // One pixel is added to each GDI dimension. Here the size stays fractional, while
                 // MeasureString truncates to whole pixels.
                 return new RectangleRD(0, 0, sz.Width + 1, sz.Height + 1);
@@ -246,7 +246,7 @@ namespace Arction.RenderingEngine9
                 if (swukw == null)
                     swukw = System.Drawing.Graphics.FromHwnd(m_parentHandle);
 
-                var sz = swukw.MeasureString(text, ((System.Drawing.Font)font.ToPlatFont()));
+                var sz = swukw.MeasureString(text, font.ToPlatFont());
                 return new RectangleRD(0, 0, (int)(sz.Width + 1), (int)(sz.Height + 1));
             }
 
@@ -590,8 +590,8 @@ namespace Arction.RenderingEngine9
                         // These values are the fraction of the padded texture that holds the real
                         // image. For example, 300/512 gives about 0.586, which limits texture
                         // coordinates to the original content.
-                        fu = (float)oldW / (float)width;
-                        fv = (float)oldH / (float)height;
+                        fu = oldW / (float)width;
+                        fv = oldH / (float)height;
 
                         bytes = b2;
                     }
@@ -651,7 +651,7 @@ namespace Arction.RenderingEngine9
             TextureUVDirect3D9 rtUV = new TextureUVDirect3D9();
             // The multisample type and quality follow the current anti-alias factor, so the render
             // target's sampling matches that setting.
-            MultisampleType antiAliasLevel = GetMultisampleLevel((uint)m_uiAntiAliasFactor);
+            MultisampleType antiAliasLevel = GetMultisampleLevel(m_uiAntiAliasFactor);
             int antiAliasQuality = swukd.MultiSampleQuality;
             rtUV.m_surfRenderTarget = Surface.CreateRenderTarget(swukp, width, height, Format.A8R8G8B8,
                 antiAliasLevel, antiAliasQuality, false);

@@ -233,7 +233,7 @@ namespace Arction.RenderingEngine9
 									// The colour value is interpolated linearly from the start to
 									// the end grid value across the dash points. A single returned
 									// point divides by zero here.
-									float fColorValue = (float)(values[iCol, iRow] + (float)i / (float)(dashVectors.Length - 1) * (values[iCol + 1, iRow] - values[iCol, iRow]));
+									float fColorValue = (float)(values[iCol, iRow] + i / (float)(dashVectors.Length - 1) * (values[iCol + 1, iRow] - values[iCol, iRow]));
 									PointFloat3DColorValue pt = new PointFloat3DColorValue(dashVectors[i].Position, fColorValue);
 									lstPts.Add(pt);
 								}
@@ -255,7 +255,7 @@ namespace Arction.RenderingEngine9
 
 								for (int i = 0; i < dashVectors.Length; i++)
 								{
-									float fColorValue = (float)(values[iCol, iRow] + (float)i / (float)(dashVectors.Length - 1) * (values[iCol, iRow + 1] - values[iCol, iRow]));
+									float fColorValue = (float)(values[iCol, iRow] + i / (float)(dashVectors.Length - 1) * (values[iCol, iRow + 1] - values[iCol, iRow]));
 									PointFloat3DColorValue pt = new PointFloat3DColorValue(dashVectors[i].Position, fColorValue);
 									lstPts.Add(pt);
 								}

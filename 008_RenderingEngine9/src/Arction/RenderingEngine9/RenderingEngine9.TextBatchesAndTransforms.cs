@@ -132,7 +132,7 @@ namespace Arction.RenderingEngine9
 				container.m_graphics.RotateTransform((float)(-item.m_dAngle));
 				// Append makes the translation happen after the rotation, so the text rotates
 				// about its own center and that center lands in the middle of the bitmap.
-				container.m_graphics.TranslateTransform((float)(bitmapWidth / 2), (float)(bitmapHeight / 2), MatrixOrder.Append);
+				container.m_graphics.TranslateTransform(bitmapWidth / 2, bitmapHeight / 2, MatrixOrder.Append);
 				container.m_graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
 				// The text rectangle is centered on the origin, which is the point the rotation
 				// turns around.

@@ -183,9 +183,9 @@ namespace Arction.RenderingEngine9
 			int triCurrent = 0;
 			for (int i = 0; i < roundCount; i++)
 			{
-				tris[tri++] = new DrawTriangle((float)v3a1TCA[0].X + (float)xCenter, (float)v3a1TCA[0].Y, (float)v3a1TCA[0].Z + (float)zCenter, 0,0,0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(v3a1TCA[0].X + (float)xCenter, v3a1TCA[0].Y, v3a1TCA[0].Z + (float)zCenter, 0,0,0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
 				triCurrent++;
 			}
 			// This skips the arc's final point, so the next fan starts on the next arc's first
@@ -193,56 +193,56 @@ namespace Arction.RenderingEngine9
 			triCurrent++;
 			for (int i = 0; i < roundCount; i++)
 			{
-				tris[tri++] = new DrawTriangle((float)v3a1TCA[1].X + (float)xCenter, (float)v3a1TCA[1].Y, (float)v3a1TCA[1].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(v3a1TCA[1].X + (float)xCenter, v3a1TCA[1].Y, v3a1TCA[1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
 				triCurrent++;
 			}
 			triCurrent++;
 			for (int i = 0; i < roundCount; i++)
 			{
-				tris[tri++] = new DrawTriangle((float)v3a1TCA[2].X + (float)xCenter, (float)v3a1TCA[2].Y, (float)v3a1TCA[2].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(v3a1TCA[2].X + (float)xCenter, v3a1TCA[2].Y, v3a1TCA[2].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
 				triCurrent++;
 			}
 			triCurrent++;
 			for (int i = 0; i < roundCount; i++)
 			{
-				tris[tri++] = new DrawTriangle((float)v3a1TCA[3].X + (float)xCenter, (float)v3a1TCA[3].Y, (float)v3a1TCA[3].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(v3a1TCA[3].X + (float)xCenter, v3a1TCA[3].Y, v3a1TCA[3].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
 				triCurrent++;
 			}
 			// count - 1 is the last point of the inner-top arc. With point 0 it closes the cap's
 			// inner edge.
 			triCurrent = count - 1;
 
-			tris[tri++] = new DrawTriangle((float)v3a1TCA[0].X + (float)xCenter, (float)v3a1TCA[0].Y, (float)v3a1TCA[0].Z + (float)zCenter, 0,0,0, argbColor);
-			tris[tri++] = new DrawTriangle((float)v3a1TCA[3].X + (float)xCenter, (float)v3a1TCA[3].Y, (float)v3a1TCA[3].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[0].X + (float)xCenter, (float)vaBaseCurrentAngle[0].Y, (float)vaBaseCurrentAngle[0].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)v3a1TCA[0].X + (float)xCenter, (float)v3a1TCA[0].Y, (float)v3a1TCA[0].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a1TCA[0].X + (float)xCenter, v3a1TCA[0].Y, v3a1TCA[0].Z + (float)zCenter, 0,0,0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a1TCA[3].X + (float)xCenter, v3a1TCA[3].Y, v3a1TCA[3].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[0].X + (float)xCenter, vaBaseCurrentAngle[0].Y, vaBaseCurrentAngle[0].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a1TCA[0].X + (float)xCenter, v3a1TCA[0].Y, v3a1TCA[0].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
 
-			tris[tri++] = new DrawTriangle((float)v3a2TCA[0].X + (float)xCenter, (float)v3a2TCA[0].Y, (float)v3a2TCA[0].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)v3a2TCA[1].X + (float)xCenter, (float)v3a2TCA[1].Y, (float)v3a2TCA[1].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)v3a2TCA[2].X + (float)xCenter, (float)v3a2TCA[2].Y, (float)v3a2TCA[2].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)v3a2TCA[0].X + (float)xCenter, (float)v3a2TCA[0].Y, (float)v3a2TCA[0].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)v3a2TCA[2].X + (float)xCenter, (float)v3a2TCA[2].Y, (float)v3a2TCA[2].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)v3a2TCA[3].X + (float)xCenter, (float)v3a2TCA[3].Y, (float)v3a2TCA[3].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a2TCA[0].X + (float)xCenter, v3a2TCA[0].Y, v3a2TCA[0].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a2TCA[1].X + (float)xCenter, v3a2TCA[1].Y, v3a2TCA[1].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a2TCA[2].X + (float)xCenter, v3a2TCA[2].Y, v3a2TCA[2].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a2TCA[0].X + (float)xCenter, v3a2TCA[0].Y, v3a2TCA[0].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a2TCA[2].X + (float)xCenter, v3a2TCA[2].Y, v3a2TCA[2].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a2TCA[3].X + (float)xCenter, v3a2TCA[3].Y, v3a2TCA[3].Z + (float)zCenter, 0, 0, 0, argbColor);
 
 			// roundCount * 2 + 1 is the last point of the outer-bottom arc. The next index,
 			// roundCount * 2 + 2, is the first point of the outer-top arc, so these triangles fill
 			// the outer straight edge of the cap.
 			triCurrent = (roundCount * 2) + 1;
-			tris[tri++] = new DrawTriangle((float)v3a1TCA[1].X + (float)xCenter, (float)v3a1TCA[1].Y, (float)v3a1TCA[1].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)v3a1TCA[2].X + (float)xCenter, (float)v3a1TCA[2].Y, (float)v3a1TCA[2].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a1TCA[1].X + (float)xCenter, v3a1TCA[1].Y, v3a1TCA[1].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a1TCA[2].X + (float)xCenter, v3a1TCA[2].Y, v3a1TCA[2].Z + (float)zCenter, 0, 0, 0, argbColor);
 
-			tris[tri++] = new DrawTriangle((float)v3a1TCA[2].X + (float)xCenter, (float)v3a1TCA[2].Y, (float)v3a1TCA[2].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a1TCA[2].X + (float)xCenter, v3a1TCA[2].Y, v3a1TCA[2].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
 
 			Vector3[] vaBaseLast = new Vector3[vaBase.Length];
 
@@ -259,74 +259,74 @@ namespace Arction.RenderingEngine9
 				triCurrent = 0;
 				// These two triangles close the seam between the last profile point (count - 1)
 				// and the first one, which are separate entries in vaBase.
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter,0,0,0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseLast[count - 1].X + (float)xCenter, (float)vaBaseLast[count - 1].Y, (float)vaBaseLast[count - 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 0].X + (float)xCenter, (float)vaBaseLast[triCurrent + 0].Y, (float)vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[count - 1].X + (float)xCenter, (float)vaBaseCurrentAngle[count - 1].Y, (float)vaBaseCurrentAngle[count - 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseLast[count - 1].X + (float)xCenter, (float)vaBaseLast[count - 1].Y, (float)vaBaseLast[count - 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter,0,0,0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseLast[count - 1].X + (float)xCenter, vaBaseLast[count - 1].Y, vaBaseLast[count - 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 0].X + (float)xCenter, vaBaseLast[triCurrent + 0].Y, vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[count - 1].X + (float)xCenter, vaBaseCurrentAngle[count - 1].Y, vaBaseCurrentAngle[count - 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseLast[count - 1].X + (float)xCenter, vaBaseLast[count - 1].Y, vaBaseLast[count - 1].Z + (float)zCenter, 0, 0, 0, argbColor);
 				for (int i = 0; i < roundCount; i++)
 				{
-					tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-					tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 0].X + (float)xCenter, (float)vaBaseLast[triCurrent + 0].Y, (float)vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-					tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-					tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-					tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 0].X + (float)xCenter, (float)vaBaseLast[triCurrent + 0].Y, (float)vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-					tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 1].X + (float)xCenter, (float)vaBaseLast[triCurrent + 1].Y, (float)vaBaseLast[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 0].X + (float)xCenter, vaBaseLast[triCurrent + 0].Y, vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 0].X + (float)xCenter, vaBaseLast[triCurrent + 0].Y, vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 1].X + (float)xCenter, vaBaseLast[triCurrent + 1].Y, vaBaseLast[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
 					triCurrent++;
 				}
 				// These are the quads joining the end of one corner arc to the start of the next.
 				// Each arc's last point and the next arc's first point are distinct indices, so
 				// the arc loops alone would leave these strips open.
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 0].X + (float)xCenter, (float)vaBaseLast[triCurrent + 0].Y, (float)vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 1].X + (float)xCenter, (float)vaBaseLast[triCurrent + 1].Y, (float)vaBaseLast[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 1].X + (float)xCenter, (float)vaBaseLast[triCurrent + 1].Y, (float)vaBaseLast[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 0].X + (float)xCenter, vaBaseLast[triCurrent + 0].Y, vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 1].X + (float)xCenter, vaBaseLast[triCurrent + 1].Y, vaBaseLast[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 1].X + (float)xCenter, vaBaseLast[triCurrent + 1].Y, vaBaseLast[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
 				for (int i = 0; i < roundCount; i++)
 				{
 					triCurrent++;
-					tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-					tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 0].X + (float)xCenter, (float)vaBaseLast[triCurrent + 0].Y, (float)vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-					tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-					tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-					tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 0].X + (float)xCenter, (float)vaBaseLast[triCurrent + 0].Y, (float)vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-					tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 1].X + (float)xCenter, (float)vaBaseLast[triCurrent + 1].Y, (float)vaBaseLast[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 0].X + (float)xCenter, vaBaseLast[triCurrent + 0].Y, vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 0].X + (float)xCenter, vaBaseLast[triCurrent + 0].Y, vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 1].X + (float)xCenter, vaBaseLast[triCurrent + 1].Y, vaBaseLast[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
 				}
 				triCurrent++;
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 0].X + (float)xCenter, (float)vaBaseLast[triCurrent + 0].Y, (float)vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 0].X + (float)xCenter, (float)vaBaseLast[triCurrent + 0].Y, (float)vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 1].X + (float)xCenter, (float)vaBaseLast[triCurrent + 1].Y, (float)vaBaseLast[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 0].X + (float)xCenter, vaBaseLast[triCurrent + 0].Y, vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 0].X + (float)xCenter, vaBaseLast[triCurrent + 0].Y, vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 1].X + (float)xCenter, vaBaseLast[triCurrent + 1].Y, vaBaseLast[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
 				for (int i = 0; i < roundCount; i++)
 				{
 					triCurrent++;
-					tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-					tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 0].X + (float)xCenter, (float)vaBaseLast[triCurrent + 0].Y, (float)vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-					tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-					tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-					tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 0].X + (float)xCenter, (float)vaBaseLast[triCurrent + 0].Y, (float)vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-					tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 1].X + (float)xCenter, (float)vaBaseLast[triCurrent + 1].Y, (float)vaBaseLast[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 0].X + (float)xCenter, vaBaseLast[triCurrent + 0].Y, vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 0].X + (float)xCenter, vaBaseLast[triCurrent + 0].Y, vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 1].X + (float)xCenter, vaBaseLast[triCurrent + 1].Y, vaBaseLast[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
 				}
 				triCurrent++;
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 0].X + (float)xCenter, (float)vaBaseLast[triCurrent + 0].Y, (float)vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 1].X + (float)xCenter, (float)vaBaseLast[triCurrent + 1].Y, (float)vaBaseLast[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 1].X + (float)xCenter, (float)vaBaseLast[triCurrent + 1].Y, (float)vaBaseLast[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 0].X + (float)xCenter, vaBaseLast[triCurrent + 0].Y, vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 1].X + (float)xCenter, vaBaseLast[triCurrent + 1].Y, vaBaseLast[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 1].X + (float)xCenter, vaBaseLast[triCurrent + 1].Y, vaBaseLast[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
 				for (int i = 0; i < roundCount; i++)
 				{
 					triCurrent++;
-					tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-					tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 0].X + (float)xCenter, (float)vaBaseLast[triCurrent + 0].Y, (float)vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-					tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-					tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-					tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 0].X + (float)xCenter, (float)vaBaseLast[triCurrent + 0].Y, (float)vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-					tris[tri++] = new DrawTriangle((float)vaBaseLast[triCurrent + 1].X + (float)xCenter, (float)vaBaseLast[triCurrent + 1].Y, (float)vaBaseLast[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 0].X + (float)xCenter, vaBaseLast[triCurrent + 0].Y, vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 0].X + (float)xCenter, vaBaseLast[triCurrent + 0].Y, vaBaseLast[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+					tris[tri++] = new DrawTriangle(vaBaseLast[triCurrent + 1].X + (float)xCenter, vaBaseLast[triCurrent + 1].Y, vaBaseLast[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
 				}
 
 				// The ring just built becomes the start ring of the next sector. After the loop,
@@ -343,59 +343,59 @@ namespace Arction.RenderingEngine9
 				// The end cap takes the same vertices as the start cap with the last two of each
 				// triangle swapped. This reverses the winding so the cap faces the other way from
 				// the start cap.
-				tris[tri++] = new DrawTriangle((float)v3a1TEA[0].X + (float)xCenter, (float)v3a1TEA[0].Y, (float)v3a1TEA[0].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(v3a1TEA[0].X + (float)xCenter, v3a1TEA[0].Y, v3a1TEA[0].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
 				triCurrent++;
 			}
 			triCurrent++;
 			for (int i = 0; i < roundCount; i++)
 			{
-				tris[tri++] = new DrawTriangle((float)v3a1TEA[1].X + (float)xCenter, (float)v3a1TEA[1].Y, (float)v3a1TEA[1].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(v3a1TEA[1].X + (float)xCenter, v3a1TEA[1].Y, v3a1TEA[1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
 				triCurrent++;
 			}
 			triCurrent++;
 			for (int i = 0; i < roundCount; i++)
 			{
-				tris[tri++] = new DrawTriangle((float)v3a1TEA[2].X + (float)xCenter, (float)v3a1TEA[2].Y, (float)v3a1TEA[2].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(v3a1TEA[2].X + (float)xCenter, v3a1TEA[2].Y, v3a1TEA[2].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
 				triCurrent++;
 			}
 			triCurrent++;
 			for (int i = 0; i < roundCount; i++)
 			{
-				tris[tri++] = new DrawTriangle((float)v3a1TEA[3].X + (float)xCenter, (float)v3a1TEA[3].Y, (float)v3a1TEA[3].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-				tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(v3a1TEA[3].X + (float)xCenter, v3a1TEA[3].Y, v3a1TEA[3].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+				tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
 				triCurrent++;
 			}
 			triCurrent = count - 1;
 
-			tris[tri++] = new DrawTriangle((float)v3a1TEA[0].X + (float)xCenter, (float)v3a1TEA[0].Y, (float)v3a1TEA[0].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)v3a1TEA[3].X + (float)xCenter, (float)v3a1TEA[3].Y, (float)v3a1TEA[3].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[0].X + (float)xCenter, (float)vaBaseCurrentAngle[0].Y, (float)vaBaseCurrentAngle[0].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)v3a1TEA[0].X + (float)xCenter, (float)v3a1TEA[0].Y, (float)v3a1TEA[0].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a1TEA[0].X + (float)xCenter, v3a1TEA[0].Y, v3a1TEA[0].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a1TEA[3].X + (float)xCenter, v3a1TEA[3].Y, v3a1TEA[3].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[0].X + (float)xCenter, vaBaseCurrentAngle[0].Y, vaBaseCurrentAngle[0].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a1TEA[0].X + (float)xCenter, v3a1TEA[0].Y, v3a1TEA[0].Z + (float)zCenter, 0, 0, 0, argbColor);
 			// The bottom rectangle of the end cap is wound opposite to the matching start-cap
 			// triangles for the same reason.
-			tris[tri++] = new DrawTriangle((float)v3a2TEA[0].X + (float)xCenter, (float)v3a2TEA[0].Y, (float)v3a2TEA[0].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)v3a2TEA[2].X + (float)xCenter, (float)v3a2TEA[2].Y, (float)v3a2TEA[2].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)v3a2TEA[1].X + (float)xCenter, (float)v3a2TEA[1].Y, (float)v3a2TEA[1].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)v3a2TEA[0].X + (float)xCenter, (float)v3a2TEA[0].Y, (float)v3a2TEA[0].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)v3a2TEA[3].X + (float)xCenter, (float)v3a2TEA[3].Y, (float)v3a2TEA[3].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)v3a2TEA[2].X + (float)xCenter, (float)v3a2TEA[2].Y, (float)v3a2TEA[2].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a2TEA[0].X + (float)xCenter, v3a2TEA[0].Y, v3a2TEA[0].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a2TEA[2].X + (float)xCenter, v3a2TEA[2].Y, v3a2TEA[2].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a2TEA[1].X + (float)xCenter, v3a2TEA[1].Y, v3a2TEA[1].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a2TEA[0].X + (float)xCenter, v3a2TEA[0].Y, v3a2TEA[0].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a2TEA[3].X + (float)xCenter, v3a2TEA[3].Y, v3a2TEA[3].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a2TEA[2].X + (float)xCenter, v3a2TEA[2].Y, v3a2TEA[2].Z + (float)zCenter, 0, 0, 0, argbColor);
 
 			triCurrent = (roundCount * 2) + 1;
-			tris[tri++] = new DrawTriangle((float)v3a1TEA[1].X + (float)xCenter, (float)v3a1TEA[1].Y, (float)v3a1TEA[1].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)v3a1TEA[2].X + (float)xCenter, (float)v3a1TEA[2].Y, (float)v3a1TEA[2].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)v3a1TEA[2].X + (float)xCenter, (float)v3a1TEA[2].Y, (float)v3a1TEA[2].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 1].Y, (float)vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
-			tris[tri++] = new DrawTriangle((float)vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, (float)vaBaseCurrentAngle[triCurrent + 0].Y, (float)vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a1TEA[1].X + (float)xCenter, v3a1TEA[1].Y, v3a1TEA[1].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a1TEA[2].X + (float)xCenter, v3a1TEA[2].Y, v3a1TEA[2].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(v3a1TEA[2].X + (float)xCenter, v3a1TEA[2].Y, v3a1TEA[2].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 1].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 1].Y, vaBaseCurrentAngle[triCurrent + 1].Z + (float)zCenter, 0, 0, 0, argbColor);
+			tris[tri++] = new DrawTriangle(vaBaseCurrentAngle[triCurrent + 0].X + (float)xCenter, vaBaseCurrentAngle[triCurrent + 0].Y, vaBaseCurrentAngle[triCurrent + 0].Z + (float)zCenter, 0, 0, 0, argbColor);
 
 
 			DrawDataTriangle ddTriangle = new DrawDataTriangle(this);

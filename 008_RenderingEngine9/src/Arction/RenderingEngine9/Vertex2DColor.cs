@@ -38,7 +38,7 @@ namespace Arction.RenderingEngine9
 			}
 			set
 			{
-				X = (float)value;
+				X = value;
 			}
 		}
 
@@ -50,7 +50,7 @@ namespace Arction.RenderingEngine9
 			}
 			set
 			{
-				Y = (float)value;
+				Y = value;
 			}
 		}
 
@@ -62,7 +62,7 @@ namespace Arction.RenderingEngine9
 			}
 			set
 			{
-				Color = (int)value;
+				Color = value;
 			}
 		}
 
