@@ -286,7 +286,7 @@ internal class FrequencySweepListControl : UserControl {
 		// _labelSweeps
 		// 
 		this._labelSweeps.AutoSize = true;
-		this._labelSweeps.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+		this._labelSweeps.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
 		this._labelSweeps.Location = new System.Drawing.Point(3, 5);
 		this._labelSweeps.Name = "_labelSweeps";
 		this._labelSweeps.Size = new System.Drawing.Size(178, 13);

@@ -137,7 +137,7 @@ internal class FrequencySweepRowControl : UserControl {
 		// 
 		// _buttonRemove
 		// 
-		this._buttonRemove.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+		this._buttonRemove.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
 		this._buttonRemove.Image = ((System.Drawing.Image)(resources.GetObject("_buttonRemove.Image")));
 		this._buttonRemove.Location = new System.Drawing.Point(618, 0);
 		this._buttonRemove.Name = "_buttonRemove";

@@ -208,7 +208,7 @@ namespace App.TriangleEditors
             // m_labelTitle
             // 
             this.m_labelTitle.AutoSize = true;
-            this.m_labelTitle.Font = new Font(ResourceStrings.B(609), 8.25F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
+            this.m_labelTitle.Font = new Font(ResourceStrings.B(609), 8.25F, FontStyle.Bold, GraphicsUnit.Point, 0);
             this.m_labelTitle.Location = new Point(3, 5);
             this.m_labelTitle.Name = ResourceStrings.B(650);
             this.m_labelTitle.Size = new Size(111, 13);

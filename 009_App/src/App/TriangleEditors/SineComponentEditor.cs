@@ -182,7 +182,7 @@ namespace App.TriangleEditors
             // 
             // button1
             // 
-            this.button1.Font = new Font(ResourceStrings.B(3042), 12F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
+            this.button1.Font = new Font(ResourceStrings.B(3042), 12F, FontStyle.Bold, GraphicsUnit.Point, 0);
             this.button1.Image = ((Image)(resources.GetObject(ResourceStrings.B(3053))));
             this.button1.Location = new Point(504, 0);
             this.button1.Name = ResourceStrings.B(3096);

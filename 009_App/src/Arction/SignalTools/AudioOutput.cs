@@ -1419,7 +1419,7 @@ namespace Arction.SignalTools
       // label2
       // 
       this.label2.Dock = System.Windows.Forms.DockStyle.Left;
-      this.label2.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+      this.label2.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
       this.label2.Location = new System.Drawing.Point(0, 0);
       this.label2.Name = "label2";
       this.label2.Size = new System.Drawing.Size(89, 21);

@@ -154,7 +154,7 @@ namespace Arction.SignalTools {
 
             // For a window of 1024 at 50 percent the overlap is 512 and each window starts 512
             // after the last; at 25 percent the overlap is 256 and the step is 768.
-            int overlapWindowLength = (int)((overlapPercent / 100.0) * (double)length);
+            int overlapWindowLength = (int)((overlapPercent / 100.0) * length);
             int offset              = length - overlapWindowLength;
             // done starts at -1 and grows by a whole window per pass, so overlapped samples count
             // again. With 4096 samples, a 1024 window and 50 percent, windows start at 0, 512,
@@ -219,7 +219,7 @@ namespace Arction.SignalTools {
             float[] Samples = new float[length];
             float[] Fft = new float[length];
 
-            int overlapWindowLength = (int)((overlapPercent / 100.0) * (double)length);
+            int overlapWindowLength = (int)((overlapPercent / 100.0) * length);
             int offset = length - overlapWindowLength;
             int done = -1;
             int fft = 0;
@@ -401,7 +401,7 @@ namespace Arction.SignalTools {
 
         private void userControlLabel1_Resize(object sender, EventArgs e) {
             // center the label vertically and fit the width to it
-            label1.Top = (int)((double)this.Height / 2.0 - (double)label1.Height / 2.0);
+            label1.Top = (int)(Height / 2.0 - label1.Height / 2.0);
             // Setting Width raises Resize, so the handler is detached meanwhile to avoid
             // re-entering itself. With a height of 20 and a label height of 13, Top becomes 3.
             this.Resize -= this.userControlLabel1_Resize;

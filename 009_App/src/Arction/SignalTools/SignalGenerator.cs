@@ -763,7 +763,7 @@ namespace Arction.SignalTools
 			// 
 			this.toolStripButtonStart.AutoSize = false;
 			this.toolStripButtonStart.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
-			this.toolStripButtonStart.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.toolStripButtonStart.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
 			this.toolStripButtonStart.ForeColor = System.Drawing.Color.Green;
 			this.toolStripButtonStart.ImageTransparentColor = System.Drawing.Color.Magenta;
 			this.toolStripButtonStart.Name = "toolStripButtonStart";
@@ -775,8 +775,8 @@ namespace Arction.SignalTools
 			// 
 			this.toolStripButtonStop.AutoSize = false;
 			this.toolStripButtonStop.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
-			this.toolStripButtonStop.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-			this.toolStripButtonStop.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(192)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))));
+			this.toolStripButtonStop.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+			this.toolStripButtonStop.ForeColor = System.Drawing.Color.FromArgb(((byte)(192)), ((byte)(0)), ((byte)(0)));
 			this.toolStripButtonStop.ImageTransparentColor = System.Drawing.Color.Magenta;
 			this.toolStripButtonStop.Name = "toolStripButtonStop";
 			this.toolStripButtonStop.Size = new System.Drawing.Size(100, 22);
@@ -1260,7 +1260,7 @@ namespace Arction.SignalTools
 		{
 			// Each set bit of the affinity mask is one processor the process may use. Example:
 			// mask 0b1011 gives 3.
-			long vector    = (long)(IntPtr)Process.GetCurrentProcess().ProcessorAffinity;
+			long vector    = (long)Process.GetCurrentProcess().ProcessorAffinity;
 			int  assigned  = 0;
 
 			// The loop condition 0 < vector stops once the remaining mask is 0.

@@ -509,7 +509,7 @@ namespace Arction.SignalTools
             // 
             // labelFileName
             // 
-            this.labelFileName.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+            this.labelFileName.Anchor = (System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
             this.labelFileName.AutoEllipsis = true;
             this.labelFileName.BackColor = System.Drawing.SystemColors.Control;
             this.labelFileName.Location = new System.Drawing.Point(0, 5);
@@ -901,7 +901,7 @@ namespace Arction.SignalTools
             m_ulStartDateTimeTicks = System.DateTime.Now.Ticks;
 
             //convert output interval in ms to tick value.
-            m_uiOutputIntervalTicks = System.TimeSpan.FromMilliseconds((double)m_uiOutputInterval).Ticks;
+            m_uiOutputIntervalTicks = System.TimeSpan.FromMilliseconds(m_uiOutputInterval).Ticks;
 
             m_ulLastOutputDateTimeTicks = m_ulStartDateTimeTicks;
             // A sampling frequency of 0 gives an infinite period; StartReading runs this only
@@ -932,7 +932,7 @@ namespace Arction.SignalTools
             // determine how long should be our output interval in DateTime ticks
             this.m_ulStartDateTimeTicks = System.DateTime.Now.Ticks;
             //convert output interval in ms to tick value.
-            this.m_uiOutputIntervalTicks = System.TimeSpan.FromMilliseconds((double)m_uiOutputInterval).Ticks;
+            this.m_uiOutputIntervalTicks = System.TimeSpan.FromMilliseconds(m_uiOutputInterval).Ticks;
 
             this.m_ulLastOutputDateTimeTicks = m_ulStartDateTimeTicks;
             this.m_dOneSamplePeriodAsSeconds = 1 / (double)this.m_iSamplingFrequency;
@@ -1276,10 +1276,10 @@ namespace Arction.SignalTools
             for (i = 0; i < iValueCount; i++)
             {
                 iValBase = i * 4;
-                ((byte*)&iVal)[0] = (byte)(ReadBytes[iValBase]);
-                ((byte*)&iVal)[1] = (byte)(ReadBytes[iValBase + 1]);
-                ((byte*)&iVal)[2] = (byte)(ReadBytes[iValBase + 2]);
-                ((byte*)&iVal)[3] = (byte)(ReadBytes[iValBase + 3]);
+                ((byte*)&iVal)[0] = ReadBytes[iValBase];
+                ((byte*)&iVal)[1] = ReadBytes[iValBase + 1];
+                ((byte*)&iVal)[2] = ReadBytes[iValBase + 2];
+                ((byte*)&iVal)[3] = ReadBytes[iValBase + 3];
 
                 // Values from 0x7FFFFF00 up to int.MaxValue are reserved as markers, so a sample
                 // in that range is never delivered as data; the low byte carries the marker value.
@@ -1496,7 +1496,7 @@ namespace Arction.SignalTools
                     m.Type = sampleMarkerValue;
                     // Marker time is (frames read so far + 1) / rate. Example: a marker after 800
                     // frames at 400 Hz gets 801 / 400 = 2.0025 s.
-                    m.TimeStamp = (double)(sampleSamplesRead + 1) / (double)m_iSamplingFrequency;
+                    m.TimeStamp = (sampleSamplesRead + 1) / (double)m_iSamplingFrequency;
                     listMarkers.Add(m);
                 }
 
