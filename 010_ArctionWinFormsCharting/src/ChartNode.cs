@@ -164,12 +164,12 @@ namespace Arction.WinForms.Charting
 				{
 					// A sharing conflict only produces a warning. Ownership still moves to the new
 					// parent.
-					CheckParentSharing(this, (JE)parent);
+					CheckParentSharing(this, parent);
 
 					bNewParent = true;
 
 					//Set new owner
-					m_owner = (JE)parent;
+					m_owner = parent;
 				}
                 // The chart is refreshed from the parent even when the owner is unchanged, so a
                 // chart attached to the parent later is picked up. A null parent detaches the node
@@ -492,7 +492,7 @@ namespace Arction.WinForms.Charting
 		{
 			// The old child is disposed only when it is a different instance, so reassigning the
 			// same node keeps it alive.
-			if (oldV is IDisposable && oldV != null && oldV != (object)newV)
+			if (oldV is IDisposable && oldV != null && oldV != newV)
 			{
 				(oldV as IDisposable).Dispose();
 			}

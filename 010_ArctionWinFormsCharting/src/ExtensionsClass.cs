@@ -162,7 +162,7 @@ namespace Arction.WinForms.Charting{
         }
         internal static NB ToModifierKeys(this System.Windows.Forms.Keys keys)
         {
-            if((int)keys == 0)
+            if(keys == 0)
                 return NB.A;
             NB nb = NB.A;
             if(keys.HasFlag(System.Windows.Forms.Keys.Alt))
@@ -445,7 +445,7 @@ namespace Arction.WinForms.Charting{
         }
         internal static Arction.RenderingDefinitions.LinePattern Convert(this LinePattern pattern)
         {
-            return (Arction.RenderingDefinitions.LinePattern)pattern;
+            return pattern;
         }
         internal static int DiffersFromC(this JF value)
         {

@@ -518,7 +518,7 @@ namespace Arction.WinForms.Charting
             Font font = annotation.m_textStyle.m_font;
             // The origin is truncated toward zero, so 12.7 becomes 12 and -0.5 becomes 0. Row
             // positions are rotated around this point.
-            Arction.RenderingDefinitions.PointFloat origin = new Arction.RenderingDefinitions.PointFloat((float)((int)position.X), (float)((int)position.Y));
+            Arction.RenderingDefinitions.PointFloat origin = new Arction.RenderingDefinitions.PointFloat((int)position.X, (int)position.Y);
             Arction.RenderingDefinitions.PointFloat rowPosition;
             Arction.RenderingDefinitions.BatchTextDrawItem item;
             AnnotationBase textOwner = annotation;
@@ -754,10 +754,10 @@ namespace Arction.WinForms.Charting
                 }
                 else
                 {
-                    segmentTop = (float)this.m_viewXY.m_iMarginTop;
+                    segmentTop = m_viewXY.m_iMarginTop;
                     // For example, with at 600, a top margin of 40 and a bottom margin of 30, the
                     // segment height is 530.
-                    segmentHeight = (float)this.at - segmentTop - this.m_viewXY.m_iMarginBottom;
+                    segmentHeight = at - segmentTop - this.m_viewXY.m_iMarginBottom;
                 }
             }
             if (band.m_enumBinding == AxisBinding.XAxis)
@@ -857,7 +857,7 @@ namespace Arction.WinForms.Charting
             // entirely, offset included.
             x += title.m_offset.m_iX;
             y += title.m_offset.m_iY;
-            position = new Arction.RenderingDefinitions.PointFloat((float)x, (float)y);
+            position = new Arction.RenderingDefinitions.PointFloat(x, y);
             font = title.m_font;
             // The size is measured only while ICB is Empty. Later draws reuse the cached value,
             // and it is passed by reference into the item.

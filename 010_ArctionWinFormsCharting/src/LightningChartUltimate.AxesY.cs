@@ -223,7 +223,7 @@ namespace Arction.WinForms.Charting
                                         iNewLocationMajor = iPosition - iTickLength + (int)(YAxis.m_dAxisThickness);
                                         iTextPosition = iNewLocationMajor - (int)YAxis.m_fLabelTickGap;
                                         iNewTickLocation = iNewLocationMajor + iTickLength;
-                                        YAxis.HZB.X = (float)iTextPosition;
+                                        YAxis.HZB.X = iTextPosition;
                                         if (YAxis.m_bLabelsVisible)
                                             YAxis.HZB.X -= YAxis.AWB;
 
@@ -236,7 +236,7 @@ namespace Arction.WinForms.Charting
                                         iNewLocationMajor = iPosition;
                                         iNewTickLocation = iPosition + iTickLength;
                                         iTextPosition = iNewTickLocation + (int)YAxis.m_fLabelTickGap;
-                                        YAxis.HZB.X = (float)(iNewLocationMajor);
+                                        YAxis.HZB.X = iNewLocationMajor;
                                     }
                                     else
                                     {
@@ -246,7 +246,7 @@ namespace Arction.WinForms.Charting
                                         iNewLocationMajor = iPosition - iTickLength / 2 + (int)(YAxis.m_dAxisThickness / 2.0);
                                         iNewTickLocation = iNewLocationMajor + iTickLength;
                                         iTextPosition = iPosition;
-                                        YAxis.HZB.X = (float)(iNewLocationMajor);
+                                        YAxis.HZB.X = iNewLocationMajor;
                                     }
                                 }
                                 else
@@ -254,7 +254,7 @@ namespace Arction.WinForms.Charting
                                     iNewLocationMajor = iPosition;
                                     iNewTickLocation = iNewLocationMajor + iTickLength;
                                     iTextPosition = iPosition;
-                                    YAxis.HZB.X = (float)(iNewLocationMajor);
+                                    YAxis.HZB.X = iNewLocationMajor;
                                     //there are no major ticks, but labels are still drawn with gaps
                                     if (YAxis.m_bLabelsVisible)
                                         YAxis.HZB.X -= YAxis.m_fLabelTickGap + YAxis.AWB;
@@ -713,7 +713,7 @@ namespace Arction.WinForms.Charting
                                     {
                                         iTextPosition += (int)(YAxis.m_dAxisThickness / 2);
                                         iAreaAxisLinePalette.X = iTextPosition - ((float)YAxis.m_dAxisThickness / 2);
-                                        fArrowLeft = iTextPosition - ((float)YAxis.m_scaleNib.m_size.m_fWidth / 2);
+                                        fArrowLeft = iTextPosition - (YAxis.m_scaleNib.m_size.m_fWidth / 2);
                                     }
                                     else if (YAxis.m_enumAlignment == AlignmentHorizontal.Right)
                                     {

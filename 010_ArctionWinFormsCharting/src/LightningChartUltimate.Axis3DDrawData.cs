@@ -1588,7 +1588,7 @@ namespace Arction.WinForms.Charting
 
                     // The previous tick draw data is disposed before the reference is replaced, so
                     // only the new data stays owned by the axis.
-                    ExtensionsClass.DisposeSafe(axis.m_axisMajorTicksDrawData as DrawData);
+                    ExtensionsClass.DisposeSafe(axis.m_axisMajorTicksDrawData);
                     axis.m_axisMajorTicksDrawData = newData as DrawData;
                 }
 
@@ -1804,7 +1804,7 @@ namespace Arction.WinForms.Charting
             if (axis != null && axis.m_title != null && axis.m_axisTitle1DrawItem != null)
             {
                 if (axis.m_title.m_mouseHighlight != MouseOverHighlight.None &&
-                    m_view3D.m_mouseHighlightLast.Item == (object)axis.m_title)
+                    m_view3D.m_mouseHighlightLast.Item == axis.m_title)
                 {
                     axis.m_axisTitle1DrawItem.m_color = ColorActiveElement(axis.m_title);
                 }

@@ -274,7 +274,7 @@ namespace Arction.WinForms.Charting
 				vertAlign = Alignment.Center;
 			}
 			// The location is snapped to whole pixels; x is already an int.
-			PointFloat location = new PointFloat((float)x, (float)MathRoutines.RoundToInt(y));
+			PointFloat location = new PointFloat(x, MathRoutines.RoundToInt(y));
 			// Free positioning replaces both the location and the alignments computed above.
 			if (title.FreePositioning)
 			{
@@ -301,7 +301,7 @@ namespace Arction.WinForms.Charting
 			yAxis.CoordToValue(location.Y, out yValue);
 			title.AxisValuePosition = new PointDouble2D(xValue, yValue);
 			BatchTextDrawItem item = new BatchTextDrawItem(title, title, title.m_strTitleText, location, title.m_font, title.m_color, vertAlign, horizAlign, title.m_dAngle, ref title.m_textBounds);
-			if (((object)title == m_viewXY.HighlightedObject.Item) && (title.m_mouseHighlight != MouseOverHighlight.None))
+			if ((title == m_viewXY.HighlightedObject.Item) && (title.m_mouseHighlight != MouseOverHighlight.None))
 			{
 				item.m_color = GetTitleHighlightColor(title);
 			}
@@ -354,7 +354,7 @@ namespace Arction.WinForms.Charting
 				x = axisPosition + title.m_iDistanceFromAxis;
 				verticalAlign = Alignment.Far;
 			}
-			PointFloat location = new PointFloat((float)x, (float)MathRoutines.RoundToInt(y));
+			PointFloat location = new PointFloat(x, MathRoutines.RoundToInt(y));
 			if (title.FreePositioning)
 			{
 				PointFloat freePosition = GetFreeTitlePosition(title, ref horizontalAlign, ref verticalAlign);
@@ -410,7 +410,7 @@ namespace Arction.WinForms.Charting
 				{
 					y = yAxis.ValueToCoord(title.AxisValuePosition.Y);
 				}
-				title.RelativeY = y / ((float)(at - m_viewXY.m_iMarginBottom));
+				title.RelativeY = y / (at - m_viewXY.m_iMarginBottom);
 				if ((xAxis == null) && ((m_viewXY.m_listXAxes != null) && (m_viewXY.m_listXAxes.Count > 0)))
 				{
 					xAxis = m_viewXY.m_listXAxes[0];
@@ -421,14 +421,14 @@ namespace Arction.WinForms.Charting
 				{
 					// RelativeX is the fraction of the margin. For example, a left margin of 60
 					// and x of 30 give 0.5, and the title is centred on x.
-					title.RelativeX = x / ((float)m_viewXY.m_iMarginLeft);
+					title.RelativeX = x / m_viewXY.m_iMarginLeft;
 					title.InLeftMargin = true;
 					position = new PointFloat((title.RelativeX * m_viewXY.m_iMarginLeft) - (title.m_textBounds.Width / 2f), y);
 				}
 				else if ((au - m_viewXY.m_iMarginRight) < x)
 				{
 					float distanceIntoMargin = (x - au) + m_viewXY.m_iMarginRight;
-					title.RelativeX = distanceIntoMargin / ((float)m_viewXY.m_iMarginRight);
+					title.RelativeX = distanceIntoMargin / m_viewXY.m_iMarginRight;
 					title.InRightMargin = true;
 					// For example, with au 800, a right margin of 100 and x 750: distance 50,
 					// RelativeX 0.5, and the title is centred on 750.
@@ -477,7 +477,7 @@ namespace Arction.WinForms.Charting
 				if (halfTransparent)
 				{
 					// Alpha is halved with integer division: 255 becomes 127.
-					color = System.Drawing.Color.FromArgb((int)(color.A / 2), (int)color.R, (int)color.G, (int)color.B);
+					color = System.Drawing.Color.FromArgb(color.A / 2, color.R, color.G, color.B);
 				}
 				m_rd.CurrentEffectSetValue("data_color" + i.ToString() + ")", ExtensionsClass.ToColor4(color));
 				stepCount++;

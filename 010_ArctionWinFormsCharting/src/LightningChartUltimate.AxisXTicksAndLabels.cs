@@ -94,8 +94,8 @@ namespace Arction.WinForms.Charting
                 {
                     axis.HZB.Height = (int) (axis.m_dAxisThickness + axis.m_fLabelTickGap);
                 }
-                axis.HZB.Height = Math.Max(axis.HZB.Height, (float) majorTickLength);
-                axis.HZB.Height = Math.Max(axis.HZB.Height, (float) minorTickLength);
+                axis.HZB.Height = Math.Max(axis.HZB.Height, majorTickLength);
+                axis.HZB.Height = Math.Max(axis.HZB.Height, minorTickLength);
                 float majorTickStart = axisY + alignmentOffset;
                 if (axis.m_majorTickStyle != null)
                 {
@@ -104,7 +104,7 @@ namespace Arction.WinForms.Charting
                     if (axis.m_majorTickStyle.m_enumAlignment == Alignment.Center)
                     {
                         majorTickStart = ((axisY - (majorTickLength / 2)) + alignmentOffset) + ((int) (axis.m_dAxisThickness / 2.0));
-                        axis.HZB.Y = (float) ((int) majorTickStart);
+                        axis.HZB.Y = (int)majorTickStart;
                     }
                     else if (axis.m_majorTickStyle.m_enumAlignment == Alignment.Near)
                     {
@@ -113,12 +113,12 @@ namespace Arction.WinForms.Charting
                     }
                     else
                     {
-                        axis.HZB.Y = (float) ((int) majorTickStart);
+                        axis.HZB.Y = (int)majorTickStart;
                     }
                 }
                 else
                 {
-                    axis.HZB.Y = (float) ((int) majorTickStart);
+                    axis.HZB.Y = (int)majorTickStart;
                     majorTickStart = (axisY - majorTickLength) + alignmentOffset;
                 }
                 float majorTickEnd = majorTickStart + majorTickLength;
@@ -254,7 +254,7 @@ namespace Arction.WinForms.Charting
                                 // measured. Example: the widest label has 6 characters at 42 px,
                                 // so a 3-character label gets 21 px. A width of 0 means the label
                                 // is skipped.
-                                labelWidth = (int) ((((float) divisionText.Length) * maxLabelWidth) / ((float) maxLabelLength));
+                                labelWidth = (int) ((((float) divisionText.Length) * maxLabelWidth) / maxLabelLength);
                             }
                             else
                             {
@@ -495,7 +495,7 @@ namespace Arction.WinForms.Charting
                             }
                             else
                             {
-                                this.m_rd.SetClipRect(new RectangleF((float) GM, (float) HM, (float) plotWidth, (float) ((at - HM) - JM)));
+                                this.m_rd.SetClipRect(new RectangleF(GM, HM, plotWidth, (at - HM) - JM));
                             }
                             object data = this.m_rd.MakeRectListDrawData(this.XL.ToArray(), axis.m_colorGrid, axis.m_colorGrid, Direction.Vertical, 0f, axis.m_colorGrid);
                             this.m_rd.DrawWithDrawData(data);
@@ -628,7 +628,7 @@ namespace Arction.WinForms.Charting
                         axisRect.Y = axisY - ((float) axis.m_dAxisThickness);
                         nibY = axisY - axis.m_scaleNib.m_size.Height;
                     }
-                    axisRect.Width = (float) plotWidth;
+                    axisRect.Width = plotWidth;
                     axisRect.Height = (float) axis.m_dAxisThickness;
                     if (global::A.FE.O(segment, null))
                     {
@@ -645,7 +645,7 @@ namespace Arction.WinForms.Charting
                         // scale-break marks are drawn.
                         stencilRect = segment.J;
                         stencilRect.Y = 0f;
-                        stencilRect.Height = (float) av;
+                        stencilRect.Height = av;
                         object stencilData = this.m_rd.MakeRectangleRotatedDrawData(stencilRect, 0.0, Color.White);
                         this.m_rd.DrawDataAsStencil(stencilData);
                         Arction.RenderingEngine.DrawData.DisposeAndNull(ref stencilData);
@@ -852,7 +852,7 @@ namespace Arction.WinForms.Charting
                             // major tick, the gap, YYB and, when labels are shown, AWB. Example:
                             // max(3, 8) + 5 + 4 + 12 = 29. With Top alignment, PCB is subtracted
                             // from the offset.
-                            int titleOffset = (int) (Math.Max(axis.m_dAxisThickness, (double) tickLength) + axis.m_fLabelTickGap + axis.YYB);
+                            int titleOffset = (int) (Math.Max(axis.m_dAxisThickness, tickLength) + axis.m_fLabelTickGap + axis.YYB);
                             if (axis.m_bLabelsVisible)
                             {
                                 titleOffset += (int) axis.AWB;

@@ -92,7 +92,7 @@ namespace Arction.WinForms.Charting
             {
                 if (ser.m_bVisible)
                 {
-                    if ((object)ser != null)
+                    if (ser != null)
                     {
                         ser.CreatePropertiesChecksums(m_view3D);
                     }
@@ -576,7 +576,7 @@ namespace Arction.WinForms.Charting
             }
 
             // The sign follows the line's Y, so the shift points the same way along the line.
-            PointFloat intersectionShift = MathRoutines.PerpendicularSlopeMethod(br.Width / 2f, br.Height / 2f, -lineToIntersect.X / lineToIntersect.Y) * (float)((lineToIntersect.Y < 0) ? -1 : 1);
+            PointFloat intersectionShift = MathRoutines.PerpendicularSlopeMethod(br.Width / 2f, br.Height / 2f, -lineToIntersect.X / lineToIntersect.Y) * ((lineToIntersect.Y < 0) ? -1 : 1);
 
             // Rotate rectangle to get shift
             if (rotateResult)
@@ -724,7 +724,7 @@ namespace Arction.WinForms.Charting
 
                 PieSlice slice = m_viewPie3D.m_listPieItems[i];
 
-                if ((object)slice != null)
+                if (slice != null)
                 {
                     slice.CreatePropertiesChecksums(m_viewPie3D);
                 }

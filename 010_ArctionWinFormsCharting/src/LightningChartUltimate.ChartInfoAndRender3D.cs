@@ -352,7 +352,7 @@ namespace Arction.WinForms.Charting
                     expectedHandler = prevHandler;
                     newHandler = (TotalChartCountChangedEventHandler)Delegate.Combine(expectedHandler, value);
                     prevHandler = System.Threading.Interlocked.CompareExchange<TotalChartCountChangedEventHandler>(ref YK, newHandler, expectedHandler);
-                } while ((object)prevHandler != (object)expectedHandler);
+                } while (prevHandler != (object)expectedHandler);
             }
             remove
             {
@@ -364,7 +364,7 @@ namespace Arction.WinForms.Charting
                     expectedHandler = prevHandler;
                     newHandler = (TotalChartCountChangedEventHandler)Delegate.Remove(expectedHandler, value);
                     prevHandler = System.Threading.Interlocked.CompareExchange<TotalChartCountChangedEventHandler>(ref YK, newHandler, expectedHandler);
-                } while ((object)prevHandler != (object)expectedHandler);
+                } while (prevHandler != (object)expectedHandler);
             }
         }
 
@@ -385,7 +385,7 @@ namespace Arction.WinForms.Charting
                     expectedHandler = prevHandler;
                     newHandler = (AfterRenderingEventHandler)Delegate.Combine(expectedHandler, value);
                     prevHandler = System.Threading.Interlocked.CompareExchange<AfterRenderingEventHandler>(ref ZK, newHandler, expectedHandler);
-                } while ((object)prevHandler != (object)expectedHandler);
+                } while (prevHandler != (object)expectedHandler);
             }
             remove
             {
@@ -397,7 +397,7 @@ namespace Arction.WinForms.Charting
                     expectedHandler = prevHandler;
                     newHandler = (AfterRenderingEventHandler)Delegate.Remove(expectedHandler, value);
                     prevHandler = System.Threading.Interlocked.CompareExchange<AfterRenderingEventHandler>(ref ZK, newHandler, expectedHandler);
-                } while ((object)prevHandler != (object)expectedHandler);
+                } while (prevHandler != (object)expectedHandler);
             }
         }
 
@@ -418,7 +418,7 @@ namespace Arction.WinForms.Charting
                     expectedHandler = prevHandler;
                     newHandler = (BeforeRenderingEventHandler)Delegate.Combine(expectedHandler, value);
                     prevHandler = System.Threading.Interlocked.CompareExchange<BeforeRenderingEventHandler>(ref AL, newHandler, expectedHandler);
-                } while ((object)prevHandler != (object)expectedHandler);
+                } while (prevHandler != (object)expectedHandler);
             }
             remove
             {
@@ -430,7 +430,7 @@ namespace Arction.WinForms.Charting
                     expectedHandler = prevHandler;
                     newHandler = (BeforeRenderingEventHandler)Delegate.Remove(expectedHandler, value);
                     prevHandler = System.Threading.Interlocked.CompareExchange<BeforeRenderingEventHandler>(ref AL, newHandler, expectedHandler);
-                } while ((object)prevHandler != (object)expectedHandler);
+                } while (prevHandler != (object)expectedHandler);
             }
         }
         #endregion

@@ -690,7 +690,7 @@ namespace Arction.WinForms.Charting
             // path. Any other value, 360 included, goes through the rotation math.
             if (batchTextDrawItem.m_dAngle == 0)
             {
-                pnFText = new PointFloat((float)batchTextDrawItem.m_pnLocation.X, (float)batchTextDrawItem.m_pnLocation.Y);
+                pnFText = new PointFloat(batchTextDrawItem.m_pnLocation.X, batchTextDrawItem.m_pnLocation.Y);
                 // Horizontal
                 if (batchTextDrawItem.m_enumHorizontalAlign == Arction.RenderingDefinitions.Alignment.Center)
                 {

@@ -47,7 +47,7 @@ namespace Arction.WinForms.Charting
                     {
                         constantLine.YEC(m_viewXY);
                     }
-                    if (!m_viewXY.RND((SeriesBaseXY)constantLine))
+                    if (!m_viewXY.RND(constantLine))
                     {
                         throw new ChartException(this, MessageType.InvalidAxisIndexForSeries, global::A.HM.C(27088), false);
                     }
@@ -55,7 +55,7 @@ namespace Arction.WinForms.Charting
                     // failure aborts the whole draw with ChartException.
                     if (ReferenceEquals(constantLine.DP, axisX))
                     {
-                        if (!m_viewXY.SND((SeriesBaseXY)constantLine))
+                        if (!m_viewXY.SND(constantLine))
                         {
                             throw new ChartException(this, MessageType.InvalidAxisIndexForSeries, global::A.HM.C(27211), false);
                         }
@@ -197,8 +197,8 @@ namespace Arction.WinForms.Charting
                                         // between the margins.
                                         constantLine.LDB = m_rd.MakeLineDrawData(new[]
                                             {
-                                                new PointFloat((float)GM, lineY),
-                                                new PointFloat((float)(au - IM), lineY)
+                                                new PointFloat(GM, lineY),
+                                                new PointFloat(au - IM, lineY)
                                             }, false,
                                             constantLine.m_lineStyle.m_fWidth + extraWidth,
                                             constantLine.m_lineStyle.m_enumPattern,
@@ -214,8 +214,8 @@ namespace Arction.WinForms.Charting
                                         constantLine.AB = false;
                                         constantLine.LDB = m_rd.MakeLineDrawData(new[]
                                             {
-                                                new PointFloat((float)GM, lineY),
-                                                new PointFloat((float)(au - IM), lineY)
+                                                new PointFloat(GM, lineY),
+                                                new PointFloat(au - IM, lineY)
                                             }, false,
                                             constantLine.m_lineStyle.m_fWidth,
                                             constantLine.m_lineStyle.m_enumPattern,
@@ -329,7 +329,7 @@ namespace Arction.WinForms.Charting
                         {
                             band.YEC(m_viewXY);
                         }
-                        if (band.m_enumBinding == AxisBinding.XAxis && !m_viewXY.RND((SeriesBaseXY)band))
+                        if (band.m_enumBinding == AxisBinding.XAxis && !m_viewXY.RND(band))
                         {
                             // au, GM, IM and the view margins are put back before throwing, so
                             // layout state matches what it was on entry even when this method
@@ -356,7 +356,7 @@ namespace Arction.WinForms.Charting
                         if (band.m_enumBinding != AxisBinding.XAxis ||
                             ReferenceEquals(band.DP, axisX) && !(maximum < valueMin) && !(valueMax < minimum))
                         {
-                            if (band.m_enumBinding == AxisBinding.YAxis && !m_viewXY.SND((SeriesBaseXY)band))
+                            if (band.m_enumBinding == AxisBinding.YAxis && !m_viewXY.SND(band))
                             {
                                 au = savedWidth;
                                 GM = savedMarginLeft;

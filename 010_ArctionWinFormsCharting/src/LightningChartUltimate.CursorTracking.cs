@@ -723,7 +723,7 @@ namespace Arction.WinForms.Charting
                 }
                 if (highlighted)
                 {
-                    Fill fill = new Fill((IChartNode)null);
+                    Fill fill = new Fill(null);
                     fill.m_color = highlightColor;
                     fill.m_enumStyle = RectFillStyle.ColorOnly;
                     fill.m_enumGradientFillType = Arction.RenderingDefinitions.GradientFill.Solid;
@@ -760,7 +760,7 @@ namespace Arction.WinForms.Charting
             }
             if (highlighted)
             {
-                Fill fill = new Fill((IChartNode)null);
+                Fill fill = new Fill(null);
                 fill.m_color = highlightColor;
                 fill.m_enumStyle = RectFillStyle.ColorOnly;
                 fill.m_enumGradientFillType = Arction.RenderingDefinitions.GradientFill.Solid;

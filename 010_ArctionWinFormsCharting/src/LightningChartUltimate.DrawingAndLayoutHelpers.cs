@@ -634,7 +634,7 @@ namespace Arction.WinForms.Charting
             if (engine != null && engine != m_reGDI)
             {
                 engine.EngineMessage -= YKC;
-                ((IDisposable)engine).Dispose();
+                engine.Dispose();
             }
         }
 
@@ -2354,7 +2354,7 @@ namespace Arction.WinForms.Charting
             if (title.ICB == RectangleF.Empty)
                 title.ICB = BG(title.m_strTitleText, title.m_font);
             BatchTextDrawItem item = new BatchTextDrawItem(title, title, title.m_strTitleText, point, title.m_font, title.m_color, Alignment.Center, Alignment.Center, title.m_dAngle, ref title.ICB);
-            if (RB != null && RB.FS != null && RB.FS.Item == (object)title && title.m_mouseHighlight != MouseOverHighlight.None)
+            if (RB != null && RB.FS != null && RB.FS.Item == title && title.m_mouseHighlight != MouseOverHighlight.None)
                 item.m_color = JWC(title);
             List<BatchTextDrawItem> items = new List<BatchTextDrawItem>();
             if (title.m_shadow != null)
@@ -2886,7 +2886,7 @@ namespace Arction.WinForms.Charting
             m_rd.SetClipRect(clipRect);
             FWC(title.m_rectDraw, new PointFloat(0.5f, 0.5f), title.m_fill, false, clipRect, title.m_dAngle, title.m_border.m_style,
                 title.m_border.m_fWidth, title.m_border.m_color1, title.m_border.m_color2, false);
-            if ((object)title == m_viewXY.FS.Item && title.m_mouseHighlight != MouseOverHighlight.None)
+            if (title == m_viewXY.FS.Item && title.m_mouseHighlight != MouseOverHighlight.None)
                 item.m_color = JWC(title);
             List<BatchTextDrawItem> batch = new List<BatchTextDrawItem>(9);
             if (title.m_shadow != null)
@@ -3457,11 +3457,11 @@ namespace Arction.WinForms.Charting
         internal void CreateDefaultFills()
         {
             if (an == null)
-                an = new Fill((IChartNode)null);
+                an = new Fill(null);
             if (ao == null)
-                ao = new Fill((IChartNode)null);
+                ao = new Fill(null);
             if (ap == null)
-                ap = new Fill((IChartNode)null);
+                ap = new Fill(null);
         }
 
         /// <summary>The render size from the control's size and the DPI factors, before the first frame lays the views out.</summary>

@@ -64,7 +64,7 @@ namespace Arction.WinForms.Charting
                     {
                         // If the marker belongs to another X axis, continue
                         // to next event marker.
-                        if ((object)m.DP != (object)axisX)
+                        if (m.DP != axisX)
                             continue;
 
                         // Check if line is within X axis range (using event
@@ -97,10 +97,10 @@ namespace Arction.WinForms.Charting
                             iYPos = (at - m_viewXY.m_iMarginBottom + m_viewXY.m_iMarginTop) / 2f;
                             break;
                         case ChartEventMarkerVerticalPosition.GraphBottom:
-                            iYPos = (int)(at - m_viewXY.m_iMarginBottom);
+                            iYPos = at - m_viewXY.m_iMarginBottom;
                             break;
                         case ChartEventMarkerVerticalPosition.Bottom:
-                            iYPos = (int)(at);
+                            iYPos = at;
                             break;
                         default:
                             iYPos = (at - m_viewXY.m_iMarginBottom + m_viewXY.m_iMarginTop) / 2f;
@@ -492,7 +492,7 @@ namespace Arction.WinForms.Charting
                 {
                     // Draw data is rebuilt only when missing, dirty or moved. YTB and ZTB hold the
                     // rounded position it was last built for.
-                    if (marker.VS == null || ((DrawData)marker.VS).VertexDataDirty || marker.YTB != iX || marker.ZTB != iY)
+                    if (marker.VS == null || marker.VS.VertexDataDirty || marker.YTB != iX || marker.ZTB != iY)
                     {
                         PointShapeData psd = dd.XC(shape, marker.SymbolTextureID);
                         m_rd.UpdatePointShapeDrawData(ref marker.VS, iX, iY, psd);
@@ -669,7 +669,7 @@ namespace Arction.WinForms.Charting
             RectangleF rectClipRect_Old = m_rd.GetClipRect();
             // This clip spans from GM+1 to au-IM-1 horizontally, with R0 as top and R1 as height.
             // For example, GM=50, au=800 and IM=30 give X=51 and width 718.
-            var rectRestrict = new RectangleF(GM + 1, R0, (float)(au - GM - IM - 2), R1);
+            var rectRestrict = new RectangleF(GM + 1, R0, au - GM - IM - 2, R1);
             // When DP's VYB is set, its area replaces the horizontal limits.
             if (marker.DP != null && global::A.FE.O(marker.DP.VYB, null))
             {

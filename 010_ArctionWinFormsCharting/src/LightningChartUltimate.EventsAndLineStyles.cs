@@ -294,10 +294,10 @@ namespace Arction.WinForms.Charting
                 do
                 {
                     multiTouchUpEventHandler2 = multiTouchUpEventHandler;
-                    MultiTouchUpEventHandler value2 = (MultiTouchUpEventHandler)(object)Delegate.Combine((Delegate)multiTouchUpEventHandler2, (Delegate)value);
+                    MultiTouchUpEventHandler value2 = (MultiTouchUpEventHandler)(object)Delegate.Combine(multiTouchUpEventHandler2, value);
                     multiTouchUpEventHandler = Interlocked.CompareExchange(ref IO, value2, multiTouchUpEventHandler2);
                 }
-                while ((object)multiTouchUpEventHandler != (object)multiTouchUpEventHandler2);
+                while (multiTouchUpEventHandler != (object)multiTouchUpEventHandler2);
             }
             remove
             {
@@ -309,10 +309,10 @@ namespace Arction.WinForms.Charting
                 do
                 {
                     multiTouchUpEventHandler2 = multiTouchUpEventHandler;
-                    MultiTouchUpEventHandler value2 = (MultiTouchUpEventHandler)(object)Delegate.Remove((Delegate)multiTouchUpEventHandler2, (Delegate)value);
+                    MultiTouchUpEventHandler value2 = (MultiTouchUpEventHandler)(object)Delegate.Remove(multiTouchUpEventHandler2, value);
                     multiTouchUpEventHandler = Interlocked.CompareExchange(ref IO, value2, multiTouchUpEventHandler2);
                 }
-                while ((object)multiTouchUpEventHandler != (object)multiTouchUpEventHandler2);
+                while (multiTouchUpEventHandler != (object)multiTouchUpEventHandler2);
             }
         }
 

@@ -303,7 +303,7 @@ namespace Arction.WinForms.Charting
 				if (axis.m_majorTickStyle.m_enumAlignment == Alignment.Center)
 				{
 					// Integer division: a 7 px tick gives 3.
-					axisLineY = xEquals - (float)(majorTickSpacePixels / 2) + (float)axisPositionPixelOffset + (int)((axis.m_dAxisThickness) / 2);
+					axisLineY = xEquals - majorTickSpacePixels / 2 + axisPositionPixelOffset + (int)((axis.m_dAxisThickness) / 2);
 				}
 				else if (axis.m_majorTickStyle.m_enumAlignment == Alignment.Near)
 				{
@@ -499,7 +499,7 @@ namespace Arction.WinForms.Charting
 									// Example: 4 chars, measureMWidth 60, longestStringLength 6
 									// gives 40 px. A zero longest length gives width 0, and the
 									// label is skipped.
-									labelWidthInPixels = (int)((float)tickLabel.Length * (float)measureMWidth / longestStringLength);
+									labelWidthInPixels = (int)(tickLabel.Length * (float)measureMWidth / longestStringLength);
 								}
 								else
 								{
@@ -541,11 +541,11 @@ namespace Arction.WinForms.Charting
 										{
 											if (axis.m_bReversed)
 											{
-												lastLabelEndPosition = (int)(iRenderCoordinatePixel - halfWidthOfLabelInPixels);
+												lastLabelEndPosition = iRenderCoordinatePixel - halfWidthOfLabelInPixels;
 											}
 											else
 											{
-												lastLabelEndPosition = (int)(iRenderCoordinatePixel + halfWidthOfLabelInPixels);
+												lastLabelEndPosition = iRenderCoordinatePixel + halfWidthOfLabelInPixels;
 											}
 										}
 									}
@@ -557,11 +557,11 @@ namespace Arction.WinForms.Charting
 
 											if (axis.m_bReversed)
 											{
-												lastLabelEndPosition = (int)(iRenderCoordinatePixel - halfWidthOfLabelInPixels);
+												lastLabelEndPosition = iRenderCoordinatePixel - halfWidthOfLabelInPixels;
 											}
 											else
 											{
-												lastLabelEndPosition = (int)(iRenderCoordinatePixel + halfWidthOfLabelInPixels);
+												lastLabelEndPosition = iRenderCoordinatePixel + halfWidthOfLabelInPixels;
 											}
 										}
 										else if (axis.m_bReversed)
@@ -569,7 +569,7 @@ namespace Arction.WinForms.Charting
 											if (iRenderCoordinatePixel + halfWidthOfLabelInPixels + minLabelSpacingPixels < lastLabelEndPosition)
 											{
 												bRender = true;
-												lastLabelEndPosition = (int)(iRenderCoordinatePixel - halfWidthOfLabelInPixels);
+												lastLabelEndPosition = iRenderCoordinatePixel - halfWidthOfLabelInPixels;
 											}
 										}
 										else
@@ -577,7 +577,7 @@ namespace Arction.WinForms.Charting
 											if (lastLabelEndPosition < iRenderCoordinatePixel - halfWidthOfLabelInPixels - minLabelSpacingPixels)
 											{
 												bRender = true;
-												lastLabelEndPosition = (int)(iRenderCoordinatePixel + halfWidthOfLabelInPixels);
+												lastLabelEndPosition = iRenderCoordinatePixel + halfWidthOfLabelInPixels;
 											}
 										}
 									}

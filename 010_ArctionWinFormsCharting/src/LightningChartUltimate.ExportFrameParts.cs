@@ -27,8 +27,8 @@ namespace Arction.WinForms.Charting
             //Calculate middle of current margins in pixels
             PointFloat ptPosition =
                 new PointFloat(
-                    (float)(_title.QO + _title.SO),
-                    (float)(_title.RO + _title.TO));
+                    _title.QO + _title.SO,
+                    _title.RO + _title.TO);
 
             // When IB holds for BP.X, the middle of the margins computed above is kept, adjusted
             // only for rotation below.
@@ -261,7 +261,7 @@ namespace Arction.WinForms.Charting
                 else if (_axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Center)
                 {
                     iXCoord =
-                        (int)(this.m_viewXY.m_iMarginLeft + (this.au - this.m_viewXY.m_iMarginRight)) / 2 +
+                        (this.m_viewXY.m_iMarginLeft + (this.au - this.m_viewXY.m_iMarginRight)) / 2 +
                         _axisY.m_miniScale.m_offset.X - iMSWidth / 2;
                 }
                 else if (_axisY.m_miniScale.m_enumHorizAlign == AlignmentHorizontal.Right)
@@ -755,7 +755,7 @@ namespace Arction.WinForms.Charting
         /// </summary>
         void ZBD()
         {
-            LineStyle ptLineStyleTmp = new LineStyle((IChartNode)null);
+            LineStyle ptLineStyleTmp = new LineStyle(null);
             ptLineStyleTmp.m_color = this.SB.m_tbMarginBorder.m_Color;
             ptLineStyleTmp.m_fWidth = 1.0f;
             ptLineStyleTmp.m_enumPattern = LinePattern.Solid;

@@ -214,7 +214,7 @@ namespace Arction.WinForms.Charting
                     {
                         if (!series.PAE(m_viewXY))
                         {
-                            series.YEC((Arction.WinForms.Charting.Views.ViewBase)m_viewXY);
+                            series.YEC(m_viewXY);
                         }
                         if (!m_viewXY.RND(series))
                         {

@@ -14,13 +14,13 @@ namespace Arction.WinForms.Charting
 	{
 		private void ZAD(Axes.AxisX axisX, Rectangle graphArea, global::A.FE viewport = null)
 		{
-			float left = (float)graphArea.Left;
+			float left = graphArea.Left;
 			Arction.WinForms.Charting.YAxesLayout yAxesLayout = Arction.WinForms.Charting.YAxesLayout.Layered;
 			if (this.m_viewXY.m_axisLayout != null)
 			{
 				yAxesLayout = this.m_viewXY.m_axisLayout.m_YAxesLayout;
 			}
-			this.GN.VB(new RectangleF(0f, 0f, (float)this.au, (float)this.at), 0.0, Color.White, Color.White, 0.0);
+			this.GN.VB(new RectangleF(0f, 0f, au, at), 0.0, Color.White, Color.White, 0.0);
 			for (int axisCount = (this.m_viewXY.m_listYAxes != null) ? (this.m_viewXY.m_listYAxes.Count) : 0, axisIndex = 0; axisIndex < axisCount; axisIndex++)
 			{
 				Axes.AxisY axisY = this.m_viewXY.m_listYAxes[axisIndex];
@@ -87,10 +87,10 @@ namespace Arction.WinForms.Charting
 					axisX.KYB = groups[0];
 					axisX.LYB = groups[groups.Count - 1];
 				}
-				float graphLeft = (float)graphArea.Left;
-				float graphRight = (float)graphArea.Right;
-				float top = (float)graphArea.Top;
-				float bottom = (float)graphArea.Bottom;
+				float graphLeft = graphArea.Left;
+				float graphRight = graphArea.Right;
+				float top = graphArea.Top;
+				float bottom = graphArea.Bottom;
 				int seriesCount = axisBarSeries.Count;
 				for (int seriesIndex = 0; seriesIndex < seriesCount; seriesIndex++)
 				{
@@ -115,14 +115,14 @@ namespace Arction.WinForms.Charting
 							// shadow lies wholly outside graphArea. For example, a bar spanning
 							// 10..30 with offset X 4 covers 10..34. Culled slots get Width 0 so
 							// the array keeps one entry per bar rect.
-							if (Math.Max(barRect.Right + (float)shadowSeries.m_shadow.m_offset.m_iX, barRect.Right) < graphLeft || graphRight < Math.Min(barRect.Left, (float)((double)barRect.Left + (double)shadowSeries.m_shadow.m_offset.m_iX)) || Math.Max(barRect.Bottom, (float)((double)barRect.Bottom + (double)shadowSeries.m_shadow.m_offset.m_iY)) < (float)top || (float)bottom < Math.Min(barRect.Top, (float)((double)barRect.Top + (double)shadowSeries.m_shadow.m_offset.m_iY)))
+							if (Math.Max(barRect.Right + shadowSeries.m_shadow.m_offset.m_iX, barRect.Right) < graphLeft || graphRight < Math.Min(barRect.Left, (float)((double)barRect.Left + shadowSeries.m_shadow.m_offset.m_iX)) || Math.Max(barRect.Bottom, (float)((double)barRect.Bottom + shadowSeries.m_shadow.m_offset.m_iY)) < (float)top || (float)bottom < Math.Min(barRect.Top, (float)((double)barRect.Top + shadowSeries.m_shadow.m_offset.m_iY)))
 							{
 								shadowRects[k].Width = 0f;
 							}
 							else
 							{
-								shadowRects[k].X = (float)((double)barRect.X + (double)shadowSeries.m_shadow.m_offset.m_iX);
-								shadowRects[k].Y = (float)((double)barRect.Y + (double)shadowSeries.m_shadow.m_offset.m_iY);
+								shadowRects[k].X = (float)((double)barRect.X + shadowSeries.m_shadow.m_offset.m_iX);
+								shadowRects[k].Y = (float)((double)barRect.Y + shadowSeries.m_shadow.m_offset.m_iY);
 								shadowRects[k].Width = barRect.Width;
 								shadowRects[k].Height = barRect.Height;
 							}
@@ -135,7 +135,7 @@ namespace Arction.WinForms.Charting
 							// The band spans the full graph width and the axis segment vertically,
 							// intersected with graphArea. For example, graphArea 50..450 and
 							// segment top 30 with height 100 give 50..130.
-							RectangleF segmentClip = new RectangleF((float)graphArea.Left, left, (float)graphArea.Width, segmentHeight);
+							RectangleF segmentClip = new RectangleF(graphArea.Left, left, graphArea.Width, segmentHeight);
 							segmentClip.Intersect(graphArea);
 							this.GN.YB(segmentClip);
 						}
@@ -229,7 +229,7 @@ namespace Arction.WinForms.Charting
 						this.GN.YB(graphArea);
 						if (series.m_bLimitYToStackSegment && (yAxesLayout == Arction.WinForms.Charting.YAxesLayout.Stacked || yAxesLayout == YAxesLayout.Segmented))
 						{
-							RectangleF segmentClip = new RectangleF((float)graphArea.Left, left, (float)graphArea.Width, segmentHeight);
+							RectangleF segmentClip = new RectangleF(graphArea.Left, left, graphArea.Width, segmentHeight);
 							segmentClip.Intersect(graphArea);
 							this.GN.YB(segmentClip);
 						}
@@ -287,7 +287,7 @@ namespace Arction.WinForms.Charting
 									if (series.m_labelStyle.m_bOutside)
 									{
 										verticalAlignment = Alignment.Near;
-										labelY -= (float)series.m_labelStyle.m_iDistance;
+										labelY -= series.m_labelStyle.m_iDistance;
 										if (series.m_labelStyle.m_border.m_style == BorderType.Outer)
 										{
 											labelY -= series.m_labelStyle.m_border.m_fWidth;
@@ -296,7 +296,7 @@ namespace Arction.WinForms.Charting
 									else
 									{
 										verticalAlignment = Alignment.Far;
-										labelY += (float)series.m_labelStyle.m_iDistance;
+										labelY += series.m_labelStyle.m_iDistance;
 										if (series.m_labelStyle.m_border.m_style == BorderType.Outer)
 										{
 											labelY += series.m_labelStyle.m_border.m_fWidth;
@@ -312,7 +312,7 @@ namespace Arction.WinForms.Charting
 									if (series.m_labelStyle.m_bOutside)
 									{
 										verticalAlignment = Alignment.Far;
-										labelY += (float)series.m_labelStyle.m_iDistance;
+										labelY += series.m_labelStyle.m_iDistance;
 										if (series.m_labelStyle.m_border.m_style == BorderType.Outer)
 										{
 											labelY += series.m_labelStyle.m_border.m_fWidth;
@@ -321,7 +321,7 @@ namespace Arction.WinForms.Charting
 									else
 									{
 										verticalAlignment = Alignment.Near;
-										labelY -= (float)series.m_labelStyle.m_iDistance;
+										labelY -= series.m_labelStyle.m_iDistance;
 										if (series.m_labelStyle.m_border.m_style == BorderType.Outer)
 										{
 											labelY -= series.m_labelStyle.m_border.m_fWidth;
@@ -336,7 +336,7 @@ namespace Arction.WinForms.Charting
 									if (series.m_labelStyle.m_bOutside)
 									{
 										verticalAlignment = Alignment.Near;
-										labelY -= (float)series.m_labelStyle.m_iDistance;
+										labelY -= series.m_labelStyle.m_iDistance;
 										if (series.m_labelStyle.m_border.m_style == BorderType.Outer)
 										{
 											labelY -= series.m_labelStyle.m_border.m_fWidth;
@@ -345,7 +345,7 @@ namespace Arction.WinForms.Charting
 									else
 									{
 										verticalAlignment = Alignment.Far;
-										labelY += (float)series.m_labelStyle.m_iDistance;
+										labelY += series.m_labelStyle.m_iDistance;
 										if (series.m_labelStyle.m_border.m_style == BorderType.Outer)
 										{
 											labelY += series.m_labelStyle.m_border.m_fWidth;
@@ -358,7 +358,7 @@ namespace Arction.WinForms.Charting
 									if (series.m_labelStyle.m_bOutside)
 									{
 										verticalAlignment = Alignment.Far;
-										labelY += (float)series.m_labelStyle.m_iDistance;
+										labelY += series.m_labelStyle.m_iDistance;
 										if (series.m_labelStyle.m_border.m_style == BorderType.Outer)
 										{
 											labelY += series.m_labelStyle.m_border.m_fWidth;
@@ -367,7 +367,7 @@ namespace Arction.WinForms.Charting
 									else
 									{
 										verticalAlignment = Alignment.Near;
-										labelY -= (float)series.m_labelStyle.m_iDistance;
+										labelY -= series.m_labelStyle.m_iDistance;
 										if (series.m_labelStyle.m_border.m_style == BorderType.Outer)
 										{
 											labelY -= series.m_labelStyle.m_border.m_fWidth;
@@ -452,7 +452,7 @@ namespace Arction.WinForms.Charting
 								// The style offset is applied after anchoring, so it moves the
 								// label regardless of alignment.
 								labelX += series.m_labelStyle.m_offset.m_iX;
-								labelY += (float)series.m_labelStyle.m_offset.m_iY;
+								labelY += series.m_labelStyle.m_offset.m_iY;
 								RectangleF savedLabelClip = this.GDIRectFEmpty;
 								// For segment-aligned labels the current value from XB is kept and
 								// restored after the label. GDIRectFEmpty is passed in the
@@ -474,14 +474,14 @@ namespace Arction.WinForms.Charting
 								// queued or drawn.
 								RectangleF previousTextBounds = series.m_labelStyle.ICB;
 								series.m_labelStyle.ICB = (RectangleF)this.BG(series.m_aValues[valueIndex].Text, labelFont);
-								BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem(series, null, series.m_aValues[valueIndex].Text, new Arction.RenderingDefinitions.PointFloat((float)labelX, labelY), labelFont, series.m_labelStyle.m_color, horizontalAlignment, verticalAlignment, series.m_labelStyle.m_dAngle, ref series.m_labelStyle.ICB);
+								BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem(series, null, series.m_aValues[valueIndex].Text, new Arction.RenderingDefinitions.PointFloat(labelX, labelY), labelFont, series.m_labelStyle.m_color, horizontalAlignment, verticalAlignment, series.m_labelStyle.m_dAngle, ref series.m_labelStyle.ICB);
 								batchTextDrawItem.m_rectFTextMeasured = (RectangleF)this.BG(series.m_aValues[valueIndex].Text, labelFont);
 								PointFloat labelCenter = this.LQC(batchTextDrawItem, this.BG);
 								// labelRect is the measured text box centred on the point returned
 								// by LQC.
 								RectangleF labelRect = new RectangleF(labelCenter.X - series.m_labelStyle.ICB.Width / 2f, labelCenter.Y - series.m_labelStyle.ICB.Height / 2f, series.m_labelStyle.ICB.Width, series.m_labelStyle.ICB.Height);
-								float rightLimit = (float)this.au;
-								float leftLimit = (float)this.m_viewXY.m_iMarginLeft;
+								float rightLimit = au;
+								float leftLimit = m_viewXY.m_iMarginLeft;
 								if (global::A.FE.O(viewport, null))
 								{
 									leftLimit = (float)viewport.J.Left;
@@ -503,7 +503,7 @@ namespace Arction.WinForms.Charting
 									{
 										if (series.m_bLimitYToStackSegment && (yAxesLayout == Arction.WinForms.Charting.YAxesLayout.Stacked || yAxesLayout == YAxesLayout.Segmented))
 										{
-											RectangleF segmentClip = new RectangleF((float)graphArea.Left, left, graphArea.Width, segmentHeight);
+											RectangleF segmentClip = new RectangleF(graphArea.Left, left, graphArea.Width, segmentHeight);
 											segmentClip.Intersect(labelRect);
 											this.GN.YB(segmentClip);
 										}
@@ -530,7 +530,7 @@ namespace Arction.WinForms.Charting
 									{
 										if (series.m_bLimitYToStackSegment && (yAxesLayout == Arction.WinForms.Charting.YAxesLayout.Stacked || yAxesLayout == YAxesLayout.Segmented))
 										{
-											RectangleF segmentClip = new RectangleF((float)graphArea.Left, left, (float)graphArea.Width, segmentHeight);
+											RectangleF segmentClip = new RectangleF(graphArea.Left, left, graphArea.Width, segmentHeight);
 											segmentClip.Intersect(graphArea);
 											this.GN.YB(segmentClip);
 										}
@@ -578,7 +578,7 @@ namespace Arction.WinForms.Charting
 						RectangleF rectFClipping = deferredClips[deferredIndex];
 						if (deferredBarSeries.m_bLimitYToStackSegment && (yAxesLayout == Arction.WinForms.Charting.YAxesLayout.Stacked || yAxesLayout == YAxesLayout.Segmented))
 						{
-							RectangleF segmentClip = new RectangleF((float)graphArea.Left, left, (float)graphArea.Width, segmentHeight);
+							RectangleF segmentClip = new RectangleF(graphArea.Left, left, graphArea.Width, segmentHeight);
 							segmentClip.Intersect(labelRect);
 							this.GN.YB(segmentClip);
 						}
@@ -593,7 +593,7 @@ namespace Arction.WinForms.Charting
 						this.WBD(labelRect, alignPt, fill, include, luBoundsF, deferredBarSeries.m_labelStyle.m_dAngle, deferredBarSeries.m_labelStyle.m_border.m_style, deferredBarSeries.m_labelStyle.m_border.m_fWidth, deferredBarSeries.m_labelStyle.m_border.m_color1, deferredBarSeries.m_labelStyle.m_border.m_color2);
 						if (deferredBarSeries.m_bLimitYToStackSegment && (yAxesLayout == Arction.WinForms.Charting.YAxesLayout.Stacked || yAxesLayout == YAxesLayout.Segmented))
 						{
-							RectangleF segmentClip = new RectangleF((float)graphArea.Left, left, (float)graphArea.Width, segmentHeight);
+							RectangleF segmentClip = new RectangleF(graphArea.Left, left, graphArea.Width, segmentHeight);
 							segmentClip.Intersect(graphArea);
 							this.GN.YB(segmentClip);
 						}

@@ -61,7 +61,7 @@ namespace Arction.WinForms.Charting
 		{
 			// linDraw is a private copy that lives only for this call, so builders such as MCD can
 			// overwrite its colour without touching the caller's line style.
-			LineStyle linDraw = new LineStyle((IChartNode)null);
+			LineStyle linDraw = new LineStyle(null);
 			linDraw.m_color = lin.m_color;
 			linDraw.m_enumPattern = lin.m_enumPattern;
 			linDraw.KO = global::A.JB.C;
@@ -108,7 +108,7 @@ namespace Arction.WinForms.Charting
 
 		private List<A.CL> KCD(float x, float y, float z, float w, float stepX, float stepZ, LineStyle lin, WaterfallWireframeType option, System.Collections.Generic.List<PaletteStep> steps, int iYStep, float stepXBox, float stepZBox, bool bIntensityInterpolate, bool bReverseIntensityGradient)
 		{
-			LineStyle linDraw = new LineStyle((IChartNode)null);
+			LineStyle linDraw = new LineStyle(null);
 			linDraw.m_color = lin.m_color;
 			linDraw.m_enumPattern = lin.m_enumPattern;
 			linDraw.KO = global::A.JB.C;
@@ -178,7 +178,7 @@ namespace Arction.WinForms.Charting
 
 				F[0] = new PointFloat(X, (float)(y));
 				F[1] = new PointFloat(X, (float)(y - w));
-				LineStyle linTemp = new LineStyle((IChartNode)null);
+				LineStyle linTemp = new LineStyle(null);
 				linTemp.m_color = ExtensionsClass.CalculateGradient(fillColor, fillColor2, d);
 				linTemp.m_enumAntiAliasing = lin.m_enumAntiAliasing;
 				linTemp.KO = lin.KO;
@@ -219,7 +219,7 @@ namespace Arction.WinForms.Charting
 					fillColor2 = QB[(iLastUsedPal + 1)];
 					F[0] = new PointFloat(X, Y);
 					F[1] = new PointFloat((X + stepX), Y);
-					LineStyle linTemp = new LineStyle((IChartNode)null);
+					LineStyle linTemp = new LineStyle(null);
 					linTemp.m_color = ExtensionsClass.CalculateGradient(fillColor, fillColor2, d);
 					linTemp.m_enumAntiAliasing = lin.m_enumAntiAliasing;
 					linTemp.KO = lin.KO;
@@ -303,7 +303,7 @@ namespace Arction.WinForms.Charting
 						double dPercent = 100 * d / div;
 						F[0] = new PointFloat(X, Y);
 						F[1] = new PointFloat(X, (Y - stepZ));
-						LineStyle linTemp = new LineStyle((IChartNode)null);
+						LineStyle linTemp = new LineStyle(null);
 						linTemp.m_color = ExtensionsClass.CalculateGradient(fillColor2, fillColor, dPercent);
 						linTemp.m_enumAntiAliasing = lin.m_enumAntiAliasing;
 						linTemp.KO = lin.KO;
@@ -331,7 +331,7 @@ namespace Arction.WinForms.Charting
 			// top, one div step per row.
 			for (float Y = y; (y - w) < Y; Y -= stepZ)
 			{
-				LineStyle linTemp = new LineStyle((IChartNode)null);
+				LineStyle linTemp = new LineStyle(null);
 				linTemp.m_enumAntiAliasing = lin.m_enumAntiAliasing;
 				linTemp.KO = lin.KO;
 				linTemp.m_enumPattern = lin.m_enumPattern;
@@ -379,7 +379,7 @@ namespace Arction.WinForms.Charting
                 float ww = rect.X;
 				for (int i = 0; i < QB.Length - 1; i += 1)
 				{
-					RectangleF rectStep = new RectangleF(ww, (float)rect.Y, wStep, (float)rect.Height);
+					RectangleF rectStep = new RectangleF(ww, rect.Y, wStep, rect.Height);
 
 					fill.m_color = QB[i];
 					fill.m_colorGradient = QB[(i + 1)];
@@ -471,7 +471,7 @@ namespace Arction.WinForms.Charting
 						}
 
 						textLabels.Add(new A.JD(s, (RectangleF)System.Drawing.Rectangle.Empty, false));
-						textItems.Add(new BatchTextDrawItem(surfaceLegend, null, s, new PointFloat((float)(x + titleOffset.X), (float)(y + ((i + n1) * n1h) + titleOffset.Y)), titleFont, c1, Alignment.left, Alignment.left, 0.0, ref textLabels[(textLabels.Count - 1)].C));
+						textItems.Add(new BatchTextDrawItem(surfaceLegend, null, s, new PointFloat(x + titleOffset.X, y + ((i + n1) * n1h) + titleOffset.Y), titleFont, c1, Alignment.left, Alignment.left, 0.0, ref textLabels[(textLabels.Count - 1)].C));
 
 						// total width needed
 						ymax += n1h;
@@ -491,14 +491,14 @@ namespace Arction.WinForms.Charting
 
 				// Rotated lines stack along X, one title height apart, shifted back by half a
 				// height.
-				locPosX = x + (n1 * n1h) + titleOffset.X - (int)n1h / 2;
+				locPosX = x + (n1 * n1h) + titleOffset.X - n1h / 2;
 				locPosY = y + titleOffset.Y;
 
 				for (int i = 0; i <= T1.Length - 1; i += 1)
 				{
 					string s = T1[i];
 					textLabels.Add(new A.JD(s, (RectangleF)System.Drawing.Rectangle.Empty, false));
-					textItems.Add(new BatchTextDrawItem(surfaceLegend, null, s, new PointFloat((float)(x + (i + n1) * n1h + titleOffset.X) - (int)n1h / 2, (float)(y + titleOffset.Y)), titleFont, c1, Alignment.left, Alignment.right, 90.0, ref textLabels[(textLabels.Count - 1)].C));
+					textItems.Add(new BatchTextDrawItem(surfaceLegend, null, s, new PointFloat((float)(x + (i + n1) * n1h + titleOffset.X) - n1h / 2, y + titleOffset.Y), titleFont, c1, Alignment.left, Alignment.right, 90.0, ref textLabels[(textLabels.Count - 1)].C));
 
 					BT = (BG(s, titleFont));
 					xmax += BT.Height;
@@ -531,7 +531,7 @@ namespace Arction.WinForms.Charting
 					{
 						string[] strLines = unitsText.Split(new char[] { '\n' });
 						System.Drawing.Rectangle tempRect = BG(strLines[0], font2);
-						int lineHeight = (int)tempRect.Height;
+						int lineHeight = tempRect.Height;
 
 						int posX = unitsOffset.X;
 
@@ -543,7 +543,7 @@ namespace Arction.WinForms.Charting
 						{
 							string s = strLines[i];
 							textLabels.Add(new A.JD(s, (RectangleF)System.Drawing.Rectangle.Empty, false));
-							BatchTextDrawItem batchTextItemTemp = new BatchTextDrawItem(surfaceLegend, null, s, new PointFloat((float)(x + posX), (float)(y + posY)), font2, legendBox.m_colorUnits, Alignment.left, Alignment.left, 0.0, ref textLabels[(textLabels.Count - 1)].C);
+							BatchTextDrawItem batchTextItemTemp = new BatchTextDrawItem(surfaceLegend, null, s, new PointFloat(x + posX, y + posY), font2, legendBox.m_colorUnits, Alignment.left, Alignment.left, 0.0, ref textLabels[(textLabels.Count - 1)].C);
 							batchTextItemTemp.m_rectFTextMeasured = (RectangleF)BG(s, font2);
 							textItems.Add(batchTextItemTemp);
 							posY += lineHeight;
@@ -614,7 +614,7 @@ namespace Arction.WinForms.Charting
 				{
 					string s = T1[i];
 					textLabels.Add(new A.JD(s, (RectangleF)System.Drawing.Rectangle.Empty, false));
-					BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem(surfaceLegend, null, s, new PointFloat((float)(x + titleOffset.X), (float)(y + ((i + n1) * n1h) + titleOffset.Y)), titleFont, c1, Alignment.left, Alignment.left, 0.0, ref textLabels[(textLabels.Count - 1)].C);
+					BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem(surfaceLegend, null, s, new PointFloat(x + titleOffset.X, y + ((i + n1) * n1h) + titleOffset.Y), titleFont, c1, Alignment.left, Alignment.left, 0.0, ref textLabels[(textLabels.Count - 1)].C);
 					batchTextDrawItem.m_rectFTextMeasured = (RectangleF)BG(s, titleFont);
 
 					textItems.Add(batchTextDrawItem);
@@ -633,7 +633,7 @@ namespace Arction.WinForms.Charting
 				{
 					string s = T1[i];
 					textLabels.Add(new A.JD(s, (RectangleF)System.Drawing.Rectangle.Empty, false));
-					textItems.Add(new BatchTextDrawItem(surfaceLegend, null, s, new PointFloat((float)(x + (i + n1) * n1h + titleOffset.X), (float)(y + titleOffset.Y)), titleFont, c1, Alignment.left, Alignment.right, 90.0, ref textLabels[(textLabels.Count - 1)].C));
+					textItems.Add(new BatchTextDrawItem(surfaceLegend, null, s, new PointFloat(x + (i + n1) * n1h + titleOffset.X, y + titleOffset.Y), titleFont, c1, Alignment.left, Alignment.right, 90.0, ref textLabels[(textLabels.Count - 1)].C));
 
 					Rectangle r = (BG(s, titleFont));
 					xmax += r.Height;
@@ -663,7 +663,7 @@ namespace Arction.WinForms.Charting
 							// so the last line sits at unitsOffset and the text grows upward.
 							string s = strLines[(strLines.Length - i - 1)];
 							textLabels.Add(new A.JD(s, (RectangleF)System.Drawing.Rectangle.Empty, false));
-							BatchTextDrawItem batchTextItemTemp = new BatchTextDrawItem(surfaceLegend, null, s, new PointFloat((float)(x + locPosX), (float)(y + locPosY)), font2, legendBox.m_colorUnits, Alignment.left, Alignment.left, 0.0, ref textLabels[(textLabels.Count - 1)].C);
+							BatchTextDrawItem batchTextItemTemp = new BatchTextDrawItem(surfaceLegend, null, s, new PointFloat(x + locPosX, y + locPosY), font2, legendBox.m_colorUnits, Alignment.left, Alignment.left, 0.0, ref textLabels[(textLabels.Count - 1)].C);
 							batchTextItemTemp.m_rectFTextMeasured = (RectangleF)BG(s, font2);
 
 							textItems.Add(batchTextItemTemp);

@@ -38,7 +38,7 @@ namespace Arction.WinForms.Charting
             if (toComponent.m_bShowIcons)
             {
                 // Check series type.
-                if (series is PointLineSeriesBase && (series as SeriesBaseXY) is AreaSeries == false && series is HighLowSeries == false)
+                if (series is PointLineSeriesBase && series is AreaSeries == false && series is HighLowSeries == false)
                 {
                     // Draw icons.
                     //
@@ -98,13 +98,13 @@ namespace Arction.WinForms.Charting
                         // so a zero icon height.
                         if (f_aspectRatio < 1)
                         {
-                            seriesProbe.m_pointStyle.m_fWidth = (float)(iconRectWidth * 0.5f * f_aspectRatio);
-                            seriesProbe.m_pointStyle.m_fHeight = (float)(iconRectHeight * 0.5f);
+                            seriesProbe.m_pointStyle.m_fWidth = iconRectWidth * 0.5f * f_aspectRatio;
+                            seriesProbe.m_pointStyle.m_fHeight = iconRectHeight * 0.5f;
                         }
                         else
                         {
                             seriesProbe.m_pointStyle.m_fWidth = iconRectWidth * 0.5f;
-                            seriesProbe.m_pointStyle.m_fHeight = (float)(iconRectHeight * 0.5f / f_aspectRatio);
+                            seriesProbe.m_pointStyle.m_fHeight = iconRectHeight * 0.5f / f_aspectRatio;
                         }
 
                         // Modify border width.
@@ -383,7 +383,7 @@ namespace Arction.WinForms.Charting
                             #region Up
 
                             // Create temp. style.
-                            LineStyle tempLineStyleCT = new LineStyle((IChartNode)null);
+                            LineStyle tempLineStyleCT = new LineStyle(null);
 
                             // Line color.
                             tempLineStyleCT.m_color = seriesProbe.m_colorStickUp;

@@ -30,7 +30,7 @@ namespace Arction.WinForms.Charting
 
                 if (symD.P == Shape.Bitmap && symD.Q != null)
                 {
-                    BitmapFill bitmapFill = new BitmapFill((IChartNode)null);
+                    BitmapFill bitmapFill = new BitmapFill(null);
                     // The fill gets its own copy of the symbol bitmap and is disposed right after
                     // this single draw.
                     bitmapFill.m_image = (Image)symD.Q.Clone();
@@ -116,7 +116,7 @@ namespace Arction.WinForms.Charting
 				float symLabelPointX = fPointS;
 				float symLabelPointY = fPointV;
 
-				float distance = (float)markEvent.m_label.m_iDistance;
+				float distance = markEvent.m_label.m_iDistance;
 
 				if (markEvent.m_label.m_enumVertAlign == AlignmentVertical.Bottom)
 				{
@@ -321,7 +321,7 @@ namespace Arction.WinForms.Charting
 						Color fillUpColor2 = stock.m_fillUp.m_colorGradient;
 						Color fillDownColor2 = stock.m_fillDown.m_colorGradient;
 
-						LineStyle lineStyle = new LineStyle((IChartNode)null);
+						LineStyle lineStyle = new LineStyle(null);
 						
 						// With stacked or segmented Y axes, limiting to the stack segment clips to
 						// the intersection of the segment band and the plot clip.
@@ -375,7 +375,7 @@ namespace Arction.WinForms.Charting
 								tmpFill.m_color = points[i].CloseAboveOpen ? fillUpColor1 : fillDownColor1;
 								tmpFill.m_colorGradient = points[i].CloseAboveOpen ? fillUpColor2 : fillDownColor2;
 								if(stock.m_style == StockStyle.Bar)
-									WBD(coords.Range, anchor, tmpFill, false, (RectangleF)m_viewXY.AU, 0, stock.m_border.m_style, (float)stock.m_border.m_fWidth, stock.m_border.m_color1, stock.m_border.m_color2);
+									WBD(coords.Range, anchor, tmpFill, false, (RectangleF)m_viewXY.AU, 0, stock.m_border.m_style, stock.m_border.m_fWidth, stock.m_border.m_color1, stock.m_border.m_color2);
 								else
 									WBD(coords.Range, anchor, tmpFill, false, (RectangleF)m_viewXY.AU, 0, BorderType.None, 0f, stock.m_border.m_color1, stock.m_border.m_color2);
 								tmpFill.m_color = tmpFillColor1;
@@ -484,7 +484,7 @@ namespace Arction.WinForms.Charting
 						#region // Clip using plot area margins, or current axis rect
 						if (series.m_bLimitYToStackSegment && (yAxesLayout == YAxesLayout.Stacked || yAxesLayout == YAxesLayout.Segmented))
 						{
-							RectangleF segmentRect = new RectangleF((float)m_viewXY.AU.Left, yTop, (float)m_viewXY.AU.Width, yHeight);
+							RectangleF segmentRect = new RectangleF(m_viewXY.AU.Left, yTop, m_viewXY.AU.Width, yHeight);
 							segmentRect.Intersect(rectXCoords);
 							plotRect = segmentRect;
 						}
@@ -836,7 +836,7 @@ namespace Arction.WinForms.Charting
 								pointErrorBarsPathX[ptsIter * 6 + 5].Y = pointErrorBarsPathX[ptsIter * 6 + 3].Y;
 							}
 
-							LineStyle ls = new LineStyle((IChartNode)null);
+							LineStyle ls = new LineStyle(null);
 							ls.m_fWidth = errorBarSettings.m_iXThickness;
 							ls.m_color = errorBarSettings.m_colorX;
 							// The highlight blend goes only into this temporary style and is never
@@ -886,7 +886,7 @@ namespace Arction.WinForms.Charting
 								pointErrorBarsPathY[ptsIter * 6 + 5].X = pointErrorBarsPathY[ptsIter * 6 + 3].X;
 								pointErrorBarsPathY[ptsIter * 6 + 5].Y = (float)(yValue - points[ptsIter].ErrorYMinus);
 							}
-							LineStyle ls = new LineStyle((IChartNode)null);
+							LineStyle ls = new LineStyle(null);
 							ls.m_fWidth = errorBarSettings.m_iYThickness;
 							ls.m_color = errorBarSettings.m_colorY;
 

@@ -53,16 +53,16 @@ namespace Arction.WinForms.Charting
 
 					// An axis index check that fails throws an exception rather than skipping the
 					// line, so one bad line stops the whole render pass.
-					if (!m_viewXY.RND((SeriesBaseXY)cl))
+					if (!m_viewXY.RND(cl))
 					{
-						throw new ChartException((object)this, MessageType.InvalidAxisIndexForSeries, global::A.HM.C(27088), false);
+						throw new ChartException(this, MessageType.InvalidAxisIndexForSeries, global::A.HM.C(27088), false);
 					}
 
-					if ((object)cl.DP == (object)xAxis)
+					if (cl.DP == xAxis)
 					{
-						if (!m_viewXY.SND((SeriesBaseXY)cl))
+						if (!m_viewXY.SND(cl))
 						{
-							throw new ChartException((object)this, MessageType.InvalidAxisIndexForSeries, global::A.HM.C(27211), false);
+							throw new ChartException(this, MessageType.InvalidAxisIndexForSeries, global::A.HM.C(27211), false);
 						}
 
 						AxisY yAxis = cl.EP;
@@ -250,7 +250,7 @@ namespace Arction.WinForms.Charting
 									global::A.CL imageData = MBD(cl, xAxis.m_dMinimum, xAxis.m_dMaximum, segmentTop, segmentHeight);
 									GN.MB(imageData);
 									GN.LB();
-									Arction.RenderingEngine.DrawData.Dispose((object)imageData);
+									Arction.RenderingEngine.DrawData.Dispose(imageData);
 								}
 
 								GN.HB(lineData, true);
@@ -317,9 +317,9 @@ namespace Arction.WinForms.Charting
 							band.YEC(m_viewXY);
 						}
 
-						if (band.m_enumBinding == AxisBinding.XAxis && !m_viewXY.RND((SeriesBaseXY)band))
+						if (band.m_enumBinding == AxisBinding.XAxis && !m_viewXY.RND(band))
 						{
-							throw new ChartException((object)this, MessageType.InvalidAxisIndexForSeries, global::A.HM.C(27334), false);
+							throw new ChartException(this, MessageType.InvalidAxisIndexForSeries, global::A.HM.C(27334), false);
 						}
 
 						double valueBegin = band.m_dValueBegin;
@@ -335,17 +335,17 @@ namespace Arction.WinForms.Charting
 						// X-bound bands must overlap [minimum, maximum] inclusively. With range
 						// 0..10, a band at 10..15 still passes, while one at 11..15 is skipped.
 						if (band.m_enumBinding != AxisBinding.XAxis ||
-							((object)band.DP == (object)xAxis && !(maximum < valueBegin) && !(valueEnd < minimum)))
+							(band.DP == xAxis && !(maximum < valueBegin) && !(valueEnd < minimum)))
 						{
-							if (band.m_enumBinding == AxisBinding.YAxis && !m_viewXY.SND((SeriesBaseXY)band))
+							if (band.m_enumBinding == AxisBinding.YAxis && !m_viewXY.SND(band))
 							{
-								throw new ChartException((object)this, MessageType.InvalidAxisIndexForSeries, global::A.HM.C(27395), false);
+								throw new ChartException(this, MessageType.InvalidAxisIndexForSeries, global::A.HM.C(27395), false);
 							}
 
 							AxisY yAxis = band.EP;
 
 							if (band.m_enumBinding != AxisBinding.YAxis ||
-								((object)band.EP == (object)yAxis && !(yAxis.m_dMaximum < valueBegin) && !(valueEnd < yAxis.m_dMinimum)))
+								(band.EP == yAxis && !(yAxis.m_dMaximum < valueBegin) && !(valueEnd < yAxis.m_dMinimum)))
 							{
 								bool under = false;
 								band.TAE(ref under);
@@ -845,7 +845,7 @@ namespace Arction.WinForms.Charting
 
 			// The shadow is drawn before the fill, so the body covers it. It has the body's size
 			// and centre on IDC, shifted by the shadow offset.
-			if (annotation.JEC && annotation.m_shadow.m_bVisible && (object)annotation.FCC != null)
+			if (annotation.JEC && annotation.m_shadow.m_bVisible && annotation.FCC != null)
 			{
 				RectangleF shadowRect = new RectangleF(annotation.IDC.X - annotation.KDC.Width / 2f + annotation.m_shadow.m_offset.m_iX,
 					annotation.IDC.Y - annotation.KDC.Height / 2f + annotation.m_shadow.m_offset.m_iY, annotation.KDC.Width, annotation.KDC.Height);
@@ -855,7 +855,7 @@ namespace Arction.WinForms.Charting
 				XAD(annotation.FCC);
 				GN.LB();
 
-				Fill shadowFill = new Fill((IChartNode)null);
+				Fill shadowFill = new Fill(null);
 				shadowFill.m_color = annotation.m_shadow.m_color;
 				shadowFill.m_enumGradientFillType = GradientFill.Solid;
 
@@ -887,7 +887,7 @@ namespace Arction.WinForms.Charting
 
 			if (annotation.JEC)
 			{
-				if ((object)annotation.ECC != null)
+				if (annotation.ECC != null)
 				{
 					GN.KB();
 					XAD(annotation.ECC);
@@ -897,7 +897,7 @@ namespace Arction.WinForms.Charting
 					WBD(fillRect, annotation.MDC, annotation.m_fill, false, (RectangleF)clipRect, annotation.m_dAngle, BorderType.None, 0f, Color.Transparent, Color.Transparent);
 				}
 
-				if ((object)annotation.DCC != null)
+				if (annotation.DCC != null)
 				{
 					GN.HB(annotation.DCC, true);
 				}
@@ -999,7 +999,7 @@ namespace Arction.WinForms.Charting
 
 							if (annotation.m_bLayerGrouping)
 							{
-								batchItem = new Arction.RenderingDefinitions.BatchTextDrawItem(annotation, (object)null, rowText, shadowPoint, font, shadow.m_color,
+								batchItem = new Arction.RenderingDefinitions.BatchTextDrawItem(annotation, null, rowText, shadowPoint, font, shadow.m_color,
 									Arction.RenderingDefinitions.Alignment.Center, Arction.RenderingDefinitions.Alignment.Center, annotation.m_dAngle, ref shadowRect);
 								batchItem.m_pnAnchor = textAnchor;
 								annotation.TDC.Add(batchItem);
@@ -1023,7 +1023,7 @@ namespace Arction.WinForms.Charting
 
 								if (annotation.m_bLayerGrouping)
 								{
-									batchItem = new Arction.RenderingDefinitions.BatchTextDrawItem(annotation, (object)null, rowText, contrastPoint, font, shadow.m_contrastColor,
+									batchItem = new Arction.RenderingDefinitions.BatchTextDrawItem(annotation, null, rowText, contrastPoint, font, shadow.m_contrastColor,
 										Arction.RenderingDefinitions.Alignment.Center, Arction.RenderingDefinitions.Alignment.Center, annotation.m_dAngle, ref contrastRect);
 									batchItem.m_pnAnchor = textAnchor;
 									annotation.TDC.Add(batchItem);
@@ -1080,7 +1080,7 @@ namespace Arction.WinForms.Charting
 
 						if (annotation.m_bLayerGrouping)
 						{
-							batchItem = new Arction.RenderingDefinitions.BatchTextDrawItem(annotation, (object)null, rowText, textPoint, font, annotation.m_textStyle.m_color,
+							batchItem = new Arction.RenderingDefinitions.BatchTextDrawItem(annotation, null, rowText, textPoint, font, annotation.m_textStyle.m_color,
 								Arction.RenderingDefinitions.Alignment.Center, Arction.RenderingDefinitions.Alignment.Center, annotation.m_dAngle, ref rowRect);
 							batchItem.m_pnAnchor = textAnchor;
 							annotation.TDC.Add(batchItem);

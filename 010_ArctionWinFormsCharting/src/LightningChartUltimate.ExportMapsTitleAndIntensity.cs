@@ -90,14 +90,14 @@ namespace Arction.WinForms.Charting {
                 System.Drawing.Rectangle textSize = this.BG.Invoke(FM.m_strText, FM.m_textStyle.m_font);
 
                 // Measured text plus 5 px in each dimension. Example: 120 x 14 gives 125 x 19.
-                FM.m_sizeScreenCoords = new SizeFloatXY((IChartNode)this.FM, textSize.Width + 5, textSize.Height+5);
+                FM.m_sizeScreenCoords = new SizeFloatXY(FM, textSize.Width + 5, textSize.Height+5);
 
                 // Centre point, 5 px in from the bottom-right of the chart area. Example: au 800,
                 // right margin 40 and width 125 give 692.5. The Y term uses integer halving of the
                 // text height, so 15 gives 7.
                 float offsetX = this.au - m_viewXY.m_iMarginRight-FM.m_sizeScreenCoords.m_fWidth / 2f - 5f;
                 float offsetY = this.at - m_viewXY.m_iMarginBottom - textSize.Height / 2 - 5;
-                FM.m_pnLocationScreenCoords = new PointFloatXY((IChartNode)FM, offsetX, offsetY);
+                FM.m_pnLocationScreenCoords = new PointFloatXY(FM, offsetX, offsetY);
 
                 FM.m_bParameterChanged[0] = true;
 
@@ -126,7 +126,7 @@ namespace Arction.WinForms.Charting {
 
             this.PvtDrawBackground(map);
 
-            this.GN.CalculateBoundingBoxes((System.Drawing.RectangleF)this.m_viewXY.m_RectfChartArea);
+            this.GN.CalculateBoundingBoxes(m_viewXY.m_RectfChartArea);
             this.PvtPaintLayers(map, 0, map.m_layerInfos.Length - 1);
 
             this.PvtDrawCityLabels(map);
@@ -166,14 +166,14 @@ namespace Arction.WinForms.Charting {
                     PointFloat pos = new PointFloat((fLeft + fRight) / 2f, (fTop + fBottom) / 2f);
                     SizeFloat size = new SizeFloat(fRight - fLeft, fTop - fBottom);
 
-                    BitmapFill fill = new BitmapFill((IChartNode)null);
+                    BitmapFill fill = new BitmapFill(null);
                     // The fill gets its own clone, so the background's image is not shared with a
                     // fill disposed after drawing.
                     fill.m_image = background.m_image != null? (System.Drawing.Image)background.m_image.Clone() : null;
                     fill.m_enumLayout = BitmapFillLayout.Stretch;
                     fill.m_imageTintColor = System.Drawing.Color.White;
 
-                    this.GN.CalculateBoundingBoxes((System.Drawing.RectangleF)this.m_viewXY.m_RectfChartArea);
+                    this.GN.CalculateBoundingBoxes(m_viewXY.m_RectfChartArea);
                     this.GN.DrawRectangle(origin, pos, size, fill, 0d, 0f);
 
                     fill.Dispose();
@@ -190,7 +190,7 @@ namespace Arction.WinForms.Charting {
             if (this.m_viewXY.m_ppGonRegions == null)
                 return;
 
-            this.GN.CalculateBoundingBoxes((System.Drawing.RectangleF)this.m_viewXY.m_RectfChartArea);
+            this.GN.CalculateBoundingBoxes(m_viewXY.m_RectfChartArea);
             int iLayersCount = voiMap.m_layerInfos.Length;
 
             // REMARK: Drawing order
@@ -384,7 +384,7 @@ namespace Arction.WinForms.Charting {
             if (voiRegion.m_fraArea == null || voiRegion.m_fraArea.Count == 0)
                 return;
 
-            this.GN.CalculateBoundingBoxes((System.Drawing.RectangleF)this.m_viewXY.m_RectfChartArea);
+            this.GN.CalculateBoundingBoxes(m_viewXY.m_RectfChartArea);
             float fTop = 0;
             float fHeight = 0;
             voiMap.m_yAxis.GetGraphSegmentTopAndHeight(out fTop, out fHeight);
@@ -454,7 +454,7 @@ namespace Arction.WinForms.Charting {
                 lstClip.Add(this.GN.CreatePolygonHandle(oRightRect, 0d, System.Drawing.Color.White, System.Drawing.Color.White, 0d));
 
                 // Fill for skipping clipping rect.
-                Fill skipClippingRectFill = new Fill((IChartNode)null);
+                Fill skipClippingRectFill = new Fill(null);
                 skipClippingRectFill.m_color = System.Drawing.Color.White;
                 skipClippingRectFill.m_enumStyle = RectFillStyle.ColorOnly;
 
@@ -515,7 +515,7 @@ namespace Arction.WinForms.Charting {
                 }
                 skipClippingRectFill.Dispose();
                 // Bounding boxes return to the chart area after the clip changes.
-                this.GN.CalculateBoundingBoxes((System.Drawing.RectangleF)this.m_viewXY.m_RectfChartArea);
+                this.GN.CalculateBoundingBoxes(m_viewXY.m_RectfChartArea);
             }
 
             bool drawLine = false;
@@ -558,7 +558,7 @@ namespace Arction.WinForms.Charting {
 
         private void PvtDrawCityLabels(Map voiMap)
         {
-            this.GN.CalculateBoundingBoxes((System.Drawing.RectangleF)this.m_viewXY.m_RectfChartArea);
+            this.GN.CalculateBoundingBoxes(m_viewXY.m_RectfChartArea);
 
             // ppCityPoints needs one entry per population category. With no city points no markers
             // are drawn, but labels still are.
@@ -770,11 +770,11 @@ namespace Arction.WinForms.Charting {
             bool areMapLayersAndAxesAvailable2 = (map.m_mapType != Map.MapType.Other) && (map.m_layerInfos != null);
             if (areMapLayersAndAxesAvailable2)
             {
-                this.GN.CalculateBoundingBoxes((System.Drawing.RectangleF)this.m_viewXY.m_RectfChartArea);
+                this.GN.CalculateBoundingBoxes(m_viewXY.m_RectfChartArea);
                 // Paints sorted positions below the split index. With an index of 0 the range is
                 // empty and all layers are painted afterwards.
                 this.PvtPaintLayers(map, 0, iIntensitySeriesIndex - 1);
-                this.GN.CalculateBoundingBoxes((System.Drawing.RectangleF)this.m_viewXY.m_RectfChartArea);
+                this.GN.CalculateBoundingBoxes(m_viewXY.m_RectfChartArea);
 
                 // Viewport size is swapped to AD/ZC and the view segments recomputed so
                 // PvtRebuildMapLayers runs under that size. The stored sizes must then be restored
@@ -827,7 +827,7 @@ namespace Arction.WinForms.Charting {
                         if (viIsNewScrollingMode == 1)
                         {
                             Axis.m_rectGraphRelative = this.m_viewXY.m_RectfChartArea;
-                            this.GN.CalculateBoundingBoxes((System.Drawing.RectangleF)Axis.m_rectGraphRelative);
+                            this.GN.CalculateBoundingBoxes(Axis.m_rectGraphRelative);
                             this.PvtDrawCurrentAxisXIntensity(Axis, Axis.m_dMinimum, Axis.m_dMaximum, 0, Axis.m_dMinimum, viIsNewScrollingMode, vbMapLayersAvailable);
                             // Bounding boxes are reset after each axis so one axis's rectangle
                             // does not carry over to the next.
@@ -845,7 +845,7 @@ namespace Arction.WinForms.Charting {
                             // If the gap start is at or beyond the right edge, the width is zero
                             // or negative and the old page is skipped.
                             if(0 < Axis.m_rectGraphRelative.Width) {
-                                this.GN.CalculateBoundingBoxes((System.Drawing.RectangleF)Axis.m_rectGraphRelative);
+                                this.GN.CalculateBoundingBoxes(Axis.m_rectGraphRelative);
                                 this.PvtDrawCurrentAxisXIntensity(Axis, Axis.m_dMinimum, Axis.m_dMaximum, 0, vdXStart, viIsNewScrollingMode, vbMapLayersAvailable);
                                 Axis.m_rectGraphRelative.Y = 0;
                                 Axis.m_rectGraphRelative.Height = this.at;
@@ -874,7 +874,7 @@ namespace Arction.WinForms.Charting {
                             Axis.m_rectScrollClipSweep.Width = viClipEnd - Axis.m_rectScrollClipSweep.X;
 
                             if(0 < Axis.m_rectScrollClipSweep.Width) { 
-                                this.GN.CalculateBoundingBoxes((System.Drawing.RectangleF)Axis.m_rectScrollClipSweep);
+                                this.GN.CalculateBoundingBoxes(Axis.m_rectScrollClipSweep);
                                 this.PvtDrawCurrentAxisXIntensity(Axis, Axis.m_dMinimum + vdRange, Axis.m_dMaximum + vdRange, 1, Axis.m_dMinimum + vdRange, viIsNewScrollingMode, vbMapLayersAvailable);
                                 Axis.m_rectScrollClipSweep.Height = this.at;
                                 this.GN.CalculateBoundingBoxes(this.GDIRectFEmpty);
@@ -884,7 +884,7 @@ namespace Arction.WinForms.Charting {
                     else
                     {
                         Axis.m_rectGraphRelative = this.m_viewXY.m_RectfChartArea;
-                        this.GN.CalculateBoundingBoxes((System.Drawing.RectangleF)Axis.m_rectGraphRelative);
+                        this.GN.CalculateBoundingBoxes(Axis.m_rectGraphRelative);
                         this.PvtDrawCurrentAxisXIntensity(Axis, Axis.m_dMinimum, Axis.m_dMaximum, 0, Axis.m_dMinimum, 1, vbMapLayersAvailable);
                         this.GN.CalculateBoundingBoxes(this.GDIRectFEmpty);
                     }
@@ -894,7 +894,7 @@ namespace Arction.WinForms.Charting {
             // run from the split index to the last layer.
             if (areMapLayersAndAxesAvailable2)
             {
-                this.GN.CalculateBoundingBoxes((System.Drawing.RectangleF)this.m_viewXY.m_RectfChartArea);
+                this.GN.CalculateBoundingBoxes(m_viewXY.m_RectfChartArea);
                 this.ML = true;
                 this.PvtRebuildMapLayers();
                 this.PvtPaintLayers(map, iIntensitySeriesIndex, map.m_layerInfos.Length - 1);
@@ -916,7 +916,7 @@ namespace Arction.WinForms.Charting {
                 // The clip is saved and restored so plotting against the chart area leaves the
                 // caller's clip as it was.
                 System.Drawing.RectangleF rectfClip = this.GN.GetChipRect();
-                this.GN.CalculateBoundingBoxes((System.Drawing.RectangleF)this.m_viewXY.m_RectfChartArea);
+                this.GN.CalculateBoundingBoxes(m_viewXY.m_RectfChartArea);
                 this.m_viewXY.m_autoLabelLocator.PvtPlotLabels();
                 this.GN.CalculateBoundingBoxes(rectfClip);
             }

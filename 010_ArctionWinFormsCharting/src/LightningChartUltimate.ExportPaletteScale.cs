@@ -18,16 +18,16 @@ namespace Arction.WinForms.Charting
         {
             Views.LegendBoxSurfaces legendBox = this.TMC(legendBoxBase);
             float contourWidth = (float)contourLineWidth;
-            float borderWidth = (float)legendBox.m_iScaleBorderWidth;
-            float scaleWidth = (float)legendBox.m_iScaleSizeDim1;
-            float scaleHeight = (float)legendBox.m_iScaleSizeDim2;
-            float stepX = (float)offset.X;
-            float offsetY = (float)offset.Y;
+            float borderWidth = legendBox.m_iScaleBorderWidth;
+            float scaleWidth = legendBox.m_iScaleSizeDim1;
+            float scaleHeight = legendBox.m_iScaleSizeDim2;
+            float stepX = offset.X;
+            float offsetY = offset.Y;
             Color valueColor = legendBoxBase.m_colorSeriesValue;
             Font valueFont = legendBoxBase.m_fontValueText;
             Size gridSize = legendBox.m_sizeGrid;
-            float scaleLeft = (float)left + stepX;
-            float scaleTop = (float)top + offsetY;
+            float scaleLeft = left + stepX;
+            float scaleTop = top + offsetY;
 
             // With contour lines off, contourWidth is 0. No separator bands are made and step
             // advances get no extra width.
@@ -80,13 +80,13 @@ namespace Arction.WinForms.Charting
             // carry is 0.71.
             double stepRange = Math.Abs(steps[0].m_dMaxValue - palette.m_dMinValue);
             double remainder = scaleLength * stepRange / valueRange;
-            float stepWidth = (float)((int)remainder);
+            float stepWidth = (int)remainder;
             remainder -= (double)stepWidth;
             RectangleF stepRect = new RectangleF(scaleLeft, scaleTop, stepWidth, scaleHeight);
             LineStyle lineStyle = new LineStyle(null);
             Fill fill = null;
-            float gridWidth = (float)gridSize.Width;
-            float gridHeight = (float)gridSize.Height;
+            float gridWidth = gridSize.Width;
+            float gridHeight = gridSize.Height;
             RectangleF clipRect;
             int labelGap;
             float labelY;
@@ -128,7 +128,7 @@ namespace Arction.WinForms.Charting
                             // scale. For example, with length 100 and three equal steps of 33.33,
                             // the widths come out as 33, 33 and 34, which sum to 100.
                             double exactWidth = stepRange * scaleLength / valueRange;
-                            stepWidth = (float)((int)exactWidth);
+                            stepWidth = (int)exactWidth;
                             exactWidth -= (double)stepWidth;
                             remainder += exactWidth;
                             if (1.0 <= remainder)
@@ -225,9 +225,9 @@ namespace Arction.WinForms.Charting
             // m_bShowMinValueLegendLabel is set.
             text = global::A.WE.ZB(series, palette, -1);
             textRect = this.BG(text, valueFont);
-            labelY = scaleTop + (float)labelOffsetY + scaleHeight + (float)labelGap;
+            labelY = scaleTop + labelOffsetY + scaleHeight + labelGap;
             // Labels are centred on the step boundary they name.
-            labelX = scaleLeft - (float)textRect.Width / 2f;
+            labelX = scaleLeft - textRect.Width / 2f;
             textRect.Location = new Point((int)labelX, (int)labelY);
             if (palette.m_bShowMinValueLegendLabel)
             {
@@ -256,7 +256,7 @@ namespace Arction.WinForms.Charting
             {
                 stepRange = steps[k].m_dMaxValue - steps[k - 1].m_dMaxValue;
                 double exactWidth = stepRange * scaleLength / valueRange;
-                stepWidth = (float)((int)exactWidth);
+                stepWidth = (int)exactWidth;
                 exactWidth -= (double)stepWidth;
                 remainder += exactWidth;
                 if (1.0 <= remainder)
@@ -298,7 +298,7 @@ namespace Arction.WinForms.Charting
                 // index k-1 and is gated by that step's flag.
                 text = global::A.WE.ZB(series, palette, k - 1);
                 textRect = this.BG(text, valueFont);
-                labelX = stepLeft - (float)textRect.Width / 2f;
+                labelX = stepLeft - textRect.Width / 2f;
                 textRect.Location = new Point((int)labelX, (int)labelY);
                 // A label is added only when YMC returns false against the labels already placed,
                 // so earlier labels always keep their place.
@@ -409,7 +409,7 @@ namespace Arction.WinForms.Charting
         {
             Views.LegendBoxSurfaces legendBox = this.TMC(legendBoxBase);
             float contourWidth = (float)contourLineWidth;
-            float height = (float)legendBox.m_iScaleSizeDim2;
+            float height = legendBox.m_iScaleSizeDim2;
             Color valueColor = legendBoxBase.m_colorSeriesValue;
             Font valueFont = legendBoxBase.m_fontValueText;
             int labelGap = legendBox.m_iScaleBorderWidth * 2;
@@ -452,10 +452,10 @@ namespace Arction.WinForms.Charting
             // there is no hard colour jump at the tile edge.
             linearGradientBrush.WrapMode = System.Drawing.Drawing2D.WrapMode.TileFlipX;
             ColorBlend colorBlend = new ColorBlend(count);
-            float stepX = (float)offset.X;
-            float offsetY = (float)offset.Y;
-            float scaleLeft = (float)left + stepX;
-            float scaleTop = (float)top + offsetY;
+            float stepX = offset.X;
+            float offsetY = offset.Y;
+            float scaleLeft = left + stepX;
+            float scaleTop = top + offsetY;
             double valueRange = steps[count - 1].m_dMaxValue - palette.m_dMinValue;
             double width = rectangle.Width;
             double stepRange = Math.Abs(steps[0].m_dMaxValue - palette.m_dMinValue);
@@ -499,7 +499,7 @@ namespace Arction.WinForms.Charting
                 }
                 if (0f < contourWidth && i < count - 1)
                 {
-                    RectangleF contourRect2 = new RectangleF((float)left + stepX + stepWidth, scaleTop, contourWidth, height);
+                    RectangleF contourRect2 = new RectangleF(left + stepX + stepWidth, scaleTop, contourWidth, height);
                     Fill fill2 = new Fill(null);
                     fill2.m_color = this.KNC(series, steps, i);
                     fill2.m_enumGradientFillType = GradientFill.Solid;
@@ -508,8 +508,8 @@ namespace Arction.WinForms.Charting
                     contourFills.Add(fill2);
                 }
                 Rectangle textRect = this.BG(text, valueFont);
-                float labelX = (float)left + stepX - (float)textRect.Width / 2f;
-                float labelY = top + offset.Y + labelOffsetY + height + (float)labelGap;
+                float labelX = left + stepX - textRect.Width / 2f;
+                float labelY = top + offset.Y + labelOffsetY + height + labelGap;
                 textRect.Location = new Point((int)labelX, (int)labelY);
                 if (i < count - 1 && !this.YMC(labels, textRect))
                 {
@@ -697,7 +697,7 @@ namespace Arction.WinForms.Charting
             int colorCount = QB.Length;
             // Each pair of neighbouring QB colours spans one band. For example, height 40 with 5
             // colours gives 10-pixel bands.
-            float colorBandHeight = height / (float)(colorCount - 1);
+            float colorBandHeight = height / (colorCount - 1);
             float colorBandStart = y;
             int colorIndex = 0;
             for (float rowY = y; rowY < y + height; rowY += gridHeight)

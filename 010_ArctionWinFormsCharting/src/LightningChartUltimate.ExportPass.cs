@@ -99,7 +99,7 @@ namespace Arction.WinForms.Charting
         if (iErrorSegment >= 0)
         {
           String strSource = A.HM.C(23648) + iErrorSegment.ToString();
-          throw new ChartException((object)this, MessageType.InvalidSegmentForYAxis, strSource, false);
+          throw new ChartException(this, MessageType.InvalidSegmentForYAxis, strSource, false);
         }
 
         YAxesLayout layout = YAxesLayout.Layered;

@@ -66,8 +66,8 @@ namespace Arction.WinForms.Charting
 				rect = new RectangleF();
 				rect.X = x;
 				rect.Width = h;
-				rect.Y = (float)m_viewXY.ZT.Y;
-				rect.Height = (float)(m_viewXY.ZT.Height - 1);
+				rect.Y = m_viewXY.ZT.Y;
+				rect.Height = m_viewXY.ZT.Height - 1;
 				// A zero or negative width draws nothing.
 				if (0 < rect.Width)
 				{

@@ -606,7 +606,7 @@ namespace Arction.WinForms.Charting
 										if (cursor.m_bSnapToPoints)
 										{
 											coordinate
-												= (float)solveResult.NearestX;
+												= solveResult.NearestX;
 										}
 										else if (solveResult.PointCount == 1)
 										{
@@ -772,7 +772,7 @@ namespace Arction.WinForms.Charting
 						}
 
 						int lineLeft = MathRoutines.RoundToInt(
-							(float)za - (float)cursor.m_lineStyle.m_fWidth / 2 + 0.5f);
+							(float)za - cursor.m_lineStyle.m_fWidth / 2 + 0.5f);
 
 						cursor.m_rectVerticalLine =
 							new RectangleF(lineLeft, top,

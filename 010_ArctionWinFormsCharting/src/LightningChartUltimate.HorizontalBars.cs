@@ -20,7 +20,7 @@ namespace Arction.WinForms.Charting
         /// </summary>
         private void VYC(AxisX xAxis, Rectangle graphRect, bool rebuildBars, global::A.FE viewRange = null)
         {
-            float segmentTop = (float)graphRect.Left;
+            float segmentTop = graphRect.Left;
 
             double rangeMin = xAxis.m_dMinimum;
             double rangeMax = xAxis.m_dMaximum;
@@ -113,10 +113,10 @@ namespace Arction.WinForms.Charting
                     xAxis.KYB = collection[0];
                     xAxis.LYB = collection[collection.Count - 1];
                 }
-                float left = (float)graphRect.Left;
-                float right = (float)graphRect.Right;
-                float top = (float)graphRect.Top;
-                float bottom = (float)graphRect.Bottom;
+                float left = graphRect.Left;
+                float right = graphRect.Right;
+                float top = graphRect.Top;
+                float bottom = graphRect.Bottom;
                 int seriesCount = axisBars.Count;
                 for (int k = 0; k < seriesCount; k++)
                 {
@@ -144,10 +144,10 @@ namespace Arction.WinForms.Charting
                             // Tests the box covering both the bar and its offset shadow against
                             // the graph rectangle. For example, Right = 5 with offset X = -10
                             // spans -5..5, so it is culled when left = 20.
-                            if (!(Math.Max(barRect.Right + (float)series.m_shadow.m_offset.m_iX, barRect.Right) < left || right < Math.Min(barRect.Left, barRect.Left + (float)series.m_shadow.m_offset.m_iX) || Math.Max(barRect.Bottom, barRect.Bottom + (float)series.m_shadow.m_offset.m_iY) < top || bottom < Math.Min(barRect.Top, barRect.Top + (float)series.m_shadow.m_offset.m_iY)))
+                            if (!(Math.Max(barRect.Right + series.m_shadow.m_offset.m_iX, barRect.Right) < left || right < Math.Min(barRect.Left, barRect.Left + series.m_shadow.m_offset.m_iX) || Math.Max(barRect.Bottom, barRect.Bottom + series.m_shadow.m_offset.m_iY) < top || bottom < Math.Min(barRect.Top, barRect.Top + series.m_shadow.m_offset.m_iY)))
                             {
-                                shadowRects[l].X = barRect.X + (float)series.m_shadow.m_offset.m_iX;
-                                shadowRects[l].Y = barRect.Y + (float)series.m_shadow.m_offset.m_iY;
+                                shadowRects[l].X = barRect.X + series.m_shadow.m_offset.m_iX;
+                                shadowRects[l].Y = barRect.Y + series.m_shadow.m_offset.m_iY;
                                 shadowRects[l].Width = barRect.Width;
                                 shadowRects[l].Height = barRect.Height;
                             }
@@ -387,7 +387,7 @@ namespace Arction.WinForms.Charting
                             if (series.m_labelStyle.m_bOutside)
                             {
                                 vAlign = Alignment.Near;
-                                labelY -= (float)series.m_labelStyle.m_iDistance;
+                                labelY -= series.m_labelStyle.m_iDistance;
                                 if (series.m_labelStyle.m_border.m_style == BorderType.Outer)
                                 {
                                     labelY -= series.m_labelStyle.m_border.m_fWidth;
@@ -396,7 +396,7 @@ namespace Arction.WinForms.Charting
                             else
                             {
                                 vAlign = Alignment.Far;
-                                labelY += (float)series.m_labelStyle.m_iDistance;
+                                labelY += series.m_labelStyle.m_iDistance;
                                 if (series.m_labelStyle.m_border.m_style == BorderType.Outer)
                                 {
                                     labelY += series.m_labelStyle.m_border.m_fWidth;
@@ -416,7 +416,7 @@ namespace Arction.WinForms.Charting
                             if (series.m_labelStyle.m_bOutside)
                             {
                                 vAlign = Alignment.Far;
-                                labelY += (float)series.m_labelStyle.m_iDistance;
+                                labelY += series.m_labelStyle.m_iDistance;
                                 if (series.m_labelStyle.m_border.m_style == BorderType.Outer)
                                 {
                                     labelY += series.m_labelStyle.m_border.m_fWidth;
@@ -425,7 +425,7 @@ namespace Arction.WinForms.Charting
                             else
                             {
                                 vAlign = Alignment.Near;
-                                labelY -= (float)series.m_labelStyle.m_iDistance;
+                                labelY -= series.m_labelStyle.m_iDistance;
                                 if (series.m_labelStyle.m_border.m_style == BorderType.Outer)
                                 {
                                     labelY -= series.m_labelStyle.m_border.m_fWidth;
@@ -441,7 +441,7 @@ namespace Arction.WinForms.Charting
                             if (series.m_labelStyle.m_bOutside)
                             {
                                 vAlign = Alignment.Near;
-                                labelY -= (float)series.m_labelStyle.m_iDistance;
+                                labelY -= series.m_labelStyle.m_iDistance;
                                 if (series.m_labelStyle.m_border.m_style == BorderType.Outer)
                                 {
                                     labelY -= series.m_labelStyle.m_border.m_fWidth;
@@ -450,7 +450,7 @@ namespace Arction.WinForms.Charting
                             else
                             {
                                 vAlign = Alignment.Far;
-                                labelY += (float)series.m_labelStyle.m_iDistance;
+                                labelY += series.m_labelStyle.m_iDistance;
                                 if (series.m_labelStyle.m_border.m_style == BorderType.Outer)
                                 {
                                     labelY += series.m_labelStyle.m_border.m_fWidth;
@@ -464,7 +464,7 @@ namespace Arction.WinForms.Charting
                             if (series.m_labelStyle.m_bOutside)
                             {
                                 vAlign = Alignment.Far;
-                                labelY += (float)series.m_labelStyle.m_iDistance;
+                                labelY += series.m_labelStyle.m_iDistance;
                                 if (series.m_labelStyle.m_border.m_style == BorderType.Outer)
                                 {
                                     labelY += series.m_labelStyle.m_border.m_fWidth;
@@ -473,7 +473,7 @@ namespace Arction.WinForms.Charting
                             else
                             {
                                 vAlign = Alignment.Near;
-                                labelY -= (float)series.m_labelStyle.m_iDistance;
+                                labelY -= series.m_labelStyle.m_iDistance;
                                 if (series.m_labelStyle.m_border.m_style == BorderType.Outer)
                                 {
                                     labelY -= series.m_labelStyle.m_border.m_fWidth;

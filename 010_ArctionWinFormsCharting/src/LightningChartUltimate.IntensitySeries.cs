@@ -38,7 +38,7 @@ namespace Arction.WinForms.Charting
       int iUseStack,
       bool bRenderCoarse)
     {
-      if (this._featureNumbers[1] == (byte)0)
+      if (this._featureNumbers[1] == 0)
         return;
 
 
@@ -98,7 +98,7 @@ namespace Arction.WinForms.Charting
           }
         }
 
-        object dctx = bContourMapNeedFXEffect ? (object)m_rd.LoadEffect(EffectFlags.IntensityPalette, new int[] { iMax }) : null;
+        object dctx = bContourMapNeedFXEffect ? m_rd.LoadEffect(EffectFlags.IntensityPalette, new int[] { iMax }) : null;
 
         // CheckOptions may set this flag through ref. Once it is true, the current series and
         // every later one in this loop are skipped.

@@ -1123,7 +1123,7 @@ namespace Arction.WinForms.Charting
                     // Narrowed to the YKB width around the same centre. Example: X 10, width 8 and
                     // YKB 4 give X 12 and width 4, with the centre still at 14.
                     rGd.X = rGd.X + rGd.Width / 2f - stickSeries.YKB[i] / 2f;
-                    rGd.Width = (Single)stickSeries.YKB[i];
+                    rGd.Width = stickSeries.YKB[i];
 
                     // uses open>close y values to determine if up or down colors are used
                     if (point.CloseAboveOpen)

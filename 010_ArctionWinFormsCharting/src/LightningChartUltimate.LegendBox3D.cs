@@ -186,7 +186,7 @@ namespace Arction.WinForms.Charting
                                     SurfaceSeries3DBase surfaceSeries3DBase = seriesList[seriesIndex] as SurfaceSeries3DBase;
                                     // The spacing is the constant 4. The units text is null when
                                     // no units title is set.
-                                    this.RMC(offsetForNextRowX, offsetForNextRowY, sizeIcon, sizeShapeCheckbox, surfaceSeries3DBase, layout.HB, surfaceSeries3DBase.m_bVisible, surfaceSeries3DBase.m_bShowInLegendBox, surfaceSeries3DBase.m_dContourLineWidth, surfaceSeries3DBase.m_toneColor, surfaceSeries3DBase.m_fillStyle, surfaceSeries3DBase.m_title, surfaceSeries3DBase.m_palette, surfaceSeries3DBase.AZ.m_units != null ? surfaceSeries3DBase.AZ.m_units.m_strTitleText : (string)null, 4, layout.P, ref layout.KB, ref layout.LB, ref layout.MB, items, textDrawItemList, legendBox);
+                                    this.RMC(offsetForNextRowX, offsetForNextRowY, sizeIcon, sizeShapeCheckbox, surfaceSeries3DBase, layout.HB, surfaceSeries3DBase.m_bVisible, surfaceSeries3DBase.m_bShowInLegendBox, surfaceSeries3DBase.m_dContourLineWidth, surfaceSeries3DBase.m_toneColor, surfaceSeries3DBase.m_fillStyle, surfaceSeries3DBase.m_title, surfaceSeries3DBase.m_palette, surfaceSeries3DBase.AZ.m_units != null ? surfaceSeries3DBase.AZ.m_units.m_strTitleText : null, 4, layout.P, ref layout.KB, ref layout.LB, ref layout.MB, items, textDrawItemList, legendBox);
                                 }
                             }
                             if (advanceSeries)
@@ -250,7 +250,7 @@ namespace Arction.WinForms.Charting
                                 else if (seriesList[seriesIndex].AZ != null)
                                 {
                                     SurfaceSeries3DBase surfaceSeries3DBase = seriesList[seriesIndex] as SurfaceSeries3DBase;
-                                    this.QMC(offsetForNextRowX, offsetForNextRowY, surfaceSeries3DBase, layout.HB, layout.T, surfaceSeries3DBase.AZ.m_bReversed, sizeIcon, sizeShapeCheckbox, surfaceSeries3DBase.m_bVisible, surfaceSeries3DBase.m_bShowInLegendBox, surfaceSeries3DBase.m_dContourLineWidth, surfaceSeries3DBase.m_toneColor, surfaceSeries3DBase.m_fillStyle, surfaceSeries3DBase.m_title, surfaceSeries3DBase.m_palette, surfaceSeries3DBase.AZ.m_units != null ? surfaceSeries3DBase.AZ.m_units.m_strTitleText : (string)null, 4, layout.P, ref layout.KB, ref layout.LB, ref layout.MB, items, textDrawItemList, legendBox);
+                                    this.QMC(offsetForNextRowX, offsetForNextRowY, surfaceSeries3DBase, layout.HB, layout.T, surfaceSeries3DBase.AZ.m_bReversed, sizeIcon, sizeShapeCheckbox, surfaceSeries3DBase.m_bVisible, surfaceSeries3DBase.m_bShowInLegendBox, surfaceSeries3DBase.m_dContourLineWidth, surfaceSeries3DBase.m_toneColor, surfaceSeries3DBase.m_fillStyle, surfaceSeries3DBase.m_title, surfaceSeries3DBase.m_palette, surfaceSeries3DBase.AZ.m_units != null ? surfaceSeries3DBase.AZ.m_units.m_strTitleText : null, 4, layout.P, ref layout.KB, ref layout.LB, ref layout.MB, items, textDrawItemList, legendBox);
                                 }
                             }
                             if (advanceSeries)
@@ -444,7 +444,7 @@ namespace Arction.WinForms.Charting
         /// </summary>
         private static Fill CreatePaletteStepFill(SurfaceFillStyle fillStyle, ValueRangePalette palette, List<PaletteStep> steps, Color toneColor, int stepIndex, bool horizontal, bool reversed)
         {
-            Fill fill = new Fill((IChartNode)null);
+            Fill fill = new Fill(null);
             if (fillStyle == SurfaceFillStyle.PalettedByY || fillStyle == SurfaceFillStyle.PalettedByValue)
             {
                 if (steps == null || steps.Count < 1)
@@ -521,9 +521,9 @@ namespace Arction.WinForms.Charting
                         if ((seriesBase3D.YV == null || legendBox.CP) || scrolled)
                         {
                             DrawData.Dispose(seriesBase3D.YV);
-                            seriesBase3D.YV = this.m_rd.Make3DBarShape2DDrawData(new PointFloat((float)iconX + (float)iconWidth / 2f, (float)iconY), new SizeFloat((float)iconWidth, (float)iconHeight), (series as BarSeries3D).m_shape, ConversionRoutines.C(seriesBase3D.m_material.DiffuseColor));
+                            seriesBase3D.YV = this.m_rd.Make3DBarShape2DDrawData(new PointFloat(iconX + iconWidth / 2f, iconY), new SizeFloat(iconWidth, iconHeight), (series as BarSeries3D).m_shape, ConversionRoutines.C(seriesBase3D.m_material.DiffuseColor));
                         }
-                        RectangleF rectangleF = new RectangleF((float)iconX, (float)(iconY - iconWidth / 2), (float)iconWidth, (float)iconHeight);
+                        RectangleF rectangleF = new RectangleF(iconX, iconY - iconWidth / 2, iconWidth, iconHeight);
                         // Draws only when EZC returns true. The rectangle is passed by ref, and
                         // the value after the call becomes the clip.
                         if (this.EZC(legendBox, ref rectangleF, false))
@@ -544,9 +544,9 @@ namespace Arction.WinForms.Charting
                                 // The previous draw data is disposed before it is replaced, so
                                 // each rebuild does not hold on to the old renderer resources.
                                 DrawData.Dispose(pointLineSeries3D.QIB);
-                                pointLineSeries3D.QIB = this.m_rd.MakeShapeDrawData(new PointFloat((float)(iconX + iconWidth / 2), (float)iconY), (float)iconWidth, (float)iconHeight, pointLineSeries3D.m_pointStyle.m_shape, ConversionRoutines.C(pointLineSeries3D.m_material.DiffuseColor));
+                                pointLineSeries3D.QIB = this.m_rd.MakeShapeDrawData(new PointFloat(iconX + iconWidth / 2, iconY), iconWidth, iconHeight, pointLineSeries3D.m_pointStyle.m_shape, ConversionRoutines.C(pointLineSeries3D.m_material.DiffuseColor));
                             }
-                            RectangleF rectangleF = new RectangleF((float)iconX, (float)(iconY - iconWidth / 2), (float)iconWidth, (float)iconHeight);
+                            RectangleF rectangleF = new RectangleF(iconX, iconY - iconWidth / 2, iconWidth, iconHeight);
                             if (this.EZC(legendBox, ref rectangleF, false))
                             {
                                 RectangleF clipRect = this.m_rd.GetClipRect();
@@ -562,11 +562,11 @@ namespace Arction.WinForms.Charting
                                 DrawData.DisposeAndNull(ref pointLineSeries3D.MDB);
                                 pointLineSeries3D.MDB = this.m_rd.MakeLegendIconLineDrawData(iconWidth, new PointFloat[2]
                 {
-                  new PointFloat((float) iconX, (float) iconY),
-                  new PointFloat((float) (iconX + iconWidth), (float) iconY)
+                  new PointFloat( iconX,  iconY),
+                  new PointFloat( iconX + iconWidth,  iconY)
                 }, false, pointLineSeries3D.m_lineStyle.m_fWidth, pointLineSeries3D.m_lineStyle.m_enumPattern, pointLineSeries3D.m_lineStyle.m_enumAntiAliasing, pointLineSeries3D.m_lineStyle.JO, LineJointMitering.Round, true, false);
                             }
-                            RectangleF rectangleF = new RectangleF((float)iconX, (float)(iconY - iconWidth / 2), (float)iconWidth, (float)iconHeight);
+                            RectangleF rectangleF = new RectangleF(iconX, iconY - iconWidth / 2, iconWidth, iconHeight);
                             if (this.EZC(legendBox, ref rectangleF, false))
                             {
                                 RectangleF clipRect = this.m_rd.GetClipRect();
@@ -589,14 +589,14 @@ namespace Arction.WinForms.Charting
             if (seriesItem.LO == MouseItemBase.ObjectMouseState.IdleMouseOver && legendBox.m_bHighlightSeriesWhenMouseOverTitle || seriesItem.IsHighlighted())
                 titleColor = legendBox.m_colorHighlightSeriesTitle;
             Rectangle rectangle = this.BG(title, font);
-            RectangleF rect = new RectangleF((float)titleX, (float)titleY, (float)rectangle.Width, (float)rectangle.Height);
+            RectangleF rect = new RectangleF(titleX, titleY, rectangle.Width, rectangle.Height);
             if (this.EZC(legendBox, ref rect, false))
             {
                 // CZC gets the title and rect by ref when the visible width is smaller than the
                 // measured text, and the queued text uses the result.
                 if (rect.Width < rectangle.Width)
                     CZC(ref title, font, this.BG, ref rect, titleX);
-                textItems.Add(new BatchTextDrawItem((object)legendBox, (object)null, title, new PointFloat((float)titleX, (float)titleY), font, titleColor, Alignment.Far, Alignment.Far, 0.0, ref cornerAroundShape));
+                textItems.Add(new BatchTextDrawItem(legendBox, null, title, new PointFloat(titleX, titleY), font, titleColor, Alignment.Far, Alignment.Far, 0.0, ref cornerAroundShape));
                 // The stored rectangle is the clipped one, truncated to whole pixels. It is Empty
                 // when the title falls outside the legend.
                 seriesItem.XV.C = new Rectangle((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
@@ -607,7 +607,7 @@ namespace Arction.WinForms.Charting
                 return;
             bool isChecked = false;
             SeriesBase3D checkBoxSeries = series as SeriesBase3D;
-            RectangleF checkBoxRect = new RectangleF((float)checkBoxX, (float)checkBoxY, (float)checkBoxSize, (float)checkBoxSize);
+            RectangleF checkBoxRect = new RectangleF(checkBoxX, checkBoxY, checkBoxSize, checkBoxSize);
             if (this.EZC(legendBox, ref checkBoxRect, false))
             {
                 if (checkBoxSeries != null)
@@ -662,24 +662,24 @@ namespace Arction.WinForms.Charting
             for (int major = 0; major < majorCount - 1; ++major)
             {
                 start = majorValues[major];
-                double divisionStep = (majorValues[major + 1] - start) / (double)axis.m_iMinorDivCount;
+                double divisionStep = (majorValues[major + 1] - start) / axis.m_iMinorDivCount;
                 for (int division = firstDivision; division < axis.m_iMinorDivCount; ++division)
                 {
-                    value = start + (double)division * divisionStep;
+                    value = start + division * divisionStep;
                     minorValues[count] = value;
                     ++count;
                 }
             }
             if (axis.m_scaleType == ScaleType.Logarithmic)
-                step = majorValues[0] / (double)axis.m_iMinorDivCount;
+                step = majorValues[0] / axis.m_iMinorDivCount;
             else
-                step = (majorValues[1] - majorValues[0]) / (double)axis.m_iMinorDivCount;
+                step = (majorValues[1] - majorValues[0]) / axis.m_iMinorDivCount;
             // Walks down from the first major, starting one step below it. Values under m_dMinimum
             // are dropped. Linear example with majors 0, 10, 20, 5 divisions and minimum -5: -2
             // and -4 are kept, while -6, -8 and -10 are dropped.
             for (int division = 0; division < axis.m_iMinorDivCount; ++division)
             {
-                value = majorValues[0] - step - (double)division * step;
+                value = majorValues[0] - step - division * step;
                 if (value >= axis.m_dMinimum)
                 {
                     minorValues[count] = value;
@@ -687,15 +687,15 @@ namespace Arction.WinForms.Charting
                 }
             }
             if (axis.m_scaleType == ScaleType.Logarithmic)
-                step = majorValues[majorCount - 1] * axis.m_dLogBase / (double)axis.m_iMinorDivCount;
+                step = majorValues[majorCount - 1] * axis.m_dLogBase / axis.m_iMinorDivCount;
             else
-                step = (majorValues[majorCount - 1] - majorValues[majorCount - 2]) / (double)axis.m_iMinorDivCount;
+                step = (majorValues[majorCount - 1] - majorValues[majorCount - 2]) / axis.m_iMinorDivCount;
             // Walks up from the last major. This loop honours firstDivision, so with hidden major
             // ticks its first value equals the last major itself. Linear example: 22, 24, 26, 28
             // when all are within m_dMaximum.
             for (int division = firstDivision; division < axis.m_iMinorDivCount; ++division)
             {
-                value = majorValues[majorCount - 1] + (double)division * step;
+                value = majorValues[majorCount - 1] + division * step;
                 if (value <= axis.m_dMaximum)
                 {
                     minorValues[count] = value;
@@ -713,8 +713,8 @@ namespace Arction.WinForms.Charting
         /// </summary>
         internal SharpDX.Ray CreatePickRay(SharpDX.Vector2 screenPoint, SharpDX.Matrix view, SharpDX.Matrix projection)
         {
-            float viewportWidth = (float)this.au - (float)this.GM - (float)this.IM;
-            float viewportHeight = (float)this.at - (float)this.HM - (float)this.JM;
+            float viewportWidth = au - (float)this.GM - IM;
+            float viewportHeight = at - (float)this.HM - JM;
             float scaleX = projection[0, 0];
             float scaleY = projection[1, 1];
             // Maps pixels to -1..1 and divides by the projection scale to get the view-space

@@ -310,7 +310,7 @@ namespace Arction.WinForms.Charting
 						// The limit is the right edge of bounds less margin. Characters come off
 						// the end one at a time, with the suffix appended, until the measurement
 						// fits. Text that already fits is returned unchanged.
-						while (bounds.Width + bounds.X - (float)margin < (float)size.Width && 0 < length)
+						while (bounds.Width + bounds.X - margin < size.Width && 0 < length)
 						{
 							length--;
 							if (0 < length)
@@ -590,10 +590,10 @@ namespace Arction.WinForms.Charting
 				private static RectangleF GetLegendBoxContentRect(LegendBoxBase legendBox, bool ignoreScrollBars = false)
 				{
 					RectangleF rectangleF = legendBox.m_borderRect;
-					rectangleF.X += (float)legendBox.m_iBorderWidth;
-					rectangleF.Y += (float)legendBox.m_iBorderWidth;
-					rectangleF.Width -= (float)(legendBox.m_iBorderWidth * 2);
-					rectangleF.Height -= (float)(legendBox.m_iBorderWidth * 2);
+					rectangleF.X += legendBox.m_iBorderWidth;
+					rectangleF.Y += legendBox.m_iBorderWidth;
+					rectangleF.Width -= legendBox.m_iBorderWidth * 2;
+					rectangleF.Height -= legendBox.m_iBorderWidth * 2;
 					// Scroll bar space is taken off only for boxes that are not auto-sized. When
 					// the visibility includes a bar, that bar must be non-null, because it is read
 					// without a check.

@@ -61,8 +61,8 @@ namespace Arction.WinForms.Charting
 							// colour.
 							pointLineSeriesBase.MDB = m_rd.MakeLegendIconLineDrawData(iconWidth, new Arction.RenderingDefinitions.PointFloat[2]
 							{
-								new Arction.RenderingDefinitions.PointFloat((float)iconX, (float)iconCenterY),
-								new Arction.RenderingDefinitions.PointFloat((float)(iconX + iconWidth), (float)iconCenterY)
+								new Arction.RenderingDefinitions.PointFloat(iconX, iconCenterY),
+								new Arction.RenderingDefinitions.PointFloat(iconX + iconWidth, iconCenterY)
 							}, false, pointLineSeriesBase.m_lineStyle.m_fWidth, pointLineSeriesBase.m_lineStyle.m_enumPattern, pointLineSeriesBase.m_lineStyle.m_enumAntiAliasing, pointLineSeriesBase.m_lineStyle.m_color.ToArgb(), (LineJointMitering)pointLineSeriesBase.m_lineStyle.KO, true, false);
 							pointLineSeriesBase.m_lineStyle.KO = savedJoint;
 						}
@@ -97,13 +97,13 @@ namespace Arction.WinForms.Charting
 							float aspectRatio = fWidth / fHeight;
 							if (aspectRatio < 1f)
 							{
-								pointLineSeriesBase.m_pointStyle.m_fWidth = 0.5f * (float)iconWidth * aspectRatio;
-								pointLineSeriesBase.m_pointStyle.m_fHeight = 0.5f * (float)iconHeight;
+								pointLineSeriesBase.m_pointStyle.m_fWidth = 0.5f * iconWidth * aspectRatio;
+								pointLineSeriesBase.m_pointStyle.m_fHeight = 0.5f * iconHeight;
 							}
 							else
 							{
-								pointLineSeriesBase.m_pointStyle.m_fWidth = 0.5f * (float)iconWidth;
-								pointLineSeriesBase.m_pointStyle.m_fHeight = 0.5f * (float)iconHeight / aspectRatio;
+								pointLineSeriesBase.m_pointStyle.m_fWidth = 0.5f * iconWidth;
+								pointLineSeriesBase.m_pointStyle.m_fHeight = 0.5f * iconHeight / aspectRatio;
 							}
 							// Any visible border is drawn 2 pixels wide in the icon; a zero border
 							// stays off.
@@ -134,7 +134,7 @@ namespace Arction.WinForms.Charting
 							// temporary icon sizes.
 							m_rd.MakeShapeListDrawData(ref pointLineSeriesBase.QIB, new Arction.RenderingDefinitions.PointFloat[1]
 							{
-								new Arction.RenderingDefinitions.PointFloat((float)(pointX + iconWidth / 2), (float)pointY)
+								new Arction.RenderingDefinitions.PointFloat(pointX + iconWidth / 2, pointY)
 							}, pointLineSeriesBase.m_pointStyle.XC(), true, false, null, Arction.RenderingDefinitions.PointColoringTarget.FillColor);
 							// Size and border are put back after the build so the series' plot
 							// points keep the user's values.
@@ -167,8 +167,8 @@ namespace Arction.WinForms.Charting
 						DrawData.Dispose(lineCollection.AHB);
 						lineCollection.AHB = m_rd.MakeLegendIconLineDrawData(iconWidth, new Arction.RenderingDefinitions.PointFloat[2]
 						{
-							new Arction.RenderingDefinitions.PointFloat((float)iconX, (float)iconCenterY),
-							new Arction.RenderingDefinitions.PointFloat((float)(iconX + iconWidth), (float)iconCenterY)
+							new Arction.RenderingDefinitions.PointFloat(iconX, iconCenterY),
+							new Arction.RenderingDefinitions.PointFloat(iconX + iconWidth, iconCenterY)
 						}, false, lineCollection.m_lineStyle.m_fWidth, lineCollection.m_lineStyle.m_enumPattern, lineCollection.m_lineStyle.m_enumAntiAliasing, lineCollection.m_lineStyle.m_color.ToArgb(), (LineJointMitering)lineCollection.m_lineStyle.KO, true, false);
 						lineCollection.m_lineStyle.KO = savedJoint;
 					}
@@ -196,8 +196,8 @@ namespace Arction.WinForms.Charting
 						DrawData.DisposeAndNull(ref constantLine.MDB);
 						constantLine.MDB = m_rd.MakeLegendIconLineDrawData(iconWidth, new Arction.RenderingDefinitions.PointFloat[2]
 						{
-							new Arction.RenderingDefinitions.PointFloat((float)iconX, (float)iconCenterY),
-							new Arction.RenderingDefinitions.PointFloat((float)(iconX + iconWidth), (float)iconCenterY)
+							new Arction.RenderingDefinitions.PointFloat(iconX, iconCenterY),
+							new Arction.RenderingDefinitions.PointFloat(iconX + iconWidth, iconCenterY)
 						}, false, constantLine.m_lineStyle.m_fWidth, constantLine.m_lineStyle.m_enumPattern, constantLine.m_lineStyle.m_enumAntiAliasing, constantLine.m_lineStyle.m_color.ToArgb(), (LineJointMitering)constantLine.m_lineStyle.KO, true, false);
 						constantLine.m_lineStyle.KO = savedJoint;
 						constantLine.m_lineStyle.m_fWidth = savedWidth;
@@ -448,7 +448,7 @@ namespace Arction.WinForms.Charting
 							// Each vertex colour is a gradient by height: 0 percent at the bottom,
 							// 100 at the top. With iconHeight 12, a vertex at upperQuarter sits 9
 							// above the bottom and gets 75 percent.
-							double percentage = 100f * ((float)(bottom - trianglePoints[i].Y) / (float)iconHeight);
+							double percentage = 100f * ((float)(bottom - trianglePoints[i].Y) / iconHeight);
 							pointColors[i] = ExtensionsClass.CalculateGradient(highLowSeriesBase.m_fill.m_color, highLowSeriesBase.m_fill.m_colorGradient, percentage);
 						}
 						bool antiAliasWasActive = m_rd.AntiAliasActive();
@@ -511,7 +511,7 @@ namespace Arction.WinForms.Charting
 						// High and low points are sized against half the icon width, so they stay
 						// smaller than the line-series point. With iconWidth 30, a square point
 						// becomes 7.5 by 7.5.
-						float halfIconWidth = (float)iconWidth / 2f;
+						float halfIconWidth = iconWidth / 2f;
 						if (highLowSeriesBase.m_bPointsVisibleLow)
 						{
 							if (highLowSeriesBase.m_pointStyleLow.m_enumShape == Shape.Bitmap && (highLowSeriesBase.m_pointStyleLow.J < 0 || m_rd.IsTextureDisposed(highLowSeriesBase.m_pointStyleLow.J)))
@@ -558,7 +558,7 @@ namespace Arction.WinForms.Charting
 								}
 								m_rd.MakeShapeListDrawData(ref highLowSeriesBase.QEB, new Arction.RenderingDefinitions.PointFloat[1]
 								{
-									new Arction.RenderingDefinitions.PointFloat((float)(pointX + iconWidth / 2), (float)(pointY + iconHeight / 2))
+									new Arction.RenderingDefinitions.PointFloat(pointX + iconWidth / 2, pointY + iconHeight / 2)
 								}, highLowSeriesBase.m_pointStyleLow.XC(), true, false, null, Arction.RenderingDefinitions.PointColoringTarget.FillColor);
 								highLowSeriesBase.m_pointStyleLow.m_fWidth = savedWidth;
 								highLowSeriesBase.m_pointStyleLow.m_fHeight = savedHeight;
@@ -611,7 +611,7 @@ namespace Arction.WinForms.Charting
 								// High points sit half an icon height above the centre.
 								m_rd.MakeShapeListDrawData(ref highLowSeriesBase.QIB, new Arction.RenderingDefinitions.PointFloat[1]
 								{
-									new Arction.RenderingDefinitions.PointFloat((float)(pointX + iconWidth / 2), (float)(pointY - iconHeight / 2))
+									new Arction.RenderingDefinitions.PointFloat(pointX + iconWidth / 2, pointY - iconHeight / 2)
 								}, highLowSeriesBase.m_pointStyleHigh.XC(), true, false, null, Arction.RenderingDefinitions.PointColoringTarget.FillColor);
 								highLowSeriesBase.m_pointStyleHigh.m_fWidth = savedWidth;
 								highLowSeriesBase.m_pointStyleHigh.m_fHeight = savedHeight;
@@ -658,7 +658,7 @@ namespace Arction.WinForms.Charting
 						System.Drawing.Color[] pointColors = new System.Drawing.Color[pointCount];
 						for (int j = 0; j < pointCount; j++)
 						{
-							double percentage = 100f * ((float)(bottom - trianglePoints[j].Y) / (float)iconHeight);
+							double percentage = 100f * ((float)(bottom - trianglePoints[j].Y) / iconHeight);
 							pointColors[j] = ExtensionsClass.CalculateGradient(polygonSeries.m_fill.m_color, polygonSeries.m_fill.m_colorGradient, percentage);
 						}
 						bool antiAliasWasActive = m_rd.AntiAliasActive();

@@ -663,7 +663,7 @@ namespace Arction.WinForms.Charting
             // temporary fill is disposed straight after.
             if (m_shadow.m_bVisible)
             {
-                Fill fillTemp = new Fill((IChartNode)null);
+                Fill fillTemp = new Fill(null);
                 fillTemp.m_color = m_shadow.m_color;
                 fillTemp.m_enumStyle = RectFillStyle.ColorOnly;
                 fillTemp.m_enumGradientFillType = GradientFill.Solid;
@@ -758,7 +758,7 @@ namespace Arction.WinForms.Charting
                             {
                                 if (chObj.VS is DrawData)
                                 {
-                                    (chObj.VS as DrawData).MarkVertexDataDirty();
+                                    chObj.VS.MarkVertexDataDirty();
                                 }
                             }
                         }

@@ -22,8 +22,8 @@ namespace Arction.WinForms.Charting
 
                 // The measured size is written back to the label. The text-position call below
                 // reads it from ol.m_size, so this must happen first.
-                float w = ol.m_size.Width = (float)rectText.Width;
-                float h = ol.m_size.Height = (float)rectText.Height;
+                float w = ol.m_size.Width = rectText.Width;
+                float h = ol.m_size.Height = rectText.Height;
 
                 PointFloat pnAnchor = new PointFloat(ol.m_pnAnchor.m_fX, ol.m_pnAnchor.m_fY);
 
@@ -54,7 +54,7 @@ namespace Arction.WinForms.Charting
                 //Draw shadow
                 if (ol.m_shadow.m_bVisible)
                 {
-                    Fill fill = new Fill((IChartNode)null);
+                    Fill fill = new Fill(null);
                     fill.m_color = ol.m_shadow.m_color;
                     fill.m_enumGradientFillType = GradientFill.Solid;
 
@@ -271,7 +271,7 @@ namespace Arction.WinForms.Charting
                                             }
                                             else if (axisX.m_majorTickStyle.m_bVisible && axisX.m_majorTickStyle.m_enumAlignment == Alignment.Center)
                                             {
-                                                iHeightTop += (int)axisX.m_majorTickStyle.m_iLineLength;
+                                                iHeightTop += axisX.m_majorTickStyle.m_iLineLength;
                                             }
                                         }
 

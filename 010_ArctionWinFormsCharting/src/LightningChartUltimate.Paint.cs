@@ -595,7 +595,7 @@ namespace Arction.WinForms.Charting
                             // by MZC.
                             if (cursor.m_bSnapToPoints)
                             {
-                                pointX = (float)solveResult.NearestX;
+                                pointX = solveResult.NearestX;
                             }
                             else if (solveResult.PointCount == 1)
                             {
@@ -743,7 +743,7 @@ namespace Arction.WinForms.Charting
 
                         // The line style is copied so the cursor's own style keeps its colour. The
                         // copy is disposed right after drawing.
-                        LineStyle highlightLineStyle = new LineStyle((IChartNode)null);
+                        LineStyle highlightLineStyle = new LineStyle(null);
                         highlightLineStyle.m_color = highlightColor;
                         highlightLineStyle.m_enumAntiAliasing = cursor.m_lineStyle.m_enumAntiAliasing;
                         highlightLineStyle.KO = cursor.m_lineStyle.KO;

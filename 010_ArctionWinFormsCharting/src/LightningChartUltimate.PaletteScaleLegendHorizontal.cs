@@ -24,16 +24,16 @@ namespace Arction.WinForms.Charting
 		{
 			LegendBoxSurfaces legendBoxSurfaces = TMC(legendBox);
 			float separatorWidth = (float)contourLineWidth;
-			float borderWidth = (float)legendBoxSurfaces.m_iScaleBorderWidth;
-			float scaleLength = (float)legendBoxSurfaces.m_iScaleSizeDim1;
-			float scaleThickness = (float)legendBoxSurfaces.m_iScaleSizeDim2;
-			float x = (float)position.X + borderWidth;
-			float y = (float)position.Y + borderWidth;
+			float borderWidth = legendBoxSurfaces.m_iScaleBorderWidth;
+			float scaleLength = legendBoxSurfaces.m_iScaleSizeDim1;
+			float scaleThickness = legendBoxSurfaces.m_iScaleSizeDim2;
+			float x = position.X + borderWidth;
+			float y = position.Y + borderWidth;
 			Color valueColor = legendBox.m_colorSeriesValue;
 			Font valueFont = legendBox.m_fontValueText;
 			Size gridSize = legendBoxSurfaces.m_sizeGrid;
-			float left = (float)offsetX + x;
-			float top = (float)offsetY + y;
+			float left = offsetX + x;
+			float top = offsetY + y;
 			if (series is WaterfallSeries3D)
 			{
 				separatorWidth = (float)((((WaterfallSeries3D)series).m_contourLineStyle == WaterfallContourLineType.None) ? 0.0 : contourLineWidth);
@@ -52,7 +52,7 @@ namespace Arction.WinForms.Charting
 			}
 			// Rounds the separator width to the nearest whole pixel. Separators are placed on
 			// integer x positions below.
-			separatorWidth = (float)((int)(separatorWidth + 0.5f));
+			separatorWidth = (int)(separatorWidth + 0.5f);
 			int stepCount = (palette.m_listSteps != null) ? palette.m_listSteps.Count : 0;
 			// NQ and OQ are rebuilt by RFD whenever either is missing or its count differs from
 			// m_listSteps. Steps are then read from OQ only.
@@ -67,7 +67,7 @@ namespace Arction.WinForms.Charting
 				return;
 			}
 			double valueRange = 1.0;
-			double pixelRange = (double)legendBoxSurfaces.m_iScaleSizeDim1;
+			double pixelRange = legendBoxSurfaces.m_iScaleSizeDim1;
 			double stepValue = 1.0;
 			if (palette.m_listSteps != null && palette.m_listSteps.Count > 0)
 			{
@@ -76,7 +76,7 @@ namespace Arction.WinForms.Charting
 				valueRange = steps[count - 1].m_dMaxValue - palette.m_dMinValue;
 				// Each step reserves room for one separator, including after the last step. So
 				// only the rest of the scale length is shared out by value.
-				pixelRange -= (double)((float)count * separatorWidth);
+				pixelRange -= (double)(count * separatorWidth);
 				stepValue = Math.Abs(steps[0].m_dMaxValue - palette.m_dMinValue);
 			}
 			string text = "";
@@ -93,8 +93,8 @@ namespace Arction.WinForms.Charting
 			// on the third step and the widths sum to 100.
 			double remainder = pixelRange * stepValue / valueRange;
 			int stepWidth = (int)remainder;
-			remainder -= (double)stepWidth;
-			RectangleF rect = new RectangleF(left, top, (float)stepWidth, scaleThickness);
+			remainder -= stepWidth;
+			RectangleF rect = new RectangleF(left, top, stepWidth, scaleThickness);
 			Fill fill = DSC(fillStyle, palette, steps, baseColor, 0, true, false);
 			float gridWidth = gridSize.Width;
 			float gridHeight = gridSize.Height;
@@ -107,12 +107,12 @@ namespace Arction.WinForms.Charting
 				VMC(fillStyle, rect, fill, clippedRect);
 				RectangleF clipRect = m_rd.GetClipRect();
 				m_rd.SetClipRect(clippedRect);
-				XMC(series, left, top, gridWidth, gridHeight, (float)stepWidth, scaleThickness, steps, 0);
+				XMC(series, left, top, gridWidth, gridHeight, stepWidth, scaleThickness, steps, 0);
 				m_rd.SetClipRect(clipRect);
 			}
 			if (separatorWidth > 0f)
 			{
-				rect = new RectangleF((float)((int)(left + (float)stepWidth)), (float)((int)top), separatorWidth, scaleThickness);
+				rect = new RectangleF((int)(left + stepWidth), (int)top, separatorWidth, scaleThickness);
 				// The step Fill is reused for the separator by overwriting its color and style. So
 				// the step must already be drawn before this point. The next step creates a fresh
 				// Fill after disposing this one.
@@ -134,8 +134,8 @@ namespace Arction.WinForms.Charting
 				textRect = BG(text, valueFont);
 				// The minimum value label is centered on the scale's left edge. It is measured
 				// even when m_bShowMinValueLegendLabel hides it.
-				labelX = left - (float)(textRect.Width / 2);
-				labelY = (float)(offsetY + position.Y + labelOffset) + scaleThickness + (float)labelPadding;
+				labelX = left - textRect.Width / 2;
+				labelY = offsetY + position.Y + labelOffset + scaleThickness + labelPadding;
 				textRect.Location = new Point((int)labelX, (int)labelY);
 				if (palette.m_bShowMinValueLegendLabel)
 				{
@@ -143,13 +143,13 @@ namespace Arction.WinForms.Charting
 					textItems.Add(new BatchTextDrawItem(legendBoxSurfaces, null, text, new PointFloat(labelX, labelY), valueFont, valueColor, Alignment.Far, Alignment.Far, 0.0, ref labels[labels.Count - 1].C));
 				}
 			}
-			x += (float)stepWidth + separatorWidth;
+			x += stepWidth + separatorWidth;
 			for (int i = 1; i < count; i++)
 			{
 				stepValue = steps[i].m_dMaxValue - steps[i - 1].m_dMaxValue;
 				double exactWidth = stepValue * pixelRange / valueRange;
 				stepWidth = (int)exactWidth;
-				exactWidth -= (double)stepWidth;
+				exactWidth -= stepWidth;
 				// Accumulates the dropped fractions so rounding errors do not pile up across many
 				// steps. At most one extra pixel is added per step.
 				remainder += exactWidth;
@@ -158,7 +158,7 @@ namespace Arction.WinForms.Charting
 					stepWidth++;
 					remainder -= 1.0;
 				}
-				rect = new RectangleF((float)offsetX + x, top, (float)stepWidth, scaleThickness);
+				rect = new RectangleF(offsetX + x, top, stepWidth, scaleThickness);
 				if (fill != null)
 				{
 					fill.Dispose();
@@ -170,15 +170,15 @@ namespace Arction.WinForms.Charting
 					VMC(fillStyle, rect, fill, clippedRect);
 					RectangleF stepClipRect = m_rd.GetClipRect();
 					m_rd.SetClipRect(clippedRect);
-					XMC(series, (float)offsetX + x, top, gridWidth, gridHeight, (float)stepWidth, scaleThickness, steps, i);
+					XMC(series, offsetX + x, top, gridWidth, gridHeight, stepWidth, scaleThickness, steps, i);
 					m_rd.SetClipRect(stepClipRect);
 				}
 				// This label marks the boundary at the start of step i, which is the maximum of
 				// step i - 1. Its visibility flag is therefore read from steps[i - 1].
 				text = global::A.WE.ZB(series, palette, i - 1);
 				textRect = BG(text, valueFont);
-				labelX = (float)offsetX + x - (float)(textRect.Width / 2);
-				labelY = (float)(offsetY + position.Y + labelOffset) + scaleThickness + (float)labelPadding;
+				labelX = offsetX + x - textRect.Width / 2;
+				labelY = offsetY + position.Y + labelOffset + scaleThickness + labelPadding;
 				textRect.Location = new Point((int)labelX, (int)labelY);
 				// Intermediate labels are skipped when they overlap any label already placed. YMC
 				// tests against each label's C, which is passed by ref to its text item.
@@ -196,7 +196,7 @@ namespace Arction.WinForms.Charting
 					// where the final label will go, one step width plus separator further right.
 					string lastText = global::A.WE.ZB(series, palette, count - 1);
 					Rectangle lastRect = BG(lastText, valueFont);
-					lastRect.Location = new Point((int)(labelX + (float)stepWidth + separatorWidth), (int)labelY);
+					lastRect.Location = new Point((int)(labelX + stepWidth + separatorWidth), (int)labelY);
 					if (steps[i - 1].m_bShowLegendLabel && !YMC(labels, textRect))
 					{
 						if (!YMC(new List<JD>
@@ -211,7 +211,7 @@ namespace Arction.WinForms.Charting
 				}
 				if (separatorWidth > 0f && i < count - 1)
 				{
-					rect = new RectangleF((float)((int)((float)offsetX + x + (float)stepWidth)), (float)((int)top), separatorWidth, scaleThickness);
+					rect = new RectangleF((int)(offsetX + x + stepWidth), (int)top, separatorWidth, scaleThickness);
 					fill.m_color = KNC(series, steps, i);
 					fill.m_enumStyle = RectFillStyle.ColorOnly;
 					fill.m_enumGradientFillType = GradientFill.Solid;
@@ -221,13 +221,13 @@ namespace Arction.WinForms.Charting
 						EWC(rect, fill, true, separatorRect);
 					}
 				}
-				x += (float)stepWidth + separatorWidth;
+				x += stepWidth + separatorWidth;
 			}
 			if (separatorWidth > 0f && 0 < count)
 			{
 				// Draws the separator space reserved after the last step, which ends at the
 				// current x.
-				rect = new RectangleF((float)((int)((float)offsetX + x - separatorWidth)), (float)((int)top), separatorWidth, scaleThickness);
+				rect = new RectangleF((int)(offsetX + x - separatorWidth), (int)top, separatorWidth, scaleThickness);
 				fill.m_color = KNC(series, steps, count - 1);
 				fill.m_enumStyle = RectFillStyle.ColorOnly;
 				fill.m_enumGradientFillType = GradientFill.Solid;
@@ -245,12 +245,12 @@ namespace Arction.WinForms.Charting
 				text = global::A.WE.ZB(series, palette, count - 1);
 				textRect = BG(text, valueFont);
 				labels.Add(new JD(text, Rectangle.Empty, false));
-				int lastLabelX = (int)((float)offsetX + x - (float)(textRect.Width / 2));
-				int lastLabelY = (int)((float)(offsetY + position.Y + labelOffset) + scaleThickness + (float)labelPadding);
-				textItems.Add(new BatchTextDrawItem(legendBoxSurfaces, null, text, new PointFloat((float)lastLabelX, (float)lastLabelY), valueFont, valueColor, Alignment.Far, Alignment.Far, 0.0, ref labels[labels.Count - 1].C));
+				int lastLabelX = (int)(offsetX + x - textRect.Width / 2);
+				int lastLabelY = (int)(offsetY + position.Y + labelOffset + scaleThickness + labelPadding);
+				textItems.Add(new BatchTextDrawItem(legendBoxSurfaces, null, text, new PointFloat(lastLabelX, lastLabelY), valueFont, valueColor, Alignment.Far, Alignment.Far, 0.0, ref labels[labels.Count - 1].C));
 				RectangleF lastLabelRect = textRect;
-				lastLabelRect.X += (float)lastLabelX;
-				lastLabelRect.Y += (float)lastLabelY;
+				lastLabelRect.X += lastLabelX;
+				lastLabelRect.Y += lastLabelY;
 				// Walks back from the item just before the final label and drops each text item
 				// whose measured rectangle overlaps the final label. It stops at the first one
 				// that does not overlap, so only a trailing run of collisions is removed. labels
@@ -278,7 +278,7 @@ namespace Arction.WinForms.Charting
 			}
 			float borderLeft = left - borderWidth / 2f;
 			float borderTop = top - borderWidth / 2f;
-			float borderRight = (float)offsetX + x + borderWidth / 2f;
+			float borderRight = offsetX + x + borderWidth / 2f;
 			float borderBottom = top + scaleThickness + borderWidth / 2f;
 			// The clip rectangle spans the nominal scale length plus the border on both sides.
 			// Line ends that stick out past it are cut off.
@@ -432,7 +432,7 @@ namespace Arction.WinForms.Charting
 				bool isChecked = false;
 				int boxX = left;
 				int boxY = top;
-				RectangleF checkBoxRect = new RectangleF((float)boxX, (float)boxY, (float)legendBox.RQ, (float)legendBox.RQ);
+				RectangleF checkBoxRect = new RectangleF(boxX, boxY, legendBox.RQ, legendBox.RQ);
 				if (EZC(legendBox, ref checkBoxRect, false))
 				{
 					if (series is SeriesBase3D)
@@ -498,15 +498,15 @@ namespace Arction.WinForms.Charting
 			int textX = originX + margin + column * columnWidth - scrollX;
 			int textY = originY + margin + row * rowHeight - scrollY;
 			Rectangle textRect = BG(text, font);
-			RectangleF visibleRect = new RectangleF((float)textX, (float)textY, (float)textRect.Width, (float)textRect.Height);
+			RectangleF visibleRect = new RectangleF(textX, textY, textRect.Width, textRect.Height);
 			if (EZC(legendBox, ref visibleRect, false))
 			{
 				// Text cut by the legend box clip is shortened by CZC to fit the visible width.
-				if (visibleRect.Width < (float)textRect.Width)
+				if (visibleRect.Width < textRect.Width)
 				{
 					CZC(ref text, font, BG, ref visibleRect, textX);
 				}
-				textItems.Add(new BatchTextDrawItem(legendBox, null, text, new PointFloat((float)textX, (float)textY), font, color, Alignment.Far, Alignment.Far, 0.0, ref labels[index].C));
+				textItems.Add(new BatchTextDrawItem(legendBox, null, text, new PointFloat(textX, textY), font, color, Alignment.Far, Alignment.Far, 0.0, ref labels[index].C));
 			}
 		}
 
@@ -664,7 +664,7 @@ namespace Arction.WinForms.Charting
 			PointFloat[] points = new PointFloat[2];
 			top -= 1f;
 			int colorIntervals = QB.Length - 1;
-			float intervalWidth = width / (float)colorIntervals;
+			float intervalWidth = width / colorIntervals;
 			float intervalStart = left;
 			int colorIndex = 0;
 			for (float lineX = left; lineX < left + width; lineX += gridWidth)

@@ -78,17 +78,17 @@ namespace Arction.WinForms.Charting
 				{
 					string line = titleLines[i];
 					Rectangle lineBounds = BG(line, titleFont);
-					RectangleF lineRect = new RectangleF((float)titleX, (float)titleY, (float)lineBounds.Width, (float)lineBounds.Height);
+					RectangleF lineRect = new RectangleF(titleX, titleY, lineBounds.Width, lineBounds.Height);
 					// Only lines that keep some visible area inside the legend box are drawn and
 					// counted. A line cut narrower than its text is shortened to fit.
 					if (EZC(legendBox, ref lineRect, false))
 					{
-						if (lineRect.Width < (float)lineBounds.Width)
+						if (lineRect.Width < lineBounds.Width)
 						{
 							CZC(ref line, titleFont, BG, ref lineRect, titleX);
 						}
 						textItems.Add(new A.JD(line, Rectangle.Empty, false));
-						batchItems.Add(new BatchTextDrawItem(scaleLegend, null, line, new PointFloat((float)(left + titleOffset.X), (float)(top + (i + lineOffset) * lineHeight + titleOffset.Y)), titleFont, colorSeriesTitle, Alignment.Center, Alignment.Center, 0.0, ref textItems[textItems.Count - 1].C));
+						batchItems.Add(new BatchTextDrawItem(scaleLegend, null, line, new PointFloat(left + titleOffset.X, top + (i + lineOffset) * lineHeight + titleOffset.Y), titleFont, colorSeriesTitle, Alignment.Center, Alignment.Center, 0.0, ref textItems[textItems.Count - 1].C));
 						int clippedWidth = (int)lineRect.Width;
 						titleHeight += lineHeight;
 						if (titleWidth < clippedWidth)
@@ -108,7 +108,7 @@ namespace Arction.WinForms.Charting
 				{
 					string line = titleLines[j];
 					textItems.Add(new A.JD(line, Rectangle.Empty, false));
-					batchItems.Add(new BatchTextDrawItem(scaleLegend, null, line, new PointFloat((float)(left + (j + lineOffset) * lineHeight + titleOffset.X), (float)(top + titleOffset.Y)), titleFont, colorSeriesTitle, Alignment.Center, Alignment.Left, 90.0, ref textItems[textItems.Count - 1].C));
+					batchItems.Add(new BatchTextDrawItem(scaleLegend, null, line, new PointFloat(left + (j + lineOffset) * lineHeight + titleOffset.X, top + titleOffset.Y), titleFont, colorSeriesTitle, Alignment.Center, Alignment.Left, 90.0, ref textItems[textItems.Count - 1].C));
 					Rectangle lineBounds = BG(line, titleFont);
 					titleWidth += lineBounds.Height;
 					int lineWidth = lineBounds.Width;
@@ -151,7 +151,7 @@ namespace Arction.WinForms.Charting
 					{
 						string unitLine = unitLines[unitLines.Length - k - 1];
 						textItems.Add(new A.JD(unitLine, Rectangle.Empty, false));
-						batchItems.Add(new BatchTextDrawItem(scaleLegend, null, unitLine, new PointFloat((float)(left + unitsX), (float)(top + unitsY)), unitsFont, legendBox.m_colorUnits, Alignment.Center, Alignment.Center, 0.0, ref textItems[textItems.Count - 1].C));
+						batchItems.Add(new BatchTextDrawItem(scaleLegend, null, unitLine, new PointFloat(left + unitsX, top + unitsY), unitsFont, legendBox.m_colorUnits, Alignment.Center, Alignment.Center, 0.0, ref textItems[textItems.Count - 1].C));
 						unitsY -= unitsLineHeight;
 					}
 				}
@@ -168,28 +168,28 @@ namespace Arction.WinForms.Charting
 			Color colorSeriesValue = legendBox.m_colorSeriesValue;
 			Font fontValueText = legendBox.m_fontValueText;
 			Size sizeGrid = scaleLegend.m_sizeGrid;
-			float baseY = (float)(offset.Y + spacing);
+			float baseY = offset.Y + spacing;
 			float contourWidth = 0f;
-			float borderWidth = (float)scaleLegend.m_iScaleBorderWidth;
-			float scaleWidth = (float)scaleLegend.m_iScaleSizeDim2;
-			float scaleLength = (float)scaleLegend.m_iScaleSizeDim1;
-			float scaleX = (float)offset.X + borderWidth;
+			float borderWidth = scaleLegend.m_iScaleBorderWidth;
+			float scaleWidth = scaleLegend.m_iScaleSizeDim2;
+			float scaleLength = scaleLegend.m_iScaleSizeDim1;
+			float scaleX = offset.X + borderWidth;
 			float posY = baseY + borderWidth;
 			if (series is WaterfallSeries3D)
 			{
-				contourWidth = (float)((int)(series as WaterfallSeries3D).m_contourLineStyle == 0 ? 0.0 : contourLineWidth);
+				contourWidth = (float)((series as WaterfallSeries3D).m_contourLineStyle == 0 ? 0.0 : contourLineWidth);
 			}
 			else if (series is SurfaceGridSeries3D)
 			{
-				contourWidth = (float)((int)(series as SurfaceGridSeries3D).m_contourLineType == 0 ? 0.0 : contourLineWidth);
+				contourWidth = (float)((series as SurfaceGridSeries3D).m_contourLineType == 0 ? 0.0 : contourLineWidth);
 			}
 			else if (series is SurfaceMeshSeries3D)
 			{
-				contourWidth = (float)((int)(series as SurfaceMeshSeries3D).m_contourLineType == 0 ? 0.0 : contourLineWidth);
+				contourWidth = (float)((series as SurfaceMeshSeries3D).m_contourLineType == 0 ? 0.0 : contourLineWidth);
 			}
 			else if (series is IntensitySeriesBase)
 			{
-				contourWidth = (float)((int)(series as IntensitySeriesBase).m_contourLineType == 0 ? 0.0 : contourLineWidth);
+				contourWidth = (float)((series as IntensitySeriesBase).m_contourLineType == 0 ? 0.0 : contourLineWidth);
 			}
 			else if (series is PointLineSeriesPolar)
 			{
@@ -197,10 +197,10 @@ namespace Arction.WinForms.Charting
 			}
 			// Rounds the separator width to whole pixels, so 1.6 becomes 2. Series without a
 			// contour line use 0.
-			contourWidth = (float)((int)(contourWidth + 0.5f));
+			contourWidth = (int)(contourWidth + 0.5f);
 			if (!topDown)
 			{
-				posY += (float)scaleLegend.m_iScaleSizeDim1;
+				posY += scaleLegend.m_iScaleSizeDim1;
 			}
 			float barX = (float)(left + scaleX);
 			int stepCount = (palette.m_listSteps != null) ? palette.m_listSteps.Count : 0;
@@ -215,12 +215,12 @@ namespace Arction.WinForms.Charting
 			{
 				return;
 			}
-			double availableLength = (double)scaleLegend.m_iScaleSizeDim1;
+			double availableLength = scaleLegend.m_iScaleSizeDim1;
 			// count bands need count - 1 separators between them. Example: a scale of 200, 5 steps
 			// and width 2 leaves 192 for the bands.
 			if (0 < count)
 			{
-				availableLength -= (double)((float)(count - 1) * contourWidth);
+				availableLength -= (double)((count - 1) * contourWidth);
 			}
 			string label = "";
 			Rectangle labelBounds = Rectangle.Empty;
@@ -240,21 +240,21 @@ namespace Arction.WinForms.Charting
 			// Band length is proportional to the band's value span. The fractional pixel is
 			// carried in remainder so rounding errors do not pile up along the scale.
 			remainder = availableLength * stepRange / valueRange;
-			float stepLength = (float)((int)(availableLength * stepRange / valueRange));
+			float stepLength = (int)(availableLength * stepRange / valueRange);
 			remainder -= (double)stepLength;
 			if (!topDown)
 			{
-				posY -= (float)((int)stepLength);
+				posY -= (int)stepLength;
 			}
-			float bottomY = (float)(top + posY + (float)((int)stepLength));
+			float bottomY = (float)(top + posY + (int)stepLength);
 			float topY = (float)(top + baseY);
-			var bar = new RectangleF(barX, (float)(top + posY), scaleWidth, (float)((int)stepLength));
+			var bar = new RectangleF(barX, (float)(top + posY), scaleWidth, (int)stepLength);
 			m_viewXY.AU = new Rectangle((int)bar.X, (int)bar.Y, (int)bar.Width, (int)bar.Height);
 			// Each fill object is disposed before the next is made, and once more after the last
 			// use.
 			Fill fill = DSC(fillStyle, palette, steps, fillColor, 0, false, topDown);
-			float gridWidth = (float)sizeGrid.Width;
-			float gridHeight = (float)sizeGrid.Height;
+			float gridWidth = sizeGrid.Width;
+			float gridHeight = sizeGrid.Height;
 			RectangleF clipRect = bar;
 			// Drawing happens only when EZC leaves part of the rectangle inside the legend box.
 			// The renderer clip is restored after each band's grid.
@@ -263,14 +263,14 @@ namespace Arction.WinForms.Charting
 				UMC(fillStyle, bar, fill, clipRect);
 				RectangleF oldClip = m_rd.GetClipRect();
 				m_rd.SetClipRect(clipRect);
-				ZMC(series, barX, (float)top + posY + stepLength, gridWidth, gridHeight, scaleWidth, (float)((int)stepLength) - 1f, steps, 0, topDown);
+				ZMC(series, barX, top + posY + stepLength, gridWidth, gridHeight, scaleWidth, (int)stepLength - 1f, steps, 0, topDown);
 				m_rd.SetClipRect(oldClip);
 			}
 			// Each separator takes the colour of the band it follows.
 			if (0f < contourWidth)
 			{
-				posY = !topDown ? (posY - contourWidth) : (posY + (float)((int)stepLength));
-				bar = new RectangleF((float)(int)barX, (float)(int)(top + posY), scaleWidth, contourWidth);
+				posY = !topDown ? (posY - contourWidth) : (posY + (int)stepLength);
+				bar = new RectangleF((int)barX, (int)(top + posY), scaleWidth, contourWidth);
 				fill.m_color = KNC(series, steps, 0);
 				fill.m_enumGradientFillType = GradientFill.Solid;
 				fill.m_enumStyle = RectFillStyle.ColorOnly;
@@ -286,20 +286,20 @@ namespace Arction.WinForms.Charting
 			}
 			else if (topDown)
 			{
-				posY += (float)((int)stepLength);
+				posY += (int)stepLength;
 			}
 			// Index -1 gives the minimum value label, placed at the start end of the scale: top
 			// for topDown, bottom otherwise.
 			label = global::A.WE.ZB(series, palette, -1);
-			float labelX = barX + scaleWidth + (float)spacing + borderWidth;
+			float labelX = barX + scaleWidth + spacing + borderWidth;
 			float labelY = 0f;
 			if (!string.IsNullOrEmpty(label))
 			{
 				labelBounds = BG(label, fontValueText);
-				labelY = (float)top + baseY + scaleLength + borderWidth;
+				labelY = top + baseY + scaleLength + borderWidth;
 				if (topDown)
 				{
-					labelY = (float)top + baseY + borderWidth;
+					labelY = top + baseY + borderWidth;
 				}
 				labelBounds.Location = new Point((int)labelX, (int)labelY);
 				if (palette.m_bShowMinValueLegendLabel)
@@ -312,7 +312,7 @@ namespace Arction.WinForms.Charting
 			{
 				stepRange = steps[i].m_dMaxValue - steps[i - 1].m_dMaxValue;
 				double exactLength = stepRange * availableLength / valueRange;
-				stepLength = (float)((int)exactLength);
+				stepLength = (int)exactLength;
 				exactLength -= (double)stepLength;
 				remainder += exactLength;
 				// Once the carried fractions add up to a whole pixel, this band grows by one.
@@ -325,9 +325,9 @@ namespace Arction.WinForms.Charting
 				}
 				if (!topDown)
 				{
-					posY -= (float)((int)stepLength);
+					posY -= (int)stepLength;
 				}
-				labelY = (float)top + posY;
+				labelY = top + posY;
 				bar = new RectangleF(barX, labelY, scaleWidth, stepLength);
 				if (fill != null)
 				{
@@ -350,13 +350,13 @@ namespace Arction.WinForms.Charting
 				}
 				else
 				{
-					posY += (float)((int)stepLength);
+					posY += (int)stepLength;
 				}
 				labelY = (float)(top + posY);
 				// No separator goes after the last band. The far end is closed after the loop.
 				if (0f < contourWidth && i < count - 1)
 				{
-					bar = new RectangleF((float)((int)barX), (float)((int)labelY), scaleWidth, contourWidth);
+					bar = new RectangleF((int)barX, (int)labelY, scaleWidth, contourWidth);
 					fill.m_color = KNC(series, steps, i);
 					fill.m_enumStyle = RectFillStyle.ColorOnly;
 					fill.m_enumGradientFillType = GradientFill.Solid;
@@ -373,7 +373,7 @@ namespace Arction.WinForms.Charting
 				labelBounds = BG(label, fontValueText);
 				if (!topDown)
 				{
-					labelY += contourWidth + (float)((int)stepLength) + contourWidth / 2f;
+					labelY += contourWidth + (int)stepLength + contourWidth / 2f;
 				}
 				else
 				{
@@ -393,7 +393,7 @@ namespace Arction.WinForms.Charting
 				{
 					string lastLabel = global::A.WE.ZB(series, palette, count - 1);
 					Rectangle lastBounds = BG(lastLabel, fontValueText);
-					float lastY = (float)top + baseY + (float)spacing;
+					float lastY = top + baseY + spacing;
 					if (topDown)
 					{
 						lastY += lastBounds.Height / 2f;
@@ -425,11 +425,11 @@ namespace Arction.WinForms.Charting
 			{
 				if (!topDown)
 				{
-					bar = new RectangleF((float)((int)barX), (float)(top + baseY), scaleWidth, contourWidth);
+					bar = new RectangleF((int)barX, (float)(top + baseY), scaleWidth, contourWidth);
 				}
 				else
 				{
-					bar = new RectangleF((float)((int)barX), (float)(top + baseY + scaleLength), scaleWidth, contourWidth);
+					bar = new RectangleF((int)barX, (float)(top + baseY + scaleLength), scaleWidth, contourWidth);
 				}
 				fill.m_color = KNC(series, steps, count - 1);
 				fill.m_enumStyle = RectFillStyle.ColorOnly;
@@ -521,7 +521,7 @@ namespace Arction.WinForms.Charting
 			// 10 px.
 			if (fillStyle == SurfaceFillStyle.FromSurfacePoints)
 			{
-				float segmentWidth = rectangle.Width / (float)(QB.Length - 1);
+				float segmentWidth = rectangle.Width / (QB.Length - 1);
 				float segmentX = rectangle.X;
 				for (int i = 0; i < QB.Length - 1; i++)
 				{
@@ -540,7 +540,7 @@ namespace Arction.WinForms.Charting
 			// The same split along the height, with each gradient's colour order reversed.
 			if (fillStyle == SurfaceFillStyle.FromSurfacePoints)
 			{
-				float segmentHeight = rectangle.Height / (float)(QB.Length - 1);
+				float segmentHeight = rectangle.Height / (QB.Length - 1);
 				float segmentY = rectangle.Y;
 				for (int i = 0; i < QB.Length - 1; i++)
 				{

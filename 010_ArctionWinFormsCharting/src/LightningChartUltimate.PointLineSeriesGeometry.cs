@@ -274,7 +274,7 @@ namespace Arction.WinForms.Charting
                   // Its line is solved whole each time, from its first point: that line replaces
                   // the pieces the buffer holds and goes to the engine unshifted.
                   serie2.m_iLineViewPathStartIndex = serie2.m_iLineSecondaryPathStartIndex = 0;
-                  Arction.RenderingEngine.DrawData.Dispose(drawDataType == 0 ? (object)seriesBase.m_geometryBuffers[usedIndex].xyDrawDatas : seriesBase.geometry_data_lines_y_drawData);
+                  Arction.RenderingEngine.DrawData.Dispose(drawDataType == 0 ? seriesBase.m_geometryBuffers[usedIndex].xyDrawDatas : seriesBase.geometry_data_lines_y_drawData);
                }
                int addStart = 0;
                if (drawDataType == 0)
@@ -693,7 +693,7 @@ namespace Arction.WinForms.Charting
                   // Its points step solves every point each time, so the set it hands over
                   // replaces the one the buffer holds and goes to the engine unshifted.
                   drawAxisOrRangeChanged = true;
-                  Arction.RenderingEngine.DrawData.Dispose(drawDataType == 0 ? (object)seriesBase.geometry_markers_data_points_x_drawData[usedIndex].xyDrawDatas : seriesBase.geometry_data_points_y_drawData);
+                  Arction.RenderingEngine.DrawData.Dispose(drawDataType == 0 ? seriesBase.geometry_markers_data_points_x_drawData[usedIndex].xyDrawDatas : seriesBase.geometry_data_points_y_drawData);
                }
                // LotsOfPixels without scrolling draws points into a texture instead of shape
                // geometry.

@@ -359,7 +359,7 @@ namespace Arction.WinForms.Charting
                             this.m_rd.DrawDataAsStencil(clipData);
                         }
                         var shadowRect = new System.Drawing.RectangleF(center.X - size.Width / 2 + annotation.m_shadow.m_offset.m_iX, center.Y - size.Height / 2 + annotation.m_shadow.m_offset.m_iY, size.Width, size.Height);
-                        var shadowFill = new Fill((IChartNode)null);
+                        var shadowFill = new Fill(null);
                         shadowFill.m_color = annotation.m_shadow.m_color;
                         shadowFill.m_enumGradientFillType = GradientFill.Solid;
                         this.FWC(shadowRect, annotation.MDC, shadowFill, false, System.Drawing.RectangleF.Empty, annotation.m_dAngle, BorderType.None, 0f, Color.Transparent, Color.Transparent, true);
@@ -448,7 +448,7 @@ namespace Arction.WinForms.Charting
                                 {
                                     highlightColor = DefaultColors.SimpleHighlightGradient;
                                 }
-                                var highlightFill = new Fill((IChartNode)null);
+                                var highlightFill = new Fill(null);
                                 // Alpha 100 of 255 keeps the fill visible under the highlight.
                                 highlightFill.m_color = System.Drawing.Color.FromArgb(100, highlightColor);
                                 highlightFill.m_enumStyle = RectFillStyle.ColorOnly;

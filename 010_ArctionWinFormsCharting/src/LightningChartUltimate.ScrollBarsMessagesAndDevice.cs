@@ -88,7 +88,7 @@ namespace Arction.WinForms.Charting
 			{
 				int iAreaHigh = high - btnHigh * 2;
 				//convert value to pixels.
-				int iLargeChange = (int)((double)(ulong)(iAreaHigh * (long)verticalScrollBar.m_ulLargeChange) / (double)(verticalScrollBar.m_ulMaximum - verticalScrollBar.m_ulMinimum) + 0.5);
+				int iLargeChange = (int)((ulong)(iAreaHigh * (long)verticalScrollBar.m_ulLargeChange) / (double)(verticalScrollBar.m_ulMaximum - verticalScrollBar.m_ulMinimum) + 0.5);
 				if (iLargeChange < 1)
 					iLargeChange = 1;
 				// The thumb is never shorter than WG pixels, even when the large change maps to
@@ -487,7 +487,7 @@ namespace Arction.WinForms.Charting
 			{
 				HorizontalScrollBar hsb = (HorizontalScrollBar)sender;
 				// Bit 9 refreshes the sending scroll bar here, and every scroll bar again below.
-				if (((uint)(flags & (1 << 9))) == (1 << 9))
+				if ((flags & (1 << 9)) == (1 << 9))
 				{
 					hsb.QEC();
 				}
@@ -495,7 +495,7 @@ namespace Arction.WinForms.Charting
 			else if (sender is VerticalScrollBar)
 			{
 				VerticalScrollBar vsb = (VerticalScrollBar)sender;
-				if (((uint)(flags & 0x200)) == 0x200)
+				if ((flags & 0x200) == 0x200)
 				{
 					vsb.QEC();
 				}
@@ -713,7 +713,7 @@ namespace Arction.WinForms.Charting
 					{
 						//Current device failed.
 						if (tempRenderer != null)
-							((IDisposable)tempRenderer).Dispose();
+                            tempRenderer.Dispose();
 						tempRenderer = null;
 					}
 				}

@@ -46,7 +46,7 @@ namespace Arction.WinForms.Charting
 					// below cover the shape minus those areas. CQB and BQB are read by the same
 					// index, so BQB must be at least as long as CQB.
 					m_rd.ClearStencil(AF, 0);
-					(region.DQB as Arction.RenderingEngine.DrawData).MarkVertexDataDirty();
+					region.DQB.MarkVertexDataDirty();
 					m_rd.DrawDataAsStencil(region.DQB);
 
 					if (region.CQB != null && region.CQB.Length > 0)
@@ -63,7 +63,7 @@ namespace Arction.WinForms.Charting
 					// rLayer is dereferenced whenever drawNormal is true, so that path requires a
 					// RegionLayer.
 					Maps.RegionLayer rLayer = layer as Maps.RegionLayer;
-					RectangleF drawRect = new RectangleF((float)region.DrawMinX, (float)region.DrawMinY, (float)(region.DrawMaxX - region.DrawMinX), (float)(region.DrawMaxY - region.DrawMinY));
+					RectangleF drawRect = new RectangleF(region.DrawMinX, region.DrawMinY, region.DrawMaxX - region.DrawMinX, region.DrawMaxY - region.DrawMinY);
 
 					m_rd.EnableAntiAlias(antialiasFill);
 
@@ -79,11 +79,11 @@ namespace Arction.WinForms.Charting
 						{
 							if (region.m_fillArea.T is Arction.RenderingEngine.DrawData)
 							{
-								(region.m_fillArea.T as Arction.RenderingEngine.DrawData).MarkVertexDataDirty();
+								region.m_fillArea.T.MarkVertexDataDirty();
 							}
 							if (region.m_fillArea.U is Arction.RenderingEngine.DrawData)
 							{
-								(region.m_fillArea.U as Arction.RenderingEngine.DrawData).MarkVertexDataDirty();
+								region.m_fillArea.U.MarkVertexDataDirty();
 							}
 							DrawFill(drawRect, region.m_fillArea, false, RectangleF.Empty);
 						}
@@ -91,11 +91,11 @@ namespace Arction.WinForms.Charting
 						{
 							if (fillArea.T is Arction.RenderingEngine.DrawData)
 							{
-								(fillArea.T as Arction.RenderingEngine.DrawData).MarkVertexDataDirty();
+								fillArea.T.MarkVertexDataDirty();
 							}
 							if (fillArea.U is Arction.RenderingEngine.DrawData)
 							{
-								(fillArea.U as Arction.RenderingEngine.DrawData).MarkVertexDataDirty();
+								fillArea.U.MarkVertexDataDirty();
 							}
 							DrawFill(drawRect, fillArea, false, RectangleF.Empty);
 						}
@@ -110,11 +110,11 @@ namespace Arction.WinForms.Charting
 
 					if (this.an.T is Arction.RenderingEngine.DrawData)
 					{
-						(this.an.T as Arction.RenderingEngine.DrawData).MarkVertexDataDirty();
+                        an.T.MarkVertexDataDirty();
 					}
 					if (this.an.U is Arction.RenderingEngine.DrawData)
 					{
-						(this.an.U as Arction.RenderingEngine.DrawData).MarkVertexDataDirty();
+                        an.U.MarkVertexDataDirty();
 					}
 
 					// The stencil is still active here, so the highlight covers only the region

@@ -556,7 +556,7 @@ namespace Arction.WinForms.Charting
                                     // this title is the object in m_viewXY.FS.Item and
                                     // highlighting is not None. The shadow items above keep the
                                     // normal color.
-                                    if ((object)seriesTitle == m_viewXY.FS.Item && seriesTitle.m_mouseHighlight != MouseOverHighlight.None)
+                                    if (seriesTitle == m_viewXY.FS.Item && seriesTitle.m_mouseHighlight != MouseOverHighlight.None)
                                     {
                                         itm.m_color = JWC(seriesTitle);
                                     }
@@ -742,7 +742,7 @@ namespace Arction.WinForms.Charting
                             series.EP.GetGraphSegmentTopAndHeight(out graphTop, out graphHeight);
                         }
 
-                        m_rd.SetClipRect(new RectangleF((float)m_viewXY.AU.X, graphTop, m_viewXY.AU.Width, graphHeight));
+                        m_rd.SetClipRect(new RectangleF(m_viewXY.AU.X, graphTop, m_viewXY.AU.Width, graphHeight));
                         m_rd.DrawRotatedString(bi);
                     }
                 }
@@ -897,7 +897,7 @@ namespace Arction.WinForms.Charting
             if (System.Math.Abs(r - g) < 5 && System.Math.Abs(r - b) < 5 && System.Math.Abs(r - YI) < WG)
                 return System.Drawing.Color.White;
             else
-                return System.Drawing.Color.FromArgb((int)Title.m_color.A, 255 - r, 255 - g, 255 - b);
+                return System.Drawing.Color.FromArgb(Title.m_color.A, 255 - r, 255 - g, 255 - b);
         }
 
         #endregion

@@ -185,8 +185,8 @@ namespace Arction.WinForms.Charting
 
 				// The rectangle is centered on the computed point. Width 80 and height 20 at (200,
 				// 50) give (160, 40, 80, 20).
-				var titleRect = new RectangleF((float)titlePoint.X - (dtAxis.m_title.ICB.Width / 2.0f),
-					(float)titlePoint.Y - (dtAxis.m_title.ICB.Height / 2.0f), dtAxis.m_title.ICB.Width,
+				var titleRect = new RectangleF(titlePoint.X - (dtAxis.m_title.ICB.Width / 2.0f),
+                    titlePoint.Y - (dtAxis.m_title.ICB.Height / 2.0f), dtAxis.m_title.ICB.Width,
 					dtAxis.m_title.ICB.Height);
 				// The int casts truncate toward zero, so the stored rectangle can be up to one
 				// pixel off the float one.
@@ -210,8 +210,8 @@ namespace Arction.WinForms.Charting
 				viewSmith.JV.AddRange(localTextDrawItems);
 				
 				PointFloat titlePoint = LQC(batch, this.BG);
-				var titleRect = new RectangleF((float)titlePoint.X - (dtAxis.m_units.ICB.Width / 2.0f),
-					(float)titlePoint.Y - (dtAxis.m_units.ICB.Height / 2.0f), dtAxis.m_units.ICB.Width,
+				var titleRect = new RectangleF(titlePoint.X - (dtAxis.m_units.ICB.Width / 2.0f),
+                    titlePoint.Y - (dtAxis.m_units.ICB.Height / 2.0f), dtAxis.m_units.ICB.Width,
 					dtAxis.m_units.ICB.Height);
 				dtAxis.m_units.m_rectDraw = new Rectangle((int)titleRect.Left, (int)titleRect.Top,
 					(int)titleRect.Width, (int)titleRect.Height);
@@ -559,7 +559,7 @@ namespace Arction.WinForms.Charting
 
 					// The temporary fill has no parent node and is disposed once the shadow is
 					// drawn.
-					var fillTemp = new Fill((IChartNode)null);
+					var fillTemp = new Fill(null);
 					fillTemp.m_color = ann.m_shadow.m_color;
 					fillTemp.m_enumGradientFillType = GradientFill.Solid;
 					this.FWC(rectTemp, ann.MDC, fillTemp, false, RectangleF.Empty, ann.m_dAngle, BorderType.None, 0f, Color.Transparent, Color.Transparent, true);
@@ -657,7 +657,7 @@ namespace Arction.WinForms.Charting
 								blinkColor = App.SimpleHighlightGradient;
 							}
 							
-							var fillTemp = new Fill((IChartNode)null);
+							var fillTemp = new Fill(null);
 							// An alpha of 100 out of 255 lets the fill beneath show through the
 							// highlight.
 							fillTemp.m_color = Color.FromArgb(100, blinkColor);

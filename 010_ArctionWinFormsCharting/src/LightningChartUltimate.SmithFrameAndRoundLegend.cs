@@ -19,7 +19,7 @@ namespace Arction.WinForms.Charting
             }
             m_viewSmith.YEC(this);
             m_viewSmith.SOD();
-            if (((Enum)m_viewSmith.DS).HasFlag((Enum)A.QB.F))
+            if (m_viewSmith.DS.HasFlag(A.QB.F))
                 m_viewSmith.UFC();
             // Anti-aliasing is enabled only for anti-alias levels above 1. It is switched off
             // again after the pass, even if drawing threw.
@@ -78,7 +78,7 @@ namespace Arction.WinForms.Charting
             m_rd.EnableAntiAlias(false);
             Views.ViewPolar.LegendBoxPolar legendBox = m_viewPolar.m_legendBox as Views.ViewPolar.LegendBoxPolar;
             // RQ is PQ scaled by FF and truncated to int.
-            legendBox.RQ = (int)((float)legendBox.PQ * FF);
+            legendBox.RQ = (int)(legendBox.PQ * FF);
             if (legendBox != null)
                 legendBox.YEC(m_viewPolar);
             // Fixed 5 px spacing between icon and text, passed to every layout helper below.
@@ -160,7 +160,7 @@ namespace Arction.WinForms.Charting
                                 // In axis categorization a sector is listed under the axis whose
                                 // reference equals its FP. Sectors are compared by reference, not
                                 // by title or index.
-                                if ((object)sector.FP == (object)axis && sector.m_bShowInLegendBox)
+                                if (sector.FP == axis && sector.m_bShowInLegendBox)
                                 {
                                     listItems.Add(new A.JD(sector.m_title.m_strTitleText, RectangleF.Empty, false));
                                     listSeriesReferences.Add(sector);
@@ -560,7 +560,7 @@ namespace Arction.WinForms.Charting
                         // into the draw data, so scrolling moves them.
                         if (series_ttv.ILB == null || rndBase.m_legendBox.CP || horiVertScrollBarExist)
                         {
-                            m_rd.MakeRectangle(new PointFloat(0.5f, 0.5f), new PointFloat(iconX + iconWidth / 2, iconY), (float)iconWidth, (float)iconHeight, 0, (item as SeriesPolar.AreaSeriesPolar).m_fillColor, (item as SeriesPolar.AreaSeriesPolar).m_fillColor, ref series_ttv.ILB);
+                            m_rd.MakeRectangle(new PointFloat(0.5f, 0.5f), new PointFloat(iconX + iconWidth / 2, iconY), iconWidth, iconHeight, 0, (item as SeriesPolar.AreaSeriesPolar).m_fillColor, (item as SeriesPolar.AreaSeriesPolar).m_fillColor, ref series_ttv.ILB);
                         }
 
                         // The icon rectangle is centered vertically on iconY with integer halving.
@@ -688,7 +688,7 @@ namespace Arction.WinForms.Charting
             }
 
             Rectangle size = BG(text, font);
-            RectangleF textRect = new RectangleF(textX, textY, (float)(size.Width), (float)(size.Height));
+            RectangleF textRect = new RectangleF(textX, textY, size.Width, size.Height);
             bool isTextVisible = EZC(legendBox, ref textRect, false);
             if (isTextVisible)
             {
@@ -777,7 +777,7 @@ namespace Arction.WinForms.Charting
                 orig_position = axis.DIC(title);
             }
             BatchTextDrawItem itemTitle = new BatchTextDrawItem(title, title, title.m_strTitleText, orig_position, title.m_font, title.m_color, horizAlignment, vertAlignment, title.m_dAngle, ref title.ICB);
-            if (viewBase.FS.Item == (object)title && title.m_mouseHighlight != MouseOverHighlight.None)
+            if (viewBase.FS.Item == title && title.m_mouseHighlight != MouseOverHighlight.None)
             {
                 itemTitle.m_color = JWC(title);
             }
@@ -857,7 +857,7 @@ namespace Arction.WinForms.Charting
                 orig_position = axis.DIC(title);
             }
             BatchTextDrawItem itemTitle = new BatchTextDrawItem(title, title, title.m_strTitleText, orig_position, title.m_font, title.m_color, vertAlignment, horizAlignment, angle, ref title.ICB);
-            if (view.FS.Item == (object)title && title.m_mouseHighlight != MouseOverHighlight.None)
+            if (view.FS.Item == title && title.m_mouseHighlight != MouseOverHighlight.None)
             {
                 itemTitle.m_color = JWC(title);
             }

@@ -965,7 +965,7 @@ namespace Arction.WinForms.Charting
 					}
 
 
-					BatchTextDrawItem titleItem = new BatchTextDrawItem(series.m_title, series.m_title, series.m_title.m_strTitleText, new PointFloat((float)ptScreen.X, (float)ptScreen.Y), series.m_title.m_font, series.m_title.m_color, Alignment.Center, Alignment.Center, series.m_title.m_dAngle, ref series.m_title.ICB);
+					BatchTextDrawItem titleItem = new BatchTextDrawItem(series.m_title, series.m_title, series.m_title.m_strTitleText, new PointFloat(ptScreen.X, ptScreen.Y), series.m_title.m_font, series.m_title.m_color, Alignment.Center, Alignment.Center, series.m_title.m_dAngle, ref series.m_title.ICB);
 					// Shadow items are added to textItems before the title item itself.
 					textItems.AddRange(series.m_title.m_shadow.HFD(titleItem));
 

@@ -75,8 +75,8 @@ namespace Arction.WinForms.Charting
                 if (inputCount == 1)
                 {
                     // Coordinates arrive scaled by 100. Example: 12345 becomes 123.45.
-                    this.NJ[0].X = (float)input.A / 100f;
-                    this.NJ[0].Y = (float)input.C / 100f;
+                    this.NJ[0].X = input.A / 100f;
+                    this.NJ[0].Y = input.C / 100f;
                     this.MJ[0] = this.NJ[0];
                     this.MJ[1] = this.NJ[1];
                     singleTouch = true;
@@ -413,8 +413,8 @@ namespace Arction.WinForms.Charting
                             for (int i = 0; i < 2; i++)
                             {
                                 PointFloat point = this.NJ[i];
-                                sumX += (double)point.X;
-                                sumY += (double)point.Y;
+                                sumX += point.X;
+                                sumY += point.Y;
                                 count += 1.0;
                             }
                             PointInt center = new PointInt((int)(sumX / count), (int)(sumY / count));
@@ -534,7 +534,7 @@ namespace Arction.WinForms.Charting
             {
                 A.WD input = inputs[i];
                 Point point = base.PointToClient(new Point(input.A / 100, input.C / 100));
-                this.NJ[i] = new PointFloat((float)point.X, (float)point.Y);
+                this.NJ[i] = new PointFloat(point.X, point.Y);
             }
             return 0 < count;
         }
@@ -566,7 +566,7 @@ namespace Arction.WinForms.Charting
         /// </summary>
         internal static double DecodeAngle(ushort value)
         {
-            return (double)value / 65535.0 * 4.0 * 3.141592653589793 - 6.283185307179586;
+            return value / 65535.0 * 4.0 * 3.141592653589793 - 6.283185307179586;
         }
         /// <summary>
         /// Handles a single gesture message by its id in F. Positions are converted from screen to
@@ -574,7 +574,7 @@ namespace Arction.WinForms.Charting
         /// </summary>
         private void ProcessGestureMessage(A.UD gesture)
         {
-            Point location = base.PointToClient(new Point((int)gesture.I.A, (int)gesture.I.C));
+            Point location = base.PointToClient(new Point(gesture.I.A, gesture.I.C));
             switch (gesture.F)
             {
                 case 1:
@@ -632,7 +632,7 @@ namespace Arction.WinForms.Charting
                             // stored argument of zero skips the step.
                             if (this.m_dwLastArguments != 0U && !noLastLocation)
                             {
-                                double zoomRatio = (double)LightningChartUltimate.GetLowDword(gesture.L) / (double)this.m_dwLastArguments;
+                                double zoomRatio = LightningChartUltimate.GetLowDword(gesture.L) / (double)this.m_dwLastArguments;
                                 if (this.m_chartType == ActiveView.ViewXY)
                                 {
                                     this.m_viewXY.WMD(pointCenter, zoomRatio, true, true, false, false);
@@ -679,7 +679,7 @@ namespace Arction.WinForms.Charting
                             uint velocityArguments = LightningChartUltimate.GetHighDword(gesture.L);
                             // The width comes from EKC applied to the high dword and the height
                             // from its signed high word.
-                            this.m_panVelocity = new Size((int)this.EKC((int)velocityArguments), (int)LightningChartUltimate.GetHighWord((int)velocityArguments));
+                            this.m_panVelocity = new Size(this.EKC((int)velocityArguments), LightningChartUltimate.GetHighWord((int)velocityArguments));
                             if (this.m_chartType == ActiveView.ViewXY)
                             {
                                 // X is negated, so dragging right pans toward lower values. Y is
@@ -762,7 +762,7 @@ namespace Arction.WinForms.Charting
 					options.ResolutionDivider = aaOptions.ResolutionDivider;
 					return Arction.RenderingEngine.BitmapDataWinForms.GetImage(this.m_rd.CaptureToBitmap(options));
 				}
-                return Arction.RenderingEngine.BitmapDataWinForms.GetImage(this.m_rd.CaptureToBitmap((Arction.RenderingDefinitions.BitmapAntialiasOptions)null));
+                return Arction.RenderingEngine.BitmapDataWinForms.GetImage(this.m_rd.CaptureToBitmap(null));
 			}
 			return null;
 		}
@@ -1089,7 +1089,7 @@ namespace Arction.WinForms.Charting
                     MultiTouchDownEventHandler value2 = (MultiTouchDownEventHandler)Delegate.Combine(multiTouchDownEventHandler2, value);
                     multiTouchDownEventHandler = Interlocked.CompareExchange<MultiTouchDownEventHandler>(ref this.GO, value2, multiTouchDownEventHandler2);
 				}
-				while((object)multiTouchDownEventHandler != (object)multiTouchDownEventHandler2);
+				while(multiTouchDownEventHandler != (object)multiTouchDownEventHandler2);
 			}
 			// Same compare-and-swap loop as add: retry until the field is unchanged between read
 			// and swap.
@@ -1103,7 +1103,7 @@ namespace Arction.WinForms.Charting
                     MultiTouchDownEventHandler value2 = (MultiTouchDownEventHandler)Delegate.Remove(multiTouchDownEventHandler2, value);
                     multiTouchDownEventHandler = Interlocked.CompareExchange<MultiTouchDownEventHandler>(ref this.GO, value2, multiTouchDownEventHandler2);
 				}
-				while((object)multiTouchDownEventHandler != (object)multiTouchDownEventHandler2);
+				while(multiTouchDownEventHandler != (object)multiTouchDownEventHandler2);
 			}
 		}
 
@@ -1122,7 +1122,7 @@ namespace Arction.WinForms.Charting
                     MultiTouchMoveEventHandler value2 = (MultiTouchMoveEventHandler)Delegate.Combine(multiTouchMoveEventHandler2, value);
                     multiTouchMoveEventHandler = Interlocked.CompareExchange<MultiTouchMoveEventHandler>(ref this.HO, value2, multiTouchMoveEventHandler2);
 				}
-				while((object)multiTouchMoveEventHandler != (object)multiTouchMoveEventHandler2);
+				while(multiTouchMoveEventHandler != (object)multiTouchMoveEventHandler2);
 			}
 			// Same compare-and-swap loop as add: retry until the field is unchanged between read
 			// and swap.
@@ -1136,7 +1136,7 @@ namespace Arction.WinForms.Charting
                     MultiTouchMoveEventHandler value2 = (MultiTouchMoveEventHandler)Delegate.Remove(multiTouchMoveEventHandler2, value);
                     multiTouchMoveEventHandler = Interlocked.CompareExchange<MultiTouchMoveEventHandler>(ref this.HO, value2, multiTouchMoveEventHandler2);
 				}
-				while((object)multiTouchMoveEventHandler != (object)multiTouchMoveEventHandler2);
+				while(multiTouchMoveEventHandler != (object)multiTouchMoveEventHandler2);
 			}
 		}
 		#endregion

@@ -279,12 +279,12 @@ namespace Arction.WinForms.Charting
                         {
                             if (item.T is DrawData)
                             {
-                                (item.T as DrawData).MarkVertexDataDirty();
+                                item.T.MarkVertexDataDirty();
                             }
 
                             if (item.U is DrawData)
                             {
-                                (item.U as DrawData).MarkVertexDataDirty();
+                                item.U.MarkVertexDataDirty();
                             }
                         }
 

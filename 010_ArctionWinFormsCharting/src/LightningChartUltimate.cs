@@ -280,11 +280,11 @@ namespace Arction.WinForms.Charting
             // These fills are created only when missing. Later constructions reuse them and just
             // set the Solid fill type again.
             if ( m_enumGradientFillSolid == null )
-                m_enumGradientFillSolid = new Fill((IChartNode)null);
+                m_enumGradientFillSolid = new Fill(null);
             m_enumGradientFillSolid.m_enumGradientFillType = GradientFill.Solid;
             
             if ( m_filEffectDarkenGradientFillSolid == null )
-                m_filEffectDarkenGradientFillSolid = new Fill((IChartNode)null);
+                m_filEffectDarkenGradientFillSolid = new Fill(null);
             m_filEffectDarkenGradientFillSolid.m_enumGradientFillType = GradientFill.Solid;
 
             this.MouseEnter += Chart_MouseEnter;

@@ -306,7 +306,7 @@ namespace Arction.WinForms.Charting
                         throw new ArgumentException(ResourceStrings.Get(30712));
 
                     axisSmith.CoordToValue(
-                        (float)x, (float)y,
+                        x, y,
                         out tmpX, out tmpY, false);
                 }
             }

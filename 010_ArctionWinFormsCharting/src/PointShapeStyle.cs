@@ -35,7 +35,7 @@ namespace Arction.WinForms.Charting
         /// Point Shape constructor.
         /// </summary>
         public PointShapeStyle()
-            : this((IChartNode)null)
+            : this(null)
         {
             // The chained constructor already ran Constructor, so it runs twice on this path.
             Constructor();

@@ -101,7 +101,7 @@ namespace Arction.WinForms.Charting
 		/// Point Shape constructor.
 		/// </summary>
 		public PointShapeStyleBase()
-            : this((IChartNode)null)
+            : this(null)
 		{
 		}
 		#endregion
@@ -330,7 +330,7 @@ namespace Arction.WinForms.Charting
             get { return this.m_fWidth; }
             set 
             { 
-                this.m_fWidth = (float)( value );
+                this.m_fWidth = value;
                 this.WEC(this, this, 0u, "");
             }
         }
@@ -343,7 +343,7 @@ namespace Arction.WinForms.Charting
             get { return this.m_fHeight; }
             set 
             { 
-                this.m_fHeight = (float)( value );
+                this.m_fHeight = value;
                 this.WEC(this, this, 0u, "");
             }
  		}

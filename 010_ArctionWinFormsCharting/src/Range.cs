@@ -32,7 +32,7 @@ namespace Arction.WinForms.Charting
         /// Creates a range with no owner, so min and max stay at default(T), for example 0 and 0
         /// for int.
         /// </summary>
-        public Range() : base((IChartNode)null)
+        public Range() : base(null)
         {
 
         }
@@ -47,7 +47,7 @@ namespace Arction.WinForms.Charting
         /// until an owner is assigned.
         /// </summary>
         public Range(T min, T max)
-            : base((IChartNode)null)
+            : base(null)
         {
             m_min = min;
             m_max = max;

@@ -214,7 +214,7 @@ namespace Arction.WinForms.Charting {
 			set {
 				var ulMinimumOld = m_ulMinimum;
 				//
-				if (value >= m_ulMaximum) value = m_ulMaximum - (ulong)1;
+				if (value >= m_ulMaximum) value = m_ulMaximum - 1;
 				m_ulMinimum = value;
 				if (m_ulMinimum > m_ulValue) m_ulValue = m_ulMinimum;
 				//
@@ -229,7 +229,7 @@ namespace Arction.WinForms.Charting {
 			set {
 				var ulMaximumOld = m_ulMaximum;
 				//
-				if (value <= m_ulMinimum) value = m_ulMinimum + (ulong)1;
+				if (value <= m_ulMinimum) value = m_ulMinimum + 1;
 				m_ulMaximum = value;
 				if (m_ulMaximum < m_ulValue) m_ulValue = m_ulMaximum;
 				//
@@ -278,8 +278,8 @@ namespace Arction.WinForms.Charting {
 				// LargeChange is kept within 1..Maximum+1 and never below SmallChange. The last
 				// rule wins, so a SmallChange above Maximum+1 can push LargeChange past that
 				// limit.
-				if (value > m_ulMaximum + (ulong)1) value = m_ulMaximum + (ulong)1;
-				if (value < (ulong)1) value = (ulong)1;
+				if (value > m_ulMaximum + 1) value = m_ulMaximum + 1;
+				if (value < 1) value = 1;
 				if (value < m_ulSmallChange) value = m_ulSmallChange;
 				m_ulLargeChange = value;
 				//
@@ -697,8 +697,8 @@ namespace Arction.WinForms.Charting {
 						//
 						ulong iNewVal = m_ulValue + m_ulSmallChange;
 						if (iNewVal < m_ulMinimum) iNewVal = m_ulMinimum;
-						if (iNewVal > m_ulMaximum - m_ulLargeChange + (ulong)1) iNewVal = m_ulMaximum - m_ulLargeChange + (ulong)1;
-						if (iNewVal < m_ulValue) iNewVal = m_ulMaximum - m_ulLargeChange + (ulong)1;
+						if (iNewVal > m_ulMaximum - m_ulLargeChange + 1) iNewVal = m_ulMaximum - m_ulLargeChange + 1;
+						if (iNewVal < m_ulValue) iNewVal = m_ulMaximum - m_ulLargeChange + 1;
 						//
 						if (ExtensionsClass.ItemHasActiveAction(base.Owner, false)) {
 							var ea = new ScrollEventArgs();
@@ -808,7 +808,7 @@ namespace Arction.WinForms.Charting {
 						if (iNewVal < m_ulMouseActionValue1) iNewVal = m_ulMaximum;
 					}
 					if (iNewVal < m_ulMinimum) iNewVal = m_ulMinimum;
-					if (iNewVal > m_ulMaximum - m_ulLargeChange + (ulong)1) iNewVal = m_ulMaximum - m_ulLargeChange + (ulong)1;
+					if (iNewVal > m_ulMaximum - m_ulLargeChange + 1) iNewVal = m_ulMaximum - m_ulLargeChange + 1;
 					// Send scroll information
 					if (ExtensionsClass.ItemHasActiveAction(base.Owner, false)) {
 						var ea = new ScrollEventArgs();
@@ -901,7 +901,7 @@ namespace Arction.WinForms.Charting {
 							// Guards against wrap past the ulong range, then the next line caps
 							// the value at the last full page.
 							if (iNewVal < m_ulValue) iNewVal = m_ulMaximum;
-							if (iNewVal > m_ulMaximum - m_ulLargeChange + (ulong)1) iNewVal = m_ulMaximum - m_ulLargeChange + (ulong)1;
+							if (iNewVal > m_ulMaximum - m_ulLargeChange + 1) iNewVal = m_ulMaximum - m_ulLargeChange + 1;
 							if (ExtensionsClass.ItemHasActiveAction(base.Owner, false)) {
 								var ea = new ScrollEventArgs();
 								ea.NewValue = iNewVal;
@@ -1029,7 +1029,7 @@ namespace Arction.WinForms.Charting {
 			// Use mouse wheel delta to find out new scroll position value
 			//
 			ulong iNewVal;
-			if ((int)ma.Delta < 0) {
+			if (ma.Delta < 0) {
 				// Mouse wheel was downwards
 				iNewVal = m_ulValue - m_ulMouseWheelChange;
 				// If the subtraction wrapped below zero, the value is taken as Minimum.
@@ -1161,7 +1161,7 @@ namespace Arction.WinForms.Charting {
 					if (iNewVal < m_ulMinimum) iNewVal = m_ulMinimum;
 					if (iNewVal > m_ulMaximum) iNewVal = m_ulMaximum;
 					if (iNewVal < m_ulValue) iNewVal = m_ulMaximum;
-					if (iNewVal > m_ulMaximum - m_ulLargeChange + (ulong)1) iNewVal = m_ulMaximum - m_ulLargeChange + (ulong)1;
+					if (iNewVal > m_ulMaximum - m_ulLargeChange + 1) iNewVal = m_ulMaximum - m_ulLargeChange + 1;
 					if (ExtensionsClass.ItemHasActiveAction(base.Owner, false)) {
 						var ea = new ScrollEventArgs();
 						ea.NewValue = iNewVal;
@@ -1181,7 +1181,7 @@ namespace Arction.WinForms.Charting {
 					if (iNewVal > m_ulValue) iNewVal = m_ulMinimum;
 					// The step down is also capped at the last full page, so a value that is above
 					// the page limit drops onto it.
-					if (iNewVal > m_ulMaximum - m_ulLargeChange + (ulong)1) iNewVal = m_ulMaximum - m_ulLargeChange + (ulong)1;
+					if (iNewVal > m_ulMaximum - m_ulLargeChange + 1) iNewVal = m_ulMaximum - m_ulLargeChange + 1;
 					if (ExtensionsClass.ItemHasActiveAction(base.Owner, false)) {
 						var ea = new ScrollEventArgs();
 						ea.NewValue = iNewVal;
@@ -1199,7 +1199,7 @@ namespace Arction.WinForms.Charting {
 					if (iNewVal < m_ulMinimum) iNewVal = m_ulMinimum;
 					if (iNewVal > m_ulMaximum) iNewVal = m_ulMaximum;
 					if (iNewVal < m_ulValue) iNewVal = m_ulMaximum;
-					if (iNewVal > m_ulMaximum - m_ulLargeChange + (ulong)1) iNewVal = m_ulMaximum - m_ulLargeChange + (ulong)1;
+					if (iNewVal > m_ulMaximum - m_ulLargeChange + 1) iNewVal = m_ulMaximum - m_ulLargeChange + 1;
 					if (ExtensionsClass.ItemHasActiveAction(base.Owner, false)) {
 						var ea = new ScrollEventArgs();
 						ea.NewValue = iNewVal;

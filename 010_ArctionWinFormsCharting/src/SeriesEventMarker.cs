@@ -145,7 +145,7 @@ namespace Arction.WinForms.Charting
 				if (m_enumVertPosition == SeriesEventMarkerVerticalPosition.AtYValue)
 					m_cursorDragging = Cursors.SizeAll;
 				else
-					m_cursorDragging = (Cursor)MouseCursors.SizeWE;
+					m_cursorDragging = MouseCursors.SizeWE;
 			}
 
 			internal override A.IE SymbolData
@@ -402,7 +402,7 @@ namespace Arction.WinForms.Charting
 					// The start position is converted to axis values before the marker is moved.
 					GetMouseStartPosition(out xCoord, out yCoord);  //Mouse start position
 					double dX;
-					DP.MLE((int)xCoord, out dX, m_bClipInsideGraph);
+					DP.MLE(xCoord, out dX, m_bClipInsideGraph);
 					double dY;
 					EP.MLE(yCoord, out dY);
 					BP.X = dX;
@@ -413,7 +413,7 @@ namespace Arction.WinForms.Charting
 					// Otherwise index 0 is used.
 					if (DP.m_enumScrollMode == XAxisScrollMode.Sweeping)
 					{
-						iYSerieIndex = DP.HLE((int)xCoord);
+						iYSerieIndex = DP.HLE(xCoord);
 					}
 					else
 					{
@@ -423,7 +423,7 @@ namespace Arction.WinForms.Charting
 					A.FE l_yRangeAssigned;
 					// If no range is assigned at this column, the first range of the matching set
 					// is used instead. Set 0 reads from A and set 1 reads from C.
-					if (!DP.ILE((int)xCoord, iYSerieIndex, out l_yRangeAssigned))
+					if (!DP.ILE(xCoord, iYSerieIndex, out l_yRangeAssigned))
 					{
 						if ((iYSerieIndex == 0) && (0 < DP.RYB.A.Count))
 						{
@@ -630,9 +630,9 @@ namespace Arction.WinForms.Charting
 					out l_closestPointX, out l_closestPointY, out l_minIndex, false, useNearestSlightlyOnTheLeftOfpoints))
 				{
 					l_yOnSerieLine.CoordBottom =
-					l_yOnSerieLine.CoordTop = (float)l_serie.EP.ValueToCoord(l_closestPointY);
+					l_yOnSerieLine.CoordTop = l_serie.EP.ValueToCoord(l_closestPointY);
 					l_yOnSerieLine.MinIndex = l_minIndex;
-					l_yOnSerieLine.NearestX = (float)l_serie.DP.XMD(l_closestPointX, viewMinimumX, viewMaximumX);
+					l_yOnSerieLine.NearestX = l_serie.DP.XMD(l_closestPointX, viewMinimumX, viewMaximumX);
 					l_yOnSerieLine.PointCount = 1;
 					l_yOnSerieLine.SolveStatus = LineSeriesSolveStatus.OK;
 				}
@@ -790,7 +790,7 @@ namespace Arction.WinForms.Charting
 							if (M is Arction.WinForms.Charting.SeriesXY.SampleDataSeries)
 							{
 								Arction.WinForms.Charting.SeriesXY.SampleDataSeries l_serieSS = (Arction.WinForms.Charting.SeriesXY.SampleDataSeries)M;
-								iClosestSampleIndex = (int)l_serieSS.NAE(m_dXValue);
+								iClosestSampleIndex = l_serieSS.NAE(m_dXValue);
 								if (iClosestSampleIndex + 1 < l_serieSS.NZ)
 								{
 									double distance0 = Math.Abs(m_dXValue - line.DHC(iClosestSampleIndex + 1));
@@ -802,12 +802,12 @@ namespace Arction.WinForms.Charting
 							}
 							else
 							{
-								iClosestSampleIndex =(int)Arction.WinForms.Charting.SeriesXY.SeriesBaseXY.WAE(line, m_dXValue, line.FHC());
+								iClosestSampleIndex = Arction.WinForms.Charting.SeriesXY.SeriesBaseXY.WAE(line, m_dXValue, line.FHC());
 							}
 							if (0 <= iClosestSampleIndex)
 							{
 								closestX = line.DHC(iClosestSampleIndex);
-								pointFound.CoordTop = pointFound.CoordBottom = (float)EP.XMD(line.EHC(iClosestSampleIndex));
+								pointFound.CoordTop = pointFound.CoordBottom = EP.XMD(line.EHC(iClosestSampleIndex));
 							}
 							else
 							{
@@ -817,7 +817,7 @@ namespace Arction.WinForms.Charting
 						if (0 <= iClosestSampleIndex)
 						{
 							pointFound.MinIndex = iClosestSampleIndex;
-							pointFound.NearestX = (float)x.XMD(closestX, viewXMinimum, viewXMaximum);
+							pointFound.NearestX = x.XMD(closestX, viewXMinimum, viewXMaximum);
 							pointFound.PointCount = 1;
 							pointFound.SolveStatus = LineSeriesSolveStatus.OK;
 						}
@@ -1103,7 +1103,7 @@ namespace Arction.WinForms.Charting
 					}
 					else
 					{
-						m_cursorDragging = (Cursor)MouseCursors.SizeWE;
+						m_cursorDragging = MouseCursors.SizeWE;
 					}
 
 					WEC(this, this);
@@ -1134,7 +1134,7 @@ namespace Arction.WinForms.Charting
 					}
 					else
 					{
-						m_cursorDragging = (Cursor)MouseCursors.SizeWE;
+						m_cursorDragging = MouseCursors.SizeWE;
 					}
 					WEC(this, this);
 				}

@@ -230,7 +230,7 @@ namespace Arction.WinForms.Charting
 		{
 			if ( m_axisX != null && m_axisX.View != null )
 			{
-				ViewXY view = (ViewXY)m_axisX.View;
+				ViewXY view = m_axisX.View;
 				PointLineSeriesBase currentSeries = (PointLineSeriesBase)m_trigSeries;
 				bool found = false;
 
@@ -260,7 +260,7 @@ namespace Arction.WinForms.Charting
 				if ( !found )
 					throw new Exception( "Invalid series type" );
 
-				if ( (object)m_trigSeries != (object)currentSeries )
+				if (m_trigSeries != currentSeries)
 					OnParamsChanged( this, this, 0, "" );
 			}
 
@@ -381,7 +381,7 @@ namespace Arction.WinForms.Charting
 			{
 				if ( m_axisX != null && m_axisX.View != null && m_trigSeries != null )
 				{
-					ViewXY view = (ViewXY)m_axisX.View;
+					ViewXY view = m_axisX.View;
 					if ( m_trigSeries is PointLineSeries )
 						return view.m_listPointLineSeries.IndexOf( (PointLineSeries)m_trigSeries );
 					else
@@ -548,7 +548,7 @@ namespace Arction.WinForms.Charting
 		{
 			bool bSizeChanged = base.UpdateOwners( chrt );
 
-			if ( (object)chrt != (object)this )
+			if (chrt != this)
 			{
 				if ( m_axisX == null )
 				{

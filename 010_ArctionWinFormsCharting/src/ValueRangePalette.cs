@@ -260,7 +260,7 @@ namespace Arction.WinForms.Charting
 					{
                         Series3D.SurfaceSeries3DBase series = m_ownerChartNode as Arction.WinForms.Charting.Series3D.SurfaceSeries3DBase;
 						if( series.View3D != null )
-							maxvalue = ( series.View3D as Views.View3D.View3D ).
+							maxvalue =  series.View3D .
 								TransformSeriesValueToViewAxisValue( v.X, v.Y, v.Z, series ).Y;
 					}
 					else
@@ -281,7 +281,7 @@ namespace Arction.WinForms.Charting
 					if( series.m_axisZ != null && series.m_axisZ.m_bReversed )
 					{
 						v = new PointDouble3D( 0, m_dMinValue, 0 );
-						maxvalue = ( series.View3D as Views.View3D.View3D ).
+						maxvalue =  series.View3D .
 							TransformSeriesValueToViewAxisValue( v.X, v.Y, v.Z, series ).Y;
 						PaletteStep new_step = new PaletteStep( this ); 
 						new_step.m_dMaxValue = maxvalue;
@@ -399,7 +399,7 @@ namespace Arction.WinForms.Charting
 			if( m_ownerChartNode is Series3D.SurfaceSeries3DBase )
 			{
 				Series3D.SurfaceSeries3DBase series = (Series3D.SurfaceSeries3DBase)m_ownerChartNode;
-				value = ( series.View3D as Views.View3D.View3D ).TransformSeriesValueToViewAxisValue( 0, value, 0, series ).Y;
+				value =  series.View3D .TransformSeriesValueToViewAxisValue( 0, value, 0, series ).Y;
 			}
 
 			if ( m_type == PaletteType.Gradient )

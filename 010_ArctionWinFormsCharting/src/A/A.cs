@@ -114,7 +114,7 @@ namespace A
           this.m_grid[column] = new GridValuePoint[rowCount];
           for (int row = 0; row < rowCount; row++)
           {
-            this.m_grid[column][row] = new GridValuePoint((double)column, (double)row, values[column][row]);
+            this.m_grid[column][row] = new GridValuePoint(column, row, values[column][row]);
             this.m_coordX[column, row] = vertices[column][row].X;
             this.m_coordY[column, row] = vertices[column][row].Y;
             this.m_coordZ[column, row] = vertices[column][row].Z;
@@ -158,31 +158,31 @@ namespace A
               {
                 x = 0.0;
               }
-              if (x > (double)(columnCount - 1))
+              if (x > columnCount - 1)
               {
-                x = (double)(columnCount - 1);
+                x = columnCount - 1;
               }
               if (y < 0.0)
               {
                 y = 0.0;
               }
-              if (y > (double)(rowCount - 1))
+              if (y > rowCount - 1)
               {
-                y = (double)(rowCount - 1);
+                y = rowCount - 1;
               }
               // Scan every cell whose closed range holds the point, so a point on a shared edge is
               // written once per matching cell; the last match decides the coordinates and the
               // Tag.
               for (int column = 0; column < columnCount - 1; column++)
               {
-                double left = (double)column;
-                double right = (double)(column + 1);
+                double left = column;
+                double right = column + 1;
                 if (x >= left && x <= right)
                 {
                   for (int row = 0; row < rowCount - 1; row++)
                   {
-                    double bottom = (double)row;
-                    double top = (double)(row + 1);
+                    double bottom = row;
+                    double top = row + 1;
                     if (y >= bottom && y <= top)
                     {
                       double x1 = left;

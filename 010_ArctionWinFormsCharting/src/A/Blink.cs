@@ -48,7 +48,7 @@ namespace A
             m_startTime = startTimeTicks;
 
             // Create fill.
-            m_fill = new Fill((IChartNode)null);
+            m_fill = new Fill(null);
             // The fill stretches the icon as a bitmap over a transparent background.
             m_fill.m_bitmapFill.m_image = icon;
             m_fill.m_color = System.Drawing.Color.Transparent;
@@ -119,7 +119,7 @@ namespace A
             long dp = (dt - TIME_START) % TIME_PERIOD;
             if(dp <= TIME_FADE_IN)
             {
-                double perc = (double)dp / (double)TIME_FADE_IN;
+                double perc = dp / (double)TIME_FADE_IN;
                 // Linear ramp. For example, dp 10 gives perc 0.4 and strength 102.
                 strength = (byte)(alphaMin + (int)(perc * (alphaMax - alphaMin)));
                 gradientFrom = System.Drawing.Color.FromArgb(200, 0, 0, 0);
@@ -133,7 +133,7 @@ namespace A
             }
             else if(dp <= TIME_FADE_IN + TIME_STAY + TIME_FADE_OUT)
             {
-                double perc = (double)(dp - TIME_FADE_IN - TIME_STAY)/(double)TIME_FADE_OUT;
+                double perc = (dp - TIME_FADE_IN - TIME_STAY) / (double)TIME_FADE_OUT;
                 strength = (byte)(alphaMax - (int)(perc * (alphaMax - alphaMin)));
                 gradientFrom = System.Drawing.Color.FromArgb(200, 0, 0, 0);
                 gradientTo = System.Drawing.Color.FromArgb(100, 0, 0, 0);
@@ -145,7 +145,7 @@ namespace A
                 if (dt >= TIME_START + TIME_PERIOD)
                 {
                     strength = alphaMin;
-                    double dg = (double)(dp - TIME_OFF) / (double)(TIME_ON) * 100; //We will start fading after TIME_OFF;
+                    double dg = (dp - TIME_OFF) / (double)(TIME_ON) * 100; //We will start fading after TIME_OFF;
                     gradientFrom = ExtensionsClass.CalculateGradient(System.Drawing.Color.FromArgb(200, 0, 0, 0), System.Drawing.Color.FromArgb(0, 0, 0, 0), dg);
                     gradientTo = ExtensionsClass.CalculateGradient(System.Drawing.Color.FromArgb(100, 0, 0, 0), System.Drawing.Color.FromArgb(0, 0, 0, 0), dg);
                 }

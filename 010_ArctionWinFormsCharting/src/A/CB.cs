@@ -171,7 +171,7 @@ namespace A
         {
             int lo = Math.Min(p, q);
             int hi = Math.Max(p, q);
-            long edge = (long)lo * ((long)m_columns * m_rows) + hi;
+            long edge = lo * ((long)m_columns * m_rows) + hi;
             if (!points.ContainsKey(edge))
             {
                 T np = Node(p);

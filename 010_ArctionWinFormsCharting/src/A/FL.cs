@@ -656,7 +656,7 @@ namespace A
                                 // used.
                                 SolidBrush b = new SolidBrush(Color.Red); // only for color array
                                 if (ColorArrayGiven)
-                                    tb = (Brush)b;
+                                    tb = b;
 
                                 for (int i = 0; i < Npo; i++)
                                 {
@@ -1388,7 +1388,7 @@ namespace A
         {
             if ((double)A.Width<=0 || (double)A.Height<=0) return null;
             CL cl = new CL(CL.BL.L);
-            cl.I = (Pen)null;
+            cl.I = null;
 
             // C is reduced modulo 360. Negative inputs stay negative, e.g. -450 becomes -90.
             C = C % 360;
@@ -1964,10 +1964,10 @@ namespace A
                         // The outer box is computed in whole pixels. w and h are its right and
                         // bottom edges, not its size, e.g. centre 50, half-width 5, border 2 gives
                         // x = 43 and w = 57.
-                        int x = (int)(A[i].X - width - (int)(border));
-                        int y = (int)(A[i].Y - height - (int)(border));
-                        int w = (int)(x + width * 2 + (int)(border * 2));
-                        int h = (int)(y + height * 2 + (int)(border * 2));
+                        int x = (int)(A[i].X - width - border);
+                        int y = (int)(A[i].Y - height - border);
+                        int w = (int)(x + width * 2 + border * 2);
+                        int h = (int)(y + height * 2 + border * 2);
 
                         int ww = w - x;
                         int hh = h - y;
@@ -2405,8 +2405,8 @@ Arction.RenderingDefinitions.MessageSeverity.Warning
             float y2 = C.Y;
             float w1 = size.Width;
             float h1 = size.Height;
-            PointF P1 = new PointF((float)MathRoutines.RoundToInt(-F.X * w1), (float)MathRoutines.RoundToInt(-F.Y * h1));
-            Brush k = (Brush)new SolidBrush(I);
+            PointF P1 = new PointF(MathRoutines.RoundToInt(-F.X * w1), MathRoutines.RoundToInt(-F.Y * h1));
+            Brush k = new SolidBrush(I);
             Font FontRef = H;
 
             // SVG text uses baseline placement, so the ascent is added to Y as in WB.
@@ -2646,7 +2646,7 @@ Arction.RenderingDefinitions.MessageSeverity.Warning
         {
             CL cl = new CL(CL.BL.J);
             cl.J = new SolidBrush(C);
-            cl.I = (Pen)null;
+            cl.I = null;
             cl.Q(A);
 
             return cl;
@@ -2656,7 +2656,7 @@ Arction.RenderingDefinitions.MessageSeverity.Warning
         {
             CL cl = new CL(CL.BL.J);
             cl.J = new SolidBrush(C);
-            cl.I = (Pen)null;
+            cl.I = null;
             cl.Q(A);
 
             return cl;
@@ -2670,11 +2670,11 @@ Arction.RenderingDefinitions.MessageSeverity.Warning
         internal List<CL> SB(Arction.RenderingDefinitions.DrawColumnForArea[] A, bool C, bool F, Arction.WinForms.Charting.LineStyle H, Arction.WinForms.Charting.LineStyle I)
         {
             if (!C && !F)
-                return (List<CL>)null;
+                return null;
 
             int count = A.Length * 2;
-            List<Arction.RenderingDefinitions.PointFloat> First = (List<Arction.RenderingDefinitions.PointFloat>)null;
-            List<Arction.RenderingDefinitions.PointFloat> Second = (List<Arction.RenderingDefinitions.PointFloat>)null;
+            List<Arction.RenderingDefinitions.PointFloat> First = null;
+            List<Arction.RenderingDefinitions.PointFloat> Second = null;
 
             if (C && H != null && 0.0f < H.m_fWidth)
                 First = new List<Arction.RenderingDefinitions.PointFloat>(count * 2);
@@ -2683,7 +2683,7 @@ Arction.RenderingDefinitions.MessageSeverity.Warning
                 Second = new List<Arction.RenderingDefinitions.PointFloat>(count * 2);
 
             if (First == null && Second == null)
-                return (List<CL>)null;
+                return null;
 
             for (int index = 0; index < A.Length; index++)
             {
@@ -2694,34 +2694,34 @@ Arction.RenderingDefinitions.MessageSeverity.Warning
                     // Each column adds its first value, then its min and max when the span is at
                     // least 2 px, then its last value, so vertical spikes inside a single x stay
                     // visible.
-                    First.Add(new Arction.RenderingDefinitions.PointFloat((float)x, A[index].fFirstLowY));
+                    First.Add(new Arction.RenderingDefinitions.PointFloat(x, A[index].fFirstLowY));
 
                     if (2f <= A[index].fLowMaxY - A[index].fLowMinY)
                     {
-                        First.Add(new Arction.RenderingDefinitions.PointFloat((float)x, A[index].fLowMinY));
-                        First.Add(new Arction.RenderingDefinitions.PointFloat((float)x, A[index].fLowMaxY));
+                        First.Add(new Arction.RenderingDefinitions.PointFloat(x, A[index].fLowMinY));
+                        First.Add(new Arction.RenderingDefinitions.PointFloat(x, A[index].fLowMaxY));
                     }
 
                     if (A[index].fLastLowY != A[index].fFirstLowY)
                     {
-                        First.Add(new Arction.RenderingDefinitions.PointFloat((float)x, A[index].fLastLowY));
+                        First.Add(new Arction.RenderingDefinitions.PointFloat(x, A[index].fLastLowY));
                     }
                 }
                 
                 if (Second != null)
                 {
-                    Second.Add(new Arction.RenderingDefinitions.PointFloat((float)x, A[index].fFirstHighY));
+                    Second.Add(new Arction.RenderingDefinitions.PointFloat(x, A[index].fFirstHighY));
                     
                     if (2f <= A[index].fHighMaxY - A[index].fHighMinY)
                     {
-                        Second.Add(new Arction.RenderingDefinitions.PointFloat((float)x, A[index].fHighMinY));
+                        Second.Add(new Arction.RenderingDefinitions.PointFloat(x, A[index].fHighMinY));
                         // The high edge max is extended by one pixel.
-                        Second.Add(new Arction.RenderingDefinitions.PointFloat((float)x, A[index].fHighMaxY + 1f));
+                        Second.Add(new Arction.RenderingDefinitions.PointFloat(x, A[index].fHighMaxY + 1f));
                     }
                     
                     if (A[index].fLastHighY != A[index].fFirstHighY)
                     {
-                        Second.Add(new Arction.RenderingDefinitions.PointFloat((float)x, A[index].fLastHighY));
+                        Second.Add(new Arction.RenderingDefinitions.PointFloat(x, A[index].fLastHighY));
                     }
                 }
             }
@@ -2730,12 +2730,12 @@ Arction.RenderingDefinitions.MessageSeverity.Warning
             if (First != null)
                 cls.Add(SB(First.ToArray(), false, H, true));
             else
-                cls.Add((CL)null);
+                cls.Add(null);
 
             if (Second != null)
                 cls.Add(SB(Second.ToArray(), false, I, true));
             else
-                cls.Add((CL)null);
+                cls.Add(null);
 
             return cls;
         }
@@ -3431,37 +3431,37 @@ Arction.RenderingDefinitions.MessageSeverity.Warning
                 case Arction.RenderingDefinitions.LinePattern.Solid:
                     cl.I.DashStyle = DashStyle.Solid; break;
                 case Arction.RenderingDefinitions.LinePattern.Dash:
-                    A = (int)Math.Round((double)A / 3.0 / (double)cl.I.Width);
+                    A = (int)Math.Round(A / 3.0 / (double)cl.I.Width);
                     cl.I.DashPattern = new float[2]
                     {
-                     (float) A,
-                     (float) A
+                      A,
+                      A
                     }; 
                     break;
                 case Arction.RenderingDefinitions.LinePattern.DashDot:
-                    A = (int)Math.Round((double)A / 2.4 / (double)cl.I.Width);
+                    A = (int)Math.Round(A / 2.4 / (double)cl.I.Width);
                     cl.I.DashPattern = new float[4]
                     {
-                     (float) A,
-                     (float) A,
+                      A,
+                      A,
                      2f/cl.I.Width,
-                     (float) A
+                      A
                     };
                     break;
                 case Arction.RenderingDefinitions.LinePattern.Dot:
-                    A = (int)Math.Round((double)A / 5.0 / (double)cl.I.Width);
+                    A = (int)Math.Round(A / 5.0 / (double)cl.I.Width);
                     cl.I.DashPattern = new float[2]
                     {
-                     (float) A,
-                     (float) A
+                      A,
+                      A
                     }; 
                     break;
                 case Arction.RenderingDefinitions.LinePattern.SmallDot:
-                    A = (int)Math.Round((double)A / 7.0 / (double)cl.I.Width);
+                    A = (int)Math.Round(A / 7.0 / (double)cl.I.Width);
                     cl.I.DashPattern = new float[2]
                     {
-                     (float) A,
-                     (float) A
+                      A,
+                      A
                     }; 
                     break;
             }
@@ -3469,7 +3469,7 @@ Arction.RenderingDefinitions.MessageSeverity.Warning
             int num = C.Length;
             PointF[] temp = new PointF[num];
             for (int j = 0; j < num; ++j)
-                temp[j] = new PointF((float)C[j].X, (float)C[j].Y);
+                temp[j] = new PointF(C[j].X, C[j].Y);
 
             if (null != temp)
             {
@@ -3485,7 +3485,7 @@ Arction.RenderingDefinitions.MessageSeverity.Warning
         /// </summary>
         private static void QC(Arction.RenderingDefinitions.PointFloat[] A, IE C, CL F)
         {
-            F.J = (Brush)(new SolidBrush(C.F));
+            F.J = new SolidBrush(C.F);
             F.I = new Pen(C.F);
             F.H = CL.BL.H;
             SharpDX.Vector2[] vector2Array;
@@ -3497,7 +3497,7 @@ Arction.RenderingDefinitions.MessageSeverity.Warning
 
         private static void RC(Arction.RenderingDefinitions.PointFloat[] A, IE C, CL F)
         {
-            F.J = (Brush)(new SolidBrush(C.F));
+            F.J = new SolidBrush(C.F);
             F.I = new Pen(C.F);
             F.H = CL.BL.H;
             SharpDX.Vector2[] vector2Array;
@@ -3509,19 +3509,19 @@ Arction.RenderingDefinitions.MessageSeverity.Warning
 
         private void SC(Arction.RenderingDefinitions.PointFloat[] A, IE C, CL F)
         {
-            F.J = (Brush)(new SolidBrush(C.F));
+            F.J = new SolidBrush(C.F);
             F.I = new Pen(C.F);
             F.H = CL.BL.H;
             SharpDX.Vector2[] vector2Array;
             bool[] flagArray;
             Arction.RenderingEngine.RenderingEngineBase.CreateHarmonicCursorCommon(C.A, C.C, C.J, out vector2Array, out flagArray);
             Arction.RenderingDefinitions.PointFloat[] points = XC(A, vector2Array, flagArray);
-            F.Q(System.Linq.Enumerable.ToArray<Arction.RenderingDefinitions.PointFloat>((IEnumerable<Arction.RenderingDefinitions.PointFloat>)points));
+            F.Q(System.Linq.Enumerable.ToArray<Arction.RenderingDefinitions.PointFloat>(points));
         }
 
         private static void TC(Arction.RenderingDefinitions.PointFloat[] A, IE C, CL F)
         {
-            F.J = (Brush)(new SolidBrush(C.F));
+            F.J = new SolidBrush(C.F);
             F.I = new Pen(C.F);
             F.H = CL.BL.H;
             SharpDX.Vector2[] vector2Array;
@@ -3533,7 +3533,7 @@ Arction.RenderingDefinitions.MessageSeverity.Warning
 
         private static void UC(Arction.RenderingDefinitions.PointFloat[] A, IE C, CL F)
         {
-            F.J = (Brush)(new SolidBrush(C.F));
+            F.J = new SolidBrush(C.F);
             F.I = new Pen(C.F);
             F.H = CL.BL.H;
             SharpDX.Vector2[] vector2Array;
@@ -3545,7 +3545,7 @@ Arction.RenderingDefinitions.MessageSeverity.Warning
 
         private static void VC(Arction.RenderingDefinitions.PointFloat[] A, IE C, CL F)
         {
-            F.J = (Brush)(new SolidBrush(C.F));
+            F.J = new SolidBrush(C.F);
             F.I = new Pen(C.F);
             F.H = CL.BL.H;
             SharpDX.Vector2[] vector2Array;
@@ -3557,7 +3557,7 @@ Arction.RenderingDefinitions.MessageSeverity.Warning
 
         private static void WC(Arction.RenderingDefinitions.PointFloat[] A, IE C, CL F)
         {
-            F.J = (Brush)(new SolidBrush(C.F));
+            F.J = new SolidBrush(C.F);
             F.I = new Pen(C.F);
             F.H = CL.BL.H;
             SharpDX.Vector2[] vector2Array;

@@ -139,43 +139,43 @@ namespace A
 							case LegendBoxPosition.TopLeft:
 							case LegendBoxPosition.TopCenter:
 							case LegendBoxPosition.TopRight:
-								if ((this.m_LayeredTopAbsMaxHeight < (float)height))
+								if ((this.m_LayeredTopAbsMaxHeight < height))
 								{
-									this.m_LayeredTopAbsMaxHeight = (float)height;
+									this.m_LayeredTopAbsMaxHeight = height;
 								}
 								break;
 							case LegendBoxPosition.BottomLeft:
 							case LegendBoxPosition.BottomCenter:
 							case LegendBoxPosition.BottomRight:
-								if ((this.m_LayeredBottomAbsMaxHeight < (float)height))
+								if ((this.m_LayeredBottomAbsMaxHeight < height))
 								{
-									this.m_LayeredBottomAbsMaxHeight = (float)height;
+									this.m_LayeredBottomAbsMaxHeight = height;
 								}
 								break;
 							case LegendBoxPosition.LeftCenter:
-								if ((this.m_LayeredLeftAbsMaxWidth < (float)legendBoxXY.QS.F))
+								if ((this.m_LayeredLeftAbsMaxWidth < legendBoxXY.QS.F))
 								{
-									this.m_LayeredLeftAbsMaxWidth = (float)legendBoxXY.QS.F;
+									this.m_LayeredLeftAbsMaxWidth = legendBoxXY.QS.F;
 								}
 								break;
 							// Graph margin boxes count toward the side edges only when a segment
 							// array was set up above.
 							case LegendBoxPosition.GraphLeftMarginCenter:
-								if ((enabled && (this.m_LayeredLeftAbsMaxWidth < (float)legendBoxXY.QS.F)))
+								if ((enabled && (this.m_LayeredLeftAbsMaxWidth < legendBoxXY.QS.F)))
 								{
-									this.m_LayeredLeftAbsMaxWidth = (float)legendBoxXY.QS.F;
+									this.m_LayeredLeftAbsMaxWidth = legendBoxXY.QS.F;
 								}
 								break;
 							case LegendBoxPosition.RightCenter:
-								if ((this.m_LayeredRightAbsMaxWidth < (float)legendBoxXY.QS.F))
+								if ((this.m_LayeredRightAbsMaxWidth < legendBoxXY.QS.F))
 								{
-									this.m_LayeredRightAbsMaxWidth = (float)legendBoxXY.QS.F;
+									this.m_LayeredRightAbsMaxWidth = legendBoxXY.QS.F;
 								}
 								break;
 							case LegendBoxPosition.GraphRightMarginCenter:
-								if ((enabled && (this.m_LayeredRightAbsMaxWidth < (float)legendBoxXY.QS.F)))
+								if ((enabled && (this.m_LayeredRightAbsMaxWidth < legendBoxXY.QS.F)))
 								{
-									this.m_LayeredRightAbsMaxWidth = (float)legendBoxXY.QS.F;
+									this.m_LayeredRightAbsMaxWidth = legendBoxXY.QS.F;
 								}
 								break;
 							// Boxes docked inside the graph are kept per segment, so each stacked
@@ -186,9 +186,9 @@ namespace A
 								if (enabled)
 								{
 									int segmentIndex = this.GetSegmentIndex(yAxesLayout, legendBoxXY);
-									if ((this.m_SegmentedTopAbsMaxHeightArray[segmentIndex] < (float)height))
+									if ((this.m_SegmentedTopAbsMaxHeightArray[segmentIndex] < height))
 									{
-										this.m_SegmentedTopAbsMaxHeightArray[segmentIndex] = (float)height;
+										this.m_SegmentedTopAbsMaxHeightArray[segmentIndex] = height;
 									}
 								}
 								break;
@@ -198,9 +198,9 @@ namespace A
 								if (enabled)
 								{
 									int segmentIndex = this.GetSegmentIndex(yAxesLayout, legendBoxXY);
-									if ((this.m_SegmentedBottomAbsMaxHeightArray[segmentIndex] < (float)height))
+									if ((this.m_SegmentedBottomAbsMaxHeightArray[segmentIndex] < height))
 									{
-										this.m_SegmentedBottomAbsMaxHeightArray[segmentIndex] = (float)height;
+										this.m_SegmentedBottomAbsMaxHeightArray[segmentIndex] = height;
 									}
 								}
 								break;
@@ -611,7 +611,7 @@ namespace A
 					PointInt location = LegendBoxLayoutXY.CalculatePosition(legendBoxXY.m_position, this.m_viewXY, 0, 0, 0, legendBoxXY.m_shadow, legendBoxXY.QS.F, legendBoxXY.QS.H, this.m_chartWidth, this.m_chartHeight);
 					x = location.X;
 					y = location.Y;
-					LightningChartUltimate chart = this.m_viewXY.M as LightningChartUltimate;
+					LightningChartUltimate chart = m_viewXY.M;
 					if (((chart != null) && (chart.m_title != null) && chart.m_title.m_bVisible))
 					{
 						// Top-docked boxes move down by the title's OCB only for title alignments
@@ -645,8 +645,8 @@ namespace A
 					// for each margin it lies outside of. For example, x 300 in 800 less a 100
 					// margin gives 0.43.
 					var dragLocation = new PointInt(legendBoxXY.QO + legendBoxXY.SO, legendBoxXY.RO + legendBoxXY.TO);
-					legendBoxXY.UO = (float)legendBoxXY.m_borderRect.X / (float)(this.m_chartWidth - this.m_viewXY.m_iMarginRight);
-					legendBoxXY.YO = (float)legendBoxXY.m_borderRect.Y / (float)(this.m_chartHeight - this.m_viewXY.m_iMarginBottom);
+					legendBoxXY.UO = legendBoxXY.m_borderRect.X / (float)(this.m_chartWidth - this.m_viewXY.m_iMarginRight);
+					legendBoxXY.YO = legendBoxXY.m_borderRect.Y / (float)(this.m_chartHeight - this.m_viewXY.m_iMarginBottom);
 					legendBoxXY.VO = legendBoxXY.m_borderRect.X <= this.m_viewXY.m_iMarginLeft;
 					legendBoxXY.WO = ((this.m_chartWidth - this.m_viewXY.m_iMarginRight) <= legendBoxXY.m_borderRect.X);
 					legendBoxXY.XO = this.m_viewXY.m_iMarginTop <= legendBoxXY.m_borderRect.Y && !(legendBoxXY.m_borderRect.Y > (this.m_chartHeight - this.m_viewXY.m_iMarginBottom));
@@ -670,7 +670,7 @@ namespace A
 				PointInt location = LegendBoxLayoutXY.CalculatePosition(legendBoxXY.m_position, legendBoxXY.M as ViewBase, 0, 0, 0, legendBoxXY.m_shadow, legendBoxXY.QS.F, legendBoxXY.QS.H, this.m_chartWidth, this.m_chartHeight);
 				x = location.X;
 				y = location.Y;
-				LightningChartUltimate chart = this.m_viewXY.M as LightningChartUltimate;
+				LightningChartUltimate chart = m_viewXY.M;
 				if ((chart != null) && (chart.m_title != null) && chart.m_title.m_bVisible)
 				{
 					if ((legendBoxXY.m_position == LegendBoxPosition.TopLeft || legendBoxXY.m_position == LegendBoxPosition.TopCenter ||
@@ -712,7 +712,7 @@ namespace A
 			double xValue;
 			double yValue;
 			axisX.MLE(x, out xValue, false);
-			axisY.MLE((float)y, out yValue);
+			axisY.MLE(y, out yValue);
 			// BP keeps the top-left in axis values, alongside the pixel place stored in QS.
 			legendBoxXY.BP = new PointDouble2D(xValue, yValue);
 			legendBoxXY.QS.A = x;
@@ -1274,13 +1274,13 @@ namespace A
 				// and 6 < 7 adds a row, giving 4 rows of 2.
 				if (columnWidth * itemCount > chartWidth && legendBoxXY.m_layout == LegendBoxLayout.HorizontalRowSpan)
 				{
-					rowCount = (int)System.Math.Ceiling((double)((float)columnWidth * (float)itemCount / chartWidth));
+					rowCount = (int)System.Math.Ceiling((double)(columnWidth * (float)itemCount / chartWidth));
 					// Rows never exceed items, so there is at least one column before the loop.
 					if (rowCount > itemCount)
 					{
 						rowCount = itemCount;
 					}
-					columnCount = (int)System.Math.Floor((double)((float)itemCount / (float)rowCount));
+					columnCount = (int)System.Math.Floor((double)(itemCount / (float)rowCount));
 					while (columnCount > 0)
 					{
 						if (columnCount * rowCount >= itemCount)
@@ -1869,14 +1869,14 @@ namespace A
 				columnWidth = System.Math.Max(columnWidth, maxItemWidth);
 				columnWidth = System.Math.Max(columnWidth, entryWidth);
 				columnWidth = System.Math.Max(columnWidth, maxCategoryWidth + checkboxWidth);
-				rowCount = (int)((float)totalHeight / (float)rowHeight);
+				rowCount = (int)(totalHeight / (float)rowHeight);
 				// Column span splits the stack only when it is taller than the chart. For example,
 				// height 500, rows of 20 and chart 200 give 3 columns of 8 rows; 24 < 25, so a
 				// fourth column is added.
 				if (totalHeight > chartHeight && legendBoxXY.m_layout == LegendBoxLayout.VerticalColumnSpan)
 				{
-					columnCount = (int)System.Math.Ceiling((double)((float)totalHeight / (float)chartHeight));
-					rowCount = (int)((float)totalHeight / (float)columnCount / rowHeight);
+					columnCount = (int)System.Math.Ceiling((double)(totalHeight / (float)chartHeight));
+					rowCount = (int)(totalHeight / (float)columnCount / rowHeight);
 					while (rowCount > 0)
 					{
 						// The loop stops once columns times rows hold all rows of the stack. It
@@ -2686,7 +2686,7 @@ namespace A
 			}
 			// Title position value 0 is compared by number. Here the title lies sideways, so its
 			// height, not its width, takes part.
-			if (scale != null && scale.m_bVisible && (int)scale.m_surfaceScaleTitlePosition == 0)
+			if (scale != null && scale.m_bVisible && scale.m_surfaceScaleTitlePosition == 0)
 			{
 				if (horizontal)
 				{

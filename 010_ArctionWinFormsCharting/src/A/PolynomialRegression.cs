@@ -50,7 +50,7 @@ namespace A
 			int power = 0;
 			while (power <= this.m_degree)
 			{
-				powers[power] = Math.Pow(x, (double)power);
+				powers[power] = Math.Pow(x, power);
 				power++;
 			}
 			return powers;

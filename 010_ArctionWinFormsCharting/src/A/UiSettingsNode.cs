@@ -17,7 +17,7 @@ namespace A
 
 		/// <summary>Constructor</summary>
 		internal UiSettingsNode()
-			: this((IChartNode)null, (K)null)
+			: this(null, null)
 		{
 		}
 
@@ -55,7 +55,7 @@ namespace A
 			{
 				// Reference comparison. Reassigning the same settings does nothing, so the node is
 				// not added twice to a list that accepts duplicates.
-				if ((object)m_settings == (object)value)
+				if (m_settings == value)
 					return;
 				if (m_settings != null)
 				{
@@ -125,7 +125,7 @@ namespace A
 
 		/// <summary>Constructor</summary>
 		internal UiSettingsRenderNode()
-			: this((IChartNode)null, (K)null)
+			: this(null, null)
 		{
 		}
 

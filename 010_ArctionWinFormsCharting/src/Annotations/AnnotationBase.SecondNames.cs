@@ -421,7 +421,7 @@ namespace Arction.WinForms.Charting.Annotations
         /// <summary>The view the annotation belongs to.</summary>
         internal ViewBase OwnerView
         {
-            get { return m_owner as ViewBase; }
+            get { return m_owner; }
         }
 
         /// <summary>The annotation's selected state under the names the views and the chart read it by.</summary>

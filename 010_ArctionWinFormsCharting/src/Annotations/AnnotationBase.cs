@@ -367,7 +367,7 @@ namespace Arction.WinForms.Charting.Annotations
 			m_textNeutralLocation1 = default(PointFloat);
 			// White solid fill with no owner, released together with the other fills in
 			// ReleaseFillRenderData.
-			m_FillGapHandle = new Fill((IChartNode)null);
+			m_FillGapHandle = new Fill(null);
 			m_FillGapHandle.m_color = Color.White;
 			m_FillGapHandle.m_enumStyle = RectFillStyle.ColorOnly;
 			m_FillGapHandle.m_enumGradientFillType = GradientFill.Solid;
@@ -760,9 +760,9 @@ namespace Arction.WinForms.Charting.Annotations
 		/// </summary>
 		void DisposeArrowDrawData()
 		{
-			ExtensionsClass.DisposeDrawData(m_arrowBeginData as DrawData);
-			ExtensionsClass.DisposeDrawData(m_arrowEndData as DrawData);
-			ExtensionsClass.DisposeDrawData(m_arrowLineData as DrawData);
+			ExtensionsClass.DisposeDrawData(m_arrowBeginData);
+			ExtensionsClass.DisposeDrawData(m_arrowEndData);
+			ExtensionsClass.DisposeDrawData(m_arrowLineData);
 			m_arrowBeginData = null;
 			m_arrowEndData = null;
 			m_arrowLineData = null;
@@ -3464,19 +3464,19 @@ namespace Arction.WinForms.Charting.Annotations
 
 			// Set in advance for the body tests below, and reset to None if nothing is hit.
 			m_mouseOverPart = MouseOverPart.Body;
-			if (m_fillData0 != null && ParentChart.m_rd.IsMouseOverDrawData(m_fillData0, (float)x, (float)y))
+			if (m_fillData0 != null && ParentChart.m_rd.IsMouseOverDrawData(m_fillData0, x, y))
 			{
 				return true;
 			}
-			if (m_fillData1 != null && ParentChart.m_rd.IsMouseOverDrawData(m_fillData1, (float)x, (float)y))
+			if (m_fillData1 != null && ParentChart.m_rd.IsMouseOverDrawData(m_fillData1, x, y))
 			{
 				return true;
 			}
-			if (m_border0 != null && ParentChart.m_rd.IsMouseOverDrawData(m_border0, (float)x, (float)y))
+			if (m_border0 != null && ParentChart.m_rd.IsMouseOverDrawData(m_border0, x, y))
 			{
 				return true;
 			}
-			if (m_border1 != null && ParentChart.m_rd.IsMouseOverDrawData(m_border1, (float)x, (float)y))
+			if (m_border1 != null && ParentChart.m_rd.IsMouseOverDrawData(m_border1, x, y))
 			{
 				return true;
 			}
@@ -3492,27 +3492,27 @@ namespace Arction.WinForms.Charting.Annotations
 					return true;
 				}
 			}
-			if (m_arrowLine0 != null && ParentChart.m_rd.IsMouseOverDrawData(m_arrowLine0, (float)x, (float)y))
+			if (m_arrowLine0 != null && ParentChart.m_rd.IsMouseOverDrawData(m_arrowLine0, x, y))
 			{
 				return true;
 			}
-			if (m_arrowLine1 != null && ParentChart.m_rd.IsMouseOverDrawData(m_arrowLine1, (float)x, (float)y))
+			if (m_arrowLine1 != null && ParentChart.m_rd.IsMouseOverDrawData(m_arrowLine1, x, y))
 			{
 				return true;
 			}
-			if (m_arrowBegin0 != null && ParentChart.m_rd.IsMouseOverDrawData(m_arrowBegin0, (float)x, (float)y))
+			if (m_arrowBegin0 != null && ParentChart.m_rd.IsMouseOverDrawData(m_arrowBegin0, x, y))
 			{
 				return true;
 			}
-			if (m_arrowBegin1 != null && ParentChart.m_rd.IsMouseOverDrawData(m_arrowBegin1, (float)x, (float)y))
+			if (m_arrowBegin1 != null && ParentChart.m_rd.IsMouseOverDrawData(m_arrowBegin1, x, y))
 			{
 				return true;
 			}
-			if (m_arrowEnd0 != null && ParentChart.m_rd.IsMouseOverDrawData(m_arrowEnd0, (float)x, (float)y))
+			if (m_arrowEnd0 != null && ParentChart.m_rd.IsMouseOverDrawData(m_arrowEnd0, x, y))
 			{
 				return true;
 			}
-			if (m_arrowEnd1 != null && ParentChart.m_rd.IsMouseOverDrawData(m_arrowEnd1, (float)x, (float)y))
+			if (m_arrowEnd1 != null && ParentChart.m_rd.IsMouseOverDrawData(m_arrowEnd1, x, y))
 			{
 				return true;
 			}

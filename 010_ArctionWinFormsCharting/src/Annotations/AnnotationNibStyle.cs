@@ -317,7 +317,7 @@ namespace Arction.WinForms.Charting.Annotations
             if (axisPolar == null && ExtensionsClass.IsInVisualTree(viewBase, false) && m_iAssignPolarAxisIndex >= 0
                 && m_iAssignPolarAxisIndex < viewBase.m_viewPolar.polarAxes.Count)
             {
-                axisPolar = (Axes.AxisPolar)viewBase.m_viewPolar.polarAxes[m_iAssignPolarAxisIndex];
+                axisPolar = viewBase.m_viewPolar.polarAxes[m_iAssignPolarAxisIndex];
                 bChanged2 = true;
             }
             else if (!bChanged2 && axisPolar != null && ExtensionsClass.IsInVisualTree(viewBase, false))
@@ -765,7 +765,7 @@ namespace Arction.WinForms.Charting.Annotations
             }
             else
             {
-                m_targetScreenCoord.m_fX = (Single)(fMouseX);
+                m_targetScreenCoord.m_fX = fMouseX;
                 m_targetScreenCoord.m_fY = fMouseY;
             }
         }

@@ -88,7 +88,7 @@ namespace Arction
 							// GM and IM still hold the values from the previous call here, because
 							// they are rewritten only at the end. This width therefore lags one
 							// pass behind.
-							this.LM.Add(xAxis.PLE(m_axisLayoutExtended, i, xAxis.m_dMinimum, xAxis.m_dMaximum, this.BG, (int)(this.au - GM - IM), false));
+							this.LM.Add(xAxis.PLE(m_axisLayoutExtended, i, xAxis.m_dMinimum, xAxis.m_dMaximum, this.BG, this.au - GM - IM, false));
 							this.MM.Add(xAxis.m_enumLabelsPos);
 
 							if (xAxis.m_title != null)
@@ -205,7 +205,7 @@ namespace Arction
 						case XAxisAutoPlacement.AllTop:
 							for (int i = 0; i < this.TM; ++i)
 							{
-								this.WM += (float)this.LM[i];
+								this.WM += this.LM[i];
 
 								Charting.Axes.AxisX axis = this.KM[i];
 								if (titleAutoPlacement)
@@ -263,7 +263,7 @@ namespace Arction
 									{
 										bottomCount += 1;
 
-										this.WM += (float)this.LM[i];
+										this.WM += this.LM[i];
 
 										Charting.Axes.AxisX axis = this.KM[i];
 										if (titleAutoPlacement)
@@ -328,7 +328,7 @@ namespace Arction
 									{
 										bottomCount += 1;
 
-										this.WM += (float)this.LM[i];
+										this.WM += this.LM[i];
 
 										Charting.Axes.AxisX axis = this.KM[i];
 										if (titleAutoPlacement)
@@ -389,7 +389,7 @@ namespace Arction
 									{
 										topCount += 1;
 
-										this.WM += (float)this.LM[i];
+										this.WM += this.LM[i];
 
 										Charting.Axes.AxisX axis = this.KM[i];
 										if (titleAutoPlacement)
@@ -1097,13 +1097,13 @@ namespace Arction
 							{
 								if (vsb.m_alignment == VerticalScrollBarAlignment.LeftToGraph)
 								{
-									int val = (int)((float)vsb.m_offset.X + (float)vsb.m_size.Width + vsb.m_border.m_fWidth * 2);
+									int val = (int)(vsb.m_offset.X + (float)vsb.m_size.Width + vsb.m_border.m_fWidth * 2);
 									if (val > marginMaxLeft)
 										marginMaxLeft = val;
 								}
 								else if (vsb.m_alignment == VerticalScrollBarAlignment.RightToGraph)
 								{
-									int val = (int)((float)vsb.m_offset.X + (float)vsb.m_size.Width + vsb.m_border.m_fWidth * 2);
+									int val = (int)(vsb.m_offset.X + (float)vsb.m_size.Width + vsb.m_border.m_fWidth * 2);
 									if (val > marginMaxRight)
 										marginMaxRight = val;
 								}

@@ -463,7 +463,7 @@ namespace Arction.WinForms.Charting.Axes
         /// </summary>
         protected virtual void CreateMajorGridStyle()
         {
-            m_majorTickStyle = new AxisTickStyle((IChartNode)this);
+            m_majorTickStyle = new AxisTickStyle(this);
             m_majorTickStyle.m_iLineLength = 8;
             m_majorTickStyle.m_color = DefaultColors.AxisMajorDivTick;
             m_majorTickStyle.m_enumAlignment = Alignment.Near;
@@ -474,7 +474,7 @@ namespace Arction.WinForms.Charting.Axes
         /// </summary>
         protected virtual void CreateMinorTickStyle()
         {
-            m_minorTickStyle = new AxisTickStyle((IChartNode)this);
+            m_minorTickStyle = new AxisTickStyle(this);
             m_minorTickStyle.m_iLineLength = 6;
             // The minor ticks use the major tick colour at half alpha.
             m_minorTickStyle.m_color = Color.FromArgb(
@@ -490,7 +490,7 @@ namespace Arction.WinForms.Charting.Axes
         /// </summary>
         protected virtual void CreateMajorGrid()
         {
-            m_majorGrid = new GridOptions((IChartNode)this);
+            m_majorGrid = new GridOptions(this);
             // The grids use a quarter of their tick style's alpha, so grid lines stay fainter than
             // ticks.
             m_majorGrid.m_color = Color.FromArgb(
@@ -508,7 +508,7 @@ namespace Arction.WinForms.Charting.Axes
         /// </summary>
         protected virtual void CreateMinorGrid()
         {
-            m_minorGrid = new GridOptions((IChartNode)this);
+            m_minorGrid = new GridOptions(this);
             m_minorGrid.m_color = Color.FromArgb(
             m_minorTickStyle.m_color.A / 4,
                 m_minorTickStyle.m_color.R,
@@ -785,7 +785,7 @@ namespace Arction.WinForms.Charting.Axes
             {
                 // The arithmetic is done in decimal so that large axis values do not lose tick
                 // precision or overflow silently as they would in double or long.
-                if (((decimal)axisValue * 10000000m + CachedTicksAxis) <= (decimal)long.MaxValue)
+                if (((decimal)axisValue * 10000000m + CachedTicksAxis) <= long.MaxValue)
                     return new DateTime((long)((decimal)axisValue * 10000000m) + CachedTicksAxis);
             }
             catch { }
@@ -1319,7 +1319,7 @@ namespace Arction.WinForms.Charting.Axes
             // Number of labels the axis can hold: axis length in pixels divided by the pixel
             // budget per label in m_iDefaultMaxDivCount. For example, 400 px / 10 gives 40 labels
             // at most.
-            int maximumOutput = (int)((double)fAxisLength / (double)m_iDefaultMaxDivCount);
+            int maximumOutput = (int)((double)fAxisLength / m_iDefaultMaxDivCount);
 
             int refMaxDivCount;
             // The division count at the configured MajorDiv is capped at int.MaxValue so the cast
@@ -2462,7 +2462,7 @@ namespace Arction.WinForms.Charting.Axes
                 {
                     prevHandler = this.m_eventOnRangeHasChanged;
                     newHandler = (RangeChangedEventHandler)Delegate.Combine(prevHandler, value);
-                } while ((RangeChangedEventHandler)System.Threading.Interlocked.CompareExchange(ref this.m_eventOnRangeHasChanged, newHandler, prevHandler) != prevHandler);
+                } while (System.Threading.Interlocked.CompareExchange(ref this.m_eventOnRangeHasChanged, newHandler, prevHandler) != prevHandler);
             }
             remove
             {
@@ -2473,7 +2473,7 @@ namespace Arction.WinForms.Charting.Axes
                 {
                     prevHandler = this.m_eventOnRangeHasChanged;
                     newHandler = (RangeChangedEventHandler)Delegate.Remove(prevHandler, value);
-                } while ((RangeChangedEventHandler)System.Threading.Interlocked.CompareExchange(ref this.m_eventOnRangeHasChanged, newHandler, prevHandler) != prevHandler);
+                } while (System.Threading.Interlocked.CompareExchange(ref this.m_eventOnRangeHasChanged, newHandler, prevHandler) != prevHandler);
             }
         } // RangeChanged
 
@@ -2491,7 +2491,7 @@ namespace Arction.WinForms.Charting.Axes
                 {
                     prevHandler = this.m_eventOnFormatValueLabel;
                     newHandler = (FormatValueLabelEventHandler)Delegate.Combine(prevHandler, value);
-                } while ((FormatValueLabelEventHandler)System.Threading.Interlocked.CompareExchange(ref this.m_eventOnFormatValueLabel, newHandler, prevHandler) != prevHandler);
+                } while (System.Threading.Interlocked.CompareExchange(ref this.m_eventOnFormatValueLabel, newHandler, prevHandler) != prevHandler);
             }
             remove
             {
@@ -2502,7 +2502,7 @@ namespace Arction.WinForms.Charting.Axes
                 {
                     prevHandler = this.m_eventOnFormatValueLabel;
                     newHandler = (FormatValueLabelEventHandler)Delegate.Remove(prevHandler, value);
-                } while ((FormatValueLabelEventHandler)System.Threading.Interlocked.CompareExchange(ref this.m_eventOnFormatValueLabel, newHandler, prevHandler) != prevHandler);
+                } while (System.Threading.Interlocked.CompareExchange(ref this.m_eventOnFormatValueLabel, newHandler, prevHandler) != prevHandler);
             }
         }
 

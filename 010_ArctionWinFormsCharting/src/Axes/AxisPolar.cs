@@ -91,7 +91,7 @@ namespace Arction.WinForms.Charting.Axes
                         // Minor circles split each major step into m_iMinorDivCount parts. Only
                         // count - 1 circles are drawn between two majors, because iMinor starts at
                         // 1.
-                        double dAngleGridMinor = (double)dAngleGrid1Deg / (double)m_iMinorDivCount;
+                        double dAngleGridMinor = (double)dAngleGrid1Deg / m_iMinorDivCount;
 
                         for (int iMinor = 1; iMinor < m_iMinorDivCount; iMinor++)
                         {
@@ -185,8 +185,8 @@ namespace Arction.WinForms.Charting.Axes
             double dAmplitudeTickMajorDist = dAmplitudeAxisLen / this.m_iGridDivCount;
             double dAmplitudikMajorStepDist = dAmplitudeLenOfAmplitudes / this.m_iGridDivCount;//Axis lenght of amplitudes / major div count.
 
-            vecAxisLine[0] = new PointFloat((float)(m_drawCenter.X + dInnerCircleR), (float)m_drawCenter.Y);
-            vecAxisLine[1] = new PointFloat((float)(m_drawCenter.X + dInnerCircleR + dAmplitudeAxisLen), (float)m_drawCenter.Y);
+            vecAxisLine[0] = new PointFloat((float)(m_drawCenter.X + dInnerCircleR), m_drawCenter.Y);
+            vecAxisLine[1] = new PointFloat((float)(m_drawCenter.X + dInnerCircleR + dAmplitudeAxisLen), m_drawCenter.Y);
 
             this.m_rectAxisLine =
                 new RectangleF(vecAxisLine[0].X + (float)dAmplitudeAxisLen / 2,
@@ -359,7 +359,7 @@ namespace Arction.WinForms.Charting.Axes
                         for (int minor_counter = 0; minor_counter < this.m_iMinorDivCount - 1; minor_counter++)
                         {
                             vecTicksMinor[iMinorTickCounter * 2] = new PointFloat(xMinor, yMinor);
-                            vecTicksMinor[iMinorTickCounter * 2 + 1] = new PointFloat(xMinor, yMinor + (float)m_minorTickStyle.m_iLineLength);
+                            vecTicksMinor[iMinorTickCounter * 2 + 1] = new PointFloat(xMinor, yMinor + m_minorTickStyle.m_iLineLength);
 
 
                             AxisRoundBase.RotatePointAroundAnotherPoint(this.m_drawCenter, ref vecTicksMinor[iMinorTickCounter * 2], dRotAngle);
@@ -513,7 +513,7 @@ namespace Arction.WinForms.Charting.Axes
             {
                 // The multiplier compounds on each pass (x1, x10, x100 and so on), so lower10
                 // grows quickly. The loop stops once it passes the step or overflows to infinity.
-                lower10 = Math.Pow(10, (double)i) * lower10;
+                lower10 = Math.Pow(10, i) * lower10;
 
                 if (double.IsInfinity(lower10))
                 {

@@ -869,7 +869,7 @@ namespace Arction.WinForms.Charting.Axes
 		{
 			// This overload takes radians and converts them to degrees for ValueToCoord. By
 			// default it returns pixel coordinates, not DIP.
-			PointFloat px = ValueToCoord((IPointPolar)new PointPolar(Extensions.Extensions.RadToDeg(angle), amplitude, null), useDIP);
+			PointFloat px = ValueToCoord(new PointPolar(Extensions.Extensions.RadToDeg(angle), amplitude, null), useDIP);
 			return ExtensionsClass.CastToRF(px);
 		}
 
@@ -968,7 +968,7 @@ namespace Arction.WinForms.Charting.Axes
 			}
 
 			Arction.RenderingDefinitions.PointFloat result = ExtensionsClass.CastRF(ValueToCoord(
-				(IPointPolar)new PointPolar(Extensions.Extensions.RadToDeg(angle), title.m_pointAngular.Y, null),
+                new PointPolar(Extensions.Extensions.RadToDeg(angle), title.m_pointAngular.Y, null),
 				false));
 
 			result.X += title.ScreenOffsetX;

@@ -1086,7 +1086,7 @@ namespace Arction.WinForms.Charting.Axes
             if (ticks.TicksVisible)
             {
                 object lineData = Chart.m_rd.MakeLineDrawData(tickPoints, true, ticks.TickLineWidth,
-                    unchecked((Arction.RenderingDefinitions.LinePattern)(-1)), 1, (Arction.RenderingDefinitions.LineAntialias)0,
+                    unchecked((Arction.RenderingDefinitions.LinePattern)(-1)), 1, 0,
                     ticks.TickColor, (Arction.RenderingDefinitions.LineJointMitering)1, true, false);
 
                 DrawData tickDrawData = lineData as DrawData;
@@ -1101,7 +1101,7 @@ namespace Arction.WinForms.Charting.Axes
             if (m_gridOptionsAngular != null && m_gridOptionsAngular.m_bVisible)
             {
                 GridAxisLineDrawItem = Chart.m_rd.MakeLineDrawData(gridPoints, true, m_gridOptionsAngular.m_fLineWidth,
-                    m_gridOptionsAngular.m_enumPattern, m_gridOptionsAngular.m_iPatternScale, (Arction.RenderingDefinitions.LineAntialias)0,
+                    m_gridOptionsAngular.m_enumPattern, m_gridOptionsAngular.m_iPatternScale, 0,
                     m_gridOptionsAngular.m_color.ToArgb(), (Arction.RenderingDefinitions.LineJointMitering)1, true, false);
             }
 

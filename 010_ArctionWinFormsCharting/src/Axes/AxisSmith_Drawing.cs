@@ -337,7 +337,7 @@ namespace Arction.WinForms.Charting.Axes
                 // A real value r gives a circle tangent to the right edge of the chart circle, so
                 // its center is circleSize - radius to the right of the draw center.
                 arcRadius = AxisSmithBase.TransformValue(value, 1) * circleSize;
-                arcCenter = new Arction.RenderingDefinitions.PointFloat((float)(m_drawCenter.X + circleSize - arcRadius), (float)m_drawCenter.Y);
+                arcCenter = new Arction.RenderingDefinitions.PointFloat((float)(m_drawCenter.X + circleSize - arcRadius), m_drawCenter.Y);
                 edgePoint = ToUnitCirclePoint(new PointSmith(value, 0, false, null)) * (float)circleSize;
                 drawSize = arcRadius;
                 arrowHead = arcCenter;
@@ -707,8 +707,8 @@ namespace Arction.WinForms.Charting.Axes
 
             double d = size;
             double curr_pos = 0;
-            arch1[0] = new Arction.RenderingDefinitions.PointFloat((float)(m_drawCenter.X - d / 2), (float)(m_drawCenter.Y));
-            arch1[1] = new Arction.RenderingDefinitions.PointFloat((float)(m_drawCenter.X + d / 2), (float)(m_drawCenter.Y));
+            arch1[0] = new Arction.RenderingDefinitions.PointFloat((float)(m_drawCenter.X - d / 2), m_drawCenter.Y);
+            arch1[1] = new Arction.RenderingDefinitions.PointFloat((float)(m_drawCenter.X + d / 2), m_drawCenter.Y);
             // m_rectAxisLine stores the axis thickness in its height, and real grid labels are
             // lifted by that height.
             m_rectAxisLine = new RectangleF(arch1[0].X + (float)d / 2f,
@@ -727,7 +727,7 @@ namespace Arction.WinForms.Charting.Axes
             m_rectScaleNibMax = new RectangleF(point4.X, point4.Y, nibWidth, nibHeight);
             m_dAngleScaleNib = MathRoutines.RadiansAsDegrees(curr_pos);
             // Destroy old graphics objects
-            ExtensionsClass.DisposeDrawData(m_edAxisLineGraphic as DrawData);
+            ExtensionsClass.DisposeDrawData(m_edAxisLineGraphic);
             m_edAxisLineGraphic = OwnerChart.m_rd.MakeLineDrawData(arch1, true, m_iAxisThickness, Arction.RenderingDefinitions.LinePattern.Solid, 1, Arction.RenderingDefinitions.LineAntialias.None, m_axisColor.ToArgb(), Arction.RenderingDefinitions.LineJointMitering.Flat, true,
             false);
             m_bAxisPropertyDirty = false;

@@ -22,7 +22,7 @@ namespace Arction.WinForms.Charting.Axes
 
 		internal AxisXYBase() { }
 
-		internal AxisXYBase(ViewXY owner) : base((IChartNode)owner)
+		internal AxisXYBase(ViewXY owner) : base(owner)
 		{
 			this.m_valueType = Arction.WinForms.Charting.AxisValueType.Number;
 		}
@@ -52,7 +52,7 @@ namespace Arction.WinForms.Charting.Axes
 		{
 			if (this.m_scaleNib != null)
 				this.m_scaleNib.Dispose();
-			this.m_scaleNib = new AxisDragNib((IChartNode)this);
+			this.m_scaleNib = new AxisDragNib(this);
 		}
 		#endregion
 
@@ -62,7 +62,7 @@ namespace Arction.WinForms.Charting.Axes
 		{
 			// Primary rectangle hit test with a 1 pixel margin on each side, so thin axes are
 			// easier to hit.
-			if ((float)X >= this.m_rectPrimary.X - 1f && (float)X <= this.m_rectPrimary.Right + 1f && (float)Y >= this.m_rectPrimary.Y - 1f && (float)Y <= this.m_rectPrimary.Bottom + 1f)
+			if (X >= this.m_rectPrimary.X - 1f && X <= this.m_rectPrimary.Right + 1f && Y >= this.m_rectPrimary.Y - 1f && Y <= this.m_rectPrimary.Bottom + 1f)
 				return true;
 
 			return false;
@@ -119,10 +119,10 @@ namespace Arction.WinForms.Charting.Axes
 		internal virtual bool MouseIsOverActiveArea(int x, int y)
 		{
 			// Points on a nib are excluded so the active area never takes a nib hit.
-			if (this.m_rectNibMax.Contains((float)x, (float)y))
+			if (this.m_rectNibMax.Contains(x, y))
 				return false;
 
-			if (this.m_rectNibMin.Contains((float)x, (float)y))
+			if (this.m_rectNibMin.Contains(x, y))
 				return false;
 
 			return this.m_rectActiveArea.Left <= x && x <= this.m_rectActiveArea.Right && this.m_rectActiveArea.Y <= y && y <= this.m_rectActiveArea.Bottom;
@@ -259,10 +259,10 @@ namespace Arction.WinForms.Charting.Axes
 					// captured when the drag began, so the step stays fixed while the range
 					// changes. Example: 0.5 per pixel and a 20 pixel drag give a change of 10.
 					if (this is AxisY)
-						num3 = this.m_dNibDragValuePerPixel * (double)num2;
+						num3 = this.m_dNibDragValuePerPixel * num2;
 					else if (this is AxisX)
 					{
-						num3 = this.m_dNibDragValuePerPixel * (double)num1;
+						num3 = this.m_dNibDragValuePerPixel * num1;
 
 						AxisX axis_x2 = this as AxisX;
 						//prevent jump to other segment at the segment switching coordinate
@@ -422,7 +422,7 @@ namespace Arction.WinForms.Charting.Axes
 				else if (this is AxisX)
 				{
 					AxisX axis_x = this as AxisX;
-					float xDeltaCoord = (float)num1;
+					float xDeltaCoord = num1;
 
 					if (this.m_dragEvent == DragEvent.ScaleNibMin)
 					{
@@ -540,16 +540,16 @@ namespace Arction.WinForms.Charting.Axes
 						float yCoordOfValue = axisY.PJE(this.m_dScrollStartMinimum, fGraphSegmentTop, fGraphSegmentHeight);
 						float yCoordOfValue2 = axisY.PJE(this.m_dScrollStartMaximum, fGraphSegmentTop, fGraphSegmentHeight);
 
-						num5 = axisY.QJE((float)(int)yCoordOfValue + (float)deltaY, fGraphSegmentTop, fGraphSegmentHeight);
-						axisMax = axisY.QJE((float)(int)yCoordOfValue2 + (float)deltaY, fGraphSegmentTop, fGraphSegmentHeight);
+						num5 = axisY.QJE((int)yCoordOfValue + (float)deltaY, fGraphSegmentTop, fGraphSegmentHeight);
+						axisMax = axisY.QJE((int)yCoordOfValue2 + (float)deltaY, fGraphSegmentTop, fGraphSegmentHeight);
 
 						// A delta that pushes either end to infinity is replaced by the last delta
 						// that gave finite values. The initial Int32.MaxValue stands until a
 						// finite delta is seen.
 						if (double.IsInfinity(axisMax) || double.IsInfinity(num5))
 						{
-							num5 = axisY.QJE((float)(int)yCoordOfValue + (float)this.m_iLastValidScrollDelta, fGraphSegmentTop, fGraphSegmentHeight);
-							axisMax = axisY.QJE((float)(int)yCoordOfValue2 + (float)this.m_iLastValidScrollDelta, fGraphSegmentTop, fGraphSegmentHeight);
+							num5 = axisY.QJE((int)yCoordOfValue + (float)this.m_iLastValidScrollDelta, fGraphSegmentTop, fGraphSegmentHeight);
+							axisMax = axisY.QJE((int)yCoordOfValue2 + (float)this.m_iLastValidScrollDelta, fGraphSegmentTop, fGraphSegmentHeight);
 						}
 						else
 						{
@@ -569,7 +569,7 @@ namespace Arction.WinForms.Charting.Axes
 							float yCoordShift = axisY.XMD(num5) - axisY.XMD(this.m_dZeroLogClamp);
 							axisY.JWB = old;
 
-							axisMax = axisY.QJE((float)(int)yCoordOfValue2 + (float)deltaY - yCoordShift, fGraphSegmentTop, fGraphSegmentHeight);
+							axisMax = axisY.QJE((int)yCoordOfValue2 + (float)deltaY - yCoordShift, fGraphSegmentTop, fGraphSegmentHeight);
 
 							if (this.m_dMinimum <= this.m_dZeroLogClamp)
 								skipOperation = true;
@@ -676,7 +676,7 @@ namespace Arction.WinForms.Charting.Axes
 			this.m_dScrollValuePerPixel = view.CND(this, 100, 100, -1, -1.0) / 100.0;
 			// X uses the delta passed in. Y measures from the scroll start, current minus start,
 			// so moving down raises the values.
-			double axisDelta = this.m_dScrollValuePerPixel * (double)(this is AxisX ? DeltaX : iMouseY - this.m_iScrollStartY);
+			double axisDelta = this.m_dScrollValuePerPixel * (this is AxisX ? DeltaX : iMouseY - this.m_iScrollStartY);
 
 			dMinimum = this.m_dScrollStartMinimum + axisDelta;
 			axisMax = dMinimum + uDelta;
@@ -714,8 +714,8 @@ namespace Arction.WinForms.Charting.Axes
 			int ilocalx = screenPoint.X;
 			int ilocaly = screenPoint.Y;
 			Rectangle rectangle = Screen.FromPoint(new Point(ilocalx, ilocaly)).Bounds;
-			double localright = (double)rectangle.Width + (double)rectangle.X;
-			double localbottom = (double)rectangle.Height + (double)rectangle.Y;
+			double localright = rectangle.Width + (double)rectangle.X;
+			double localbottom = rectangle.Height + (double)rectangle.Y;
 
 			if (this is AxisX)
 			{
@@ -729,7 +729,7 @@ namespace Arction.WinForms.Charting.Axes
 					else
 						this.StopScalingContinuation();
 				}
-				else if (localright - 10.0 < (double)ilocalx)
+				else if (localright - 10.0 < ilocalx)
 				{
 					if (this.IsOutsideScreens((int)localright + 5, ilocaly))
 					{
@@ -756,7 +756,7 @@ namespace Arction.WinForms.Charting.Axes
 					else
 						this.StopScalingContinuation();
 				}
-				else if (localbottom - 10.0 < (double)ilocaly)
+				else if (localbottom - 10.0 < ilocaly)
 				{
 					if (this.IsOutsideScreens(ilocalx, (int)localbottom + 5))
 					{
@@ -1117,7 +1117,7 @@ namespace Arction.WinForms.Charting.Axes
 		{
 			get
 			{
-				return this.M as ViewXY;
+				return M;
 			}
 		}
 		#endregion

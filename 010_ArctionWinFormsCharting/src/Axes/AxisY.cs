@@ -424,7 +424,7 @@ namespace Arction.WinForms.Charting.Axes
     		if ( m_miniScale != null )
     			m_miniScale.Dispose();
 
-    		m_miniScale = new MiniScale( (IChartNode)this) {
+    		m_miniScale = new MiniScale(this) {
     			// init
     			m_bVisible = false
     		};
@@ -436,7 +436,7 @@ namespace Arction.WinForms.Charting.Axes
                 m_title.Dispose();
             }
 
-			m_title = new AxisYTitle((IChartNode)this);
+			m_title = new AxisYTitle(this);
 			m_title.WWD();
 		}
 
@@ -446,7 +446,7 @@ namespace Arction.WinForms.Charting.Axes
                 m_units.Dispose();
             }
 
-            m_units = new AxisYTitle((IChartNode)this, global::A.DB.GB) {
+            m_units = new AxisYTitle(this, global::A.DB.GB) {
                 // init
                 m_bVisible = false,
                 m_dAngle = 0.0,

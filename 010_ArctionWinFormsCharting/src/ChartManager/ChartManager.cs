@@ -700,7 +700,7 @@ namespace Arction.WinForms.Charting.ChartManager
 										// On an X axis, an X-bound band shows the Hand cursor and
 										// a Y-bound band shows No. This mirrors the binding check
 										// in SeriesTransfer_converter.
-										if (((Band)series as Band).m_enumBinding == AxisBinding.XAxis)
+										if (((Band)series).m_enumBinding == AxisBinding.XAxis)
 										{
 											if (Cursor.Current != Cursors.Hand)
 											{
@@ -772,7 +772,7 @@ namespace Arction.WinForms.Charting.ChartManager
 					}
 					else if (series is Band)
 					{
-						((Band)series as Band).SetProperCursor();
+						((Band)series).SetProperCursor();
 					}
 					else
 					{

@@ -55,12 +55,12 @@ namespace Arction.WinForms.Charting.Internal
 		{
 			// A bounds check, edges included, runs first. The engine's per-object tests run only
 			// for points inside the bounds.
-			if (this.range != null && (float)this.range.Bounds.X <= (float)x && (float)x <= this.range.Bounds.Right && (float)this.range.Bounds.Y <= (float)y && (float)y <= this.range.Bounds.Bottom)
+			if (this.range != null && (float)this.range.Bounds.X <= x && x <= this.range.Bounds.Right && (float)this.range.Bounds.Y <= y && y <= this.range.Bounds.Bottom)
 			{
 				for (int i = 0; i < this.drawData.Count; i++)
 				{
 					object obj = this.drawData[i];
-					if (engine.IsMouseOverDrawData(obj, (float)x, (float)y))
+					if (engine.IsMouseOverDrawData(obj, x, y))
 					{
 						return true;
 					}
@@ -71,12 +71,12 @@ namespace Arction.WinForms.Charting.Internal
 
 		public bool IsMouseOverTriangle(int x, int y, IRenderingEngine engine, float tolerance, out int index)
 		{
-			if (this.range != null && (float)this.range.Bounds.X <= (float)x && (float)x <= this.range.Bounds.Right && (float)this.range.Bounds.Y <= (float)y && (float)y <= this.range.Bounds.Bottom)
+			if (this.range != null && (float)this.range.Bounds.X <= x && x <= this.range.Bounds.Right && (float)this.range.Bounds.Y <= y && y <= this.range.Bounds.Bottom)
 			{
 				for (int i = 0; i < this.drawData.Count; i++)
 				{
 					object obj = this.drawData[i];
-					if (engine.IsMouseOverTriangleDrawData(obj, (float)x, (float)y, tolerance, out index))
+					if (engine.IsMouseOverTriangleDrawData(obj, x, y, tolerance, out index))
 					{
 						return true;
 					}

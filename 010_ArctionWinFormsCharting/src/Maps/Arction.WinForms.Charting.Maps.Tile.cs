@@ -339,7 +339,7 @@ namespace Arction.WinForms.Charting.Maps
                         return;
                     }
 
-                    if ((int)m_tileLayer.m_mapProvider == 0)
+                    if (m_tileLayer.m_mapProvider == 0)
                     {
                         downloadURI = CreateHereMapsURI(layerType, id, code, stylePath);
                     }
@@ -388,7 +388,7 @@ namespace Arction.WinForms.Charting.Maps
         {
             int serverNumber = m_tileLayer.QRB;
             string uriMiddle = m_tileLayer.m_bHEREUseProduction ? "" : global::A.HM.C(63854);
-            if ((int)layerType == 0)
+            if (layerType == 0)
             {
                 return string.Format(global::A.HM.C(67813),
                                 serverNumber, uriMiddle, m_zoom, m_x, m_y, m_tileLayer.m_strHEREAppID, m_tileLayer.m_strHEREAppCode);
@@ -406,7 +406,7 @@ namespace Arction.WinForms.Charting.Maps
         {
             int serverNumber = tileCacheWriter.QRB % 4 + 1;
             string uriMiddle = m_tileLayer.m_bHEREUseProduction ? "" : global::A.HM.C(63854);
-            if ((int)layerType == 0)
+            if (layerType == 0)
             {
                 downloadURI = string.Format(global::A.HM.C(67813),
                                 serverNumber, uriMiddle, m_zoom, m_x, m_y, m_tileLayer.m_strHEREAppID, m_tileLayer.m_strHEREAppCode);

@@ -386,7 +386,7 @@ namespace Arction.WinForms.Charting.Maps
             }
             // The non-short-circuit | always runs the style's setParent. It returns true if either
             // call returned true.
-            return bRval | ((LineStyle)m_lineStyle).setParent(this);
+            return bRval | m_lineStyle.setParent(this);
         }
         #endregion
     }

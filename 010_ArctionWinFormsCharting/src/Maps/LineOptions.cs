@@ -214,7 +214,7 @@ namespace Arction.WinForms.Charting.Maps
             }
             // The non-short-circuit | makes all three setParent calls run. It returns true if any
             // of them returned true.
-            return bRval | ((LineStyle)m_lineStyle).setParent(this) | ((MapItemTitle)m_itemNameTextStyle).setParent(this);
+            return bRval | m_lineStyle.setParent(this) | m_itemNameTextStyle.setParent(this);
         }
         #endregion
 

@@ -2387,7 +2387,7 @@ namespace Arction.WinForms.Charting.Maps
 			{
 				flags |= 0x4000;
 			}
-			else if (sender == (object)m_listBackground || sender == (object)m_cityOptions || sender == (object)m_landOptions || sender == (object)m_lakeOptions || sender == (object)m_riverOptions || sender == (object)m_roadOptions || sender == (object)m_otherOptions)
+			else if (sender == m_listBackground || sender == m_cityOptions || sender == m_landOptions || sender == m_lakeOptions || sender == m_riverOptions || sender == m_roadOptions || sender == m_otherOptions)
 			{
 				flags |= 0x4000;
 			}

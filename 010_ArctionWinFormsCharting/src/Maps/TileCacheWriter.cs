@@ -460,7 +460,7 @@ namespace Arction.WinForms.Charting.Maps
 
                             m_iTilesWritten++;
                             // Shared counter, also bumped by the worker for tiles already on disk.
-                            m_dWriteProgress = (double)m_iTilesWritten / (double)m_iMaxNumberOfTiles;
+                            m_dWriteProgress = m_iTilesWritten / (double)m_iMaxNumberOfTiles;
                             bool bIscanceled = false;
                             if (Progress != null)
                             {

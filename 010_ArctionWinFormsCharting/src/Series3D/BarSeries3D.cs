@@ -482,7 +482,7 @@ namespace Arction.WinForms.Charting.Series3D
             double fBarsZStep = (m_AxisBinding3DZ.m_dMaximum - m_AxisBinding3DZ.m_dMinimum) / visibleBarCount;
 
             //Scaling from X data range to world width
-            double fNowBarScaleX = fValueRange / (double)view3D.m_dimensions.m_fX;
+            double fNowBarScaleX = fValueRange / view3D.m_dimensions.m_fX;
 
             double fBackSideOffset = 0;
 
@@ -846,7 +846,7 @@ namespace Arction.WinForms.Charting.Series3D
                     dd_text.m_boundingBox.Minimum = point2;
                     dd_text.m_boundingBox.Maximum = point2;
                     // True for any shadow style whose enum value is non-zero.
-                    dd_text.m_bSameRender = (int)m_valueLabelStyle.m_shadow.m_style != 0;
+                    dd_text.m_bSameRender = m_valueLabelStyle.m_shadow.m_style != 0;
                     m_valueLabelStyle.m_boundingBox = System.Drawing.RectangleF.Empty;
 
                     SupplyCustomValueStringEventArgs value = new SupplyCustomValueStringEventArgs();

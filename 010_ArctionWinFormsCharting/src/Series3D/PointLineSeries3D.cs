@@ -174,7 +174,7 @@ namespace Arction.WinForms.Charting.Series3D
 
         private void initTitle()
         {
-            m_title = new SeriesTitle3D( this, TextStyle.DefaultFont() as Font );
+            m_title = new SeriesTitle3D( this, TextStyle.DefaultFont() );
             // The title starts hidden and empty.
             m_title.m_bVisible = false;
             m_title.m_dAngle = 0;
@@ -215,7 +215,7 @@ namespace Arction.WinForms.Charting.Series3D
             {
                 for (int i = 0; i < m_aPoints.Length; i++)
                 {
-                    m_awfPointLineColors[i] = Color.FromArgb((int)m_pointsCompactColored[m_aPoints[i].Index].Color);
+                    m_awfPointLineColors[i] = Color.FromArgb(m_pointsCompactColored[m_aPoints[i].Index].Color);
                 }
             }
         }
@@ -959,7 +959,7 @@ namespace Arction.WinForms.Charting.Series3D
                 max.Y = m_pointStyle.m_size.m_fHeight / 2.0f;
                 max.Z = m_pointStyle.m_size.m_fDepth / 2.0f;
 
-                Vector3 translation = new Vector3( (float)m_aPoints[i].X, m_aPoints[i].Y, m_aPoints[i].Z );
+                Vector3 translation = new Vector3(m_aPoints[i].X, m_aPoints[i].Y, m_aPoints[i].Z );
                 if (m_bIndividualPointSizes && m_pointsType == PointsType3D.Points && m_points != null && m_aPoints[i].Index < m_points.Length)
                 {
                     scaleFactor = m_points[m_aPoints[i].Index].SizeFactor;
@@ -1264,7 +1264,7 @@ namespace Arction.WinForms.Charting.Series3D
                                     ChartTools.DoubleToString(p.X, decimalChar),
                                     ChartTools.DoubleToString(p.Y, decimalChar),
                                     ChartTools.DoubleToString(p.Z, decimalChar),
-                                    ((int)p.Color).ToString(CultureInfo.InvariantCulture)
+                                    p.Color.ToString(CultureInfo.InvariantCulture)
                                 );
                                 sw.WriteLine(strLine2);
                             }
@@ -1996,7 +1996,7 @@ namespace Arction.WinForms.Charting.Series3D
                 MouseItemBase.NormalizeToPixels(ref x, ref y);
             }
 
-            Ray mouseRay = m_owner.m_rb.ProjectPointToRay( new Vector2( (float)x, (float)y ) );
+            Ray mouseRay = m_owner.m_rb.ProjectPointToRay( new Vector2(x, y) );
 
             float fDistanceFromCamera;
 
@@ -2062,10 +2062,10 @@ namespace Arction.WinForms.Charting.Series3D
                     for (int i = 0; i < aScaledPoints.Length - 1; i++)
                     {
                         //First point
-                        Vector3 start = new Vector3((float)aScaledPoints[i].X, (float)aScaledPoints[i].Y, (float)aScaledPoints[i].Z);
+                        Vector3 start = new Vector3(aScaledPoints[i].X, aScaledPoints[i].Y, aScaledPoints[i].Z);
 
                         //End point
-                        Vector3 end = new Vector3((float)aScaledPoints[i + 1].X, (float)aScaledPoints[i + 1].Y, (float)aScaledPoints[i + 1].Z);
+                        Vector3 end = new Vector3(aScaledPoints[i + 1].X, aScaledPoints[i + 1].Y, aScaledPoints[i + 1].Z);
 
                         float correctDistanceToCameraNearPlane = Single.NaN;
                         Vector3 nearestPointOnLine;

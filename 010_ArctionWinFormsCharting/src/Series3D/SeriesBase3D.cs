@@ -718,7 +718,7 @@ namespace Arction.WinForms.Charting.Series3D
 				// so the hit test and the ray agree.
 				MouseItemBase.SDD(ref x, ref y);
 			}
-			return NGC(x, y, O.RB.VVD(new Vector2((float)x, (float)y)), out i);
+			return NGC(x, y, O.RB.VVD(new Vector2(x, y)), out i);
 		}
 
 		internal virtual bool NGC(int x, int y, Ray ray, out float distance, bool option = false)

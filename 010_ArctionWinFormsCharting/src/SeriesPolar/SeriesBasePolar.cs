@@ -81,7 +81,7 @@ namespace Arction.WinForms.Charting.SeriesPolar
             // Re-resolves the axis from the stored index when the reparented owner differs from
             // the one before the base call, or when no axis is assigned yet, unless the index is
             // -1 (no axis).
-            if (this.m_iAssignPolarAxisIndex >= 0 && ((object)b != (object)this.M || this.FP == null))
+            if (this.m_iAssignPolarAxisIndex >= 0 && (b != M || this.FP == null))
             {
                 if (this.O == null)
                 {
@@ -200,7 +200,7 @@ namespace Arction.WinForms.Charting.SeriesPolar
             if (this.m_title.m_bVisible)
             {
                 // Divides by NZ, which the guard above keeps at 1 or more.
-                this.JLB = new PointFloat(num4 / ((float) this.NZ), num5 / ((float) this.NZ));
+                this.JLB = new PointFloat(num4 / NZ, num5 / NZ);
             }
             if (flag)
             {
@@ -619,7 +619,7 @@ namespace Arction.WinForms.Charting.SeriesPolar
                         throw new System.Exception("AsignPolarAxisIndex" + Environment.NewLine + "Invalid assign axis index." + Environment.NewLine + "Operation:" + Environment.NewLine + "Chart.Views.ViewPolar.SeriesCollection.CustomAdd(Arction.WinForms.Charting.SeriesPolar.SeriesBasePolar series, int index)");
                     }
                     // Notifies only when the resolved axis object actually changed.
-                    if ((object)this.FP != (object)oldAxis)
+                    if (FP != oldAxis)
                     {
                         this.WEC(this, this, 96, "");
                     }

@@ -121,7 +121,7 @@ namespace Arction.WinForms.Charting.SeriesSmith
             // The title sits at the mean of the point coordinates; points at (10,20) and (30,40)
             // put it at (20,30).
             if (m_title.m_bVisible == true)
-                m_pointFTitleCoord = new PointFloat(totalXCoord / (float)PointCount, totalYCoord / (float)PointCount);
+                m_pointFTitleCoord = new PointFloat(totalXCoord / PointCount, totalYCoord / PointCount);
 
             if (m_bLineVisible == true)
                 m_DrawDataLine = m_chart.m_rd.MakeLineDrawData(aPoints, false, m_lineStyle.m_fWidth, m_lineStyle.m_enumPattern, m_lineStyle.m_iPatternScale, m_lineStyle.m_enumAntiAliasing, m_lineStyle.m_color.ToArgb(), m_lineStyle.SecondaryColorArgb, true, false);

@@ -335,7 +335,7 @@ namespace Arction.WinForms.Charting.SeriesXY
         internal A.LD CFB;
         internal DataBreakingOptions m_dataBreaking;
         internal bool m_bContinuousOverScaleBreak;
-        public PointLineSeriesBase(Arction.WinForms.Charting.Views.ViewXY.ViewXY owner) : base((IChartNode)owner) { m_DebugID = PointLineSeriesBase.s_debugIdCounter++; }
+        public PointLineSeriesBase(Arction.WinForms.Charting.Views.ViewXY.ViewXY owner) : base(owner) { m_DebugID = PointLineSeriesBase.s_debugIdCounter++; }
 
         public PointLineSeriesBase() { m_DebugID = PointLineSeriesBase.s_debugIdCounter++; }
 
@@ -375,7 +375,7 @@ namespace Arction.WinForms.Charting.SeriesXY
             if (m_lineStyle != null)
                 m_lineStyle.Dispose();
 
-            m_lineStyle = new LineStyle((IChartNode)this);
+            m_lineStyle = new LineStyle(this);
 
             m_lineStyle.m_fWidth = 2f;
             m_lineStyle.m_enumAntiAliasing = LineAntialias.Normal;
@@ -390,7 +390,7 @@ namespace Arction.WinForms.Charting.SeriesXY
             if (m_pointStyle != null)
                 m_pointStyle.Dispose();
 
-            m_pointStyle = new PointShapeStyle((IChartNode)this);
+            m_pointStyle = new PointShapeStyle(this);
 
             m_pointStyle.m_color1 = Color.Red;
             m_pointStyle.m_color2 = Color.Black;
@@ -405,7 +405,7 @@ namespace Arction.WinForms.Charting.SeriesXY
             if (m_title != null)
                 m_title.Dispose();
 
-            m_title = new SeriesTitle((IChartNode)this);
+            m_title = new SeriesTitle(this);
         }
 
         /// <summary>
@@ -417,7 +417,7 @@ namespace Arction.WinForms.Charting.SeriesXY
             if (m_palette != null)
                 m_palette.Dispose();
 
-            m_palette = new ValueRangePalette((IChartNode)this);
+            m_palette = new ValueRangePalette(this);
 
             m_palette.m_dMinValue = 0;
             int transval = 255;
@@ -436,7 +436,7 @@ namespace Arction.WinForms.Charting.SeriesXY
             if (m_dataBreaking != null)
                 m_dataBreaking.Dispose();
 
-            m_dataBreaking = new DataBreakingOptions((ChartNode)this);
+            m_dataBreaking = new DataBreakingOptions(this);
         }
         /// <summary>
         /// The owned objects are disposed only when disposing is true. Their references are nulled
@@ -785,7 +785,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                 // the axis range. A width of 800 with margins 40 and 60 over a range of 0 to 100
                 // gives 7 px per unit. X and Y are scaled separately so the distances compare in
                 // pixels and not in data units.
-                double fMultS = ((double)(this.O.au - this.O.m_viewXY.m_margins.Left - this.O.m_viewXY.m_margins.Right)) / (this.DP.m_dMaximum - this.DP.m_dMinimum);
+                double fMultS = (this.O.au - this.O.m_viewXY.m_margins.Left - this.O.m_viewXY.m_margins.Right) / (this.DP.m_dMaximum - this.DP.m_dMinimum);
                 
                 float fTop;
                 float fHeight;

@@ -259,7 +259,7 @@ using Arction.WinForms.Charting.Views.ViewXY;
 
 					// This sentinel marks "nothing accepted yet". The check before returning
 					// compares against the same value, so both must change together.
-					float minDelta = (float)(Int32.MaxValue);
+					float minDelta = int.MaxValue;
 
 					// A negative index means every bundle whose interval holds x is searched, and
 					// the closest one is kept. Otherwise only the preselected bundle is solved.
@@ -355,7 +355,7 @@ using Arction.WinForms.Charting.Views.ViewXY;
 
 					// Only return the inner result if some bundle gave an OK result. Otherwise the
 					// empty NoPointsFound result is returned.
-					if (minDelta < (float)Int32.MaxValue)
+					if (minDelta < int.MaxValue)
 					{
 						return resultInner;
 					}

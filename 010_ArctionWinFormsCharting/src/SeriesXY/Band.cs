@@ -1145,7 +1145,7 @@ namespace Arction.WinForms.Charting.SeriesXY
             {
                 // ResizeBorderWidth is in pixels and is not clamped. A negative value makes both
                 // edge ranges empty, so no resize can start.
-                float iResizeBorderWidth = (float)m_iResizeBorderWidth;
+                float iResizeBorderWidth = m_iResizeBorderWidth;
                 bool bReversed = false;
 
                 if (m_enumBinding == AxisBinding.XAxis)

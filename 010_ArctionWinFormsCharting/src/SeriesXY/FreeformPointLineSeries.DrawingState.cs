@@ -105,7 +105,7 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// <summary>Reports a change of the series to its owner.</summary>
         internal void OnDataUpdated(object sender, object item, ViewEventIDs id, string name)
         {
-            ChildPropertyChanged(sender, item, (uint)(id == ViewEventIDs.DataUpdated ? Flags.REFRESH | Flags.DATA_AREAS : Flags.REFRESH), name);
+            ChildPropertyChanged(sender, item, id == ViewEventIDs.DataUpdated ? Flags.REFRESH | Flags.DATA_AREAS : Flags.REFRESH, name);
         }
 
         internal double ParseDouble(string text)

@@ -126,7 +126,7 @@ namespace Arction.WinForms.Charting.SeriesXY
         /// </summary>
         private void SetErrorBarSettings_Construct()
         {
-            this.m_errorBarSettings = new ErrorBarSettings((IChartNode)this);
+            this.m_errorBarSettings = new ErrorBarSettings(this);
         }
 
         /// <summary>
@@ -217,12 +217,12 @@ namespace Arction.WinForms.Charting.SeriesXY
             // The current settings are disposed only when they are being replaced by a different
             // object, so setting the same instance again keeps it usable.
             if (this.m_errorBarSettings != null)
-                if ((object) this.m_errorBarSettings != (object) errorBarSettings)
+                if (m_errorBarSettings != errorBarSettings)
                     this.m_errorBarSettings.Dispose();
             this.m_errorBarSettings = errorBarSettings;
             // A null value is replaced by fresh default settings, so ErrorBars is never left null.
             if (this.m_errorBarSettings != null)
-                this.m_errorBarSettings.SetOwner((IChartNode) this);
+                this.m_errorBarSettings.SetOwner(this);
             else
                 this.SetErrorBarSettings_Construct();
         }
@@ -2444,7 +2444,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                 }
                 else
                 {
-                    DrawData.Dispose((object)this.m_drawDataSecondaryPathLine);
+                    DrawData.Dispose(m_drawDataSecondaryPathLine);
                 }
                 this.m_stat.XMax = double.MinValue;
                 this.m_stat.XMin = double.MaxValue;
@@ -2887,7 +2887,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                     if (drawingPath == (int)DrawingPath.ViewPath)
                         ExtensionsClass.DisposeAll<SeriesDrawData>(this.m_drawDataViewPathPoints);
                     else
-                        DrawData.Dispose((object)this.m_drawDataSecondaryPathPoints);
+                        DrawData.Dispose(m_drawDataSecondaryPathPoints);
 
                     if (!this.m_bLineVisible)
                     {
@@ -3343,10 +3343,10 @@ namespace Arction.WinForms.Charting.SeriesXY
             this.m_iViewPathStartIndex = 0;
             this.m_iSecondaryPathStartIndex = 0;
 
-            DrawData.Dispose((object)this.m_drawDataViewPathErrorPointsX);
-            DrawData.Dispose((object)this.m_drawDataSecondaryPathErrorPointsX);
-            DrawData.Dispose((object)this.m_drawDataViewPathErrorPointsY);
-            DrawData.Dispose((object)this.m_drawDataSecondaryPathErrorPointsY);
+            DrawData.Dispose(m_drawDataViewPathErrorPointsX);
+            DrawData.Dispose(m_drawDataSecondaryPathErrorPointsX);
+            DrawData.Dispose(m_drawDataViewPathErrorPointsY);
+            DrawData.Dispose(m_drawDataSecondaryPathErrorPointsY);
 
             base.DisposeDrawData(disposeAll);
         }

@@ -311,7 +311,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 
 			// The buffer holds four bytes per cell, one 32-bit ARGB integer each, e.g. 200 x 100
 			// cells take 80000 bytes.
-			int DFB = (int)(4 * iDataCountY * iDataCountX);
+			int DFB = 4 * iDataCountY * iDataCountX;
 			byte[] bytes = new byte[DFB];
 			bool dataOrderDifferent = false;
 
@@ -325,26 +325,26 @@ namespace Arction.WinForms.Charting.SeriesXY
 					// transposed, and width and height are swapped for every later texture call.
 					if (QGB == IntensityGridValuesDataOrder.ColumnsRows)
 					{
-						Parallel.For(0, (int)iDataCountX, global::A.NE.I, delegate(int x)
+						Parallel.For(0, iDataCountX, global::A.NE.I, delegate(int x)
 						{
 							fixed (byte* BytesAsFixed2 = bytes)
 							{
 								// Each source array fills iDataCountY consecutive integers, so
 								// array x starts at byte 4 * iDataCountY * x.
 								byte* target = BytesAsFixed2 + (4 * (iDataCountY * x));
-								Marshal.Copy(PFB[x], 0, (IntPtr)target, (int)iDataCountY);
+								Marshal.Copy(PFB[x], 0, (IntPtr)target, iDataCountY);
 							}
 						});
 						dataOrderDifferent = true;
 					}
 					else
 					{
-						Parallel.For(0, (int)iDataCountY, global::A.NE.I, delegate(int y)
+						Parallel.For(0, iDataCountY, global::A.NE.I, delegate(int y)
 						{
 							fixed (byte* BytesAsFixed2 = bytes)
 							{
 								byte* target = BytesAsFixed2 + (4 * (iDataCountX * y));
-								Marshal.Copy(PFB[y], 0, (IntPtr)target, (int)iDataCountX);
+								Marshal.Copy(PFB[y], 0, (IntPtr)target, iDataCountX);
 							}
 						});
 						//no modification needed, row-based implementation canonically copies data to
@@ -353,7 +353,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 				}
 				else
 				{
-					Parallel.For(0, (int)iDataCountX, global::A.NE.I, delegate(int x)
+					Parallel.For(0, iDataCountX, global::A.NE.I, delegate(int x)
 					{
 						fixed (byte* BytesAsFixed = bytes)
 						{
@@ -362,7 +362,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 							for (int y = 0; y < iDataCountY; y++)
 							{
 								//Write integer.
-								int index22 = (int)(4 * (y * iDataCountX + x));
+								int index22 = 4 * (y * iDataCountX + x);
 								
 								*(int*)(BytesAsFixed + index22) = ConversionRoutines.F(m_data[x, y].Color);
 							}
@@ -378,7 +378,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 				LFB = (float)m_palette.NQ[m_palette.NQ.Count - 1].m_dMaxValue;
 				// This local hides the field of the same name. It is the largest value a color
 				// integer can take in the paletted fill.
-				float FFB = (float)0xFFFFFF;
+				float FFB = 0xFFFFFF;
 				FillPalettedBytes(bytes, KFB, LFB, FFB, iDataCountX, iDataCountY);
 			}
 			else if (m_fillStyle == IntensityFillStyle.Toned)
@@ -402,22 +402,22 @@ namespace Arction.WinForms.Charting.SeriesXY
 			{
 				if (dataOrderDifferent)
 				{
-					O.m_rd.UpdateIntensityGridPixelTexture(GFB, out indexTurn, (int)iDataCountY, (int)iDataCountX);
+					O.m_rd.UpdateIntensityGridPixelTexture(GFB, out indexTurn, iDataCountY, iDataCountX);
 				}
 				else
 				{
-					O.m_rd.UpdateIntensityGridPixelTexture(GFB, out indexTurn, (int)iDataCountX, (int)iDataCountY);
+					O.m_rd.UpdateIntensityGridPixelTexture(GFB, out indexTurn, iDataCountX, iDataCountY);
 				}
 			}
 			else
 			{
 				if (dataOrderDifferent)
 				{
-					O.m_rd.UpdateIntensityGridPixelTexture(HFB, out indexTurn, (int)iDataCountY, (int)iDataCountX);
+					O.m_rd.UpdateIntensityGridPixelTexture(HFB, out indexTurn, iDataCountY, iDataCountX);
 				}
 				else
 				{
-					O.m_rd.UpdateIntensityGridPixelTexture(HFB, out indexTurn, (int)iDataCountX, (int)iDataCountY);
+					O.m_rd.UpdateIntensityGridPixelTexture(HFB, out indexTurn, iDataCountX, iDataCountY);
 				}
 			}
 
@@ -429,11 +429,11 @@ namespace Arction.WinForms.Charting.SeriesXY
 			{
 				if (dataOrderDifferent)
 				{
-					O.m_rd.SetTextureBytes(indexTurn, bytes, (int)iDataCountY, (int)iDataCountX);
+					O.m_rd.SetTextureBytes(indexTurn, bytes, iDataCountY, iDataCountX);
 				}
 				else
 				{
-					O.m_rd.SetTextureBytes(indexTurn, bytes, (int)iDataCountX, (int)iDataCountY);
+					O.m_rd.SetTextureBytes(indexTurn, bytes, iDataCountX, iDataCountY);
 				}
 				texture = indexTurn;
 			}
@@ -441,11 +441,11 @@ namespace Arction.WinForms.Charting.SeriesXY
 			{
 				if (dataOrderDifferent)
 				{
-					texture = O.m_rd.CreateTexture(bytes, (int)iDataCountY, (int)iDataCountX);
+					texture = O.m_rd.CreateTexture(bytes, iDataCountY, iDataCountX);
 				}
 				else
 				{
-					texture = O.m_rd.CreateTexture(bytes, (int)iDataCountX, (int)iDataCountY);
+					texture = O.m_rd.CreateTexture(bytes, iDataCountX, iDataCountY);
 				}
 			}
 
@@ -533,7 +533,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 			{
 				// Each y iteration writes only its own row of the buffer, so the parallel
 				// iterations do not overlap.
-				Parallel.For(0, (int)iDataCountY, global::A.NE.I, delegate(int y)
+				Parallel.For(0, iDataCountY, global::A.NE.I, delegate(int y)
 				{
 					fixed (byte* BytesAsFixed = bytes)
 					{
@@ -544,7 +544,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 						{
 							//Drawing every pixel: manual indexing.
 							helper_value = (float)this.OFB[x][y];
-							index = (int)(4 * (y * iDataCountX + x));
+							index = 4 * (y * iDataCountX + x);
 							//Color average: in different steps regarding min and max.
 							if (helper_value > LFB)
 							{
@@ -570,7 +570,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 			}
 			else if (OFB != null && QGB == IntensityGridValuesDataOrder.RowsColumns)
 			{
-				Parallel.For(0, (int)iDataCountY, global::A.NE.I, delegate(int y)
+				Parallel.For(0, iDataCountY, global::A.NE.I, delegate(int y)
 					{
 						fixed (byte* BytesAsFixed = bytes)
 						{
@@ -581,7 +581,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 							{
 								//Drawing every pixel: manual indexing.
 								helper_value = (float)this.OFB[y][x];
-								index = (int)(4 * (y * iDataCountX + x));
+								index = 4 * (y * iDataCountX + x);
 								//Color average: in different steps regarding min and max.
 								if (helper_value > LFB)
 								{
@@ -605,7 +605,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 			}
 			else
 			{
-				Parallel.For(0, (int)iDataCountY, global::A.NE.I, delegate(int y)
+				Parallel.For(0, iDataCountY, global::A.NE.I, delegate(int y)
 					{
 						fixed (byte* BytesAsFixed = bytes)
 						{
@@ -616,7 +616,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 							{
 								//Grid values divided by X axiss.
 								helper_value = (float)this.m_data[x, y].Value;
-								index = (int)(4 * (y * iDataCountX + x));
+								index = 4 * (y * iDataCountX + x);
 								//Color average: in different steps regarding min and max.
 								if (helper_value > LFB)
 								{

@@ -344,7 +344,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                 DrawData.DisposeAndNull(ref BGB);
                 DrawData.DisposeAndNull(ref XFB);
 
-                DrawData.Dispose((object)ZFB);
+                DrawData.Dispose(ZFB);
                 ZFB = null;
             }
         }
@@ -541,7 +541,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 
         private void CreateTitle()
         {
-            m_title = new Titles.SeriesTitle((IChartNode)this);
+            m_title = new Titles.SeriesTitle(this);
         }
 
         private void SetPalette(ValueRangePalette palette)
@@ -568,7 +568,7 @@ namespace Arction.WinForms.Charting.SeriesXY
             // 255 makes every default step opaque.
             int a = 255;
 
-            m_palette = new ValueRangePalette((IChartNode)this);
+            m_palette = new ValueRangePalette(this);
             m_palette.QFD();
             // Default palette: minimum -50 with steps at -10, 10, 25, 35, 60 and 100.
             m_palette.m_dMinValue = -50;
@@ -596,7 +596,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 
         private void CreateWireframeLineStyle()
         {
-            m_lineStyleWireframe = new LineStyle((IChartNode)this);
+            m_lineStyleWireframe = new LineStyle(this);
             m_lineStyleWireframe.m_color = Color.Black;
             m_lineStyleWireframe.m_enumAntiAliasing = LineAntialias.Normal;
             m_lineStyleWireframe.m_fWidth = 1;
@@ -635,7 +635,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 
         private void CreateContourLineStyle()
         {
-            m_contourLineStyle = new LineStyle((IChartNode)this);
+            m_contourLineStyle = new LineStyle(this);
             m_contourLineStyle.m_color = Color.Black;
             m_contourLineStyle.m_enumAntiAliasing = LineAntialias.Normal;
             m_contourLineStyle.m_fWidth = 1;
@@ -659,7 +659,7 @@ namespace Arction.WinForms.Charting.SeriesXY
             if (m_contourLabelsOptions != null)
                 m_contourLabelsOptions.Dispose();
 
-            m_contourLabelsOptions = new ContourLineLabels((ChartNode)this);
+            m_contourLabelsOptions = new ContourLineLabels(this);
         }
 
         protected override void Dispose(bool disposing)
@@ -1655,7 +1655,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                     for (int j = 0; j < szMC; j++)
                     {
                         var marker = labelTriangles[j].m_pnLocation;
-                        double dr2 = ((double)labelTriangles[j].m_dRadius + distanceMax);
+                        double dr2 = (labelTriangles[j].m_dRadius + distanceMax);
                         double x0 = marker.X;
                         double y0 = marker.Y;
                         double distance = dr2 * 1 - Math.Sqrt((x0 - cycleLabelWorldCoordinatesX) * (x0 - cycleLabelWorldCoordinatesX) + (y0 - cycleLabelWorldCoordinatesY) * (y0 - cycleLabelWorldCoordinatesY));
@@ -1696,8 +1696,8 @@ namespace Arction.WinForms.Charting.SeriesXY
 
             if (!bFoundFreeAnchorPoint)
             {
-                RectangleF rf = new RectangleF((float)screenX[gouSi] - labelSize.Width / 2f, (float)screenY[gouSi] - labelSize.Height / 2f, labelSize.Width, labelSize.Height);
-                PointFloat centerPointF = new PointFloat((float)(int)Math.Round(screenX[gouSi]), (float)(int)Math.Round(screenY[gouSi]));
+                RectangleF rf = new RectangleF(screenX[gouSi] - labelSize.Width / 2f, screenY[gouSi] - labelSize.Height / 2f, labelSize.Width, labelSize.Height);
+                PointFloat centerPointF = new PointFloat((int)Math.Round(screenX[gouSi]), (int)Math.Round(screenY[gouSi]));
                 BatchTextDrawItem item = new BatchTextDrawItem(null, null, value.ToString(m_contourLabelsOptions.m_strLabelsNumberFormat), centerPointF, labelFont, m_contourLabelsOptions.m_color, Alignment.Center, Alignment.Center, 0, ref rf);
                 item.m_dRadius = 0.5 * Math.Sqrt(labelSize.Width * labelSize.Width + labelSize.Height * labelSize.Height);
                 // Converts to degrees and keeps the text within ±90° so it never reads upside
@@ -2125,7 +2125,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                 DrawData.DisposeAndNull(ref BGB);
                 DrawData.DisposeAndNull(ref XFB);
 
-                DrawData.Dispose((object)ZFB);
+                DrawData.Dispose(ZFB);
                 ZFB = null;
             }
         }
@@ -2670,7 +2670,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 
                 if (temporaryContourLines != null)
                 {
-                    DrawData.Dispose((object)ZFB);
+                    DrawData.Dispose(ZFB);
                     ZFB = temporaryContourLines;
 
                     if (m_contourLabelsOptions.m_bVisible)

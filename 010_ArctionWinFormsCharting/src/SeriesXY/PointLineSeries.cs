@@ -393,13 +393,13 @@ namespace Arction.WinForms.Charting.SeriesXY
             {
                 // This clamps the value to the documented range 1 to 100. For example, 0 becomes 1
                 // and 150 becomes 100.
-                if (value > (byte)100)
+                if (value > 100)
                 {
-                    value = (byte)100;
+                    value = 100;
                 }
-                if (value < (byte)1)
+                if (value < 1)
                 {
-                    value = (byte)1;
+                    value = 1;
                 }
                 m_btScrollModePointsKeepLevel = value;
             }

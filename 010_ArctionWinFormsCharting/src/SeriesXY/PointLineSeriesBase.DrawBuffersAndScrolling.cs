@@ -286,7 +286,7 @@ namespace Arction.WinForms.Charting.SeriesXY
         {
             ISingleLineSeriesSolveResultReturningSeries line = this as ISingleLineSeriesSolveResultReturningSeries;
             if (line != null && !(this is HighLowSeriesBase))
-                return line.SolveYCoordAtXCoord((float)x, false);
+                return line.SolveYCoordAtXCoord(x, false);
             return new LineSeriesCoordinateSolveResult() { SolveStatus = LineSeriesSolveStatus.NoPointsFound };
         }
 

@@ -949,7 +949,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 			double y3 = pointsOriginal[V[last]].Y;
 			// The corner must turn with a cross product of at least about 1e-9. Collinear or
 			// reflex corners are never clipped, and this also rejects near-degenerate slivers.
-			if ((double)PolygonSeries.FTolerance > (x2 - x) * (y3 - y) - (y2 - y) * (x3 - x))
+			if (FTolerance > (x2 - x) * (y3 - y) - (y2 - y) * (x3 - x))
 			{
 				return false;
 			}

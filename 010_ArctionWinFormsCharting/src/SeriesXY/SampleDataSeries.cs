@@ -243,7 +243,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 					double[] values = this.m_aSamplesDouble;
 					for (int i = iX + 1; i < this.m_iPointsCount; i++)
 					{
-						xPos = this.m_dFirstSampleTimeStamp + (double)i / this.m_dSamplingFrequency;
+						xPos = this.m_dFirstSampleTimeStamp + i / this.m_dSamplingFrequency;
 						// Samples before seekStartX only serve as the previous value of a pair; a
 						// crossing is reported only at or after the start.
 						if (xPos >= seekStartX)
@@ -279,7 +279,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 					float[] values = this.m_aSamplesSingle;
 					for (int i = iX + 1; i < this.m_iPointsCount; i++)
 					{
-						xPos = this.m_dFirstSampleTimeStamp + (double)i / this.m_dSamplingFrequency;
+						xPos = this.m_dFirstSampleTimeStamp + i / this.m_dSamplingFrequency;
 						if (xPos >= seekStartX)
 						{
 							if (xPos > seekEndX)
@@ -866,7 +866,7 @@ namespace Arction.WinForms.Charting.SeriesXY
                 // example, index 4.3 gives weight 0.3 between samples 4 and 5.
                 double fSampleIdxReal = (x - this.m_dFirstSampleTimeStamp) * this.m_dSamplingFrequency;
                 int iSampleIdx0 = (int)fSampleIdxReal;
-                double fWeight = fSampleIdxReal - (double)iSampleIdx0;
+                double fWeight = fSampleIdxReal - iSampleIdx0;
 
                 //test if the next sample is big enough pixel distance
                 int dSampleCoord0 = (int)m_axisX.ValueToCoord(m_dFirstSampleTimeStamp + iSampleIdx0 / this.m_dSamplingFrequency, true);
@@ -1022,7 +1022,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 					}
 					// Calculate sampling frequency. A single row keeps the current one.
 					if (samples.Count > 1)
-						dRate = (double)(samples.Count - 1) / (fTimeStampFirst - dFirstStamp);
+						dRate = (samples.Count - 1) / (fTimeStampFirst - dFirstStamp);
 				}
 			}
 			catch
@@ -1096,7 +1096,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 						for (int i = 0; i < m_iPointsCount; i++)
 						{
 							// Calculate the X-value.
-							double dXValue = this.m_dFirstSampleTimeStamp + (double)i / this.m_dSamplingFrequency;
+							double dXValue = this.m_dFirstSampleTimeStamp + i / this.m_dSamplingFrequency;
 							// prepare line
 							line = String.Format(
 								HM.C(53344) + delimiter.ToString() +
@@ -1113,7 +1113,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 						for (int i = 0; i < m_iPointsCount; i++)
 						{
 							// Calculate the X-value.
-							double dXValue = this.m_dFirstSampleTimeStamp + (double)i / this.m_dSamplingFrequency;
+							double dXValue = this.m_dFirstSampleTimeStamp + i / this.m_dSamplingFrequency;
 							// prepare line
 							line = String.Format(
 								HM.C(53344) + delimiter.ToString() +
@@ -1190,7 +1190,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 					// distance wins ties.
 					for (int i = 0; i < iPointCount; i++)
 					{
-						double xValueOnGraph = ((this.m_dFirstSampleTimeStamp + (double)i / this.m_dSamplingFrequency) - xValue) * graphWidthUnit;
+						double xValueOnGraph = ((this.m_dFirstSampleTimeStamp + i / this.m_dSamplingFrequency) - xValue) * graphWidthUnit;
 						double yDelta = (samplesSingle[i] - yValue) * graphHeightUnit;
 						dDeltaDimensionSquare = xValueOnGraph * xValueOnGraph + yDelta * yDelta;
 						if (dDeltaDimensionSquare < dDimensionDistSquared)
@@ -1204,7 +1204,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 				{
 					for (int i = 0; i < iPointCount; i++)
 					{
-						double xValueOnGraph = ((this.m_dFirstSampleTimeStamp + (double)i / this.m_dSamplingFrequency) - xValue) * graphWidthUnit;
+						double xValueOnGraph = ((this.m_dFirstSampleTimeStamp + i / this.m_dSamplingFrequency) - xValue) * graphWidthUnit;
 						double yDelta = (samplesDouble[i] - yValue) * graphHeightUnit;
 						dDeltaDimensionSquare = xValueOnGraph * xValueOnGraph + yDelta * yDelta;
 						if (dDeltaDimensionSquare < dDimensionDistSquared)
@@ -1229,7 +1229,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 					float xValueOnGraph;
 					for (int i = 0; i < iPointCount; i++)
 					{
-						xValueOnGraph = this.m_axisX.ValueToCoord(m_dFirstSampleTimeStamp + (double)i / m_dSamplingFrequency, true);
+						xValueOnGraph = this.m_axisX.ValueToCoord(m_dFirstSampleTimeStamp + i / m_dSamplingFrequency, true);
 						if (this.m_enumSampleFormat == SampleFormat.Single)
 						{
 							yValueOnGraph = m_axisY.ValueToCoordRaw(samplesSingle[i]);
@@ -1260,7 +1260,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 				{
 					nearestSampleYValue = samplesDouble[nearestIndex];
 				}
-				nearestSampleXValue = this.m_dFirstSampleTimeStamp + (double)nearestIndex / this.m_dSamplingFrequency;
+				nearestSampleXValue = this.m_dFirstSampleTimeStamp + nearestIndex / this.m_dSamplingFrequency;
 				return true;
 			}
 			else
@@ -1325,7 +1325,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 					{
 						// Convert.ToInt32 throws on overflow, so a huge request is reported as a
 						// recoverable error rather than wrapping.
-						iNewCapacity = System.Convert.ToInt32(((double)(m_iPointsCount + samples.Length) / (double)4) * 6);
+						iNewCapacity = System.Convert.ToInt32(((m_iPointsCount + samples.Length) / (double)4) * 6);
 					}
 					catch
 					{
@@ -1455,7 +1455,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 				{
 					// The double buffer grows the same way, to 1.5 times the required count; this
 					// cast is not overflow-checked.
-					int iNewCapacity = (int)((double)(m_iPointsCount + samples.Length) / (double)4 * 6);
+					int iNewCapacity = (int)((m_iPointsCount + samples.Length) / (double)4 * 6);
 					double[] newSamples = null;
 					try
 					{
@@ -1615,7 +1615,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 					m_stat.PointCount = m_iPointsCount;
 					// The first time stamp moves forward by the dropped samples. This keeps the
 					// time of every remaining sample unchanged.
-					m_dFirstSampleTimeStamp += ((double)iStartIndex / this.m_dSamplingFrequency);
+					m_dFirstSampleTimeStamp += (iStartIndex / this.m_dSamplingFrequency);
 
 					// Update statistics about points.
 					if (m_iPointsCount > 0)
@@ -1762,7 +1762,7 @@ namespace Arction.WinForms.Charting.SeriesXY
 		}
 		double ISampleValueProvider.GetSampleXValue(int i)
 		{
-			return m_dFirstSampleTimeStamp + ((double)i / m_dSamplingFrequency);
+			return m_dFirstSampleTimeStamp + (i / m_dSamplingFrequency);
 		}
 
 		double ISampleValueProvider.GetSampleYValue(int i)

@@ -944,7 +944,7 @@ namespace Arction.WinForms.Charting.Views
                 }
 
                 //Scroller position.
-                int iScrollerOffsetY = (int)((ulong)(((long)(m_verticalScrollBar.m_ulValue - m_verticalScrollBar.m_ulMinimum) * (long)iButtonQuota) / (long)(m_verticalScrollBar.m_ulMaximum - m_verticalScrollBar.m_ulMinimum)));
+                int iScrollerOffsetY = (int)((ulong)(((long)(m_verticalScrollBar.m_ulValue - m_verticalScrollBar.m_ulMinimum) * iButtonQuota) / (long)(m_verticalScrollBar.m_ulMaximum - m_verticalScrollBar.m_ulMinimum)));
 
                 // The offset is clamped so the minimum-size thumb stays above the bottom button.
                 if (iScrollerOffsetY > iButtonQuota - iScrollerMinimumSize)

@@ -641,7 +641,7 @@ namespace Arction.WinForms.Charting.Views
             }
             set
             {
-                SetFontsQuality((FontsRenderingQuality)value);
+                SetFontsQuality(value);
             }
         }
         [DefaultValue(false)]

@@ -228,8 +228,8 @@ namespace Arction.WinForms.Charting.Views
             if (ExtensionsClass.SB(O, false))
             {
                 // Same as GetMarginsRect but without the division, so the values stay in pixels.
-                rcPixels.Height = (int)Math.Max((O.XB - m_iMarginTop - m_iMarginBottom), 0);
-                rcPixels.Width = (int)Math.Max((O.WB - m_iMarginLeft - m_iMarginRight), 0);
+                rcPixels.Height = Math.Max((O.XB - m_iMarginTop - m_iMarginBottom), 0);
+                rcPixels.Width = Math.Max((O.WB - m_iMarginLeft - m_iMarginRight), 0);
             }
 
             return rcPixels;

@@ -1843,7 +1843,7 @@ new PointFloat(m_iMarginLeft,m_owner.m_iControlHeight-m_iMarginBottom-1),new Poi
                 collAnnotations = new List<AnnotationBase>(count);
                 for (int i = 0; i < count; i++)
                 {
-                    collAnnotations.Add((AnnotationBase)viewXY.m_listAnnotations[i]);
+                    collAnnotations.Add(viewXY.m_listAnnotations[i]);
                 }
             }
             else if (mv is ViewPolarBase)
@@ -1853,7 +1853,7 @@ new PointFloat(m_iMarginLeft,m_owner.m_iControlHeight-m_iMarginBottom-1),new Poi
                 collAnnotations = new List<AnnotationBase>(count);
                 for (int i = 0; i < count; i++)
                 {
-                    collAnnotations.Add((AnnotationBase)viewPolar.m_listAnnotations[i]);
+                    collAnnotations.Add(viewPolar.m_listAnnotations[i]);
                 }
             }
             else if (mv is View3D.View3D)
@@ -1864,7 +1864,7 @@ new PointFloat(m_iMarginLeft,m_owner.m_iControlHeight-m_iMarginBottom-1),new Poi
 
                 for (int i = 0; i < count; i++)
                 {
-                    collAnnotations.Add((Annotations.AnnotationBase)(view3D.m_listAnnotations[i]));
+                    collAnnotations.Add(view3D.m_listAnnotations[i]);
                 }
             }
             else if (mv is ViewPie3D.ViewPie3D)
@@ -1875,7 +1875,7 @@ new PointFloat(m_iMarginLeft,m_owner.m_iControlHeight-m_iMarginBottom-1),new Poi
 
                 for (int i = 0; i < count; i++)
                 {
-                    collAnnotations.Add((Annotations.AnnotationBase)(viewPie3D.m_listAnnotations[i]));
+                    collAnnotations.Add(viewPie3D.m_listAnnotations[i]);
                 }
             }
 

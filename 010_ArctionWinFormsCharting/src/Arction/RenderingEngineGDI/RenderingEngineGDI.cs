@@ -1763,7 +1763,7 @@ namespace Arction.RenderingEngineGDI {
             // are null, the caller's reference ends up null.
             if (drawData is DrawData)
             {
-                (drawData as DrawData).Dispose();
+                drawData.Dispose();
                 drawData = null;
             }
 
@@ -1803,8 +1803,8 @@ namespace Arction.RenderingEngineGDI {
                 return;
             }
 
-            float cx = (float)center.X;
-            float cy = (float)center.Y;
+            float cx = center.X;
+            float cy = center.Y;
             double PI2 = TwoPi;
             double StartAngle = beginAngle;
             var deltaAngle = (endAngle - StartAngle) % PI2;
@@ -2299,7 +2299,7 @@ namespace Arction.RenderingEngineGDI {
             ColorRD colorLeft, ColorRD colorRight, ref DrawData drawData)
         {
             if (drawData is DrawData)
-                (drawData as DrawData).Dispose();
+                drawData.Dispose();
 
             drawData = this.m_Device.MakeRectangle(rectF, angle, colorLeft, colorRight, 0);
         }

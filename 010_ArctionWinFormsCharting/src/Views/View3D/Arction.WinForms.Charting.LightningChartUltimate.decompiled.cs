@@ -223,7 +223,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 			{
 				m_tbMarginBorder.Dispose();
 			}
-			m_tbMarginBorder = new ThinBorder((IChartNode)this, false);
+			m_tbMarginBorder = new ThinBorder(this, false);
 		}
 
 		protected virtual void LightsListChanged(object sender, ListChangedEventArgs e)
@@ -233,7 +233,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 
 		protected virtual void CreateDimensions()
 		{
-			m_dimensions = new PointFloatXYZ((IChartNode)this, 100f, 50f, 100f);
+			m_dimensions = new PointFloatXYZ(this, 100f, 50f, 100f);
 		}
 
 		protected virtual void CreateCamera()
@@ -348,7 +348,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 			float canvasAspect = 1f;
 			if (m_owner != null && m_owner.m_sizeViewScreenHeightScaled > 0)
 			{
-				canvasAspect = (float)m_owner.m_sizeViewScreenWidthScaled / (float)m_owner.m_sizeViewScreenHeightScaled;
+				canvasAspect = m_owner.m_sizeViewScreenWidthScaled / (float)m_owner.m_sizeViewScreenHeightScaled;
 			}
 			float viewPortAspect = 1f;
 			if (m_rectfView.Height > 0f)
@@ -377,13 +377,13 @@ namespace Arction.WinForms.Charting.Views.View3D
 					// axis from 0 to 10, the scale is 10 per unit, so 0 maps to -50, 5 to 0 and 10
 					// to +50. A zero-width axis range leaves the scale at 0, so every value lands
 					// on the -half edge (or +half when reversed) instead of dividing by zero.
-					xScale = (double)m_dimensions.m_fX / (xAxis.m_dMaximum - xAxis.m_dMinimum);
+					xScale = m_dimensions.m_fX / (xAxis.m_dMaximum - xAxis.m_dMinimum);
 				}
 				if (xAxis.m_bReversed)
 				{
 					// A reversed axis mirrors the mapping: the minimum maps to +half of the
 					// dimension and the maximum to -half.
-					result.X = (float)((double)m_dimensions.m_fX / 2.0 - (x - xAxis.m_dMinimum) * xScale);
+					result.X = (float)(m_dimensions.m_fX / 2.0 - (x - xAxis.m_dMinimum) * xScale);
 				}
 				else
 				{
@@ -400,11 +400,11 @@ namespace Arction.WinForms.Charting.Views.View3D
 			{
 				if (yAxis.m_dMaximum - yAxis.m_dMinimum != 0.0)
 				{
-					yScale = (double)m_dimensions.m_fY / (yAxis.m_dMaximum - yAxis.m_dMinimum);
+					yScale = m_dimensions.m_fY / (yAxis.m_dMaximum - yAxis.m_dMinimum);
 				}
 				if (yAxis.m_bReversed)
 				{
-					result.Y = (float)((double)m_dimensions.m_fY / 2.0 - (y - yAxis.m_dMinimum) * yScale);
+					result.Y = (float)(m_dimensions.m_fY / 2.0 - (y - yAxis.m_dMinimum) * yScale);
 				}
 				else
 				{
@@ -419,11 +419,11 @@ namespace Arction.WinForms.Charting.Views.View3D
 			{
 				if (zAxis.m_dMaximum - zAxis.m_dMinimum != 0.0)
 				{
-					zScale = (double)m_dimensions.m_fZ / (zAxis.m_dMaximum - zAxis.m_dMinimum);
+					zScale = m_dimensions.m_fZ / (zAxis.m_dMaximum - zAxis.m_dMinimum);
 				}
 				if (zAxis.m_bReversed)
 				{
-					result.Z = (float)((double)m_dimensions.m_fZ / 2.0 - (z - zAxis.m_dMinimum) * zScale);
+					result.Z = (float)(m_dimensions.m_fZ / 2.0 - (z - zAxis.m_dMinimum) * zScale);
 				}
 				else
 				{
@@ -454,17 +454,17 @@ namespace Arction.WinForms.Charting.Views.View3D
 			double xScale = 0.0;
 			if (xAxis.m_dMaximum - xAxis.m_dMinimum != 0.0)
 			{
-				xScale = (double)m_dimensions.m_fX / (xAxis.m_dMaximum - xAxis.m_dMinimum);
+				xScale = m_dimensions.m_fX / (xAxis.m_dMaximum - xAxis.m_dMinimum);
 			}
 			double yScale = 0.0;
 			if (yAxis.m_dMaximum - yAxis.m_dMinimum != 0.0)
 			{
-				yScale = (double)m_dimensions.m_fY / (yAxis.m_dMaximum - yAxis.m_dMinimum);
+				yScale = m_dimensions.m_fY / (yAxis.m_dMaximum - yAxis.m_dMinimum);
 			}
 			double zScale = 0.0;
 			if (zAxis.m_dMaximum - zAxis.m_dMinimum != 0.0)
 			{
-				zScale = (double)m_dimensions.m_fZ / (zAxis.m_dMaximum - zAxis.m_dMinimum);
+				zScale = m_dimensions.m_fZ / (zAxis.m_dMaximum - zAxis.m_dMinimum);
 			}
 			// Each iteration writes only coordinates[item], so the parallel loop needs no locking;
 			// the axis settings must not change while it runs.
@@ -474,7 +474,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 				{
 					if (xAxis.m_bReversed)
 					{
-						coordinates[item].X = (float)((double)m_dimensions.m_fX / 2.0 - (points[item].X - xAxis.m_dMinimum) * xScale);
+						coordinates[item].X = (float)(m_dimensions.m_fX / 2.0 - (points[item].X - xAxis.m_dMinimum) * xScale);
 					}
 					else
 					{
@@ -489,7 +489,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 				{
 					if (yAxis.m_bReversed)
 					{
-						coordinates[item].Y = (float)((double)m_dimensions.m_fY / 2.0 - (points[item].Y - yAxis.m_dMinimum) * yScale);
+						coordinates[item].Y = (float)(m_dimensions.m_fY / 2.0 - (points[item].Y - yAxis.m_dMinimum) * yScale);
 					}
 					else
 					{
@@ -504,7 +504,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 				{
 					if (zAxis.m_bReversed)
 					{
-						coordinates[item].Z = (float)((double)m_dimensions.m_fZ / 2.0 - (points[item].Z - zAxis.m_dMinimum) * zScale);
+						coordinates[item].Z = (float)(m_dimensions.m_fZ / 2.0 - (points[item].Z - zAxis.m_dMinimum) * zScale);
 					}
 					else
 					{
@@ -548,17 +548,17 @@ namespace Arction.WinForms.Charting.Views.View3D
 			double xScale = 0.0;
 			if (xAxis.m_dMaximum - xAxis.m_dMinimum != 0.0)
 			{
-				xScale = (double)m_dimensions.m_fX / (xAxis.m_dMaximum - xAxis.m_dMinimum);
+				xScale = m_dimensions.m_fX / (xAxis.m_dMaximum - xAxis.m_dMinimum);
 			}
 			double yScale = 0.0;
 			if (yAxis.m_dMaximum - yAxis.m_dMinimum != 0.0)
 			{
-				yScale = (double)m_dimensions.m_fY / (yAxis.m_dMaximum - yAxis.m_dMinimum);
+				yScale = m_dimensions.m_fY / (yAxis.m_dMaximum - yAxis.m_dMinimum);
 			}
 			double zScale = 0.0;
 			if (zAxis.m_dMaximum - zAxis.m_dMinimum != 0.0)
 			{
-				zScale = (double)m_dimensions.m_fZ / (zAxis.m_dMaximum - zAxis.m_dMinimum);
+				zScale = m_dimensions.m_fZ / (zAxis.m_dMaximum - zAxis.m_dMinimum);
 			}
 			int pointCount = series.m_iPointsCount;
 			int closingPoint;
@@ -629,7 +629,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 					{
 						if (xAxis.m_bReversed)
 						{
-							array[validCount].X = (float)((double)m_dimensions.m_fX / 2.0 - (x - xAxis.m_dMinimum) * xScale);
+							array[validCount].X = (float)(m_dimensions.m_fX / 2.0 - (x - xAxis.m_dMinimum) * xScale);
 						}
 						else
 						{
@@ -644,7 +644,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 					{
 						if (yAxis.m_bReversed)
 						{
-							array[validCount].Y = (float)((double)m_dimensions.m_fY / 2.0 - (y - yAxis.m_dMinimum) * yScale);
+							array[validCount].Y = (float)(m_dimensions.m_fY / 2.0 - (y - yAxis.m_dMinimum) * yScale);
 						}
 						else
 						{
@@ -659,7 +659,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 					{
 						if (zAxis.m_bReversed)
 						{
-							array[validCount].Z = (float)((double)m_dimensions.m_fZ / 2.0 - (z - zAxis.m_dMinimum) * zScale);
+							array[validCount].Z = (float)(m_dimensions.m_fZ / 2.0 - (z - zAxis.m_dMinimum) * zScale);
 						}
 						else
 						{
@@ -732,7 +732,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 				{
 					if (xAxis.m_bReversed)
 					{
-						coordinates[index].X = (float)((double)m_dimensions.m_fX / 2.0 - (x - xAxis.m_dMinimum) * xScale);
+						coordinates[index].X = (float)(m_dimensions.m_fX / 2.0 - (x - xAxis.m_dMinimum) * xScale);
 					}
 					else
 					{
@@ -747,7 +747,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 				{
 					if (yAxis.m_bReversed)
 					{
-						coordinates[index].Y = (float)((double)m_dimensions.m_fY / 2.0 - (y - yAxis.m_dMinimum) * yScale);
+						coordinates[index].Y = (float)(m_dimensions.m_fY / 2.0 - (y - yAxis.m_dMinimum) * yScale);
 					}
 					else
 					{
@@ -762,7 +762,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 				{
 					if (zAxis.m_bReversed)
 					{
-						coordinates[index].Z = (float)((double)m_dimensions.m_fZ / 2.0 - (z - zAxis.m_dMinimum) * zScale);
+						coordinates[index].Z = (float)(m_dimensions.m_fZ / 2.0 - (z - zAxis.m_dMinimum) * zScale);
 					}
 					else
 					{
@@ -863,9 +863,9 @@ namespace Arction.WinForms.Charting.Views.View3D
 			float left = m_iMarginLeft;
 			float top = m_iMarginTop;
 			Vector3 transformed = Vector3.TransformCoordinate(vPoint3D, m_camera.m_ProjectionLE);
-			float centerX = left + (float)width / 2f;
-			float centerY = top + (float)height / 2f;
-			Vector2 result = new Vector2(centerX + (float)width / 2f * transformed.X, centerY - transformed.Y * (float)height / 2f);
+			float centerX = left + width / 2f;
+			float centerY = top + height / 2f;
+			Vector2 result = new Vector2(centerX + width / 2f * transformed.X, centerY - transformed.Y * height / 2f);
 			if (bDIPCorrected)
 			{
 				result.X = DpiHelper.PxToDip(result.X, true);
@@ -880,8 +880,8 @@ namespace Arction.WinForms.Charting.Views.View3D
 		internal Vector2 GetScreenFromLocalSpace(Vector3 vPoint3D, bool bDIPCorrected = false)
 		{
 			Vector3 transformed = Vector3.TransformCoordinate(vPoint3D, m_camera.m_ProjectionLE);
-			float halfWidth = (float)m_owner.m_sizeViewScreenWidthScaled / 2f;
-			float halfHeight = (float)m_owner.m_sizeViewScreenHeightScaled / 2f;
+			float halfWidth = m_owner.m_sizeViewScreenWidthScaled / 2f;
+			float halfHeight = m_owner.m_sizeViewScreenHeightScaled / 2f;
 			Vector2 result = new Vector2(halfWidth + halfWidth * transformed.X, halfHeight - transformed.Y * halfHeight);
 			if (bDIPCorrected)
 			{
@@ -918,13 +918,13 @@ namespace Arction.WinForms.Charting.Views.View3D
 			}
 			if (scheme == LightingScheme.Default)
 			{
-				Light3D directionalLight = new Light3D((IChartNode)this, chartIsDisposing);
+				Light3D directionalLight = new Light3D(this, chartIsDisposing);
 				directionalLight.m_type = LightType.Directional;
 				directionalLight.m_location.SetValues((0f - m_dimensions.m_fX) / 4f, m_dimensions.m_fY, (0f - m_dimensions.m_fZ) * 2f);
 				directionalLight.m_target.SetValues(0f, 0f, 0f);
 				directionalLight.m_bEnabled = true;
 				m_listLights.Add(directionalLight);
-				Light3D pointLight = new Light3D((IChartNode)this, chartIsDisposing);
+				Light3D pointLight = new Light3D(this, chartIsDisposing);
 				pointLight.m_type = LightType.PointOfLight;
 				pointLight.m_location.SetValues(0f, 50f, -60f);
 				pointLight.m_bLocationFromCamera = false;
@@ -936,13 +936,13 @@ namespace Arction.WinForms.Charting.Views.View3D
 			}
 			else if (scheme == LightingScheme.DarkPointOfLightAndDirectionalFromCamera)
 			{
-				Light3D directionalLight = new Light3D((IChartNode)this, chartIsDisposing);
+				Light3D directionalLight = new Light3D(this, chartIsDisposing);
 				directionalLight.m_type = LightType.Directional;
 				directionalLight.m_location.SetValues((0f - m_dimensions.m_fX) / 4f, m_dimensions.m_fY, (0f - m_dimensions.m_fZ) * 2f);
 				directionalLight.m_target.SetValues(0f, 0f, 0f);
 				directionalLight.m_bEnabled = true;
 				m_listLights.Add(directionalLight);
-				Light3D pointLight = new Light3D((IChartNode)this, chartIsDisposing);
+				Light3D pointLight = new Light3D(this, chartIsDisposing);
 				pointLight.m_type = LightType.PointOfLight;
 				pointLight.m_location.SetValues(0f, 50f, -60f);
 				// This multiplies the attenuation defaults set by the Light3D constructor by ten,
@@ -956,7 +956,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 			}
 			else if (scheme == LightingScheme.DirectionalFromCamera)
 			{
-				Light3D directionalLight = new Light3D((IChartNode)this, chartIsDisposing);
+				Light3D directionalLight = new Light3D(this, chartIsDisposing);
 				directionalLight.m_type = LightType.Directional;
 				directionalLight.m_location.SetValues((0f - m_dimensions.m_fX) / 4f, m_dimensions.m_fY, (0f - m_dimensions.m_fZ) * 2f);
 				directionalLight.m_target.SetValues(0f, 0f, 0f);
@@ -970,7 +970,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 				double attenuation0 = 0.01;
 				double attenuation1 = 0.03;
 				double attenuation2 = 0.0001;
-				Light3D cyanLight = new Light3D((IChartNode)this, chartIsDisposing);
+				Light3D cyanLight = new Light3D(this, chartIsDisposing);
 				cyanLight.m_type = LightType.PointOfLight;
 				cyanLight.m_location.SetValues(-30f, 50f, -30f);
 				cyanLight.m_bLocationFromCamera = false;
@@ -981,7 +981,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 				cyanLight.m_dAttn1 = attenuation1;
 				cyanLight.m_dAttn2 = attenuation2;
 				m_listLights.Add(cyanLight);
-				Light3D magentaLight = new Light3D((IChartNode)this, chartIsDisposing);
+				Light3D magentaLight = new Light3D(this, chartIsDisposing);
 				magentaLight.m_type = LightType.PointOfLight;
 				magentaLight.m_location.SetValues(30f, 50f, -30f);
 				magentaLight.m_bLocationFromCamera = false;
@@ -992,7 +992,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 				magentaLight.m_dAttn1 = attenuation1;
 				magentaLight.m_dAttn2 = attenuation2;
 				m_listLights.Add(magentaLight);
-				Light3D yellowLight = new Light3D((IChartNode)this, chartIsDisposing);
+				Light3D yellowLight = new Light3D(this, chartIsDisposing);
 				yellowLight.m_type = LightType.PointOfLight;
 				yellowLight.m_location.SetValues(0f, 50f, 30f);
 				yellowLight.m_bLocationFromCamera = false;
@@ -1009,7 +1009,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 				double attenuation0 = 0.3;
 				double attenuation1 = 0.005;
 				double attenuation2 = 0.0001;
-				Light3D redLight = new Light3D((IChartNode)this, chartIsDisposing);
+				Light3D redLight = new Light3D(this, chartIsDisposing);
 				redLight.m_type = LightType.PointOfLight;
 				redLight.m_location.SetValues(-30f, 50f, -30f);
 				redLight.m_bLocationFromCamera = false;
@@ -1020,7 +1020,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 				redLight.m_dAttn1 = attenuation1;
 				redLight.m_dAttn2 = attenuation2;
 				m_listLights.Add(redLight);
-				Light3D greenLight = new Light3D((IChartNode)this, chartIsDisposing);
+				Light3D greenLight = new Light3D(this, chartIsDisposing);
 				greenLight.m_type = LightType.PointOfLight;
 				greenLight.m_location.SetValues(30f, 50f, -30f);
 				greenLight.m_bLocationFromCamera = false;
@@ -1031,7 +1031,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 				greenLight.m_dAttn1 = attenuation1;
 				greenLight.m_dAttn2 = attenuation2;
 				m_listLights.Add(greenLight);
-				Light3D blueLight = new Light3D((IChartNode)this, chartIsDisposing);
+				Light3D blueLight = new Light3D(this, chartIsDisposing);
 				blueLight.m_type = LightType.PointOfLight;
 				blueLight.m_location.SetValues(0f, 50f, 30f);
 				blueLight.m_bLocationFromCamera = false;
@@ -1271,7 +1271,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 				Complain(MessageSeverity.Warning, MessageType.CantCompleteOperation, StringTable.Get(41548), null, false, null, null);
 				return;
 			}
-			DebugLog.AssertEqual((long)distances.Length, 4L, StringTable.Get(41890));
+			DebugLog.AssertEqual(distances.Length, 4L, StringTable.Get(41890));
 			// The visible area is the left extent plus the right extent, by the top extent plus
 			// the bottom extent.
 			PointFloat viewArea = new PointFloat(distances[0] + distances[2], distances[1] + distances[3]);
@@ -1285,7 +1285,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 				// The shift then re-centres it toward the padded side, in proportion to that
 				// side's share of the total padding.
 				viewArea /= m_rectfPlot.GetAspectRatioOrZero() / m_rectfView.GetAspectRatioOrZero();
-				PointFloat paddingRatio = new PointFloat((paddingSize.X == 0f) ? 0f : ((float)zoomPadding.Right / paddingSize.X), (paddingSize.Y == 0f) ? 0f : ((float)zoomPadding.Top / paddingSize.Y));
+				PointFloat paddingRatio = new PointFloat((paddingSize.X == 0f) ? 0f : (zoomPadding.Right / paddingSize.X), (paddingSize.Y == 0f) ? 0f : (zoomPadding.Top / paddingSize.Y));
 				paddingShift = (viewArea - unpaddedViewArea) * paddingRatio;
 			}
 			Vector3 horizontalShift = right * (distances[2] - viewArea.X / 2f + paddingShift.X);
@@ -1575,7 +1575,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 				// One full view height of drag equals 360 degrees times the sensitivity. For
 				// example, with a 600-pixel view and sensitivity 1, one pixel is 0.6 degrees.
 				// Without an owner the value falls back to pi/400 radians per pixel.
-				return 360.0 / (double)m_owner.m_sizeViewScreenHeightScaled * GetRotationSensitivity() * Math.PI / 180.0;
+				return 360.0 / m_owner.m_sizeViewScreenHeightScaled * GetRotationSensitivity() * Math.PI / 180.0;
 			}
 			return Math.PI / 400.0;
 		}
@@ -1662,12 +1662,12 @@ namespace Arction.WinForms.Charting.Views.View3D
 		{
 			float marginLeft = m_iMarginLeft;
 			float marginTop = m_iMarginTop;
-			float width = (float)m_owner.m_sizeViewScreenWidthScaled - marginLeft - (float)m_iMarginRight;
-			float height = (float)m_owner.m_sizeViewScreenHeightScaled - marginTop - (float)m_iMarginBottom;
+			float width = m_owner.m_sizeViewScreenWidthScaled - marginLeft - m_iMarginRight;
+			float height = m_owner.m_sizeViewScreenHeightScaled - marginTop - m_iMarginBottom;
 			if (m_camera.m_eProjection == ProjectionType.Orthographic || m_camera.m_eProjection == ProjectionType.OrthographicLegacy)
 			{
-				Vector3 startPoint = Vector3.Unproject(new Vector3((float)m_pointLastDragPos.X, (float)m_pointLastDragPos.Y, 0f), marginLeft, marginTop, width, height, 0f, 1f, m_matViewStart * m_matProjectionStart);
-				Vector3 currentPoint = Vector3.Unproject(new Vector3((float)mouseX, (float)mouseY, 0f), marginLeft, marginTop, width, height, 0f, 1f, m_matViewStart * m_matProjectionStart);
+				Vector3 startPoint = Vector3.Unproject(new Vector3(m_pointLastDragPos.X, m_pointLastDragPos.Y, 0f), marginLeft, marginTop, width, height, 0f, 1f, m_matViewStart * m_matProjectionStart);
+				Vector3 currentPoint = Vector3.Unproject(new Vector3(mouseX, mouseY, 0f), marginLeft, marginTop, width, height, 0f, 1f, m_matViewStart * m_matProjectionStart);
 				if (m_enumMouseDragAction != MouseButtonAction3D.None)
 				{
 					Vector3 panDelta = currentPoint - startPoint;
@@ -1691,12 +1691,12 @@ namespace Arction.WinForms.Charting.Views.View3D
 					// The drag positions are converted to normalised device coordinates (-1 to 1,
 					// Y up) before unprojecting them through the snapshot matrices. The result is
 					// scaled by the pan sensitivity and halved.
-					float x = 2f * (float)m_pointLastDragPos.X / width - 1f;
-					float y = -2f * (float)m_pointLastDragPos.Y / height + 1f;
-					Vector3 startPoint = Vector3.Unproject(new Vector3(x, y, 0f), (float)m_pointLastDragPos.X, (float)m_pointLastDragPos.Y, 1f, 1f, 0f, 1f, m_matViewStart * m_matProjectionStart);
-					float x2 = 2f * (float)mouseX / width - 1f;
-					float y2 = -2f * (float)mouseY / height + 1f;
-					Vector3 currentPoint = Vector3.Unproject(new Vector3(x2, y2, 0f), (float)mouseX, (float)mouseY, 1f, 1f, 0f, 1f, m_matViewStart * m_matProjectionStart);
+					float x = 2f * m_pointLastDragPos.X / width - 1f;
+					float y = -2f * m_pointLastDragPos.Y / height + 1f;
+					Vector3 startPoint = Vector3.Unproject(new Vector3(x, y, 0f), m_pointLastDragPos.X, m_pointLastDragPos.Y, 1f, 1f, 0f, 1f, m_matViewStart * m_matProjectionStart);
+					float x2 = 2f * mouseX / width - 1f;
+					float y2 = -2f * mouseY / height + 1f;
+					Vector3 currentPoint = Vector3.Unproject(new Vector3(x2, y2, 0f), mouseX, mouseY, 1f, 1f, 0f, 1f, m_matViewStart * m_matProjectionStart);
 					Vector3 panDelta = (currentPoint - startPoint) * (float)GetPanSensitivity() / 2f;
 					DoMouseWheelPanPerspective(panDelta, mouseX, mouseY);
 				}

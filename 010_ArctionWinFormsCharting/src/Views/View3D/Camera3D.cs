@@ -1204,7 +1204,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                     // In mixed mode the up vector is snapped to plus or minus the locked axis,
                     // whichever is within 90 degrees of the rotated up vector.
                     double angle = camUpVec.AngleBetween(unpAxisY);	//find out if the camup should be inverted
-                    camUpVec = unpAxisY * (float)((angle > 90) ? -1 : 1);
+                    camUpVec = unpAxisY * ((angle > 90) ? -1 : 1);
 
                     // An up vector parallel to the view direction has no unique orientation. The
                     // move is refused and false is returned, leaving the camera unchanged.

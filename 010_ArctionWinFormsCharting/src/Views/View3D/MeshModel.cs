@@ -114,7 +114,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// </summary>
         /// <param name="owner">View3D object.</param>
         public MeshModel(View3D owner)
-            : base(owner as IChartNode)
+            : base(owner)
         {
             m_xAxisBinding = Axis3DBinding.Primary;
             m_yAxisBinding = Axis3DBinding.Primary;
@@ -130,7 +130,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         /// <param name="yAxis">Y axis binding.</param>
         /// <param name="zAxis">Z axis binding.</param>
         public MeshModel(View3D owner, Axis3DBinding xAxis, Axis3DBinding yAxis, Axis3DBinding zAxis)
-            : base(owner as IChartNode)
+            : base(owner)
         {
             m_xAxisBinding = xAxis;
             m_yAxisBinding = yAxis;
@@ -440,8 +440,8 @@ namespace Arction.WinForms.Charting.Views.View3D
                 m_textureCoordinates = new Vector2[textureCoordinates.Length];
                 for (int i = 0; i < textureCoordinates.Length; i++)
                 {
-                    m_textureCoordinates[i].X = (float)textureCoordinates[i].X;
-                    m_textureCoordinates[i].Y = (float)textureCoordinates[i].Y;
+                    m_textureCoordinates[i].X = textureCoordinates[i].X;
+                    m_textureCoordinates[i].Y = textureCoordinates[i].Y;
                 }
             }
             else
@@ -1420,7 +1420,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                 }
                 // An engine mesh may hold a chain of sub-meshes. All of them are walked, and
                 // points are appended to the caller's list, which is never cleared here.
-                traverse = (EngineMesh)traverse.Next;
+                traverse = traverse.Next;
             }
         }
 

@@ -16,8 +16,8 @@ namespace Arction.WinForms.Charting.Views.View3D
         }
 
         /// <summary>The fill and the lines.</summary>
-        internal DrawData VS { get { return m_drawDataFill as DrawData; } }
-        internal DrawData MZ { get { return m_drawDataLines as DrawData; } }
+        internal DrawData VS { get { return m_drawDataFill; } }
+        internal DrawData MZ { get { return m_drawDataLines; } }
 
         internal Matrix HZ { get { return m_currentModelMatrix; } }
 

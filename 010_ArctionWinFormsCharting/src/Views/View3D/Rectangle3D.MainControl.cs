@@ -15,7 +15,7 @@ namespace Arction.WinForms.Charting.Views.View3D
             CreateDrawData();
         }
 
-        internal DrawData VS { get { return m_drawDataBuffer_ref as DrawData; } }
+        internal DrawData VS { get { return m_drawDataBuffer_ref; } }
 
         internal Matrix HZ { get { return m_transformation; } }
 

@@ -873,7 +873,7 @@ namespace Arction.WinForms.Charting.Views.View3D
         [Description("Use Image when drawing.")]
         public bool UseImage { get { return m_bUseImage; } set { m_bUseImage = value; m_bNeedRecreateDrawData = true; PropertyWasChanged(this, this, 0, ""); } }
 
-        internal byte m_btImageAlpha = (byte)255;
+        internal byte m_btImageAlpha = 255;
 
         /// <summary>
         /// Image alpha. 0 is transparent, 255 fully visible (opaque).

@@ -291,7 +291,7 @@ namespace Arction.WinForms.Charting.Views.View3D {
                     axisY.ValueToWorldCoord(startPoint.Y, m_dimensions.m_fY),
                     axisZ.ValueToWorldCoord(startPoint.Z, m_dimensions.m_fZ));
                 PointInt startScreen = ConvertToScreenCoord(axisBinding, startPoint.X, startPoint.Y, startPoint.Z);
-                m_moveStartRay = m_convertScreenPointToPerspectiveViewRay(new Vector2((float) startScreen.X, (float) startScreen.Y));
+                m_moveStartRay = m_convertScreenPointToPerspectiveViewRay(new Vector2(startScreen.X, startScreen.Y));
                 m_moveStartDistance = Vector3.Distance(startWorld, m_camera.EyePosition);
                 // The plane passes through the start point and faces the camera, so a free drag
                 // moves the point parallel to the screen.

@@ -109,7 +109,7 @@ namespace Arction.WinForms.Charting.Views.View3D
             {
                 if (!series.m_bShowInLegendBox)
                     continue;
-                SeriesTitle3DBase title = series is PointLineSeries3D ? (series as PointLineSeries3D).m_title : series is BarSeries3D ? (SeriesTitle3DBase)(series as BarSeries3D).m_title : (series as SurfaceSeries3DBase).m_title;
+                SeriesTitle3DBase title = series is PointLineSeries3D ? (series as PointLineSeries3D).m_title : series is BarSeries3D ? (series as BarSeries3D).m_title : (series as SurfaceSeries3DBase).m_title;
                 if (byType)
                 {
                     if (series is PointLineSeries3D && !layout.GC)

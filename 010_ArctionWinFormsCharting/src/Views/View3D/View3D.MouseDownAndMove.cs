@@ -715,7 +715,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 
             // The ray is rebuilt for the current cursor position and is shared by every hit test
             // below.
-            m_rayMouseWorldSpace = this.GetWorldSpaceViewRay(new SharpDX.Vector2((float)nMouseX, (float)nMouseY));
+            m_rayMouseWorldSpace = this.GetWorldSpaceViewRay(new SharpDX.Vector2(nMouseX, nMouseY));
 
             //Handle mouse moved action within parent class.
             if (base.MouseMoved(eventArguments, eventType, chart))
@@ -913,7 +913,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                 {
                     //Set mouse over object inactive if other mouse is now over a heigher z-order mouse object.
                     if (m_lastMouseOverObject != null && m_lastMouseOverObject != mouseOverObjectSpecialCheck)
-                        ViewBase.SetMousedItemToIdle(m_lastMouseOverObject as MouseItemBase);
+                        ViewBase.SetMousedItemToIdle(m_lastMouseOverObject);
                     m_lastMouseOverObject = mouseOverObjectSpecialCheck;
                     return true;
                 }

@@ -429,7 +429,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                 // Unlike the other setters, this one passes (object)0 as the second argument to
                 // NotifyChartChanged instead of this. Keep that argument as it stands unless the
                 // receiver's handling of it is known.
-                NotifyChartChanged(this, (object)0, 0u, "");
+                NotifyChartChanged(this, 0, 0u, "");
             }
         }
 
@@ -460,7 +460,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                     m_listPolygons = new List<Polygon3D>();
                 }
                 // As with Annotations, the second argument is (object)0 rather than this.
-                NotifyChartChanged(this, (object)0, 0u, "");
+                NotifyChartChanged(this, 0, 0u, "");
             }
         }
 

@@ -27,9 +27,9 @@ namespace Arction.WinForms.Charting.Views.View3D
         internal PointInt ConvertToScreenCoord(Axis3DBinding axisBinding, double x, double y, double z)
         {
             bool primary = axisBinding == Axis3DBinding.Primary;
-            Axis3DBase axisX = primary ? (Axis3DBase)m_XAxisPrimary3D : m_XAxisSecondary3D;
-            Axis3DBase axisY = primary ? (Axis3DBase)m_YAxisPrimary3D : m_YAxisSecondary3D;
-            Axis3DBase axisZ = primary ? (Axis3DBase)m_ZAxisPrimary3D : m_ZAxisSecondary3D;
+            Axis3DBase axisX = primary ? m_XAxisPrimary3D : m_XAxisSecondary3D;
+            Axis3DBase axisY = primary ? m_YAxisPrimary3D : m_YAxisSecondary3D;
+            Axis3DBase axisZ = primary ? m_ZAxisPrimary3D : m_ZAxisSecondary3D;
             CoordXYZ world = new CoordXYZ(axisX.ValueToWorldCoord(x, m_dimensions.m_fX), axisY.ValueToWorldCoord(y, m_dimensions.m_fY),
                 axisZ.ValueToWorldCoord(z, m_dimensions.m_fZ));
             return Convert3DWorldCoordsToScreenCoords(new[] { world })[0];

@@ -28,7 +28,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 			{
 				AxisTitle3D t = m_XAxisPrimary3D.Title;
 				if (t.m_bVisible && t.m_bMouseInteraction)
-				if ((object)t != (object)title)
+				if (t != title)
 					listTitles.Add(t);
 			}
 			if (m_YAxisPrimary3D != null)
@@ -37,7 +37,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 			{
 				AxisTitle3D t = m_YAxisPrimary3D.Title;
 				if (t.m_bVisible && t.m_bMouseInteraction)
-				if ((object)t != (object)title)
+				if (t != title)
 					listTitles.Add(t);
 			}
 			if (m_ZAxisPrimary3D != null)
@@ -46,7 +46,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 			{
 				AxisTitle3D t = m_ZAxisPrimary3D.Title;
 				if (t.m_bVisible && t.m_bMouseInteraction)
-				if ((object)t != (object)title)
+				if (t != title)
 					listTitles.Add(t);
 			}
 			if (m_XAxisSecondary3D != null)
@@ -55,7 +55,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 			{
 				AxisTitle3D t = m_XAxisSecondary3D.Title;
 				if (t.m_bVisible && t.m_bMouseInteraction)
-				if ((object)t != (object)title)
+				if (t != title)
 					listTitles.Add(t);
 			}
 			if (m_YAxisSecondary3D != null)
@@ -64,7 +64,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 			{
 				AxisTitle3D t = m_YAxisSecondary3D.Title;
 				if (t.m_bVisible && t.m_bMouseInteraction)
-				if ((object)t != (object)title)
+				if (t != title)
 					listTitles.Add(t);
 			}
 			if (m_ZAxisSecondary3D != null)
@@ -73,7 +73,7 @@ namespace Arction.WinForms.Charting.Views.View3D
 			{
 				AxisTitle3D t = m_ZAxisSecondary3D.Title;
 				if (t.m_bVisible && t.m_bMouseInteraction)
-				if ((object)t != (object)title)
+				if (t != title)
 					listTitles.Add(t);
 			}
 

@@ -9,7 +9,7 @@ namespace Arction.WinForms.Charting.Views.View3D
     {
         internal bool IZ { get { return m_changed; } }
 
-        internal VolumeData QBB { get { return m_volumeData as VolumeData; } }
+        internal VolumeData QBB { get { return m_volumeData; } }
 
         internal Matrix HZ { get { return m_modelMatrix; } }
 

@@ -470,11 +470,11 @@ namespace Arction.WinForms.Charting.Views.View3D
                                     if (axis_x.m_bCustomTicksEnabled == true)
                                     {
 
-                                        m_majorGridXDrawData = O.m_rd.MakeLineDrawData3D(PopulateArrayByCustomTickStyle(axis_x, aVertMajX, aCatDimIndexMajX), true, 1, (global::Arction.RenderingDefinitions.LineOptimization)0, axis_x.m_majorGrid.m_enumPattern, axis_x.m_majorGrid.m_iPatternScale, LineAntialias.On, PopulateArrayByCustomTickStyle(axis_x), (global::Arction.RenderingDefinitions.LineJointMitering)1);
+                                        m_majorGridXDrawData = O.m_rd.MakeLineDrawData3D(PopulateArrayByCustomTickStyle(axis_x, aVertMajX, aCatDimIndexMajX), true, 1, 0, axis_x.m_majorGrid.m_enumPattern, axis_x.m_majorGrid.m_iPatternScale, LineAntialias.On, PopulateArrayByCustomTickStyle(axis_x), (global::Arction.RenderingDefinitions.LineJointMitering)1);
                                     }
                                     else
                                     {
-                                        m_majorGridXDrawData = O.m_rd.MakeLineDrawData3D(aVertMajX, true, 1, (global::Arction.RenderingDefinitions.LineOptimization)0, axis_x.m_majorGrid.m_enumPattern, axis_x.m_majorGrid.m_iPatternScale, LineAntialias.On, axis_x.m_majorGrid.m_color, (global::Arction.RenderingDefinitions.LineJointMitering)1);
+                                        m_majorGridXDrawData = O.m_rd.MakeLineDrawData3D(aVertMajX, true, 1, 0, axis_x.m_majorGrid.m_enumPattern, axis_x.m_majorGrid.m_iPatternScale, LineAntialias.On, axis_x.m_majorGrid.m_color, (global::Arction.RenderingDefinitions.LineJointMitering)1);
                                     }
                                 }
                             }
@@ -485,7 +485,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                                 if (aVertMinX != null)
                                 {
                                     aVertMinX = v3d.PerturbateVertices(aVertMinX, m_cfMinorGridShiftTowardsCamera);
-                                    m_minorGridXDrawData = O.m_rd.MakeLineDrawData3D(aVertMinX, true, 1, (global::Arction.RenderingDefinitions.LineOptimization)0, axis_x.m_minorGrid.m_enumPattern, axis_x.m_minorGrid.m_iPatternScale, LineAntialias.On, axis_x.m_minorGrid.m_color, (global::Arction.RenderingDefinitions.LineJointMitering)1);
+                                    m_minorGridXDrawData = O.m_rd.MakeLineDrawData3D(aVertMinX, true, 1, 0, axis_x.m_minorGrid.m_enumPattern, axis_x.m_minorGrid.m_iPatternScale, LineAntialias.On, axis_x.m_minorGrid.m_color, (global::Arction.RenderingDefinitions.LineJointMitering)1);
                                 }
                             }
 
@@ -501,11 +501,11 @@ namespace Arction.WinForms.Charting.Views.View3D
 
                                     if (axis_y.m_bCustomTicksEnabled == true)
                                     {
-                                        m_majorGridYDrawData = O.m_rd.MakeLineDrawData3D(PopulateArrayByCustomTickStyle(axis_y, aVertMajY, aCatDimIndexMajY), true, 1, (global::Arction.RenderingDefinitions.LineOptimization)0, axis_y.m_majorGrid.m_enumPattern, axis_y.m_majorGrid.m_iPatternScale, LineAntialias.On, PopulateArrayByCustomTickStyle(axis_y), (global::Arction.RenderingDefinitions.LineJointMitering)1);
+                                        m_majorGridYDrawData = O.m_rd.MakeLineDrawData3D(PopulateArrayByCustomTickStyle(axis_y, aVertMajY, aCatDimIndexMajY), true, 1, 0, axis_y.m_majorGrid.m_enumPattern, axis_y.m_majorGrid.m_iPatternScale, LineAntialias.On, PopulateArrayByCustomTickStyle(axis_y), (global::Arction.RenderingDefinitions.LineJointMitering)1);
                                     }
                                     else
                                     {
-                                        m_majorGridYDrawData = O.m_rd.MakeLineDrawData3D(aVertMajY, true, 1, (global::Arction.RenderingDefinitions.LineOptimization)0, axis_y.m_majorGrid.m_enumPattern, axis_y.m_majorGrid.m_iPatternScale, LineAntialias.On, axis_y.m_majorGrid.m_color, (global::Arction.RenderingDefinitions.LineJointMitering)1);
+                                        m_majorGridYDrawData = O.m_rd.MakeLineDrawData3D(aVertMajY, true, 1, 0, axis_y.m_majorGrid.m_enumPattern, axis_y.m_majorGrid.m_iPatternScale, LineAntialias.On, axis_y.m_majorGrid.m_color, (global::Arction.RenderingDefinitions.LineJointMitering)1);
                                     }
                                 }
                             }
@@ -515,7 +515,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                                 {
                                     aVertMinY = v3d.PerturbateVertices(aVertMinY, m_cfMinorGridShiftTowardsCamera);
 
-                                    m_minorGridYDrawData = O.m_rd.MakeLineDrawData3D(aVertMinY, true, 1, (global::Arction.RenderingDefinitions.LineOptimization)0, axis_y.m_minorGrid.m_enumPattern, axis_y.m_minorGrid.m_iPatternScale, LineAntialias.On, axis_y.m_minorGrid.m_color, (global::Arction.RenderingDefinitions.LineJointMitering)1);
+                                    m_minorGridYDrawData = O.m_rd.MakeLineDrawData3D(aVertMinY, true, 1, 0, axis_y.m_minorGrid.m_enumPattern, axis_y.m_minorGrid.m_iPatternScale, LineAntialias.On, axis_y.m_minorGrid.m_color, (global::Arction.RenderingDefinitions.LineJointMitering)1);
                                 }
                             }
 
@@ -1596,7 +1596,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                     if (Math.Abs(TsDouble - TsError) < (Ts / 10))
                         TsError = 0;
 
-                    if (Ts / (float)4 < TsError)
+                    if (Ts / 4 < TsError)
                         retValue = true;
                 }
                 else
@@ -1604,7 +1604,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                     if (Math.Abs(TsDouble - TsError) < (Ts / 2))
                         TsError = 0;
 
-                    if (Ts / (float)2 < TsError)
+                    if (Ts / 2 < TsError)
                         retValue = true;
                 }
 
@@ -1686,7 +1686,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                     if (Math.Abs(TsDouble - TsError) < (Ts / 10))
                         TsError = 0;
 
-                    if (Ts / (float)4 < TsError)
+                    if (Ts / 4 < TsError)
                         retValue = bInvert_inner == false ? true : false;
                 }
                 else
@@ -1734,7 +1734,7 @@ namespace Arction.WinForms.Charting.Views.View3D
                     if (Math.Abs(TsDouble - TsError) < (Ts / 2))
                         TsError = 0;
 
-                    if (Ts / (float)2 < TsError)
+                    if (Ts / 2 < TsError)
                         retValue = true;
 
                 }

@@ -88,7 +88,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       set
       {
         this.m_enumPieStyle = value;
-        this.WEC((object) this, (object) this, 1024U, "");
+        this.WEC(this, this, 1024U, "");
       }
     }
 
@@ -112,7 +112,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       {
         // Negative values are clamped to 0. No upper limit is applied.
         this.m_dExplodePercent = value < 0.0 ? 0.0 : value;
-        this.WEC((object) this, (object) this, 1024U, "");
+        this.WEC(this, this, 1024U, "");
       }
     }
 
@@ -131,7 +131,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       {
         // Clamped to the range 0 to 100.
         this.m_dDonutInnerPercent = value < 0.0 ? 0.0 : (100.0 < value ? 100.0 : value);
-        this.WEC((object) this, (object) this, 1024U, "");
+        this.WEC(this, this, 1024U, "");
       }
     }
 
@@ -149,7 +149,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       set
       {
         this.m_strTitlesNumberFormat = value;
-        this.WEC((object) this, (object) this, 0U, "");
+        this.WEC(this, this, 0U, "");
       }
     }
 
@@ -174,7 +174,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
         else
           this.m_listPieItems = new List<PieSlice>();
         this.WPD();
-        this.WEC((object) this, (object) this, 1024U, "");
+        this.WEC(this, this, 1024U, "");
       }
     }
 
@@ -193,7 +193,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       {
         // Negative thickness is clamped to 0. It is stored as the Y dimension.
         this.m_dimensions.m_fY = (float) (value < 0.0 ? 0.0 : value);
-        this.WEC((object) this, (object) this, 1024U, "");
+        this.WEC(this, this, 1024U, "");
       }
     }
 
@@ -211,7 +211,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       set
       {
         this.m_titlesStyle = value;
-        this.WEC((object) this, (object) this, 0U, "");
+        this.WEC(this, this, 0U, "");
       }
     }
 
@@ -230,7 +230,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       {
         // Clamped to the range 0 to 100.
         this.m_dRoundingPercentage = value < 0.0 ? 0.0 : (100.0 < value ? 100.0 : value);
-        this.WEC((object) this, (object) this, 1024U, "");
+        this.WEC(this, this, 1024U, "");
       }
     }
 
@@ -248,7 +248,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       set
       {
         this.m_dStartAngle = value;
-        this.WEC((object) this, (object) this, 1024U, "");
+        this.WEC(this, this, 1024U, "");
       }
     }
 
@@ -263,7 +263,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
         this.m_lightingScheme = value;
         // Lights are rebuilt right away to match the chosen scheme.
         this.SetPredefinedLightingScheme(this.m_lightingScheme);
-        this.WEC((object) this, (object) this, 1024U, "");
+        this.WEC(this, this, 1024U, "");
       }
     }
 
@@ -286,7 +286,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
         }
         else
           this.m_listAnnotations = new List<Annotation3DPie>();
-        this.WEC((object) this, (object) 0, 0U, "");
+        this.WEC(this, 0, 0U, "");
       }
     }
 
@@ -298,7 +298,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       set
       {
         this.SetMaterial(value);
-        this.WEC((object) this, (object) this, 1024U, "");
+        this.WEC(this, this, 1024U, "");
       }
     }
 
@@ -310,7 +310,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       set
       {
         this.SetLegendBox(value);
-        this.WEC((object) this, (object) this, 1024U, "");
+        this.WEC(this, this, 1024U, "");
       }
     }
 
@@ -322,7 +322,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       set
       {
         this.SetZoomPanOptions(value);
-        this.WEC((object) this, (object) this, 0U, "");
+        this.WEC(this, this, 0U, "");
       }
     }
 
@@ -349,9 +349,9 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
         if (this.m_zoomPanOptions != null)
           this.m_zoomPanOptions.Dispose();
       }
-      this.m_material = (MaterialPie3D) null;
-      this.m_legendBox3DPie = (LegendBoxPie3D) null;
-      this.m_zoomPanOptions = (ZoomPanOptionsPie3D) null;
+      this.m_material = null;
+      this.m_legendBox3DPie = null;
+      this.m_zoomPanOptions = null;
       base.Dispose(disposing);
     }
 
@@ -386,14 +386,14 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
     {
       if (this.m_material != null)
         this.m_material.Dispose();
-      this.m_material = new MaterialPie3D((IChartNode) this);
+      this.m_material = new MaterialPie3D(this);
     }
 
     private void CreateLegendBox()
     {
       if (this.m_legendBox3DPie != null)
         this.m_legendBox3DPie.Dispose();
-      this.m_legendBox3DPie = new LegendBoxPie3D((IChartNode) this);
+      this.m_legendBox3DPie = new LegendBoxPie3D(this);
     }
 
     protected override void CreateCamera()
@@ -408,7 +408,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
 
     protected override void CreateDimensions()
     {
-      this.m_dimensions = new PointFloatXYZ((IChartNode) this, IW, JW, KW);
+      this.m_dimensions = new PointFloatXYZ(this, IW, JW, KW);
     }
 
     private void CreateZoomPanOptions()
@@ -577,13 +577,13 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
         else if (item.LO == MouseItemBase.ObjectMouseState.Idle)
           this.FS.Item = null;
       }
-      if (this.O.m_title.m_bVisible && this.O.m_title.m_bMouseInteraction && (object) this.O.m_title != (object) activeItem && this.HandleMouseMoveAction(eventArguments, outsideGraph, this.O.m_title))
+      if (this.O.m_title.m_bVisible && this.O.m_title.m_bMouseInteraction && O.m_title != activeItem && this.HandleMouseMoveAction(eventArguments, outsideGraph, this.O.m_title))
         return true;
       if (this.HandleHorizontalScrollBarsMouseMove(eventArguments, outsideGraph, activeItem))
         return true;
       if (this.HandleVerticalScrollBarsMouseMove(eventArguments, outsideGraph, activeItem))
         return true;
-      if (this.m_legendBox3DPie != null && this.m_legendBox3DPie.m_bVisible && this.m_legendBox3DPie.m_bMouseInteraction && (object) this.m_legendBox3DPie != (object) activeItem)
+      if (this.m_legendBox3DPie != null && this.m_legendBox3DPie.m_bVisible && this.m_legendBox3DPie.m_bMouseInteraction && m_legendBox3DPie != activeItem)
       {
         this.m_legendBox3DPie.UQ = null;
         this.m_legendBox3DPie.VQ = null;
@@ -669,7 +669,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       for (int index = (this.m_listAnnotations != null ? this.m_listAnnotations.Count : 0) - 1; 0 <= index; index--)
       {
         Annotation3DPie annotation = this.m_listAnnotations[index];
-        if (annotation.m_bVisible && (object) annotation != (object) activeItem && this.HandleMouseMoveAction(eventArguments, outsideGraph, annotation))
+        if (annotation.m_bVisible && annotation != activeItem && this.HandleMouseMoveAction(eventArguments, outsideGraph, annotation))
           return true;
       }
       if (this.m_listPieItems != null)
@@ -681,7 +681,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
         }
       }
       // A pick ray from the cursor is stored in YY because slice handlers read it later.
-      this.YY = this.VVD(new SharpDX.Vector2((float) x, (float) y));
+      this.YY = this.VVD(new SharpDX.Vector2(x, y));
       object hitObject = this.XPD(x, y, eventArguments.Button, this.YY);
       if (hitObject is PieSlice)
       {
@@ -692,7 +692,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       {
         foreach (PieSlice slice in this.m_listPieItems)
         {
-          if ((object) slice != (object) activeItem && this.OGC(eventArguments, eventType, slice, A.MB.F))
+          if (slice != activeItem && this.OGC(eventArguments, eventType, slice, A.MB.F))
             return true;
         }
       }
@@ -776,7 +776,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
             return true;
         }
       }
-      this.YY = this.VVD(new SharpDX.Vector2((float) x, (float) y));
+      this.YY = this.VVD(new SharpDX.Vector2(x, y));
       MouseItemBase hitItem = this.XPD(x, y, eventArguments.Button, this.YY) as MouseItemBase;
       if (hitItem != null && this.HandleMouseDownAction(eventArguments, outsideGraph, hitItem))
         return true;
@@ -787,7 +787,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       // delta is applied to the original pose.
       if (leftButton && this.m_zoomPanOptions.m_mouseButtonActionLeft == MouseButtonAction3DPie.Rotate || rightButton && this.m_zoomPanOptions.m_mouseButtonActionRight == MouseButtonAction3DPie.Rotate || middleButton && this.m_zoomPanOptions.m_mouseButtonActionMiddle == MouseButtonAction3DPie.Rotate)
       {
-        this.WQD(new Double2((double) x, (double) y));
+        this.WQD(new Double2(x, y));
         this.FBB = new PointInt(x, y);
         this.m_vPanZoomStartCamTarget = new SharpDX.Vector3(this.m_camera.m_target.m_fX, this.m_camera.m_target.m_fY, this.m_camera.m_target.m_fZ);
         this.m_vPanZoomStartCamLocation = this.m_camera.VW;
@@ -885,7 +885,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
             bool deselected = false;
             foreach (Annotation3DPie other in this.m_listAnnotations)
             {
-              if ((object) other != (object) annotation && other.OO)
+              if (other != annotation && other.OO)
               {
                 other.OO = false;
                 other.QEC(A.RB.A);
@@ -893,7 +893,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
               }
             }
             if (deselected)
-              this.WEC((object) this, (object) this, 0U, "");
+              this.WEC(this, this, 0U, "");
           }
           return true;
         }
@@ -911,7 +911,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
           }
         }
       }
-      this.YY = this.VVD(new SharpDX.Vector2((float) x, (float) y));
+      this.YY = this.VVD(new SharpDX.Vector2(x, y));
       MouseItemBase hitItem = this.XPD(x, y, eventArguments.Button, this.YY) as MouseItemBase;
       if (hitItem != null)
       {
@@ -999,7 +999,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
         foreach (PieSlice slice in this.m_listPieItems)
           this.HandleMouseUpAction(eventArguments, eventType, outsideGraph, ref notHandledYet, ref handled, slice.m_title);
       }
-      this.YY = this.VVD(new SharpDX.Vector2((float) x, (float) y));
+      this.YY = this.VVD(new SharpDX.Vector2(x, y));
       MouseItemBase hitItem = this.XPD(x, y, eventArguments.Button, this.YY) as MouseItemBase;
       if (hitItem != null)
       {
@@ -1058,7 +1058,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
         return base.OGC(eventArguments, eventType, item, mode);
       // Active states keep or take the focus and request a redraw through NO. Note that && binds
       // tighter than ||, so IdleMouseOver counts here only for the already focused item.
-      if ((object) item == this.FS.Item && item.LO == MouseItemBase.ObjectMouseState.IdleMouseOver || item.LO == MouseItemBase.ObjectMouseState.Drag || item.LO == MouseItemBase.ObjectMouseState.Resize || item.LO == MouseItemBase.ObjectMouseState.Rotate || item.LO == MouseItemBase.ObjectMouseState.Selecting || item.LO == MouseItemBase.ObjectMouseState.ContextMenuSelecting || item.LO == MouseItemBase.ObjectMouseState.OtherMouseButtonSelecting || item.LO == MouseItemBase.ObjectMouseState.Selected)
+      if (item == this.FS.Item && item.LO == MouseItemBase.ObjectMouseState.IdleMouseOver || item.LO == MouseItemBase.ObjectMouseState.Drag || item.LO == MouseItemBase.ObjectMouseState.Resize || item.LO == MouseItemBase.ObjectMouseState.Rotate || item.LO == MouseItemBase.ObjectMouseState.Selecting || item.LO == MouseItemBase.ObjectMouseState.ContextMenuSelecting || item.LO == MouseItemBase.ObjectMouseState.OtherMouseButtonSelecting || item.LO == MouseItemBase.ObjectMouseState.Selected)
       {
         item.NO = true;
         handled = true;
@@ -1071,7 +1071,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
           this.FS.Item = item;
         handled = true;
       }
-      else if (item.LO == MouseItemBase.ObjectMouseState.Idle && this.FS.Item == (object) item)
+      else if (item.LO == MouseItemBase.ObjectMouseState.Idle && this.FS.Item == item)
       {
         if (item is AnnotationBase)
         {
@@ -1143,7 +1143,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
       // so a non-square footprint becomes square.
       float scale = size / this.m_dimensions.m_fX;
       this.m_dimensions.SetValues(size, this.m_dimensions.m_fY * scale, size);
-      this.WEC((object) this, (object) this, 1024U, "");
+      this.WEC(this, this, 1024U, "");
     }
 
     internal override ZoomPanOptions3DBase LGC()
@@ -1226,7 +1226,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
     {
       base.ItemListChanged(sender, e);
       // Only changes to the slice list recompute the total.
-      if (sender == (object) this.m_listPieItems)
+      if (sender == m_listPieItems)
         this.WPD();
     }
 
@@ -1238,7 +1238,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
         this.JPC();
       // The view always reports itself as the sender to the base, whatever the original sender
       // was.
-      base.WEC((object) this, item, flags, propertyName);
+      base.WEC(this, item, flags, propertyName);
     }
 
     /// <summary>
@@ -1368,10 +1368,10 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
         // 10.
         if (layout.M * entryCount > chart.au && legend.m_layout == LegendBoxLayout.HorizontalRowSpan)
         {
-          layout.J = (int) Math.Ceiling((double) ((float) layout.M * (float) entryCount / chart.au));
+          layout.J = (int) Math.Ceiling((double) (layout.M * (float) entryCount / chart.au));
           if (layout.J > entryCount)
             layout.J = entryCount;
-          layout.L = (int) Math.Floor((double) ((float) entryCount / (float) layout.J));
+          layout.L = (int) Math.Floor((double) (entryCount / (float) layout.J));
           // The guard avoids an endless loop when L rounds down to 0.
           if (0 < layout.L)
           {
@@ -1402,14 +1402,14 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
         layout.M = Math.Max(layout.CB, layout.FB);
         // The row count here is the total entry height divided by one entry height. This assumes
         // every entry has the same height K.
-        layout.J = (int) ((float) totalHeight / (float) layout.K);
+        layout.J = (int) (totalHeight / (float) layout.K);
         // A column-span layout wraps only when entries exceed the chart height. L columns are
         // sized so that L*J covers all rows. For example, a height of 500 with an available 200
         // gives L = 3.
         if (totalHeight > chart.at && legend.m_layout == LegendBoxLayout.VerticalColumnSpan)
         {
-          layout.L = (int) Math.Ceiling((double) ((float) totalHeight / (float) chart.at));
-          layout.J = (int) ((float) totalHeight / (float) layout.L / layout.K);
+          layout.L = (int) Math.Ceiling((double) (totalHeight / (float) chart.at));
+          layout.J = (int) (totalHeight / (float) layout.L / layout.K);
           // The guard avoids an endless loop when J rounds down to 0.
           if (0 < layout.J)
           {

@@ -215,7 +215,7 @@ namespace Arction.WinForms.Charting.Views.ViewPie3D
                     // bar extend y-values.
                     if (series is BarSeries3D)
                     {
-                        Double dBarMinimum = ((BarSeries3D)(series as BarSeries3D)).m_dBaseLevel;
+                        Double dBarMinimum = (series as BarSeries3D).m_dBaseLevel;
                         // Because of the else, a base level below the current minimum never raises
                         // the maximum. With Y data from 2 to 5, a base level of 0 moves the
                         // minimum to 0 and a base level of 8 moves the maximum to 8.

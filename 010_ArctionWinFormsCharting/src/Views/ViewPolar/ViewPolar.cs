@@ -1334,7 +1334,7 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
 
 					// The row count is the total height divided by the row height, so category
 					// spacings count as extra rows.
-					args.J = (int)((float)iHeightAll / (float)args.K);
+					args.J = (int)(iHeightAll / (float)args.K);
 
 					if (iHeightAll > lightningChart.at && legendBoxPolar.m_layout == LegendBoxLayout.VerticalColumnSpan)
 					{
@@ -1343,7 +1343,7 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
 						// every row.
 						args.L = (int)Math.Ceiling((double)((iHeightAll) / (float)lightningChart.at));
 
-						args.J = (int)((float)iHeightAll / (float)args.L / args.K);
+						args.J = (int)(iHeightAll / (float)args.L / args.K);
 
 						while (args.J > 0)
 						{
@@ -1423,7 +1423,7 @@ namespace Arction.WinForms.Charting.Views.ViewPolar
 				if (O != null)
 					O.XNC();
 
-				WEC(this, this, (uint)0, "");
+				WEC(this, this, 0, "");
 			}
 		}
 

@@ -474,7 +474,7 @@ namespace Arction.WinForms.Charting.Views.ViewSmith
                     continue;
                 foreach (SmithSeriesPoint p in ser.Points)
                 {
-                    PointFloat pf = ((AxisRoundBase)Axis).ValueToCoord(p, false);
+                    PointFloat pf = Axis.ValueToCoord(p, false);
 
                     // When a series clips inside the graph, points outside the outer circle are
                     // left out of the fit.

@@ -89,7 +89,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 					if(m_aspectRatio == ViewAspectRatio.Manual)
 						m_dManualAspectRatioWH = view.ZoomPanOptions.AspectRatioOptions.ManualAspectRatioWH;
 
-			if((int)m_aspectRatio == (int)ViewAspectRatio.Off)
+			if(m_aspectRatio == (int)ViewAspectRatio.Off)
 			{
 				this.m_bUpdatedAspectRatioByPropertySetter = false;
 				// Switching to Off always reports no change and re-enables automatic calculation
@@ -191,7 +191,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 			// ratio follows the axis ranges.
 			if(this.m_bUpdatedAspectRatioByPropertySetter == false)
 			{
-				if((int)m_aspectRatio == (int)ViewAspectRatio.Off)
+				if(m_aspectRatio == (int)ViewAspectRatio.Off)
 				{
 					//AUTOMATIC CALCULATION OF ASPECT RATIO FROM AXIS MANUAL SCALING RANGE
 					ViewXY view = null;
@@ -204,7 +204,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 						{
 							// Both sizes must be positive. For example, 800 and 400 give a
 							// sizeRatio of 2.
-							double sizeRatio = (double)this.O.au / (double)this.O.at;
+							double sizeRatio = O.au / (double)this.O.at;
 							int xAxisCount = view.m_listXAxes == null?0:view.m_listXAxes.Count;
 							int yAxisCount = view.m_listYAxes == null?0:view.m_listYAxes.Count;
 							// Missing axes or out-of-range indices leave the stored ratio

@@ -76,7 +76,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 
         /// <summary> Constructor. </summary>
         public AxisLayout(ViewXY owner)
-            : base((IChartNode)owner)
+            : base(owner)
         {
             _INIT();
         }
@@ -162,7 +162,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 
             // Space left for segments, e.g. grid 600, margins 20 and 30, three weighted segments
             // with gap 20: 600-20-30-40-2 = 508 pixels.
-            double ulDiagramHeightForAxesUsage = (double)(m_OWNER.m_iMasterGraphGridHeight - view.m_iMarginTop - view.m_iMarginBottom - ((iCountHeightNonZero - 1) * m_iSegmentsGap) - 2);
+            double ulDiagramHeightForAxesUsage = m_OWNER.m_iMasterGraphGridHeight - view.m_iMarginTop - view.m_iMarginBottom - ((iCountHeightNonZero - 1) * m_iSegmentsGap) - 2;
             // Take legendboxes into count, and their spacing which can be specified by user.
             if (view.m_bAutoSpaceLegendBoxes)
             {

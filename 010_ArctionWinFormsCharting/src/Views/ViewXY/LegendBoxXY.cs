@@ -59,7 +59,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 					// CompareExchange returns the value that was in the field before the call. It
 					// equals newEvent only when the swap took place, which ends the loop.
 					onEvent = System.Threading.Interlocked.CompareExchange(ref m_EvtSeriesTitleMouseMoveOverOffEventHandler, newEventHandler, newEvent);
-				} while ((object)onEvent != (object)newEvent);
+				} while (onEvent != (object)newEvent);
 			}
 			remove
 			{
@@ -73,7 +73,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 					newEvent = onEvent;
 					SeriesTitleMouseMoveOverOffEventHandler newEventHandler = (SeriesTitleMouseMoveOverOffEventHandler)Delegate.Remove(newEvent, value);
 					onEvent = System.Threading.Interlocked.CompareExchange(ref m_EvtSeriesTitleMouseMoveOverOffEventHandler, newEventHandler, newEvent);
-				} while ((object)onEvent != (object)newEvent);
+				} while (onEvent != (object)newEvent);
 			}
 		}
 
@@ -99,7 +99,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 					newEvent = onEvent;
 					SeriesTitleMouseMoveOverOnEventHandler newEventHandler = (SeriesTitleMouseMoveOverOnEventHandler)Delegate.Combine(newEvent, value);
 					onEvent = System.Threading.Interlocked.CompareExchange(ref m_EvtSeriesTitleMouseMoveOverOnEventHandler, newEventHandler, newEvent);
-				} while ((object)onEvent != (object)newEvent);
+				} while (onEvent != (object)newEvent);
 			}
 			remove
 			{
@@ -110,7 +110,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 					newEvent = onEvent;
 					SeriesTitleMouseMoveOverOnEventHandler newEventHandler = (SeriesTitleMouseMoveOverOnEventHandler)Delegate.Remove(newEvent, value);
 					onEvent = System.Threading.Interlocked.CompareExchange(ref m_EvtSeriesTitleMouseMoveOverOnEventHandler, newEventHandler, newEvent);
-				} while ((object)onEvent != (object)newEvent);
+				} while (onEvent != (object)newEvent);
 			}
 		}
 		#endregion

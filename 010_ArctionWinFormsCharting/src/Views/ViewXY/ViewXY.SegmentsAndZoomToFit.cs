@@ -59,7 +59,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 				if ((linearState.F.J.m_dMaximum - linearState.F.J.m_dMinimum) != 0)
 					linearState.F.K = (linearState.F.O - 1f) / (linearState.F.J.m_dMaximum - linearState.F.J.m_dMinimum);
 				linearState.C = m_iMarginLeft;
-				linearState.A = (int)(O.au - m_iMarginRight);
+				linearState.A = O.au - m_iMarginRight;
 
 				// Only in mode 0, and only when the X axis has both of these objects, do their
 				// left and right edges, scale and start value replace the margin-based ones. xMax
@@ -210,7 +210,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 				return;
 			}
 			
-			Int32 count = (Int32)(points.Length);
+			Int32 count = points.Length;
 			// The caller's buffer is reused when its length already matches, which avoids an
 			// allocation on every redraw.
 			if (result == null || result.Length != count)
@@ -223,8 +223,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 			// When the X axis has no transform, the X scale is derived from this value range.
 			Double range = max - min;
 			
-			Single left = (Single)0;
-			Single right = (Single)0;
+			Single left = 0;
+			Single right = 0;
 			// When the X axis has this object, its pixel edges are used instead of the view
 			// margins.
 			if (A.FE.O(axisX.VYB, null))
@@ -235,7 +235,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 			else
 			{
 				left = m_iMarginLeft;
-				right = (Single)(O.au - m_iMarginRight);
+				right = O.au - m_iMarginRight;
 			}
 			// A transform on the axis supplies its own scale and takes priority over the
 			// range-derived one.
@@ -281,7 +281,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 					Double logMin = axisX.SIE(min);
 					Double logRange = axisX.SIE(max) - logMin;
 					Double value;
-					Single width = (Single)0;
+					Single width = 0;
 					if (A.FE.O(axisX.VYB, null))
 						width = axisX.VYB.J.Width;
 					else
@@ -344,7 +344,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 		{
 			if ((points == null) || (O == null))
 				return null;
-			Int32 count = (Int32)(points.Length);
+			Int32 count = points.Length;
 			// A new array is allocated on every call. Unlike the method above, results are not
 			// rounded, and the axis-specific edges are not used.
 			Arction.RenderingDefinitions.PointFloat[] result = new Arction.RenderingDefinitions.PointFloat[count];
@@ -487,7 +487,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 					pixels = width;
 				}
 				else {
-					pixels = (Single)(O.au - 1 - m_iMarginLeft - m_iMarginRight);
+					pixels = O.au - 1 - m_iMarginLeft - m_iMarginRight;
 				}
 				if (pixels != 0)
 				{
@@ -672,7 +672,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 				//1. Calculate aspect ratio.
 				Double centerY = (axisY.m_dMaximum + axisY.m_dMinimum) / 2.0;
 				//=> need the graph itself only, not axis end margins for the ratio
-				Double ratio = (double)(O.au - m_iMarginLeft - m_iMarginRight) / (double)(O.at - m_iMarginTop - m_iMarginBottom);
+				Double ratio = (O.au - m_iMarginLeft - m_iMarginRight) / (double)(O.at - m_iMarginTop - m_iMarginBottom);
 				ViewAspectRatio ratioMode = options.m_aspectRatio;
 				if (ratioMode == ViewAspectRatio.Manual)
 				{

@@ -497,8 +497,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 
             if (this.m_map.m_mapType != Map.MapType.None && this.FU != null)
             {
-                float x = (float)iMouseX;
-                float y = (float)iMouseY;
+                float x = iMouseX;
+                float y = iMouseY;
 
                 for (int iLayerIx = 0; iLayerIx < this.FU.Length; iLayerIx++)
                 {

@@ -516,9 +516,9 @@ namespace Arction.WinForms.Charting.Views.ViewXY
             xAxis.MLE(startX, out minX, false);
             // Y is converted through the float overload, while X uses the variant with the extra
             // false argument.
-            yAxis.MLE((float)startY, out minY);
+            yAxis.MLE(startY, out minY);
             xAxis.MLE(stopX, out maxX, false);
-            yAxis.MLE((float)stopY, out maxY);
+            yAxis.MLE(stopY, out maxY);
         }
 
         /// <summary>
@@ -682,13 +682,13 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                                             // and right swap roles.
                                             if (axis.m_bReversed == false)
                                             {
-                                                axis.BWB = (double)(newCursorCoordValue - valueRangeHalf * (double)xLeft / (double)currentWidth);
-                                                axis.CWB = (double)(newCursorCoordValue + valueRangeHalf * (double)xRight / (double)currentWidth);
+                                                axis.BWB = newCursorCoordValue - valueRangeHalf * xLeft / currentWidth;
+                                                axis.CWB = newCursorCoordValue + valueRangeHalf * xRight / currentWidth;
                                             }
                                             else
                                             {
-                                                axis.BWB = (double)(newCursorCoordValue - valueRangeHalf * (double)xRight / (double)currentWidth);
-                                                axis.CWB = (double)(newCursorCoordValue + valueRangeHalf * (double)xLeft / (double)currentWidth);
+                                                axis.BWB = newCursorCoordValue - valueRangeHalf * xRight / currentWidth;
+                                                axis.CWB = newCursorCoordValue + valueRangeHalf * xLeft / currentWidth;
                                             }
                                         }
                                     }
@@ -758,8 +758,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                                             // 5 and half-span 2.5, so the new range is 2.5 to 7.5.
                                             double overallSize = (axis.m_dMaximum - axis.m_dMinimum) / zoomFactor / 2d;
 
-                                            axis.BWB = (double)(currentRange - overallSize);
-                                            axis.CWB = (double)(currentRange + overallSize);
+                                            axis.BWB = currentRange - overallSize;
+                                            axis.CWB = currentRange + overallSize;
                                         }
                                         else
                                         {
@@ -838,13 +838,13 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 
                                             if (axis.m_bReversed == false)
                                             {
-                                                axis.BWB = (double)(currentCursorScaleValue - valueRangeHalf * (double)yTop / ((double)segmentHeight - (double)lineWidth));
-                                                axis.CWB = (double)(currentCursorScaleValue + valueRangeHalf * (double)yBottom / ((double)segmentHeight - (double)lineWidth));
+                                                axis.BWB = currentCursorScaleValue - valueRangeHalf * (double)yTop / ((double)segmentHeight - lineWidth);
+                                                axis.CWB = currentCursorScaleValue + valueRangeHalf * (double)yBottom / ((double)segmentHeight - lineWidth);
                                             }
                                             else
                                             {
-                                                axis.BWB = (double)(currentCursorScaleValue - valueRangeHalf * (double)yBottom / ((double)segmentHeight - (double)lineWidth));
-                                                axis.CWB = (double)(currentCursorScaleValue + valueRangeHalf * (double)yTop / ((double)segmentHeight - (double)lineWidth));
+                                                axis.BWB = currentCursorScaleValue - valueRangeHalf * (double)yBottom / ((double)segmentHeight - lineWidth);
+                                                axis.CWB = currentCursorScaleValue + valueRangeHalf * (double)yTop / ((double)segmentHeight - lineWidth);
                                             }
                                         }
                                         else
@@ -942,7 +942,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 
                 // A reversed axis measures from the right edge inward.
                 if (xAxis.m_bReversed)
-                    point.X = (float)O.au - (float)m_iMarginRight - (float)((xAxisXInPixels - minX) * pointsMultiplierX);
+                    point.X = O.au - (float)m_iMarginRight - (float)((xAxisXInPixels - minX) * pointsMultiplierX);
                 else
                     point.X = m_iMarginLeft + (float)((xAxisXInPixels - minX) * pointsMultiplierX);
             }
@@ -952,10 +952,10 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                 double maxXLog = xAxis.SIE(maxX);
 
                 // The log values are mapped across the same pixel width as the linear case.
-                float xValueLog = (float)((xAxis.SIE(xAxisXInPixels) - minXLog) * (float)(O.au - 1 - m_iMarginLeft - m_iMarginRight) / (maxXLog - minXLog));
+                float xValueLog = (float)((xAxis.SIE(xAxisXInPixels) - minXLog) * (O.au - 1 - m_iMarginLeft - m_iMarginRight) / (maxXLog - minXLog));
 
                 if (xAxis.m_bReversed)
-                    point.X = (float)O.au - (float)m_iMarginRight - xValueLog;
+                    point.X = O.au - (float)m_iMarginRight - xValueLog;
                 else
                     point.X = m_iMarginLeft + xValueLog;
             }
@@ -1014,7 +1014,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                 for (int i = 0; i < n; i++)
                 {
                     if (xAxis.m_bReversed)
-                        xAxisPositionsInPixels[i].X = (float)O.au - (float)m_iMarginRight - (float)((xAxisValuesInPixels[i].X - minX) * pointsMultiplierX);
+                        xAxisPositionsInPixels[i].X = O.au - (float)m_iMarginRight - (float)((xAxisValuesInPixels[i].X - minX) * pointsMultiplierX);
                     else
                         xAxisPositionsInPixels[i].X = m_iMarginLeft + (float)((xAxisValuesInPixels[i].X - minX) * pointsMultiplierX);
 
@@ -1037,7 +1037,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                 if (xAxis.m_bReversed)
                 {
                     for (int i = 0; i < n; i++)
-                        xAxisPositionsInPixels[i].X = (float)O.au - (float)m_iMarginRight - (float)((xAxisValuesInPixels[i].X - minX) * pointsMultiplierX);
+                        xAxisPositionsInPixels[i].X = O.au - (float)m_iMarginRight - (float)((xAxisValuesInPixels[i].X - minX) * pointsMultiplierX);
                 }
                 else
                 {
@@ -1057,7 +1057,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                     for (int i = 0; i < n; i++)
                     {
                         xLog = xAxisValuesInPixels[i].X;
-                        xAxisPositionsInPixels[i].X = (float)O.au - (float)m_iMarginRight - (float)((xAxis.SIE(xLog) - minXLog) * (float)(O.au - 1 - m_iMarginLeft - m_iMarginRight) / maxXLogDif);
+                        xAxisPositionsInPixels[i].X = O.au - (float)m_iMarginRight - (float)((xAxis.SIE(xLog) - minXLog) * (O.au - 1 - m_iMarginLeft - m_iMarginRight) / maxXLogDif);
                     }
                 }
                 else
@@ -1065,7 +1065,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
                     for (int i = 0; i < n; i++)
                     {
                         xLog = xAxisValuesInPixels[i].X;
-                        xAxisPositionsInPixels[i].X = m_iMarginLeft + (float)((xAxis.SIE(xLog) - minXLog) * (float)(O.au - 1 - m_iMarginLeft - m_iMarginRight) / maxXLogDif);
+                        xAxisPositionsInPixels[i].X = m_iMarginLeft + (float)((xAxis.SIE(xLog) - minXLog) * (O.au - 1 - m_iMarginLeft - m_iMarginRight) / maxXLogDif);
                     }
                 }
             }

@@ -306,7 +306,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 						float yValuesTop = m_iMarginTop + 1;
 						// Fallback segment is the whole plot height inside the margins, used when
 						// no Y-axis was resolved.
-						float yValuesHeight = (float)(m_graph.GraphAreaHeight - m_iMarginBottom - m_iMarginTop - 2);
+						float yValuesHeight = m_graph.GraphAreaHeight - m_iMarginBottom - m_iMarginTop - 2;
 						if(pSelectedYAxis != null)
 						{
 							pSelectedYAxis.GetGraphSegmentTopAndHeight(out yValuesTop, out yValuesHeight);
@@ -422,7 +422,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 
 			//Calculate range about Zoom Origin
 			double value;
-			pSelectedYAxis.CoordinateToValue((float)startY, out value);
+			pSelectedYAxis.CoordinateToValue(startY, out value);
 
 			//Axis value of mouse Y coordinate
 			double rangeValue;
@@ -1017,7 +1017,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 			if(m_activeMouseItem.Item == null || band.MouseState == MouseItemBase.ObjectMouseState.Resize || band.m_bIndicateParentItemOverBand)
 			{
 				//Hide only for parent series. Band that is also series
-				if(m_activeMouseItem.Item != (object)band && m_activeMouseItem.Item is Arction.WinForms.Charting.SeriesXY.SeriesBaseXY && !listSeries.Contains(m_activeMouseItem.Item as Arction.WinForms.Charting.SeriesXY.SeriesBaseXY))
+				if(m_activeMouseItem.Item != band && m_activeMouseItem.Item is Arction.WinForms.Charting.SeriesXY.SeriesBaseXY && !listSeries.Contains(m_activeMouseItem.Item as Arction.WinForms.Charting.SeriesXY.SeriesBaseXY))
 				{
 					listSeries.Add(m_activeMouseItem.Item as Arction.WinForms.Charting.SeriesXY.SeriesBaseXY);
 				}
@@ -1028,7 +1028,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 			//Only show indicator of specific item
 			foreach(Arction.WinForms.Charting.SeriesXY.SeriesBaseXY series in listSeries)
 			{
-				if((object)series != ActiveMouseItem)
+				if(series != ActiveMouseItem)
 				{
 					SetMousedItemToIdle(series);
 					//Clear flag
@@ -1037,7 +1037,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 				}
 			}
 			//Hide indicator if mouse is not over seriesXYLine
-			if(seriesXY != band && (object)seriesXY != ActiveMouseItem)
+			if(seriesXY != band && seriesXY != ActiveMouseItem)
 			{
 				SetMousedItemToIdle(seriesXY);
 				//Update member variable
@@ -1067,7 +1067,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 			{
 				// Skips an axis that is already the active item but has no mouse state, so it is
 				// not moved again.
-				if(ActiveMouseItem == (object)axis && axis.MouseState == MouseItemBase.ObjectMouseState.None)
+				if(ActiveMouseItem == axis && axis.MouseState == MouseItemBase.ObjectMouseState.None)
 					continue;
 
 				axis.MoveMouse(mouseArgs, mouseEvent, MouseChartingTools.mousePosition, true, bUpdateSeriesState, false);
@@ -1081,7 +1081,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 					if(series.MouseState == MouseItemBase.ObjectMouseState.Drag)
 					{
 						//Allow also series dragging for these...
-						if(axis.m_bAllowSeriesDragDrop && axis.SeriesDropState == Arction.WinForms.Charting.Axes.AxisXYBase.SeriesDropStates.Target && (object)axis != (object)series.AssignedYAxis)
+						if(axis.m_bAllowSeriesDragDrop && axis.SeriesDropState == Arction.WinForms.Charting.Axes.AxisXYBase.SeriesDropStates.Target && axis != series.AssignedYAxis)
 						{
 							bShowDirectionCursor = true;
 						}
@@ -1167,7 +1167,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 			IList<Arction.WinForms.Charting.Axes.AxisX> axes = m_listXAxes;
 			foreach(Arction.WinForms.Charting.Axes.AxisX axis in axes ?? new Arction.WinForms.Charting.Axes.AxisX[] { })
 			{
-				if(ActiveMouseItem == (object)axis && axis.MouseState == MouseItemBase.ObjectMouseState.None)
+				if(ActiveMouseItem == axis && axis.MouseState == MouseItemBase.ObjectMouseState.None)
 					continue;
 
 				axis.MoveMouse(mouseArgs, mouseEvent, MouseChartingTools.mousePosition, true, bUpdateSeriesState, false);
@@ -1178,7 +1178,7 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 					//Drag should be visible always
 					if(series.MouseState == MouseItemBase.ObjectMouseState.Drag)
 					{
-						if(axis.m_bAllowSeriesDragDrop && axis.SeriesDropState == Arction.WinForms.Charting.Axes.AxisXYBase.SeriesDropStates.Target && (object)axis != (object)series.AssignedXAxis)
+						if(axis.m_bAllowSeriesDragDrop && axis.SeriesDropState == Arction.WinForms.Charting.Axes.AxisXYBase.SeriesDropStates.Target && axis != series.AssignedXAxis)
 						{
 							bShowDirectionCursor = true;
 						}

@@ -819,8 +819,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 								}
 							}
 						}
-						if((object)series != (object)mousedSeries && (object)series != (object)bandFill
-							&& series.m_stateMouseEffect != MouseItemBase.ObjectMouseState.NoAction) {
+						if(series != mousedSeries && series != bandFill
+                            && series.m_stateMouseEffect != MouseItemBase.ObjectMouseState.NoAction) {
 							listSeriesMouseDraggableReleaseNow.Add(series);
 						}
 					}
@@ -843,13 +843,13 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 				foreach(SeriesBaseXY seriesToRelease in listSeriesMouseDraggableReleaseNow) {
 					// The series under mouse down is kept out of the release, so its press state
 					// is not lost.
-					if((object)seriesToRelease != m_objectMouseDown) {
+					if(seriesToRelease != m_objectMouseDown) {
 						ViewBase.SetMousedItemToIdle(seriesToRelease);
 					}
 				}
 
 				// The hit series is set back to idle when some other item already holds the mouse.
-				if ((object)m_mouseObject.Item != mousedSeries) {
+				if (m_mouseObject.Item != mousedSeries) {
 					mousedSeries.m_stateMouseEffect = MouseItemBase.ObjectMouseState.Idle;
 				}
 
