@@ -235,7 +235,7 @@ namespace Arction.Wpf.Charting
 						if (bUseAlpha)
 						{
 							m_rd.CurrentEffectBegin();
-							m_rd.CurrentEffectSetValue(fxpqt.yfrbm(4929), (float)tileLayer.m_iAlphaLevel / 255.0f);
+							m_rd.CurrentEffectSetValue(fxpqt.yfrbm(4929), tileLayer.m_iAlphaLevel / 255.0f);
 							m_rd.CurrentEffectCommitChanges();
 							m_rd.CurrentEffectBeginPass(0);
 						}
@@ -773,7 +773,7 @@ namespace Arction.Wpf.Charting
 				// Without a Y axis the segment falls back to the area between the top and bottom
 				// margins.
 				float segmentTop = m_viewXY.m_iMarginTop;
-				float segmentHeight = wtefq - segmentTop - (float)m_viewXY.m_iMarginBottom;
+				float segmentHeight = wtefq - segmentTop - m_viewXY.m_iMarginBottom;
 				if (null != polygonSeries.cjkls)
 				{
 					polygonSeries.cjkls.GetGraphSegmentTopAndHeight(out segmentTop, out segmentHeight);
@@ -826,7 +826,7 @@ namespace Arction.Wpf.Charting
 				};
 				for (int i = 0; i < 8; i++)
 				{
-					PointFloat pnLocation2 = new PointFloat(x + (float)offsetsX[i], y + (float)offsetsY[i]);
+					PointFloat pnLocation2 = new PointFloat(x + offsetsX[i], y + offsetsY[i]);
 					list.Add(new BatchTextDrawItem(polygonSeries, title, title.m_strTitleText, pnLocation2, font, title.m_shadow.cjkmx, enumHorizontalAlign, enumVerticalAlign, title.m_dAngle, ref lastDrawnBounds2));
 				}
 			}

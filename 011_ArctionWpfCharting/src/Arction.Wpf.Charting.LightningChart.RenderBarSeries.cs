@@ -310,7 +310,7 @@ public sealed partial class LightningChart : ContentControl, IWeakEventListener,
 						if (drawSeries.m_labelStyle.m_bOutside)
 						{
 							vAlign = Alignment.Near;
-							vAlignCoord -= (float)drawSeries.m_labelStyle.m_iDistance;
+							vAlignCoord -= drawSeries.m_labelStyle.m_iDistance;
 							if (drawSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 							{
 								vAlignCoord -= (float)drawSeries.m_labelStyle.m_border.m_dWidth;
@@ -319,7 +319,7 @@ public sealed partial class LightningChart : ContentControl, IWeakEventListener,
 						else
 						{
 							vAlign = Alignment.Far;
-							vAlignCoord += (float)drawSeries.m_labelStyle.m_iDistance;
+							vAlignCoord += drawSeries.m_labelStyle.m_iDistance;
 							if (drawSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 							{
 								vAlignCoord += (float)drawSeries.m_labelStyle.m_border.m_dWidth;
@@ -337,7 +337,7 @@ public sealed partial class LightningChart : ContentControl, IWeakEventListener,
 						if (drawSeries.m_labelStyle.m_bOutside)
 						{
 							vAlign = Alignment.Far;
-							vAlignCoord += (float)drawSeries.m_labelStyle.m_iDistance;
+							vAlignCoord += drawSeries.m_labelStyle.m_iDistance;
 							if (drawSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 							{
 								vAlignCoord += (float)drawSeries.m_labelStyle.m_border.m_dWidth;
@@ -346,7 +346,7 @@ public sealed partial class LightningChart : ContentControl, IWeakEventListener,
 						else
 						{
 							vAlign = Alignment.Near;
-							vAlignCoord -= (float)drawSeries.m_labelStyle.m_iDistance;
+							vAlignCoord -= drawSeries.m_labelStyle.m_iDistance;
 							if (drawSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 							{
 								vAlignCoord -= (float)drawSeries.m_labelStyle.m_border.m_dWidth;
@@ -363,7 +363,7 @@ public sealed partial class LightningChart : ContentControl, IWeakEventListener,
 						if (drawSeries.m_labelStyle.m_bOutside)
 						{
 							vAlign = Alignment.Near;
-							vAlignCoord -= (float)drawSeries.m_labelStyle.m_iDistance;
+							vAlignCoord -= drawSeries.m_labelStyle.m_iDistance;
 							if (drawSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 							{
 								vAlignCoord -= (float)drawSeries.m_labelStyle.m_border.m_dWidth;
@@ -372,7 +372,7 @@ public sealed partial class LightningChart : ContentControl, IWeakEventListener,
 						else
 						{
 							vAlign = Alignment.Far;
-							vAlignCoord += (float)drawSeries.m_labelStyle.m_iDistance;
+							vAlignCoord += drawSeries.m_labelStyle.m_iDistance;
 							if (drawSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 							{
 								vAlignCoord += (float)drawSeries.m_labelStyle.m_border.m_dWidth;
@@ -386,7 +386,7 @@ public sealed partial class LightningChart : ContentControl, IWeakEventListener,
 						if (drawSeries.m_labelStyle.m_bOutside)
 						{
 							vAlign = Alignment.Far;
-							vAlignCoord += (float)drawSeries.m_labelStyle.m_iDistance;
+							vAlignCoord += drawSeries.m_labelStyle.m_iDistance;
 							if (drawSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 							{
 								vAlignCoord += (float)drawSeries.m_labelStyle.m_border.m_dWidth;
@@ -395,7 +395,7 @@ public sealed partial class LightningChart : ContentControl, IWeakEventListener,
 						else
 						{
 							vAlign = Alignment.Near;
-							vAlignCoord -= (float)drawSeries.m_labelStyle.m_iDistance;
+							vAlignCoord -= drawSeries.m_labelStyle.m_iDistance;
 							if (drawSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 							{
 								vAlignCoord -= (float)drawSeries.m_labelStyle.m_border.m_dWidth;

@@ -231,7 +231,7 @@ namespace Arction.Wpf.Charting
                                             // horizontal position is paired with its anchor, and
                                             // changing one without the other moves the title off
                                             // its edge.
-                                            offsetBeforeAlignment.X = (float)(m_viewXY.m_iMarginLeft + 1);
+                                            offsetBeforeAlignment.X = m_viewXY.m_iMarginLeft + 1;
 
                                             if (bBorder)
                                                 offsetBeforeAlignment.X += border;
@@ -442,7 +442,7 @@ namespace Arction.Wpf.Charting
                                             #region Left position for custom rendered title
                                             if (title.m_enumHorizAlign == AlignmentHorizontal.Left)
                                             {
-                                                offsetBeforeAlignment.X = (float)(m_viewXY.m_iMarginLeft + 1);
+                                                offsetBeforeAlignment.X = m_viewXY.m_iMarginLeft + 1;
 
                                                 if (title.m_border.m_style == BorderType.Outer)
                                                     offsetBeforeAlignment.X += (float)title.m_border.m_dWidth;
@@ -463,7 +463,7 @@ namespace Arction.Wpf.Charting
                                             #region Right position for custom rendered title
                                             else
                                             {
-                                                offsetBeforeAlignment.X = (float)m_iClientAreaWidth - (float)m_viewXY.m_iMarginRight - 1;
+                                                offsetBeforeAlignment.X = m_iClientAreaWidth - (float)m_viewXY.m_iMarginRight - 1;
 
                                                 if (title.m_border.m_style == BorderType.Outer)
                                                     offsetBeforeAlignment.X -= (float)title.m_border.m_dWidth;
@@ -696,10 +696,10 @@ namespace Arction.Wpf.Charting
                                 // becomes 170 and -2.5 becomes -2, so the damaged area can be up
                                 // to a pixel smaller than the text rectangle.
                                 titleRelated.m_rdaDamaged = new RectangleRD(
-                                    (float)(int)rdaCD.Left,
-                                    (float)(int)rdaCD.Top,
-                                    (float)(int)rdaCD.Width,
-                                    (float)(int)rdaCD.Height);
+                                    (int)rdaCD.Left,
+                                    (int)rdaCD.Top,
+                                    (int)rdaCD.Width,
+                                    (int)rdaCD.Height);
 
                                 #endregion
 
@@ -961,7 +961,7 @@ namespace Arction.Wpf.Charting
                         // This is the fallback when the series has no Y axis. For example, margin
                         // top 30, client height 600 and margin bottom 40 give a height of 530
                         // starting at 30.
-                        float graphHeight = (float)m_iClientAreaHeight - (float)graphTop - m_viewXY.m_iMarginBottom;
+                        float graphHeight = m_iClientAreaHeight - (float)graphTop - m_viewXY.m_iMarginBottom;
 
                         if (sbxySerieRelative.m_axisYRelated != null)
                         {

@@ -101,7 +101,7 @@ namespace Arction.Wpf.Charting
 					this.m_rd.CurrentEffectSetValue<RawColor4>(fxpqt.yfrbm(6104), material.m_diffuseColor.qiqxl());
 					this.m_rd.CurrentEffectSetValue<RawColor4>(fxpqt.yfrbm(6059), material.m_emissiveColor.qiqxl());
 					this.m_rd.CurrentEffectSetValue<RawColor4>(fxpqt.yfrbm(6077), material.m_specularColor.qiqxl());
-					this.m_rd.CurrentEffectSetValue(fxpqt.yfrbm(6031), (float)material.m_fSpecularPower);
+					this.m_rd.CurrentEffectSetValue(fxpqt.yfrbm(6031), material.m_fSpecularPower);
 					// Each view dimension is sent as a negated half. A width of 200 gives -100.
 					this.m_rd.CurrentEffectSetValue(fxpqt.yfrbm(6033), (float)(-this.m_view3D.m_dimensions.m_dWidth / 2.0));
 					this.m_rd.CurrentEffectSetValue(fxpqt.yfrbm(6044), (float)(-this.m_view3D.m_dimensions.m_dHeight / 2.0));
@@ -855,14 +855,14 @@ namespace Arction.Wpf.Charting
 					{
 						surfaceSeries.m_title.cjkzk = this.wtejf(surfaceSeries.m_title.m_strTitleText, surfaceSeries.m_title.cjkkm);
 					}
-					Arction.RenderingDefinitions.BatchTextDrawItem batchTextDrawItem = new Arction.RenderingDefinitions.BatchTextDrawItem(surfaceSeries.m_title, surfaceSeries.m_title, surfaceSeries.m_title.m_strTitleText, new PointFloat((float)titlePosition.X, (float)titlePosition.Y), surfaceSeries.m_title.cjkkm, surfaceSeries.m_title.cjkkl, Alignment.Center, Alignment.Center, surfaceSeries.m_title.m_dAngle, ref surfaceSeries.m_title.cjkzk);
+					Arction.RenderingDefinitions.BatchTextDrawItem batchTextDrawItem = new Arction.RenderingDefinitions.BatchTextDrawItem(surfaceSeries.m_title, surfaceSeries.m_title, surfaceSeries.m_title.m_strTitleText, new PointFloat(titlePosition.X, titlePosition.Y), surfaceSeries.m_title.cjkkm, surfaceSeries.m_title.cjkkl, Alignment.Center, Alignment.Center, surfaceSeries.m_title.m_dAngle, ref surfaceSeries.m_title.cjkzk);
 					// Shadow items are added ahead of the title item so that they precede it in
 					// the returned list.
 					textItems.AddRange(surfaceSeries.m_title.m_shadow.gwxpa(batchTextDrawItem));
 					textItems.Add(batchTextDrawItem);
 					// The box is centered on the title position. A position of (300, 200) with
 					// size 80 x 20 gives a box at (260, 190) of 80 x 20.
-					RectangleRD rectangleRD = new RectangleRD((float)titlePosition.X - surfaceSeries.m_title.cjkzk.Width / 2f, (float)titlePosition.Y - surfaceSeries.m_title.cjkzk.Height / 2f, surfaceSeries.m_title.cjkzk.Width, surfaceSeries.m_title.cjkzk.Height);
+					RectangleRD rectangleRD = new RectangleRD(titlePosition.X - surfaceSeries.m_title.cjkzk.Width / 2f, titlePosition.Y - surfaceSeries.m_title.cjkzk.Height / 2f, surfaceSeries.m_title.cjkzk.Width, surfaceSeries.m_title.cjkzk.Height);
 					// The fill and border are drawn now, while the text itself is only returned in
 					// textItems for the caller to draw.
 					this.dmwvx(rectangleRD, new PointFloat(0.5f, 0.5f), surfaceSeries.m_title.m_fill, false, RectangleRD.Empty, surfaceSeries.m_title.m_dAngle, surfaceSeries.m_title.m_border.m_style, (float)surfaceSeries.m_title.m_border.m_dWidth, surfaceSeries.m_title.m_border.cjkkf, surfaceSeries.m_title.m_border.cjkkg, false);

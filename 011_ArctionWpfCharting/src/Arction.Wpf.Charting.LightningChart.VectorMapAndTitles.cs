@@ -124,7 +124,7 @@ namespace Arction.Wpf.Charting
                             // With the same numbers, sweepStart is 95 - 100 + 10 = 5, so the new
                             // sweep is drawn from value 5 to the right edge.
                             double sweepStart = axis.m_dScrollPos - range + gap;
-                            axis.cjlzm.X = (float)(MathRoutines.RoundToInt(axis.ValueToCoord(sweepStart, true)));
+                            axis.cjlzm.X = MathRoutines.RoundToInt(axis.ValueToCoord(sweepStart, true));
                             axis.cjlzm.Y = m_viewXY.cjkrp.Y;
                             axis.cjlzm.Height = m_viewXY.cjkrp.Height;
                             axis.cjlzm.Width = ((this.wtefr - m_viewXY.m_iMarginRight) - axis.cjlzm.X) - 1;
@@ -137,7 +137,7 @@ namespace Arction.Wpf.Charting
                                 // After drawing, the stored rectangle is widened to the full
                                 // control height and to the right edge of the control.
                                 axis.cjlzm.Y = 0;
-                                axis.cjlzm.Height = (float)this.wtefq;
+                                axis.cjlzm.Height = wtefq;
                                 axis.cjlzm.Width = this.wtefr - axis.cjlzm.X;
                                 wtenx.qpnif(wteob);
                             }
@@ -164,7 +164,7 @@ namespace Arction.Wpf.Charting
                                 // The previous pass uses the axis range shifted up by one range
                                 // and index 1, so its values line up behind the current sweep.
                                 dmxdi(axis, axis.m_dMinimum + range, axis.m_dMaximum + range, 1, axis.m_dMinimum + range, sweepPart, renderOption);
-                                axis.cjlzn.Height = (float)this.wtefq;
+                                axis.cjlzn.Height = wtefq;
                                 wtenx.qpnif(wteob);
                             }
                         }

@@ -1927,7 +1927,7 @@ namespace Arction.Wpf.Charting
             // Units text gets no such recolouring here.
             if ((axis != null) && (axis.m_title != null) && (axis.m_renderCache_title != null))
             {
-                if ((axis.m_title.m_mouseHighlight != MouseOverHighlight.Off && m_view3D.m_mouseTracker.m_focusObject == (object)axis.m_title))
+                if ((axis.m_title.m_mouseHighlight != MouseOverHighlight.Off && m_view3D.m_mouseTracker.m_focusObject == axis.m_title))
                 {
                     axis.m_renderCache_title.m_color = GetHighlightedColor(axis.m_title);
                 }

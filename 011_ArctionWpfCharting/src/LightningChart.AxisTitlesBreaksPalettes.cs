@@ -276,7 +276,7 @@ namespace Arction.Wpf.Charting
                 horizAlign = Alignment.Center;
             }
 
-            PointFloat position = new PointFloat(x, (float)MathRoutines.RoundToInt(y));
+            PointFloat position = new PointFloat(x, MathRoutines.RoundToInt(y));
 
             // When cjklq is set, dmwww replaces both the position and the alignments computed
             // above.
@@ -314,7 +314,7 @@ namespace Arction.Wpf.Charting
             BatchTextDrawItem item = new BatchTextDrawItem(title, title, title.m_strTitleText, position, title.cjkkm, title.cjkkl, horizAlign, vertAlign, title.m_dAngle, ref title.cjkzk);
             // The colour from dmwwb replaces the title colour only when this title is the object
             // held by cjkoz.axugp and a highlight style is set.
-            if ((object)title == m_viewXY.cjkoz.axugp && title.m_mouseHighlight != AxisMouseHighlightStyle.None)
+            if (title == m_viewXY.cjkoz.axugp && title.m_mouseHighlight != AxisMouseHighlightStyle.None)
             {
                 item.m_color = dmwwb(title);
             }
@@ -370,7 +370,7 @@ namespace Arction.Wpf.Charting
                 horizAlign = Alignment.Far;
             }
 
-            PointFloat position = new PointFloat(x, (float)MathRoutines.RoundToInt(y));
+            PointFloat position = new PointFloat(x, MathRoutines.RoundToInt(y));
 
             if (title.cjklq)
             {
@@ -430,7 +430,7 @@ namespace Arction.Wpf.Charting
                 // A series title follows the series' own axes instead of the title's.
                 if (title.cjkki is SeriesBaseXY)
                 {
-                    SeriesBaseXY series = title.cjkki as SeriesBaseXY;
+                    SeriesBaseXY series = title.cjkki;
                     xAxis = series.cjklr;
                     yAxis = series.cjkls;
                     isSeriesTitle = true;
@@ -516,7 +516,7 @@ namespace Arction.Wpf.Charting
                 {
                     // Halving uses integer division, so alpha 255 becomes 127 and alpha 1 becomes
                     // 0.
-                    color = ColorRD.FromArgb((int)color.A / 2, (int)color.R, (int)color.G, (int)color.B);
+                    color = ColorRD.FromArgb(color.A / 2, color.R, color.G, color.B);
                 }
                 m_rd.CurrentEffectSetValue(fxpqt.yfrbm(4516) + i.ToString() + fxpqt.yfrbm(4518), ExtensionsClass.qiqxl(color));
                 stepCount++;

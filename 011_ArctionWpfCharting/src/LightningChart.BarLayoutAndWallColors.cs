@@ -389,11 +389,11 @@ namespace Arction.Wpf.Charting
 							//reversed?
 							if (xAxis.m_bReversed)
 							{
-								groupPosition = (float)(barGroup.CenterCoord - (int)(barGroup.Series[s].m_iBarThickness / 2f - 1));
+								groupPosition = barGroup.CenterCoord - (int)(barGroup.Series[s].m_iBarThickness / 2f - 1);
 							}
 							else
 							{
-								groupPosition = (float)(barGroup.CenterCoord - (int)(barGroup.Series[s].m_iBarThickness / 2f));
+								groupPosition = barGroup.CenterCoord - (int)(barGroup.Series[s].m_iBarThickness / 2f);
 							}
 							thickness = barGroup.Series[s].m_iBarThickness;
 						}
@@ -473,11 +473,11 @@ namespace Arction.Wpf.Charting
 							//reversed?
 							if (xAxis.m_bReversed)
 							{
-								groupPosition = (float)(barGroup.CenterCoord - (int)(barGroup.Series[s].m_iBarThickness / 2f - 1));
+								groupPosition = barGroup.CenterCoord - (int)(barGroup.Series[s].m_iBarThickness / 2f - 1);
 							}
 							else
 							{
-								groupPosition = (float)(barGroup.CenterCoord - (int)(barGroup.Series[s].m_iBarThickness / 2f));
+								groupPosition = barGroup.CenterCoord - (int)(barGroup.Series[s].m_iBarThickness / 2f);
 							}
 							thickness = barGroup.Series[s].m_iBarThickness;
 						}

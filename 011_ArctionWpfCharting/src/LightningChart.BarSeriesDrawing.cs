@@ -412,7 +412,7 @@ namespace Arction.Wpf.Charting
                                 if (drawSeries.m_labelStyle.m_bOutside)
                                 {
                                     valign = Alignment.Near;
-                                    yPos -= (float)drawSeries.m_labelStyle.m_iDistance;
+                                    yPos -= drawSeries.m_labelStyle.m_iDistance;
                                     if (drawSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
                                     {
                                         yPos -= (float)drawSeries.m_labelStyle.m_border.m_dWidth;
@@ -421,7 +421,7 @@ namespace Arction.Wpf.Charting
                                 else
                                 {
                                     valign = Alignment.Far;
-                                    yPos += (float)drawSeries.m_labelStyle.m_iDistance;
+                                    yPos += drawSeries.m_labelStyle.m_iDistance;
                                     if (drawSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
                                     {
                                         yPos += (float)drawSeries.m_labelStyle.m_border.m_dWidth;
@@ -437,7 +437,7 @@ namespace Arction.Wpf.Charting
                                 if (drawSeries.m_labelStyle.m_bOutside)
                                 {
                                     valign = Alignment.Far;
-                                    yPos += (float)drawSeries.m_labelStyle.m_iDistance;
+                                    yPos += drawSeries.m_labelStyle.m_iDistance;
                                     if (drawSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
                                     {
                                         yPos += (float)drawSeries.m_labelStyle.m_border.m_dWidth;
@@ -446,7 +446,7 @@ namespace Arction.Wpf.Charting
                                 else
                                 {
                                     valign = Alignment.Near;
-                                    yPos -= (float)drawSeries.m_labelStyle.m_iDistance;
+                                    yPos -= drawSeries.m_labelStyle.m_iDistance;
                                     if (drawSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
                                     {
                                         yPos -= (float)drawSeries.m_labelStyle.m_border.m_dWidth;

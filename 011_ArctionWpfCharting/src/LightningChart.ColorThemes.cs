@@ -313,12 +313,12 @@ namespace Arction.Wpf.Charting
             // of the major. With the built-in major alpha of 200 this gives minor tick 100, major
             // grid 50 and minor grid 25. Integer division truncates, so 255 would give 127, 63 and
             // 31.
-            colorMinorTick = ColorRD.FromArgb(colorMajorTick.A / 2, (Int32)colorMajorTick.R, (Int32)colorMajorTick.G, (Int32)colorMajorTick.B);
-            colorMajorGrid = ColorRD.FromArgb(colorMajorTick.A / 4, (Int32)colorMajorTick.R, (Int32)colorMajorTick.G, (Int32)colorMajorTick.B);
-            colorMinorGrid = ColorRD.FromArgb(colorMinorTick.A / 4, (Int32)colorMinorTick.R, (Int32)colorMinorTick.G, (Int32)colorMinorTick.B);
-            colorMinorTick3D = ColorRD.FromArgb(colorMajorTick3D.A / 2, (Int32)colorMajorTick3D.R, (Int32)colorMajorTick3D.G, (Int32)colorMajorTick3D.B);
-            colorMajorGrid3D = ColorRD.FromArgb(colorMajorTick3D.A / 4, (Int32)colorMajorTick3D.R, (Int32)colorMajorTick3D.G, (Int32)colorMajorTick3D.B);
-            colorMinorGrid3D = ColorRD.FromArgb(colorMinorTick3D.A / 4, (Int32)colorMinorTick3D.R, (Int32)colorMinorTick3D.G, (Int32)colorMinorTick3D.B);
+            colorMinorTick = ColorRD.FromArgb(colorMajorTick.A / 2, colorMajorTick.R, colorMajorTick.G, colorMajorTick.B);
+            colorMajorGrid = ColorRD.FromArgb(colorMajorTick.A / 4, colorMajorTick.R, colorMajorTick.G, colorMajorTick.B);
+            colorMinorGrid = ColorRD.FromArgb(colorMinorTick.A / 4, colorMinorTick.R, colorMinorTick.G, colorMinorTick.B);
+            colorMinorTick3D = ColorRD.FromArgb(colorMajorTick3D.A / 2, colorMajorTick3D.R, colorMajorTick3D.G, colorMajorTick3D.B);
+            colorMajorGrid3D = ColorRD.FromArgb(colorMajorTick3D.A / 4, colorMajorTick3D.R, colorMajorTick3D.G, colorMajorTick3D.B);
+            colorMinorGrid3D = ColorRD.FromArgb(colorMinorTick3D.A / 4, colorMinorTick3D.R, colorMinorTick3D.G, colorMinorTick3D.B);
 
             // The title and the chart background are written straight to their fields, not through
             // ChartTools like the other elements.

@@ -60,10 +60,10 @@ namespace Arction.Wpf.Charting
             // view reads these locals, so the override must stay ahead of all the view sections.
             if (theme.ForceLabelsWhite == true)
             {
-                axisLabelColor = (Arction.RenderingDefinitions.ColorRD)(ImpRGBA(255, 255, 255, 1));
-                legendTextColor = (Arction.RenderingDefinitions.ColorRD)(ImpRGBA(255, 255, 255, 1));
-                chartTitleColor = (Arction.RenderingDefinitions.ColorRD)(ImpRGBA(255, 255, 255, 1));
-                markerSingleColorRect = (Arction.RenderingDefinitions.ColorRD)(ImpRGBA(255, 255, 255, 1));
+                axisLabelColor = ImpRGBA(255, 255, 255, 1);
+                legendTextColor = ImpRGBA(255, 255, 255, 1);
+                chartTitleColor = ImpRGBA(255, 255, 255, 1);
+                markerSingleColorRect = ImpRGBA(255, 255, 255, 1);
             }
 
             Arction.RenderingDefinitions.ColorRD axisColor = (Arction.RenderingDefinitions.ColorRD)theme.AxisColor;
@@ -85,43 +85,43 @@ namespace Arction.Wpf.Charting
             Arction.RenderingDefinitions.ColorRD annotationBorder = (Arction.RenderingDefinitions.ColorRD)theme.AnnotationBorderColor;
             // The arrow and the fill gradient use a fixed alpha of 150, whatever alpha the theme's
             // border colour has.
-            Arction.RenderingDefinitions.ColorRD annotationArrow = (Arction.RenderingDefinitions.ColorRD)ImpRGBA(theme.AnnotationBorderColor, 150);
+            Arction.RenderingDefinitions.ColorRD annotationArrow = ImpRGBA(theme.AnnotationBorderColor, 150);
             // Fill alpha is the border's own alpha minus 30, floored at 0. For example, A=255
             // gives 225, A=40 gives 10, and A=30 or less gives 0.
-            Arction.RenderingDefinitions.ColorRD annotationFill = (Arction.RenderingDefinitions.ColorRD)ImpRGBA(theme.AnnotationBorderColor, (theme.AnnotationBorderColor.A - 30) > 0 ? theme.AnnotationBorderColor.A - 30 : 0);
-            Arction.RenderingDefinitions.ColorRD annotationFillAlt = (Arction.RenderingDefinitions.ColorRD)ImpRGBA(theme.AnnotationBorderColor, 150);
+            Arction.RenderingDefinitions.ColorRD annotationFill = ImpRGBA(theme.AnnotationBorderColor, (theme.AnnotationBorderColor.A - 30) > 0 ? theme.AnnotationBorderColor.A - 30 : 0);
+            Arction.RenderingDefinitions.ColorRD annotationFillAlt = ImpRGBA(theme.AnnotationBorderColor, 150);
             Arction.RenderingDefinitions.ColorRD annotationText = (Arction.RenderingDefinitions.ColorRD)theme.AnnotationTextColor;
 
             // Zoom-in and zoom-out rectangles are built from the same colour with the same alphas:
             // 150 for the outline and 50 for the fill. They differ only if the view's own settings
             // differ.
-            Arction.RenderingDefinitions.ColorRD zoomRect = (Arction.RenderingDefinitions.ColorRD)ImpRGBA(theme.ZoomRectcolor, 150);
-            Arction.RenderingDefinitions.ColorRD zoomOut = (Arction.RenderingDefinitions.ColorRD)ImpRGBA(theme.ZoomRectcolor, 150);
-            Arction.RenderingDefinitions.ColorRD zoomFill = (Arction.RenderingDefinitions.ColorRD)ImpRGBA(theme.ZoomRectcolor, 50);
-            Arction.RenderingDefinitions.ColorRD zoomOutFill = (Arction.RenderingDefinitions.ColorRD)ImpRGBA(theme.ZoomRectcolor, 50);
+            Arction.RenderingDefinitions.ColorRD zoomRect = ImpRGBA(theme.ZoomRectcolor, 150);
+            Arction.RenderingDefinitions.ColorRD zoomOut = ImpRGBA(theme.ZoomRectcolor, 150);
+            Arction.RenderingDefinitions.ColorRD zoomFill = ImpRGBA(theme.ZoomRectcolor, 50);
+            Arction.RenderingDefinitions.ColorRD zoomOutFill = ImpRGBA(theme.ZoomRectcolor, 50);
 
             // The scroll bar colours come from two theme colours. The background-fill colour feeds
             // groups 1, 2 and 4; the front-fill colour feeds groups 3 and 5. Only the alpha
             // differs within a group. For example, the background uses 150 and 100, and the border
             // uses 255 and 200.
-            Arction.RenderingDefinitions.ColorRD scroll1A = (Arction.RenderingDefinitions.ColorRD)ImpRGBA(theme.ScrollBarBackgroundFillColor, 150);
-            Arction.RenderingDefinitions.ColorRD scroll1B = (Arction.RenderingDefinitions.ColorRD)ImpRGBA(theme.ScrollBarBackgroundFillColor, 100);
-            Arction.RenderingDefinitions.ColorRD scroll2A = (Arction.RenderingDefinitions.ColorRD)ImpRGBA(theme.ScrollBarBackgroundFillColor, 255);
-            Arction.RenderingDefinitions.ColorRD scroll2B = (Arction.RenderingDefinitions.ColorRD)ImpRGBA(theme.ScrollBarBackgroundFillColor, 200);
+            Arction.RenderingDefinitions.ColorRD scroll1A = ImpRGBA(theme.ScrollBarBackgroundFillColor, 150);
+            Arction.RenderingDefinitions.ColorRD scroll1B = ImpRGBA(theme.ScrollBarBackgroundFillColor, 100);
+            Arction.RenderingDefinitions.ColorRD scroll2A = ImpRGBA(theme.ScrollBarBackgroundFillColor, 255);
+            Arction.RenderingDefinitions.ColorRD scroll2B = ImpRGBA(theme.ScrollBarBackgroundFillColor, 200);
             // Button shape colours: border 240, fills 126 and 100, all from the front-fill colour.
-            Arction.RenderingDefinitions.ColorRD scroll3A = (Arction.RenderingDefinitions.ColorRD)ImpRGBA(theme.ScrollBarFrontFillColor, 240);
-            Arction.RenderingDefinitions.ColorRD scroll3B = (Arction.RenderingDefinitions.ColorRD)ImpRGBA(theme.ScrollBarFrontFillColor, 126);
-            Arction.RenderingDefinitions.ColorRD scroll3C = (Arction.RenderingDefinitions.ColorRD)ImpRGBA(theme.ScrollBarFrontFillColor, 100);
+            Arction.RenderingDefinitions.ColorRD scroll3A = ImpRGBA(theme.ScrollBarFrontFillColor, 240);
+            Arction.RenderingDefinitions.ColorRD scroll3B = ImpRGBA(theme.ScrollBarFrontFillColor, 126);
+            Arction.RenderingDefinitions.ColorRD scroll3C = ImpRGBA(theme.ScrollBarFrontFillColor, 100);
             // Button symbol colours: border 230, fills 180 and 175, from the background-fill
             // colour.
-            Arction.RenderingDefinitions.ColorRD scroll4A = (Arction.RenderingDefinitions.ColorRD)ImpRGBA(theme.ScrollBarBackgroundFillColor, 230);
-            Arction.RenderingDefinitions.ColorRD scroll4B = (Arction.RenderingDefinitions.ColorRD)ImpRGBA(theme.ScrollBarBackgroundFillColor, 180);
-            Arction.RenderingDefinitions.ColorRD scroll4C = (Arction.RenderingDefinitions.ColorRD)ImpRGBA(theme.ScrollBarBackgroundFillColor, 175);
+            Arction.RenderingDefinitions.ColorRD scroll4A = ImpRGBA(theme.ScrollBarBackgroundFillColor, 230);
+            Arction.RenderingDefinitions.ColorRD scroll4B = ImpRGBA(theme.ScrollBarBackgroundFillColor, 180);
+            Arction.RenderingDefinitions.ColorRD scroll4C = ImpRGBA(theme.ScrollBarBackgroundFillColor, 175);
             // Scroll-thumb colours: border 255, first fill 80, second fill 150, from the
             // front-fill colour.
-            Arction.RenderingDefinitions.ColorRD scroll5A = (Arction.RenderingDefinitions.ColorRD)ImpRGBA(theme.ScrollBarFrontFillColor, 255);
-            Arction.RenderingDefinitions.ColorRD scroll5B = (Arction.RenderingDefinitions.ColorRD)ImpRGBA(theme.ScrollBarFrontFillColor, 80);
-            Arction.RenderingDefinitions.ColorRD scroll5C = (Arction.RenderingDefinitions.ColorRD)ImpRGBA(theme.ScrollBarFrontFillColor, 150);
+            Arction.RenderingDefinitions.ColorRD scroll5A = ImpRGBA(theme.ScrollBarFrontFillColor, 255);
+            Arction.RenderingDefinitions.ColorRD scroll5B = ImpRGBA(theme.ScrollBarFrontFillColor, 80);
+            Arction.RenderingDefinitions.ColorRD scroll5C = ImpRGBA(theme.ScrollBarFrontFillColor, 150);
 
             Arction.RenderingDefinitions.ColorRD single_sector = (Arction.RenderingDefinitions.ColorRD)theme.SectorSingleColor;
 
@@ -262,10 +262,10 @@ namespace Arction.Wpf.Charting
                         // ImpRGBA replaces the adornment colour's alpha with the ladder value, so
                         // whatever alpha the theme's axis colour carries has no effect on ticks or
                         // grids.
-                        ChartTools.ChangeColorRD(ref viewXY.m_listXAxes[axisIndex].m_majorTickStyle.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)adornmentColor, axisLabelColorAlpha), ref viewXY.m_listXAxes[axisIndex].m_majorTickStyle.m_colorUI);
-                        ChartTools.ChangeColorRD(ref viewXY.m_listXAxes[axisIndex].m_minorTickStyle.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)adornmentColor, axisRulerColorAlpha), ref viewXY.m_listXAxes[axisIndex].m_minorTickStyle.m_colorUI);
-                        ChartTools.ChangeColorRD(ref viewXY.m_listXAxes[axisIndex].m_majorGrid.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)adornmentColor, axisAdornmentColorAlpha), ref viewXY.m_listXAxes[axisIndex].m_majorGrid.m_colorUI);
-                        ChartTools.ChangeColorRD(ref viewXY.m_listXAxes[axisIndex].m_minorGrid.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)adornmentColor, axisAdornmentColorAlphaAlt), ref viewXY.m_listXAxes[axisIndex].m_minorGrid.m_colorUI);
+                        ChartTools.ChangeColorRD(ref viewXY.m_listXAxes[axisIndex].m_majorTickStyle.m_color, ImpRGBA((System.Windows.Media.Color)adornmentColor, axisLabelColorAlpha), ref viewXY.m_listXAxes[axisIndex].m_majorTickStyle.m_colorUI);
+                        ChartTools.ChangeColorRD(ref viewXY.m_listXAxes[axisIndex].m_minorTickStyle.m_color, ImpRGBA((System.Windows.Media.Color)adornmentColor, axisRulerColorAlpha), ref viewXY.m_listXAxes[axisIndex].m_minorTickStyle.m_colorUI);
+                        ChartTools.ChangeColorRD(ref viewXY.m_listXAxes[axisIndex].m_majorGrid.m_color, ImpRGBA((System.Windows.Media.Color)adornmentColor, axisAdornmentColorAlpha), ref viewXY.m_listXAxes[axisIndex].m_majorGrid.m_colorUI);
+                        ChartTools.ChangeColorRD(ref viewXY.m_listXAxes[axisIndex].m_minorGrid.m_color, ImpRGBA((System.Windows.Media.Color)adornmentColor, axisAdornmentColorAlphaAlt), ref viewXY.m_listXAxes[axisIndex].m_minorGrid.m_colorUI);
                     }
                 }
                 // The Y axes get their own palette run starting at index 0. With MultiColorAxis
@@ -304,10 +304,10 @@ namespace Arction.Wpf.Charting
                         //Axis scale nib
                         ChartTools.ChangeColorRD(ref viewXY.m_listYAxes[axisIndex].m_scaleNib.m_color, useAxisColor.CalculateGradient(Arction.RenderingDefinitions.ColorRD.White, 30), ref viewXY.m_listYAxes[axisIndex].m_scaleNib.m_colorUI);
 
-                        ChartTools.ChangeColorRD(ref viewXY.m_listYAxes[axisIndex].m_majorTickStyle.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)adornmentColor, axisLabelColorAlpha), ref viewXY.m_listYAxes[axisIndex].m_majorTickStyle.m_colorUI);
-                        ChartTools.ChangeColorRD(ref viewXY.m_listYAxes[axisIndex].m_minorTickStyle.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)adornmentColor, axisRulerColorAlpha), ref viewXY.m_listYAxes[axisIndex].m_minorTickStyle.m_colorUI);
-                        ChartTools.ChangeColorRD(ref viewXY.m_listYAxes[axisIndex].m_majorGrid.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)adornmentColor, axisAdornmentColorAlpha), ref viewXY.m_listYAxes[axisIndex].m_majorGrid.m_colorUI);
-                        ChartTools.ChangeColorRD(ref viewXY.m_listYAxes[axisIndex].m_minorGrid.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)adornmentColor, axisAdornmentColorAlphaAlt), ref viewXY.m_listYAxes[axisIndex].m_minorGrid.m_colorUI);
+                        ChartTools.ChangeColorRD(ref viewXY.m_listYAxes[axisIndex].m_majorTickStyle.m_color, ImpRGBA((System.Windows.Media.Color)adornmentColor, axisLabelColorAlpha), ref viewXY.m_listYAxes[axisIndex].m_majorTickStyle.m_colorUI);
+                        ChartTools.ChangeColorRD(ref viewXY.m_listYAxes[axisIndex].m_minorTickStyle.m_color, ImpRGBA((System.Windows.Media.Color)adornmentColor, axisRulerColorAlpha), ref viewXY.m_listYAxes[axisIndex].m_minorTickStyle.m_colorUI);
+                        ChartTools.ChangeColorRD(ref viewXY.m_listYAxes[axisIndex].m_majorGrid.m_color, ImpRGBA((System.Windows.Media.Color)adornmentColor, axisAdornmentColorAlpha), ref viewXY.m_listYAxes[axisIndex].m_majorGrid.m_colorUI);
+                        ChartTools.ChangeColorRD(ref viewXY.m_listYAxes[axisIndex].m_minorGrid.m_color, ImpRGBA((System.Windows.Media.Color)adornmentColor, axisAdornmentColorAlphaAlt), ref viewXY.m_listYAxes[axisIndex].m_minorGrid.m_colorUI);
                     }
                 }
 
@@ -386,7 +386,7 @@ namespace Arction.Wpf.Charting
                         {
                             // The marker symbol fill is the point colour at alpha 180. The symbol
                             // border is the same colour at its full alpha.
-                            ChartTools.ChangeColorRD(ref viewSeries[i].m_listSeriesEventMarkers[evi].m_symbol.m_color1, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)dynamicColors[i].CalculateGradient(rdGradient1, gradientStrength), 180), ref viewSeries[i].m_listSeriesEventMarkers[evi].m_symbol.m_color1UI);
+                            ChartTools.ChangeColorRD(ref viewSeries[i].m_listSeriesEventMarkers[evi].m_symbol.m_color1, ImpRGBA((System.Windows.Media.Color)dynamicColors[i].CalculateGradient(rdGradient1, gradientStrength), 180), ref viewSeries[i].m_listSeriesEventMarkers[evi].m_symbol.m_color1UI);
                             ChartTools.ChangeColorRD(ref viewSeries[i].m_listSeriesEventMarkers[evi].m_symbol.m_colorBorder, dynamicColors[i].CalculateGradient(rdGradient1, gradientStrength), ref viewSeries[i].m_listSeriesEventMarkers[evi].m_symbol.m_colorBorderUI);
                         }
                     }
@@ -427,8 +427,8 @@ namespace Arction.Wpf.Charting
                     // Polygon fill: the main colour is the palette colour and the gradient is that
                     // colour blended toward the theme's gradient colour. Both take the theme
                     // AlphaLevel in place of their own alpha.
-                    ChartTools.ChangeColorRD(ref viewSeries2[i].m_fill.m_colorGradient, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)dynamicColors[i].CalculateGradient(rdGradient1, gradientStrength), alpha1), ref viewSeries2[i].m_fill.m_colorGradientUI);
-                    ChartTools.ChangeColorRD(ref viewSeries2[i].m_fill.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)dynamicColors[i], alpha1), ref viewSeries2[i].m_fill.m_colorUI);
+                    ChartTools.ChangeColorRD(ref viewSeries2[i].m_fill.m_colorGradient, ImpRGBA((System.Windows.Media.Color)dynamicColors[i].CalculateGradient(rdGradient1, gradientStrength), alpha1), ref viewSeries2[i].m_fill.m_colorGradientUI);
+                    ChartTools.ChangeColorRD(ref viewSeries2[i].m_fill.m_color, ImpRGBA((System.Windows.Media.Color)dynamicColors[i], alpha1), ref viewSeries2[i].m_fill.m_colorUI);
                 }
 
                 // Series - 3
@@ -555,16 +555,16 @@ namespace Arction.Wpf.Charting
                     }
                     // High-low fill: the main colour is darkened toward black and the gradient
                     // lightened toward white, both by GradientStrength and both at AlphaLevel.
-                    ChartTools.ChangeColorRD(ref viewSeries8[i].m_fill.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)dynamicColors[i].CalculateGradient(Arction.RenderingDefinitions.ColorRD.Black, gradientStrength), alpha1), ref viewSeries8[i].m_fill.m_colorUI);
-                    ChartTools.ChangeColorRD(ref viewSeries8[i].m_fill.m_colorGradient, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)dynamicColors[i].CalculateGradient(Arction.RenderingDefinitions.ColorRD.White, gradientStrength), alpha1), ref viewSeries8[i].m_fill.m_colorGradientUI);
+                    ChartTools.ChangeColorRD(ref viewSeries8[i].m_fill.m_color, ImpRGBA((System.Windows.Media.Color)dynamicColors[i].CalculateGradient(Arction.RenderingDefinitions.ColorRD.Black, gradientStrength), alpha1), ref viewSeries8[i].m_fill.m_colorUI);
+                    ChartTools.ChangeColorRD(ref viewSeries8[i].m_fill.m_colorGradient, ImpRGBA((System.Windows.Media.Color)dynamicColors[i].CalculateGradient(Arction.RenderingDefinitions.ColorRD.White, gradientStrength), alpha1), ref viewSeries8[i].m_fill.m_colorGradientUI);
 
                     if (viewSeries8[i] is Arction.Wpf.Charting.SeriesXY.HighLowSeries)
                     {
                         // For HighLowSeries, the reverse fill and the low line use the inverted
                         // forms of the colours used for the normal fill and the high line. The
                         // reverse fill keeps AlphaLevel.
-                        ChartTools.ChangeColorRD(ref viewSeries8[i].m_fillReverse.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA(Invert((System.Windows.Media.Color)dynamicColors[i].CalculateGradient(Arction.RenderingDefinitions.ColorRD.Black, gradientStrength)), alpha1), ref viewSeries8[i].m_fillReverse.m_colorUI);
-                        ChartTools.ChangeColorRD(ref viewSeries8[i].m_fillReverse.m_colorGradient, (Arction.RenderingDefinitions.ColorRD)ImpRGBA(Invert((System.Windows.Media.Color)dynamicColors[i].CalculateGradient(Arction.RenderingDefinitions.ColorRD.White, gradientStrength)), alpha1), ref viewSeries8[i].m_fillReverse.m_colorGradientUI);
+                        ChartTools.ChangeColorRD(ref viewSeries8[i].m_fillReverse.m_color, ImpRGBA(Invert((System.Windows.Media.Color)dynamicColors[i].CalculateGradient(Arction.RenderingDefinitions.ColorRD.Black, gradientStrength)), alpha1), ref viewSeries8[i].m_fillReverse.m_colorUI);
+                        ChartTools.ChangeColorRD(ref viewSeries8[i].m_fillReverse.m_colorGradient, ImpRGBA(Invert((System.Windows.Media.Color)dynamicColors[i].CalculateGradient(Arction.RenderingDefinitions.ColorRD.White, gradientStrength)), alpha1), ref viewSeries8[i].m_fillReverse.m_colorGradientUI);
                         viewSeries8[i].m_lineStyleLow.Assign(Invert((System.Windows.Media.Color)dynamicColors[i]));
                     }
                 }
@@ -828,7 +828,7 @@ namespace Arction.Wpf.Charting
                 {
                     // 3D polygons and rectangles take the palette colour with AlphaLevel as their
                     // diffuse alpha.
-                    ChartTools.ChangeColorRD(ref viewpolies[i].m_material.m_materialDef.m_diffuseColor, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)dynamicColors[i], alpha1), ref viewpolies[i].m_material.m_diffuseColorUI);
+                    ChartTools.ChangeColorRD(ref viewpolies[i].m_material.m_materialDef.m_diffuseColor, ImpRGBA((System.Windows.Media.Color)dynamicColors[i], alpha1), ref viewpolies[i].m_material.m_diffuseColorUI);
                 }
 
                 // Series
@@ -843,7 +843,7 @@ namespace Arction.Wpf.Charting
                 }
                 for (int i = 0; i < viewrects.Count; i++)
                 {
-                    ChartTools.ChangeColorRD(ref viewrects[i].m_rectangleFill.m_material.m_materialDef.m_diffuseColor, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)dynamicColors[i], alpha1), ref viewrects[i].m_rectangleFill.m_material.m_diffuseColorUI);
+                    ChartTools.ChangeColorRD(ref viewrects[i].m_rectangleFill.m_material.m_materialDef.m_diffuseColor, ImpRGBA((System.Windows.Media.Color)dynamicColors[i], alpha1), ref viewrects[i].m_rectangleFill.m_material.m_diffuseColorUI);
                 }
 
                 // Annotations
@@ -934,7 +934,7 @@ namespace Arction.Wpf.Charting
 
                     // Polar area fill: palette colour at AlphaLevel. The line is the same colour
                     // lightened toward white by GradientStrength.
-                    ChartTools.ChangeColorRD(ref viewPolRadai[i].m_fillColor, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)dynamicColors[i], alpha1), ref viewPolRadai[i].m_fillColorUI);
+                    ChartTools.ChangeColorRD(ref viewPolRadai[i].m_fillColor, ImpRGBA((System.Windows.Media.Color)dynamicColors[i], alpha1), ref viewPolRadai[i].m_fillColorUI);
                     ChartTools.ChangeColorRD(ref viewPolRadai[i].m_lineStyle.m_color, dynamicColors[i].CalculateGradient(Arction.RenderingDefinitions.ColorRD.White, gradientStrength), ref viewPolRadai[i].m_lineStyle.m_colorUI);
                 }
 
@@ -1005,11 +1005,11 @@ namespace Arction.Wpf.Charting
                     // sectors take SectorSingleColor. Both take AlphaLevel.
                     if (theme.MultiColorSeries == true)
                     {
-                        ChartTools.ChangeColorRD(ref slp[slpi].m_fill.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)dynamicColors[slpi], alpha1), ref slp[slpi].m_fill.m_colorUI);
+                        ChartTools.ChangeColorRD(ref slp[slpi].m_fill.m_color, ImpRGBA((System.Windows.Media.Color)dynamicColors[slpi], alpha1), ref slp[slpi].m_fill.m_colorUI);
                     }
                     else
                     {
-                        ChartTools.ChangeColorRD(ref slp[slpi].m_fill.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)single_sector, alpha1), ref slp[slpi].m_fill.m_colorUI);
+                        ChartTools.ChangeColorRD(ref slp[slpi].m_fill.m_color, ImpRGBA((System.Windows.Media.Color)single_sector, alpha1), ref slp[slpi].m_fill.m_colorUI);
                     }
                 }
 
@@ -1055,7 +1055,7 @@ namespace Arction.Wpf.Charting
                     ChartTools.ChangeColorRD(ref view4.Axes[i].m_units.m_color, usedMarkSingleColor, ref view4.Axes[i].m_units.m_colorUI);
 
                     // The angular grid lines share the major-grid alpha (80).
-                    ChartTools.ChangeColorRD(ref view4.Axes[i].m_gridOptionsAngular.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)adornmentColor, axisAdornmentColorAlpha), ref view4.Axes[i].m_gridOptionsAngular.m_colorUI);
+                    ChartTools.ChangeColorRD(ref view4.Axes[i].m_gridOptionsAngular.m_color, ImpRGBA((System.Windows.Media.Color)adornmentColor, axisAdornmentColorAlpha), ref view4.Axes[i].m_gridOptionsAngular.m_colorUI);
 
                     //changing labels color
                     ChartTools.ChangeColorRD(ref view4.Axes[i].m_gridOptionsAngular.m_colorLabel, usedAxLabelColor, ref view4.Axes[i].m_gridOptionsAngular.m_colLabelColorUI);
@@ -1072,14 +1072,14 @@ namespace Arction.Wpf.Charting
                     ChartTools.ChangeColorRD(ref view4.Axes[i].m_minorGrid.m_colorLabel, usedAxLabelColor, ref view4.Axes[i].m_minorGrid.m_colLabelColorUI);
 
                     //changing markers color
-                    ChartTools.ChangeColorRD(ref view4.Axes[i].m_majorTickStyle.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)adornmentColor, axisLabelColorAlpha), ref view4.Axes[i].m_majorTickStyle.m_colorUI);
+                    ChartTools.ChangeColorRD(ref view4.Axes[i].m_majorTickStyle.m_color, ImpRGBA((System.Windows.Media.Color)adornmentColor, axisLabelColorAlpha), ref view4.Axes[i].m_majorTickStyle.m_colorUI);
                     // The tick alphas match the XY view: major 160, minor 80.
-                    ChartTools.ChangeColorRD(ref view4.Axes[i].m_minorTickStyle.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)adornmentColor, axisRulerColorAlpha), ref view4.Axes[i].m_minorTickStyle.m_colorUI);
+                    ChartTools.ChangeColorRD(ref view4.Axes[i].m_minorTickStyle.m_color, ImpRGBA((System.Windows.Media.Color)adornmentColor, axisRulerColorAlpha), ref view4.Axes[i].m_minorTickStyle.m_colorUI);
 
                     //changing lines color                  
-                    ChartTools.ChangeColorRD(ref view4.Axes[i].m_majorGrid.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)adornmentColor, axisAdornmentColorAlpha), ref view4.Axes[i].m_majorGrid.m_colorUI);
+                    ChartTools.ChangeColorRD(ref view4.Axes[i].m_majorGrid.m_color, ImpRGBA((System.Windows.Media.Color)adornmentColor, axisAdornmentColorAlpha), ref view4.Axes[i].m_majorGrid.m_colorUI);
                     // The major grid takes alpha 80 and the minor grid alpha 40.
-                    ChartTools.ChangeColorRD(ref view4.Axes[i].m_minorGrid.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)adornmentColor, axisAdornmentColorAlphaAlt), ref view4.Axes[i].m_minorGrid.m_colorUI);
+                    ChartTools.ChangeColorRD(ref view4.Axes[i].m_minorGrid.m_color, ImpRGBA((System.Windows.Media.Color)adornmentColor, axisAdornmentColorAlphaAlt), ref view4.Axes[i].m_minorGrid.m_colorUI);
                 }
 
                 // Legend
@@ -1210,13 +1210,13 @@ namespace Arction.Wpf.Charting
                 }
 
                 //changing circle color                
-                ChartTools.ChangeColorRD(ref view5.m_Axis.m_gridOptionsAngular.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)adornmentColor5, axisAdornmentColorAlpha), ref view5.m_Axis.m_gridOptionsAngular.m_colorUI);
+                ChartTools.ChangeColorRD(ref view5.m_Axis.m_gridOptionsAngular.m_color, ImpRGBA((System.Windows.Media.Color)adornmentColor5, axisAdornmentColorAlpha), ref view5.m_Axis.m_gridOptionsAngular.m_colorUI);
 
                 //changing labels color                
                 ChartTools.ChangeColorRD(ref view5.m_Axis.m_gridOptionsAngular.m_colorLabel, usedAxLabelColor5, ref view5.m_Axis.m_gridOptionsAngular.m_colLabelColorUI);
 
                 //changing markers color
-                ChartTools.ChangeColorRD(ref view5.m_Axis.m_AngularTickStyle.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)adornmentColor5, axisLabelColorAlpha), ref view5.m_Axis.m_AngularTickStyle.m_colorUI);
+                ChartTools.ChangeColorRD(ref view5.m_Axis.m_AngularTickStyle.m_color, ImpRGBA((System.Windows.Media.Color)adornmentColor5, axisLabelColorAlpha), ref view5.m_Axis.m_AngularTickStyle.m_colorUI);
 
 
                 // The real and imaginary grid labels take the label colour, like the angular grid
@@ -1225,10 +1225,10 @@ namespace Arction.Wpf.Charting
                 ChartTools.ChangeColorRD(ref view5.m_Axis.m_GridOptionsImg.m_colorLabel, usedAxLabelColor5, ref view5.m_Axis.m_GridOptionsImg.m_colLabelColorUI);
 
                 //changing ruler color                
-                ChartTools.ChangeColorRD(ref view5.m_Axis.m_GridOptionsReal.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)adornmentColor5, axisAdornmentColorAlpha), ref view5.m_Axis.m_GridOptionsReal.m_colorUI);
+                ChartTools.ChangeColorRD(ref view5.m_Axis.m_GridOptionsReal.m_color, ImpRGBA((System.Windows.Media.Color)adornmentColor5, axisAdornmentColorAlpha), ref view5.m_Axis.m_GridOptionsReal.m_colorUI);
                 // Both the real and imaginary grids take the major-grid alpha (80). The Smith axis
                 // has no minor-grid rung.
-                ChartTools.ChangeColorRD(ref view5.m_Axis.m_GridOptionsImg.m_color, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)adornmentColor5, axisAdornmentColorAlpha), ref view5.m_Axis.m_GridOptionsImg.m_colorUI);
+                ChartTools.ChangeColorRD(ref view5.m_Axis.m_GridOptionsImg.m_color, ImpRGBA((System.Windows.Media.Color)adornmentColor5, axisAdornmentColorAlpha), ref view5.m_Axis.m_GridOptionsImg.m_colorUI);
 
                 // The axis line and the units text take the axis colour at full alpha.
                 ChartTools.ChangeColorRD(ref view5.m_Axis.m_axisColor, usedMarkSingleColor5, ref view5.m_Axis.m_axisColorUI);
@@ -1284,7 +1284,7 @@ namespace Arction.Wpf.Charting
                     for (int i = 0; i < view6.m_listPieItems.Count; i++)
                     {
                         // Each slice takes AlphaLevel in place of its palette colour's own alpha.
-                        ChartTools.ChangeColorRD(ref view6.m_listPieItems[i].m_colorPie, (Arction.RenderingDefinitions.ColorRD)ImpRGBA((System.Windows.Media.Color)dynamicColors[i], alpha1), ref view6.m_listPieItems[i].m_colorPieUI);
+                        ChartTools.ChangeColorRD(ref view6.m_listPieItems[i].m_colorPie, ImpRGBA((System.Windows.Media.Color)dynamicColors[i], alpha1), ref view6.m_listPieItems[i].m_colorPieUI);
                     }
                 }
 

@@ -329,11 +329,11 @@ namespace Arction.Wpf.Charting
 					m_rd.SetRenderTarget(0, ref oldRenderTarget, true);
 					if (wteja == 9)
 					{
-						m_rd.DrawTexture(wtegn, (int)0, (int)0, (int)(w - 1), (int)(h - 1));
+						m_rd.DrawTexture(wtegn, 0, 0, w - 1, h - 1);
 					}
 					else
 					{
-						m_rd.DrawTexture(wtegn, (int)0, (int)0, (int)(w), (int)(h));
+						m_rd.DrawTexture(wtegn, 0, 0, w, h);
 					}
 					m_rd.SetClipRect(clip);
 					m_rd.EnableAntiAlias(false);
@@ -356,11 +356,11 @@ namespace Arction.Wpf.Charting
 				// The drawn size differs by one pixel in each dimension depending on wteja.
 				if (wteja == 9)
 				{
-					m_rd.DrawTexture(wtegn, (int)0, (int)0, (int)(w - 1), (int)(h - 1));
+					m_rd.DrawTexture(wtegn, 0, 0, w - 1, h - 1);
 				}
 				else
 				{
-					m_rd.DrawTexture(wtegn, (int)0, (int)0, (int)(w), (int)(h));
+					m_rd.DrawTexture(wtegn, 0, 0, w, h);
 				}
 
 				m_rd.CurrentEffectEndPass();

@@ -423,7 +423,7 @@ namespace Arction.Wpf.Charting
 
             MemberChartEventMarker settings = marker.cachedSettings;
 
-            float fHeightHalf = (float)settings.m_iHeightHalf;
+            float fHeightHalf = settings.m_iHeightHalf;
             m_rd.EnableAntiAlias(settings.m_bAntialias);
             Shape shape = settings.m_shape;
 
@@ -581,7 +581,7 @@ namespace Arction.Wpf.Charting
             //Calculate marker mouse over start x coordinate
             int iButtonX = (int)(settings.m_iBoxWidth / 2.0 + fHeightHalf / 2.0);
 
-            float fBoundsExtend = (float)settings.m_iBoundsExtend;
+            float fBoundsExtend = settings.m_iBoundsExtend;
 
             RectangleRD buttonRect;
             #region Set button area

@@ -94,7 +94,7 @@ namespace Arction.Wpf.Charting
 
 			var tempVar = m_view3D.PrepareIntensityInterpolation(wteik, wtejf);
 
-			m_rd.SetMargins((float)m_view3D.m_iMarginLeft, (float)m_view3D.m_iMarginTop, (float)m_view3D.m_iMarginRight, (float)m_view3D.m_iMarginBottom);
+			m_rd.SetMargins(m_view3D.m_iMarginLeft, m_view3D.m_iMarginTop, m_view3D.m_iMarginRight, (float)m_view3D.m_iMarginBottom);
 			m_rd.SetRenderState(RenderState.ZEnable, ZBufferType.UseZBuffer);
 
 			RectangleRD axesRectangle = m_view3D.m_axesRect3DScreenRelative;

@@ -283,7 +283,7 @@ namespace Arction.Wpf.Charting
 
                         }
 
-                        magnitude2 += magnitude / (double)divCount;
+                        magnitude2 += magnitude / divCount;
                     }
 
 
@@ -305,7 +305,7 @@ namespace Arction.Wpf.Charting
                             majorValues[k / 2] = magnitude2;
                             k += 2;
                         }
-                        magnitude2 += magnitude / (double)divCount;
+                        magnitude2 += magnitude / divCount;
                     }
                 }
             }
@@ -724,7 +724,7 @@ namespace Arction.Wpf.Charting
 
                             // Sample data, lite line and digital line series are tracked together
                             // through one merged enumerator.
-                            FastMergeEnumeratorEx fastMergeEnumerator = new FastMergeEnumeratorEx((System.Collections.IList)m_viewXY.m_listSampleDataBlockSeries);
+                            FastMergeEnumeratorEx fastMergeEnumerator = new FastMergeEnumeratorEx(m_viewXY.m_listSampleDataBlockSeries);
                             fastMergeEnumerator.AddRange(m_viewXY.m_listLiteLineSeries);
                             fastMergeEnumerator.AddRange(m_viewXY.m_listDigitalLineSeries);
 
@@ -765,7 +765,7 @@ namespace Arction.Wpf.Charting
                                     ISingleLineSeriesSolveResultReturningSeries coordTracker = series;
 
                                     var lineSeriesCoordSolveResult = new LineSeriesCoordinateSolveResult() { SolveStatus = LineSeriesSolveStatus.NoPointsFound };
-                                    var solveResultUser = bmCursor.SolveYValue?.Invoke(series as ITrackable);
+                                    var solveResultUser = bmCursor.SolveYValue?.Invoke(series);
                                     if (solveResultUser.HasValue)
                                     {
                                         lineSeriesCoordSolveResult = solveResultUser.Value;
@@ -790,7 +790,7 @@ namespace Arction.Wpf.Charting
                                         // posA and posB instead of CoordBottom and CoordTop.
                                         if (bmCursor.m_bSnapToPoints)
                                         {
-                                            pvalueH = (float)lineSeriesCoordSolveResult.NearestX;
+                                            pvalueH = lineSeriesCoordSolveResult.NearestX;
                                         }
                                         else
                                         {
@@ -821,8 +821,8 @@ namespace Arction.Wpf.Charting
 
                                                 // Upper crossing line
                                                 float topY = hasOnePoint ? posB : lineSeriesCoordSolveResult.CoordTop;
-                                                Rd.RectangleRD hairRect = new Rd.RectangleRD((float)m_viewXY.m_iMarginLeft, topY - lineOffset,
-                                                    (float)(wtefr - m_viewXY.m_iMarginLeft - m_viewXY.m_iMarginRight), lineWidth);
+                                                Rd.RectangleRD hairRect = new Rd.RectangleRD(m_viewXY.m_iMarginLeft, topY - lineOffset,
+                                                    wtefr - m_viewXY.m_iMarginLeft - m_viewXY.m_iMarginRight, lineWidth);
                                                 m_rd.DrawRect(hairRect, hairColor);
 
                                                 // Lower crossing line, not for area series
@@ -906,7 +906,7 @@ namespace Arction.Wpf.Charting
                             if (bmCursor.m_mouseHighlight == MouseOverHighlight.Simple)
                             {
                                 tmpColor2_2 = bmCursor.m_lineStyle.m_lineColor.CalculateGradient(Rd.ColorRD.FromArgb(
-                                    (int)bmCursor.m_lineStyle.m_lineColor.A, Rd.ColorRD.White), 50d);
+                                    bmCursor.m_lineStyle.m_lineColor.A, Rd.ColorRD.White), 50d);
                             }
                             else if (bmCursor.m_mouseHighlight == MouseOverHighlight.Blink)
                             {
@@ -941,13 +941,13 @@ namespace Arction.Wpf.Charting
                                 // m_borderColor after that colour was already lightened, so the
                                 // order of these lines matters.
                                 bmCursor.m_pointStyle.m_pointColor = bmCursor.m_pointStyle.m_pointColor.CalculateGradient(Rd.ColorRD.FromArgb(
-                                    (int)bmCursor.m_pointStyle.m_pointColor.A, Rd.ColorRD.White), 50d);
+                                    bmCursor.m_pointStyle.m_pointColor.A, Rd.ColorRD.White), 50d);
                                 bmCursor.m_pointStyle.m_borderColor = bmCursor.m_pointStyle.m_borderColor.CalculateGradient(Rd.ColorRD.FromArgb(
-                                    (int)bmCursor.m_pointStyle.m_borderColor.A, Rd.ColorRD.White), 50d);
+                                    bmCursor.m_pointStyle.m_borderColor.A, Rd.ColorRD.White), 50d);
                                 bmCursor.m_pointStyle._borderColor2 = bmCursor.m_pointStyle.m_borderColor.CalculateGradient(Rd.ColorRD.FromArgb(
-                                    (int)bmCursor.m_pointStyle._borderColor2.A, Rd.ColorRD.White), 50d);
+                                    bmCursor.m_pointStyle._borderColor2.A, Rd.ColorRD.White), 50d);
                                 bmCursor.m_pointStyle._pointColor2 = bmCursor.m_pointStyle._pointColor2.CalculateGradient(Rd.ColorRD.FromArgb(
-                                    (int)bmCursor.m_pointStyle._pointColor2.A, Rd.ColorRD.White), 50d);
+                                    bmCursor.m_pointStyle._pointColor2.A, Rd.ColorRD.White), 50d);
                                 bmCursor.m_pointStyle._colorShade = Rd.ColorRD.Gray;
 
                                 bool antiAlias = m_rd.AntiAliasActive();

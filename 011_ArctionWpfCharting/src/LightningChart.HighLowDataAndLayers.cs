@@ -220,7 +220,7 @@ namespace Arction.Wpf.Charting
 									{
 										series.cjkks = true;
 
-										LineStyle ls = new LineStyle((IChartNode)null);
+										LineStyle ls = new LineStyle(null);
 										ls.m_dWidth = series.m_lineStyle.m_dWidth + 2;
 										ls.m_enumPattern = series.m_lineStyle.m_enumPattern;
 										ls.m_iPatternScale = series.m_lineStyle.m_iPatternScale;
@@ -230,7 +230,7 @@ namespace Arction.Wpf.Charting
 										LineStyle lsLower = null;
 										if (series.m_lineStyleLow != null)
 										{
-											lsLower = new LineStyle((IChartNode)null);
+											lsLower = new LineStyle(null);
 											lsLower.m_dWidth = series.m_lineStyleLow.m_dWidth + 2;
 											lsLower.m_enumPattern = series.m_lineStyleLow.m_enumPattern;
 											lsLower.m_iPatternScale = series.m_lineStyleLow.m_iPatternScale;
@@ -493,7 +493,7 @@ namespace Arction.Wpf.Charting
 									if (stylehigher != null)
 									{
 										pssHigh = new PointShapeStyle(
-											(IChartNode)null,
+                                            null,
 											stylehigher.m_enumShape,
 											ExtensionsClass.qiqsd(stylehigher.cjkkf.CalculateGradient((ColorRD)argb, 50)),
 											ExtensionsClass.qiqsd(stylehigher.cjkkg.CalculateGradient((ColorRD)argb, 50)),
@@ -501,7 +501,7 @@ namespace Arction.Wpf.Charting
 											stylehigher.BorderColor,
 											stylehigher.m_dWidth + 2, stylehigher.m_dHeight + 2,
 											stylehigher.m_dBorderWidth, stylehigher.m_dAngle, stylehigher.m_dBodyThickness,
-											stylehigher.m_enumGradientFill, stylehigher.m_enumLinearGradientDirection, (BitmapFrame)null);
+											stylehigher.m_enumGradientFill, stylehigher.m_enumLinearGradientDirection, null);
 
 										// indicesHi and indicesLo refer to the pointColors array
 										// itself; each takes its own copy before it is blended, so
@@ -546,7 +546,7 @@ namespace Arction.Wpf.Charting
 									if (stylelower != null)
 									{
 										pssLow = new PointShapeStyle(
-											(IChartNode)null,
+                                            null,
 											stylelower.m_enumShape,
 											ExtensionsClass.qiqsd(stylelower.cjkkf.CalculateGradient((ColorRD)argb, 50)),
 											ExtensionsClass.qiqsd(stylelower.cjkkg.CalculateGradient((ColorRD)argb, 50)),
@@ -852,7 +852,7 @@ namespace Arction.Wpf.Charting
 					{
 						// If the effect fails to load, this returns with m_bAlphaMultiplyPending
 						// still set, so the next call tries again.
-						m_rd.CurrentEffectSet((Object)m_rd.LoadEffect(EffectFlags.AlphaMultiply, null));
+						m_rd.CurrentEffectSet(m_rd.LoadEffect(EffectFlags.AlphaMultiply, null));
 						if (false == m_rd.CurrentEffectLoaded())
 							return; //Failed to get effect..Return...
 

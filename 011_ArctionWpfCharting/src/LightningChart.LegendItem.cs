@@ -128,12 +128,12 @@ namespace Arction.Wpf.Charting
                             if (aspectRatio < 1f)
                             {
                                 pointLineSeries.m_pointStyle.m_dWidth = 0.5f*iconWidth*aspectRatio;
-                                pointLineSeries.m_pointStyle.m_dHeight = 0.5f*(float) iconHeight;
+                                pointLineSeries.m_pointStyle.m_dHeight = 0.5f* iconHeight;
                             }
                             else
                             {
-                                pointLineSeries.m_pointStyle.m_dWidth = 0.5f*(float) iconWidth;
-                                pointLineSeries.m_pointStyle.m_dHeight = 0.5f*(float) iconHeight/aspectRatio;
+                                pointLineSeries.m_pointStyle.m_dWidth = 0.5f* iconWidth;
+                                pointLineSeries.m_pointStyle.m_dHeight = 0.5f* iconHeight / aspectRatio;
                             }
 
                             // Any positive border becomes exactly 2, so a 1-pixel border is also

@@ -137,7 +137,7 @@ namespace Arction.Wpf.Charting
                 // Contour marks reuse the current fill, switched to a solid colour. The next step
                 // disposes it and builds a fresh fill, so the change does not carry into the next
                 // band.
-                bandRect = new RectangleRD((float)(int)(pivotX + bandWidth), (float)(int)pivotY, contourSize, scaleHeight);
+                bandRect = new RectangleRD((int)(pivotX + bandWidth), (int)pivotY, contourSize, scaleHeight);
                 fill.cjkkl = this.dmwku(series, steps, 0);
                 fill.m_enumGradientFillType = GradientFill.Solid;
                 fill.m_enumStyle = RectFillStyle.ColorOnly;
@@ -161,7 +161,7 @@ namespace Arction.Wpf.Charting
                 textY = scaleY + origin.Y + labelOffsetY + scaleHeight + textMargin;
                 // The rectangle kept for overlap tests is snapped to whole pixels, while the text
                 // is drawn at the unrounded position.
-                textRect.Location = new PointFloat((float)(int)textX, (float)(int)textY);
+                textRect.Location = new PointFloat((int)textX, (int)textY);
                 if (palette.m_bShowMinValueLegendLabel) {
                     labels.Add(new fxplb(text, textRect, false));
                     // The draw item receives the new entry's pfvga field by reference, and
@@ -207,7 +207,7 @@ namespace Arction.Wpf.Charting
                 textRect = this.wtejf.Invoke(text, font);
                 textX = scaleX + offsetX - textRect.Width / 2.0f;
                 textY = scaleY + origin.Y + labelOffsetY + scaleHeight + textMargin;
-                textRect.Location = new PointFloat((float)(int)textX, (float)(int)textY);
+                textRect.Location = new PointFloat((int)textX, (int)textY);
                 // Interior boundary labels are placed only where they clear every label placed so
                 // far. An overlapping one is skipped, not moved.
                 if (stepIndex < count - 1 && !this.IntersectsAnyLabel(labels, textRect)) {
@@ -221,7 +221,7 @@ namespace Arction.Wpf.Charting
                     // bandWidth + contourSize further right.
                     string lastText = fxpmp.tltgy(series, palette, count - 1);
                     var lastTextRect = this.wtejf.Invoke(lastText, font);
-                    lastTextRect.Location = new PointFloat((float)(int)(textX + bandWidth + contourSize), (float)(int)textY);
+                    lastTextRect.Location = new PointFloat((int)(textX + bandWidth + contourSize), (int)textY);
                     if (steps[stepIndex - 1].m_bShowLegendLabel && !this.IntersectsAnyLabel(labels, textRect)) {
                         if (!this.IntersectsAnyLabel(new List<fxplb>() { new fxplb(text, textRect, false) }, lastTextRect)) {
                             labels.Add(new fxplb(text, textRect, false));
@@ -233,7 +233,7 @@ namespace Arction.Wpf.Charting
                 if (contourSize > 0 && stepIndex < count - 1) {
                     // Interior marks follow every band but the last; the final one is drawn after
                     // the loop.
-                    bandRect = new RectangleRD((float)(int)(scaleX + offsetX + bandWidth), (float)(int)(scaleY + offsetY), contourSize, scaleHeight);
+                    bandRect = new RectangleRD((int)(scaleX + offsetX + bandWidth), (int)(scaleY + offsetY), contourSize, scaleHeight);
                     fill.cjkkl = this.dmwku(series, steps, stepIndex);
                     fill.m_enumStyle = RectFillStyle.ColorOnly;
                     fill.m_enumGradientFillType = GradientFill.Solid;
@@ -249,7 +249,7 @@ namespace Arction.Wpf.Charting
                 // The loop moved offsetX past a contour gap after the last band without filling
                 // it. This closing mark fills that gap, so the scale carries exactly count marks,
                 // as reserved in bandSpace.
-                bandRect = new RectangleRD((float)(int)(scaleX + offsetX - contourSize), (float)(int)(scaleY + offsetY), contourSize, scaleHeight);
+                bandRect = new RectangleRD((int)(scaleX + offsetX - contourSize), (int)(scaleY + offsetY), contourSize, scaleHeight);
                 fill.cjkkl = this.dmwku(series, steps, count - 1);
                 fill.m_enumStyle = RectFillStyle.ColorOnly;
                 fill.m_enumGradientFillType = GradientFill.Solid;
@@ -496,7 +496,7 @@ namespace Arction.Wpf.Charting
                 if (textRect.Width < measured.Width) {
                     this.dmwza(ref text, font, this.wtejf, ref textRect, textX);
                 }
-                textItems.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legendBox, null, text, new PointFloat((float)textX, (float)textY), font, color, RenderingDefinitions.Alignment.Left, RenderingDefinitions.Alignment.Left, 0, ref labels[labelIndex].pfvga));
+                textItems.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legendBox, null, text, new PointFloat(textX, textY), font, color, RenderingDefinitions.Alignment.Left, RenderingDefinitions.Alignment.Left, 0, ref labels[labelIndex].pfvga));
             }
         }
 
@@ -507,7 +507,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         List<DrawData> CreateSurfaceWireframeVertical(float x, float y, float width, float height, LineStyle lineStyle, SurfaceWireframeType3D wireframeType, List<PaletteStep> steps, int stepIndex, float gridWidth, float gridHeight, bool gradient, bool inverted)
         {
-            var style = new LineStyle((IChartNode)null);
+            var style = new LineStyle(null);
             style.cjkkl = lineStyle.cjkkl;
             style.m_enumPattern = lineStyle.m_enumPattern;
             style.cjkkw = fxpka.vqubl;
@@ -554,7 +554,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         List<DrawData> CreateWaterfallWireframeVertical(float x, float y, float width, float height, float gridWidth, float gridHeight, LineStyle lineStyle, WaterfallWireframeType wireframeType, List<PaletteStep> steps, int stepIndex, float cellWidth, float cellHeight, bool gradient, bool inverted)
         {
-            var style = new LineStyle((IChartNode)null);
+            var style = new LineStyle(null);
             style.cjkkl = lineStyle.cjkkl;
             style.m_enumPattern = lineStyle.m_enumPattern;
             style.cjkkw = fxpka.vqubl;
@@ -587,7 +587,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         List<DrawData> CreateSurfaceWireframeHorizontal(float x, float y, float width, float height, float gridWidth, float gridHeight, LineStyle lineStyle, SurfaceWireframeType3D wireframeType, List<PaletteStep> steps, int stepIndex, bool gradient)
         {
-            var style = new LineStyle((IChartNode)null);
+            var style = new LineStyle(null);
             style.cjkkl = lineStyle.cjkkl;
             style.m_enumPattern = lineStyle.m_enumPattern;
             style.cjkkw = fxpka.vqubl;
@@ -628,7 +628,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         List<DrawData> CreateWaterfallWireframeHorizontal(float x, float y, float width, float height, float gridWidth, float gridHeight, LineStyle lineStyle, WaterfallWireframeType wireframeType, List<PaletteStep> steps, int stepIndex, bool gradient)
         {
-            var style = new LineStyle((IChartNode)null);
+            var style = new LineStyle(null);
             style.cjkkl = lineStyle.cjkkl;
             style.m_enumPattern = lineStyle.m_enumPattern;
             style.m_dWidth = lineStyle.m_dWidth;

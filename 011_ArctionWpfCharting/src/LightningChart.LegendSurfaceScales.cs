@@ -415,8 +415,8 @@ namespace Arction.Wpf.Charting
             m_viewXY.cjkrp = new RectangleRD((int)stepRect.X, (int)stepRect.Y, (int)stepRect.Width, (int)stepRect.Height);
             Fill fillStyleHere = this.dmwrl(surfaceLegendBoxEffect, palette, listFullRangeSteps, contourLineColor, 0, false, invertScale);
 
-            float legendWidth = (float)gridSize.Width;
-            float legendHeight6 = (float)gridSize.Height;
+            float legendWidth = gridSize.Width;
+            float legendHeight6 = gridSize.Height;
             var fullGradientRect = stepRect;
             if (IsCCoordinateInVisibleArea(legendBox, ref fullGradientRect, false))
             {
@@ -709,7 +709,7 @@ namespace Arction.Wpf.Charting
         {
             if (surfaceLegendBoxEffect == SurfaceFillStyle.FromSurfacePoints)
             {
-                var step = originalRect.Width / (float)(ColorSpectrumArray.Length - 1);
+                var step = originalRect.Width / (ColorSpectrumArray.Length - 1);
                 var xTmp5 = originalRect.X;
                 for (int i = 0; i < ColorSpectrumArray.Length - 1; i++)
                 {

@@ -618,17 +618,17 @@ namespace Arction.Wpf.Charting
                 // right.
                 const float fDisplace = 1f;
                 PointFloat[] points = new PointFloat[]{
-                                            new PointFloat((float) m_viewXY.m_rectImage.Left, (float) m_viewXY.m_rectImage.Top),
-                                            new PointFloat((float) m_viewXY.m_rectImage.Right - fDisplace, (float) m_viewXY.m_rectImage.Top),
+                                            new PointFloat( m_viewXY.m_rectImage.Left,  m_viewXY.m_rectImage.Top),
+                                            new PointFloat( m_viewXY.m_rectImage.Right - fDisplace,  m_viewXY.m_rectImage.Top),
 
-                                            new PointFloat((float) m_viewXY.m_rectImage.Left, (float) m_viewXY.m_rectImage.Bottom -fDisplace),
-                                            new PointFloat((float) m_viewXY.m_rectImage.Right, (float) m_viewXY.m_rectImage.Bottom -fDisplace),
+                                            new PointFloat( m_viewXY.m_rectImage.Left,  m_viewXY.m_rectImage.Bottom -fDisplace),
+                                            new PointFloat( m_viewXY.m_rectImage.Right,  m_viewXY.m_rectImage.Bottom -fDisplace),
 
-                                            new PointFloat((float) m_viewXY.m_rectImage.Left,  (float) m_viewXY.m_rectImage.Top),
-                                            new PointFloat((float) m_viewXY.m_rectImage.Left, (float) m_viewXY.m_rectImage.Bottom -fDisplace),
+                                            new PointFloat( m_viewXY.m_rectImage.Left,   m_viewXY.m_rectImage.Top),
+                                            new PointFloat( m_viewXY.m_rectImage.Left,  m_viewXY.m_rectImage.Bottom -fDisplace),
                                             
-                                            new PointFloat((float) m_viewXY.m_rectImage.Right - fDisplace,  (float) m_viewXY.m_rectImage.Top),
-                                            new PointFloat((float) m_viewXY.m_rectImage.Right - fDisplace, (float) m_viewXY.m_rectImage.Bottom -fDisplace),
+                                            new PointFloat( m_viewXY.m_rectImage.Right - fDisplace,   m_viewXY.m_rectImage.Top),
+                                            new PointFloat( m_viewXY.m_rectImage.Right - fDisplace,  m_viewXY.m_rectImage.Bottom -fDisplace),
                                      };
 
                 m_rd.EnableAntiAlias(false);

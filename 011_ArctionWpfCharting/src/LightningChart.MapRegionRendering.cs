@@ -943,7 +943,7 @@ namespace Arction.Wpf.Charting
                             // and gap 10 gives 40; it is drawn from that pixel to the right
                             // margin.
                             double a0 = (axx.m_dScrollPos - sweepingRange) + sweepingGap;
-                            axx.renderRect.X = (int)MathRoutines.RoundToInt(axx.PixelsFromAxisvalues(a0, false, null));
+                            axx.renderRect.X = MathRoutines.RoundToInt(axx.PixelsFromAxisvalues(a0, false, null));
                             axx.renderRect.Y = m_viewXY.virtualRenderRect.Y;
                             axx.renderRect.Height = m_viewXY.virtualRenderRect.Height;
                             axx.renderRect.Width = wtefr - m_viewXY.m_iMarginRight - axx.renderRect.X;
@@ -972,7 +972,7 @@ namespace Arction.Wpf.Charting
                             // Pixel of scroll position minus range (30 in the example above);
                             // newer data, shifted by one range, is drawn left of this point.
                             int iOffset = MathRoutines.RoundToInt(axx.PixelsFromAxisvalues(axx.m_dScrollPos - sweepingRange, false, null));
-                            int iGap = (int)MathRoutines.RoundToInt(((wtefr - m_viewXY.m_iMarginLeft - m_viewXY.m_iMarginRight) * axx.m_dSweepingGapPercents) / 100);
+                            int iGap = MathRoutines.RoundToInt(((wtefr - m_viewXY.m_iMarginLeft - m_viewXY.m_iMarginRight) * axx.m_dSweepingGapPercents) / 100);
 
                             // When the gap would run past the right margin, the left edge of the
                             // newer part moves right by the overflow.

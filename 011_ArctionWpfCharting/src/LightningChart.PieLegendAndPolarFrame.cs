@@ -139,7 +139,7 @@ namespace Arction.Wpf.Charting
 			string text;
 			if (m_viewPie3D.m_legendBox3DPie.m_bShowCheckboxes)
 			{
-				RectangleRD checkRC = new RectangleRD(checkBoxX, checkBoxY, (float)checkBoxSize, (float)checkBoxSize);
+				RectangleRD checkRC = new RectangleRD(checkBoxX, checkBoxY, checkBoxSize, checkBoxSize);
 				// dmwzc may shrink the rectangle through ref. The stored bounds are the clipped
 				// ones, or Empty when the box is not shown.
 				bool check = dmwzc(m_viewPie3D.m_legendBox3DPie, ref checkRC, false);
@@ -327,7 +327,7 @@ namespace Arction.Wpf.Charting
 		private void dmwta()
 		{
 			if(m_viewPolar.m_listAxesPolar == null || m_viewPolar.m_listAxesPolar.Count < 1) return;
-			ViewPolar lView = m_viewPolar as ViewPolar;
+			ViewPolar lView = m_viewPolar;
 			PointFloat pointTitleAndUnitBoxSize = lView.khcbz;
 			lView.cjksx.Clear();
 
@@ -346,7 +346,7 @@ namespace Arction.Wpf.Charting
 					// the stored size is reused.
 					if (axisPolar.m_title.titleBoundsAxisTitleOlyLocal==RectangleRD.Empty)
 						axisPolar.m_title.titleBoundsAxisTitleOlyLocal = rd9MeasureText(axisPolar.m_title.m_strTitleText, axisPolar.m_title.m_textStyle.GetSharedFont);
-					BatchTextDrawItem axisTitleDrawItem = dmwtk(lView as ViewPolar, axisPolar as AxisPolar, axisPolar.m_title, pointTitleAndUnitBoxSize, 
+					BatchTextDrawItem axisTitleDrawItem = dmwtk(lView, axisPolar, axisPolar.m_title, pointTitleAndUnitBoxSize, 
 						axisPolar.cjlyk, dAmplitudeAxisRenderedAngleRad, axisPolar.m_innerCircleRadiusPercentage, ref textBatchList);
 					lView.cjksx.AddRange(textBatchList);
 					var axisTitleCenter = dmwph(axisTitleDrawItem, rd9MeasureText);
@@ -370,7 +370,7 @@ namespace Arction.Wpf.Charting
 				{
 					if (axisPolar.m_units.titleBoundsAxisTitleOlyLocal == RectangleRD.Empty)
 						axisPolar.m_units.titleBoundsAxisTitleOlyLocal = rd9MeasureText(axisPolar.m_units.m_strTitleText, axisPolar.m_units.m_textStyle.GetSharedFont);
-					BatchTextDrawItem axisUnitDrawItem = dmwtk(lView as ViewPolar, axisPolar as AxisPolar, axisPolar.m_units, pointTitleAndUnitBoxSize,
+					BatchTextDrawItem axisUnitDrawItem = dmwtk(lView, axisPolar, axisPolar.m_units, pointTitleAndUnitBoxSize,
 						axisPolar.cjlyk, dAngularAxisRenderedAngleRad, axisPolar.m_innerCircleRadiusPercentage, ref textBatchList);
 					lView.cjksx.AddRange(textBatchList);
 					var axisUnitCenter = dmwph(axisUnitDrawItem, rd9MeasureText);
@@ -618,7 +618,7 @@ namespace Arction.Wpf.Charting
 					if (series.m_title.m_bVisible && isSeriesVisible)
 					{
 						series.m_title?.yvwgk(series);
-						dmwtm(axisPolar as AxisPolar, series as SeriesBasePolar);
+						dmwtm(axisPolar, series);
 					}
 
 					if (highlighted)

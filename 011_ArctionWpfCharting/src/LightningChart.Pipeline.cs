@@ -445,7 +445,7 @@ namespace Arction.Wpf.Charting
             catch (Exception)
             {
             }
-            ((IDisposable)engine).Dispose();
+            engine.Dispose();
         }
 
         void ResetEngineState()

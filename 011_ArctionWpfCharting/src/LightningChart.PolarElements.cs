@@ -110,8 +110,8 @@ namespace Arction.Wpf.Charting
 
                                     // Bounds are truncated to whole pixels: X 10.7 becomes 10 and
                                     // Width 99.9 becomes 99.
-                                    RectangleRD fillRect = new RectangleRD((float)(int)sector.cjllm.X, (float)(int)sector.cjllm.Y,
-                                        (float)(int)(sector.cjllm.Width), (float)(int)(sector.cjllm.Height));
+                                    RectangleRD fillRect = new RectangleRD((int)sector.cjllm.X, (int)sector.cjllm.Y,
+                                        (int)(sector.cjllm.Width), (int)(sector.cjllm.Height));
 
                                     // Render sector bitmap.
                                     dmwvw(sector.cjllm, sector.m_fill, false, fillRect);
@@ -210,7 +210,7 @@ namespace Arction.Wpf.Charting
                                                         // a box at (170, 140) of size 60 x 20.
                                                         RectangleRD titleRect = new RectangleRD(titlePosition.X - title.cjkzk.Width / 2, titlePosition.Y - title.cjkzk.Height / 2, title.cjkzk.Width, title.cjkzk.Height);
                                                         // The stored copy is truncated to whole pixels.
-                                                        title.cjkzq = new RectangleRD((float)(int)titleRect.Left, (float)(int)titleRect.Top, (float)(int)(titleRect.Width), (float)(int)(titleRect.Height));
+                                                        title.cjkzq = new RectangleRD((int)titleRect.Left, (int)titleRect.Top, (int)(titleRect.Width), (int)(titleRect.Height));
                                                         dmwvx(titleRect, new PointFloat(0.5f, 0.5f), title.m_fill, false, RectangleRD.Empty, title.m_dAngle,
                                                             title.m_border.m_style, (float)title.m_border.m_dWidth,
                                                             title.m_border.cjkkf, title.m_border.cjkkg, false);

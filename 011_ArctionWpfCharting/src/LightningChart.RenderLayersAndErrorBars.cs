@@ -268,7 +268,7 @@ namespace Arction.Wpf.Charting
                     {
                         if (yAxesLayout == YAxesLayout.Stacked || yAxesLayout == YAxesLayout.Segmented)
                         {
-                            tempClipRect = new RectangleRD((float)seriesClipRect.Left, graphSegmentTop, (float)seriesClipRect.Width, graphSegmentHeight);
+                            tempClipRect = new RectangleRD((float)seriesClipRect.Left, graphSegmentTop, seriesClipRect.Width, graphSegmentHeight);
                             tempClipRect.Intersect(seriesClipRect);
                             m_rd.SetClipRect(tempClipRect);
                         }
@@ -431,8 +431,8 @@ namespace Arction.Wpf.Charting
                     m_rd.CurrentEffectSetTechnique("FXAA_TECH");
                     // FXAA receives the reciprocal of the target size, one texel step. Example: a
                     // target 1000 pixels wide gives 0.001.
-                    m_rd.CurrentEffectSetValue("rt_w", 1.0f / (Single)wtefr);
-                    m_rd.CurrentEffectSetValue("rt_h", 1.0f / (Single)wtefq);
+                    m_rd.CurrentEffectSetValue("rt_w", 1.0f / wtefr);
+                    m_rd.CurrentEffectSetValue("rt_h", 1.0f / wtefq);
                     m_rd.CurrentEffectCommitChanges();
                     m_rd.CurrentEffectBegin();
                     m_rd.CurrentEffectBeginPass(0);
@@ -637,7 +637,7 @@ namespace Arction.Wpf.Charting
                             }
                             // The line data is appended to the frame list that RenderErrorBar
                             // later combines and draws.
-                            xGraphData.Add(m_rd.MakeLineDrawData(lines, true, (float)errorBar.m_iXThickness, LinePattern.Solid, 1, LineAntialias.None, color.ToArgb(), LineJointMitering.None, false, false));
+                            xGraphData.Add(m_rd.MakeLineDrawData(lines, true, errorBar.m_iXThickness, LinePattern.Solid, 1, LineAntialias.None, color.ToArgb(), LineJointMitering.None, false, false));
                         }
 
                         if (errorBar.m_bShowYError && points != null && 0 < pointCount)
@@ -684,7 +684,7 @@ namespace Arction.Wpf.Charting
                             {
                                 series.m_bHighlightDrawn = false;
                             }
-                            yGraphData.Add(m_rd.MakeLineDrawData(lines, true, (float)errorBar.m_iYThickness, LinePattern.Solid, 1, LineAntialias.None, color.ToArgb(), LineJointMitering.None, false, false));
+                            yGraphData.Add(m_rd.MakeLineDrawData(lines, true, errorBar.m_iYThickness, LinePattern.Solid, 1, LineAntialias.None, color.ToArgb(), LineJointMitering.None, false, false));
                         }
                     }
                 }

@@ -65,7 +65,7 @@ namespace Arction.Wpf.Charting
             for (int i = 0; i < (count - 1); i++)
             {
                 major = majorticks[i];
-                distance = (((double)majorticks[i + 1] - (double)major) / axis.m_iMinorDivCount);
+                distance = ((majorticks[i + 1] - (double)major) / axis.m_iMinorDivCount);
                 for (int j = start; j < axis.m_iMinorDivCount; j++)
                 {
                     minor = major + j * distance;
@@ -78,7 +78,7 @@ namespace Arction.Wpf.Charting
             if (axis.m_scaleType == ScaleType.Logarithmic)
                 distance = (majorticks[0] / (axis.m_iMinorDivCount));
             else
-                distance = ((double)(majorticks[1]) - majorticks[0]) / (axis.m_iMinorDivCount);
+                distance = (majorticks[1] - majorticks[0]) / (axis.m_iMinorDivCount);
 
 
             for (int i = 0; i < axis.m_iMinorDivCount; i++)
@@ -208,7 +208,7 @@ namespace Arction.Wpf.Charting
                 if (volume.m_bVisible)
                 {
                     //set mouse highlight
-                    bool isHighlightedVolume = m_view3D.m_viewByMouse.m_mouseOverElement == (VisualElement3D)volume && volume.m_mouseHighlight != VisualPartMouseHighlight.None;
+                    bool isHighlightedVolume = m_view3D.m_viewByMouse.m_mouseOverElement == volume && volume.m_mouseHighlight != VisualPartMouseHighlight.None;
                     // The highlight darkens by 0.1 per channel before updateData, so the darker
                     // colours are built into the regenerated model. The original darkness is put
                     // back afterwards.

@@ -84,7 +84,7 @@ namespace Arction.Wpf.Charting
                             highlightColor = material.m_emissiveColor;
                         }
                         // Weight 50, as for bars; mesh models use 25.
-                        material.m_emissiveColor = material.m_emissiveColor.CalculateGradient(highlightColor, (double) 50);
+                        material.m_emissiveColor = material.m_emissiveColor.CalculateGradient(highlightColor, 50);
                         if (!isDirectX9)
                         {
                             this.m_rd.SetMaterial(material);
@@ -216,7 +216,7 @@ namespace Arction.Wpf.Charting
                         }
                         else if (series.m_mouseHighlight == MouseOverHighlight.Simple)
                         {
-                            lineColor = lineColor.CalculateGradient(DefaultColors.gwssh.qiqsc(), (double) 50);
+                            lineColor = lineColor.CalculateGradient(DefaultColors.gwssh.qiqsc(), 50);
                             lineHighlighted = true;
                         }
                     }
@@ -352,7 +352,7 @@ namespace Arction.Wpf.Charting
                     }
                     // Shadow items from gwxpa go in ahead of the title, so a caller drawing in
                     // list order puts the text over its shadow.
-                    Arction.RenderingDefinitions.BatchTextDrawItem titleItem = new Arction.RenderingDefinitions.BatchTextDrawItem(series.m_title, series.m_title, series.m_title.m_strTitleText, new Arction.RenderingDefinitions.PointFloat((float) titlePos.X, (float) titlePos.Y), series.m_title.cjkkm, series.m_title.cjkkl, Arction.RenderingDefinitions.Alignment.Center, Arction.RenderingDefinitions.Alignment.Center, series.m_title.m_dAngle, ref series.m_title.cjkzk);
+                    Arction.RenderingDefinitions.BatchTextDrawItem titleItem = new Arction.RenderingDefinitions.BatchTextDrawItem(series.m_title, series.m_title, series.m_title.m_strTitleText, new Arction.RenderingDefinitions.PointFloat(titlePos.X, titlePos.Y), series.m_title.cjkkm, series.m_title.cjkkl, Arction.RenderingDefinitions.Alignment.Center, Arction.RenderingDefinitions.Alignment.Center, series.m_title.m_dAngle, ref series.m_title.cjkzk);
                     titleItems.AddRange(series.m_title.m_shadow.gwxpa(titleItem));
                     titleItems.Add(titleItem);
                     this.m_rd.SetRenderState(Arction.RenderingDefinitions.RenderState.ZENABLE, Arction.RenderingDefinitions.ZBufferType.UseZBuffer);
@@ -421,7 +421,7 @@ namespace Arction.Wpf.Charting
             // Reciprocal of wtefr and wtefq, which also size the whole-control viewport for bar
             // labels; 800 x 600 gives (0.00125, 0.00167). Both must be non-zero or the float
             // division yields infinity.
-            this.m_rd.CurrentEffectSetValue(fxpqt.yfrbm(5462), new SharpDX.Vector2(1f / (float) this.wtefr, 1f / (float) this.wtefq));
+            this.m_rd.CurrentEffectSetValue(fxpqt.yfrbm(5462), new SharpDX.Vector2(1f / wtefr, 1f / wtefq));
             // The emissive value reaches the effect only for a highlighted series; it then holds
             // the blend made by the caller.
             if (series.IsHighlighted())
@@ -505,7 +505,7 @@ namespace Arction.Wpf.Charting
                             series.cjkks = true;
                             highlightColor = DefaultColors.gwssh.qiqsc();
                         }
-                        material.m_emissiveColor = material.m_emissiveColor.CalculateGradient(highlightColor, (double) 50);
+                        material.m_emissiveColor = material.m_emissiveColor.CalculateGradient(highlightColor, 50);
                     }
                     else
                     {
@@ -686,7 +686,7 @@ namespace Arction.Wpf.Charting
                         // Weight 25, weaker than the 50 used for points and bars, and passed to
                         // DrawEngineMesh rather than stored in the material; it stays Empty when
                         // the model is not highlighted.
-                        highlightEmissive = meshModel.cjkwe.Material.material.m_emissiveColor.CalculateGradient(highlightColor, (double) 25);
+                        highlightEmissive = meshModel.cjkwe.Material.material.m_emissiveColor.CalculateGradient(highlightColor, 25);
                     }
                 }
                 if (meshModel.cjkwe != null)

@@ -842,7 +842,7 @@ namespace Arction.Wpf.Charting
                 {
                     // The title's related object is the series it belongs to. Items whose related
                     // object is not a SeriesBaseXY are not drawn.
-                    SeriesXY.SeriesBaseXY targetSeries = (textToDraw.m_titleRelated as SeriesTitle).m_objectRelated as SeriesXY.SeriesBaseXY;
+                    SeriesXY.SeriesBaseXY targetSeries = (textToDraw.m_titleRelated as SeriesTitle).m_objectRelated;
 
                     if (targetSeries != null)
                     {

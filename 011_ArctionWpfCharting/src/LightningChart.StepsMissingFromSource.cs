@@ -534,7 +534,7 @@ namespace Arction.Wpf.Charting
             if (polarTitle != null && polarTitle.m_pointOffset != null)
                 position = new PointFloat(position.X + polarTitle.m_pointOffset.X, position.Y + polarTitle.m_pointOffset.Y);
             BatchTextDrawItem item = new BatchTextDrawItem(series, title, title.m_strTitleText, position, font, title.m_color, Alignment.Center, Alignment.Center, title.m_dAngle, ref title.XDB);
-            if (m_viewPolar != null && m_viewPolar.m_currentLegendBoxSectorClickHelperClass.Item == (object)title && title.m_mouseHighlight != MouseOverHighlight.None)
+            if (m_viewPolar != null && m_viewPolar.m_currentLegendBoxSectorClickHelperClass.Item == title && title.m_mouseHighlight != MouseOverHighlight.None)
                 item.m_color = GetHighlightColor(title);
             List<BatchTextDrawItem> items = new List<BatchTextDrawItem>(title.m_shadow.InitBatchItems(item));
             items.Add(item);
@@ -1561,7 +1561,7 @@ namespace Arction.Wpf.Charting
                 title.m_font.PNE();
             System.Drawing.RectangleF measured = title.XDB;
             BatchTextDrawItem item = new BatchTextDrawItem(title, title, title.m_strTitleText, position, title.m_font.m_fontWinforms, title.m_color, Alignment.Center, Alignment.Center, degrees, ref measured);
-            if (view != null && view.MouseOverItem.Item == (object)title && title.m_mouseHighlight != MouseOverHighlight.None)
+            if (view != null && view.MouseOverItem.Item == title && title.m_mouseHighlight != MouseOverHighlight.None)
                 item.m_color = GetHighlightedColorForRenderableText(title);
             items.AddRange(title.m_shadow.GetShadowedBatchItems(item));
             items.Add(item);
@@ -2164,7 +2164,7 @@ namespace Arction.Wpf.Charting
                     wtenx.qpnhg(segment.jrdul);
                 wtenx.qpnhm();
             }
-            fxpqn grid = wtenx.qpnhw(dmwzh(lines, true, options), true, 1f, unchecked((Arction.RenderingDefinitions.LinePattern)(-1)), 1, (Arction.RenderingDefinitions.LineAntialias)0, options.cjkkl.ToArgb(), (Arction.RenderingDefinitions.LineJointMitering)0, true, false);
+            fxpqn grid = wtenx.qpnhw(dmwzh(lines, true, options), true, 1f, unchecked((Arction.RenderingDefinitions.LinePattern)(-1)), 1, 0, options.cjkkl.ToArgb(), 0, true, false);
             wtenx.qpnhr(grid, true);
             if (clipped)
                 wtenx.qpnho();

@@ -379,7 +379,7 @@ namespace Arction.Wpf.Charting
                 // cjlky, cjllb, cjllc, cjlld and cjlle are read by point index, so each must hold
                 // at least points.Length entries.
                 range.X = range.X + (range.Width / 2f) - (series.cjlky[index] / 2f);
-                range.Width = (float)series.cjlky[index];
+                range.Width = series.cjlky[index];
                 if (point.CloseAboveOpen == true)
                 {
                     fill.cjkkl = Arction.RenderingDefinitions.ColorRD.FromArgb(series.cjllb[index]);
@@ -529,11 +529,11 @@ namespace Arction.Wpf.Charting
                                 {
                                     // Worked: lineY 200 and width 3 give top (int)198.5 = 198 and
                                     // height 3.
-                                    line.cjkzq = new Arction.RenderingDefinitions.RectangleRD((float)wtefu, (float)((int)(lineY - (line.m_lineStyle.m_dWidth / 2))), (float)(wteft - wtefu - wtefv), (float)(int)(line.m_lineStyle.m_dWidth));
+                                    line.cjkzq = new Arction.RenderingDefinitions.RectangleRD(wtefu, (int)(lineY - (line.m_lineStyle.m_dWidth / 2)), wteft - wtefu - wtefv, (int)(line.m_lineStyle.m_dWidth));
                                 }
                                 else
                                 {
-                                    line.cjkzq = new Arction.RenderingDefinitions.RectangleRD((float)wtefu, (float)((int)(lineY - (line.m_lineStyle.m_dWidth / 2))), (float)(wteft - wtefu - wtefv), (float)(int)(line.m_lineStyle.m_dWidth));
+                                    line.cjkzq = new Arction.RenderingDefinitions.RectangleRD(wtefu, (int)(lineY - (line.m_lineStyle.m_dWidth / 2)), wteft - wtefu - wtefv, (int)(line.m_lineStyle.m_dWidth));
                                 }
                                 if (line.IsHighlighted() == true)
                                 {
@@ -555,12 +555,12 @@ namespace Arction.Wpf.Charting
                                         highlightColor = ExtensionsClass.qiqsc(DefaultColors.gwssh);
                                         extraWidth = 2;
                                     }
-                                    line.cjlcq = m_rd.MakeLineDrawData(new Arction.RenderingDefinitions.PointFloat[2] { new Arction.RenderingDefinitions.PointFloat((float)wtemx, lineY), new Arction.RenderingDefinitions.PointFloat((float)(wtefr - wtemz), lineY) }, false, (float)(line.m_lineStyle.m_dWidth + extraWidth), line.m_lineStyle.m_enumPattern, line.m_lineStyle.m_iPatternScale, line.m_lineStyle.m_enumAntiAliasing, line.m_lineStyle.cjkkl.CalculateGradient(highlightColor, 50).ToArgb(), line.m_lineStyle.cjkkw, true, false);
+                                    line.cjlcq = m_rd.MakeLineDrawData(new Arction.RenderingDefinitions.PointFloat[2] { new Arction.RenderingDefinitions.PointFloat(wtemx, lineY), new Arction.RenderingDefinitions.PointFloat(wtefr - wtemz, lineY) }, false, (float)(line.m_lineStyle.m_dWidth + extraWidth), line.m_lineStyle.m_enumPattern, line.m_lineStyle.m_iPatternScale, line.m_lineStyle.m_enumAntiAliasing, line.m_lineStyle.cjkkl.CalculateGradient(highlightColor, 50).ToArgb(), line.m_lineStyle.cjkkw, true, false);
                                 }
                                 else
                                 {
                                     line.cjkks = false;
-                                    line.cjlcq = m_rd.MakeLineDrawData(new Arction.RenderingDefinitions.PointFloat[2] { new Arction.RenderingDefinitions.PointFloat((float)wtemx, lineY), new Arction.RenderingDefinitions.PointFloat((float)(wtefr - wtemz), lineY) }, false, (float)(line.m_lineStyle.m_dWidth), line.m_lineStyle.m_enumPattern, line.m_lineStyle.m_iPatternScale, line.m_lineStyle.m_enumAntiAliasing, line.m_lineStyle.cjkkl.ToArgb(), line.m_lineStyle.cjkkw, true, false);
+                                    line.cjlcq = m_rd.MakeLineDrawData(new Arction.RenderingDefinitions.PointFloat[2] { new Arction.RenderingDefinitions.PointFloat(wtemx, lineY), new Arction.RenderingDefinitions.PointFloat(wtefr - wtemz, lineY) }, false, (float)(line.m_lineStyle.m_dWidth), line.m_lineStyle.m_enumPattern, line.m_lineStyle.m_iPatternScale, line.m_lineStyle.m_enumAntiAliasing, line.m_lineStyle.cjkkl.ToArgb(), line.m_lineStyle.cjkkw, true, false);
                                 }
                             }
                             // The clip spans left to right horizontally and keeps the graph area's

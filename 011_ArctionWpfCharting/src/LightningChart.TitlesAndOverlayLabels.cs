@@ -78,10 +78,10 @@ namespace Arction.Wpf.Charting
                 m_title.m_locatorBmpText.Height); // Calculate title rectangle.
 
             // Snap to whole pixels.
-            m_title.m_rectTitleActual = new RectangleRD((float)(int)rectTitle.Location.X, 
-                (float)(int)rectTitle.Location.Y, 
-                (float)(int)rectTitle.Size.Width, 
-                (float)(int)rectTitle.Size.Height);
+            m_title.m_rectTitleActual = new RectangleRD((int)rectTitle.Location.X,
+                (int)rectTitle.Location.Y,
+                (int)rectTitle.Size.Width,
+                (int)rectTitle.Size.Height);
 
             // The fill and border use the unsnapped rectangle, while m_rectTitleActual keeps the
             // truncated one.
@@ -223,9 +223,9 @@ namespace Arction.Wpf.Charting
                 locator = new RectangleRD(0, 0, labeli.m_fill.Bitmap.bitmapWidth, labeli.m_fill.Bitmap.bitmapHeight);
             }
 
-            labeli.m_size.Width = (float)locator.Width;
+            labeli.m_size.Width = locator.Width;
             float w = (float)labeli.m_size.Width;
-            labeli.m_size.Height = (float)locator.Height;
+            labeli.m_size.Height = locator.Height;
             float h = (float)labeli.m_size.Height;
 
 
@@ -448,11 +448,11 @@ namespace Arction.Wpf.Charting
                                     {
                                         if (xAxis.m_majorTickStyle.m_bVisible && xAxis.m_majorTickStyle.m_enumAlignment == Alignment.Near)
                                         {
-                                            dAxisThickness = dAxisThickness + (int)xAxis.m_majorTickStyle.m_iLineLength;
+                                            dAxisThickness = dAxisThickness + xAxis.m_majorTickStyle.m_iLineLength;
                                         }
                                         else if (xAxis.m_majorTickStyle.m_bVisible && xAxis.m_majorTickStyle.m_enumAlignment == Alignment.Center)
                                         {
-                                            dAxisThickness = dAxisThickness + (int)xAxis.m_majorTickStyle.m_iLineLength;
+                                            dAxisThickness = dAxisThickness + xAxis.m_majorTickStyle.m_iLineLength;
                                         }
                                     }
                                     iYShift = dAxisThickness;
@@ -536,11 +536,11 @@ namespace Arction.Wpf.Charting
                                     {
                                         if (xAxis.m_majorTickStyle.m_bVisible && xAxis.m_majorTickStyle.m_enumAlignment == Alignment.Far)
                                         {
-                                            dAxisThickness = dAxisThickness + (int)xAxis.m_majorTickStyle.m_iLineLength;
+                                            dAxisThickness = dAxisThickness + xAxis.m_majorTickStyle.m_iLineLength;
                                         }
                                         else if (xAxis.m_majorTickStyle.m_bVisible && xAxis.m_majorTickStyle.m_enumAlignment == Alignment.Center)
                                         {
-                                            dAxisThickness = dAxisThickness + (int)xAxis.m_majorTickStyle.m_iLineLength;
+                                            dAxisThickness = dAxisThickness + xAxis.m_majorTickStyle.m_iLineLength;
                                         }
                                     }
                                     iYShift = dAxisThickness;

@@ -216,7 +216,7 @@ namespace Arction.Wpf.Charting
 
                         // Static handlers are invoked with a null target. An instance handler
                         // whose target is null is reported and not invoked.
-                        if ((System.Reflection.MethodInfo)null != method && method.IsStatic)
+                        if (null != method && method.IsStatic)
                         {
                             method.Invoke(null, args);
                         }
@@ -260,7 +260,7 @@ namespace Arction.Wpf.Charting
             points[2].X = 202f;
             points[2].Y = 202f;
 
-            this.m_rd.DrawPolyLine(points, 1f, (RenderingDefinitions.LinePattern)(-1), 1, (RenderingDefinitions.LineAntialias)0, RenderingDefinitions.ColorRD.Black.ToArgb(), (RenderingDefinitions.LineJointMitering)0);
+            this.m_rd.DrawPolyLine(points, 1f, (RenderingDefinitions.LinePattern)(-1), 1, 0, RenderingDefinitions.ColorRD.Black.ToArgb(), 0);
         }
 
         /// <summary>
@@ -714,8 +714,8 @@ namespace Arction.Wpf.Charting
                 RenderingDefinitions.RectangleRD backgroundRect = new RenderingDefinitions.RectangleRD(
                       -1
                     , -1
-                    , (float)(this.wtefr + 1)
-                    , (float)(this.wtefq + 1)
+                    , this.wtefr + 1
+                    , this.wtefq + 1
                     );
 
                 this.dmwvw(backgroundRect, m_fillBackground, false, RenderingDefinitions.RectangleRD.Empty);

@@ -69,7 +69,7 @@ namespace Arction.Wpf.Charting
 			// Y is rounded to the nearest pixel by adding 0.5 and truncating. For example, 120.6
 			// becomes 121 and 120.4 becomes 120. Truncation goes toward zero, so -0.7 becomes 0. X
 			// is already an integer.
-			PointFloatRD rPoint = new PointFloatRD(iAreaPositionX, (float)(int)(areaPositionY + 0.5));
+			PointFloatRD rPoint = new PointFloatRD(iAreaPositionX, (int)(areaPositionY + 0.5));
 
 			if (axisYTitle.m_bCustomDraw == true)
 			{
@@ -131,7 +131,7 @@ namespace Arction.Wpf.Charting
                 bool chTitle_lockupdown = false;
                 if (bft.m_attachedTrackedObject is Arction.Wpf.Charting.SeriesXY.SeriesBaseXY)
                 {
-                    Arction.Wpf.Charting.SeriesXY.SeriesBaseXY ser = bft.m_attachedTrackedObject as Arction.Wpf.Charting.SeriesXY.SeriesBaseXY;
+                    Arction.Wpf.Charting.SeriesXY.SeriesBaseXY ser = bft.m_attachedTrackedObject;
                     if (ser.m_xAxis != null) // AxisX attached to series, override the computation X-axis above.
                         zapForCalc = ser.m_xAxis;
 
@@ -164,13 +164,13 @@ namespace Arction.Wpf.Charting
                 {
                     // X is a fraction of the left margin, centred on the text. With ratio 0.5, a
                     // margin of 80 and a text width of 30, X = 40 - 15 = 25.
-                    rPosition = new PointFloatRD((float)bft.m_rectDistanceFromRectLeft * (float)this.m_viewXY.m_iMarginLeft - bft.m_reusableSizeFloat.Width / 2f, dYPos);
+                    rPosition = new PointFloatRD((float)bft.m_rectDistanceFromRectLeft * m_viewXY.m_iMarginLeft - bft.m_reusableSizeFloat.Width / 2f, dYPos);
                 }
                 else if (bft.m_bAboveMarginBottom)
                 {
                     // X lies inside the right margin. With a width of 800, a right margin of 60,
                     // ratio 0.5 and a text width of 30, X = 740 + 30 - 15 = 755.
-                    rPosition = new PointFloatRD(this.wtefr - this.m_viewXY.m_iMarginRight + (float)bft.m_rectDistanceFromRectLeft * (float)this.m_viewXY.m_iMarginRight - bft.m_reusableSizeFloat.Width / 2f, dYPos);
+                    rPosition = new PointFloatRD(this.wtefr - this.m_viewXY.m_iMarginRight + (float)bft.m_rectDistanceFromRectLeft * m_viewXY.m_iMarginRight - bft.m_reusableSizeFloat.Width / 2f, dYPos);
                 }
                 else
                 {
@@ -342,7 +342,7 @@ namespace Arction.Wpf.Charting
 			int iLineOffset2 = 2; // note that this is x2, 2 means dObject.Thickness on each side.
 			// The tick length is the line thickness plus iLineOffset2 on each side. A thickness of
 			// 2 gives 6.
-			int iAxisTickLength = (int)axisY.m_miniScale.m_iThickness + (2 * iLineOffset2);
+			int iAxisTickLength = axisY.m_miniScale.m_iThickness + (2 * iLineOffset2);
 
 			if (axisY.m_miniScale.m_bShowY) // Y - Axis
 			{
@@ -370,7 +370,7 @@ namespace Arction.Wpf.Charting
 					// Without the horizontal part, or in the Center direction, the bottom tick
 					// spans the full tick length. Otherwise it is only iLineOffset2 wide.
 					if ((!axisY.m_miniScale.m_bShowX) || (axisY.m_miniScale.Direction == VerticalDirection.Center))
-						iXAxisLineWidthOffset = (int)iAxisTickLength;
+						iXAxisLineWidthOffset = iAxisTickLength;
 
 					wtenx.qpnig(new RectangleRD(x - (iAxisTickLength / 2) + (axisY.m_miniScale.m_iThickness / 2),
 						y + tmpIY - iLineOffset1 /* Shrink from bottom end */,
@@ -470,14 +470,14 @@ namespace Arction.Wpf.Charting
 					iHorzAxisShrink_X = (x + iLineOffset1);
 					iAxisLength = iScaleWidth - (iLineOffset1 * 2); // <-- This is just 1px
 					fHorzAxisShrink_Y = axisLineYPos - (iAxisTickLength / 2) + (axisY.m_miniScale.m_iThickness / 2);
-					iAxisEndLineWidth = (int)iAxisTickLength;
+					iAxisEndLineWidth = iAxisTickLength;
 				}
 
 				wtenx.qpnig(new RectangleRD(
 						iHorzAxisShrink_X,
 						axisLineYPos,
 						iAxisLength,
-						(int)axisY.m_miniScale.m_iThickness), axisY.m_miniScale.m_lineMain);
+                        axisY.m_miniScale.m_iThickness), axisY.m_miniScale.m_lineMain);
 
 				if (drawVerticalTickOrigo)
 				{
@@ -490,7 +490,7 @@ namespace Arction.Wpf.Charting
 				// End tick at the right end of the scale, centred on the horizontal line.
 				wtenx.qpnig(new RectangleRD(x + iScaleWidth - iLineOffset1,
 											axisLineYPos - (iAxisTickLength / 2) + (axisY.m_miniScale.m_iThickness / 2),
-											iLineOffset1, (int)iAxisTickLength), axisY.m_miniScale.m_lineMain);
+											iLineOffset1, iAxisTickLength), axisY.m_miniScale.m_lineMain);
 
 				if (axisY.m_miniScale.m_labelX.m_bVisible) // Possible Labels
 				{
@@ -507,11 +507,11 @@ namespace Arction.Wpf.Charting
 					}
 					else if (axisY.m_miniScale.m_labelX.m_enumAlign == Alignment.Center)
 					{
-						areaPositionY = axisLineYPos + (((int)axisY.m_miniScale.m_iThickness) / 2);
+						areaPositionY = axisLineYPos + (axisY.m_miniScale.m_iThickness / 2);
 					}
 					else if (axisY.m_miniScale.m_labelX.m_enumAlign == Alignment.Far)
 					{
-						areaPositionY = axisLineYPos + (int)axisY.m_miniScale.m_iThickness + axisY.m_miniScale.m_labelX.m_iDistance;
+						areaPositionY = axisLineYPos + axisY.m_miniScale.m_iThickness + axisY.m_miniScale.m_labelX.m_iDistance;
 					}
 
 					SharedFont sharedFontDefault = axisY.m_miniScale.m_labelX.m_sharedFont;

@@ -146,8 +146,8 @@ namespace Arction.Wpf.Charting
 							}
 							else
 							{
-								shadowRects[s].X = barRect.X + (float)shadowSeries.m_shadow.m_offset.m_iX;
-								shadowRects[s].Y = barRect.Y + (float)shadowSeries.m_shadow.m_offset.m_iY;
+								shadowRects[s].X = barRect.X + shadowSeries.m_shadow.m_offset.m_iX;
+								shadowRects[s].Y = barRect.Y + shadowSeries.m_shadow.m_offset.m_iY;
 								shadowRects[s].Width = barRect.Width;
 								shadowRects[s].Height = barRect.Height;
 							}
@@ -412,7 +412,7 @@ namespace Arction.Wpf.Charting
 							bool deferLabel = false;
 							if (drawSeries.m_labelStyle.m_enumVertAlign == BarsTitleVerticalAlign.BarCenter)
 							{
-								labelY = (float)MathRoutines.RoundToInt(barRect.Y + barRect.Height / 2f);
+								labelY = MathRoutines.RoundToInt(barRect.Y + barRect.Height / 2f);
 								verticalAlign = Alignment.Center;
 							}
 							else if (drawSeries.m_labelStyle.m_enumVertAlign == BarsTitleVerticalAlign.Default || drawSeries.m_labelStyle.m_enumVertAlign == BarsTitleVerticalAlign.BarBottom)
@@ -440,7 +440,7 @@ namespace Arction.Wpf.Charting
 								deferLabel = (this.m_viewXY.m_barViewOptions.m_enumStacking != BarsStacking.Default);
 								if (alignToTop)
 								{
-									labelY = (float)MathRoutines.RoundToInt(barRect.Y);
+									labelY = MathRoutines.RoundToInt(barRect.Y);
 								}
 								else
 								{
@@ -448,7 +448,7 @@ namespace Arction.Wpf.Charting
 									// are negated so the offsets applied below push the other way.
 									// Example: Y=50, Height=100, label height 12, inside, distance
 									// 5 gives 150-12=138, then 138-5=133.
-									labelY = (float)MathRoutines.RoundToInt(barRect.Y + barRect.Height);
+									labelY = MathRoutines.RoundToInt(barRect.Y + barRect.Height);
 									if (!drawSeries.m_labelStyle.m_bOutside)
 									{
 										labelY -= labelSize.Height;
@@ -463,7 +463,7 @@ namespace Arction.Wpf.Charting
 								if (drawSeries.m_labelStyle.m_bOutside)
 								{
 									verticalAlign = Alignment.Near;
-									labelY -= (float)distance;
+									labelY -= distance;
 									if (drawSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 									{
 										labelY -= borderWidth;
@@ -472,7 +472,7 @@ namespace Arction.Wpf.Charting
 								else
 								{
 									verticalAlign = Alignment.Far;
-									labelY += (float)distance;
+									labelY += distance;
 									if (drawSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 									{
 										labelY += borderWidth;
@@ -486,7 +486,7 @@ namespace Arction.Wpf.Charting
 								if (drawSeries.m_labelStyle.m_bOutside)
 								{
 									verticalAlign = Alignment.Near;
-									labelY -= (float)drawSeries.m_labelStyle.m_iDistance;
+									labelY -= drawSeries.m_labelStyle.m_iDistance;
 									if (drawSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 									{
 										labelY -= (float)drawSeries.m_labelStyle.m_border.m_dWidth;
@@ -495,7 +495,7 @@ namespace Arction.Wpf.Charting
 								else
 								{
 									verticalAlign = Alignment.Far;
-									labelY += (float)drawSeries.m_labelStyle.m_iDistance;
+									labelY += drawSeries.m_labelStyle.m_iDistance;
 									if (drawSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 									{
 										labelY += (float)drawSeries.m_labelStyle.m_border.m_dWidth;
@@ -509,7 +509,7 @@ namespace Arction.Wpf.Charting
 								if (drawSeries.m_labelStyle.m_bOutside)
 								{
 									verticalAlign = Alignment.Far;
-									labelY += (float)drawSeries.m_labelStyle.m_iDistance;
+									labelY += drawSeries.m_labelStyle.m_iDistance;
 									if (drawSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 									{
 										labelY += (float)drawSeries.m_labelStyle.m_border.m_dWidth;
@@ -518,7 +518,7 @@ namespace Arction.Wpf.Charting
 								else
 								{
 									verticalAlign = Alignment.Near;
-									labelY -= (float)drawSeries.m_labelStyle.m_iDistance;
+									labelY -= drawSeries.m_labelStyle.m_iDistance;
 									if (drawSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 									{
 										labelY -= (float)drawSeries.m_labelStyle.m_border.m_dWidth;
@@ -577,7 +577,7 @@ namespace Arction.Wpf.Charting
 								}
 							}
 							labelX += drawSeries.m_labelStyle.m_offset.m_iX;
-							labelY += (float)drawSeries.m_labelStyle.m_offset.m_iY;
+							labelY += drawSeries.m_labelStyle.m_offset.m_iY;
 							// By default the clip restored later is wteob. Segment-aligned labels
 							// save the current clip instead, and it is restored at the end of this
 							// label.
@@ -597,7 +597,7 @@ namespace Arction.Wpf.Charting
 							// by ref. It is restored after the label is handled.
 							RectangleRD savedTextRect = drawSeries.m_labelStyle.cjkzk;
 							drawSeries.m_labelStyle.cjkzk = this.wtejf(drawSeries.m_aValues[valueIndex].Text, labelFont);
-							BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem(drawSeries, null, drawSeries.m_aValues[valueIndex].Text, new PointFloat((float)labelX, labelY), labelFont, drawSeries.m_labelStyle.cjkkl, horizontalAlign, verticalAlign, drawSeries.m_labelStyle.m_dAngle, ref drawSeries.m_labelStyle.cjkzk);
+							BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem(drawSeries, null, drawSeries.m_aValues[valueIndex].Text, new PointFloat(labelX, labelY), labelFont, drawSeries.m_labelStyle.cjkkl, horizontalAlign, verticalAlign, drawSeries.m_labelStyle.m_dAngle, ref drawSeries.m_labelStyle.cjkzk);
 							batchTextDrawItem.m_rectFTextMeasured = this.wtejf(drawSeries.m_aValues[valueIndex].Text, labelFont);
 							PointFloat labelCenter = this.dmwph(batchTextDrawItem, this.wtejf);
 							// The rectangle is centred on the point from dmwph and sized by the
@@ -605,7 +605,7 @@ namespace Arction.Wpf.Charting
 							RectangleRD labelRect = new RectangleRD(labelCenter.X - measuredSize.Width / 2f, labelCenter.Y - measuredSize.Height / 2f, measuredSize.Width, measuredSize.Height);
 							// The label is kept only if it overlaps the graph horizontally and
 							// lies between 0 and wtefq vertically.
-							if (labelRect.Right >= left && right >= labelRect.Left && labelRect.Bottom >= 0f && (float)this.wtefq >= labelRect.Top)
+							if (labelRect.Right >= left && right >= labelRect.Left && labelRect.Bottom >= 0f && wtefq >= labelRect.Top)
 							{
 								if (deferLabel)
 								{

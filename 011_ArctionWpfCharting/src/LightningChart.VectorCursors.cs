@@ -444,7 +444,7 @@ namespace Arction.Wpf.Charting
 								#region Labels
 
 								//Lite Lines
-								fxpkt series = new fxpkt((IList)m_viewXY.m_listSampleDataBlockSeries);
+								fxpkt series = new fxpkt(m_viewXY.m_listSampleDataBlockSeries);
 								series.anbrq(m_viewXY.m_listLiteLineSeries);
 								series.anbrq(m_viewXY.m_listDigitalLineSeries);
 								foreach (BlockSeriesBase ie in series) //All BlockSeriesBase
@@ -462,9 +462,9 @@ namespace Arction.Wpf.Charting
 									if (ie.m_bVisible && ie.m_bEnableCursorTracking && ie.cjklr == xAxis)
 									{
 										float iPos = pos;
-										ISingleLineSeriesSolveResultReturningSeries bis = ie as ISingleLineSeriesSolveResultReturningSeries;
+										ISingleLineSeriesSolveResultReturningSeries bis = ie;
 										LineSeriesCoordinateSolveResult res = new LineSeriesCoordinateSolveResult { SolveStatus = LineSeriesSolveStatus.NoPointsFound };
-										var solveResExternal = ls.SolveYValue?.Invoke(ie as ITrackable);
+										var solveResExternal = ls.SolveYValue?.Invoke(ie);
 										if (solveResExternal.HasValue)
 										{
 											res = solveResExternal.Value;
@@ -615,7 +615,7 @@ namespace Arction.Wpf.Charting
 
 						// Rounded left edge of the cursor line. Example: pos 100.3 and width 3
 						// give round(99.3) = 99, so the line center is 100.5.
-						float drawPos = (float)MathRoutines.RoundToInt(pos - ls.m_lineStyle.m_dWidth / 2.0 + 0.5);
+						float drawPos = MathRoutines.RoundToInt(pos - ls.m_lineStyle.m_dWidth / 2.0 + 0.5);
 						ls.cjkpv = new RectangleRD(drawPos, iMarginTop, (float)ls.m_lineStyle.m_dWidth, iBottom);
 						if (ls.IsHighlighted())
 						{

@@ -56,7 +56,7 @@ namespace Arction.Wpf.Charting
                 {
                     // A negative cjkzr marks the title height as not yet measured; it is measured
                     // once and then kept.
-                    m_title.cjkzr = Arction.Wpf.Charting.Axes.AxisBase.qtdvg(m_title.m_strTitleText, m_title.cjkkm, m_title.m_dAngle, (LightningChart.mvkdn)wtejf).Height;
+                    m_title.cjkzr = Arction.Wpf.Charting.Axes.AxisBase.qtdvg(m_title.m_strTitleText, m_title.cjkkm, m_title.m_dAngle, wtejf).Height;
                 }
                 // Margins are truncated to whole pixels, stored on the view, and kept in locals
                 // for dmwue.
@@ -65,9 +65,9 @@ namespace Arction.Wpf.Charting
                 var marginTop = m_viewXY.m_iMarginTop = (int)m_viewXY.m_margins.Top;
                 var marginBottom = m_viewXY.m_iMarginBottom = (int)m_viewXY.m_margins.Bottom;
 
-                m_viewXY.tfaen(wtefr - wtemx - wtemz, (LightningChart.mvkdn)wtejf);
-                m_viewXY.tfaeo(wtefr - wtemx - wtemz, (LightningChart.mvkdn)wtejf);
-                wteku.tltgl(m_viewXY, (LightningChart.mvkdn)wtejf, wtefr, wtefq, 5, wteik);
+                m_viewXY.tfaen(wtefr - wtemx - wtemz, wtejf);
+                m_viewXY.tfaeo(wtefr - wtemx - wtemz, wtejf);
+                wteku.tltgl(m_viewXY, wtejf, wtefr, wtefq, 5, wteik);
 
                 m_viewXY.cjkrl = m_viewXY.GetGraphSegmentInfo();
                 // A negative result means every Y axis has a valid segment. Otherwise the failing
@@ -137,7 +137,7 @@ namespace Arction.Wpf.Charting
                 }
 
                 // Calculate graph area, which can be then used to calculate texts for tick marks.
-                m_viewXY.tfaeo(wtefr - wtemx - wtemz, (LightningChart.mvkdn)wtejf);
+                m_viewXY.tfaeo(wtefr - wtemx - wtemz, wtejf);
                 m_viewXY.tfaem();
 
                 m_viewXY.cjkro = m_viewXY.xotnx();
@@ -486,7 +486,7 @@ namespace Arction.Wpf.Charting
                 if (features[8] > 0)
                 {
 
-                    wteku.tltgl(m_viewXY, (LightningChart.mvkdn)wtejf, wtefr, wtefq, 5, wteik);
+                    wteku.tltgl(m_viewXY, wtejf, wtefr, wtefq, 5, wteik);
 
                     dmxcj();
                     dmxaj(m_viewXY);
@@ -600,7 +600,7 @@ namespace Arction.Wpf.Charting
                 // the first part runs from the coordinate of 0.5 to the right limit.
                 double sweepStart = axisX.m_dScrollPos - range + gap;
 
-                axisX.cjlzm.X = (float)MathRoutines.RoundToInt(axisX.ValueToCoord(sweepStart, false));
+                axisX.cjlzm.X = MathRoutines.RoundToInt(axisX.ValueToCoord(sweepStart, false));
                 axisX.cjlzm.Y = m_viewXY.cjkrp.Y;
                 axisX.cjlzm.Height = m_viewXY.cjkrp.Height;
                 // The right limit is wtefr - m_iMarginRight, minus one pixel.
@@ -611,8 +611,8 @@ namespace Arction.Wpf.Charting
                 if (axisX.m_bReversed)
                 {
                     int left = (int)m_viewXY.cjkrp.X;
-                    axisX.cjlzm.X = (float)left;
-                    axisX.cjlzm.Width = (float)(MathRoutines.RoundToInt(axisX.ValueToCoord(sweepStart, false)) - left - 1);
+                    axisX.cjlzm.X = left;
+                    axisX.cjlzm.Width = MathRoutines.RoundToInt(axisX.ValueToCoord(sweepStart, false)) - left - 1;
                 }
 
                 axisX.cjlzm.Y = m_viewXY.cjkrp.Y;
@@ -836,7 +836,7 @@ namespace Arction.Wpf.Charting
                         {
                             // Clips to the segment's own columns, truncated to whole pixels, with
                             // the vertical extent of cjlzm.
-                            clipRect = new Arction.RenderingDefinitions.RectangleRD((float)(int)segment.jrdul.X, (float)(int)axisX.cjlzm.Y, (float)(int)segment.jrdul.Width, (float)(int)axisX.cjlzm.Height);
+                            clipRect = new Arction.RenderingDefinitions.RectangleRD((int)segment.jrdul.X, (int)axisX.cjlzm.Y, (int)segment.jrdul.Width, (int)axisX.cjlzm.Height);
                         }
                         else
                         {
@@ -848,7 +848,7 @@ namespace Arction.Wpf.Charting
                         axisX.cjlzp = i;
                         if (splitBySegments)
                         {
-                            clipRect = new Arction.RenderingDefinitions.RectangleRD((float)(int)segment.jrdul.X, (float)(int)axisX.cjlzm.Y, (float)(int)segment.jrdul.Width, (float)(int)axisX.cjlzm.Height);
+                            clipRect = new Arction.RenderingDefinitions.RectangleRD((int)segment.jrdul.X, (int)axisX.cjlzm.Y, (int)segment.jrdul.Width, (int)axisX.cjlzm.Height);
                         }
                         else
                         {
@@ -952,7 +952,7 @@ namespace Arction.Wpf.Charting
                         axisX.cjlzo = i;
                         if (splitBySegments)
                         {
-                            clipRect = new Arction.RenderingDefinitions.RectangleRD((float)(int)segment.jrdul.X, (float)(int)axisX.cjlzm.Y, (float)(int)segment.jrdul.Width, (float)(int)axisX.cjlzm.Height);
+                            clipRect = new Arction.RenderingDefinitions.RectangleRD((int)segment.jrdul.X, (int)axisX.cjlzm.Y, (int)segment.jrdul.Width, (int)axisX.cjlzm.Height);
                         }
                         else
                         {
@@ -964,7 +964,7 @@ namespace Arction.Wpf.Charting
                         axisX.cjlzp = i;
                         if (splitBySegments)
                         {
-                            clipRect = new Arction.RenderingDefinitions.RectangleRD((float)(int)segment.jrdul.X, (float)(int)axisX.cjlzm.Y, (float)(int)segment.jrdul.Width, (float)(int)axisX.cjlzm.Height);
+                            clipRect = new Arction.RenderingDefinitions.RectangleRD((int)segment.jrdul.X, (int)axisX.cjlzm.Y, (int)segment.jrdul.Width, (int)axisX.cjlzm.Height);
                         }
                         else
                         {

@@ -425,10 +425,10 @@ namespace Arction.Wpf.Charting
 		{
 			float fLowLimit = highLowSeries.LowLimitCoord;
 			float fHighLimit = highLowSeries.HighLimitCoord;
-			int iLeft = (int)m_viewXY.GraphArea.Left;
-			int iTop = (int)m_viewXY.GraphArea.Top;
-			int iRight = (int)m_viewXY.GraphArea.Right;
-			int iBottom = (int)m_viewXY.GraphArea.Bottom;
+			int iLeft = m_viewXY.GraphArea.Left;
+			int iTop = m_viewXY.GraphArea.Top;
+			int iRight = m_viewXY.GraphArea.Right;
+			int iBottom = m_viewXY.GraphArea.Bottom;
 			int iWidth = iRight - iLeft;
 
 			ColorRD highlightColor = highLowSeries.HighlightColor;
@@ -462,7 +462,7 @@ namespace Arction.Wpf.Charting
 			if (bHighlighted)
 			{
 				// This fill has no parent node and is disposed right after drawing.
-				Fill highlightFill = new Fill((IChartNode)null);
+				Fill highlightFill = new Fill(null);
 				highlightFill.m_color = highlightColor;
 				highlightFill.m_enumStyle = RectFillStyle.ColorOnly;
 				highlightFill.m_enumGradientFillType = GradientFill.Solid;

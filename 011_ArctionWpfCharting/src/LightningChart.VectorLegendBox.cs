@@ -263,7 +263,7 @@ namespace Arction.Wpf.Charting
                             int textX = left + margin + column * legendBoxXY.cjkpo.esape - scrollX;
                             int textY = top + margin + row * legendBoxXY.cjkpo.esapc - scrollY;
                             RectangleRD measuredRect = this.wtejf(text, legendBoxXY.cjkpo.esapr);
-                            RectangleRD textRect = new RectangleRD((float)textX, (float)textY, measuredRect.Width, measuredRect.Height);
+                            RectangleRD textRect = new RectangleRD(textX, textY, measuredRect.Width, measuredRect.Height);
                             // The text is queued only when dmwzc keeps part of the rect. If
                             // clipping made the rect narrower than the measured text, dmwza
                             // shortens the text to the clipped width.
@@ -273,7 +273,7 @@ namespace Arction.Wpf.Charting
                                 {
                                     dmwza(ref text, legendBoxXY.cjkpo.esapr, this.wtejf, ref textRect, textX);
                                 }
-                                BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem(legendBoxXY, null, text, new PointFloat((float)textX, (float)textY), legendBoxXY.cjkpo.esapr, legendBoxXY.cjkpn, Alignment.Far, Alignment.Far, 0, ref texts[textIndex].pfvga)
+                                BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem(legendBoxXY, null, text, new PointFloat(textX, textY), legendBoxXY.cjkpo.esapr, legendBoxXY.cjkpn, Alignment.Far, Alignment.Far, 0, ref texts[textIndex].pfvga)
                                 {
                                     m_rectFTextMeasured = measuredRect
                                 };
@@ -343,7 +343,7 @@ namespace Arction.Wpf.Charting
         internal void dmxcl(int X, int Y, int Width, int Height, int Padding, ref RectangleRD rectF, Shadow shadow, int borderWidth, ColorRD borderColor, Fill fill)
         {
             // Saved with each coordinate truncated to whole pixels.
-            RectangleRD savedClip = new RectangleRD((float)((int)m_viewXY.cjkrp.X), (float)((int)m_viewXY.cjkrp.Y), (float)((int)m_viewXY.cjkrp.Width), (float)((int)m_viewXY.cjkrp.Height));
+            RectangleRD savedClip = new RectangleRD((int)m_viewXY.cjkrp.X, (int)m_viewXY.cjkrp.Y, (int)m_viewXY.cjkrp.Width, (int)m_viewXY.cjkrp.Height);
             int width = Width + Padding * 2;
             int height = Height + Padding * 2;
             int left = X;
@@ -363,7 +363,7 @@ namespace Arction.Wpf.Charting
                     top = top + shadow.m_offset.m_iY;
                 }
             }
-            m_viewXY.cjkrp = new RectangleRD((float)(left - Padding), (float)(top - Padding), (float)width, (float)height);
+            m_viewXY.cjkrp = new RectangleRD(left - Padding, top - Padding, width, height);
             if (shadow.m_bVisible)
             {
                 Fill shadowFill = new Fill(null)
@@ -374,16 +374,16 @@ namespace Arction.Wpf.Charting
                 };
                 // The shadow has the box's size, shifted by the offset. It is drawn before the box
                 // so the box covers it.
-                dmxch(new RectangleRD((float)(X + shadow.m_offset.m_iX), (float)(Y + shadow.m_offset.m_iY), (float)Width, (float)Height), shadowFill, true);
+                dmxch(new RectangleRD(X + shadow.m_offset.m_iX, Y + shadow.m_offset.m_iY, Width, Height), shadowFill, true);
                 shadowFill.Dispose();
             }
             // The half-pixel offset applies to the border; the box itself stays on whole-pixel
             // coordinates.
             PointFloat pixelOffset = new PointFloat(0.5f, 0.5f);
-            RectangleRD boxRect = new RectangleRD((float)X, (float)Y, (float)Width, (float)Height);
+            RectangleRD boxRect = new RectangleRD(X, Y, Width, Height);
             dmxcb(boxRect, pixelOffset, fill, true, RectangleRD.Empty, 0, BorderType.Inner, borderWidth, borderColor, borderColor);
             m_viewXY.cjkrp = savedClip;
-            rectF = new RectangleRD((float)X, (float)Y, (float)Width, (float)Height);
+            rectF = new RectangleRD(X, Y, Width, Height);
             wtenx.qpnif(rectF);
         }
 
@@ -396,10 +396,10 @@ namespace Arction.Wpf.Charting
             SizeDoubleXY gridSize = surfaces.m_sizeGrid;
             float scaleTop = (offset.Y + padding) * 1f;
             float separator = (float)contourLineWidth;
-            float borderWidth = (float)scaleBorderWidth;
+            float borderWidth = scaleBorderWidth;
             float scaleWidth = surfaces.m_iScaleSizeDim2;
             float scaleHeight = surfaces.m_iScaleSizeDim1;
-            float innerX = (float)offset.X + borderWidth * 1f;
+            float innerX = offset.X + borderWidth * 1f;
             float stepY = scaleTop + borderWidth * 1f;
             // For these series types the separator is one pixel when contour lines are on and zero
             // when they are off. Any other type keeps the passed contourLineWidth.
@@ -426,7 +426,7 @@ namespace Arction.Wpf.Charting
             {
                 stepY = stepY + scaleHeight;
             }
-            float scaleLeft = (float)left + innerX;
+            float scaleLeft = left + innerX;
             // Rebuilds the palette's step data when the cached count no longer matches
             // m_listSteps, with a null list counting as zero.
             if (palette.cjknd.Count != (palette.m_listSteps == null ? 0 : palette.m_listSteps.Count))
@@ -444,7 +444,7 @@ namespace Arction.Wpf.Charting
             double valueRange = steps[count - 1].m_dMaxValue - palette.m_dMinValue;
             // Separators sit only between steps, so count - 1 of them come off the scale height.
             // When they take all of it, nothing is drawn.
-            double availableHeight = scaleHeight - (float)(count - 1) * separator;
+            double availableHeight = scaleHeight - (count - 1) * separator;
             RectangleRD labelRect = RectangleRD.Empty;
             if (availableHeight <= 0)
             {
@@ -460,7 +460,7 @@ namespace Arction.Wpf.Charting
             // 1. Then availableHeight is 198, each exact height is 49.5, and the steps are drawn
             // as 49, 50, 49, 50.
             remainder = availableHeight * stepValue / valueRange;
-            float stepHeight = (float)((int)(availableHeight * stepValue / valueRange));
+            float stepHeight = (int)(availableHeight * stepValue / valueRange);
             remainder = remainder - stepHeight;
             if (!topDown)
             {
@@ -469,8 +469,8 @@ namespace Arction.Wpf.Charting
             // For a bottom-up scale the first step is the lowest, so its bottom is the frame
             // bottom. A top-down scale recomputes both frame edges after the loop.
             float frameBottom = (float)(top + stepY) + stepHeight;
-            float frameTop = (float)top + scaleTop;
-            RectangleRD rectF = new RectangleRD((float)((int)scaleLeft), (float)((int)(top + stepY)), (float)((int)scaleWidth), (float)((int)stepHeight));
+            float frameTop = top + scaleTop;
+            RectangleRD rectF = new RectangleRD((int)scaleLeft, (int)(top + stepY), (int)scaleWidth, (int)stepHeight);
             Fill fill = dmwrl(fillStyle, palette, steps, color, 0, false, topDown);
             float gridWidth = (float)gridSize.Width;
             float gridHeight = (float)gridSize.Height;
@@ -481,7 +481,7 @@ namespace Arction.Wpf.Charting
             RectangleRD clipRect = rectF;
             if (dmwzc(legendBox, ref clipRect, true))
             {
-                RectangleRD pixelClip = new RectangleRD((float)((int)clipRect.X), (float)((int)clipRect.Y), (float)((int)clipRect.Width), (float)((int)clipRect.Height));
+                RectangleRD pixelClip = new RectangleRD((int)clipRect.X, (int)clipRect.Y, (int)clipRect.Width, (int)clipRect.Height);
                 m_viewXY.cjkrp = pixelClip;
                 dmxct(fillStyle, rectF, fill, pixelClip);
                 RectangleRD savedClip = wtenx.qpnie();
@@ -492,7 +492,7 @@ namespace Arction.Wpf.Charting
             // The separator after the first step takes the first step's colour. The same Fill is
             // reused with its colour and style overwritten, which is why the loop disposes and
             // recreates it for every step.
-            if ((float)0 < separator)
+            if (0 < separator)
             {
                 if (!topDown)
                 {
@@ -502,7 +502,7 @@ namespace Arction.Wpf.Charting
                 {
                     stepY = stepY + stepHeight;
                 }
-                rectF = new RectangleRD((float)((int)scaleLeft), (float)((int)(top + stepY)), (float)((int)scaleWidth), (float)((int)separator));
+                rectF = new RectangleRD((int)scaleLeft, (int)(top + stepY), (int)scaleWidth, (int)separator);
                 fill.cjkkl = dmwku(series, steps, 0);
                 fill.m_enumGradientFillType = GradientFill.Solid;
                 fill.m_enumStyle = RectFillStyle.ColorOnly;
@@ -510,7 +510,7 @@ namespace Arction.Wpf.Charting
                 if (dmwzc(legendBox, ref clipRect, true))
                 {
                     RectangleRD savedViewClip = m_viewXY.cjkrp;
-                    m_viewXY.cjkrp = new RectangleRD((float)((int)clipRect.X), (float)((int)clipRect.Y), (float)((int)clipRect.Width), (float)((int)clipRect.Height));
+                    m_viewXY.cjkrp = new RectangleRD((int)clipRect.X, (int)clipRect.Y, (int)clipRect.Width, (int)clipRect.Height);
                     dmxch(rectF, fill, true);
                     m_viewXY.cjkrp = savedViewClip;
                 }
@@ -527,13 +527,13 @@ namespace Arction.Wpf.Charting
             // of a bottom-up scale and at the top of a top-down one.
             string label = fxpmp.tltgy(series, palette, -1);
             labelRect = this.wtejf(label, font);
-            float labelX = scaleLeft + scaleWidth + (float)padding + borderWidth;
+            float labelX = scaleLeft + scaleWidth + padding + borderWidth;
             float labelY = top + scaleTop + scaleHeight + borderWidth;
             if (topDown)
             {
                 labelY = top + scaleTop + borderWidth;
             }
-            labelRect.Location = new PointFloat((float)((int)labelX), (float)((int)labelY));
+            labelRect.Location = new PointFloat((int)labelX, (int)labelY);
             if (palette.m_bShowMinValueLegendLabel)
             {
                 // It is added to texts first so that later step labels overlapping it are skipped
@@ -547,10 +547,10 @@ namespace Arction.Wpf.Charting
             {
                 stepValue = steps[i].m_dMaxValue - steps[i - 1].m_dMaxValue;
                 double exactHeight = stepValue * availableHeight / valueRange;
-                stepHeight = (float)((int)exactHeight);
+                stepHeight = (int)exactHeight;
                 exactHeight = exactHeight - (double)stepHeight;
                 remainder = remainder + exactHeight;
-                if ((double)1 <= remainder)
+                if (1 <= remainder)
                 {
                     stepHeight++;
                     remainder = remainder - 1;
@@ -560,7 +560,7 @@ namespace Arction.Wpf.Charting
                     stepY = stepY - stepHeight;
                 }
                 labelY = (float)(top + stepY);
-                rectF = new RectangleRD((float)((int)scaleLeft), (float)((int)labelY), (float)((int)scaleWidth), (float)((int)stepHeight));
+                rectF = new RectangleRD((int)scaleLeft, (int)labelY, (int)scaleWidth, (int)stepHeight);
                 if (fill != null)
                 {
                     fill.Dispose();
@@ -570,7 +570,7 @@ namespace Arction.Wpf.Charting
                 clipRect = rectF;
                 if (dmwzc(legendBox, ref clipRect, true))
                 {
-                    RectangleRD pixelClip = new RectangleRD((float)((int)clipRect.X), (float)((int)clipRect.Y), (float)((int)clipRect.Width), (float)((int)clipRect.Height));
+                    RectangleRD pixelClip = new RectangleRD((int)clipRect.X, (int)clipRect.Y, (int)clipRect.Width, (int)clipRect.Height);
                     m_viewXY.cjkrp = pixelClip;
                     dmxct(fillStyle, rectF, fill, pixelClip);
                     RectangleRD savedClip = wtenx.qpnie();
@@ -587,9 +587,9 @@ namespace Arction.Wpf.Charting
                     stepY = stepY + stepHeight;
                 }
                 labelY = (float)(top + stepY);
-                if ((float)0 < separator && i < count - 1)
+                if (0 < separator && i < count - 1)
                 {
-                    rectF = new RectangleRD((float)((int)scaleLeft), (float)((int)labelY), (float)((int)scaleWidth), (float)((int)separator));
+                    rectF = new RectangleRD((int)scaleLeft, (int)labelY, (int)scaleWidth, (int)separator);
                     fill.cjkkl = dmwku(series, steps, i);
                     fill.m_enumStyle = RectFillStyle.ColorOnly;
                     fill.m_enumGradientFillType = GradientFill.Solid;
@@ -597,7 +597,7 @@ namespace Arction.Wpf.Charting
                     if (dmwzc(legendBox, ref clipRect, true))
                     {
                         RectangleRD savedViewClip = m_viewXY.cjkrp;
-                        m_viewXY.cjkrp = new RectangleRD((float)((int)clipRect.X), (float)((int)clipRect.Y), (float)((int)clipRect.Width), (float)((int)clipRect.Height));
+                        m_viewXY.cjkrp = new RectangleRD((int)clipRect.X, (int)clipRect.Y, (int)clipRect.Width, (int)clipRect.Height);
                         dmxch(rectF, fill, true);
                         m_viewXY.cjkrp = savedViewClip;
                     }
@@ -615,7 +615,7 @@ namespace Arction.Wpf.Charting
                 {
                     labelY = (labelY - stepHeight) + separator / 2f;
                 }
-                labelRect.Location = new PointFloat((float)((int)labelX), (float)((int)labelY));
+                labelRect.Location = new PointFloat((int)labelX, (int)labelY);
                 // A label is skipped when it would overlap one already in texts, so earlier labels
                 // win. The last boundary label is handled in the branch below.
                 if (i < count - 1 && !dmwkg(texts, labelRect))
@@ -646,7 +646,7 @@ namespace Arction.Wpf.Charting
                     {
                         lastLabelY -= lastLabelRect.Height / 2;
                     }
-                    lastLabelRect.Location = new PointFloat((float)((int)labelX), (float)((int)lastLabelY));
+                    lastLabelRect.Location = new PointFloat((int)labelX, (int)lastLabelY);
                     if (steps[i - 1].m_bShowLegendLabel && !dmwkg(texts, labelRect))
                     {
                         if (!dmwkg(new List<fxplb>()
@@ -699,7 +699,7 @@ namespace Arction.Wpf.Charting
             float lineRight = scaleLeft + scaleWidth + borderWidth / 2;
             float lineBottom = frameBottom + borderWidth / 2;
 
-            RectangleRD frameClip = new RectangleRD(lineLeft, lineTop, lineRight - lineLeft + (float)1, lineBottom - lineTop + (float)1);
+            RectangleRD frameClip = new RectangleRD(lineLeft, lineTop, lineRight - lineLeft + 1, lineBottom - lineTop + 1);
             if (dmwzc(legendBox, ref frameClip, true))
             {
                 LineStyle lineStyle = new LineStyle(null)

@@ -77,12 +77,12 @@ namespace Arction.Wpf.Charting
                         if (aspectRatio < 1f)
                         {
                             pointLineSeries.m_pointStyle.m_dWidth = 0.5 * iconWidth * aspectRatio;
-                            pointLineSeries.m_pointStyle.m_dHeight = 0.5 * (double)iconHeight;
+                            pointLineSeries.m_pointStyle.m_dHeight = 0.5 * iconHeight;
                         }
                         else
                         {
-                            pointLineSeries.m_pointStyle.m_dWidth = 0.5 * (double)iconWidth;
-                            pointLineSeries.m_pointStyle.m_dHeight = (double)iconHeight / 2.0 / (double)aspectRatio;
+                            pointLineSeries.m_pointStyle.m_dWidth = 0.5 * iconWidth;
+                            pointLineSeries.m_pointStyle.m_dHeight = iconHeight / 2.0 / (double)aspectRatio;
                         }
                         // A positive border is forced to 2 so it stays visible at icon size. A
                         // zero border stays zero, so markers without a border still draw none.
@@ -99,7 +99,7 @@ namespace Arction.Wpf.Charting
                             // so with iconHeight 16 the marker moves down 4 pixels. The int casts
                             // truncate toward zero.
                             float angle = (float)MathRoutines.DegreesAsRadians(pointLineSeries.m_pointStyle.m_dAngle);
-                            SharpDX.Vector2 offset = new SharpDX.Vector2(0f, (float)iconHeight);
+                            SharpDX.Vector2 offset = new SharpDX.Vector2(0f, iconHeight);
                             SharpDX.Vector4 rotated = SharpDX.Vector2.Transform(offset, SharpDX.Matrix.RotationZ(angle));
                             offset.X = rotated.X / 4f;
                             offset.Y = rotated.Y / 4f;
@@ -108,7 +108,7 @@ namespace Arction.Wpf.Charting
                         }
                         RenderingPath pointPath = wtenx.qpnii(new RenderingDefinitions.PointFloat[]
                         {
-                            new RenderingDefinitions.PointFloat((float)(pointX + iconWidth / 2), (float)pointY)
+                            new RenderingDefinitions.PointFloat(pointX + iconWidth / 2, pointY)
                         }, pointLineSeries.m_pointStyle.qiqwc());
                         // The original marker size and border are put back only after the point
                         // path has been built from the scaled values. Moving these lines above the
@@ -225,16 +225,16 @@ namespace Arction.Wpf.Charting
                             barSeries.m_fillLegendIcon.m_bitmapFill.m_enumLayout = BitmapFillLayout.Stretch;
                         }
                     }
-                    RectangleRD savedGraphArea = new RectangleRD((float)m_viewXY.cjkrp.Location.X, (float)m_viewXY.cjkrp.Location.Y, (float)m_viewXY.cjkrp.Width, (float)m_viewXY.cjkrp.Height);
-                    RectangleRD iconRect = new RectangleRD((float)iconX, (float)(iconCenterY - iconHeight / 2), (float)iconWidth, (float)iconHeight);
+                    RectangleRD savedGraphArea = new RectangleRD(m_viewXY.cjkrp.Location.X, m_viewXY.cjkrp.Location.Y, m_viewXY.cjkrp.Width, m_viewXY.cjkrp.Height);
+                    RectangleRD iconRect = new RectangleRD(iconX, iconCenterY - iconHeight / 2, iconWidth, iconHeight);
                     // dmwzc returns false when the icon does not fall within the legend box; the
                     // icon is then skipped.
                     if (this.dmwzc(legendBox, ref iconRect, true))
                     {
-                        m_viewXY.cjkrp = new RectangleRD((float)((int)iconRect.X), (float)((int)iconRect.Y), (float)((int)iconRect.Width), (float)((int)iconRect.Height));
+                        m_viewXY.cjkrp = new RectangleRD((int)iconRect.X, (int)iconRect.Y, (int)iconRect.Width, (int)iconRect.Height);
                         // The fill is inset 3 pixels on each side of the icon and spans the full
                         // item height. With iconWidth 30, it is 24 wide and starts at iconX + 3.
-                        this.dmxch(new RectangleRD((float)(iconX + 3), (float)itemTop, (float)(iconWidth - 6), (float)itemHeight), barSeries.m_fillLegendIcon, true);
+                        this.dmxch(new RectangleRD(iconX + 3, itemTop, iconWidth - 6, itemHeight), barSeries.m_fillLegendIcon, true);
                         if (m_viewXY.BarViewOptions.Orientation == BarsOrientation.Vertical)
                         {
                             RectangleRD previousClip = wtenx.qpnie();
@@ -242,7 +242,7 @@ namespace Arction.Wpf.Charting
                             wtenx.qpnif(clipRect);
                             // Vertical bars get a 2-pixel black base line along the bottom of the
                             // item.
-                            wtenx.qpnig(new RectangleRD((float)iconX, (float)(itemTop + itemHeight - 2), (float)iconWidth, 2f), RenderingDefinitions.ColorRD.Black);
+                            wtenx.qpnig(new RectangleRD(iconX, itemTop + itemHeight - 2, iconWidth, 2f), RenderingDefinitions.ColorRD.Black);
                             wtenx.qpnif(previousClip);
                         }
                         else
@@ -253,7 +253,7 @@ namespace Arction.Wpf.Charting
                             // Horizontal bars get a 2-pixel black base line standing at the left,
                             // iconWidth tall and centred on the item. With iconWidth 30 and
                             // itemHeight 16, it starts 7 pixels above itemTop.
-                            wtenx.qpnig(new RectangleRD((float)(iconX + 1), (float)(itemTop - (iconWidth - itemHeight) / 2), 2f, (float)iconWidth), RenderingDefinitions.ColorRD.Black);
+                            wtenx.qpnig(new RectangleRD(iconX + 1, itemTop - (iconWidth - itemHeight) / 2, 2f, iconWidth), RenderingDefinitions.ColorRD.Black);
                             wtenx.qpnif(previousClip);
                         }
                         m_viewXY.cjkrp = savedGraphArea;
@@ -270,12 +270,12 @@ namespace Arction.Wpf.Charting
                             band.m_fillLegendIcon.m_bitmapFill.m_enumLayout = BitmapFillLayout.Stretch;
                         }
                     }
-                    RectangleRD iconRect = new RectangleRD((float)iconX, (float)(iconCenterY - iconHeight / 2), (float)iconWidth, (float)iconHeight);
+                    RectangleRD iconRect = new RectangleRD(iconX, iconCenterY - iconHeight / 2, iconWidth, iconHeight);
                     if (this.dmwzc(legendBox, ref iconRect, true))
                     {
-                        RectangleRD savedGraphArea = new RectangleRD((float)m_viewXY.cjkrp.Location.X, (float)m_viewXY.cjkrp.Location.Y, (float)m_viewXY.cjkrp.Width, (float)m_viewXY.cjkrp.Height);
-                        m_viewXY.cjkrp = new RectangleRD((float)((int)iconRect.X), (float)((int)iconRect.Y), (float)((int)iconRect.Width), (float)((int)iconRect.Height));
-                        this.dmxch(new RectangleRD((float)(iconX + 3), (float)itemTop, (float)(iconWidth - 6), (float)itemHeight), band.m_fillLegendIcon, true);
+                        RectangleRD savedGraphArea = new RectangleRD(m_viewXY.cjkrp.Location.X, m_viewXY.cjkrp.Location.Y, m_viewXY.cjkrp.Width, m_viewXY.cjkrp.Height);
+                        m_viewXY.cjkrp = new RectangleRD((int)iconRect.X, (int)iconRect.Y, (int)iconRect.Width, (int)iconRect.Height);
+                        this.dmxch(new RectangleRD(iconX + 3, itemTop, iconWidth - 6, itemHeight), band.m_fillLegendIcon, true);
                         m_viewXY.cjkrp = savedGraphArea;
                     }
                 }
@@ -298,11 +298,11 @@ namespace Arction.Wpf.Charting
                             stockSeries.cjlka.m_bitmapFill.m_enumLayout = BitmapFillLayout.Stretch;
                         }
                     }
-                    RectangleRD iconRect = new RectangleRD((float)iconX, (float)(iconCenterY - iconHeight / 2), (float)iconWidth, (float)iconHeight);
+                    RectangleRD iconRect = new RectangleRD(iconX, iconCenterY - iconHeight / 2, iconWidth, iconHeight);
                     if (this.dmwzc(legendBox, ref iconRect, true))
                     {
-                        RectangleRD savedGraphArea = new RectangleRD((float)m_viewXY.cjkrp.Location.X, (float)m_viewXY.cjkrp.Location.Y, (float)m_viewXY.cjkrp.Width, (float)m_viewXY.cjkrp.Height);
-                        m_viewXY.cjkrp = new RectangleRD((float)((int)iconRect.X), (float)((int)iconRect.Y), (float)((int)iconRect.Width), (float)((int)iconRect.Height));
+                        RectangleRD savedGraphArea = new RectangleRD(m_viewXY.cjkrp.Location.X, m_viewXY.cjkrp.Location.Y, m_viewXY.cjkrp.Width, m_viewXY.cjkrp.Height);
+                        m_viewXY.cjkrp = new RectangleRD((int)iconRect.X, (int)iconRect.Y, (int)iconRect.Width, (int)iconRect.Height);
                         // Each half of the icon holds one candle. With iconWidth 30, each body is
                         // 14 wide, and the sticks are centred near iconX + 7 and iconX + 22,
                         // offset by half the stick width.
@@ -314,10 +314,10 @@ namespace Arction.Wpf.Charting
                             // m_fillDown. The bodies start iconHeight / 3 + 1 above the centre and
                             // are 3/4 of the icon height tall, so with iconHeight 16 they are 12
                             // tall.
-                            wtenx.qpnig(new RectangleRD((float)(iconX + iconWidth / 4 - stockSeries.m_iStickWidth / 2 - 1), (float)(itemTop - 2), (float)stockSeries.m_iStickWidth, (float)(iconHeight - 1)), stockSeries.cjljv);
-                            this.dmxch(new RectangleRD((float)iconX, (float)(iconCenterY - iconHeight / 3 - 1), (float)halfWidth, (float)(3 * iconHeight / 4)), stockSeries.cjljz, true);
-                            wtenx.qpnig(new RectangleRD((float)(iconX + iconWidth - iconWidth / 4 - stockSeries.m_iStickWidth / 2 - 1), (float)(itemTop - 2), (float)stockSeries.m_iStickWidth, (float)(iconHeight - 1)), stockSeries.cjljw);
-                            this.dmxch(new RectangleRD((float)(iconX + iconWidth / 2), (float)(iconCenterY - iconHeight / 3 - 1), (float)halfWidth, (float)(3 * iconHeight / 4)), stockSeries.cjlka, true);
+                            wtenx.qpnig(new RectangleRD(iconX + iconWidth / 4 - stockSeries.m_iStickWidth / 2 - 1, itemTop - 2, stockSeries.m_iStickWidth, iconHeight - 1), stockSeries.cjljv);
+                            this.dmxch(new RectangleRD(iconX, iconCenterY - iconHeight / 3 - 1, halfWidth, 3 * iconHeight / 4), stockSeries.cjljz, true);
+                            wtenx.qpnig(new RectangleRD(iconX + iconWidth - iconWidth / 4 - stockSeries.m_iStickWidth / 2 - 1, itemTop - 2, stockSeries.m_iStickWidth, iconHeight - 1), stockSeries.cjljw);
+                            this.dmxch(new RectangleRD(iconX + iconWidth / 2, iconCenterY - iconHeight / 3 - 1, halfWidth, 3 * iconHeight / 4), stockSeries.cjlka, true);
                         }
                         else
                         {
@@ -328,26 +328,26 @@ namespace Arction.Wpf.Charting
                             lineStyle.cjkkl = stockSeries.cjljv;
                             lineStyle.m_dWidth = 2.0;
                             int stickX = iconX + iconWidth / 4 - 2;
-                            wtenx.qpnig(new RectangleRD((float)stickX, (float)(itemTop - 2), 2f, (float)(iconHeight - 1)), stockSeries.cjljv);
+                            wtenx.qpnig(new RectangleRD(stickX, itemTop - 2, 2f, iconHeight - 1), stockSeries.cjljv);
                             RenderingPath linePath = wtenx.qpnhv(new RenderingDefinitions.PointFloat[]
                             {
-                                new RenderingDefinitions.PointFloat((float)(stickX - 3), (float)(itemTop + iconHeight - 6)),
-                                new RenderingDefinitions.PointFloat((float)stickX, (float)(itemTop + iconHeight - 6)),
-                                new RenderingDefinitions.PointFloat((float)(stickX + 1), (float)(itemTop + 9)),
-                                new RenderingDefinitions.PointFloat((float)(stickX + 5), (float)(itemTop + 9))
+                                new RenderingDefinitions.PointFloat(stickX - 3, itemTop + iconHeight - 6),
+                                new RenderingDefinitions.PointFloat(stickX, itemTop + iconHeight - 6),
+                                new RenderingDefinitions.PointFloat(stickX + 1, itemTop + 9),
+                                new RenderingDefinitions.PointFloat(stickX + 5, itemTop + 9)
                             }, true, lineStyle, false);
                             wtenx.qpnhr(linePath, true);
                             stickX = iconX + iconWidth - iconWidth / 4 - 2;
-                            wtenx.qpnig(new RectangleRD((float)stickX, (float)(itemTop - 2), 2f, (float)(iconHeight - 1)), stockSeries.cjljw);
+                            wtenx.qpnig(new RectangleRD(stickX, itemTop - 2, 2f, iconHeight - 1), stockSeries.cjljw);
                             // The colour is switched to cjljw before the second polyline is built,
                             // so each stick and its ticks share a colour.
                             lineStyle.cjkkl = stockSeries.cjljw;
                             linePath = wtenx.qpnhv(new RenderingDefinitions.PointFloat[]
                             {
-                                new RenderingDefinitions.PointFloat((float)(stickX - 3), (float)(itemTop + 3)),
-                                new RenderingDefinitions.PointFloat((float)stickX, (float)(itemTop + 3)),
-                                new RenderingDefinitions.PointFloat((float)(stickX + 1), (float)(itemTop + iconHeight - 6)),
-                                new RenderingDefinitions.PointFloat((float)(stickX + 5), (float)(itemTop + iconHeight - 6))
+                                new RenderingDefinitions.PointFloat(stickX - 3, itemTop + 3),
+                                new RenderingDefinitions.PointFloat(stickX, itemTop + 3),
+                                new RenderingDefinitions.PointFloat(stickX + 1, itemTop + iconHeight - 6),
+                                new RenderingDefinitions.PointFloat(stickX + 5, itemTop + iconHeight - 6)
                             }, true, lineStyle, false);
                             wtenx.qpnhr(linePath, true);
                             lineStyle.Dispose();
@@ -369,15 +369,15 @@ namespace Arction.Wpf.Charting
                     // The rectangle is 2 pixels larger than the icon in both directions, so lines
                     // and markers on the right and bottom edges still fall inside it after dmwzc
                     // adjusts it.
-                    RectangleRD iconRect = new RectangleRD((float)left, (float)top, (float)(iconWidth + 2), (float)(iconHeight + 2));
+                    RectangleRD iconRect = new RectangleRD(left, top, iconWidth + 2, iconHeight + 2);
                     if (this.dmwzc(legendBox, ref iconRect, true))
                     {
-                        RectangleRD savedGraphArea = new RectangleRD((float)m_viewXY.cjkrp.Location.X, (float)m_viewXY.cjkrp.Location.Y, (float)m_viewXY.cjkrp.Width, (float)m_viewXY.cjkrp.Height);
+                        RectangleRD savedGraphArea = new RectangleRD(m_viewXY.cjkrp.Location.X, m_viewXY.cjkrp.Location.Y, m_viewXY.cjkrp.Width, m_viewXY.cjkrp.Height);
                         // m_viewXY.cjkrp is temporarily replaced by the adjusted icon rectangle,
                         // truncated to whole pixels. It must be restored from savedGraphArea
                         // before leaving the block; otherwise later rendering uses the icon
                         // bounds.
-                        m_viewXY.cjkrp = new RectangleRD((float)((int)iconRect.X), (float)((int)iconRect.Y), (float)((int)iconRect.Width), (float)((int)iconRect.Height));
+                        m_viewXY.cjkrp = new RectangleRD((int)iconRect.X, (int)iconRect.Y, (int)iconRect.Width, (int)iconRect.Height);
                         RenderingDefinitions.PointFloat[] points = new RenderingDefinitions.PointFloat[0];
                         if (series is HighLowSeries)
                         {
@@ -387,18 +387,18 @@ namespace Arction.Wpf.Charting
                             // right-lower).
                             points = new RenderingDefinitions.PointFloat[]
                             {
-                                new RenderingDefinitions.PointFloat((float)left, (float)upperY),
-                                new RenderingDefinitions.PointFloat((float)left, (float)bottom),
-                                new RenderingDefinitions.PointFloat((float)centerX, (float)lowerY),
-                                new RenderingDefinitions.PointFloat((float)left, (float)upperY),
-                                new RenderingDefinitions.PointFloat((float)centerX, (float)lowerY),
-                                new RenderingDefinitions.PointFloat((float)centerX, (float)top),
-                                new RenderingDefinitions.PointFloat((float)centerX, (float)lowerY),
-                                new RenderingDefinitions.PointFloat((float)right, (float)middleY),
-                                new RenderingDefinitions.PointFloat((float)centerX, (float)top),
-                                new RenderingDefinitions.PointFloat((float)centerX, (float)lowerY),
-                                new RenderingDefinitions.PointFloat((float)right, (float)lowerY),
-                                new RenderingDefinitions.PointFloat((float)right, (float)middleY)
+                                new RenderingDefinitions.PointFloat(left, upperY),
+                                new RenderingDefinitions.PointFloat(left, bottom),
+                                new RenderingDefinitions.PointFloat(centerX, lowerY),
+                                new RenderingDefinitions.PointFloat(left, upperY),
+                                new RenderingDefinitions.PointFloat(centerX, lowerY),
+                                new RenderingDefinitions.PointFloat(centerX, top),
+                                new RenderingDefinitions.PointFloat(centerX, lowerY),
+                                new RenderingDefinitions.PointFloat(right, middleY),
+                                new RenderingDefinitions.PointFloat(centerX, top),
+                                new RenderingDefinitions.PointFloat(centerX, lowerY),
+                                new RenderingDefinitions.PointFloat(right, lowerY),
+                                new RenderingDefinitions.PointFloat(right, middleY)
                             };
                         }
                         else
@@ -408,18 +408,18 @@ namespace Arction.Wpf.Charting
                             // the high edge down to the bottom.
                             points = new RenderingDefinitions.PointFloat[]
                             {
-                                new RenderingDefinitions.PointFloat((float)left, (float)upperY),
-                                new RenderingDefinitions.PointFloat((float)left, (float)bottom),
-                                new RenderingDefinitions.PointFloat((float)centerX, (float)bottom),
-                                new RenderingDefinitions.PointFloat((float)left, (float)upperY),
-                                new RenderingDefinitions.PointFloat((float)centerX, (float)bottom),
-                                new RenderingDefinitions.PointFloat((float)centerX, (float)top),
-                                new RenderingDefinitions.PointFloat((float)centerX, (float)bottom),
-                                new RenderingDefinitions.PointFloat((float)right, (float)bottom),
-                                new RenderingDefinitions.PointFloat((float)centerX, (float)top),
-                                new RenderingDefinitions.PointFloat((float)centerX, (float)top),
-                                new RenderingDefinitions.PointFloat((float)right, (float)bottom),
-                                new RenderingDefinitions.PointFloat((float)right, (float)middleY)
+                                new RenderingDefinitions.PointFloat(left, upperY),
+                                new RenderingDefinitions.PointFloat(left, bottom),
+                                new RenderingDefinitions.PointFloat(centerX, bottom),
+                                new RenderingDefinitions.PointFloat(left, upperY),
+                                new RenderingDefinitions.PointFloat(centerX, bottom),
+                                new RenderingDefinitions.PointFloat(centerX, top),
+                                new RenderingDefinitions.PointFloat(centerX, bottom),
+                                new RenderingDefinitions.PointFloat(right, bottom),
+                                new RenderingDefinitions.PointFloat(centerX, top),
+                                new RenderingDefinitions.PointFloat(centerX, top),
+                                new RenderingDefinitions.PointFloat(right, bottom),
+                                new RenderingDefinitions.PointFloat(right, middleY)
                             };
                         }
                         RenderingPath fillPath = wtenx.qpnio(points, highLowSeries.m_fill.cjkkl, false);
@@ -439,9 +439,9 @@ namespace Arction.Wpf.Charting
                             }
                             RenderingPath linePath = wtenx.qpnhv(new RenderingDefinitions.PointFloat[]
                             {
-                                new RenderingDefinitions.PointFloat((float)left, (float)bottom),
-                                new RenderingDefinitions.PointFloat((float)centerX, (float)lowerY),
-                                new RenderingDefinitions.PointFloat((float)right, (float)lowerY)
+                                new RenderingDefinitions.PointFloat(left, bottom),
+                                new RenderingDefinitions.PointFloat(centerX, lowerY),
+                                new RenderingDefinitions.PointFloat(right, lowerY)
                             }, false, highLowSeries.m_lineStyleLow, false);
                             highLowSeries.m_lineStyleLow.cjkkw = hardEdges;
                             highLowSeries.m_lineStyleLow.m_dWidth = (double)lineWidth;
@@ -458,9 +458,9 @@ namespace Arction.Wpf.Charting
                             highLowSeries.m_lineStyle.cjkkw = LineJointMitering.Disabled;
                             RenderingPath linePath = wtenx.qpnhv(new RenderingDefinitions.PointFloat[]
                             {
-                                new RenderingDefinitions.PointFloat((float)left, (float)upperY),
-                                new RenderingDefinitions.PointFloat((float)centerX, (float)top),
-                                new RenderingDefinitions.PointFloat((float)right, (float)middleY)
+                                new RenderingDefinitions.PointFloat(left, upperY),
+                                new RenderingDefinitions.PointFloat(centerX, top),
+                                new RenderingDefinitions.PointFloat(right, middleY)
                             }, false, highLowSeries.m_lineStyle, false);
                             highLowSeries.m_lineStyle.cjkkw = hardEdges;
                             highLowSeries.m_lineStyle.m_dWidth = (double)lineWidth;
@@ -469,7 +469,7 @@ namespace Arction.Wpf.Charting
                         // High and low markers are scaled against half the icon width rather than
                         // the full width, so both fit in one icon. With iconWidth 32 a marker with
                         // ratio of at least 1 becomes 8 wide.
-                        float halfIconWidth = (float)iconWidth / 2f;
+                        float halfIconWidth = iconWidth / 2f;
                         if (highLowSeries.m_bPointsVisibleLow)
                         {
                             double width = highLowSeries.m_pointStyleLow.m_dWidth;
@@ -495,7 +495,7 @@ namespace Arction.Wpf.Charting
                             if (highLowSeries.m_pointStyleLow.m_enumShape == Shape.Flag || highLowSeries.m_pointStyleLow.m_enumShape == Shape.FlagLightning)
                             {
                                 float angle = (float)MathRoutines.DegreesAsRadians(highLowSeries.m_pointStyleLow.m_dAngle);
-                                SharpDX.Vector2 offset = new SharpDX.Vector2(0f, (float)iconHeight);
+                                SharpDX.Vector2 offset = new SharpDX.Vector2(0f, iconHeight);
                                 SharpDX.Vector4 rotated = SharpDX.Vector2.Transform(offset, SharpDX.Matrix.RotationZ(angle));
                                 offset.X = rotated.X / 4f;
                                 offset.Y = rotated.Y / 4f;
@@ -507,7 +507,7 @@ namespace Arction.Wpf.Charting
                             }
                             RenderingPath pointPath = wtenx.qpnii(new RenderingDefinitions.PointFloat[]
                             {
-                                new RenderingDefinitions.PointFloat((float)(pointX + iconWidth / 2), (float)(pointY + iconHeight / 2))
+                                new RenderingDefinitions.PointFloat(pointX + iconWidth / 2, pointY + iconHeight / 2)
                             }, highLowSeries.m_pointStyleLow.qiqwc());
                             highLowSeries.m_pointStyleLow.m_dWidth = width;
                             highLowSeries.m_pointStyleLow.m_dHeight = height;
@@ -539,7 +539,7 @@ namespace Arction.Wpf.Charting
                             if (highLowSeries.m_pointStyleHigh.m_enumShape == Shape.Flag || highLowSeries.m_pointStyleHigh.m_enumShape == Shape.FlagLightning)
                             {
                                 float angle = (float)MathRoutines.DegreesAsRadians(highLowSeries.m_pointStyleHigh.m_dAngle);
-                                SharpDX.Vector2 offset = new SharpDX.Vector2(0f, (float)iconHeight);
+                                SharpDX.Vector2 offset = new SharpDX.Vector2(0f, iconHeight);
                                 SharpDX.Vector4 rotated = SharpDX.Vector2.Transform(offset, SharpDX.Matrix.RotationZ(angle));
                                 offset.X = rotated.X / 4f;
                                 offset.Y = rotated.Y / 4f;
@@ -548,7 +548,7 @@ namespace Arction.Wpf.Charting
                             }
                             RenderingPath pointPath = wtenx.qpnii(new RenderingDefinitions.PointFloat[]
                             {
-                                new RenderingDefinitions.PointFloat((float)(pointX + iconWidth / 2), (float)(pointY - iconHeight / 2))
+                                new RenderingDefinitions.PointFloat(pointX + iconWidth / 2, pointY - iconHeight / 2)
                             }, highLowSeries.m_pointStyleHigh.qiqwc());
                             highLowSeries.m_pointStyleHigh.m_dWidth = width;
                             highLowSeries.m_pointStyleHigh.m_dHeight = height;
@@ -569,25 +569,25 @@ namespace Arction.Wpf.Charting
                     int middleY = top + iconHeight / 2;
                     int bottom = top + iconHeight;
                     int lowerY = bottom - iconHeight / 4;
-                    RectangleRD iconRect = new RectangleRD((float)left, (float)top, (float)(iconWidth + 2), (float)(iconHeight + 2));
+                    RectangleRD iconRect = new RectangleRD(left, top, iconWidth + 2, iconHeight + 2);
                     if (this.dmwzc(legendBox, ref iconRect, true))
                     {
-                        RectangleRD savedGraphArea = new RectangleRD((float)m_viewXY.cjkrp.Location.X, (float)m_viewXY.cjkrp.Location.Y, (float)m_viewXY.cjkrp.Width, (float)m_viewXY.cjkrp.Height);
-                        m_viewXY.cjkrp = new RectangleRD((float)((int)iconRect.X), (float)((int)iconRect.Y), (float)((int)iconRect.Width), (float)((int)iconRect.Height));
+                        RectangleRD savedGraphArea = new RectangleRD(m_viewXY.cjkrp.Location.X, m_viewXY.cjkrp.Location.Y, m_viewXY.cjkrp.Width, m_viewXY.cjkrp.Height);
+                        m_viewXY.cjkrp = new RectangleRD((int)iconRect.X, (int)iconRect.Y, (int)iconRect.Width, (int)iconRect.Height);
                         RenderingDefinitions.PointFloat[] points = new RenderingDefinitions.PointFloat[]
                         {
-                            new RenderingDefinitions.PointFloat((float)left, (float)upperY),
-                            new RenderingDefinitions.PointFloat((float)left, (float)bottom),
-                            new RenderingDefinitions.PointFloat((float)centerX, (float)bottom),
-                            new RenderingDefinitions.PointFloat((float)left, (float)upperY),
-                            new RenderingDefinitions.PointFloat((float)centerX, (float)bottom),
-                            new RenderingDefinitions.PointFloat((float)centerX, (float)top),
-                            new RenderingDefinitions.PointFloat((float)centerX, (float)bottom),
-                            new RenderingDefinitions.PointFloat((float)right, (float)middleY),
-                            new RenderingDefinitions.PointFloat((float)centerX, (float)top),
-                            new RenderingDefinitions.PointFloat((float)centerX, (float)bottom),
-                            new RenderingDefinitions.PointFloat((float)right, (float)lowerY),
-                            new RenderingDefinitions.PointFloat((float)right, (float)middleY)
+                            new RenderingDefinitions.PointFloat(left, upperY),
+                            new RenderingDefinitions.PointFloat(left, bottom),
+                            new RenderingDefinitions.PointFloat(centerX, bottom),
+                            new RenderingDefinitions.PointFloat(left, upperY),
+                            new RenderingDefinitions.PointFloat(centerX, bottom),
+                            new RenderingDefinitions.PointFloat(centerX, top),
+                            new RenderingDefinitions.PointFloat(centerX, bottom),
+                            new RenderingDefinitions.PointFloat(right, middleY),
+                            new RenderingDefinitions.PointFloat(centerX, top),
+                            new RenderingDefinitions.PointFloat(centerX, bottom),
+                            new RenderingDefinitions.PointFloat(right, lowerY),
+                            new RenderingDefinitions.PointFloat(right, middleY)
                         };
                         wtenx.qpnhr(wtenx.qpnio(points, polygonSeries.m_fill.cjkkl, false), true);
                         if (polygonSeries.m_bBorderVisible)
@@ -601,13 +601,13 @@ namespace Arction.Wpf.Charting
                             }
                             RenderingPath borderPath = wtenx.qpnhv(new RenderingDefinitions.PointFloat[]
                             {
-                                new RenderingDefinitions.PointFloat((float)left, (float)bottom),
-                                new RenderingDefinitions.PointFloat((float)left, (float)upperY),
-                                new RenderingDefinitions.PointFloat((float)centerX, (float)top),
-                                new RenderingDefinitions.PointFloat((float)right, (float)middleY),
-                                new RenderingDefinitions.PointFloat((float)right, (float)lowerY),
-                                new RenderingDefinitions.PointFloat((float)centerX, (float)bottom),
-                                new RenderingDefinitions.PointFloat((float)left, (float)bottom)
+                                new RenderingDefinitions.PointFloat(left, bottom),
+                                new RenderingDefinitions.PointFloat(left, upperY),
+                                new RenderingDefinitions.PointFloat(centerX, top),
+                                new RenderingDefinitions.PointFloat(right, middleY),
+                                new RenderingDefinitions.PointFloat(right, lowerY),
+                                new RenderingDefinitions.PointFloat(centerX, bottom),
+                                new RenderingDefinitions.PointFloat(left, bottom)
                             }, false, polygonSeries.m_lineStyle, false);
                             polygonSeries.m_lineStyle.cjkkw = hardEdges;
                             polygonSeries.m_lineStyle.m_dWidth = (double)lineWidth;
@@ -622,7 +622,7 @@ namespace Arction.Wpf.Charting
             // text does not fit, and dmwza then shortens the text in place. When dmwzc returns
             // false, no text item is queued at all.
             RectangleRD textSize = wtejf.Invoke(text, font);
-            RectangleRD textBounds = new RectangleRD((float)textX, (float)textY, textSize.Width, textSize.Height);
+            RectangleRD textBounds = new RectangleRD(textX, textY, textSize.Width, textSize.Height);
             if (this.dmwzc(legendBox, ref textBounds, false))
             {
                 if (textBounds.Width < textSize.Width)
@@ -632,7 +632,7 @@ namespace Arction.Wpf.Charting
                 const RenderingDefinitions.Alignment textAlignment = (RenderingDefinitions.Alignment)3;
                 RectangleRD emptyRect = RectangleRD.Empty;
                 // Text is only queued here; the caller renders all collected items together.
-                BatchTextDrawItem textItem = new BatchTextDrawItem(legendBox, null, text, new RenderingDefinitions.PointFloat((float)textX, (float)textY), font, textColor, textAlignment, textAlignment, 0.0, ref emptyRect);
+                BatchTextDrawItem textItem = new BatchTextDrawItem(legendBox, null, text, new RenderingDefinitions.PointFloat(textX, textY), font, textColor, textAlignment, textAlignment, 0.0, ref emptyRect);
                 // The text is measured again after possible shortening, so the stored size matches
                 // the text that is queued, not the original text.
                 textItem.m_rectFTextMeasured = wtejf.Invoke(text, font);
@@ -641,7 +641,7 @@ namespace Arction.Wpf.Charting
 
             if (showCheckBox)
             {
-                RectangleRD checkBoxRect = new RectangleRD((float)checkBoxX, (float)itemTop, (float)itemHeight, (float)itemHeight);
+                RectangleRD checkBoxRect = new RectangleRD(checkBoxX, itemTop, itemHeight, itemHeight);
                 if (this.dmwzc(legendBox, ref checkBoxRect, true))
                 {
                     RectangleRD checkBoxClip = wtenx.qpnie();
@@ -653,7 +653,7 @@ namespace Arction.Wpf.Charting
                     // The drawn check-box area is stored in whole pixels on the series. It becomes
                     // Empty when the box falls outside the legend. When showCheckBox is false,
                     // vufjs keeps whatever value it had before.
-                    series.cjktm.vufjs = new RectangleRD((float)((int)checkBoxRect.X), (float)((int)checkBoxRect.Y), (float)((int)checkBoxRect.Width), (float)((int)checkBoxRect.Height));
+                    series.cjktm.vufjs = new RectangleRD((int)checkBoxRect.X, (int)checkBoxRect.Y, (int)checkBoxRect.Width, (int)checkBoxRect.Height);
                 }
                 else
                 {

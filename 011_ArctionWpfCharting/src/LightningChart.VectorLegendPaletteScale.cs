@@ -17,16 +17,16 @@ namespace Arction.Wpf.Charting
 		{
 			Views.LegendBoxSurfaces scaleBox = this.dmwkb(legendBox);
 			float separatorWidth = (float)contourLineWidth;
-			float borderWidth = (float)scaleBox.m_iScaleBorderWidth;
-			float scaleWidth = (float)scaleBox.m_iScaleSizeDim1;
-			float scaleHeight = (float)scaleBox.m_iScaleSizeDim2;
-			float offsetX = (float)offset.X;
-			float offsetY = (float)offset.Y;
+			float borderWidth = scaleBox.m_iScaleBorderWidth;
+			float scaleWidth = scaleBox.m_iScaleSizeDim1;
+			float scaleHeight = scaleBox.m_iScaleSizeDim2;
+			float offsetX = offset.X;
+			float offsetY = offset.Y;
 			Arction.RenderingDefinitions.ColorRD textColor = legendBox.cjknl;
 			Arction.RenderingDefinitions.SharedFont font = legendBox.cjkoh;
 			SizeDoubleXY gridSize = scaleBox.m_sizeGrid;
-			float left = (float)x + offsetX;
-			float top = (float)y + offsetY;
+			float left = x + offsetX;
+			float top = y + offsetY;
 			// Separators get width only when the series draws contour lines. A series of any other
 			// type keeps contourLineWidth as passed.
 			if (series is Series3D.WaterfallSeries3D)
@@ -78,7 +78,7 @@ namespace Arction.Wpf.Charting
 			float stepWidth = (int)remainder;
 			remainder -= stepWidth;
 			Arction.RenderingDefinitions.RectangleRD stepRect = new Arction.RenderingDefinitions.RectangleRD(left, top, stepWidth, scaleHeight);
-			LineStyle borderStyle = new LineStyle((IChartNode)null);
+			LineStyle borderStyle = new LineStyle(null);
 			float gridWidth = (float)gridSize.Width;
 			float gridHeight = (float)gridSize.Height;
 			// Only this combination draws a continuous gradient. The branch returns, so none of
@@ -146,7 +146,7 @@ namespace Arction.Wpf.Charting
 					{
 						borderStyle.Dispose();
 					}
-					borderStyle = new LineStyle((IChartNode)null);
+					borderStyle = new LineStyle(null);
 					borderStyle.cjkkl = scaleBox.cjkoj;
 					borderStyle.m_dWidth = borderWidth;
 					borderStyle.m_enumPattern = LinePattern.Solid;
@@ -212,7 +212,7 @@ namespace Arction.Wpf.Charting
 				// No separator follows the last step.
 				Arction.RenderingDefinitions.RectangleRD separatorRect = new Arction.RenderingDefinitions.RectangleRD(stepLeft - separatorWidth, top, separatorWidth, scaleHeight);
 				separatorRects.Add(separatorRect);
-				Fill separatorFill = new Fill((IChartNode)null);
+				Fill separatorFill = new Fill(null);
 				separatorFill.cjkkl = this.dmwku(series, steps, 0);
 				separatorFill.m_enumStyle = RectFillStyle.ColorOnly;
 				separatorFill.m_enumGradientFillType = GradientFill.Solid;
@@ -257,7 +257,7 @@ namespace Arction.Wpf.Charting
 				{
 					Arction.RenderingDefinitions.RectangleRD separatorRect = new Arction.RenderingDefinitions.RectangleRD(stepLeft + stepWidth - separatorWidth, top, separatorWidth, scaleHeight);
 					separatorRects.Add(separatorRect);
-					Fill separatorFill = new Fill((IChartNode)null);
+					Fill separatorFill = new Fill(null);
 					separatorFill.cjkkl = this.dmwku(series, steps, stepIndex);
 					separatorFill.m_enumStyle = RectFillStyle.ColorOnly;
 					separatorFill.m_enumGradientFillType = GradientFill.Solid;
@@ -371,7 +371,7 @@ namespace Arction.Wpf.Charting
 		{
 			Views.LegendBoxSurfaces scaleBox = this.dmwkb(legendBox);
 			float separatorWidth = (float)contourLineWidth;
-			float scaleHeight = (float)scaleBox.m_iScaleSizeDim2;
+			float scaleHeight = scaleBox.m_iScaleSizeDim2;
 			Arction.RenderingDefinitions.ColorRD textColor = legendBox.cjknl;
 			Arction.RenderingDefinitions.SharedFont font = legendBox.cjkoh;
 			int labelGap = scaleBox.m_iScaleBorderWidth * 2;
@@ -427,7 +427,7 @@ namespace Arction.Wpf.Charting
 			if (0 < separatorWidth)
 			{
 				Arction.RenderingDefinitions.RectangleRD separatorRect = new Arction.RenderingDefinitions.RectangleRD(left + stepWidth, top, separatorWidth, scaleHeight);
-				Fill separatorFill = new Fill((IChartNode)null);
+				Fill separatorFill = new Fill(null);
 				separatorFill.cjkkl = this.dmwku(series, steps, 0);
 				separatorFill.m_enumGradientFillType = GradientFill.Solid;
 				separatorFill.m_enumStyle = RectFillStyle.ColorOnly;
@@ -462,7 +462,7 @@ namespace Arction.Wpf.Charting
 					// offset also adds separatorWidth, so later steps and labels shift right by
 					// the separators.
 					Arction.RenderingDefinitions.RectangleRD separatorRect = new Arction.RenderingDefinitions.RectangleRD(x + offsetX + stepWidth, top, separatorWidth, scaleHeight);
-					Fill separatorFill = new Fill((IChartNode)null);
+					Fill separatorFill = new Fill(null);
 					separatorFill.cjkkl = this.dmwku(series, steps, stepIndex);
 					separatorFill.m_enumGradientFillType = GradientFill.Solid;
 					separatorFill.m_enumStyle = RectFillStyle.ColorOnly;
@@ -576,7 +576,7 @@ namespace Arction.Wpf.Charting
 		/// </summary>
 		private System.Collections.Generic.List<fxpqn> dmxcz(float left, float top, float width, float height, float gridWidth, float gridHeight, LineStyle lineStyle, WaterfallWireframeType wireframeType, System.Collections.Generic.List<PaletteStep> steps, int stepIndex, bool isGradient)
 		{
-			LineStyle wireLineStyle = new LineStyle((IChartNode)null);
+			LineStyle wireLineStyle = new LineStyle(null);
 			wireLineStyle.cjkkl = lineStyle.cjkkl;
 			wireLineStyle.m_enumPattern = lineStyle.m_enumPattern;
 			wireLineStyle.m_dWidth = lineStyle.m_dWidth;

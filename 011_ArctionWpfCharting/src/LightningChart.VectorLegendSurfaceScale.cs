@@ -70,14 +70,14 @@ namespace Arction.Wpf.Charting
       if (series is Series3D.SeriesBase3D)
       {
         flag = (series as Series3D.SeriesBase3D).m_bVisible;
-        (series as Series3D.SeriesBase3D).cjktm.vufjs = new RectangleRD((float) x, (float) y, (float) legendBox.cjkoe, (float) legendBox.cjkoe);
+        (series as Series3D.SeriesBase3D).cjktm.vufjs = new RectangleRD(x, y, legendBox.cjkoe, legendBox.cjkoe);
       }
       else if (series is SeriesXY.SeriesBaseXY)
       {
         flag = (series as SeriesXY.SeriesBaseXY).m_bVisible;
-        (series as SeriesXY.SeriesBaseXY).cjktm.vufjs = new RectangleRD((float) x, (float) y, (float) legendBox.cjkoe, (float) legendBox.cjkoe);
+        (series as SeriesXY.SeriesBaseXY).cjktm.vufjs = new RectangleRD(x, y, legendBox.cjkoe, legendBox.cjkoe);
       }
-      RectangleRD checkboxRect = new RectangleRD((float) x, (float) y, (float) legendBox.cjkoe, (float) legendBox.cjkoe);
+      RectangleRD checkboxRect = new RectangleRD(x, y, legendBox.cjkoe, legendBox.cjkoe);
       if (!this.dmwzc(legendBox, ref checkboxRect, true))
         return;
       // The clip is narrowed to the checkbox only while it is drawn. Later drawing depends on the
@@ -104,7 +104,7 @@ namespace Arction.Wpf.Charting
     {
       // Recolouring happens on a detached copy with no parent node, so the series' own wireframe
       // style is left unchanged. The copy is disposed before returning.
-      LineStyle lineStyle = new LineStyle((IChartNode) null);
+      LineStyle lineStyle = new LineStyle(null);
       lineStyle.cjkkl = wireframeStyle.cjkkl;
       lineStyle.m_enumPattern = wireframeStyle.m_enumPattern;
       lineStyle.cjkkw = fxpka.vqubl;
@@ -159,7 +159,7 @@ namespace Arction.Wpf.Charting
       bool gradient,
       bool reverseColors)
     {
-      LineStyle lineStyle = new LineStyle((IChartNode) null);
+      LineStyle lineStyle = new LineStyle(null);
       lineStyle.cjkkl = wireframeStyle.cjkkl;
       lineStyle.m_enumPattern = wireframeStyle.m_enumPattern;
       lineStyle.cjkkw = fxpka.vqubl;
@@ -224,7 +224,7 @@ namespace Arction.Wpf.Charting
         colorTo = ColorSpectrumArray[segmentIndex + 1];
         points[0] = new PointFloat(x, bottom);
         points[1] = new PointFloat(x, bottom - height);
-        LineStyle lineStyle = new LineStyle((IChartNode) null);
+        LineStyle lineStyle = new LineStyle(null);
         lineStyle.cjkkl = colorFrom.CalculateGradient(colorTo, percent);
         lineStyle.m_enumAntiAliasing = wireframeStyle.m_enumAntiAliasing;
         lineStyle.cjkkw = wireframeStyle.cjkkw;
@@ -255,7 +255,7 @@ namespace Arction.Wpf.Charting
           colorTo = ColorSpectrumArray[segmentIndex + 1];
           points[0] = new PointFloat(x, y);
           points[1] = new PointFloat(x + stepX, y);
-          LineStyle lineStyle = new LineStyle((IChartNode) null);
+          LineStyle lineStyle = new LineStyle(null);
           lineStyle.cjkkl = colorFrom.CalculateGradient(colorTo, percent);
           lineStyle.m_enumAntiAliasing = wireframeStyle.m_enumAntiAliasing;
           lineStyle.cjkkw = wireframeStyle.cjkkw;
@@ -342,7 +342,7 @@ namespace Arction.Wpf.Charting
             double percent = 100.0 * segmentIndex / segmentCount;
             points[0] = new PointFloat(x, y);
             points[1] = new PointFloat(x, y - stepY);
-            LineStyle segmentStyle = new LineStyle((IChartNode) null);
+            LineStyle segmentStyle = new LineStyle(null);
             segmentStyle.cjkkl = startColor.CalculateGradient(endColor, percent);
             segmentStyle.m_enumAntiAliasing = lineStyle.m_enumAntiAliasing;
             segmentStyle.cjkkw = lineStyle.cjkkw;
@@ -365,7 +365,7 @@ namespace Arction.Wpf.Charting
       stepY = originalStepY;
       for (float y = bottom; bottom - height < y; y -= stepY)
       {
-        LineStyle segmentStyle = new LineStyle((IChartNode) null);
+        LineStyle segmentStyle = new LineStyle(null);
         segmentStyle.m_enumAntiAliasing = lineStyle.m_enumAntiAliasing;
         segmentStyle.cjkkw = lineStyle.cjkkw;
         segmentStyle.m_enumPattern = lineStyle.m_enumPattern;
@@ -486,7 +486,7 @@ namespace Arction.Wpf.Charting
         {
           string text = strArray[index];
           RectangleRD textSize = this.wtejf.Invoke(text, titleFont);
-          RectangleRD textRect = new RectangleRD((float) m_textPosX, (float) m_textPosY, textSize.Width, textSize.Height);
+          RectangleRD textRect = new RectangleRD(m_textPosX, m_textPosY, textSize.Width, textSize.Height);
           if (this.dmwzc(legendBox, ref textRect, false))
           {
             // A line that the legend clips narrower is shortened by dmwza to fit. A line clipped
@@ -494,7 +494,7 @@ namespace Arction.Wpf.Charting
             if (textRect.Width < textSize.Width)
               this.dmwza(ref text, titleFont, this.wtejf, ref textRect, m_textPosX);
             textItems.Add(new fxplb(text, RectangleRD.Empty, false));
-            drawItems.Add(new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + titleOffset.X), (float) (top + (index + firstLine) * lineHeight + titleOffset.Y)), titleFont, colorRd, RdAlignment.Far, RdAlignment.Far, 0.0, ref textItems[textItems.Count - 1].pfvga));
+            drawItems.Add(new BatchTextDrawItem(surfacesLegend, null, text, new PointFloat(left + titleOffset.X, top + (index + firstLine) * lineHeight + titleOffset.Y), titleFont, colorRd, RdAlignment.Far, RdAlignment.Far, 0.0, ref textItems[textItems.Count - 1].pfvga));
             textHeight += lineHeight;
             RectangleRD rectangleRd = this.wtejf.Invoke(text, titleFont);
             int width = (int) rectangleRd.Width;
@@ -517,7 +517,7 @@ namespace Arction.Wpf.Charting
         {
           string text = strArray[index];
           textItems.Add(new fxplb(text, RectangleRD.Empty, false));
-          drawItems.Add(new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + (index + firstLine) * lineHeight + titleOffset.X - lineHeight / 2), (float) (top + titleOffset.Y)), titleFont, colorRd, RdAlignment.Near, RdAlignment.Far, 90.0, ref textItems[textItems.Count - 1].pfvga));
+          drawItems.Add(new BatchTextDrawItem(surfacesLegend, null, text, new PointFloat(left + (index + firstLine) * lineHeight + titleOffset.X - lineHeight / 2, top + titleOffset.Y), titleFont, colorRd, RdAlignment.Near, RdAlignment.Far, 90.0, ref textItems[textItems.Count - 1].pfvga));
           RectangleRD rectangleRd = this.wtejf.Invoke(text, titleFont);
           textWidth += (int) rectangleRd.Height;
           int width = (int) rectangleRd.Width;
@@ -529,12 +529,12 @@ namespace Arction.Wpf.Charting
       }
       // Title bounds are stored only for these series kinds.
       if (series is SeriesXY.SeriesBaseXY)
-        (series as SeriesXY.SeriesBaseXY).cjktm.vufjt = new RectangleRD((float) m_textPosX, (float) m_textPosY, (float) textWidth, (float) textHeight);
+        (series as SeriesXY.SeriesBaseXY).cjktm.vufjt = new RectangleRD(m_textPosX, m_textPosY, textWidth, textHeight);
       else if (series is Series3D.SeriesBase3D)
-        (series as Series3D.SeriesBase3D).cjktm.vufjt = new RectangleRD((float) m_textPosX, (float) m_textPosY, (float) textWidth, (float) textHeight);
+        (series as Series3D.SeriesBase3D).cjktm.vufjt = new RectangleRD(m_textPosX, m_textPosY, textWidth, textHeight);
       else if (series is SeriesPolar.PointLineSeriesPolar)
-        (series as SeriesPolar.PointLineSeriesPolar).cjktm.vufjt = new RectangleRD((float) m_textPosX, (float) m_textPosY, (float) textWidth, (float) textHeight);
-      if ((object) surfacesLegend != null && surfacesLegend.m_bVisible)
+        (series as SeriesPolar.PointLineSeriesPolar).cjktm.vufjt = new RectangleRD(m_textPosX, m_textPosY, textWidth, textHeight);
+      if (surfacesLegend != null && surfacesLegend.m_bVisible)
       {
         this.dmxcm(left, top, scaleThickness, series, scaleFlag, scaleValue, scaleColor, fillStyle, palette, legendBox, scalePosition, textItems, drawItems);
         if (!string.IsNullOrEmpty(unitText))
@@ -549,7 +549,7 @@ namespace Arction.Wpf.Charting
           {
             string text = unitLines[index];
             textItems.Add(new fxplb(text, RectangleRD.Empty, false));
-            BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + unitX), (float) (top + unitY)), unitFont, legendBox.cjknm, RdAlignment.Far, RdAlignment.Far, 0.0, ref textItems[textItems.Count - 1].pfvga);
+            BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem(surfacesLegend, null, text, new PointFloat(left + unitX, top + unitY), unitFont, legendBox.cjknm, RdAlignment.Far, RdAlignment.Far, 0.0, ref textItems[textItems.Count - 1].pfvga);
             batchTextDrawItem.m_rectFTextMeasured = this.wtejf.Invoke(text, unitFont);
             drawItems.Add(batchTextDrawItem);
             unitY += unitLineHeight;
@@ -625,7 +625,7 @@ namespace Arction.Wpf.Charting
         {
           string text = strArray[index];
           textItems.Add(new fxplb(text, RectangleRD.Empty, false));
-          BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + titleOffset.X), (float) (top + (index + firstLine) * lineHeight + titleOffset.Y)), titleFont, textColor, RdAlignment.Far, RdAlignment.Far, 0.0, ref textItems[textItems.Count - 1].pfvga);
+          BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem(surfacesLegend, null, text, new PointFloat(left + titleOffset.X, top + (index + firstLine) * lineHeight + titleOffset.Y), titleFont, textColor, RdAlignment.Far, RdAlignment.Far, 0.0, ref textItems[textItems.Count - 1].pfvga);
           batchTextDrawItem.m_rectFTextMeasured = this.wtejf.Invoke(text, titleFont);
           drawItems.Add(batchTextDrawItem);
           textHeight += lineHeight;
@@ -642,7 +642,7 @@ namespace Arction.Wpf.Charting
         {
           string text = strArray[index];
           textItems.Add(new fxplb(text, RectangleRD.Empty, false));
-          drawItems.Add(new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + (index + firstLine) * lineHeight + titleOffset.X), (float) (top + titleOffset.Y)), titleFont, textColor, RdAlignment.Near, RdAlignment.Far, 90.0, ref textItems[textItems.Count - 1].pfvga));
+          drawItems.Add(new BatchTextDrawItem(surfacesLegend, null, text, new PointFloat(left + (index + firstLine) * lineHeight + titleOffset.X, top + titleOffset.Y), titleFont, textColor, RdAlignment.Near, RdAlignment.Far, 90.0, ref textItems[textItems.Count - 1].pfvga));
           RectangleRD rectangleRd = this.wtejf.Invoke(text, titleFont);
           textWidth += (int) rectangleRd.Height;
           int width = (int) rectangleRd.Width;
@@ -651,7 +651,7 @@ namespace Arction.Wpf.Charting
         }
         m_textPosY -= textHeight;
       }
-      if ((object) surfacesLegend != null && surfacesLegend.m_bVisible)
+      if (surfacesLegend != null && surfacesLegend.m_bVisible)
       {
         this.dmxcw(left, top, scaleThickness, series, scaleValue, scaleColor, fillStyle, scaleText, palette, legendBox, scalePosition, textItems, drawItems);
         if (!string.IsNullOrEmpty(unitText))
@@ -666,7 +666,7 @@ namespace Arction.Wpf.Charting
             // sits at unitOffset, the block grows upward, and the lines still read top to bottom.
             string text = unitLines[unitLines.Length - index - 1];
             textItems.Add(new fxplb(text, RectangleRD.Empty, false));
-            BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem((object) surfacesLegend, (object) null, text, new PointFloat((float) (left + unitX), (float) (top + unitY)), unitFont, legendBox.cjknm, RdAlignment.Far, RdAlignment.Far, 0.0, ref textItems[textItems.Count - 1].pfvga);
+            BatchTextDrawItem batchTextDrawItem = new BatchTextDrawItem(surfacesLegend, null, text, new PointFloat(left + unitX, top + unitY), unitFont, legendBox.cjknm, RdAlignment.Far, RdAlignment.Far, 0.0, ref textItems[textItems.Count - 1].pfvga);
             batchTextDrawItem.m_rectFTextMeasured = this.wtejf.Invoke(text, unitFont);
             drawItems.Add(batchTextDrawItem);
             unitY -= unitLineHeight;

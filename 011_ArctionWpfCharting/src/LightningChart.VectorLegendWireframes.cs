@@ -23,7 +23,7 @@ namespace Arction.Wpf.Charting
 			float stepX, float stepY, LineStyle defaultLineStyle, SurfaceWireframeType3D wireframeType,
 			List<PaletteStep> paletteSteps, int stepIndex, bool usePaletteGradient) {
 			// Create LineStyle object using chart default linestyle as template
-			LineStyle wireframeStyle = new LineStyle((IChartNode)null);
+			LineStyle wireframeStyle = new LineStyle(null);
 
 			// Force properties from selected chart default linestyle
 			wireframeStyle.cjkkl = defaultLineStyle.cjkkl;
@@ -41,12 +41,12 @@ namespace Arction.Wpf.Charting
 					// Height is shortened by half a step because dots sit at cell centres (offset
 					// by stepY / 2), which keeps the last row inside the rectangle.
 					lines = CreatePalettedDots(true, x, y, stepX, stepY, width, height - stepY / 2.0f,
-						wireframeType, wireframeStyle.cjkkl, paletteSteps, (int)stepIndex, false, false);
+						wireframeType, wireframeStyle.cjkkl, paletteSteps, stepIndex, false, false);
 					break;
 				case SurfaceWireframeType3D.DotsPalettedByY:
 				case SurfaceWireframeType3D.DotsPalettedByValue:
 					lines = CreatePalettedDots(true, x, y, stepX, stepY, width, height - stepY / 2.0f,
-						wireframeType, wireframeStyle.cjkkl, paletteSteps, (int)stepIndex, usePaletteGradient, false);
+						wireframeType, wireframeStyle.cjkkl, paletteSteps, stepIndex, usePaletteGradient, false);
 					break;
 				case SurfaceWireframeType3D.DotsSourcePointColored:
 					lines = CreateSpectrumDots(true, x, y, width, height, stepX, stepY);
@@ -55,7 +55,7 @@ namespace Arction.Wpf.Charting
 				case SurfaceWireframeType3D.WireframePalettedByY:
 				case SurfaceWireframeType3D.WireframePalettedByValue:
 					lines = CreatePalettedWireframe(x, y, width, height, stepX, stepY,
-						wireframeType, paletteSteps, (int)stepIndex, wireframeStyle, usePaletteGradient);
+						wireframeType, paletteSteps, stepIndex, wireframeStyle, usePaletteGradient);
 					break;
 				case SurfaceWireframeType3D.WireframeSourcePointColored:
 					lines = CreateSpectrumWireframe(x, y, width, height, stepX, stepY,
@@ -101,13 +101,13 @@ namespace Arction.Wpf.Charting
 				// 50%.
 				double percent = (lineY - segmentStart) / segmentHeight * 100.0f;
 
-				colorFrom = ColorSpectrumArray[(int)segmentIndex];
-				colorTo = ColorSpectrumArray[(int)segmentIndex + 1];
+				colorFrom = ColorSpectrumArray[segmentIndex];
+				colorTo = ColorSpectrumArray[segmentIndex + 1];
 
 				points[0] = new Arction.RenderingDefinitions.PointFloat(x, lineY);
 				points[1] = new Arction.RenderingDefinitions.PointFloat(x + width, lineY);
 
-				LineStyle horizontalStyle = new LineStyle((IChartNode)null);
+				LineStyle horizontalStyle = new LineStyle(null);
 				horizontalStyle.cjkkl = colorFrom.CalculateGradient(colorTo, percent);
 				horizontalStyle.m_enumAntiAliasing = templateStyle.m_enumAntiAliasing;
 				horizontalStyle.cjkkw = templateStyle.cjkkw;
@@ -137,13 +137,13 @@ namespace Arction.Wpf.Charting
 
 					double percent = (lineY - segmentStart) / segmentHeight * 100.0f;
 
-					colorFrom = ColorSpectrumArray[(int)segmentIndex];
-					colorTo = ColorSpectrumArray[(int)segmentIndex + 1];
+					colorFrom = ColorSpectrumArray[segmentIndex];
+					colorTo = ColorSpectrumArray[segmentIndex + 1];
 
 					points[0] = new Arction.RenderingDefinitions.PointFloat(lineX, lineY);
 					points[1] = new Arction.RenderingDefinitions.PointFloat(lineX, lineY + stepY);
 
-					LineStyle verticalStyle = new LineStyle((IChartNode)null);
+					LineStyle verticalStyle = new LineStyle(null);
 					verticalStyle.cjkkl = colorFrom.CalculateGradient(colorTo, percent);
 					verticalStyle.m_enumAntiAliasing = templateStyle.m_enumAntiAliasing;
 					verticalStyle.cjkkw = templateStyle.cjkkw;
@@ -167,8 +167,8 @@ namespace Arction.Wpf.Charting
 			List<PaletteStep> paletteSteps, int stepIndex, LineStyle lineStyle, bool useGradient) {
 			List<fxpqn> lines = new List<fxpqn>();
 
-			ColorRD colorTo = paletteSteps[(int)stepIndex].cjkkl;
-			ColorRD colorFrom = 1 <= stepIndex ? paletteSteps[(int)stepIndex - 1].cjkkl : colorTo;
+			ColorRD colorTo = paletteSteps[stepIndex].cjkkl;
+			ColorRD colorFrom = 1 <= stepIndex ? paletteSteps[stepIndex - 1].cjkkl : colorTo;
 
 			if (wireframeType == SurfaceWireframeType3D.Wireframe) {
 				useGradient = false;
@@ -207,7 +207,7 @@ namespace Arction.Wpf.Charting
 						points[0] = new Arction.RenderingDefinitions.PointFloat(lineX, lineY);
 						points[1] = new Arction.RenderingDefinitions.PointFloat(lineX + stepX, lineY);
 
-						LineStyle segmentStyle = new LineStyle((IChartNode)null);
+						LineStyle segmentStyle = new LineStyle(null);
 						segmentStyle.cjkkl = colorFrom.CalculateGradient(colorTo, percent);
 						segmentStyle.m_enumAntiAliasing = lineStyle.m_enumAntiAliasing;
 						segmentStyle.cjkkw = lineStyle.cjkkw;
@@ -232,7 +232,7 @@ namespace Arction.Wpf.Charting
 				points[0] = new Arction.RenderingDefinitions.PointFloat(lineX, y);
 				points[1] = new Arction.RenderingDefinitions.PointFloat(lineX, y + height);
 				if (useGradient) {
-					LineStyle verticalStyle = new LineStyle((IChartNode)null);
+					LineStyle verticalStyle = new LineStyle(null);
 					verticalStyle.m_enumAntiAliasing = lineStyle.m_enumAntiAliasing;
 					verticalStyle.cjkkw = lineStyle.cjkkw;
 					verticalStyle.m_enumPattern = lineStyle.m_enumPattern;

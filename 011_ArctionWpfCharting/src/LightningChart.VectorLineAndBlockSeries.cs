@@ -494,7 +494,7 @@ namespace Arction.Wpf.Charting
                         // stencil clear colour are stored per index and consumed by the call with
                         // index -1 below.
                         wtent.ClipRects[j] = clipRect;
-                        ((object[])wtent.ClipAreas)[j] = clipArea;
+                        wtent.ClipAreas[j] = clipArea;
                         wtent.Fill = wtemm;
                         wtent.StencilClearColor = wteif;
                     }
@@ -601,7 +601,7 @@ namespace Arction.Wpf.Charting
                             // off-centre. A length of 5 spans y - 2 to y + 3.
                             array2[i * 6 + 2].Y = y - iEndLength / 2;
                             array2[i * 6 + 3].X = (float)((double)x - array[i].ErrorXMinus);
-                            array2[i * 6 + 3].Y = array2[i * 6 + 2].Y + (float)iEndLength;
+                            array2[i * 6 + 3].Y = array2[i * 6 + 2].Y + iEndLength;
                             array2[i * 6 + 4].X = (float)((double)x + array[i].ErrorXPlus);
                             array2[i * 6 + 4].Y = array2[i * 6 + 2].Y;
                             array2[i * 6 + 5].X = (float)((double)x + array[i].ErrorXPlus);
@@ -645,7 +645,7 @@ namespace Arction.Wpf.Charting
                             array3[j * 6 + 1].Y = (float)((double)y2 - array[j].ErrorYMinus + (double)num3);
                             array3[j * 6 + 2].X = x2 - iEndLength / 2;
                             array3[j * 6 + 2].Y = (float)((double)y2 + array[j].ErrorYPlus);
-                            array3[j * 6 + 3].X = array3[j * 6 + 2].X + (float)iEndLength;
+                            array3[j * 6 + 3].X = array3[j * 6 + 2].X + iEndLength;
                             array3[j * 6 + 3].Y = (float)((double)y2 + array[j].ErrorYPlus);
                             array3[j * 6 + 4].X = array3[j * 6 + 2].X;
                             array3[j * 6 + 4].Y = (float)((double)y2 - array[j].ErrorYMinus);

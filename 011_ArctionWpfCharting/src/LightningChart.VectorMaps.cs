@@ -306,11 +306,11 @@ namespace Arction.Wpf.Charting
         RectangleRD rectMeasure = wtejf.Invoke(wtemw.m_strText, wtemw.m_textStyle.cjkkm);
         // Adds 5 px padding to the measured text. Example: with wtefr 800, right margin 10 and
         // width 105, x = 800 - 10 - 52.5 - 5 = 732.5.
-        wtemw.m_sizeScreenCoords = new SizeDoubleXY((IChartNode)wtemw, rectMeasure.Width + 5.0f, rectMeasure.Height + 5.0f);
+        wtemw.m_sizeScreenCoords = new SizeDoubleXY(wtemw, rectMeasure.Width + 5.0f, rectMeasure.Height + 5.0f);
 
         float pointX = (float)(wtefr - m_viewXY.m_iMarginRight - (wtemw.m_sizeScreenCoords.m_dWidth / 2.0) - 5.0);
         float pointY = (float)(wtefq - m_viewXY.m_iMarginBottom - (rectMeasure.Height / 2.0) - 5.0);
-        wtemw.m_pnLocationScreenCoords = new PointDoubleXY((IChartNode)wtemw, pointX, pointY);
+        wtemw.m_pnLocationScreenCoords = new PointDoubleXY(wtemw, pointX, pointY);
         wtemw.cjmdf[0] = true;
 
         RenderAnnotation(wtemw.cjklr.m_dMinimum, wtemw.cjklr.m_dMaximum, 0, 1, RectangleRD.Empty, wtemw, null);
@@ -377,7 +377,7 @@ namespace Arction.Wpf.Charting
         PointFloat center = new PointFloat((left + right) / 2f, (bottom + top) / 2f);
         SizeFloat size = new SizeFloat(right - left, bottom - top);
 
-        BitmapFill bitmapFill = new BitmapFill((IChartNode)null);
+        BitmapFill bitmapFill = new BitmapFill(null);
         Bitmap bitmap = BitmapDataWinForms.GetImage(background.cjlpu);
         bitmapFill.m_enumLayout = BitmapFillLayout.Stretch;
         bitmapFill.cjkjz = ColorRD.White;
@@ -679,7 +679,7 @@ namespace Arction.Wpf.Charting
         exclusions.Add(wtenx.CreateRectangleGeometry(rectLeft, 0d, ColorRD.White, ColorRD.White, 0d));
         exclusions.Add(wtenx.CreateRectangleGeometry(rectRight, 0d, ColorRD.White, ColorRD.White, 0d));
 
-        Fill maskFill = new Fill((IChartNode)null);
+        Fill maskFill = new Fill(null);
         maskFill.cjkkl = ColorRD.White;
         maskFill.m_enumStyle = RectFillStyle.ColorOnly;
 
@@ -730,7 +730,7 @@ namespace Arction.Wpf.Charting
 
           wtenx.ApplyClipRegion();
 
-          RectangleRD bounds = new RectangleRD((float)region.DrawMinX, (float)region.DrawMinY, (float)(region.DrawMaxX - region.DrawMinX), (float)(region.DrawMaxY - region.DrawMinY));
+          RectangleRD bounds = new RectangleRD(region.DrawMinX, region.DrawMinY, region.DrawMaxX - region.DrawMinX, region.DrawMaxY - region.DrawMinY);
           // A region whose drawn bounds have zero width or height gets no fill.
           if (0f < bounds.Width && 0f < bounds.Height)
           {

@@ -277,7 +277,7 @@ namespace Arction.Wpf.Charting
                         if (polySeries.m_bVisible == false)
                         {
                             // Mark as used, but invisible title!
-                            m_viewXY.m_autoLabelLocator.obqle((IAutoPlacedTitle)polySeries.m_title);
+                            m_viewXY.m_autoLabelLocator.obqle(polySeries.m_title);
                             continue;
                         }
 
@@ -510,10 +510,10 @@ namespace Arction.Wpf.Charting
                                 }
                             }
                             else // Mark as used, but invisible title!
-                                m_viewXY.m_autoLabelLocator.obqle((IAutoPlacedTitle)polySeries.m_title);
+                                m_viewXY.m_autoLabelLocator.obqle(polySeries.m_title);
                         }
                         else // Mark as used, but invisible title!
-                            m_viewXY.m_autoLabelLocator.obqle((IAutoPlacedTitle)polySeries.m_title);
+                            m_viewXY.m_autoLabelLocator.obqle(polySeries.m_title);
                     }
                 }
             }

@@ -12,14 +12,14 @@ namespace Arction.Wpf.Charting
         {
             // Truncating through int snaps the pivot to a whole pixel, rounding toward zero, so
             // -2.7 becomes -2. All rows rotate about this point, not about the text centre.
-            PointFloat origin = new PointFloat((float)(int)location.X, (float)(int)location.Y);
+            PointFloat origin = new PointFloat((int)location.X, (int)location.Y);
             SharedFont font = annotation.m_textStyle.cjkkm;
             annotation.hxnrm(true);
             RectangleRD textRect = annotation.cjkzk;
             // The anchor picks which point of the text block sits at the location. With width 100,
             // anchor.X 0 gives +50, so the block's left edge lands on the location. Anchor 0.5
             // gives no shift and 1 gives -50.
-            PointFloat anchorOffset = new PointFloat((float)textRect.Width * (0.5f - anchor.X), (float)textRect.Height * (0.5f - anchor.Y));
+            PointFloat anchorOffset = new PointFloat(textRect.Width * (0.5f - anchor.X), textRect.Height * (0.5f - anchor.Y));
             float centerX = origin.X + MathRoutines.RoundToInt(anchorOffset.X);
             float centerY = origin.Y + MathRoutines.RoundToInt(anchorOffset.Y);
             float halfWidth = textRect.Width / 2f;
@@ -73,7 +73,7 @@ namespace Arction.Wpf.Charting
                         TextShadow shadow = annotation.m_textStyle.m_shadow;
                         if (annotation.m_textStyle.m_shadow.m_style == TextShadowStyle.DropShadow)
                         {
-                            PointFloat shadowPosition = new PointFloat(rowPosition.X + (float)shadow.m_offset.m_iX, rowPosition.Y + (float)shadow.m_offset.m_iY);
+                            PointFloat shadowPosition = new PointFloat(rowPosition.X + shadow.m_offset.m_iX, rowPosition.Y + shadow.m_offset.m_iY);
                             // The box is passed by ref, so each call gets its own box built from
                             // rowRect.
                             RectangleRD alignmentBox = new RectangleRD(rowRect.Location, rowRect.Size);
@@ -121,7 +121,7 @@ namespace Arction.Wpf.Charting
                             for (int j = 0; j < 8; j++)
                             {
                                 RectangleRD alignmentBox2 = new RectangleRD(rowRect.Location, rowRect.Size);
-                                PointFloat contrastPosition = new PointFloat(rowPosition.X + (float)offsetsX[j], rowPosition.Y + (float)offsetsY[j]);
+                                PointFloat contrastPosition = new PointFloat(rowPosition.X + offsetsX[j], rowPosition.Y + offsetsY[j]);
                                 if (annotation.m_bLayerGrouping)
                                 {
                                     BatchTextDrawItem contrastItem = new BatchTextDrawItem(annotation, null, rowText, contrastPosition, font, annotation.m_textStyle.m_shadow.cjkmx, Alignment.Center, Alignment.Center, annotation.m_dAngle, ref alignmentBox2)

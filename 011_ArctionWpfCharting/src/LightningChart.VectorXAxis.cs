@@ -89,13 +89,13 @@ namespace Arction.Wpf.Charting
             axisX.cjmag.Width = wtefr - wtemx - wtemz;
 
             if (axisX.m_bLabelsVisible)
-                axisX.cjmag.Height = (float)(int)(axisX.m_dAxisThickness + 2 * axisX.m_dLabelTickGap + axisX.cjlxf);
+                axisX.cjmag.Height = (int)(axisX.m_dAxisThickness + 2 * axisX.m_dLabelTickGap + axisX.cjlxf);
             else
-                axisX.cjmag.Height = (float)(int)(axisX.m_dAxisThickness + axisX.m_dLabelTickGap);
+                axisX.cjmag.Height = (int)(axisX.m_dAxisThickness + axisX.m_dLabelTickGap);
 
             // The axis band is at least as tall as the longest tick.
-            axisX.cjmag.Height = Math.Max(axisX.cjmag.Height, (float)majorLineLength);
-            axisX.cjmag.Height = Math.Max(axisX.cjmag.Height, (float)minorLineLength);
+            axisX.cjmag.Height = Math.Max(axisX.cjmag.Height, majorLineLength);
+            axisX.cjmag.Height = Math.Max(axisX.cjmag.Height, minorLineLength);
 
             // tickOutsideOffset is −thickness for Top and −thickness/2 for Center, truncated
             // toward zero: thickness 3 gives −1. Tick start example: axis pixel 300, length 10,
@@ -269,7 +269,7 @@ namespace Arction.Wpf.Charting
                         // iMaxLabelLength gives 0, which skips the label instead of dividing by
                         // zero.
                         if (0 < iMaxLabelLength)
-                            iLabelPixels = (int)((float)strLabelText.Length * (float)iMaxLabelWidth / iMaxLabelLength);
+                            iLabelPixels = (int)(strLabelText.Length * (float)iMaxLabelWidth / iMaxLabelLength);
                         else
                             iLabelPixels = 0;
 
@@ -459,14 +459,14 @@ namespace Arction.Wpf.Charting
                                 // Log bounds are converted here whatever the scale type, unlike
                                 // the tick loop, which passes zero for linear axes.
                                 float startPoint =
-                                    (float)MathRoutines.RoundToInt((float)axisX.cuikf(min, axisX.qtdur(min), axisX.qtdur(max), ctStart.m_dValue, dDistance, iFxLength, ctrLeft, ctrRight));
+                                    MathRoutines.RoundToInt((float)axisX.cuikf(min, axisX.qtdur(min), axisX.qtdur(max), ctStart.m_dValue, dDistance, iFxLength, ctrLeft, ctrRight));
                                 //End
                                 c++;
                                 if (c < customCount)
                                 {
                                     CustomAxisTick ctEnd = axisX.cjlwz[c];
                                     float endPoint =
-                                        (float)MathRoutines.RoundToInt((float)axisX.cuikf(min, axisX.qtdur(min), axisX.qtdur(max), ctEnd.m_dValue, dDistance, iFxLength, ctrLeft, ctrRight));
+                                        MathRoutines.RoundToInt((float)axisX.cuikf(min, axisX.qtdur(min), axisX.qtdur(max), ctEnd.m_dValue, dDistance, iFxLength, ctrLeft, ctrRight));
                                     //Calc
                                     float start = 0, end = 0;
                                     bool use = false;
@@ -483,12 +483,12 @@ namespace Arction.Wpf.Charting
                                     else if (ExtensionsClass.qiqvf<double>(dAxisTickValues, ctStart.m_dValue) && ExtensionsClass.qiqvf<double>(dAxisTickValues, ctEnd.m_dValue) == false)
                                     {
                                         start = startPoint;
-                                        end = (float)MathRoutines.RoundToInt((float)axisX.cuikf(min, axisX.qtdur(min), axisX.qtdur(max), axisX.m_dMaximum, dDistance, iFxLength, ctrLeft, ctrRight));
+                                        end = MathRoutines.RoundToInt((float)axisX.cuikf(min, axisX.qtdur(min), axisX.qtdur(max), axisX.m_dMaximum, dDistance, iFxLength, ctrLeft, ctrRight));
                                         use = true;
                                     }
                                     else if (ExtensionsClass.qiqvf<double>(dAxisTickValues, ctStart.m_dValue) == false && ExtensionsClass.qiqvf<double>(dAxisTickValues, ctEnd.m_dValue))
                                     {
-                                        start = (float)MathRoutines.RoundToInt((float)axisX.cuikf(min, axisX.qtdur(min), axisX.qtdur(max), axisX.m_dMinimum, dDistance, iFxLength, ctrLeft, ctrRight));
+                                        start = MathRoutines.RoundToInt((float)axisX.cuikf(min, axisX.qtdur(min), axisX.qtdur(max), axisX.m_dMinimum, dDistance, iFxLength, ctrLeft, ctrRight));
                                         end = endPoint;
                                         use = true;
                                     }
@@ -496,7 +496,7 @@ namespace Arction.Wpf.Charting
                                     {
                                         RectangleD r;
                                         r = new RectangleD();
-                                        r.Y = (float)wtemy;
+                                        r.Y = wtemy;
                                         r.Height = (float)wtefq - wtena - wtemy;
                                         r.Width = Math.Abs(start - end);
                                         r.X = Math.Min(start, end);
@@ -538,7 +538,7 @@ namespace Arction.Wpf.Charting
                         // subdivision gets a grid line.
                         RectangleD rect_grid;
                         rect_grid = new RectangleD();
-                        rect_grid.Y = (float)wtemy;
+                        rect_grid.Y = wtemy;
                         rect_grid.Height = (float)wtefq - wtena - wtemy;
 
                         int d4 = dr;
@@ -706,7 +706,7 @@ namespace Arction.Wpf.Charting
                     // The clip spans the full chart height, so only the horizontal extent of the
                     // break limits the axis and ticks.
                     sbreakRect.Y = 0;
-                    sbreakRect.Height = (float)wtefs;
+                    sbreakRect.Height = wtefs;
 
                     fxpqn clippingRectFXP = wtenx.qpnib(sbreakRect, 0, ColorRD.White, ColorRD.White, 0);
                     wtenx.qpnhi(clippingRectFXP);
@@ -830,7 +830,7 @@ namespace Arction.Wpf.Charting
                     if (bTitleAutoplacement)
                     {
                         // calculate y position
-                        int height = (int)(System.Math.Max(axisX.m_dAxisThickness, (double)max_length_of_line) + axisX.m_dLabelTickGap + axisX.cjlzy);
+                        int height = (int)(System.Math.Max(axisX.m_dAxisThickness, max_length_of_line) + axisX.m_dLabelTickGap + axisX.cjlzy);
                         if (axisX.m_bLabelsVisible)
                             height += (int)axisX.cjlxf;
 
@@ -880,7 +880,7 @@ namespace Arction.Wpf.Charting
                     if (bTitleAutoplacement)
                     {
                         // calculate y position
-                        int height = (int)(System.Math.Max(axisX.m_dAxisThickness, (double)max_length_of_line) + axisX.m_dLabelTickGap + axisX.cjlzz);
+                        int height = (int)(System.Math.Max(axisX.m_dAxisThickness, max_length_of_line) + axisX.m_dLabelTickGap + axisX.cjlzz);
                         if (axisX.m_bLabelsVisible)
                             height += (int)axisX.cjlxf;
 

@@ -473,8 +473,8 @@ namespace Arction.Wpf.Charting
                         yAxis.GetGraphSegmentTopAndHeight(out graphTop, out height);
                         // Grid lines and bands are clipped to the horizontal extent between wtemx
                         // and wtemz and to this axis's segment, intersected with cjkrp.
-                        var clipInsideGraph = new RectangleRD((float)wtemx, graphTop,
-                            (float)(wtefr - wtemx - wtemz), height);
+                        var clipInsideGraph = new RectangleRD(wtemx, graphTop,
+                            wtefr - wtemx - wtemz, height);
                         clipInsideGraph.Intersect(this.m_viewXY.cjkrp);
 
                         int cld2 = DrawPoints.Length;

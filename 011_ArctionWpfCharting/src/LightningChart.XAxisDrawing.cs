@@ -109,7 +109,7 @@ namespace Arction.Wpf.Charting
 			axis.m_rectClipRect.Height = Math.Max(axis.m_rectClipRect.Height, majorTickLineLenght);
 			axis.m_rectClipRect.Height = Math.Max(axis.m_rectClipRect.Height, minorTickLineLenght);
 
-			float y = (float)(int)(Y + axisThicknessOffset);
+			float y = (int)(Y + axisThicknessOffset);
 
 			if (axis.m_majorTickStyle != null)
 			{
@@ -200,7 +200,7 @@ namespace Arction.Wpf.Charting
 				// In a viewport segment, the right edge is the lesser of the plot edge and the
 				// segment edge, rounded to the nearest pixel.
 				context.PlotRight = (int)(context.PlotRight < viewportLayout.m_rect.Right ? context.PlotRight : viewportLayout.m_rect.Right + 0.5f);
-				context.PlotWidth = (int)(context.PlotRight - context.PlotLeft);
+				context.PlotWidth = context.PlotRight - context.PlotLeft;
 			}
 
 			int labelCount = 0;
@@ -275,7 +275,7 @@ namespace Arction.Wpf.Charting
 						// 30 px wide. With no measured chars the width is 0 and the label is
 						// skipped.
 						if (context.MeasuredCharCount > 0)
-							context.LabelWidth = (int)((float)context.Label.Length * (float)context.MeasuredWidth / context.MeasuredCharCount);
+							context.LabelWidth = (int)(context.Label.Length * context.MeasuredWidth / context.MeasuredCharCount);
 						else
 							context.LabelWidth = 0;
 
@@ -509,8 +509,8 @@ namespace Arction.Wpf.Charting
 
 						int evenOddIndex = xPositionEvenOddIndex;
 						m_gridRects.Clear();
-						float minPos = (int)context.PlotLeft;
-						float maxPos = (int)context.PlotRight;
+						float minPos = context.PlotLeft;
+						float maxPos = context.PlotRight;
 						int total = arrPoints.Length;
 						rectArea.X = arrPoints[2].X;
 						float distToTick1 = Math.Abs(arrPoints[0].X - arrPoints[2].X);
@@ -665,7 +665,7 @@ namespace Arction.Wpf.Charting
 				}
 			}
 
-			context.TickPosition = (int)context.PlotLeft;
+			context.TickPosition = context.PlotLeft;
 
 			//
 			// Axis bar, ticks and scale nibs
@@ -916,7 +916,7 @@ namespace Arction.Wpf.Charting
 							// Auto placement clears the bar, ticks, gap, heatmap labels and tick
 							// labels. Example: max(6, 8) + 4 + 0 + 14 = 26 px. Top subtracts the
 							// title's own height.
-							int heightAdder = (int)(Math.Max(axis.m_dAxisThickness, (double)tickHeight) + axis.m_dLabelTickGap + axis.m_maxHeatmapLabelHeight);
+							int heightAdder = (int)(Math.Max(axis.m_dAxisThickness, tickHeight) + axis.m_dLabelTickGap + axis.m_maxHeatmapLabelHeight);
 							if (axis.m_bLabelsVisible)
 								heightAdder += (int)axis.m_dMaxLabelHeight;
 
@@ -946,7 +946,7 @@ namespace Arction.Wpf.Charting
 
 						axis.m_title.m_iDistanceFromAxis = distanceFromAxis;
 
-						if (m_viewXY.m_mouseInteraction.m_highlightedObject == (object)axis.m_title && axis.m_title.m_mouseHighlight != MouseOverHighlight.None)
+						if (m_viewXY.m_mouseInteraction.m_highlightedObject == axis.m_title && axis.m_title.m_mouseHighlight != MouseOverHighlight.None)
 						{
 							titleBatchItem.m_color = GetTitleColorShade(axis.m_title);
 						}
@@ -956,7 +956,7 @@ namespace Arction.Wpf.Charting
 						// Bounds are centered on the rendered title point. The stored copy is
 						// truncated to whole pixels, while the border uses the unrounded bounds.
 						RectangleRD titleBounds = new RectangleRD(titlePoint.X - axis.m_title.m_rectTextBoundsOrig.Width / 2f, titlePoint.Y - axis.m_title.m_rectTextBoundsOrig.Height / 2f, axis.m_title.m_rectTextBoundsOrig.Width, axis.m_title.m_rectTextBoundsOrig.Height);
-						axis.m_title.m_rectTextBounds = new RectangleRD((float)(int)titleBounds.Left, (float)(int)titleBounds.Top, (float)(int)titleBounds.Width, (float)(int)titleBounds.Height);
+						axis.m_title.m_rectTextBounds = new RectangleRD((int)titleBounds.Left, (int)titleBounds.Top, (int)titleBounds.Width, (int)titleBounds.Height);
 
 						DrawLabelBorder(titleBounds, new PointFloat(0.5f, 0.5f), axis.m_title.m_fill, false, RectangleRD.Empty, axis.m_title.m_dAngle, axis.m_title.m_border.m_style, (float)axis.m_title.m_border.m_dWidth, axis.m_title.m_border.m_border, axis.m_title.m_border.m_color, false);
 					}
@@ -1001,7 +1001,7 @@ namespace Arction.Wpf.Charting
 
 						axis.m_units.m_iDistanceFromAxis = distanceFromAxis;
 
-						if (m_viewXY.m_mouseInteraction.m_highlightedObject == (object)axis.m_units && axis.m_units.m_mouseHighlight != MouseOverHighlight.None)
+						if (m_viewXY.m_mouseInteraction.m_highlightedObject == axis.m_units && axis.m_units.m_mouseHighlight != MouseOverHighlight.None)
 						{
 							unitsBatchItem.m_color = GetTitleColorShade(axis.m_units);
 						}
@@ -1009,7 +1009,7 @@ namespace Arction.Wpf.Charting
 						PointFloat titlePoint = RenderAxisTitle(unitsBatchItem, m_measureStringAccurate);
 
 						RectangleRD titleBounds = new RectangleRD(titlePoint.X - axis.m_units.m_rectTextBoundsOrig.Width / 2f, titlePoint.Y - axis.m_units.m_rectTextBoundsOrig.Height / 2f, axis.m_units.m_rectTextBoundsOrig.Width, axis.m_units.m_rectTextBoundsOrig.Height);
-						axis.m_units.m_rectTextBounds = new RectangleRD((float)(int)titleBounds.Left, (float)(int)titleBounds.Top, (float)(int)titleBounds.Width, (float)(int)titleBounds.Height);
+						axis.m_units.m_rectTextBounds = new RectangleRD((int)titleBounds.Left, (int)titleBounds.Top, (int)titleBounds.Width, (int)titleBounds.Height);
 
 						DrawLabelBorder(titleBounds, new PointFloat(0.5f, 0.5f), axis.m_units.m_fill, false, RectangleRD.Empty, axis.m_units.m_dAngle, axis.m_units.m_border.m_style, (float)axis.m_units.m_border.m_dWidth, axis.m_units.m_border.m_border, axis.m_units.m_border.m_color, false);
 					}

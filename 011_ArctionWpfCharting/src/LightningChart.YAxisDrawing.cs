@@ -254,7 +254,7 @@ namespace Arction.Wpf.Charting
                                 iTickStartX = X - iTickLength + (int)axis.m_dAxisThickness;
                                 iTickX2 = iTickStartX - (int)axis.m_dLabelTickGap;
                                 iTickEndX = iTickStartX + iTickLength;
-                                axis.cjmag.X = (float)iTickX2;
+                                axis.cjmag.X = iTickX2;
                                 if (axis.m_bLabelsVisible)
                                 {
                                     // cjmag is widened to the left by cjlxf when labels are shown,
@@ -267,7 +267,7 @@ namespace Arction.Wpf.Charting
                                 iTickStartX = X;
                                 iTickEndX = X + iTickLength;
                                 iTickX2 = iTickEndX + (int)axis.m_dLabelTickGap;
-                                axis.cjmag.X = (float)iTickStartX;
+                                axis.cjmag.X = iTickStartX;
                             }
                             else
                             {
@@ -275,7 +275,7 @@ namespace Arction.Wpf.Charting
                                 iTickStartX = X - iTickLength / 2 + (int)(axis.m_dAxisThickness / 2.0f);
                                 iTickEndX = iTickStartX + iTickLength;
                                 iTickX2 = X;
-                                axis.cjmag.X = (float)iTickStartX;
+                                axis.cjmag.X = iTickStartX;
                             }
                         }
                         else // no tick style
@@ -285,7 +285,7 @@ namespace Arction.Wpf.Charting
                             iTickStartX = X;
                             iTickEndX = iTickStartX + iTickLength;
                             iTickX2 = X;
-                            axis.cjmag.X = (float)iTickStartX;
+                            axis.cjmag.X = iTickStartX;
                             if (axis.m_bLabelsVisible)
                             {
                                 axis.cjmag.X -= (float)(axis.m_dLabelTickGap + axis.cjlxf);
@@ -299,7 +299,7 @@ namespace Arction.Wpf.Charting
                         }
                         else
                         {
-                            axis.cjmag.Width = (float)Math.Max((double)iTickLength, axis.m_dAxisThickness);
+                            axis.cjmag.Width = (float)Math.Max(iTickLength, axis.m_dAxisThickness);
                         }
                         tickLocation.X = iTickX2;
 
@@ -598,7 +598,7 @@ namespace Arction.Wpf.Charting
                         // Spans the plot horizontally over this axis's segment. It is intersected
                         // with axisPlotCornerGraphSegRect and serves as the clip for grid strips
                         // and grid lines.
-                        RectangleRD r2 = new RectangleRD((float)axisSegLeft, top, (float)(chartPanelWidth - axisSegLeft - axisSegRight), axisSegHeight);
+                        RectangleRD r2 = new RectangleRD(axisSegLeft, top, (float)(chartPanelWidth - axisSegLeft - axisSegRight), axisSegHeight);
                         r2.Intersect(m_viewXY.axisPlotCornerGraphSegRect);
 
 
@@ -655,8 +655,8 @@ namespace Arction.Wpf.Charting
                                             if (drawIt)
                                             {
                                                 RectangleRD physWorldVertGridStripRC = new RectangleRD();
-                                                physWorldVertGridStripRC.X = (float)axisSegLeft;
-                                                physWorldVertGridStripRC.Width = (float)(chartPanelWidth - axisSegRight - axisSegLeft);
+                                                physWorldVertGridStripRC.X = axisSegLeft;
+                                                physWorldVertGridStripRC.Width = chartPanelWidth - axisSegRight - axisSegLeft;
 
                                                 physWorldVertGridStripRC.Height = Math.Abs(y1 - y2);
                                                 physWorldVertGridStripRC.Y = Math.Min(y1, y2);
@@ -706,9 +706,9 @@ namespace Arction.Wpf.Charting
 
 
                                 RectangleRD physWorldVertGridStripRC = new RectangleRD();
-                                physWorldVertGridStripRC.X = (float)axisSegLeft;
-                                physWorldVertGridStripRC.Y = (float)axisSegTopEdge;
-                                physWorldVertGridStripRC.Width = (float)(chartPanelWidth - axisSegRight - axisSegLeft);
+                                physWorldVertGridStripRC.X = axisSegLeft;
+                                physWorldVertGridStripRC.Y = axisSegTopEdge;
+                                physWorldVertGridStripRC.Width = chartPanelWidth - axisSegRight - axisSegLeft;
 
                                 int i = offsetIter;
 

@@ -639,7 +639,7 @@ namespace Arction.Wpf.Charting
                     // the right margin. A reversed axis takes the span from the left edge up to
                     // that pixel instead.
                     double udtTimeMax = udtXAxis.m_dScrollPos - udtRange + udtPixRange;
-                    udtXAxis.m_rectScroll1.X = (float)MathRoutines.RoundToInt(udtXAxis.perFromVal(udtTimeMax, false, null));
+                    udtXAxis.m_rectScroll1.X = MathRoutines.RoundToInt(udtXAxis.perFromVal(udtTimeMax, false, null));
                     udtXAxis.m_rectScroll1.Y = m_viewXY.m_rectLeftTopAllocated.Y;
                     udtXAxis.m_rectScroll1.Height = m_viewXY.m_rectLeftTopAllocated.Height;
                     udtXAxis.m_rectScroll1.Width = wtefr - m_viewXY.m_iMarginRight - udtXAxis.m_rectScroll1.X - 1;

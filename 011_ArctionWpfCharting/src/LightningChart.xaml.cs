@@ -115,9 +115,9 @@ namespace Arction.Wpf.Charting
 								// width, both truncated. lineY 100 and width 3 give top 98 and
 								// height 3.
 								if (axisIndex == 0)
-									line.cjkzq = new RectD((float)this.wtefu, (Int32)(lineY - line.m_lineStyle.m_dWidth / 2.0), this.wteft - this.wtefu - this.wtefv, (Int32)line.m_lineStyle.m_dWidth);
+									line.cjkzq = new RectD(wtefu, (Int32)(lineY - line.m_lineStyle.m_dWidth / 2.0), this.wteft - this.wtefu - this.wtefv, (Int32)line.m_lineStyle.m_dWidth);
 								else
-									line.cjkzq = new RectD((float)this.wtefu, (Int32)(lineY - line.m_lineStyle.m_dWidth / 2.0), this.wteft - this.wtefu - this.wtefv, (Int32)line.m_lineStyle.m_dWidth);
+									line.cjkzq = new RectD(wtefu, (Int32)(lineY - line.m_lineStyle.m_dWidth / 2.0), this.wteft - this.wtefu - this.wtefv, (Int32)line.m_lineStyle.m_dWidth);
 
 								RectD lineClip, clipRect;
 								// A highlighted line is 2 pixels wider and its colour is blended
@@ -145,7 +145,7 @@ namespace Arction.Wpf.Charting
 									fxpqq renderer = this.wtenx;
 									// The points span the whole view width. The visible horizontal
 									// extent comes only from the clip set before drawing.
-									PointD[] points = new PointD[2] { new PointD((float)this.wtemx, lineY), new PointD((float)this.wtefr - this.wtemz, lineY) };
+									PointD[] points = new PointD[2] { new PointD(wtemx, lineY), new PointD((float)this.wtefr - this.wtemz, lineY) };
 									bool closed = false;
 									float width = (float)(line.m_lineStyle.m_dWidth + extraWidth);
 									LinePattern pattern = line.m_lineStyle.m_enumPattern;
@@ -158,7 +158,7 @@ namespace Arction.Wpf.Charting
 								{
 									line.cjkks = false;
 									fxpqq renderer = this.wtenx;
-									PointD[] points = new PointD[2] { new PointD((float)this.wtemx, lineY), new PointD((float)this.wtefr - this.wtemz, lineY) };
+									PointD[] points = new PointD[2] { new PointD(wtemx, lineY), new PointD((float)this.wtefr - this.wtemz, lineY) };
 									lineData = renderer.qpnhw(points, false, (float)line.m_lineStyle.m_dWidth, line.m_lineStyle.m_enumPattern, line.m_lineStyle.m_iPatternScale, line.m_lineStyle.m_enumAntiAliasing, line.m_lineStyle.cjkkl.ToArgb(), line.m_lineStyle.cjkkw, true, false);
 								}
 
@@ -700,7 +700,7 @@ namespace Arction.Wpf.Charting
 				this.wtenx.qpnhm();
 
 				// Shadow.
-				Fill shadowFill = new Fill((IChartNode)null);
+				Fill shadowFill = new Fill(null);
 				shadowFill.cjkkl = annotation.m_shadow.cjkkl;
 				shadowFill.m_enumGradientFillType = GradientFill.Solid;
 				this.dmxcb(shadowRect, annotation.cjmek, shadowFill, false, RenderingDefinitions.RectangleRD.Empty, annotation.m_dAngle, BorderType.None, 0.0f, ColorD.Transparent, ColorD.Transparent);

@@ -481,7 +481,7 @@ namespace Arction.Wpf.Charting {
                 int pointCount = divisionCount * 2;
                 Arction.RenderingDefinitions.PointFloat[] minors = new Arction.RenderingDefinitions.PointFloat[pointCount];
                 float a = this.m_viewXY.m_iMarginLeft;
-                float sectionWidth = (float)(this.wtefr - this.m_viewXY.m_iMarginRight - this.m_viewXY.m_iMarginLeft) / (float)(divisionCount - 1);
+                float sectionWidth = (this.wtefr - this.m_viewXY.m_iMarginRight - this.m_viewXY.m_iMarginLeft) / (float)(divisionCount - 1);
                 for (int j = 0; j < pointCount; j += 2) {
                     // j steps through point pairs, so j / 2 is the line index and j * sectionWidth
                     // / 2 is that line's offset.
@@ -489,7 +489,7 @@ namespace Arction.Wpf.Charting {
                     minors[j].X = lineX;
                     minors[j + 1].X = lineX;
                 }
-                this.m_rd.MakeLineDrawData(ref axis.m_triggering.cjkmz, this.dmwzh(minors, true, axis.m_triggering.m_staticXGridMinorOptions), true, 1f, unchecked((Arction.RenderingDefinitions.LinePattern)(-1)), 1, (Arction.RenderingDefinitions.LineAntialias)0, axis.m_triggering.m_staticXGridMinorOptions.cjkkl.ToArgb(), (Arction.RenderingDefinitions.LineJointMitering)0, true, false);
+                this.m_rd.MakeLineDrawData(ref axis.m_triggering.cjkmz, this.dmwzh(minors, true, axis.m_triggering.m_staticXGridMinorOptions), true, 1f, unchecked((Arction.RenderingDefinitions.LinePattern)(-1)), 1, 0, axis.m_triggering.m_staticXGridMinorOptions.cjkkl.ToArgb(), 0, true, false);
             }
             bool stencilEnabled = false;
             // Each clip area is written to the stencil and its draw data disposed straight away,
@@ -524,13 +524,13 @@ namespace Arction.Wpf.Charting {
                 Arction.RenderingDefinitions.PointFloat[] minors = new Arction.RenderingDefinitions.PointFloat[pointCount];
                 float a = this.m_viewXY.m_iMarginLeft;
                 float lineX;
-                float sectionWidth = (float)(this.wtefr - this.m_viewXY.m_iMarginRight - this.m_viewXY.m_iMarginLeft) / (float)(divisionCount - 1);
+                float sectionWidth = (this.wtefr - this.m_viewXY.m_iMarginRight - this.m_viewXY.m_iMarginLeft) / (float)(divisionCount - 1);
                 for (int j = 0; j < pointCount; j += 2) {
                     lineX = a + j * sectionWidth / 2;
                     minors[j].X = lineX;
                     minors[j + 1].X = lineX;
                 }
-                this.m_rd.MakeLineDrawData(ref axis.m_triggering.cjkna, this.dmwzh(minors, true, axis.m_triggering.m_staticXGridMajorOptions), true, 1f, unchecked((Arction.RenderingDefinitions.LinePattern)(-1)), 1, (Arction.RenderingDefinitions.LineAntialias)0, axis.m_triggering.m_staticXGridMajorOptions.cjkkl.ToArgb(), (Arction.RenderingDefinitions.LineJointMitering)0, true, false);
+                this.m_rd.MakeLineDrawData(ref axis.m_triggering.cjkna, this.dmwzh(minors, true, axis.m_triggering.m_staticXGridMajorOptions), true, 1f, unchecked((Arction.RenderingDefinitions.LinePattern)(-1)), 1, 0, axis.m_triggering.m_staticXGridMajorOptions.cjkkl.ToArgb(), 0, true, false);
             }
             this.m_rd.DrawWithDrawData(axis.m_triggering.cjkna);
         }

@@ -406,12 +406,12 @@ namespace Arction.Wpf.Charting
                     if (segmentHandles != null && segmentHandles.Length == 1)
                     {
                         path_ = wtenx.CreateStrokePath(points, true, 1f, unchecked((Arction.RenderingDefinitions.LinePattern)(-1)), 1,
-                            (Arction.RenderingDefinitions.LineAntialias)0, segmentHandles[0], (Arction.RenderingDefinitions.LineJointMitering)1, false, false);
+                            0, segmentHandles[0], (Arction.RenderingDefinitions.LineJointMitering)1, false, false);
                     }
                     else
                     {
                         wtenx.CreateSegmentedStrokePath(points, true, 1f, unchecked((Arction.RenderingDefinitions.LinePattern)(-1)), 1,
-                            (Arction.RenderingDefinitions.LineAntialias)0, segmentHandles[0], (Arction.RenderingDefinitions.LineJointMitering)1, false, false,
+                            0, segmentHandles[0], (Arction.RenderingDefinitions.LineJointMitering)1, false, false,
                             segmentHandles, ref path_);
                     }
 

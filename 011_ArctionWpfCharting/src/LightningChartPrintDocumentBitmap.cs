@@ -560,7 +560,7 @@ namespace Arction.Wpf.Charting
                 // drawing.
                 if (m_gObjCrispAutoChange == true || !(m_chart.m_viewBase is ViewRoundBase))//when ViewRound then need of square keep, else shrink
                 {
-                    double initialRatio = (double)m_chart.m_nInitializedDCWidth / (double)m_chart.m_nInitializedDCHeight;//actual ratio, window aspect ratio
+                    double initialRatio = m_chart.m_nInitializedDCWidth / (double)m_chart.m_nInitializedDCHeight;//actual ratio, window aspect ratio
 
                     // Example: a 650 x 900 area with an 800 x 600 surface gives ratio 1.333 and
                     // height 487.5, which fits. If the height exceeds the area, both sides shrink
@@ -584,7 +584,7 @@ namespace Arction.Wpf.Charting
             }
 
             // The width and height are truncated to whole hundredths of an inch.
-            return new RectangleRD((float)m_uiXPos, (float)m_uiYPos, (int)grActualArea, (int)grActualAreaHeight);
+            return new RectangleRD(m_uiXPos, m_uiYPos, (int)grActualArea, (int)grActualAreaHeight);
         }
 
         /// <summary>

@@ -110,12 +110,12 @@ namespace Arction.Wpf.Charting
                         if (axis.m_bReversed)
                         {
                             axis.m_rectRenderingTempRectOff1.X = aSweepRectOrg.X - 1;//start at the axis
-                            axis.m_rectRenderingTempRectOff1.Width = (float)MathRoutines.RoundToInt(axis.ValueToCoordinate(fLeftRangeMinValue, false, null) - m_viewXY.m_iMarginLeft);
+                            axis.m_rectRenderingTempRectOff1.Width = MathRoutines.RoundToInt(axis.ValueToCoordinate(fLeftRangeMinValue, false, null) - m_viewXY.m_iMarginLeft);
 
                         }
                         else
                         {
-                            axis.m_rectRenderingTempRectOff1.X = (float)MathRoutines.RoundToInt(axis.ValueToCoordinate(fLeftRangeMinValue, false, null));
+                            axis.m_rectRenderingTempRectOff1.X = MathRoutines.RoundToInt(axis.ValueToCoordinate(fLeftRangeMinValue, false, null));
                             axis.m_rectRenderingTempRectOff1.Width = wtefr - m_viewXY.m_iMarginRight - axis.m_rectRenderingTempRectOff1.X + 1;
                         }
 

@@ -17,7 +17,7 @@ namespace Arction.Wpf.Charting
                 // null.
                 if (m_axisX != null)
                 {
-                    m_chart = m_axisX.ParentView as Views.ViewXY.ViewXY;
+                    m_chart = m_axisX.ParentView;
                 }
             }
             else
@@ -87,14 +87,14 @@ namespace Arction.Wpf.Charting
             center.Y = m_axisY.InternalAxisToCoord(this.m_locationValue.Y);
             // Casting to int truncates toward zero, so the edges and size snap to whole pixels.
             // For example, 80.7 becomes 80, and -2.5 becomes -2.
-            var r1 = new Arction.RenderingDefinitions.RectangleRD((float)(int)(center.X - title.m_sizeInPixels.Width / 2), (float)(int)(center.Y - title.m_sizeInPixels.Height / 2), (float)(int)title.m_sizeInPixels.Width, (float)(int)title.m_sizeInPixels.Height);
+            var r1 = new Arction.RenderingDefinitions.RectangleRD((int)(center.X - title.m_sizeInPixels.Width / 2), (int)(center.Y - title.m_sizeInPixels.Height / 2), title.m_sizeInPixels.Width, title.m_sizeInPixels.Height);
 
             PointFloat otherCenter;
             otherCenter.X = other.m_axisX.ValueToCoord(other.m_locationValue.X, true);
             otherCenter.Y = other.m_axisY.InternalAxisToCoord(other.m_locationValue.Y);
             // Only the position is truncated here; the other title's width and height are passed
             // unrounded, unlike those of r1.
-            var r2 = new Arction.RenderingDefinitions.RectangleRD((float)(int)(otherCenter.X - otherTitle.m_sizeInPixels.Width / 2), (float)(int)(otherCenter.Y - otherTitle.m_sizeInPixels.Height / 2), otherTitle.m_sizeInPixels.Width, otherTitle.m_sizeInPixels.Height);
+            var r2 = new Arction.RenderingDefinitions.RectangleRD((int)(otherCenter.X - otherTitle.m_sizeInPixels.Width / 2), (int)(otherCenter.Y - otherTitle.m_sizeInPixels.Height / 2), otherTitle.m_sizeInPixels.Width, otherTitle.m_sizeInPixels.Height);
 
             return r1.IntersectsWith(r2);
         }

@@ -17,7 +17,7 @@ namespace Arction.Wpf.Charting
             {
                 return null;
             }
-            return BitmapDataWinForms.GetImage(engine.CaptureRenderTargetToBitmap(texture)) as System.Drawing.Bitmap;
+            return BitmapDataWinForms.GetImage(engine.CaptureRenderTargetToBitmap(texture));
         }
 
         /// <summary>

@@ -126,7 +126,7 @@ namespace Arction.Wpf.Charting
             }
             if (points == null || points.Length < 2)
                 return;
-            drawData = engine.MakeLineDrawData3D(points, separateLines, width, optimization, pattern, patternScale, antialias, color, mitering) as DrawData;
+            drawData = engine.MakeLineDrawData3D(points, separateLines, width, optimization, pattern, patternScale, antialias, color, mitering);
         }
     }
 }

@@ -35,7 +35,7 @@ internal class Tools2D
 			alignment.X = 0f;
 			// Margin pushes inward from the chosen edge. For example, width 100, origin.X 0.5 and
 			// margin 4 give an offset of -50 + 4 = -46.
-			offset.X = (0f - origin.X) * width + (float)margin;
+			offset.X = (0f - origin.X) * width + margin;
 		}
 		else if (alignmentHorizontal == AlignmentHorizontal.Center)
 		{
@@ -46,12 +46,12 @@ internal class Tools2D
 		{
 			alignment.X = 1f;
 			// For the right edge, width 100, origin.X 0.5 and margin 4 give 50 - 4 = 46.
-			offset.X = (1f - origin.X) * width - (float)margin;
+			offset.X = (1f - origin.X) * width - margin;
 		}
 		if (alignmentVertical == AlignmentVertical.Top)
 		{
 			alignment.Y = 0f;
-			offset.Y = (0f - origin.Y) * height + (float)margin;
+			offset.Y = (0f - origin.Y) * height + margin;
 		}
 		else if (alignmentVertical == AlignmentVertical.Center)
 		{
@@ -61,7 +61,7 @@ internal class Tools2D
 		else
 		{
 			alignment.Y = 1f;
-			offset.Y = (1f - origin.Y) * height - (float)margin;
+			offset.Y = (1f - origin.Y) * height - margin;
 		}
 		Matrix transform = Matrix.RotationZ(angle) * Matrix.Translation(center.X, center.Y, 0f);
 		offset = Vector2.TransformCoordinate(offset, transform);

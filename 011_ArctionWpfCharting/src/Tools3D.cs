@@ -69,11 +69,11 @@ internal class Tools3D
 		{
 			return false;
 		}
-		double d1343 = (double)p13.X * (double)p43.X + (double)p13.Y * (double)p43.Y + (double)p13.Z * (double)p43.Z;
-		double d4321 = (double)p43.X * (double)p21.X + (double)p43.Y * (double)p21.Y + (double)p43.Z * (double)p21.Z;
-		double d1321 = (double)p13.X * (double)p21.X + (double)p13.Y * (double)p21.Y + (double)p13.Z * (double)p21.Z;
-		double d4343 = (double)p43.X * (double)p43.X + (double)p43.Y * (double)p43.Y + (double)p43.Z * (double)p43.Z;
-		double denominator = ((double)p21.X * (double)p21.X + (double)p21.Y * (double)p21.Y + (double)p21.Z * (double)p21.Z) * d4343 - d4321 * d4321;
+		double d1343 = p13.X * (double)p43.X + p13.Y * (double)p43.Y + p13.Z * (double)p43.Z;
+		double d4321 = p43.X * (double)p21.X + p43.Y * (double)p21.Y + p43.Z * (double)p21.Z;
+		double d1321 = p13.X * (double)p21.X + p13.Y * (double)p21.Y + p13.Z * (double)p21.Z;
+		double d4343 = p43.X * (double)p43.X + p43.Y * (double)p43.Y + p43.Z * (double)p43.Z;
+		double denominator = (p21.X * (double)p21.X + p21.Y * (double)p21.Y + p21.Z * (double)p21.Z) * d4343 - d4321 * d4321;
 		if (Math.Abs(denominator) < epsilon)
 		{
 			return false;
@@ -86,12 +86,12 @@ internal class Tools3D
 		{
 			return false;
 		}
-		closest1.X = (float)((double)p1.X + mua * (double)p21.X);
-		closest1.Y = (float)((double)p1.Y + mua * (double)p21.Y);
-		closest1.Z = (float)((double)p1.Z + mua * (double)p21.Z);
-		closest2.X = (float)((double)p3.X + mub * (double)p43.X);
-		closest2.Y = (float)((double)p3.Y + mub * (double)p43.Y);
-		closest2.Z = (float)((double)p3.Z + mub * (double)p43.Z);
+		closest1.X = (float)(p1.X + mua * p21.X);
+		closest1.Y = (float)(p1.Y + mua * p21.Y);
+		closest1.Z = (float)(p1.Z + mua * p21.Z);
+		closest2.X = (float)(p3.X + mub * p43.X);
+		closest2.Y = (float)(p3.Y + mub * p43.Y);
+		closest2.Z = (float)(p3.Z + mub * p43.Z);
 		return true;
 	}
 

@@ -30,7 +30,7 @@ internal abstract class UiSettingsChartNode : Arction.Wpf.Charting.ChartNode, fx
             return m_uiSettings;
         }
         set {
-            if ((object)m_uiSettings == (object)value)
+            if (m_uiSettings == value)
                 return;
             // The old settings get rdxys before the new ones get rdxyr.
             if (m_uiSettings != null)

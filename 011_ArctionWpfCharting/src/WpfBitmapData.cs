@@ -4,19 +4,19 @@
 /// </summary>
 internal class WpfBitmapData : Arction.RenderingEngine.BitmapDataBase {
     public WpfBitmapData(System.Windows.Media.Imaging.BitmapFrame frame) :
-      base((byte[])null, default(Arction.RenderingDefinitions.SizeFloat), 0) {
-        if ((object)frame != null) {
+      base(null, default(Arction.RenderingDefinitions.SizeFloat), 0) {
+        if (frame != null) {
             // Example: a frame 100 pixels wide gives stride 400 and a buffer of 400*height bytes.
             m_iStride = frame.PixelWidth * 4;
             m_aData = new byte[m_iStride * frame.PixelHeight];
-            m_size = new Arction.RenderingDefinitions.SizeFloat((float)frame.PixelWidth, (float)frame.PixelHeight);
+            m_size = new Arction.RenderingDefinitions.SizeFloat(frame.PixelWidth, frame.PixelHeight);
             // These formats already have the 4-byte layout, so they are copied directly and
             // flagged as not premultiplied.
             if (frame.Format == System.Windows.Media.PixelFormats.Bgra32 || frame.Format == System.Windows.Media.PixelFormats.Bgr32) {
-                frame.CopyPixels((System.Array)m_aData, m_iStride, 0);
+                frame.CopyPixels(m_aData, m_iStride, 0);
                 m_bConvertedToPremultiplied = false;
             } else if (frame.Format == System.Windows.Media.PixelFormats.Pbgra32) {
-                frame.CopyPixels((System.Array)m_aData, m_iStride, 0);
+                frame.CopyPixels(m_aData, m_iStride, 0);
                 // Pbgra32 is already premultiplied, so it needs no conversion and the flag records
                 // this.
                 m_bConvertedToPremultiplied = true;
@@ -51,14 +51,14 @@ internal class WpfBitmapData : Arction.RenderingEngine.BitmapDataBase {
         }
     }
     public WpfBitmapData(System.IO.Stream stream) :
-      base((byte[])null, default(Arction.RenderingDefinitions.SizeFloat), 0) {
+      base(null, default(Arction.RenderingDefinitions.SizeFloat), 0) {
         if (stream != null) {
             // Accepts any format System.Drawing can read and always converts it to premultiplied
             // ARGB.
             using (var tempImg = (System.Drawing.Bitmap)System.Drawing.Bitmap.FromStream(stream)) {
                 m_iStride = tempImg.Width * 4;
                 m_aData = new byte[m_iStride * tempImg.Height];
-                m_size = new Arction.RenderingDefinitions.SizeFloat((float)tempImg.Width, (float)tempImg.Height);
+                m_size = new Arction.RenderingDefinitions.SizeFloat(tempImg.Width, tempImg.Height);
                 var tempData = tempImg.LockBits(new System.Drawing.Rectangle(0, 0, tempImg.Width, tempImg.Height), System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
                 m_bConvertedToPremultiplied = true;
                 if (tempData.Stride == m_iStride)
@@ -75,8 +75,8 @@ internal class WpfBitmapData : Arction.RenderingEngine.BitmapDataBase {
         }
     }
     public WpfBitmapData(Arction.RenderingDefinitions.IBitmapData source) :
-      base((byte[])null, default(Arction.RenderingDefinitions.SizeFloat), 0) {
-        if ((object)source != null) {
+      base(null, default(Arction.RenderingDefinitions.SizeFloat), 0) {
+        if (source != null) {
             // Takes the array GetData(false) returns, with no format conversion.
             m_aData = source.GetData(false);
             m_size = source.GetSize();
@@ -89,7 +89,7 @@ internal class WpfBitmapData : Arction.RenderingEngine.BitmapDataBase {
     /// </summary>
     public static System.Windows.Media.Imaging.BitmapSource ToBitmapSource(Arction.RenderingDefinitions.IBitmapData source)
     {
-        if ((object)source == null) return null;
+        if (source == null) return null;
 
         var size = source.GetSize();
         var bits = source.GetData(false);

@@ -1656,7 +1656,7 @@ namespace Arction.Wpf.Charting
                     System.Drawing.Drawing2D.ColorBlend ColorBlends = new System.Drawing.Drawing2D.ColorBlend(2);
                     ColorBlends.Colors = new System.Drawing.Color[] { ExtensionsClass.ToWinFormsColor(color1), ExtensionsClass.ToWinFormsColor(color2) };
                     ColorBlends.Positions = new float[] { 0.0f, 1.0f };
-                    ((System.Drawing.Drawing2D.LinearGradientBrush)LinearGradientBrush).InterpolationColors = ColorBlends;
+                    LinearGradientBrush.InterpolationColors = ColorBlends;
                     FastLine2D.tjphx = LinearGradientBrush;
                 }
                 else
@@ -2698,8 +2698,8 @@ namespace Arction.Wpf.Charting
             float width = rect.Width;
             float height = rect.Height;
             PointF pointF = new PointF(
-                (float)MathRoutines.RoundToInt(-alignment.X * width),
-                (float)MathRoutines.RoundToInt(-alignment.Y * height));
+                MathRoutines.RoundToInt(-alignment.X * width),
+                MathRoutines.RoundToInt(-alignment.Y * height));
 
             System.Drawing.Brush brush = new System.Drawing.SolidBrush(ExtensionsClass.ToWinFormsColor(color));
 
@@ -4294,7 +4294,7 @@ namespace Arction.Wpf.Charting
                             // j/frequency, so timing is continuous across the ring-buffer blocks.
                             for (int h = 0; h < samples[i][start].Length; h++)
                             {
-                                arrPointF[j].X = (float)(startTimestamp + ((double)j / frequency));
+                                arrPointF[j].X = (float)(startTimestamp + (j / frequency));
                                 arrPointF[j].Y = samples[i][start][h];
                                 j++;
                             }
@@ -4386,7 +4386,7 @@ namespace Arction.Wpf.Charting
 
             // Plot data.
             line.bloof(arrPointFNew);
-            line.tjphw = new System.Drawing.Pen(System.Drawing.Color.FromArgb(props.Color[index].Color), (float)props.LineWidth[index]);
+            line.tjphw = new System.Drawing.Pen(System.Drawing.Color.FromArgb(props.Color[index].Color), props.LineWidth[index]);
             line.tjphw.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
             item.tjpih[index] = line;
         }
@@ -4423,7 +4423,7 @@ namespace Arction.Wpf.Charting
 
             // Plot.
             line.bloof(arrPointFNew);
-            line.tjphw = new System.Drawing.Pen(System.Drawing.Color.FromArgb(props.Color[index].Color), (float)props.LineWidth[index]);
+            line.tjphw = new System.Drawing.Pen(System.Drawing.Color.FromArgb(props.Color[index].Color), props.LineWidth[index]);
             line.tjphw.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
             item.tjpih[index] = line;
         }

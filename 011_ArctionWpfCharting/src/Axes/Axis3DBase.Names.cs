@@ -139,13 +139,13 @@ namespace Arction.Wpf.Charting.Axes
         internal double m_dLogMinimum
         {
             get { return m_dLogMinimumSet ?? ToLogExponent(m_dMinimum); }
-            set { m_dLogMinimumSet = value == ToLogExponent(m_dMinimum) ? (double?)null : value; }
+            set { m_dLogMinimumSet = value == ToLogExponent(m_dMinimum) ? null : value; }
         }
 
         internal double m_dLogMaximum
         {
             get { return m_dLogMaximumSet ?? ToLogExponent(m_dMaximum); }
-            set { m_dLogMaximumSet = value == ToLogExponent(m_dMaximum) ? (double?)null : value; }
+            set { m_dLogMaximumSet = value == ToLogExponent(m_dMaximum) ? null : value; }
         }
 
         /// <summary>The exponent of the log base that gives the value (values at or below zero are clamped).</summary>

@@ -348,14 +348,14 @@ namespace Arction.Wpf.Charting.Axes
             PointFloat coord;
             if (Anchoring == SmithAxisAnchoring.Real)
             {
-                using (PointSmith point = new PointSmith(Reflection, value, true, (IChartNode)null))
+                using (PointSmith point = new PointSmith(Reflection, value, true, null))
                 {
                     coord = Owner.Axis.ValueToCoord(point, false);
                 }
             }
             else
             {
-                using (PointSmith point = new PointSmith(value, Reflection, true, (IChartNode)null))
+                using (PointSmith point = new PointSmith(value, Reflection, true, null))
                 {
                     coord = Owner.Axis.ValueToCoord(point, false);
                 }

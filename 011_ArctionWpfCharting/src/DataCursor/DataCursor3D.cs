@@ -884,7 +884,7 @@ namespace Arction.Wpf.Charting.DataCursor
                 ref this.m_lineDrawData,
                 hcVertices,
                 true,
-                (float)this.m_lineStyle.m_fWidth,
+                m_lineStyle.m_fWidth,
                 LineOptimization.None,
                 this.m_lineStyle.m_enumPattern,
                 this.m_lineStyle.m_iPatternScale,
@@ -1182,9 +1182,9 @@ namespace Arction.Wpf.Charting.DataCursor
 
                     if (meshModel != null)
                     {
-                        axisX = meshModel.m_axisX as AxisX3D;
-                        axisY = meshModel.m_axisY as AxisY3D;
-                        axisZ = meshModel.m_axisZ as AxisZ3D;
+                        axisX = meshModel.m_axisX;
+                        axisY = meshModel.m_axisY;
+                        axisZ = meshModel.m_axisZ;
                     }
                 }
             }

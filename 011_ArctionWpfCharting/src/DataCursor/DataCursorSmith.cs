@@ -177,29 +177,29 @@ namespace Arction.Wpf.Charting.DataCursor
             // The label colour follows the series colour style: amplitude uses Y, angle uses X and
             // value uses Z through the value range palette, and Default uses the line colour. Any
             // other style keeps the colour from the previous hit.
-            if ((m_trackingData.trackingPointSerie as SeriesBaseSmith).ColorStyle == PolarColorStyle.PalettedByAmplitude)
+            if (m_trackingData.trackingPointSerie.ColorStyle == PolarColorStyle.PalettedByAmplitude)
             {
-                (m_trackingData.trackingPointSerie as SeriesBaseSmith).ValueRangePalette.GetColorByValue(m_trackingData.coordinatesImg.Y, out labelColor);
+                m_trackingData.trackingPointSerie.ValueRangePalette.GetColorByValue(m_trackingData.coordinatesImg.Y, out labelColor);
                 this.m_realLabelBackgroundColor = (ColorRD)labelColor;
             }
-            else if ((m_trackingData.trackingPointSerie as SeriesBaseSmith).ColorStyle == PolarColorStyle.Default)
+            else if (m_trackingData.trackingPointSerie.ColorStyle == PolarColorStyle.Default)
             {
-                this.m_realLabelBackgroundColor = (m_trackingData.trackingPointSerie as SeriesBaseSmith).LineStyle.Color.ToRDColor();
+                this.m_realLabelBackgroundColor = m_trackingData.trackingPointSerie.LineStyle.Color.ToRDColor();
             }
-            else if ((m_trackingData.trackingPointSerie as SeriesBaseSmith).ColorStyle == PolarColorStyle.PalettedByAngle)
+            else if (m_trackingData.trackingPointSerie.ColorStyle == PolarColorStyle.PalettedByAngle)
             {
-                (m_trackingData.trackingPointSerie as SeriesBaseSmith).ValueRangePalette.GetColorByValue(m_trackingData.coordinatesImg.X, out labelColor);
+                m_trackingData.trackingPointSerie.ValueRangePalette.GetColorByValue(m_trackingData.coordinatesImg.X, out labelColor);
                 this.m_realLabelBackgroundColor = (ColorRD)labelColor;
             }
-            else if ((m_trackingData.trackingPointSerie as SeriesBaseSmith).ColorStyle == PolarColorStyle.PalettedByValue)
+            else if (m_trackingData.trackingPointSerie.ColorStyle == PolarColorStyle.PalettedByValue)
             {
-                (m_trackingData.trackingPointSerie as SeriesBaseSmith).ValueRangePalette.GetColorByValue(m_trackingData.coordinatesImg.Z, out labelColor);
+                m_trackingData.trackingPointSerie.ValueRangePalette.GetColorByValue(m_trackingData.coordinatesImg.Z, out labelColor);
                 this.m_realLabelBackgroundColor = (ColorRD)labelColor;
             }
 
-            AxisSmith theAxis = (m_trackingData.trackingPointSerie as SeriesBaseSmith).theAxis;
+            AxisSmith theAxis = m_trackingData.trackingPointSerie.theAxis;
             // Half the axis radius; it is also the offset passed to DrawSmall.
-            double delta = (m_trackingData.trackingPointSerie as SeriesBaseSmith).theAxis.m_dAxisRadius / 2;
+            double delta = m_trackingData.trackingPointSerie.theAxis.m_dAxisRadius / 2;
 
             double Real;
             double Img;
@@ -240,7 +240,7 @@ namespace Arction.Wpf.Charting.DataCursor
             if (m_deltaLabelCoords.IsNaN)
                 return;
 
-            PointSmith centerToValue = (m_trackingData.trackingPointSerie as SeriesBaseSmith).theAxis.CoordToValue(new Charting.PointFloat(theAxis.m_AxisCenter.X, theAxis.m_AxisCenter.Y), false);
+            PointSmith centerToValue = m_trackingData.trackingPointSerie.theAxis.CoordToValue(new Charting.PointFloat(theAxis.m_AxisCenter.X, theAxis.m_AxisCenter.Y), false);
             theAxis.m_bDiamAxisLineVisible = true;
 
 
@@ -358,7 +358,7 @@ namespace Arction.Wpf.Charting.DataCursor
 
             foreach (PointLineSeriesSmith series in list)
             {
-                IDataCursor<PointDouble3D> testSeries = series as IDataCursor<PointDouble3D>;
+                IDataCursor<PointDouble3D> testSeries = series;
 
                 if (testSeries != null && series.m_bEnableCursorTracking)
                 {

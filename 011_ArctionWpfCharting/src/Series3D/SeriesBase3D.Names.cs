@@ -266,7 +266,7 @@ namespace Arction.Wpf.Charting.Series3D
             {
                 View3D view = OwnerView;
                 Views.LegendBoxBase legendBox = view != null ? view.m_legendBox3D : null;
-                return legendBox != null && legendBox.m_mouseSeriesOwner == (object)this ? legendBox.m_mouseState : MouseItemBase.ObjectMouseState.Idle;
+                return legendBox != null && legendBox.m_mouseSeriesOwner == this ? legendBox.m_mouseState : MouseItemBase.ObjectMouseState.Idle;
             }
         }
 

@@ -33,7 +33,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         }
 
         protected BlockSeriesBase(ViewXY owner, AxisX axisX, AxisY axisY)
-            : base((IChartNode)owner)
+            : base(owner)
         {
             m_axisX = axisX;
             m_axisY = axisY;

@@ -67,7 +67,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 				for (int i = 0; i < this.drawDataList.Count; i++)
 				{
 					DrawData drawData = this.drawDataList[i];
-					if (engine.IsMouseOverDrawData(drawData, (float)x, (float)y))
+					if (engine.IsMouseOverDrawData(drawData, x, y))
 					{
 						return true;
 					}
@@ -87,7 +87,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 				for (int i = 0; i < this.drawDataList.Count; i++)
 				{
 					DrawData drawData = this.drawDataList[i];
-					if (engine.IsMouseOverTriangleDrawData(drawData, (float)x, (float)y, tolerance, out triangleIndex))
+					if (engine.IsMouseOverTriangleDrawData(drawData, x, y, tolerance, out triangleIndex))
 					{
 						return true;
 					}

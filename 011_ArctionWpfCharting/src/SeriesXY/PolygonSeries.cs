@@ -28,7 +28,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         }
 
         public PolygonSeries(ViewXY owner, AxisX axisX, AxisY axisY)
-            : base((IChartNode)owner)
+            : base(owner)
         {
             m_axisX = axisX;
             m_axisY = axisY;

@@ -393,9 +393,9 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <summary>Screen point (pixels) of a point given in the values of the primary or secondary axes.</summary>
         private PointInt XEE(Axis3DBinding axisBinding, double x, double y, double z)
         {
-            Axis3DBase axisX = axisBinding == Axis3DBinding.Primary ? (Axis3DBase)m_XAxisPrimary3D : m_XAxisSecondary3D;
-            Axis3DBase axisY = axisBinding == Axis3DBinding.Primary ? (Axis3DBase)m_YAxisPrimary3D : m_YAxisSecondary3D;
-            Axis3DBase axisZ = axisBinding == Axis3DBinding.Primary ? (Axis3DBase)m_ZAxisPrimary3D : m_ZAxisSecondary3D;
+            Axis3DBase axisX = axisBinding == Axis3DBinding.Primary ? m_XAxisPrimary3D : m_XAxisSecondary3D;
+            Axis3DBase axisY = axisBinding == Axis3DBinding.Primary ? m_YAxisPrimary3D : m_YAxisSecondary3D;
+            Axis3DBase axisZ = axisBinding == Axis3DBinding.Primary ? m_ZAxisPrimary3D : m_ZAxisSecondary3D;
             Vector3 world = new Vector3(axisX.EMC(x, m_dimensions.m_fX), axisY.EMC(y, m_dimensions.m_fY), axisZ.EMC(z, m_dimensions.m_fZ));
             Vector2 screen = ToScreen(world, false);
             return new PointInt((int)Math.Round(screen.X), (int)Math.Round(screen.Y));

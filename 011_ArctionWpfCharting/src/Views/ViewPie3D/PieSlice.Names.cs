@@ -96,7 +96,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
             get
             {
                 LegendBoxBase legendBox = m_ownerView != null ? m_ownerView.m_legendBox3DPie : null;
-                return legendBox != null && legendBox.m_mouseSeriesOwner == (object)this ? legendBox.m_mouseState : MouseItemBase.ObjectMouseState.Idle;
+                return legendBox != null && legendBox.m_mouseSeriesOwner == this ? legendBox.m_mouseState : MouseItemBase.ObjectMouseState.Idle;
             }
         }
 

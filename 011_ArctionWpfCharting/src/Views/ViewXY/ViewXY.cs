@@ -476,7 +476,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                     for (int i = 0; i < iPointCount; i++)
                     {
                         double v_dUserXValue = vUserPoints[i].X;
-                        points[i].X = (float)cjkkj.wtefr - m_iMarginRight - (float)((axisX.qtdur(v_dUserXValue) - v_cljmr) * (float)(cjkkj.wtefr - 1 - m_iMarginLeft - m_iMarginRight) / v_cljms);
+                        points[i].X = (float)cjkkj.wtefr - m_iMarginRight - (float)((axisX.qtdur(v_dUserXValue) - v_cljmr) * (cjkkj.wtefr - 1 - m_iMarginLeft - m_iMarginRight) / v_cljms);
                     }
                 }
                 else
@@ -484,7 +484,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                     for (int i = 0; i < iPointCount; i++)
                     {
                         double v_dUserXValue = vUserPoints[i].X;
-                        points[i].X = m_iMarginLeft + (float)((axisX.qtdur(v_dUserXValue) - v_cljmr) * (float)(cjkkj.wtefr - 1 - m_iMarginLeft - m_iMarginRight) / v_cljms);
+                        points[i].X = m_iMarginLeft + (float)((axisX.qtdur(v_dUserXValue) - v_cljmr) * (cjkkj.wtefr - 1 - m_iMarginLeft - m_iMarginRight) / v_cljms);
                     }
                 }
             }
@@ -810,8 +810,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             }
             else
             {
-                fMinimumX = (float)m_iMarginLeft;
-                fMaximumX = (float)(cjkkj.wtefr - m_iMarginRight - 1);
+                fMinimumX = m_iMarginLeft;
+                fMaximumX = cjkkj.wtefr - m_iMarginRight - 1;
             }
 
             // A non-null cjlzu supplies the slope through mkfmq, which takes precedence over a

@@ -185,8 +185,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 foreach (AxisY axis in m_listYAxes)
                 {
                     double v1, v2;
-                    axis.CoordToValue((float)startY, out v1);
-                    axis.CoordToValue((float)stopY, out v2);
+                    axis.CoordToValue(startY, out v1);
+                    axis.CoordToValue(stopY, out v2);
                     axis.EG = System.Math.Min(v1, v2);
                     axis.FG = System.Math.Max(v1, v2);
                     yAxes.Add(axis);
@@ -401,7 +401,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
         internal void GetAxesMinMaxForViewRender()
         {
             // A pan step moved the ranges: the pending ranges the view's zoom and pan work from are the moved ones.
-            PopulateAxesLists(m_listXAxes as List<AxisX>, m_listYAxes as List<AxisY>);
+            PopulateAxesLists(m_listXAxes, m_listYAxes);
         }
 
         internal void FireOnClientZoomScrollOrFromNullComputation()
