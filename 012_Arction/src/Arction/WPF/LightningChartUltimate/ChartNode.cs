@@ -732,7 +732,7 @@ namespace Arction.Wpf.Charting {
 		protected override Freezable CreateInstanceCore()
 		{
 			// The owner is left null here; ClonePrivates fills it from the source.
-			return new MouseObject((IChartNode)null);
+			return new MouseObject(null);
 		}
 
 		/// <summary>

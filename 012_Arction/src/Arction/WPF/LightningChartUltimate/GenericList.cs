@@ -76,7 +76,7 @@ namespace Arction.Wpf.Charting
 			bool changed = false;
 			// A list is never made its own owner; that call returns false and keeps the current
 			// owner.
-			if ((object)this != (object)ownerNode)
+			if (this != ownerNode)
 			{
 				if (owner != ownerNode)
 				{

@@ -56,7 +56,7 @@ namespace Arction.Wpf.Charting
         /// The identifier for the LineWidth dependency property.
         /// </summary>
         public static readonly DependencyProperty LineWidthProperty = DependencyProperty.Register("LineWidth",
-            typeof(float), typeof(GridOptionsPolar), new PropertyMetadata((float)1f, new PropertyChangedCallback(LineWidthChanged),
+            typeof(float), typeof(GridOptionsPolar), new PropertyMetadata(1f, new PropertyChangedCallback(LineWidthChanged),
                 new CoerceValueCallback(LineWidthCoerce)));
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace Arction.Wpf.Charting
 	{
 		#region --- Private structures & Enumerations -------------------------------------------
 		private const float  FloatHalfPi = (float)(System.Math.PI / 2);
-		private const double doHalfPi = (double)(System.Math.PI / 2);
+		private const double doHalfPi = System.Math.PI / 2;
 		#endregion
 
 		#region --- Private fields ------------------------------------------------------

@@ -1004,7 +1004,7 @@ namespace Arction.Wpf.Charting
             }
             set
             {
-                SetValue(MouseInteractionProperty, (bool)value);
+                SetValue(MouseInteractionProperty, value);
             }
         }
 
@@ -1021,7 +1021,7 @@ namespace Arction.Wpf.Charting
             }
             set
             {
-                SetValue(MouseHighlightProperty, (MouseOverHighlight)value);
+                SetValue(MouseHighlightProperty, value);
             }
         }
 

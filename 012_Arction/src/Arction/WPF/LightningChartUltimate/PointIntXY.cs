@@ -95,7 +95,7 @@ namespace Arction.Wpf.Charting
             // This uses the same counter as PointShapeStyle: only the outermost of nested
             // notifications on one chart calls InvalidateVisual.
             LightningChart chart = ChartNode.EQB(this);
-            if ((object)chart == null) { return; }
+            if (chart == null) { return; }
             lock (chart.CBB)
             {
                 chart.ACB++;
@@ -156,7 +156,7 @@ namespace Arction.Wpf.Charting
             int oldValue = instance.m_iX;
             //Return if property's value has not changed.
             if (oldValue == newValue) { return; }
-            instance.m_iX = (int)newValue;//Update the private member variable of the wrapepd property.
+            instance.m_iX = newValue;//Update the private member variable of the wrapepd property.
             instance.NotifyChanged(0);
         }
 
@@ -190,7 +190,7 @@ namespace Arction.Wpf.Charting
             int oldValue = instance.m_iY;
             //Return if property's value has not changed.
             if (oldValue == newValue) { return; }
-            instance.m_iY = (int)newValue;//Update the private member variable of the wrapepd property.
+            instance.m_iY = newValue;//Update the private member variable of the wrapepd property.
             instance.NotifyChanged(0);
         }		
 		

@@ -196,7 +196,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         internal void Redraw(uint flags)
         {
-            LightningChart _owner = (LightningChart)_GetOwner(this);
+            LightningChart _owner = _GetOwner(this);
             if (_owner != null)
             {
                 lock (_owner.m_syncRoot) { _owner.m_iLockRedraw++; }

@@ -19,7 +19,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         public static readonly DependencyProperty WidthProperty = DependencyProperty.Register("Width",
             typeof(float), typeof(SizeFloatXYZ),
-            new PropertyMetadata((float)0f, new PropertyChangedCallback(SizeFloatXYZ.WidthChanged),
+            new PropertyMetadata(0f, new PropertyChangedCallback(SizeFloatXYZ.WidthChanged),
                 new CoerceValueCallback(CoerceWidth)));
         [DefaultValue(0)]
         [Description("Gets or sets Width value. This is a dependency property.")]
@@ -41,7 +41,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         public static readonly DependencyProperty HeightProperty = DependencyProperty.Register("Height",
             typeof(float), typeof(SizeFloatXYZ),
-            new PropertyMetadata((float)0f, new PropertyChangedCallback(SizeFloatXYZ.HeightChanged),
+            new PropertyMetadata(0f, new PropertyChangedCallback(SizeFloatXYZ.HeightChanged),
                 new CoerceValueCallback(CoerceHeight)));
         [DefaultValue(0)]
         [Description("Gets or sets Height value. This is a dependency property.")]
@@ -59,7 +59,7 @@ namespace Arction.Wpf.Charting
         /// </summary>
         public static readonly DependencyProperty DepthProperty = DependencyProperty.Register("Depth",
             typeof(float), typeof(SizeFloatXYZ),
-            new PropertyMetadata((float)0f, new PropertyChangedCallback(SizeFloatXYZ.DepthChanged),
+            new PropertyMetadata(0f, new PropertyChangedCallback(SizeFloatXYZ.DepthChanged),
                 new CoerceValueCallback(CoerceDepth)));
         [DefaultValue(0)]
         [Description("Gets or sets depth value. This is a dependency property.")]
@@ -201,9 +201,9 @@ namespace Arction.Wpf.Charting
         /// </summary>
         internal void UpdateDependencyProperties()
         {
-            this.SetCurrentValue(SizeFloatXYZ.WidthProperty, (float)m_fWidth);
-            this.SetCurrentValue(SizeFloatXYZ.HeightProperty, (float)m_fHeight);
-            this.SetCurrentValue(SizeFloatXYZ.DepthProperty, (float)m_fDepth);
+            this.SetCurrentValue(SizeFloatXYZ.WidthProperty, m_fWidth);
+            this.SetCurrentValue(SizeFloatXYZ.HeightProperty, m_fHeight);
+            this.SetCurrentValue(SizeFloatXYZ.DepthProperty, m_fDepth);
         }
         protected override Freezable CreateInstanceCore()
         {

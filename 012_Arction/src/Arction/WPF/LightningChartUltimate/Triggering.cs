@@ -351,9 +351,9 @@ namespace Arction.Wpf.Charting
 				// Only PointLineSeries selects its own list. Every other type is searched in the
 				// sample data list.
 				if (m_enumTriggerSeriesType == TriggeringSeriesType.PointLineSeries)
-					return ((ViewXY)m_oAxisX.m_ownerView).m_listPointLineSeries.IndexOf(m_oTriggerLineSeries as PointLineSeries);
+					return m_oAxisX.m_ownerView.m_listPointLineSeries.IndexOf(m_oTriggerLineSeries as PointLineSeries);
 
-				return ((ViewXY)m_oAxisX.m_ownerView).m_listSampleDataSeries.IndexOf(m_oTriggerLineSeries as SampleDataSeries);
+				return m_oAxisX.m_ownerView.m_listSampleDataSeries.IndexOf(m_oTriggerLineSeries as SampleDataSeries);
 			}
 			return -1;
 		}
@@ -668,7 +668,7 @@ namespace Arction.Wpf.Charting
 		{
 			if (m_oAxisX != null && m_oAxisX.m_ownerView != null)
 			{
-				ViewXY viewXY = (ViewXY)m_oAxisX.m_ownerView;
+				ViewXY viewXY = m_oAxisX.m_ownerView;
 				PointLineSeriesBase seriesOld = (PointLineSeriesBase)m_oTriggerLineSeries;
 				bool isIndexInitiated = false;
 				// -1 is the only accepted way to clear the series. Any other out-of-range index

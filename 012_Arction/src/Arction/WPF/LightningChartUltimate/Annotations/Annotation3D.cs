@@ -163,7 +163,7 @@ namespace Arction.Wpf.Charting.Annotations
             // This is a reference comparison, not a value comparison. It stops the callback from
             // re-entering when InitLocationValuesObject pushes the same instance back through
             // SetCurrentValue.
-            if ((object)annotation.m_locationAxisValues == (object)obj)
+            if (annotation.m_locationAxisValues == obj)
                 return;
             // Passing null here does not leave a null location. SetLocationAxisValues replaces it
             // with a fresh (0, 0, 0) object.
@@ -493,7 +493,7 @@ namespace Arction.Wpf.Charting.Annotations
             m_pnTargetAxisValues.m_dZ = m_zAxis.VTB(z_3D + zChange, v.m_dimensions.m_fZ);
             m_pnTargetAxisValues.RaiseChanged();
             // Relays a change with flag 0 so the owner reacts and redraws after the wheel step.
-            this.ChildPropertyChanged((IChartNode)this, (object)this, 0U, "");
+            this.ChildPropertyChanged(this, this, 0U, "");
         }
 
         /// <summary>
@@ -605,8 +605,8 @@ namespace Arction.Wpf.Charting.Annotations
                                               m_zAxis.XTB(m_locationAxisValues.Z, v.m_dimensions.m_fZ));
 
                     Vector2 v_point = v.Project3Dto2D(pos);
-                    screenCoords.X = (float)v_point.X;
-                    screenCoords.Y = (float)v_point.Y;
+                    screenCoords.X = v_point.X;
+                    screenCoords.Y = v_point.Y;
                 }
             }
             else if (m_locationCoordSystem == CoordinateSystem.ScreenCoordinates)
@@ -688,7 +688,7 @@ namespace Arction.Wpf.Charting.Annotations
             {
                 m_lineTargetCrosshair = null;
             }
-            base.ChildPropertyChanged((IChartNode)this, source, flags, param);
+            base.ChildPropertyChanged(this, source, flags, param);
         }
     
         /// <summary>

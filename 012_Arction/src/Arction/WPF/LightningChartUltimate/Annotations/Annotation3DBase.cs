@@ -42,14 +42,14 @@ namespace Arction.Wpf.Charting.Annotations
         /// recreates it before use.
         /// </summary>
         [NonSerialized]
-        internal PointDoubleXYZ m_pnResizeAxisValues = new PointDoubleXYZ((IChartNode)null, 0, 0, 0);
+        internal PointDoubleXYZ m_pnResizeAxisValues = new PointDoubleXYZ(null, 0, 0, 0);
 
         /// <summary>
         /// Holds a copy of the target values taken when the mouse enters the target nib. It is not
         /// serialized, so HandleMouseOverTargetNib recreates it when null.
         /// </summary>
         [NonSerialized]
-        internal PointDoubleXYZ m_pnTargetAxisValues2D = new PointDoubleXYZ((IChartNode)null, 0, 0, 0);
+        internal PointDoubleXYZ m_pnTargetAxisValues2D = new PointDoubleXYZ(null, 0, 0, 0);
 
         #region Delegates and Events
         //Delegates and Events
@@ -513,7 +513,7 @@ namespace Arction.Wpf.Charting.Annotations
                 m_sizeScreenCoords.OnPanelSizeChanged();
 
                 // Get new position coordinates
-                SharpDX.Vector2 anchorPointDistanceFromCenter = (SharpDX.Vector2)Vector2.Zero;
+                SharpDX.Vector2 anchorPointDistanceFromCenter = Vector2.Zero;
                 // Shifts the location so the anchor stays in place relative to the edges that did
                 // not move. With anchor X = 0.5, right +20 and left 0, the X shift is 10.
                 anchorPointDistanceFromCenter.X = ((m_pnAnchor.m_fX * sensitivityAreaRight) - ((1 - m_pnAnchor.m_fX) * sensitivityAreaLeft));

@@ -109,7 +109,7 @@ namespace Arction.Wpf.Charting.Annotations
                     return new PointFloat(0, 0);
 
                 //Calculate axis values to view.
-                Vector2 ptRet = (m_ownerView as View3DBase).B3D_CalculateScreenCoordsFrom3DValues(new Vector3((float)this.m_pnTargetAxisValues.X, (float)this.m_pnTargetAxisValues.Y, (float)this.m_pnTargetAxisValues.Z));
+                Vector2 ptRet = m_ownerView.B3D_CalculateScreenCoordsFrom3DValues(new Vector3((float)this.m_pnTargetAxisValues.X, (float)this.m_pnTargetAxisValues.Y, (float)this.m_pnTargetAxisValues.Z));
                 return new PointFloat(ptRet.X, ptRet.Y);
             }
             else

@@ -292,7 +292,7 @@ namespace Arction.Wpf.Charting.Annotations
 		/// </summary>
 		/// <param name="owner">Owner view.</param>
 		public AnnotationBase(Arction.Wpf.Charting.Views.ViewBase owner)
-			: base((IChartNode)owner)
+			: base(owner)
 		{
 			m_multiViewRef = owner;
 
@@ -308,7 +308,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty VisibleProperty =
 			DependencyProperty.Register(global::A.DK.B(99), typeof(bool), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(bool)true,
+                    true,
 				new PropertyChangedCallback(VisibleChanged)));
 
 		internal static void VisibleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -333,7 +333,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty StyleProperty =
 			DependencyProperty.Register(global::A.DK.B(1344), typeof(AnnotationStyle), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(AnnotationStyle)AnnotationStyle.RectangleArrow,
+                    AnnotationStyle.RectangleArrow,
 				new PropertyChangedCallback(StyleChanged)));
 
 		internal static void StyleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -355,7 +355,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty NibStyleProperty =
 			DependencyProperty.Register(global::A.DK.B(14896), typeof(AnnotationNibStyle), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(AnnotationNibStyle)null,
+                    null,
 				new PropertyChangedCallback(OnNibStyleChanged)));
 
 		internal static void OnNibStyleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -365,7 +365,7 @@ namespace Arction.Wpf.Charting.Annotations
 			AnnotationNibStyle value = (AnnotationNibStyle)e.NewValue;
 			// This is a reference comparison, so a different instance with equal content is still
 			// applied.
-			if ((object)annotation.m_nibStyle == (object)value)
+			if (annotation.m_nibStyle == value)
 				return;
 
 			annotation.OnNibStyleChanged(value);
@@ -380,7 +380,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty AnchorProperty =
 			DependencyProperty.Register(global::A.DK.B(14913), typeof(PointFloatXY), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(PointFloatXY)null,
+                    null,
 				new PropertyChangedCallback(OnAnchorChanged)));
 
 		internal static void OnAnchorChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -388,7 +388,7 @@ namespace Arction.Wpf.Charting.Annotations
 			AnnotationBase annotation = (AnnotationBase)d;
 
 			PointFloatXY value = (PointFloatXY)e.NewValue;
-			if ((object)annotation.m_pnAnchor == (object)value)
+			if (annotation.m_pnAnchor == value)
 				return;
 
 			annotation.OnAnchorChanged(value);
@@ -402,7 +402,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty SelectedProperty =
 			DependencyProperty.Register(global::A.DK.B(14926), typeof(bool), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(bool)false,
+                    false,
 				new PropertyChangedCallback(OnSelectedChanged)));
 
 		internal static void OnSelectedChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -425,7 +425,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty LocationScreenCoordsProperty =
 			DependencyProperty.Register(global::A.DK.B(14943), typeof(PointFloatXY), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(PointFloatXY)null,
+                    null,
 				new PropertyChangedCallback(OnLocationScreenCoordsChanged)));
 
 		internal static void OnLocationScreenCoordsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -433,7 +433,7 @@ namespace Arction.Wpf.Charting.Annotations
 			AnnotationBase annotation = (AnnotationBase)d;
 
 			PointFloatXY value = (PointFloatXY)e.NewValue;
-			if ((object)annotation.m_pnLocationScreenCoords == (object)value)
+			if (annotation.m_pnLocationScreenCoords == value)
 				return;
 
 			annotation.OnLocationScreenCoordsChanged(value);
@@ -447,7 +447,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty LocationCoordinateSystemProperty =
 			DependencyProperty.Register(global::A.DK.B(14984), typeof(CoordinateSystem), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(CoordinateSystem)CoordinateSystem.ScreenCoordinates,
+                    CoordinateSystem.ScreenCoordinates,
 				new PropertyChangedCallback(OnLocationCoordinateSystemChanged)));
 
 		internal static void OnLocationCoordinateSystemChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -470,7 +470,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty TargetCoordinateSystemProperty =
 			DependencyProperty.Register(global::A.DK.B(15033), typeof(AnnotationTargetCoordinates), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(AnnotationTargetCoordinates)AnnotationTargetCoordinates.AxisValues,
+                    AnnotationTargetCoordinates.AxisValues,
 				new PropertyChangedCallback(OnTargetCoordinateSystemChanged)));
 
 		internal static void OnTargetCoordinateSystemChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -492,7 +492,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty TargetScreenCoordsProperty =
 			DependencyProperty.Register(global::A.DK.B(15078), typeof(PointFloatXY), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(PointFloatXY)null,
+                    null,
 				new PropertyChangedCallback(OnTargetScreenCoordsChanged)));
 
 		internal static void OnTargetScreenCoordsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -500,7 +500,7 @@ namespace Arction.Wpf.Charting.Annotations
 			AnnotationBase annotation = (AnnotationBase)d;
 
 			PointFloatXY value = (PointFloatXY)e.NewValue;
-			if ((object)annotation.m_targetScreenCoord == (object)value)
+			if (annotation.m_targetScreenCoord == value)
 				return;
 
 			annotation.OnTargetScreenCoordsChanged(value);
@@ -515,7 +515,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty LocationRelativeOffsetProperty =
 			DependencyProperty.Register(global::A.DK.B(15115), typeof(PointFloatXY), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(PointFloatXY)null,
+                    null,
 				new PropertyChangedCallback(OnLocationRelativeOffsetChanged)));
 
 		internal static void OnLocationRelativeOffsetChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -523,7 +523,7 @@ namespace Arction.Wpf.Charting.Annotations
 			AnnotationBase annotation = (AnnotationBase)d;
 
 			PointFloatXY value = (PointFloatXY)e.NewValue;
-			if ((object)annotation.m_pnLocationRelativeOffset == (object)value)
+			if (annotation.m_pnLocationRelativeOffset == value)
 				return;
 
 			annotation.OnLocationRelativeOffsetChanged(value);
@@ -538,7 +538,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty TextStyleProperty =
 			DependencyProperty.Register(global::A.DK.B(15160), typeof(AnnotationTextStyle), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(AnnotationTextStyle)null,
+                    null,
 				new PropertyChangedCallback(OnTextStyleChanged)));
 
 		internal static void OnTextStyleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -546,7 +546,7 @@ namespace Arction.Wpf.Charting.Annotations
 			AnnotationBase annotation = (AnnotationBase)d;
 
 			AnnotationTextStyle value = (AnnotationTextStyle)e.NewValue;
-			if ((object)annotation.m_textStyle == (object)value)
+			if (annotation.m_textStyle == value)
 				return;
 
 			annotation.OnTextStyleChanged(value);
@@ -560,7 +560,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty SizeScreenCoordsProperty =
 			DependencyProperty.Register(global::A.DK.B(15179), typeof(SizeFloatXY), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(SizeFloatXY)null,
+                    null,
 				new PropertyChangedCallback(OnSizeScreenCoordsChanged)));
 
 		internal static void OnSizeScreenCoordsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -568,7 +568,7 @@ namespace Arction.Wpf.Charting.Annotations
 			AnnotationBase annotation = (AnnotationBase)d;
 
 			SizeFloatXY value = (SizeFloatXY)e.NewValue;
-			if ((object)annotation.m_sizeScreenCoords == (object)value)
+			if (annotation.m_sizeScreenCoords == value)
 				return;
 
 			annotation.OnSizeScreenCoordsChanged(value);
@@ -582,7 +582,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty ArrowStyleBeginProperty =
 			DependencyProperty.Register(global::A.DK.B(15212), typeof(ArrowStyle), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(ArrowStyle)ArrowStyle.None,
+                    ArrowStyle.None,
 				new PropertyChangedCallback(OnArrowStyleBeginChanged)));
 
 		internal static void OnArrowStyleBeginChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -604,7 +604,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty ArrowStyleEndProperty =
 			DependencyProperty.Register(global::A.DK.B(15243), typeof(ArrowStyle), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(ArrowStyle)ArrowStyle.Arrow,
+                    ArrowStyle.Arrow,
 				new PropertyChangedCallback(OnArrowStyleEndChanged)));
 
 		internal static void OnArrowStyleEndChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -626,7 +626,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty ArrowEndAspectRatioProperty =
 			DependencyProperty.Register(global::A.DK.B(15270), typeof(float), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(float)1f,
+                    1f,
 				new PropertyChangedCallback(OnArrowEndAspectRatioChanged),
 				new CoerceValueCallback(CoerceArrowEndAspectRatio)), new ValidateValueCallback(ValidateArrowEndAspectRatio));
 
@@ -652,7 +652,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty RotateByMouseProperty =
 			DependencyProperty.Register(global::A.DK.B(15309), typeof(bool), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(bool)true,
+                    true,
 				new PropertyChangedCallback(OnRotateByMouseChanged), new CoerceValueCallback(CoerceRotateByMouse)));
 
 		internal static void OnRotateByMouseChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -674,7 +674,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty AnchorAdjustByMouseProperty =
 			DependencyProperty.Register(global::A.DK.B(15336), typeof(bool), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(bool)true,
+                    true,
 				new PropertyChangedCallback(OnAnchorAdjustByMouseChanged)));
 
 		internal static void OnAnchorAdjustByMouseChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -696,7 +696,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty ResizeByMouseProperty =
 			DependencyProperty.Register(global::A.DK.B(15375), typeof(bool), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(bool)true,
+                    true,
 				new PropertyChangedCallback(OnResizeByMouseChanged)));
 
 		internal static void OnResizeByMouseChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -718,7 +718,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty TargetMoveByMouseProperty =
 			DependencyProperty.Register(global::A.DK.B(15402), typeof(bool), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(bool)true,
+                    true,
 				new PropertyChangedCallback(OnTargetMoveByMouseChanged)));
 
 		internal static void OnTargetMoveByMouseChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -740,7 +740,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty FillProperty =
 			DependencyProperty.Register(global::A.DK.B(449), typeof(Fill), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(Fill)null,
+                    null,
 				new PropertyChangedCallback(OnFillChanged)));
 
 		internal static void OnFillChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -748,7 +748,7 @@ namespace Arction.Wpf.Charting.Annotations
 			AnnotationBase annotation = (AnnotationBase)d;
 
 			Fill value = (Fill)e.NewValue;
-			if ((object)annotation.m_fill == (object)value)
+			if (annotation.m_fill == value)
 				return;
 
 			annotation.OnFillChanged(value);
@@ -762,7 +762,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty ShadowProperty =
 			DependencyProperty.Register(global::A.DK.B(458), typeof(Shadow), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(Shadow)null,
+                    null,
 				new PropertyChangedCallback(OnShadowChanged)));
 
 		internal static void OnShadowChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -770,7 +770,7 @@ namespace Arction.Wpf.Charting.Annotations
 			AnnotationBase annotation = (AnnotationBase)d;
 
 			Shadow value = (Shadow)e.NewValue;
-			if ((object)annotation.m_shadow == (object)value)
+			if (annotation.m_shadow == value)
 				return;
 
 			annotation.OnShadowChanged(value);
@@ -784,7 +784,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty BorderLineStyleProperty =
 			DependencyProperty.Register(global::A.DK.B(15437), typeof(LineStyle), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(LineStyle)null,
+                    null,
 				new PropertyChangedCallback(OnBorderLineStyleChanged)));
 
 		internal static void OnBorderLineStyleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -792,7 +792,7 @@ namespace Arction.Wpf.Charting.Annotations
 			AnnotationBase annotation = (AnnotationBase)d;
 
 			LineStyle value = (LineStyle)e.NewValue;
-			if ((object)annotation.m_lineStyleBorder == (object)value)
+			if (annotation.m_lineStyleBorder == value)
 				return;
 
 			annotation.OnBorderLineStyleChanged(value);
@@ -806,7 +806,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty BorderVisibleProperty =
 			DependencyProperty.Register(global::A.DK.B(15468), typeof(bool), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(bool)true,
+                    true,
 				new PropertyChangedCallback(OnBorderVisibleChanged)));
 
 		internal static void OnBorderVisibleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -828,7 +828,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty ArrowLineStyleProperty =
 			DependencyProperty.Register(global::A.DK.B(15495), typeof(LineStyle), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(LineStyle)null,
+                    null,
 				new PropertyChangedCallback(OnArrowLineStyleChanged)));
 
 		internal static void OnArrowLineStyleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -836,7 +836,7 @@ namespace Arction.Wpf.Charting.Annotations
 			AnnotationBase annotation = (AnnotationBase)d;
 
 			LineStyle value = (LineStyle)e.NewValue;
-			if ((object)annotation.m_lineStyleArrow == (object)value)
+			if (annotation.m_lineStyleArrow == value)
 				return;
 
 			annotation.OnArrowLineStyleChanged(value);
@@ -850,7 +850,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty TextProperty =
 			DependencyProperty.Register(global::A.DK.B(1084), typeof(string), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(string)global::A.DK.B(14875),
+                    global::A.DK.B(14875),
 				new PropertyChangedCallback(OnTextChanged)));
 
 		internal static void OnTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -872,7 +872,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty AutoSizePaddingProperty =
 			DependencyProperty.Register(global::A.DK.B(15524), typeof(int), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(int)12,
+                    12,
 					new PropertyChangedCallback(AutoSizePaddingChanged), new CoerceValueCallback(CoerceAutoSizePadding)), new ValidateValueCallback(ValidateAutoSizePadding));
 
 		internal static void AutoSizePaddingChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -894,7 +894,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty RotateAngleProperty =
 			DependencyProperty.Register(global::A.DK.B(15555), typeof(double), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(double)0.0,
+                    0.0,
 					new PropertyChangedCallback(RotateAngleChanged), new CoerceValueCallback(CoerceRotateAngle)));
 
 		internal static void RotateAngleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -916,7 +916,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty CornerRoundRadiusProperty =
 			DependencyProperty.Register(global::A.DK.B(15578), typeof(int), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(int)10,
+                    10,
 					new PropertyChangedCallback(CornerRoundRadiusChanged), new CoerceValueCallback(CoerceCornerRoundRadius)), new ValidateValueCallback(ValidateCornerRoundRadius));
 
 		internal static void CornerRoundRadiusChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -938,7 +938,7 @@ namespace Arction.Wpf.Charting.Annotations
 		public static readonly DependencyProperty LayerGroupingProperty =
 			DependencyProperty.Register(global::A.DK.B(15613), typeof(bool), typeof(AnnotationBase),
 				new PropertyMetadata(
-					(bool)false,
+                    false,
 				new PropertyChangedCallback(LayerGroupingChanged)));
 
 		internal static void LayerGroupingChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -1309,7 +1309,7 @@ namespace Arction.Wpf.Charting.Annotations
 			m_pnTextOriginMain = default(PointFloat);
 			m_pnTextOriginSub = default(PointFloat);
 
-			m_fillSelection = new Fill((IChartNode)null);
+			m_fillSelection = new Fill(null);
 			m_fillSelection.m_color = System.Drawing.Color.White;
 			m_fillSelection.m_enumStyle = RectFillStyle.ColorOnly;
 			m_fillSelection.m_enumGradientFillType = GradientFill.Solid;
@@ -1331,26 +1331,26 @@ namespace Arction.Wpf.Charting.Annotations
 
 		private void InitializeSizeScreenCoords()
 		{
-			m_sizeScreenCoords = new SizeFloatXY((IChartNode)this, 100.0f, 50.0f);
+			m_sizeScreenCoords = new SizeFloatXY(this, 100.0f, 50.0f);
 			this.SetCurrentValue(SizeScreenCoordsProperty, m_sizeScreenCoords);
 		}
 
 		private void InitializeLocationScreenCoords()
 		{
-			m_pnLocationScreenCoords = new PointFloatXY((IChartNode)this, 150.0f, 50.0f);
+			m_pnLocationScreenCoords = new PointFloatXY(this, 150.0f, 50.0f);
 			this.SetCurrentValue(LocationScreenCoordsProperty, m_pnLocationScreenCoords);
 		}
 
 		private void InitializeAnchor()
 		{
 			// The anchor is a fraction of the box size, so (0.5, 0.5) is its centre.
-			m_pnAnchor = new PointFloatXY((IChartNode)this, 0.5f, 0.5f);
+			m_pnAnchor = new PointFloatXY(this, 0.5f, 0.5f);
 			this.SetCurrentValue(AnchorProperty, m_pnAnchor);
 		}
 
 		private void InitializeFill(int iAlpha)
 		{
-			m_fill = new Fill((IChartNode)this);
+			m_fill = new Fill(this);
 			m_fill.m_color = System.Drawing.Color.FromArgb(iAlpha, 255, 255, 192);
 			m_fill.m_colorGradient = System.Drawing.Color.FromArgb(iAlpha, 255, 128, 0);
 			m_fill.m_enumGradientFillType = GradientFill.Linear;
@@ -1359,7 +1359,7 @@ namespace Arction.Wpf.Charting.Annotations
 
 		private void InitializeLineBorder()
 		{
-			m_lineStyleBorder = new LineStyle((IChartNode)this);
+			m_lineStyleBorder = new LineStyle(this);
 			m_lineStyleBorder.m_color = DefaultColors.ZB;
 			m_lineStyleBorder.m_fWidth = 2f;
 			m_lineStyleBorder.m_enumAntiAliasing = LineAntialias.Normal;
@@ -1381,13 +1381,13 @@ namespace Arction.Wpf.Charting.Annotations
 
 		private void InitializeNibStyle()
 		{
-			m_nibStyle = new AnnotationNibStyle((IChartNode)this);
+			m_nibStyle = new AnnotationNibStyle(this);
 			this.SetCurrentValue(NibStyleProperty, m_nibStyle);
 		}
 
 		private void InitializeLineArrow()
 		{
-			m_lineStyleArrow = new LineStyle((IChartNode)this);
+			m_lineStyleArrow = new LineStyle(this);
 			m_lineStyleArrow.m_color = DefaultColors.AC;
 			m_lineStyleArrow.m_fWidth = 3f;
 			m_lineStyleArrow.m_enumAntiAliasing = LineAntialias.Normal;
@@ -1396,7 +1396,7 @@ namespace Arction.Wpf.Charting.Annotations
 
 		private void InitializeShadow()
 		{
-			m_shadow = new Shadow((IChartNode)this);
+			m_shadow = new Shadow(this);
 			m_shadow.m_offset.m_iX = 3;
 			m_shadow.m_offset.m_iY = 3;
 			m_shadow.m_offset.WRB();
@@ -1406,13 +1406,13 @@ namespace Arction.Wpf.Charting.Annotations
 		private void InitializeLocationRelativeOffset()
 		{
 			// The default offset places the location 60 pixels above the reference point.
-			m_pnLocationRelativeOffset = new PointFloatXY((IChartNode)this, 0.0f, -60f);
+			m_pnLocationRelativeOffset = new PointFloatXY(this, 0.0f, -60f);
 			this.SetCurrentValue(LocationRelativeOffsetProperty, m_pnLocationRelativeOffset);
 		}
 
 		private void InitializeTargetScreenCoord()
 		{
-			m_targetScreenCoord = new PointFloatXY((IChartNode)this, 0.0f, 0.0f);
+			m_targetScreenCoord = new PointFloatXY(this, 0.0f, 0.0f);
 			this.SetCurrentValue(TargetScreenCoordsProperty, m_targetScreenCoord);
 		}
 
@@ -2080,7 +2080,7 @@ namespace Arction.Wpf.Charting.Annotations
 
 						System.Drawing.RectangleF rectRow;
 						if (bUseGraphicsRenderer)
-							rectRow = (System.Drawing.RectangleF)this.B.QAB.WB(m_sRowStrings[i], fontActual);
+							rectRow = this.B.QAB.WB(m_sRowStrings[i], fontActual);
 						else
 							rectRow = (System.Drawing.RectangleF)this.B.TV(m_sRowStrings[i], fontActual);
 
@@ -2472,7 +2472,7 @@ namespace Arction.Wpf.Charting.Annotations
 			// The translation is truncated to whole pixels before the corner arcs are placed. The
 			// rounded outline can therefore sit up to a pixel away from the vCorners the caller
 			// computed with the unrounded transform.
-			mTransform.TranslationVector = new SharpDX.Vector3((float)(int)mTransform.TranslationVector.X, (float)(int)mTransform.TranslationVector.Y, mTransform.TranslationVector.Z);
+			mTransform.TranslationVector = new SharpDX.Vector3((int)mTransform.TranslationVector.X, (int)mTransform.TranslationVector.Y, mTransform.TranslationVector.Z);
 
 			SharpDX.Matrix mCorner = SharpDX.Matrix.Translation(fRadius, fRadius, 0f) * mTransform;
 			SharpDX.Vector2.TransformCoordinate(vArcTopLeft, ref mCorner, vArcTopLeft);
@@ -3717,18 +3717,18 @@ namespace Arction.Wpf.Charting.Annotations
 				float fNibHeight = (float)(7.0 * m_nibStyle.m_dSizeFactor);
 				// Adding 45 degrees turns the square corner nibs into diamonds. The side nibs
 				// below follow the box angle.
-				PointShapeStyle nibStyle = new PointShapeStyle((IChartNode)null, Shape.Rectangle,
+				PointShapeStyle nibStyle = new PointShapeStyle(null, Shape.Rectangle,
 					color, colorDark, System.Drawing.Color.Transparent, colorHalf, fNibWidth, fNibHeight,
 					1f,
-					(float)m_dAngle + 45f, GradientFillPoint.Edge, Direction.Down, (System.Drawing.Image)null);
+					(float)m_dAngle + 45f, GradientFillPoint.Edge, Direction.Down, null);
 
 				for (int i = 0; i < 4; i++)
 					rdNibsResize[i] = this.B.m_rd.AI(new PointFloat[] { pnPointSelectResize[i] }, nibStyle, false, false);
 
-				PointShapeStyle nibStyleSide = new PointShapeStyle((IChartNode)null, Shape.Rectangle,
+				PointShapeStyle nibStyleSide = new PointShapeStyle(null, Shape.Rectangle,
 					color, colorDark, System.Drawing.Color.Transparent, colorHalf, fNibWidth, fNibHeight,
 					1f,
-					(float)m_dAngle, GradientFillPoint.Edge, Direction.Down, (System.Drawing.Image)null);
+					(float)m_dAngle, GradientFillPoint.Edge, Direction.Down, null);
 
 				rdNibsResize[4] = this.B.m_rd.AI(new PointFloat[] { pntTopMiddle }, nibStyleSide, false, false);
 				rdNibsResize[5] = this.B.m_rd.AI(new PointFloat[] { pntRightMiddle }, nibStyleSide, false, false);
@@ -3741,10 +3741,10 @@ namespace Arction.Wpf.Charting.Annotations
 			{
 				float fNibWidth = (float)(12.0 * m_nibStyle.m_dSizeFactor);
 				float fNibHeight = (float)(14.0 * m_nibStyle.m_dSizeFactor);
-				PointShapeStyle nibRotateStyle = new PointShapeStyle((IChartNode)null, Shape.Flag,
+				PointShapeStyle nibRotateStyle = new PointShapeStyle(null, Shape.Flag,
 					color, colorDark, colorDark, colorDark, fNibWidth, fNibHeight,
 					1f,
-					(float)m_dAngle, GradientFillPoint.Edge, Direction.Down, (System.Drawing.Image)null);
+					(float)m_dAngle, GradientFillPoint.Edge, Direction.Down, null);
 				// The rotate nib shares the top-middle point with resize nib 4.
 				rdNibRotate = this.B.m_rd.AI(new PointFloat[] { pntTopMiddle }, nibRotateStyle, false, false);
 			}
@@ -3754,10 +3754,10 @@ namespace Arction.Wpf.Charting.Annotations
 			{
 				float fNibWidth = (float)(13.0 * m_nibStyle.m_dSizeFactor);
 				float fNibHeight = (float)(13.0 * m_nibStyle.m_dSizeFactor);
-				PointShapeStyle nibAnchorAdjustStyle = new PointShapeStyle((IChartNode)null, Shape.Circle,
+				PointShapeStyle nibAnchorAdjustStyle = new PointShapeStyle(null, Shape.Circle,
 					color, colorDark, System.Drawing.Color.Transparent, colorHalf, fNibWidth, fNibHeight,
 					1f,
-					(float)m_dAngle, GradientFillPoint.Edge, Direction.Down, (System.Drawing.Image)null);
+					(float)m_dAngle, GradientFillPoint.Edge, Direction.Down, null);
 				// The anchor nib is drawn at pnAnchorNib, which the caller passes as the location
 				// where the anchor lands.
 				rdNibAnchorAdjust = this.B.m_rd.AI(new PointFloat[] { pnAnchorNib }, nibAnchorAdjustStyle, false, false);
@@ -3769,10 +3769,10 @@ namespace Arction.Wpf.Charting.Annotations
 				float fNibWidth = (float)(11.0 * m_nibStyle.m_dSizeFactor);
 				float fNibHeight = (float)(11.0 * m_nibStyle.m_dSizeFactor);
 				// The target nib uses angle 0 and does not turn with the box.
-				PointShapeStyle nibTargetMoveStyle = new PointShapeStyle((IChartNode)null, Shape.Cross,
+				PointShapeStyle nibTargetMoveStyle = new PointShapeStyle(null, Shape.Cross,
 					color, colorDark, System.Drawing.Color.Transparent, colorHalf, fNibWidth, fNibHeight,
 					1f,
-					0f, GradientFillPoint.Edge, Direction.Down, (System.Drawing.Image)null);
+					0f, GradientFillPoint.Edge, Direction.Down, null);
 				rdNibTargetMove = this.B.m_rd.AI(new PointFloat[] { pnTargetNib }, nibTargetMoveStyle, false, false);
 			}
 		}
@@ -4571,13 +4571,13 @@ namespace Arction.Wpf.Charting.Annotations
 
 			if (m_textStyle.m_bVisible)
 			{
-				if (global::A.LF.DB(new PointFloat((float)x, (float)y), m_pnTextLocationMain, m_pnTextOriginMain, new SizeFloat(m_rectTextMeasured.Width, m_rectTextMeasured.Height), m_dAngle))
+				if (global::A.LF.DB(new PointFloat(x, y), m_pnTextLocationMain, m_pnTextOriginMain, new SizeFloat(m_rectTextMeasured.Width, m_rectTextMeasured.Height), m_dAngle))
 					return true;
 				// float.MinValue is the value Construct gives the sub text location, so sub-view
 				// text is tested only for AnnotationXY and only after a sub-view build has placed
 				// it.
 				if (this is AnnotationXY && m_pnTextLocationSub.X != float.MinValue
-					&& global::A.LF.DB(new PointFloat((float)x, (float)y), m_pnTextLocationSub, m_pnTextOriginSub, new SizeFloat(m_rectTextMeasured.Width, m_rectTextMeasured.Height), m_dAngle))
+					&& global::A.LF.DB(new PointFloat(x, y), m_pnTextLocationSub, m_pnTextOriginSub, new SizeFloat(m_rectTextMeasured.Width, m_rectTextMeasured.Height), m_dAngle))
 					return true;
 			}
 
@@ -4638,7 +4638,7 @@ namespace Arction.Wpf.Charting.Annotations
 		{
 			// A text style change drops the measured text. The call is relayed upward with this
 			// annotation as the relayer in every case.
-			if (relayer == (object)m_textStyle)
+			if (relayer == m_textStyle)
 			{
 				m_rectTextMeasured = System.Drawing.RectangleF.Empty;
 				ClearRenderValues();

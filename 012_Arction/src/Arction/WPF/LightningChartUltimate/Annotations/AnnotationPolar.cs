@@ -549,7 +549,7 @@ namespace Arction.Wpf.Charting.Annotations
                         m_textStyle.m_font.UpdateUsedFonts();
                     }
 
-                    m_rectTextMeasured = (System.Drawing.RectangleF)m_parentLightningChart.m_renderEngineUtils.MeasureString(m_strText, m_textStyle.m_font.m_fontWinforms);
+                    m_rectTextMeasured = m_parentLightningChart.m_renderEngineUtils.MeasureString(m_strText, m_textStyle.m_font.m_fontWinforms);
                 }
 
                 // Now take text sizes in count.

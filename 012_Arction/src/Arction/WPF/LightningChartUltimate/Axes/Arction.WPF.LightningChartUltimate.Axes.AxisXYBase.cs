@@ -209,7 +209,7 @@ namespace Arction.Wpf.Charting.Axes
 			}
 		}
 
-		public static readonly DependencyProperty MouseScalingProperty = DependencyProperty.Register(global::A.DK.B(3229), typeof(bool), typeof(AxisXYBase), (PropertyMetadata)new PropertyMetadata(true, (PropertyChangedCallback)MouseScalingChanged));
+		public static readonly DependencyProperty MouseScalingProperty = DependencyProperty.Register(global::A.DK.B(3229), typeof(bool), typeof(AxisXYBase), new PropertyMetadata(true, MouseScalingChanged));
 
 
 		/// <summary>
@@ -230,7 +230,7 @@ namespace Arction.Wpf.Charting.Axes
 			}
 		}
 
-		public static readonly DependencyProperty MouseScrollingProperty = DependencyProperty.Register(global::A.DK.B(3254), typeof(bool), typeof(AxisXYBase), (PropertyMetadata)new PropertyMetadata(true, (PropertyChangedCallback)MouseScrollingChanged));
+		public static readonly DependencyProperty MouseScrollingProperty = DependencyProperty.Register(global::A.DK.B(3254), typeof(bool), typeof(AxisXYBase), new PropertyMetadata(true, MouseScrollingChanged));
 
 
 		/// <summary>
@@ -251,7 +251,7 @@ namespace Arction.Wpf.Charting.Axes
 			}
 		}
 
-		public static readonly DependencyProperty MouseDragSnapToDivProperty = DependencyProperty.Register(global::A.DK.B(14550), typeof(bool), typeof(AxisXYBase), (PropertyMetadata)new PropertyMetadata(false, (PropertyChangedCallback)MouseDragSnapToDivChanged));
+		public static readonly DependencyProperty MouseDragSnapToDivProperty = DependencyProperty.Register(global::A.DK.B(14550), typeof(bool), typeof(AxisXYBase), new PropertyMetadata(false, MouseDragSnapToDivChanged));
 
 
 		/// <summary>
@@ -272,7 +272,7 @@ namespace Arction.Wpf.Charting.Axes
 			}
 		}
 
-		public static readonly DependencyProperty AllowSeriesDragDropProperty = DependencyProperty.Register(global::A.DK.B(14603), typeof(bool), typeof(AxisXYBase), (PropertyMetadata)new PropertyMetadata(true, (PropertyChangedCallback)AllowSeriesDragDropChanged));
+		public static readonly DependencyProperty AllowSeriesDragDropProperty = DependencyProperty.Register(global::A.DK.B(14603), typeof(bool), typeof(AxisXYBase), new PropertyMetadata(true, AllowSeriesDragDropChanged));
 
 
 		/// <summary>
@@ -292,7 +292,7 @@ namespace Arction.Wpf.Charting.Axes
 			}
 		}
 
-		public static readonly DependencyProperty ScaleNibsProperty = DependencyProperty.Register(global::A.DK.B(3210), typeof(AxisDragNib), typeof(AxisXYBase), (PropertyMetadata)new PropertyMetadata((object)null, (PropertyChangedCallback)ScaleNibsChanged));
+		public static readonly DependencyProperty ScaleNibsProperty = DependencyProperty.Register(global::A.DK.B(3210), typeof(AxisDragNib), typeof(AxisXYBase), new PropertyMetadata(null, ScaleNibsChanged));
 
 
 		/// <summary>
@@ -314,7 +314,7 @@ namespace Arction.Wpf.Charting.Axes
 			}
 		}
 
-		public static readonly DependencyProperty RangeRevertEnabledProperty = DependencyProperty.Register(global::A.DK.B(14642), typeof(bool), typeof(AxisXYBase), (PropertyMetadata)new PropertyMetadata(true, (PropertyChangedCallback)RangeRevertEnabledChanged));
+		public static readonly DependencyProperty RangeRevertEnabledProperty = DependencyProperty.Register(global::A.DK.B(14642), typeof(bool), typeof(AxisXYBase), new PropertyMetadata(true, RangeRevertEnabledChanged));
 
 
 		/// <summary>
@@ -336,7 +336,7 @@ namespace Arction.Wpf.Charting.Axes
 			}
 		}
 
-		public static readonly DependencyProperty RangeRevertMinimumProperty = DependencyProperty.Register(global::A.DK.B(14679), typeof(double), typeof(AxisXYBase), (PropertyMetadata)new PropertyMetadata((object)0.0, (PropertyChangedCallback)RangeRevertMinimumChanged));
+		public static readonly DependencyProperty RangeRevertMinimumProperty = DependencyProperty.Register(global::A.DK.B(14679), typeof(double), typeof(AxisXYBase), new PropertyMetadata(0.0, RangeRevertMinimumChanged));
 
 
 		/// <summary>
@@ -358,7 +358,7 @@ namespace Arction.Wpf.Charting.Axes
 			}
 		}
 
-		public static readonly DependencyProperty RangeRevertMaximumProperty = DependencyProperty.Register(global::A.DK.B(14716), typeof(double), typeof(AxisXYBase), (PropertyMetadata)new PropertyMetadata((object)100.0, (PropertyChangedCallback)RangeRevertMaximumChanged));
+		public static readonly DependencyProperty RangeRevertMaximumProperty = DependencyProperty.Register(global::A.DK.B(14716), typeof(double), typeof(AxisXYBase), new PropertyMetadata(100.0, RangeRevertMaximumChanged));
 
 
 		/// <summary>
@@ -380,7 +380,7 @@ namespace Arction.Wpf.Charting.Axes
 			}
 		}
 
-		public static readonly DependencyProperty ReversedProperty = DependencyProperty.Register(global::A.DK.B(3176), typeof(bool), typeof(AxisXYBase), (PropertyMetadata)new PropertyMetadata(false, (PropertyChangedCallback)ReversedChanged));
+		public static readonly DependencyProperty ReversedProperty = DependencyProperty.Register(global::A.DK.B(3176), typeof(bool), typeof(AxisXYBase), new PropertyMetadata(false, ReversedChanged));
 
 
 		/// <summary>
@@ -400,7 +400,7 @@ namespace Arction.Wpf.Charting.Axes
 			}
 		}
 
-		public static readonly DependencyProperty GridStripColorProperty = DependencyProperty.Register(global::A.DK.B(14753), typeof(Color), typeof(AxisXYBase), (PropertyMetadata)new PropertyMetadata((object)Colors.DarkOrange, (PropertyChangedCallback)GridStripColorChanged));
+		public static readonly DependencyProperty GridStripColorProperty = DependencyProperty.Register(global::A.DK.B(14753), typeof(Color), typeof(AxisXYBase), new PropertyMetadata(Colors.DarkOrange, GridStripColorChanged));
 
 
 		/// <summary>
@@ -421,7 +421,7 @@ namespace Arction.Wpf.Charting.Axes
 			}
 		}
 
-		public static readonly DependencyProperty ZoomingEnabledProperty = DependencyProperty.Register(global::A.DK.B(14782), typeof(bool), typeof(AxisXYBase), (PropertyMetadata)new PropertyMetadata(true, (PropertyChangedCallback)ZoomingEnabledChanged));
+		public static readonly DependencyProperty ZoomingEnabledProperty = DependencyProperty.Register(global::A.DK.B(14782), typeof(bool), typeof(AxisXYBase), new PropertyMetadata(true, ZoomingEnabledChanged));
 
 
 		/// <summary>
@@ -442,7 +442,7 @@ namespace Arction.Wpf.Charting.Axes
 			}
 		}
 
-		public static readonly DependencyProperty PanningEnabledProperty = DependencyProperty.Register(global::A.DK.B(14811), typeof(bool), typeof(AxisXYBase), (PropertyMetadata)new PropertyMetadata(true, (PropertyChangedCallback)PanningEnabledChanged));
+		public static readonly DependencyProperty PanningEnabledProperty = DependencyProperty.Register(global::A.DK.B(14811), typeof(bool), typeof(AxisXYBase), new PropertyMetadata(true, PanningEnabledChanged));
 
 
 		/// <summary>
@@ -463,7 +463,7 @@ namespace Arction.Wpf.Charting.Axes
 			}
 		}
 
-		public static readonly DependencyProperty ZoomOriginProperty = DependencyProperty.Register(global::A.DK.B(14840), typeof(double), typeof(AxisXYBase), (PropertyMetadata)new PropertyMetadata((object)0.0, (PropertyChangedCallback)ZoomOriginChanged));
+		public static readonly DependencyProperty ZoomOriginProperty = DependencyProperty.Register(global::A.DK.B(14840), typeof(double), typeof(AxisXYBase), new PropertyMetadata(0.0, ZoomOriginChanged));
 
 
 
@@ -473,7 +473,7 @@ namespace Arction.Wpf.Charting.Axes
 
 
 		internal AxisXYBase(Arction.Wpf.Charting.Views.ViewXY.ViewXY owner)
-				: base((IChartNode)owner)
+				: base(owner)
 		{
 			m_valueType = AxisValueType.Number;
 			SetCurrentValue(ValueTypeProperty, m_valueType);
@@ -485,7 +485,7 @@ namespace Arction.Wpf.Charting.Axes
 		/// constructors leave that to SetSubNodeOwners.
 		/// </summary>
 		internal AxisXYBase(Arction.Wpf.Charting.Views.ViewXY.ViewXY owner, bool createSubNodes)
-				: base((IChartNode)owner)
+				: base(owner)
 		{
 			XM = true;
 			Construct();
@@ -494,7 +494,7 @@ namespace Arction.Wpf.Charting.Axes
 
 		protected virtual void CreateScaleNib()
 		{
-			m_scaleNib = new AxisDragNib((IChartNode)this);
+			m_scaleNib = new AxisDragNib(this);
 			SetCurrentValue(ScaleNibsProperty, m_scaleNib);
 		}
 
@@ -503,7 +503,7 @@ namespace Arction.Wpf.Charting.Axes
 		{
 			// The test area is GM grown by 1 pixel on every side, which makes the thin axis line
 			// easier to hit.
-			if ((float)x >= GM.X - 1f && (float)x <= GM.Right + 1f && (float)y >= GM.Y - 1f && (float)y <= GM.Bottom + 1f)
+			if (x >= GM.X - 1f && x <= GM.Right + 1f && y >= GM.Y - 1f && y <= GM.Bottom + 1f)
 			{
 				return true;
 			}
@@ -532,11 +532,11 @@ namespace Arction.Wpf.Charting.Axes
 			// HM is tested first, then IM, then the axis line. Where areas overlap, the earlier
 			// test wins.
 			FM = AxisXYBase.NB.A;
-			if ((float)x >= HM.X && (float)x <= HM.Right && (float)y >= HM.Y && (float)y <= HM.Bottom)
+			if (x >= HM.X && x <= HM.Right && y >= HM.Y && y <= HM.Bottom)
 			{
 				FM = AxisXYBase.NB.C;
 			}
-			else if ((float)x >= IM.X && (float)x <= IM.Right && (float)y >= IM.Y && (float)y <= IM.Bottom)
+			else if (x >= IM.X && x <= IM.Right && y >= IM.Y && y <= IM.Bottom)
 			{
 				FM = AxisXYBase.NB.F;
 			}
@@ -778,11 +778,11 @@ namespace Arction.Wpf.Charting.Axes
 				{
 					if (this is AxisY)
 					{
-						valueDelta = m_dNibValuePerPixel * (double)deltaY;
+						valueDelta = m_dNibValuePerPixel * deltaY;
 					}
 					else if (this is AxisX)
 					{
-						valueDelta = m_dNibValuePerPixel * (double)deltaX;
+						valueDelta = m_dNibValuePerPixel * deltaX;
 					}
 					if (m_bMouseDragSnapToDiv)
 					{
@@ -996,11 +996,11 @@ namespace Arction.Wpf.Charting.Axes
 					{
 						// Screen Y grows downward, so the delta is negated for Y axes. Both axes
 						// shift the range opposite to the mouse, so the data follows the pointer.
-						valueDelta = (0.0 - m_dScrollValuePerPixel) * (double)scrollDeltaY;
+						valueDelta = (0.0 - m_dScrollValuePerPixel) * scrollDeltaY;
 					}
 					else if (this is AxisX)
 					{
-						valueDelta = m_dScrollValuePerPixel * (double)scrollDeltaX;
+						valueDelta = m_dScrollValuePerPixel * scrollDeltaX;
 					}
 					newMinimum = m_dScrollStartMinimum + valueDelta;
 					newMaximum = newMinimum + range;
@@ -1014,16 +1014,16 @@ namespace Arction.Wpf.Charting.Axes
 					float minimumCoord = axisY.YFC(m_dScrollStartMinimum, top, height);
 					float maximumCoord = axisY.YFC(m_dScrollStartMaximum, top, height);
 					int pixels = scrollDeltaY;
-					newMinimum = axisY.HAD((float)(int)minimumCoord + (float)pixels, top, height);
-					newMaximum = axisY.HAD((float)(int)maximumCoord + (float)pixels, top, height);
+					newMinimum = axisY.HAD((int)minimumCoord + (float)pixels, top, height);
+					newMaximum = axisY.HAD((int)maximumCoord + (float)pixels, top, height);
 					// If the shifted coordinates turn into an infinite value, the last finite
 					// pixel offset kept in TM is used instead, so the range stops at its last
 					// valid position. TM starts at int.MaxValue until a finite offset has been
 					// stored.
 					if (double.IsInfinity(newMaximum) || double.IsInfinity(newMinimum))
 					{
-						newMinimum = axisY.HAD((float)(int)minimumCoord + (float)TM, top, height);
-						newMaximum = axisY.HAD((float)(int)maximumCoord + (float)TM, top, height);
+						newMinimum = axisY.HAD((int)minimumCoord + (float)TM, top, height);
+						newMaximum = axisY.HAD((int)maximumCoord + (float)TM, top, height);
 					}
 					else
 					{
@@ -1040,7 +1040,7 @@ namespace Arction.Wpf.Charting.Axes
 						// JD is switched off only for these two conversions and then put back.
 						float clampOffset = axisY.ValueToCoord(newMinimum) - axisY.ValueToCoord(m_dZeroLogClamp);
 						axisY.JD = savedJD;
-						newMaximum = axisY.HAD((float)(int)maximumCoord + (float)pixels - clampOffset, top, height);
+						newMaximum = axisY.HAD((int)maximumCoord + (float)pixels - clampOffset, top, height);
 						if (m_dMinimum <= m_dZeroLogClamp)
 						{
 							clamped = true;

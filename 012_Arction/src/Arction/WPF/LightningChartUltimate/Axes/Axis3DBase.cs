@@ -184,7 +184,7 @@ namespace Arction.Wpf.Charting.Axes
 		/// numeric formatting.
 		/// </summary>
 		internal Axis3DBase(View3DBase view, bool bSetDefaultStyles, AxisDimension3D dimension)
-			: base((IChartNode)view)
+			: base(view)
 		{
 			m_bSetDefaultStyles = bSetDefaultStyles;
 			m_dimension = dimension;
@@ -244,7 +244,7 @@ namespace Arction.Wpf.Charting.Axes
 		#region RenewMaterial()
 		private void RenewMaterial()
 		{
-			m_material = new Material3D((IChartNode)this);
+			m_material = new Material3D(this);
 			this.SetCurrentValue(MaterialProperty, m_material);
 		}
 		#endregion
@@ -255,7 +255,7 @@ namespace Arction.Wpf.Charting.Axes
 		/// </summary>
 		private void RenewTitle()
 		{
-			m_title = new Titles.AxisTitle3D((IChartNode)this);
+			m_title = new Titles.AxisTitle3D(this);
 			m_title.m_strTitleText = "Axis";
 			m_title.m_dAngle = 0;
 			m_title.m_font = new WpfFont(System.Drawing.FontFamily.GenericSansSerif, 10, System.Drawing.FontStyle.Regular);
@@ -288,7 +288,7 @@ namespace Arction.Wpf.Charting.Axes
 		/// </summary>
 		private void RenewUnits()
 		{
-			m_units = new AxisTitle3D((IChartNode)this);
+			m_units = new AxisTitle3D(this);
 			m_units.m_bVisible = false;
 			m_units.m_dAngle = 0;
 			m_units.m_dDistanceToAxis = 8;
@@ -742,7 +742,7 @@ namespace Arction.Wpf.Charting.Axes
 				return null;
 
 			List<WallBase> axes = new List<WallBase>();
-			foreach (WallBase wall in (Owner as Arction.Wpf.Charting.Views.View3D.View3D).m_listWalls)
+			foreach (WallBase wall in Owner.m_listWalls)
 			{
 				if (wall.GetFirstAxis() == this)
 					axes.Add(wall);
@@ -1674,7 +1674,7 @@ namespace Arction.Wpf.Charting.Axes
 		{
 			get
 			{
-				return Owner as View3DBase;
+				return Owner;
 			}
 		}
 

@@ -211,17 +211,17 @@ namespace Arction.Wpf.Charting.Axes
 			}
 			if (m_angularUnitDisplay == AngularUnits.Degrees)
 			{
-				angleStep = MathRoutines.DegreesAsRadians((int)z);
+				angleStep = MathRoutines.DegreesAsRadians(z);
 			}
 			else if (m_angularUnitDisplay == AngularUnits.Gradians)
 			{
 				// In gradian mode the snapped number is read as gradians, so a 90 step gives 100
 				// grad labels.
-				angleStep = MathRoutines.GradsAsRadians((int)z);
+				angleStep = MathRoutines.GradsAsRadians(z);
 			}
 			else if (m_angularUnitDisplay == AngularUnits.Radians)
 			{
-				angleStep = MathRoutines.DegreesAsRadians((int)z);
+				angleStep = MathRoutines.DegreesAsRadians(z);
 			}
 			// At least one spoke is kept even when the step exceeds a full turn.
 			dMaxAmplitudeInner = Math.Floor((2 * Math.PI) / angleStep);
@@ -464,10 +464,10 @@ namespace Arction.Wpf.Charting.Axes
             double majorDivCount = paddingDraw / m_iMajorDivCount;
 			double minorDivCount = minMaxDifference / m_iMajorDivCount;
 			//
-			lineEndpoints[0] = new PointFloat((float)(m_drawCenter.X + innerCircleRadius), (float)m_drawCenter.Y);
-			lineEndpoints[1] = new PointFloat((float)(m_drawCenter.X + innerCircleRadius + paddingDraw), (float)m_drawCenter.Y);
+			lineEndpoints[0] = new PointFloat((float)(m_drawCenter.X + innerCircleRadius), m_drawCenter.Y);
+			lineEndpoints[1] = new PointFloat((float)(m_drawCenter.X + innerCircleRadius + paddingDraw), m_drawCenter.Y);
             //
-            m_rectAxisLine = new RectangleF(lineEndpoints[0].X + (float)paddingDraw / 2, lineEndpoints[0].Y, (float)paddingDraw, (float)m_iAxisThickness);
+            m_rectAxisLine = new RectangleF(lineEndpoints[0].X + (float)paddingDraw / 2, lineEndpoints[0].Y, (float)paddingDraw, m_iAxisThickness);
             //
             if (m_bReversed)
 			{

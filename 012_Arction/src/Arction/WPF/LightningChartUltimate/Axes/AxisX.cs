@@ -1112,7 +1112,7 @@ namespace Arction.Wpf.Charting.Axes
 
         protected virtual void CreateTitle()
         {
-            this.m_title = new Arction.Wpf.Charting.Titles.AxisXTitle((IChartNode)this);
+            this.m_title = new Arction.Wpf.Charting.Titles.AxisXTitle(this);
             this.m_title.m_strTitleText = @"X axis";
             this.m_title.m_dAngle = 0.0;
             this.m_title.m_font = new WpfFont(
@@ -1145,7 +1145,7 @@ namespace Arction.Wpf.Charting.Axes
 
         protected virtual void CreateUnits()
         {
-            this.m_units = new Arction.Wpf.Charting.Titles.AxisXTitle((IChartNode)this);
+            this.m_units = new Arction.Wpf.Charting.Titles.AxisXTitle(this);
             this.m_units.m_strTitleText = @"Units";
             this.m_units.m_dAngle = 0.0;
             this.m_units.m_bVisible = false;
@@ -1722,7 +1722,7 @@ namespace Arction.Wpf.Charting.Axes
                 // The log branch uses the stored log limits m_dLogMinLimitBase and
                 // m_dLogMaxLimitBase rather than recomputing them from min and max.
                 float lReturn = (float)((ConvertValueToLogOfBase(xValue) - m_dLogMinLimitBase) *
-                    (float)(m_chart.m_iWidth - 1 - m_chart.m_viewXY.m_iMarginLeft - m_chart.m_viewXY.m_iMarginRight) /
+                    (m_chart.m_iWidth - 1 - m_chart.m_viewXY.m_iMarginLeft - m_chart.m_viewXY.m_iMarginRight) /
                     (m_dLogMaxLimitBase - m_dLogMinLimitBase));
 
                 if (this.m_bReversed)
@@ -1785,7 +1785,7 @@ namespace Arction.Wpf.Charting.Axes
 
                 if (this.m_bReversed)
                 {
-                    return (double)m_chart.m_iWidth - (double)m_chart.m_viewXY.m_iMarginRight - dReturn - 1.0;
+                    return m_chart.m_iWidth - (double)m_chart.m_viewXY.m_iMarginRight - dReturn - 1.0;
                 }
                 else
                 {
@@ -1853,7 +1853,7 @@ namespace Arction.Wpf.Charting.Axes
 
                 float num = (float)((
                     ConvertValueToLogOfBase(dValue) - dMinValue) *
-                    (float)(m_chart.m_iWidth - 1 - m_chart.m_viewXY.m_iMarginLeft - m_chart.m_viewXY.m_iMarginRight) /
+                    (m_chart.m_iWidth - 1 - m_chart.m_viewXY.m_iMarginLeft - m_chart.m_viewXY.m_iMarginRight) /
                     (dMaxValue - dMinValue));
 
                 if (this.m_bReversed)
@@ -1923,7 +1923,7 @@ namespace Arction.Wpf.Charting.Axes
                         {
                             float num = (float)((ConvertValueToLogOfBase(dValues[index]) -
                                 dMinValue) *
-                                (float)(m_chart.m_iWidth - 1 - m_chart.m_viewXY.m_iMarginLeft - m_chart.m_viewXY.m_iMarginRight) /
+                                (m_chart.m_iWidth - 1 - m_chart.m_viewXY.m_iMarginLeft - m_chart.m_viewXY.m_iMarginRight) /
                                 (dMaxValue - dMinValue));
 
                             if (this.m_bReversed)
@@ -2363,7 +2363,7 @@ namespace Arction.Wpf.Charting.Axes
                             // the bars' own span without touching this axis. Because the
                             // subtraction is inside the Y-axis loop, widening is applied again for
                             // each Y axis with visible bars.
-                            AxisX tempAxis = new AxisX((ViewXY)null);
+                            AxisX tempAxis = new AxisX(null);
                             tempAxis.m_dMinimum = dMinValueOfBarSeriesValueLocations;
                             tempAxis.m_dMaximum = dMaxValueOfBarSeriesValueLocations;
 
@@ -3616,8 +3616,8 @@ namespace Arction.Wpf.Charting.Axes
         internal override bool internal_IsHit(int x, int y)
         {
             // First check if IsNotHit.
-            if (m_rcTitleBounds.Contains((float)x, (float)y)) { return false; }
-            if (m_rcUnitsBounds.Contains((float)x, (float)y)) { return false; }
+            if (m_rcTitleBounds.Contains(x, y)) { return false; }
+            if (m_rcUnitsBounds.Contains(x, y)) { return false; }
 
             /* x and y must be inside labels area */
             if (y < m_rcLabelsBounds.Y) { return false; }

@@ -423,7 +423,7 @@ namespace Arction.Wpf.Charting.Axes
 			AxisY instance = (AxisY)d;
 			MiniScale val = (MiniScale)(e.NewValue);
 			// Reference compare: assigning the same instance again does not invalidate.
-			if ((object)instance.m_miniScale == (object)val)
+			if (instance.m_miniScale == val)
 				return;
 			instance.SetMiniScale(val);
 			instance.FQB(0);
@@ -452,7 +452,7 @@ namespace Arction.Wpf.Charting.Axes
 
 			PointLineSeriesBase val = (PointLineSeriesBase)(e.NewValue);
 
-			if ((object)instance.mPalSeries == (object)val)
+			if (instance.mPalSeries == val)
 				return;
 
 			instance.mPalSeries = val;
@@ -514,7 +514,7 @@ namespace Arction.Wpf.Charting.Axes
 			AxisYTitle val = (AxisYTitle)(e.NewValue);
 
 			//If already assigned the same object, then only re-set node owner.
-			if ((object)instance.m_title == (object)val && val != null)
+			if (instance.m_title == val && val != null)
 			{
 				instance.m_title.SetSubNodeOwners(instance.m_title);
 
@@ -549,7 +549,7 @@ namespace Arction.Wpf.Charting.Axes
 			AxisYTitle val = (AxisYTitle)(e.NewValue);
 
 			//If already assigned the same object, then only re-set node owner.
-			if ((object)instance.m_units == (object)val && val != null)
+			if (instance.m_units == val && val != null)
 			{
 				instance.m_units.SetSubNodeOwners(instance.m_units);
 
@@ -1704,7 +1704,7 @@ namespace Arction.Wpf.Charting.Axes
 						}
 
 						//Extend the range by the bar widths, measured with a temporary axis
-						AxisY tempAxis = new AxisY((Arction.Wpf.Charting.Views.ViewXY.ViewXY)null);
+						AxisY tempAxis = new AxisY(null);
 						tempAxis.SetSubNodeOwners(m_ownerView);
 						tempAxis.m_dMinimum = dBarsMin;
 						tempAxis.m_dMaximum = dBarsMax;
@@ -2150,7 +2150,7 @@ namespace Arction.Wpf.Charting.Axes
 					{
 						logResult = logMinimum + ((logMaximum - logMinimum) *
 							(fGraphTop + fGraphHeight - 1 - pixel[i]) / (fGraphHeight - 1));
-						values[i] = (double)Math.Pow(m_dLogBase, logResult);
+						values[i] = Math.Pow(m_dLogBase, logResult);
 					}
 				}
 				else
@@ -2158,7 +2158,7 @@ namespace Arction.Wpf.Charting.Axes
 					for (i = 0; i < count; i++)
 					{
 						logResult = (pixel[i] - fGraphTop) * (logMaximum - logMinimum) / (fGraphHeight - 1d) + logMinimum;
-						values[i] = (double)Math.Pow(m_dLogBase, logResult);
+						values[i] = Math.Pow(m_dLogBase, logResult);
 					}
 				}
 
@@ -2345,7 +2345,7 @@ namespace Arction.Wpf.Charting.Axes
 
 							if (m_title.m_enumHorizAlign == YAxisTitleAlignmentHorizontal.Left)
 							{
-								fMaxWidth = Math.Max(fMaxWidth, (float)m_title.m_iDistanceFromAxis + m_title.EC);
+								fMaxWidth = Math.Max(fMaxWidth, m_title.m_iDistanceFromAxis + m_title.EC);
 							}
 							else if (m_title.m_enumHorizAlign == YAxisTitleAlignmentHorizontal.Center)
 							{
@@ -2363,7 +2363,7 @@ namespace Arction.Wpf.Charting.Axes
 								//Only for the secondary axis title alignment and width anchor to fMaxWidth.
 								if (!bIsYAxisMainInThisProg)
 								{
-									fMaxWidth = Math.Max(fMaxWidth, (float)m_title.m_iDistanceFromAxis + m_title.EC);
+									fMaxWidth = Math.Max(fMaxWidth, m_title.m_iDistanceFromAxis + m_title.EC);
 								}
 							}
 
@@ -2382,7 +2382,7 @@ namespace Arction.Wpf.Charting.Axes
 								//Only for the secondary axis title alignment and width anchor to fMaxWidth.
 								if (!bIsYAxisRightMainInThisProg)
 								{
-									fMaxWidth = Math.Max(fMaxWidth, (float)m_title.m_iDistanceFromAxis + m_title.EC);
+									fMaxWidth = Math.Max(fMaxWidth, m_title.m_iDistanceFromAxis + m_title.EC);
 								}
 							}
 							else if (m_title.m_enumHorizAlign == YAxisTitleAlignmentHorizontal.Center)
@@ -2395,7 +2395,7 @@ namespace Arction.Wpf.Charting.Axes
 							}
 							else //Title alignment is right
 							{
-								fMaxWidth = Math.Max(fMaxWidth, (float)m_title.m_iDistanceFromAxis + m_title.EC);
+								fMaxWidth = Math.Max(fMaxWidth, m_title.m_iDistanceFromAxis + m_title.EC);
 							}
 						}
 
@@ -2415,7 +2415,7 @@ namespace Arction.Wpf.Charting.Axes
 
 			if (m_minorTickStyle != null)
 			{
-				w = Math.Max(w, (float)m_minorTickStyle.m_iLineLength);
+				w = Math.Max(w, m_minorTickStyle.m_iLineLength);
 			}
 
 			//Take scale nib width into account
@@ -2689,12 +2689,12 @@ namespace Arction.Wpf.Charting.Axes
 		internal override bool PPB(int X, int Y)
 		{
 			// Points inside IM or HM are excluded before the axis rectangle test.
-			if (IM.Contains((float)X, (float)Y))
+			if (IM.Contains(X, Y))
 			{
 				return false;
 			}
 
-			if (HM.Contains((float)X, (float)Y))
+			if (HM.Contains(X, Y))
 			{
 				return false;
 			}
@@ -3034,7 +3034,7 @@ namespace Arction.Wpf.Charting.Axes
 		/// </summary>
 		public bool CoordToValue(int coordY, out double value, bool useDIP)
 		{
-			return CoordToValue((float)coordY, out value);
+			return CoordToValue(coordY, out value);
 		}
 
 		/// <summary>

@@ -519,7 +519,7 @@ namespace Arction.Wpf.Charting.Maps
         // Init background properties
         private void InitBackgrounds()
         {
-            m_listBackground = new MapBackgroundObservableCollection((IChartNode)this);
+            m_listBackground = new MapBackgroundObservableCollection(this);
             this.SetCurrentValue(BackgroundsProperty, m_listBackground);
         }
 
@@ -1999,7 +1999,7 @@ namespace Arction.Wpf.Charting.Maps
             {
                 flags |= 16384u;
             }
-            else if (relayer == (object)m_listBackground || relayer == (object)m_cityOptions || relayer == (object)m_landOptions || relayer == (object)m_lakeOptions || relayer == (object)m_riverOptions || relayer == (object)m_roadOptions || relayer == (object)m_otherOptions)
+            else if (relayer == m_listBackground || relayer == m_cityOptions || relayer == m_landOptions || relayer == m_lakeOptions || relayer == m_riverOptions || relayer == m_roadOptions || relayer == m_otherOptions)
             {
                 flags |= 16384u;
             }
@@ -2127,7 +2127,7 @@ namespace Arction.Wpf.Charting.Maps
             Map map = (Map)d;
             MapBackgroundObservableCollection backgrounds = (MapBackgroundObservableCollection)e.NewValue;
             // Reassigning the same collection only re-links owners and skips the redraw.
-            if ((object)map.m_listBackground == (object)backgrounds && backgrounds != null)
+            if (map.m_listBackground == backgrounds && backgrounds != null)
             {
                 map.m_listBackground.SetSubNodeOwners(map);
                 return;
@@ -2145,7 +2145,7 @@ namespace Arction.Wpf.Charting.Maps
             {
                 // A null collection is replaced with an empty one, but the property keeps the
                 // null.
-                map.m_listBackground = new MapBackgroundObservableCollection((IChartNode)map);
+                map.m_listBackground = new MapBackgroundObservableCollection(map);
             }
             map.MapPropertyHandler(16384u);
         }
@@ -2154,7 +2154,7 @@ namespace Arction.Wpf.Charting.Maps
         {
             Map map = (Map)d;
             TileLayerObservableCollection tileLayers = (TileLayerObservableCollection)e.NewValue;
-            if ((object)map.m_listTileLayers == (object)tileLayers && tileLayers != null)
+            if (map.m_listTileLayers == tileLayers && tileLayers != null)
             {
                 map.m_listTileLayers.SetSubNodeOwners(map);
                 return;
@@ -2172,7 +2172,7 @@ namespace Arction.Wpf.Charting.Maps
             {
                 // A null collection is replaced with an empty one, but the property keeps the
                 // null.
-                map.m_listTileLayers = new TileLayerObservableCollection((IChartNode)map);
+                map.m_listTileLayers = new TileLayerObservableCollection(map);
             }
             map.MapPropertyHandler(0u);
         }
@@ -2237,7 +2237,7 @@ namespace Arction.Wpf.Charting.Maps
         {
             Map map = (Map)d;
             CityOptions cityOptions = (CityOptions)e.NewValue;
-            if ((object)map.m_cityOptions == (object)cityOptions)
+            if (map.m_cityOptions == cityOptions)
             {
                 return;
             }
@@ -2249,7 +2249,7 @@ namespace Arction.Wpf.Charting.Maps
         {
             Map map = (Map)d;
             RegionOptions regionOptions = (RegionOptions)e.NewValue;
-            if ((object)map.m_landOptions == (object)regionOptions)
+            if (map.m_landOptions == regionOptions)
             {
                 return;
             }
@@ -2261,7 +2261,7 @@ namespace Arction.Wpf.Charting.Maps
         {
             Map map = (Map)d;
             RegionOptions regionOptions = (RegionOptions)e.NewValue;
-            if ((object)map.m_lakeOptions == (object)regionOptions)
+            if (map.m_lakeOptions == regionOptions)
             {
                 return;
             }
@@ -2273,7 +2273,7 @@ namespace Arction.Wpf.Charting.Maps
         {
             Map map = (Map)d;
             LineOptions lineOptions = (LineOptions)e.NewValue;
-            if ((object)map.m_riverOptions == (object)lineOptions)
+            if (map.m_riverOptions == lineOptions)
             {
                 return;
             }
@@ -2285,7 +2285,7 @@ namespace Arction.Wpf.Charting.Maps
         {
             Map map = (Map)d;
             LineOptions lineOptions = (LineOptions)e.NewValue;
-            if ((object)map.m_roadOptions == (object)lineOptions)
+            if (map.m_roadOptions == lineOptions)
             {
                 return;
             }
@@ -2297,7 +2297,7 @@ namespace Arction.Wpf.Charting.Maps
         {
             Map map = (Map)d;
             RegionOptions regionOptions = (RegionOptions)e.NewValue;
-            if ((object)map.m_otherOptions == (object)regionOptions)
+            if (map.m_otherOptions == regionOptions)
             {
                 return;
             }

@@ -26,7 +26,7 @@ namespace Arction.Wpf.Charting.Maps
 	{
 		#region DependencyProperties
 		/// <summary> Identifies the BorderLineStyle dependency property. </summary>
-		public static readonly DependencyProperty BorderLineStyleProperty = DependencyProperty.Register("BorderLineStyle", typeof(LineStyle), typeof(Region), new PropertyMetadata((LineStyle)null, new PropertyChangedCallback(BorderLineStyleChanged)));
+		public static readonly DependencyProperty BorderLineStyleProperty = DependencyProperty.Register("BorderLineStyle", typeof(LineStyle), typeof(Region), new PropertyMetadata(null, new PropertyChangedCallback(BorderLineStyleChanged)));
 		internal static void BorderLineStyleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			Region reg = (Region)d;
@@ -57,7 +57,7 @@ namespace Arction.Wpf.Charting.Maps
 
 
 		/// <summary> Identifies the Fill dependency property. </summary>
-		public static readonly DependencyProperty FillProperty = DependencyProperty.Register("Fill", typeof(Fill), typeof(Region), new PropertyMetadata((Fill)null, new PropertyChangedCallback(FillChanged)));
+		public static readonly DependencyProperty FillProperty = DependencyProperty.Register("Fill", typeof(Fill), typeof(Region), new PropertyMetadata(null, new PropertyChangedCallback(FillChanged)));
 		internal static void FillChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			Region reg = (Region)d;
@@ -154,7 +154,7 @@ namespace Arction.Wpf.Charting.Maps
 		/// Initializes a new <see cref="Region"/> instance.
 		/// </summary>
 		public Region()
-			: base((MapLayer)null, MapLayer.LayerType.Other)
+			: base(null, MapLayer.LayerType.Other)
 		{
 
 		}
@@ -272,7 +272,7 @@ namespace Arction.Wpf.Charting.Maps
 		/// </summary>
 		private void DefaultAreaFill()
 		{
-			this.m_fillArea = new Fill((IChartNode)this);
+			this.m_fillArea = new Fill(this);
 			this.m_fillArea.m_enumGradientFillType = GradientFill.Radial;
 			this.SetCurrentValue(Region.FillProperty, this.m_fillArea);
 		}
@@ -281,7 +281,7 @@ namespace Arction.Wpf.Charting.Maps
 		/// </summary>
 		private void DefaultBorderLineStyle()
 		{
-			this.m_lineStyleBorder = new LineStyle((IChartNode)this);
+			this.m_lineStyleBorder = new LineStyle(this);
 			this.SetCurrentValue(Region.BorderLineStyleProperty, this.m_lineStyleBorder);
 		}
 

@@ -415,7 +415,7 @@ namespace Arction.Wpf.Charting.Maps {
         public override void ChildPropertyChanged(object relayer, object source, uint flags, string param) {
             // Fill changes gain the options flag. Line and label changes pass on their flags
             // unchanged.
-            if (relayer == (object)m_fill)
+            if (relayer == m_fill)
                 flags |= 0x4000;
             // This object is passed up as the relayer, so the parent sees the change as coming
             // from these options.

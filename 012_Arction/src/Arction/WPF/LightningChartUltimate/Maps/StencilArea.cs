@@ -266,7 +266,7 @@ namespace Arction.Wpf.Charting.Maps
                 AxisY rayaxisy = null;
                 if (A is IntensitySeriesStencil)
                 {
-                    SeriesBaseXY intensityxyseries = (A as IntensitySeriesStencil).A as SeriesBaseXY;
+                    SeriesBaseXY intensityxyseries = (A as IntensitySeriesStencil).A;
                     if (null != intensityxyseries)
                     {
                         rayaxisx = intensityxyseries.IB;
@@ -351,7 +351,7 @@ namespace Arction.Wpf.Charting.Maps
             for (int i = 0; i < szPoints; ++i)
             {
                 // Widening float to double is exact, so both overloads store the same values.
-                dPts[i] = new PointDouble2D((double)aPoints[i].X, (double)aPoints[i].Y);
+                dPts[i] = new PointDouble2D(aPoints[i].X, aPoints[i].Y);
             }
 
 

@@ -386,7 +386,7 @@ namespace Arction.Wpf.Charting.Maps
 		/// <summary>
 		/// Dependency property backing field for AboveVectorMap.
 		/// </summary>
-		public static readonly DependencyProperty AboveVectorMapProperty = DependencyProperty.Register("AboveVectorMap", typeof(bool), typeof(TileLayer), new PropertyMetadata((bool)true, AboveVectorMapChanged));
+		public static readonly DependencyProperty AboveVectorMapProperty = DependencyProperty.Register("AboveVectorMap", typeof(bool), typeof(TileLayer), new PropertyMetadata(true, AboveVectorMapChanged));
 
 		/// <summary>
 		/// Dependency property backing field for Type.
@@ -401,12 +401,12 @@ namespace Arction.Wpf.Charting.Maps
 		/// <summary>
 		/// Dependency property backing field for Visible.
 		/// </summary>
-		public static readonly DependencyProperty VisibleProperty = DependencyProperty.Register("Visible", typeof(bool), typeof(TileLayer), new PropertyMetadata((bool)true, VisibleChanged));
+		public static readonly DependencyProperty VisibleProperty = DependencyProperty.Register("Visible", typeof(bool), typeof(TileLayer), new PropertyMetadata(true, VisibleChanged));
 
 		/// <summary>
 		/// Dependency property backing field for CacheImages.
 		/// </summary>
-		public static readonly DependencyProperty CacheImagesProperty = DependencyProperty.Register("CacheImages", typeof(bool), typeof(TileLayer), new PropertyMetadata((bool)true, CacheImagesChanged));
+		public static readonly DependencyProperty CacheImagesProperty = DependencyProperty.Register("CacheImages", typeof(bool), typeof(TileLayer), new PropertyMetadata(true, CacheImagesChanged));
 
 		/// <summary>
 		/// Dependency property backing field for CacheFetchCount.

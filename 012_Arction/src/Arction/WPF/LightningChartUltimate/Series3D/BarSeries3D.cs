@@ -435,7 +435,7 @@ namespace Arction.Wpf.Charting.Series3D
             if (!m_bVisible || m_aValues == null) return;
 
 
-            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = this.A as Arction.Wpf.Charting.Views.View3D.View3D;
+            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = A;
             // The axis references are resolved lazily when any of them is still missing.
             if (AJ == null || ZI == null || EL == null) SBC();
 
@@ -780,7 +780,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         private A.DJ CreateSimpleBar(double yValue, double yBase, float barWidth, float lfBarDepth)
         {
-            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = this.A as Arction.Wpf.Charting.Views.View3D.View3D;
+            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = A;
             double barYValueScreenBottom = ZI.XTB(yBase, aoOwner.m_dimensions.m_fY);
             double barYValueScreenTop = ZI.XTB(yValue + yBase, aoOwner.m_dimensions.m_fY);
             // Height is taken in screen units, so bars whose base is above their top still get a
@@ -794,7 +794,7 @@ namespace Arction.Wpf.Charting.Series3D
             // The corner size is a percentage of the bar width. The default 25 on a width of 2
             // gives 0.5.
             float cornerSizePercent = (float)m_dCornerPercentage * barWidth / 100;
-            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = this.A as Arction.Wpf.Charting.Views.View3D.View3D;
+            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = A;
             double barYValueScreenBottom = ZI.XTB(yBase, aoOwner.m_dimensions.m_fY);
             double barYValueScreenTop = ZI.XTB(yValue + yBase, aoOwner.m_dimensions.m_fY);
             float lfActualHeight = (float)System.Math.Abs(barYValueScreenTop - barYValueScreenBottom);
@@ -803,7 +803,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         private A.DJ CreateCylinderBar(double yValue, double yBase, float barWidth, float lfBarDepth, int iDetailLevel)
         {
-            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = this.A as Arction.Wpf.Charting.Views.View3D.View3D;
+            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = A;
             double barYValueScreenBottom = ZI.XTB(yBase, aoOwner.m_dimensions.m_fY);
             double barYValueScreenTop = ZI.XTB(yValue + yBase, aoOwner.m_dimensions.m_fY);
             float lfActualHeight = (float)System.Math.Abs(barYValueScreenTop - barYValueScreenBottom);
@@ -813,7 +813,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         private A.DJ CreateConeBar(double yValue, double yBase, float barWidth, float lfBarDepth, int iDetailLevel, bool bReversed)
         {
-            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = this.A as Arction.Wpf.Charting.Views.View3D.View3D;
+            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = A;
             double barYValueScreenBottom = ZI.XTB(yBase, aoOwner.m_dimensions.m_fY);
             double barYValueScreenTop = ZI.XTB(yValue + yBase, aoOwner.m_dimensions.m_fY);
             float lfActualHeight = (float)System.Math.Abs(barYValueScreenTop - barYValueScreenBottom);
@@ -822,7 +822,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         private A.DJ CreateRoundedCylinderBar(double yValue, double yBase, float barWidth, float lfBarDepth, int iDetailLevel, int pDetailLevel)
         {
-            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = this.A as Arction.Wpf.Charting.Views.View3D.View3D;
+            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = A;
             float cornerSizePercent = (float)m_dCornerPercentage * barWidth / 100;
             double barYValueScreenBottom = ZI.XTB(yBase, aoOwner.m_dimensions.m_fY);
             double barYValueScreenTop = ZI.XTB(yValue + yBase, aoOwner.m_dimensions.m_fY);
@@ -832,7 +832,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         private A.DJ CreatePyramidBar(double yValue, double yBase, float barWidth, float lfBarDepth, bool bReversed)
         {
-            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = this.A as Arction.Wpf.Charting.Views.View3D.View3D;
+            Arction.Wpf.Charting.Views.View3D.View3D aoOwner = A;
             double barYValueScreenBottom = ZI.XTB(yBase, aoOwner.m_dimensions.m_fY);
             double barYValueScreenTop = ZI.XTB(yValue + yBase, aoOwner.m_dimensions.m_fY);
             float lfActualHeight = (float)System.Math.Abs(barYValueScreenTop - barYValueScreenBottom);
@@ -900,7 +900,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         internal override int GPB()
         {
-            return (int)m_iPointsInArray;
+            return m_iPointsInArray;
         }
 
         internal override PointDouble3D HPB(int index)

@@ -354,7 +354,7 @@ namespace Arction.Wpf.Charting.Series3D
 			if (!m_bLineVisible && !m_bPointsVisible)
 				return;
 
-			View3D view = m_ownerView as View3D;
+			View3D view = m_ownerView;
 			if (view == null)
 				return;
 			if (m_xAxisCurrent == null || m_yAxisCurrent == null || m_zAxisCurrent == null)
@@ -556,7 +556,7 @@ namespace Arction.Wpf.Charting.Series3D
 				return false;
 			}
 
-			Ray mouseRay = m_ownerView.GetRayFromScreenPosition(new Vector2((float)x, (float)y));
+			Ray mouseRay = m_ownerView.GetRayFromScreenPosition(new Vector2(x, y));
 			float fMouseVectorLength;
 			bool bIsMouseOver = IsMouseOver3DObject(x, y, mouseRay, out fMouseVectorLength);
 			if (bIsMouseOver)
@@ -592,14 +592,14 @@ namespace Arction.Wpf.Charting.Series3D
 			if (m_line != null)
 			{
 				//Get lines in world space
-				Vector3[] world = ((View3D)m_ownerView).GetPixels(m_aPoints, m_xAxisCurrent, m_yAxisCurrent, m_zAxisCurrent, m_iPointsInArray);
+				Vector3[] world = m_ownerView.GetPixels(m_aPoints, m_xAxisCurrent, m_yAxisCurrent, m_zAxisCurrent, m_iPointsInArray);
 				
 				//Loop all individual lines
 				for (int i = 0; i < m_iPointsInArray - 1; i++)
 				{
 					//Individual line
-					Vector3 vectorL1 = new Vector3((float)world[i].X, (float)world[i].Y, (float)world[i].Z);
-					Vector3 vectorL2 = new Vector3((float)world[i + 1].X, (float)world[i + 1].Y, (float)world[i + 1].Z);
+					Vector3 vectorL1 = new Vector3(world[i].X, world[i].Y, world[i].Z);
+					Vector3 vectorL2 = new Vector3(world[i + 1].X, world[i + 1].Y, world[i + 1].Z);
 
 					float fClosestMouseVectorLengthLine = float.NaN;
 					Vector3 intersectionPointLine = default(Vector3);

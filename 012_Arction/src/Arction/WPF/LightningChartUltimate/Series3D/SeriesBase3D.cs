@@ -150,7 +150,7 @@ namespace Arction.Wpf.Charting.Series3D
 
            DependencyProperty.Register("Material", typeof(Material3D), typeof(SeriesBase3D),
 
-                 new PropertyMetadata((Material3D)null, new PropertyChangedCallback(MaterialChanged)));
+                 new PropertyMetadata(null, new PropertyChangedCallback(MaterialChanged)));
 
 
 

@@ -65,7 +65,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         public static readonly DependencyProperty LightedSurfaceProperty =
                     DependencyProperty.Register("LightedSurface", typeof(LightedSurfaceSide), typeof(SurfaceGridSeries3D),
-                    new PropertyMetadata((object)LightedSurfaceSide.Top, new PropertyChangedCallback(LightedSurfaceChanged)));
+                    new PropertyMetadata(LightedSurfaceSide.Top, new PropertyChangedCallback(LightedSurfaceChanged)));
                     
         /// <summary>
         /// Gets or sets surface side which is being lit.
@@ -102,7 +102,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         public static readonly DependencyProperty ContourLineWidthProperty =
                     DependencyProperty.Register("ContourLineWidth", typeof(Double), typeof(SurfaceGridSeries3D),
-                    new PropertyMetadata((object)1.0, new PropertyChangedCallback(ContourLineWidthChanged)));
+                    new PropertyMetadata(1.0, new PropertyChangedCallback(ContourLineWidthChanged)));
                     
         /// <summary>
         /// Gets or sets contour line width.
@@ -135,7 +135,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         public static readonly DependencyProperty ContourLineTypeProperty =
                     DependencyProperty.Register("ContourLineType", typeof(ContourLineType), typeof(SurfaceGridSeries3D),
-                    new PropertyMetadata((object)ContourLineType.FastColorZones, new PropertyChangedCallback(ContourLineTypeChanged)));
+                    new PropertyMetadata(ContourLineType.FastColorZones, new PropertyChangedCallback(ContourLineTypeChanged)));
                     
         /// <summary>
         /// Gets or sets contour line type.
@@ -168,7 +168,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         public static readonly DependencyProperty DrawWireframeThroughProperty =
                     DependencyProperty.Register("DrawWireframeThrough", typeof(Boolean), typeof(SurfaceGridSeries3D),
-                    new PropertyMetadata((object)false, new PropertyChangedCallback(DrawWireframeThroughChanged)));
+                    new PropertyMetadata(false, new PropertyChangedCallback(DrawWireframeThroughChanged)));
                     
         /// <summary>
         /// Gets or sets if draws wireframe through the 
@@ -202,7 +202,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         public static readonly DependencyProperty FillProperty =
                     DependencyProperty.Register("Fill", typeof(SurfaceFillStyle), typeof(SurfaceGridSeries3D),
-                    new PropertyMetadata((object)SurfaceFillStyle.Paletted, new PropertyChangedCallback(FillChanged)));
+                    new PropertyMetadata(SurfaceFillStyle.Paletted, new PropertyChangedCallback(FillChanged)));
                     
         /// <summary>
         /// Gets or sets surface fill.
@@ -235,7 +235,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         public static readonly DependencyProperty BitmapFillProperty =
                     DependencyProperty.Register("BitmapFill", typeof(BitmapFill3D), typeof(SurfaceGridSeries3D),
-                    new PropertyMetadata((object)null, new PropertyChangedCallback(BitmapFillChanged)));
+                    new PropertyMetadata(null, new PropertyChangedCallback(BitmapFillChanged)));
                     
         /// <summary>
         /// Gets or sets surface Bitmap fill style fill.
@@ -269,7 +269,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         public static readonly DependencyProperty RangeMaxXProperty =
                     DependencyProperty.Register("RangeMaxX", typeof(Double), typeof(SurfaceGridSeries3D),
-                    new PropertyMetadata((object)100.0, new PropertyChangedCallback(RangeMaxXChanged)));
+                    new PropertyMetadata(100.0, new PropertyChangedCallback(RangeMaxXChanged)));
                     
         /// <summary>
         /// Gets or sets maximum X range value.
@@ -302,7 +302,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         public static readonly DependencyProperty RangeMinXProperty =
                     DependencyProperty.Register("RangeMinX", typeof(Double), typeof(SurfaceGridSeries3D),
-                    new PropertyMetadata((object)0.0, new PropertyChangedCallback(RangeMinXChanged)));
+                    new PropertyMetadata(0.0, new PropertyChangedCallback(RangeMinXChanged)));
                     
         /// <summary>
         /// Gets or sets minimum X range value.
@@ -335,7 +335,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         public static readonly DependencyProperty RangeMaxZProperty =
                     DependencyProperty.Register("RangeMaxZ", typeof(Double), typeof(SurfaceGridSeries3D),
-                    new PropertyMetadata((object)100.0, new PropertyChangedCallback(RangeMaxZChanged)));
+                    new PropertyMetadata(100.0, new PropertyChangedCallback(RangeMaxZChanged)));
                     
         /// <summary>
         /// Gets or sets maximum Z range value.
@@ -368,7 +368,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         public static readonly DependencyProperty RangeMinZProperty =
                     DependencyProperty.Register("RangeMinZ", typeof(Double), typeof(SurfaceGridSeries3D),
-                    new PropertyMetadata((object)0.0, new PropertyChangedCallback(RangeMinZChanged)));
+                    new PropertyMetadata(0.0, new PropertyChangedCallback(RangeMinZChanged)));
                     
         /// <summary>
         /// Gets or sets minimum Z range value.
@@ -401,7 +401,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         public static readonly DependencyProperty WireframeTypeProperty =
                     DependencyProperty.Register("WireframeType", typeof(SurfaceWireframeType), typeof(SurfaceGridSeries3D),
-                    new PropertyMetadata((object)SurfaceWireframeType.Wireframe, new PropertyChangedCallback(WireframeTypeChanged)));
+                    new PropertyMetadata(SurfaceWireframeType.Wireframe, new PropertyChangedCallback(WireframeTypeChanged)));
                     
         /// <summary>
         /// Gets or sets wireframe type.
@@ -434,7 +434,7 @@ namespace Arction.Wpf.Charting.Series3D
 
         public static readonly DependencyProperty SmoothShadingProperty =
                     DependencyProperty.Register("SmoothShading", typeof(Boolean), typeof(SurfaceGridSeries3D),
-                    new PropertyMetadata((object)true, new PropertyChangedCallback(SmoothShadingChanged)));
+                    new PropertyMetadata(true, new PropertyChangedCallback(SmoothShadingChanged)));
                     
         /// <summary>
         /// Gets or sets smooth shading.
@@ -666,7 +666,7 @@ namespace Arction.Wpf.Charting.Series3D
             }
 
             // Update 3D draw places.
-            Views.View3D.View3D view = this.A as Views.View3D.View3D;
+            Views.View3D.View3D view = A;
 
             if (view == null || B == null)
                 return SurfaceGridInsertResult.NoData;
@@ -910,7 +910,7 @@ namespace Arction.Wpf.Charting.Series3D
           }
 
             // Update 3D draw places.
-            Views.View3D.View3D view = this.A as Views.View3D.View3D;
+            Views.View3D.View3D view = A;
 
             if (view == null || B == null)
                 return SurfaceGridInsertResult.NoData;

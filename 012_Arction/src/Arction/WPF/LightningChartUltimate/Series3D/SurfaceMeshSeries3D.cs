@@ -325,8 +325,8 @@ namespace Arction.Wpf.Charting.Series3D
             if (g.m_bPrimarySurfaceSideLit == newValue)
                 return;
             g.m_bPrimarySurfaceSideLit = newValue;
-            g.ResetRendering((RenderRebuildingModeFlags)(
-                RenderRebuildingModeFlags.ResetLight));
+            g.ResetRendering(
+                RenderRebuildingModeFlags.ResetLight);
         }
 
         internal static void ContourLineWidthChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -337,8 +337,8 @@ namespace Arction.Wpf.Charting.Series3D
                 return;
             g.m_dContourLineWidth = newValue;
             // A contour line width change only requests a light reset, not a renderer rebuild.
-            g.ResetRendering((RenderRebuildingModeFlags)(
-                RenderRebuildingModeFlags.ResetLight));
+            g.ResetRendering(
+                RenderRebuildingModeFlags.ResetLight);
         }
 
         internal static void ContourLineTypeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -350,8 +350,8 @@ namespace Arction.Wpf.Charting.Series3D
             g.m_contourLineType = (ContourLineType3D)newValue;
             // Changing the contour or wireframe type rebuilds the renderer, because it changes
             // which drawing modes the query methods report.
-            g.ResetRendering((RenderRebuildingModeFlags)(
-                RenderRebuildingModeFlags.ResetRenderer));
+            g.ResetRendering(
+                RenderRebuildingModeFlags.ResetRenderer);
         }
 
         internal static void WireframeTypeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -361,8 +361,8 @@ namespace Arction.Wpf.Charting.Series3D
             if (g.m_wireframeType == newValue)
                 return;
             g.m_wireframeType = newValue;
-            g.ResetRendering((RenderRebuildingModeFlags)(
-                RenderRebuildingModeFlags.ResetRenderer));
+            g.ResetRendering(
+                RenderRebuildingModeFlags.ResetRenderer);
         }
 
         internal static void SmoothShadingChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -374,9 +374,9 @@ namespace Arction.Wpf.Charting.Series3D
             g.m_bSmoothShading = newValue;
             // Smooth shading changes both the geometry normals and the lighting, so both get
             // rebuilt.
-            g.ResetRendering((RenderRebuildingModeFlags)(
+            g.ResetRendering(
                 RenderRebuildingModeFlags.ResetRenderer |
-                RenderRebuildingModeFlags.ResetLight));
+                RenderRebuildingModeFlags.ResetLight);
         }
 
 		internal static void DrawWireframeThroughChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -386,8 +386,8 @@ namespace Arction.Wpf.Charting.Series3D
 			if (g.m_bDrawWireframeThrough == newValue)
 				return;
 			g.m_bDrawWireframeThrough = newValue;
-			g.ResetRendering((RenderRebuildingModeFlags)(
-				RenderRebuildingModeFlags.ResetLight));
+			g.ResetRendering(
+                RenderRebuildingModeFlags.ResetLight);
 		}
 
         internal static void FillChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -398,7 +398,7 @@ namespace Arction.Wpf.Charting.Series3D
                 return;
             g.m_fillStyle = newValue;
             // Zero flags still invalidate rendering, but without a renderer or light rebuild.
-            g.ResetRendering((RenderRebuildingModeFlags)0);
+            g.ResetRendering(0);
         }
 
         internal static void BitmapFillChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -410,7 +410,7 @@ namespace Arction.Wpf.Charting.Series3D
             if (g.m_bitmapFill == newValue)
                 return;
             g.SetBitmapFillInternal(newValue);
-            g.ResetRendering((RenderRebuildingModeFlags)0);
+            g.ResetRendering(0);
         }
 
         #endregion

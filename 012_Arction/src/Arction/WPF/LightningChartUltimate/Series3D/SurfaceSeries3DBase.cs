@@ -1185,7 +1185,7 @@ namespace Arction.Wpf.Charting.Series3D
 		{
 			// Without a view, chart or renderer, nothing is rebuilt and previous geometry stays
 			// untouched.
-			View3D view3D = this.A as View3D;
+			View3D view3D = A;
 			if (view3D == null || B == null || B.m_rd == null)
 			{
 				return;
@@ -1303,8 +1303,8 @@ namespace Arction.Wpf.Charting.Series3D
 					// Texture coordinates span 0..maxU across the columns and 0..maxV across the
 					// rows. With 5 columns and maxU 1, stepU is 0.25. The mirror flags pick which
 					// axis is flipped.
-					float stepU = maxU / (float)(columnCount - 1);
-					float stepV = maxV / (float)(rowCount - 1);
+					float stepU = maxU / (columnCount - 1);
+					float stepV = maxV / (rowCount - 1);
 					bool mirrorHorizontal = m_bitmapFill.m_bMirrorHorizontal;
 					bool mirrorVertical = m_bitmapFill.m_bMirrorVertical;
 					if (mirrorHorizontal && mirrorVertical)
@@ -1314,8 +1314,8 @@ namespace Arction.Wpf.Charting.Series3D
 							for (int column = 0; column < columnCount; column++)
 							{
 								NL.F[vertexIndex].B = positions[column][row];
-								NL.F[vertexIndex].F.X = maxU - (float)column * stepU;
-								NL.F[vertexIndex].F.Y = (float)row * stepV;
+								NL.F[vertexIndex].F.X = maxU - column * stepU;
+								NL.F[vertexIndex].F.Y = row * stepV;
 								vertexIndex++;
 							}
 						}
@@ -1327,8 +1327,8 @@ namespace Arction.Wpf.Charting.Series3D
 							for (int column = 0; column < columnCount; column++)
 							{
 								NL.F[vertexIndex].B = positions[column][row];
-								NL.F[vertexIndex].F.X = maxU - (float)column * stepU;
-								NL.F[vertexIndex].F.Y = maxV - (float)row * stepV;
+								NL.F[vertexIndex].F.X = maxU - column * stepU;
+								NL.F[vertexIndex].F.Y = maxV - row * stepV;
 								vertexIndex++;
 							}
 						}
@@ -1340,8 +1340,8 @@ namespace Arction.Wpf.Charting.Series3D
 							for (int column = 0; column < columnCount; column++)
 							{
 								NL.F[vertexIndex].B = positions[column][row];
-								NL.F[vertexIndex].F.X = (float)column * stepU;
-								NL.F[vertexIndex].F.Y = (float)row * stepV;
+								NL.F[vertexIndex].F.X = column * stepU;
+								NL.F[vertexIndex].F.Y = row * stepV;
 								vertexIndex++;
 							}
 						}
@@ -1353,8 +1353,8 @@ namespace Arction.Wpf.Charting.Series3D
 							for (int column = 0; column < columnCount; column++)
 							{
 								NL.F[vertexIndex].B = positions[column][row];
-								NL.F[vertexIndex].F.X = (float)column * stepU;
-								NL.F[vertexIndex].F.Y = maxV - (float)row * stepV;
+								NL.F[vertexIndex].F.X = column * stepU;
+								NL.F[vertexIndex].F.Y = maxV - row * stepV;
 								vertexIndex++;
 							}
 						}
@@ -2244,10 +2244,10 @@ namespace Arction.Wpf.Charting.Series3D
 				double z = 0.0;
 				for (int i = 0; i < height; i++)
 				{
-					z = zMin + (zMax - zMin) * (double)rowIndex / (double)(height - 1);
+					z = zMin + (zMax - zMin) * rowIndex / (height - 1);
 					for (int j = 0; j < width; j++)
 					{
-						x = xMin + (xMax - xMin) * (double)j / (double)(width - 1);
+						x = xMin + (xMax - xMin) * j / (width - 1);
 						// In Format32bppArgb memory, each pixel is stored as bytes in the order B,
 						// G, R, A.
 						int offset = i * stride + j * 4;
@@ -2264,7 +2264,7 @@ namespace Arction.Wpf.Charting.Series3D
 							// Height scales with the sum of the three channels over 765 (3*255).
 							// White maps to yMax and black to yMin. Mid grey 128,128,128 gives
 							// yMin + 0.502*(yMax-yMin).
-							y = yMin + (yMax - yMin) * (double)((int)red + (int)blue + (int)green) / 765.0;
+							y = yMin + (yMax - yMin) * (red + blue + green) / 765.0;
 						}
 						m_data[j, rowIndex] = new SurfacePoint(x, y, z, System.Windows.Media.Color.FromArgb(alpha, red, green, blue));
 					}

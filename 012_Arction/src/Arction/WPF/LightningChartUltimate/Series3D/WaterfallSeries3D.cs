@@ -165,7 +165,7 @@ namespace Arction.Wpf.Charting.Series3D
 			if(k < 1)
 				return;
 
-			Arction.Wpf.Charting.Views.View3D.View3D v3 = this.A as Arction.Wpf.Charting.Views.View3D.View3D;
+			Arction.Wpf.Charting.Views.View3D.View3D v3 = A;
 			// Normals are indexed as [first data index][second data index], matching m_data.
 			Vector3[][] v3Nrm = v3.EAC(m_data, this);
 			// create a surface mapping an array of base level points ("bottom surface") and

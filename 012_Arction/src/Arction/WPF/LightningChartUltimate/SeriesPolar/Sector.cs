@@ -990,8 +990,8 @@ namespace Arction.Wpf.Charting.SeriesPolar
             // The title moves outward by half its measured size along the bisector. This keeps the
             // text from overlapping the arc, for example by half the text width to the right at
             // angle 0.
-            x += (int)(Math.Cos(tmpAngle) * ((double)titleWidth.Width) / 2.0);
-            y += (int)(Math.Sin(tmpAngle)*((double)titleWidth.Height)/2.0);
+            x += (int)(Math.Cos(tmpAngle) * titleWidth.Width / 2.0);
+            y += (int)(Math.Sin(tmpAngle)* titleWidth.Height / 2.0);
 
             m_pointTitle = new PointFloat(x, y);
             m_pointTitle.X += m_title.m_pointOffset.X;

@@ -514,7 +514,7 @@ namespace Arction.Wpf.Charting.SeriesPolar
 			m_title.m_bVisible = false;
 			m_title.m_strTitleText = DK.B(31055);
 			m_title.m_dAngle = 0.0;
-			m_title.m_font = new Arction.Wpf.Charting.WpfFont( System.Drawing.FontFamily.GenericSansSerif, (double)12, System.Drawing.FontStyle.Regular );
+			m_title.m_font = new Arction.Wpf.Charting.WpfFont( System.Drawing.FontFamily.GenericSansSerif, 12, System.Drawing.FontStyle.Regular );
 			m_title.m_color = System.Drawing.Color.Red;
 			m_title.m_shadow.m_color = System.Drawing.Color.FromArgb( 200, System.Drawing.Color.Black );
 			m_title.m_shadow.m_style = TextShadowStyle.DropShadow;

@@ -533,7 +533,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// <param name="axisX">X-axis to bind to.</param>
 		/// <param name="axisY">Y-axis to bind to.</param>
 		public Band(ViewXY owner, AxisX axisX, AxisY axisY)
-			: base((IChartNode)owner)
+			: base(owner)
 		{
 			//Set YAxis
 			m_dstAxisY = axisY;
@@ -591,7 +591,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// </summary>
 		private void CreateDefaultFill()
 		{
-			m_fill = new Fill((IChartNode)this);
+			m_fill = new Fill(this);
 			m_fill.m_color = Color.FromArgb(150, Color.Silver);
 			m_fill.m_colorGradient = Color.FromArgb(150, Color.Gray);
 			this.SetCurrentValue(FillProperty, m_fill);
@@ -605,7 +605,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// </summary>
 		private void CreateDefaultSeriesTitle()
 		{
-			m_title = new SeriesTitle((IChartNode)this);
+			m_title = new SeriesTitle(this);
 			m_title.m_shadow.m_style = TextShadowStyle.Off;
 			m_title.m_strTitleText = "Band";
 			m_title.m_enumHorizAlign = AlignmentHorizontal.Right;
@@ -773,7 +773,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 				if (m_fill == null)
 				{
 					//It is a null-pointer reference -> create default fill
-					m_fill = new Fill((IChartNode)this);
+					m_fill = new Fill(this);
 					m_fill.m_color = Color.FromArgb(150, Color.Silver);
 					m_fill.m_colorGradient = Color.FromArgb(150, Color.Gray);
 				}

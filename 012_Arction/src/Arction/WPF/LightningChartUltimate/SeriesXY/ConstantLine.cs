@@ -46,19 +46,19 @@ namespace Arction.Wpf.Charting.SeriesXY
 
 		//Title.
 		public static readonly DependencyProperty TitleProperty = DependencyProperty.Register("Title", typeof(SeriesTitle), typeof(ConstantLine),
-				new PropertyMetadata((SeriesTitle)null, new PropertyChangedCallback(TitleChanged)));
+				new PropertyMetadata(null, new PropertyChangedCallback(TitleChanged)));
 
 		//LineStyle.
 		public static readonly DependencyProperty LineStyleProperty = DependencyProperty.Register("LineStyle", typeof(LineStyle), typeof(ConstantLine),
-				new PropertyMetadata((LineStyle)null, new PropertyChangedCallback(LineStyleChanged)));
+				new PropertyMetadata(null, new PropertyChangedCallback(LineStyleChanged)));
 
 		//Value.
 		public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(double), typeof(ConstantLine),
-				new PropertyMetadata((double)0.0, new PropertyChangedCallback(ValueInternalChanged)));
+				new PropertyMetadata(0.0, new PropertyChangedCallback(ValueInternalChanged)));
 
 		//Behind.
 		public static readonly DependencyProperty BehindProperty = DependencyProperty.Register("Behind", typeof(bool), typeof(ConstantLine),
-				new PropertyMetadata((bool)false, new PropertyChangedCallback(BehindChanged)));
+				new PropertyMetadata(false, new PropertyChangedCallback(BehindChanged)));
 
 		//MoveByMouse.
 		public static readonly DependencyProperty MoveByMouseProperty = DependencyProperty.Register("MoveByMouse", typeof(bool), typeof(ConstantLine),
@@ -472,7 +472,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 					{
 						// Uses a Manhattan distance, so a press becomes a drag only after moving
 						// more than 5 pixels, e.g. 3 across plus 3 down.
-						int diffx = Math.Abs((int)iCurrX - m_iMouseX) + Math.Abs((int)iCurrY - m_iMouseY);
+						int diffx = Math.Abs(iCurrX - m_iMouseX) + Math.Abs(iCurrY - m_iMouseY);
 						if (5 < diffx)
 						{
 							m_mouseState = ObjectMouseState.Drag;

@@ -44,8 +44,8 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// <param name="axisY">Vertical Yaxis.</param>
 		public FreeformPointLineSeries(ViewXY owner, AxisX axisX, AxisY axisY) : base(owner)
 		{
-			m_axisY = (AxisY)axisY;
-			m_axisX = (AxisX)axisX;
+			m_axisY = axisY;
+			m_axisX = axisX;
 			SetOwner(owner);
 			Construct();
 		}//constructor
@@ -75,7 +75,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// <value>Points.</value>
 		public static readonly DependencyProperty PointsProperty = DependencyProperty.Register(
 			StringTable.Get(16360), typeof(SeriesPoint[]), typeof(FreeformPointLineSeries),
-			new PropertyMetadata((object)null, new PropertyChangedCallback(PointsChanged)));
+			new PropertyMetadata(null, new PropertyChangedCallback(PointsChanged)));
 
 		/// <summary>
 		/// Points type. This is a dependency property - it supports data binding, storyboarding, animations and styles.
@@ -83,7 +83,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// <value>Points type.</value>
 		public static readonly DependencyProperty PointsTypeProperty = DependencyProperty.Register(
 			StringTable.Get(17220), typeof(Arction.Wpf.Charting.PointsType), typeof(FreeformPointLineSeries),
-			new PropertyMetadata((object)Arction.Wpf.Charting.PointsType.Points, new PropertyChangedCallback(PointsTypeChanged)));
+			new PropertyMetadata(PointsType.Points, new PropertyChangedCallback(PointsTypeChanged)));
 
 		/// <summary>
 		/// Points with errors. This is a dependency property - it supports data binding, storyboarding, animations and styles.
@@ -91,7 +91,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// <value>Points with errors.</value>
 		public static readonly DependencyProperty PointsWithErrorsProperty = DependencyProperty.Register(
 			StringTable.Get(17241), typeof(SeriesErrorPoint[]), typeof(FreeformPointLineSeries),
-			new PropertyMetadata((object)null, new PropertyChangedCallback(PointsWithErrorsChanged)));		
+			new PropertyMetadata(null, new PropertyChangedCallback(PointsWithErrorsChanged)));		
 
 		/// <summary>
 		/// The error bar settings. This is a dependency property - it supports data binding, storyboarding, animations and styles.
@@ -99,7 +99,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// <value>The error bars.</value>
 		public static readonly DependencyProperty ErrorBarsProperty = DependencyProperty.Register(
 			StringTable.Get(17274), typeof(Arction.Wpf.Charting.Views.ViewXY.ErrorBarSettings), typeof(FreeformPointLineSeries),
-			new PropertyMetadata((object)null, new PropertyChangedCallback(ErrorBarsChanged)));
+			new PropertyMetadata(null, new PropertyChangedCallback(ErrorBarsChanged)));
 
 		/// <summary>
 		/// Is limit on value of 'PointCount' property enabled. This is a dependency property - it supports data binding, storyboarding, animations and styles.
@@ -133,7 +133,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// <param name="e">Dependency property changed event arguments.</param>
 		internal static void PointsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			FreeformPointLineSeries fls = (FreeformPointLineSeries)d as FreeformPointLineSeries;
+			FreeformPointLineSeries fls = (FreeformPointLineSeries)d;
 			SeriesPoint[] newValue = e.NewValue as SeriesPoint[];
 
 			// The same array instance is ignored. Change the contents in place and reassign a new
@@ -156,7 +156,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// <param name="e">Dependency property changed event arguments.</param>
 		internal static void PointsTypeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			FreeformPointLineSeries fls = (FreeformPointLineSeries)d as FreeformPointLineSeries;
+			FreeformPointLineSeries fls = (FreeformPointLineSeries)d;
 			PointsType newValue = (PointsType)e.NewValue;
 			// The callback returns early when the type did not change, so the other array is not
 			// cleared needlessly.
@@ -174,7 +174,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// <param name="e">Dependency property changed event arguments.</param>
 		internal static void PointsWithErrorsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			FreeformPointLineSeries fls = (FreeformPointLineSeries)d as FreeformPointLineSeries;
+			FreeformPointLineSeries fls = (FreeformPointLineSeries)d;
 			SeriesErrorPoint[] newValue = e.NewValue as SeriesErrorPoint[];
 
 			if (fls.m_aPointsWithErrors == newValue)
@@ -193,7 +193,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// <param name="e">Dependency property changed event arguments.</param>
 		internal static void ErrorBarsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			FreeformPointLineSeries fls = (FreeformPointLineSeries)d as FreeformPointLineSeries;
+			FreeformPointLineSeries fls = (FreeformPointLineSeries)d;
 			Arction.Wpf.Charting.Views.ViewXY.ErrorBarSettings newValue = e.NewValue as Arction.Wpf.Charting.Views.ViewXY.ErrorBarSettings;
 
 			if (fls.m_errorBarSettings == newValue)
@@ -210,7 +210,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// <param name="e">Dependency property changed event arguments.</param>
 		internal static void PointCountLimitEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			FreeformPointLineSeries fls = (FreeformPointLineSeries)d as FreeformPointLineSeries;
+			FreeformPointLineSeries fls = (FreeformPointLineSeries)d;
 			fls.PointCountLimitEnabledChanged((bool)e.NewValue);
 			fls.DropAll(32u);
 		}
@@ -222,7 +222,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 		/// <param name="e">Dependency property changed event arguments.</param>
 		internal static void PointCountLimitChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			FreeformPointLineSeries fls = (FreeformPointLineSeries)d as FreeformPointLineSeries;
+			FreeformPointLineSeries fls = (FreeformPointLineSeries)d;
 			fls.PointCountLimitChanged((int)e.NewValue);
 			fls.DropAll(32u);
 		}

@@ -2505,7 +2505,7 @@ namespace Arction.Wpf.Charting.SeriesXY
             for (int i = 0; i < m_iContourSizeX; i++)
                 for (int j = 0; j < m_iContourSizeY; j++)
                 {
-                    gridPoints[i, j] = new PJ((IntensityPoint)m_data[i, j]);
+                    gridPoints[i, j] = new PJ(m_data[i, j]);
                 }
 
 
@@ -2989,8 +2989,8 @@ namespace Arction.Wpf.Charting.SeriesXY
                     float yStart = JB.ValueToCoord(gridSeries.m_dYMin);
                     float yEnd = JB.ValueToCoord(gridSeries.m_dYMax);
 
-                    float cellWidth = ((xEnd - xStart) / (float)(cellCountX + 1));
-                    float cellHeight = ((yEnd - yStart) / (float)(cellCountY + 1));
+                    float cellWidth = ((xEnd - xStart) / (cellCountX + 1));
+                    float cellHeight = ((yEnd - yStart) / (cellCountY + 1));
 
                     float screenXf = screenX;								//Screen coordinates.
                     float screenYf = screenY;

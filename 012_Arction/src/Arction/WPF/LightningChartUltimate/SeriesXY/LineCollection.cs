@@ -431,7 +431,7 @@ namespace Arction.Wpf.Charting.SeriesXY
       }
 
       //	Convert DATA point to SCREEN coord
-      ViewXY view = (ViewXY)this.A;
+      ViewXY view = A;
 
       float fTop = 0;
       float fHeight = 0;
@@ -559,7 +559,7 @@ namespace Arction.Wpf.Charting.SeriesXY
       }
 
       //	Convert DATA point to SCREEN coord
-      ViewXY view = (ViewXY)this.A;
+      ViewXY view = A;
 
       float fTop = 0;
       float fHeight = 0;

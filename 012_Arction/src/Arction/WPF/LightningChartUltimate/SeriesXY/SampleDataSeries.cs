@@ -100,7 +100,7 @@ namespace Arction.Wpf.Charting.SeriesXY
       obj.m_dSamplingFrequency = NewV;
       // XMax follows the rule first stamp + (count-1)/rate. Example: stamp 1, 11 samples at 10 Hz
       // gives 2.0. With zero points this gives a value one interval below the stamp.
-      obj.m_stat.XMax = obj.m_dFirstSampleTimeStamp + ((double)(obj.m_iPointCount - 1)) / obj.m_dSamplingFrequency;
+      obj.m_stat.XMax = obj.m_dFirstSampleTimeStamp + (obj.m_iPointCount - 1) / obj.m_dSamplingFrequency;
       obj.InvalidateChartProperties(ViewXY.InvalidationReason.CustomSetting);
       return;
     }
@@ -133,7 +133,7 @@ namespace Arction.Wpf.Charting.SeriesXY
       double NewV = (double)e.NewValue;
       if (obj.m_dFirstSampleTimeStamp == NewV) return;
       obj.m_dFirstSampleTimeStamp = NewV;
-      obj.m_stat.XMax = obj.m_dFirstSampleTimeStamp + ((double)(obj.m_iPointCount - 1)) / obj.m_dSamplingFrequency;
+      obj.m_stat.XMax = obj.m_dFirstSampleTimeStamp + (obj.m_iPointCount - 1) / obj.m_dSamplingFrequency;
       obj.InvalidateChartProperties(ViewXY.InvalidationReason.CustomSetting);
       return;
     }
@@ -864,7 +864,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         {
           for (i++; i < m_iPointCount; i++)
           {
-            dv = m_dFirstSampleTimeStamp + ((double)i) / m_dSamplingFrequency;
+            dv = m_dFirstSampleTimeStamp + i / m_dSamplingFrequency;
             // Truncation can put i just before seekStartX, so samples earlier than the seek start
             // are skipped.
             if (dv >= seekStartX)
@@ -897,7 +897,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         {
           for (i++; i < m_iPointCount; i++)
           {
-            dv = m_dFirstSampleTimeStamp + ((double)i) / m_dSamplingFrequency;
+            dv = m_dFirstSampleTimeStamp + i / m_dSamplingFrequency;
             if (dv >= seekStartX)
             {
               if (dv > seekEndX) break;
@@ -1042,7 +1042,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         // Drawing starts at the later of the view's left edge and the shifted start X.
         double dStartXValue = Math.Max(xMinViewMargin, dStartXShifted);
 
-        if (dStartXValue > m_dFirstSampleTimeStamp + ((double)(m_iPointCount - 1) / m_dSamplingFrequency))
+        if (dStartXValue > m_dFirstSampleTimeStamp + ((m_iPointCount - 1) / m_dSamplingFrequency))
           return null;
 
         // -1 means no position was kept from the previous pass, so the start is searched.
@@ -1066,7 +1066,7 @@ namespace Arction.Wpf.Charting.SeriesXY
           m_iPointViewStart0 = beginIndex;
 
         m_stat.PointCount = m_iPointCount;
-        m_stat.VisibleXMin = m_dFirstSampleTimeStamp + ((double)beginIndex) / m_dSamplingFrequency;
+        m_stat.VisibleXMin = m_dFirstSampleTimeStamp + beginIndex / m_dSamplingFrequency;
 
         // One extra slot is allocated. The array is trimmed to the points actually written at the
         // end.
@@ -1076,7 +1076,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 
         if (m_iPointCount > 0)
         {
-          m_stat.VisibleXMax = m_dFirstSampleTimeStamp + ((double)(m_iPointCount - 1) / m_dSamplingFrequency);
+          m_stat.VisibleXMax = m_dFirstSampleTimeStamp + ((m_iPointCount - 1) / m_dSamplingFrequency);
           m_stat.StatDataValid = true;
         }
         else
@@ -1102,7 +1102,7 @@ namespace Arction.Wpf.Charting.SeriesXY
           else
             sampleValue = m_aSamplesSingle[i];
 
-          sampleXValue = m_dFirstSampleTimeStamp + ((double)i) / m_dSamplingFrequency;
+          sampleXValue = m_dFirstSampleTimeStamp + i / m_dSamplingFrequency;
 
           // Drawing stops at the first sample whose previous sample is already at or past the
           // right edge, so one sample beyond the edge is still drawn and the line reaches the
@@ -1182,7 +1182,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         if (m_iPointCount > 0 && !dontResetEndPointIndex)
         {
           m_iStartPointIndexNext = m_iPointCount - 1;
-          m_dTimeStampLastPointInViewMax = m_dFirstSampleTimeStamp + ((double)(m_iPointCount - 1) / m_dSamplingFrequency);
+          m_dTimeStampLastPointInViewMax = m_dFirstSampleTimeStamp + ((m_iPointCount - 1) / m_dSamplingFrequency);
           _prevSampleCoordX = oldX;
         }
 

@@ -316,7 +316,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// </summary>
         protected virtual void Construct()
         {
-            LBmouse = new Arction.Wpf.Charting.Views.LegendBoxMouseObject(this as SeriesBaseXY);
+            LBmouse = new Arction.Wpf.Charting.Views.LegendBoxMouseObject(this);
         }// protected virtual void Construct()
 
     
@@ -359,7 +359,7 @@ namespace Arction.Wpf.Charting.SeriesXY
         protected void OnDeserialized(StreamingContext context)
         {
             // The legend mouse object is created again here because it is not serialized.
-            LBmouse = new Arction.Wpf.Charting.Views.LegendBoxMouseObject(this as SeriesBaseXY);
+            LBmouse = new Arction.Wpf.Charting.Views.LegendBoxMouseObject(this);
             // Rebuilds the axis references from the deserialized indexes. This only resolves axes
             // when a chart is already attached.
             SetSubNodeOwners(this);

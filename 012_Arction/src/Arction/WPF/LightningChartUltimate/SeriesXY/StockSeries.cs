@@ -1461,7 +1461,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 				linePoints[1].X = X;
 				linePoints[1].Y = low;
 
-				LineStyle lineStyle = new LineStyle((IChartNode)null);
+				LineStyle lineStyle = new LineStyle(null);
 				// CalculateCustomStockData appends each batch to the end of the arrays, so this
 				// batch starts at offset.
 				lineStyle.m_color = point.CloseAboveOpen ? Color.FromArgb(m_aBarFillUpColors[offset + i]) : Color.FromArgb(m_aBarFillDownColors[offset + i]);
@@ -1636,8 +1636,8 @@ namespace Arction.Wpf.Charting.SeriesXY
 			}
 
 			//Create styles
-			LineStyle stickUp = new LineStyle((IChartNode)null);
-			LineStyle stickDown = new LineStyle((IChartNode)null);
+			LineStyle stickUp = new LineStyle(null);
+			LineStyle stickDown = new LineStyle(null);
 			stickUp.m_color = colorStickUp;
 			stickUp.m_fWidth = m_iStickWidth;
 			stickDown.m_color = colorStickDown;

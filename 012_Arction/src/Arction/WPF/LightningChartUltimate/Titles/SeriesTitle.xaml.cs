@@ -30,7 +30,7 @@ namespace Arction.Wpf.Charting.Titles
         /// </summary>
         public static readonly DependencyProperty VerticalAlignProperty = DependencyProperty.Register("VerticalAlign",
             typeof(AlignmentVertical), typeof(SeriesTitle),
-            new PropertyMetadata((AlignmentVertical)AlignmentVertical.Center, new PropertyChangedCallback(SeriesTitle.VerticalAlignChanged)));
+            new PropertyMetadata(AlignmentVertical.Center, new PropertyChangedCallback(SeriesTitle.VerticalAlignChanged)));
         [Description("Gets or sets vertical alignment within Y axis. This is a dependency property.")]
         [DefaultValue(AlignmentVertical.Center)]
         public AlignmentVertical VerticalAlign { get { return (AlignmentVertical)base.GetValue(SeriesTitle.VerticalAlignProperty); } set { base.SetValue(SeriesTitle.VerticalAlignProperty, value); } }
@@ -40,7 +40,7 @@ namespace Arction.Wpf.Charting.Titles
         /// </summary>
         public static readonly DependencyProperty HorizontalAlignProperty = DependencyProperty.Register("HorizontalAlign",
             typeof(AlignmentHorizontal), typeof(SeriesTitle),
-            new PropertyMetadata((AlignmentHorizontal)AlignmentHorizontal.Left, new PropertyChangedCallback(SeriesTitle.HorizontalAlignChanged)));
+            new PropertyMetadata(AlignmentHorizontal.Left, new PropertyChangedCallback(SeriesTitle.HorizontalAlignChanged)));
         [Description("Gets or sets horizontal alignment within X axis. This is a dependency property.")]
         [DefaultValue(AlignmentHorizontal.Left)]
         public AlignmentHorizontal HorizontalAlign { get { return (AlignmentHorizontal)base.GetValue(SeriesTitle.HorizontalAlignProperty); } set { base.SetValue(SeriesTitle.HorizontalAlignProperty, value); } }
@@ -59,7 +59,7 @@ namespace Arction.Wpf.Charting.Titles
         /// </summary>
         public static readonly DependencyProperty LimitInsideGraphMarginsProperty = DependencyProperty.Register("LimitInsideGraphMargins",
             typeof(bool), typeof(SeriesTitle),
-            new PropertyMetadata((bool)true, new PropertyChangedCallback(SeriesTitle.LimitInsideGraphMarginsChanged)));
+            new PropertyMetadata(true, new PropertyChangedCallback(SeriesTitle.LimitInsideGraphMarginsChanged)));
         [DefaultValue(true)]
         [Description("Gets or sets if limits text inside graph margins area. This is a dependency property.")]
         public bool LimitInsideGraphMargins { get { return (bool)base.GetValue(SeriesTitle.LimitInsideGraphMarginsProperty); } set { base.SetValue(SeriesTitle.LimitInsideGraphMarginsProperty, value); } }
@@ -69,7 +69,7 @@ namespace Arction.Wpf.Charting.Titles
         /// </summary>
         public static readonly DependencyProperty AutoPlacementProperty = DependencyProperty.Register("AutoPlacement",
             typeof(bool), typeof(SeriesTitle),
-            new PropertyMetadata((bool)true, new PropertyChangedCallback(SeriesTitle.AutoPlacementChanged)));
+            new PropertyMetadata(true, new PropertyChangedCallback(SeriesTitle.AutoPlacementChanged)));
         [DefaultValue(true)]
         [Description("Gets or sets if place title automatically on chart near the series data. This is a dependency property.")]
         public bool AutoPlacement { get { return (bool)base.GetValue(SeriesTitle.AutoPlacementProperty); } set { base.SetValue(SeriesTitle.AutoPlacementProperty, value); } }
@@ -79,7 +79,7 @@ namespace Arction.Wpf.Charting.Titles
         /// </summary>
         public static readonly DependencyProperty LockAutoPositionProperty = DependencyProperty.Register("LockAutoPosition",
             typeof(bool), typeof(SeriesTitle),
-            new PropertyMetadata((bool)false, new PropertyChangedCallback(SeriesTitle.LockAutoPositionChanged)));
+            new PropertyMetadata(false, new PropertyChangedCallback(SeriesTitle.LockAutoPositionChanged)));
         [Description("Gets or sets if lock title position to current X and Y data values. Prevent automatic title placement routine from relocating the title. This is a dependency property.")]
         [DefaultValue(false)]
         public bool LockAutoPosition { get { return (bool)base.GetValue(SeriesTitle.LockAutoPositionProperty); } set { base.SetValue(SeriesTitle.LockAutoPositionProperty, value); } }

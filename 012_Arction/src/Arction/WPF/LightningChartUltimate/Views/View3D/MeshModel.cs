@@ -175,7 +175,7 @@ namespace Arction.Wpf.Charting.Views.View3D
     /// </summary>
     public static readonly DependencyProperty VisibleProperty =
         DependencyProperty.Register("Visible", typeof(bool), typeof(MeshModel),
-        new PropertyMetadata((bool)true, new PropertyChangedCallback(VisibleChanged)));
+        new PropertyMetadata(true, new PropertyChangedCallback(VisibleChanged)));
     #endregion
 
     #region Public methods

@@ -711,12 +711,12 @@ namespace Arction.Wpf.Charting.Views.View3D
                     SharpDX.Vector3 temp = aVertexBuffer[f].position;
 
                     // Calculate the position which can be used to calculate occlution culling
-                    if (temp.X < minX) minX = (float)temp.X;
-                    if (maxX < temp.X) maxX = (float)temp.X;
-                    if (temp.Y < minY) minY = (float)temp.Y;
-                    if (maxY < temp.Y) maxY = (float)temp.Y;
-                    if (temp.Z < minZ) minZ = (float)temp.Z;
-                    if (maxZ < temp.Z) maxZ = (float)temp.Z;
+                    if (temp.X < minX) minX = temp.X;
+                    if (maxX < temp.X) maxX = temp.X;
+                    if (temp.Y < minY) minY = temp.Y;
+                    if (maxY < temp.Y) maxY = temp.Y;
+                    if (temp.Z < minZ) minZ = temp.Z;
+                    if (maxZ < temp.Z) maxZ = temp.Z;
                 }
                 triangles[i / 3] = new TriangleGeometry();
                 // The triangle's position is the centre of its bounding box, not of its vertices.

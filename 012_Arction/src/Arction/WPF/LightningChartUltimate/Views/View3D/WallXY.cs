@@ -197,7 +197,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 			Axes.AxisY3D axisY = null;
 
 
-			View3D owner = this.A as View3D;
+			View3D owner = A;
 			if (m_xGridAxis == GridAxis.Primary)
 				axisX = owner.m_XAxisPrimary3D;
 			else if (m_xGridAxis == GridAxis.Secondary)
@@ -229,7 +229,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 					int length = axisX.VC.Length;
 					OQ = YEC(axisX, length, Arction.Wpf.Charting.GridStrips.Dimension1);
 					
-					posOX = new Vector3[(int) length*2];
+					posOX = new Vector3[length * 2];
 					int index = 0;
 					float x = 0;
 
@@ -294,7 +294,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 				{
 					int length = axisY.VC.Length;
 					PQ = YEC(axisY, length, Arction.Wpf.Charting.GridStrips.Dimension2);
-					posOY = new Vector3[(int) length*2];
+					posOY = new Vector3[length * 2];
 					int index = 0;
 					float y = 0;
 

@@ -90,7 +90,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 
             AxisX3D axisX = null;
             AxisZ3D axisZ = null;
-            View3D view3d = this.A as View3D;
+            View3D view3d = A;
 
             // A GridAxis value other than Primary or Secondary leaves the axis null, so no lines
             // are produced for that dimension.

@@ -243,7 +243,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 			AxisY3D yAxis_i = null;
 			AxisZ3D zAxis_i = null;
 
-			View3D view3D_i = this.A as View3D;
+			View3D view3D_i = A;
 
 			// A GridAxis other than Primary or Secondary leaves yAxis_i null, and both Y outputs
 			// then stay null.

@@ -109,7 +109,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <summary>
         /// Pan sensitivity. This is a dependency property.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty PanSensitivityProperty = DependencyProperty.Register("PanSensitivity", typeof(double), typeof(ZoomPanOptions3D), new PropertyMetadata((double)1.0, new PropertyChangedCallback(ZoomPanOptions3D.PanSensitivityChanged), new CoerceValueCallback(ZoomPanOptions3D.CoercePanSensitivity)));
+        public static readonly System.Windows.DependencyProperty PanSensitivityProperty = DependencyProperty.Register("PanSensitivity", typeof(double), typeof(ZoomPanOptions3D), new PropertyMetadata(1.0, new PropertyChangedCallback(ZoomPanOptions3D.PanSensitivityChanged), new CoerceValueCallback(ZoomPanOptions3D.CoercePanSensitivity)));
         internal double m_dPanSensitivity = 1.0;
         /// <summary>
         /// Gets or sets pan sensitivity. 1 = normal sensitivity. This is a dependency property.
@@ -148,7 +148,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <summary>
         /// Rotation sensitivity. This is a dependency property.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty RotationSensitivityProperty = DependencyProperty.Register("RotationSensitivity", typeof(double), typeof(ZoomPanOptions3D), new PropertyMetadata((double)1.0, new PropertyChangedCallback(ZoomPanOptions3D.RotationSensitivityChanged), new CoerceValueCallback(ZoomPanOptions3D.CoerceRotationSensitivity)));
+        public static readonly System.Windows.DependencyProperty RotationSensitivityProperty = DependencyProperty.Register("RotationSensitivity", typeof(double), typeof(ZoomPanOptions3D), new PropertyMetadata(1.0, new PropertyChangedCallback(ZoomPanOptions3D.RotationSensitivityChanged), new CoerceValueCallback(ZoomPanOptions3D.CoerceRotationSensitivity)));
         internal double m_dRotationSensitivity = 1.0;
         /// <summary>
         /// Gets or sets rotation sensitivity. 1 = normal sensitivity. This is a dependency property.
@@ -186,7 +186,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <summary>
         /// Zoom factor. This is a dependency property.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty ZoomFactorProperty = DependencyProperty.Register("ZoomFactor", typeof(double), typeof(ZoomPanOptions3D), new PropertyMetadata((double)1.1, new PropertyChangedCallback(ZoomPanOptions3D.ZoomFactorChanged), new CoerceValueCallback(ZoomPanOptions3D.CoerceZoomFactor)));
+        public static readonly System.Windows.DependencyProperty ZoomFactorProperty = DependencyProperty.Register("ZoomFactor", typeof(double), typeof(ZoomPanOptions3D), new PropertyMetadata(1.1, new PropertyChangedCallback(ZoomPanOptions3D.ZoomFactorChanged), new CoerceValueCallback(ZoomPanOptions3D.CoerceZoomFactor)));
         internal double m_dZoomFactor = 1.1;
         /// <summary>
         /// Gets or sets zoom factor. This is a dependency property.
@@ -397,7 +397,7 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <summary>
         /// Touch sensitivity. This is a dependency property.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty MultiTouchSensitivityProperty = DependencyProperty.Register("MultiTouchSensitivity", typeof(double), typeof(ZoomPanOptions3D), new PropertyMetadata((double)1.1, new PropertyChangedCallback(ZoomPanOptions3D.MultiTouchSensitivityChanged)));
+        public static readonly System.Windows.DependencyProperty MultiTouchSensitivityProperty = DependencyProperty.Register("MultiTouchSensitivity", typeof(double), typeof(ZoomPanOptions3D), new PropertyMetadata(1.1, new PropertyChangedCallback(ZoomPanOptions3D.MultiTouchSensitivityChanged)));
         internal double m_dMultiTouchSensitivity = 1.1;
         /// <summary>
         /// Gets or sets touch sensitivity. This is a dependency property.
@@ -447,7 +447,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             LightningChart chart = ChartNode.GetOwnerChart(this);
             // A node not yet attached to a chart only updates its own state; nothing is notified
             // or redrawn.
-            if ((object)chart != null)
+            if (chart != null)
             {
                 lock (chart.m_updateLock)
                 {
@@ -481,7 +481,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             // Without an owner view the range comes back inverted (minimum at double.MaxValue,
             // maximum at double.MinValue) so that any later min/max merge replaces it, and false
             // tells the caller not to use it.
-            if ((object)this.m_viewBase == null)
+            if (m_viewBase == null)
             {
                 minimum = new PointDouble3D(double.MaxValue, double.MaxValue, double.MaxValue);
                 maximum = new PointDouble3D(double.MinValue, double.MinValue, double.MinValue);

@@ -414,7 +414,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
         private void SetDefaultProperties()
         {
             //This function is for Title's defaults only.
-            m_title = new SeriesTitle3D((IChartNode)this);
+            m_title = new SeriesTitle3D(this);
             // The title defaults are written to the fields first and then pushed to the dependency
             // properties. This keeps the fields and properties equal, so their change callbacks
             // return early.
@@ -669,7 +669,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
                     maxIndex = prims.shortIndices.Length;
                     for (int i = 0; i < maxIndex; i = i + 3)
                     {
-                        v3 = prims.datapoints[(int)prims.shortIndices[i]].point;
+                        v3 = prims.datapoints[prims.shortIndices[i]].point;
                         if (!((center.X * v3.X + center.Y * v3.Y + center.Z * v3.Z) < 0))
                         {
                             if (m_bExplode)
@@ -678,14 +678,14 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
                                 Matrix mmm = SharpDX.Matrix.Translation(v3_0);
                                 Vector3 ttt = Vector3.TransformCoordinate(ray.Position, mmm);
                                 var nray = new Ray(ttt, ray.Direction);
-                                if (nray.Intersects(ref prims.datapoints[(int)prims.shortIndices[i]].model, ref prims.datapoints[(int)prims.shortIndices[i + 1]].model, ref prims.datapoints[(int)prims.shortIndices[i + 2]].model, out t))
+                                if (nray.Intersects(ref prims.datapoints[prims.shortIndices[i]].model, ref prims.datapoints[prims.shortIndices[i + 1]].model, ref prims.datapoints[prims.shortIndices[i + 2]].model, out t))
                                 {
                                     fTempDistance = Vector3.Distance(ray.Position, t);
                                     if (fTempDistance < fClosest)
                                     {
-                                        Vector3 a = prims.datapoints[(int)prims.shortIndices[i]].model;
-                                        Vector3 b = prims.datapoints[(int)prims.shortIndices[i + 1]].model;
-                                        Vector3 c = prims.datapoints[(int)prims.shortIndices[i + 2]].model;
+                                        Vector3 a = prims.datapoints[prims.shortIndices[i]].model;
+                                        Vector3 b = prims.datapoints[prims.shortIndices[i + 1]].model;
+                                        Vector3 c = prims.datapoints[prims.shortIndices[i + 2]].model;
                                         ActuallyCalculateDistance(ref nray, ref a, ref b, ref c);
                                         fClosest = fTempDistance;
                                     }
@@ -693,14 +693,14 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
                             }
                             else
                             {
-                                if (ray.Intersects(ref prims.datapoints[(int)prims.shortIndices[i]].model, ref prims.datapoints[(int)prims.shortIndices[i + 1]].model, ref prims.datapoints[(int)prims.shortIndices[i + 2]].model, out t))
+                                if (ray.Intersects(ref prims.datapoints[prims.shortIndices[i]].model, ref prims.datapoints[prims.shortIndices[i + 1]].model, ref prims.datapoints[prims.shortIndices[i + 2]].model, out t))
                                 {
                                     fTempDistance = Vector3.Distance(ray.Position, t);
                                     if (fTempDistance < fClosest)
                                     {
-                                        Vector3 a = prims.datapoints[(int)prims.shortIndices[i]].model;
-                                        Vector3 b = prims.datapoints[(int)prims.shortIndices[i + 1]].model;
-                                        Vector3 c = prims.datapoints[(int)prims.shortIndices[i + 2]].model;
+                                        Vector3 a = prims.datapoints[prims.shortIndices[i]].model;
+                                        Vector3 b = prims.datapoints[prims.shortIndices[i + 1]].model;
+                                        Vector3 c = prims.datapoints[prims.shortIndices[i + 2]].model;
                                         ActuallyCalculateDistance(ref ray, ref a, ref b, ref c);
                                         fClosest = fTempDistance;
                                     }

@@ -21,19 +21,19 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 	public partial class LineSeriesCursor : MouseMoveItem, IDisposable 
 	{
 		public static readonly DependencyProperty AssignXAxisIndexProperty = DependencyProperty.Register("AssignXAxisIndex",
-			typeof(Int32), typeof(LineSeriesCursor), new PropertyMetadata((Int32)0, new PropertyChangedCallback(AssignXAxisIndexChanged)));
+			typeof(Int32), typeof(LineSeriesCursor), new PropertyMetadata(0, new PropertyChangedCallback(AssignXAxisIndexChanged)));
 
 		public static readonly DependencyProperty LineStyleProperty = DependencyProperty.Register("LineStyle",
 			typeof(LineStyle), typeof(LineSeriesCursor), new PropertyMetadata(null, new PropertyChangedCallback(LineStyleChanged)));
 
 		public static readonly DependencyProperty ThinHairCrossProperty = DependencyProperty.Register("ThinHairCross",
-			typeof(Boolean), typeof(LineSeriesCursor), new PropertyMetadata((Boolean)false, new PropertyChangedCallback(ThinHairCrossChanged)));
+			typeof(Boolean), typeof(LineSeriesCursor), new PropertyMetadata(false, new PropertyChangedCallback(ThinHairCrossChanged)));
 
 		public static readonly DependencyProperty HairCrossColorMixingProperty = DependencyProperty.Register("HairCrossColorMixing",
-			typeof(Boolean), typeof(LineSeriesCursor), new PropertyMetadata((Boolean)false, new PropertyChangedCallback(HairCrossColorMixingChanged)));
+			typeof(Boolean), typeof(LineSeriesCursor), new PropertyMetadata(false, new PropertyChangedCallback(HairCrossColorMixingChanged)));
 
 		public static readonly DependencyProperty ValueAtXAxisProperty = DependencyProperty.Register("ValueAtXAxis",
-			typeof(Double), typeof(LineSeriesCursor), new PropertyMetadata((Double)0.0, new PropertyChangedCallback(ValueAtXAxisChanged)));
+			typeof(Double), typeof(LineSeriesCursor), new PropertyMetadata(0.0, new PropertyChangedCallback(ValueAtXAxisChanged)));
 
 		public static readonly DependencyProperty StyleProperty = DependencyProperty.Register("Style",
 			typeof(CursorStyle), typeof(LineSeriesCursor), new PropertyMetadata(CursorStyle.PointTracking, new PropertyChangedCallback(StyleChanged)));
@@ -42,19 +42,19 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 			typeof(PointShapeStyle), typeof(LineSeriesCursor), new PropertyMetadata(null, new PropertyChangedCallback(TrackPointChanged)));
 
 		public static readonly DependencyProperty FullHeightProperty = DependencyProperty.Register("FullHeight",
-			typeof(Boolean), typeof(LineSeriesCursor), new PropertyMetadata((Boolean)false, new PropertyChangedCallback(FullHeightChanged)));
+			typeof(Boolean), typeof(LineSeriesCursor), new PropertyMetadata(false, new PropertyChangedCallback(FullHeightChanged)));
 
 		public static readonly DependencyProperty SnapToPointsProperty = DependencyProperty.Register("SnapToPoints",
-			typeof(Boolean), typeof(LineSeriesCursor), new PropertyMetadata((Boolean)false, new PropertyChangedCallback(SnapToPointsChanged)));
+			typeof(Boolean), typeof(LineSeriesCursor), new PropertyMetadata(false, new PropertyChangedCallback(SnapToPointsChanged)));
 		
 		public static readonly DependencyProperty IndicateTrackingYRangeProperty = DependencyProperty.Register("IndicateTrackingYRange",
-			typeof(Boolean), typeof(LineSeriesCursor), new PropertyMetadata((Boolean)false, new PropertyChangedCallback(IndicateTrackingYRangeChanged)));
+			typeof(Boolean), typeof(LineSeriesCursor), new PropertyMetadata(false, new PropertyChangedCallback(IndicateTrackingYRangeChanged)));
 
 		public static readonly DependencyProperty VisibleProperty = DependencyProperty.Register("Visible",
-			typeof(Boolean), typeof(LineSeriesCursor), new PropertyMetadata((Boolean)true, new PropertyChangedCallback(VisibleChanged)));
+			typeof(Boolean), typeof(LineSeriesCursor), new PropertyMetadata(true, new PropertyChangedCallback(VisibleChanged)));
 
 		public static readonly DependencyProperty BehindProperty = DependencyProperty.Register("Behind",
-			typeof(Boolean), typeof(LineSeriesCursor), new PropertyMetadata((Boolean)false, new PropertyChangedCallback(BehindChanged)));
+			typeof(Boolean), typeof(LineSeriesCursor), new PropertyMetadata(false, new PropertyChangedCallback(BehindChanged)));
 
 		internal static void AssignXAxisIndexChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
@@ -717,7 +717,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 							// The high-low series are added to the same list so that one loop
 							// handles both kinds; a later series replaces the match only when it
 							// is strictly nearer, so on equal distance the first one found wins.
-							allLines.Add((PointLineSeriesBase)hlSeries);
+							allLines.Add(hlSeries);
 						}
 
 						foreach (PointLineSeriesBase line in allLines)
@@ -779,7 +779,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 								{
 									SampleDataSeries sds = (seriesMatch as SampleDataSeries);
 									//Get absolute X-coord
-									dXValue = sds.m_dFirstSampleTimeStamp + ((double)solveMatch.MinIndex / sds.m_dSamplingFrequency);
+									dXValue = sds.m_dFirstSampleTimeStamp + (solveMatch.MinIndex / sds.m_dSamplingFrequency);
 								}
 							}
 							else
