@@ -457,7 +457,7 @@ namespace Licensing
                 {
                     SignalReader.Marker marker = new SignalReader.Marker();
                     marker.Type = iMarker;
-                    marker.TimeStamp = (double)(iSamplesRead + 1) / (double)SampleRate;
+                    marker.TimeStamp = (iSamplesRead + 1) / (double)SampleRate;
                     markerList.Add(marker);
                 }
 

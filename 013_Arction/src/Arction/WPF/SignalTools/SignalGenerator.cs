@@ -322,9 +322,9 @@ namespace Arction.WPF.SignalTools
             // Keep this order as data-generated, started, stopped to match the indexes 0, 1 and 2
             // read in Disconnect.
             m_dataSourceMap.Add(target, new List<Delegate> {
-                (Delegate)dataGenerated,
-                (Delegate)started,
-                (Delegate)stopped });
+                dataGenerated,
+                started,
+                stopped });
             DataGenerated += dataGenerated;
             Started += started;
             Stopped += stopped;

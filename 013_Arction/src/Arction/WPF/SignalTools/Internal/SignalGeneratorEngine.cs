@@ -247,7 +247,7 @@ internal sealed class SignalGeneratorEngine
 
 		// Set internal state
 		this.startTicks=DateTime.Now.Ticks;
-		this.intervalTicks=TimeSpan.FromMilliseconds((double)updateIntervalMs).Ticks;
+		this.intervalTicks=TimeSpan.FromMilliseconds(updateIntervalMs).Ticks;
 		this.lastTicks=this.startTicks;
 
 		// Calculate initial time-stamp
@@ -301,7 +301,7 @@ internal sealed class SignalGeneratorEngine
 
 		// Calculate initial time-stamp
 		var dt1=DateTime.Now.Ticks;
-		long interval=TimeSpan.FromMilliseconds((double)updateIntervalMs).Ticks;
+		long interval=TimeSpan.FromMilliseconds(updateIntervalMs).Ticks;
 		var last=dt1;
 
 		double fs=this.samplingRateHz;
