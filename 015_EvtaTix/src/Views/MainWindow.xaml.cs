@@ -49,7 +49,7 @@ namespace EvtaTix.Views
                 _closeApplicationApproved = true;
                 // Queued on the root dispatcher, so Close runs on the UI thread outside this
                 // Closing call.
-                await RootDispatcherFetcher.RootDispatcher.BeginInvoke((System.Action)Close);
+                await RootDispatcherFetcher.RootDispatcher.BeginInvoke(Close);
             });
         }
 

@@ -112,7 +112,7 @@ namespace EvtaTix.Ascent.Device.DeviceSimulation
                         packetData[3] = (byte)d.Month;
                         packetData[4] = (byte)d.Day;
                         Blob.SetValue((long)d.TimeOfDay.TotalMilliseconds, ref packetData, 5, 4, false);
-                        Blob.SetValue((int)hrSsec, ref packetData, 9, 2, false);
+                        Blob.SetValue(hrSsec, ref packetData, 9, 2, false);
                         packetData[51] = batteryLevel;
                         // The last argument is the trailing byte: 0x03 for data packets, 0x06 for
                         // a positive reply, 0x15 for a negative one.

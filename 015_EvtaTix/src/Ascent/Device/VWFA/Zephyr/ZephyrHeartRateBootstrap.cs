@@ -674,8 +674,8 @@ namespace EvtaTix.Ascent.Device.VWFA.Zephyr
                     // 0x0102 becomes 0x02.
                     payload = new byte[]
                     {
-                        (byte)((short)parameters[ZephyrPayloadField.ConfigurationItemNumber]),
-                        (byte)((short)parameters[ZephyrPayloadField.ConfigurationItemValue])
+                        (byte)parameters[ZephyrPayloadField.ConfigurationItemNumber],
+                        (byte)parameters[ZephyrPayloadField.ConfigurationItemValue]
                     };
                     break;
                 }
