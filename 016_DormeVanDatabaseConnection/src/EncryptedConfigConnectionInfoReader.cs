@@ -121,7 +121,7 @@ namespace DormeVan.DatabaseConnection
 
 			// Any failed native read makes the whole method return null rather than a partial
 			// builder.
-			if (!GetDatabaseName((int)REQUEST_PATIENT_DATABASE_TYPE, stringBuilder, (int)databaseLocation))
+			if (!GetDatabaseName(REQUEST_PATIENT_DATABASE_TYPE, stringBuilder, (int)databaseLocation))
 			{
 				return null;
 			}
