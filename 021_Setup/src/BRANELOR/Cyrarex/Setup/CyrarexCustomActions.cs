@@ -872,7 +872,7 @@ namespace BRANELOR.Cyrarex.Setup
                 // 2025.1.3\CyrarexGlobal.config, one file per short version. The database key is
                 // the literal "DatabaseDir", which differs in case from the "DataBaseDir"
                 // parameter name. The examples key reuses "ExamplesDir".
-                SettingsBase Config = (SettingsBase) ConfigFile.AccessConfigFile(GLOBAL_CONFIG_FILE);
+                SettingsBase Config = ConfigFile.AccessConfigFile(GLOBAL_CONFIG_FILE);
                 Config["DatabaseDir"] = _databaseDir;
                 Config[PARAM_EXAMPLES_DIR] = _examplesDir;
                 Config.Save();
