@@ -13,7 +13,7 @@ namespace Arction.RenderingDefinitions
 
         static public double Slope(this PointFloat src)
         {
-            return (double)src.Y / (double)src.X;
+            return src.Y / (double)src.X;
         }
 
         static public void DisposeAll(this object[] list)

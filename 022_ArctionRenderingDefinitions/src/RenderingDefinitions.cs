@@ -447,7 +447,7 @@ namespace Arction.RenderingDefinitions
 		/// </summary>
 		public bool Equals(PointShapeData obj)
 		{
-			PointShapeData other = (PointShapeData)obj;
+			PointShapeData other = obj;
 
 			if (other.angle != angle) return false;
 			if (other.position2D.X != position2D.X) return false;
