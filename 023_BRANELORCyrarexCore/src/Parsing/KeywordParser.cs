@@ -121,8 +121,8 @@ namespace BRANELOR.Cyrarex.Core
         {
             while (true)
             {
-                KeywordStorageContainer container = open.Count > 0 ? (KeywordStorageContainer)open.Peek() : keyword;
-                KeywordBlockSyntax block = open.Count > 0 ? (KeywordBlockSyntax)open.Peek().SectionSyntax : keyword.KeywordSyntax;
+                KeywordStorageContainer container = open.Count > 0 ? open.Peek() : keyword;
+                KeywordBlockSyntax block = open.Count > 0 ? open.Peek().SectionSyntax : keyword.KeywordSyntax;
                 KeywordLineStorage line;
 
                 foreach (var sectionSyntax in block.Section ?? new KeywordSectionSyntax[0])
