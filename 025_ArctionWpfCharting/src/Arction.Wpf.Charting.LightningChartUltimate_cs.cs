@@ -168,7 +168,7 @@ namespace Arction.Wpf.Charting
 				m_rd.ClearStencil(SU, 0);
 				// The shadow fill is limited by the stencil to the shape of the shadow data.
 				m_rd.DrawDataAsStencil(shadowData);
-				Fill shadowFill = new Fill((IChartNode)null);
+				Fill shadowFill = new Fill(null);
 				shadowFill.m_color = annotation.m_shadow.m_color;
 				shadowFill.m_enumGradientFillType = GradientFill.Solid;
 				BFD(shadowRect, annotation.ZD, shadowFill, false, System.Drawing.RectangleF.Empty, annotation.m_dAngle, BorderType.None, 0f, System.Drawing.Color.Transparent, System.Drawing.Color.Transparent, true);
@@ -282,7 +282,7 @@ namespace Arction.Wpf.Charting
 					// Restore the original style. The fill object is the annotation's own m_fill,
 					// so skipping this would leave it in ColorOnly for every later draw.
 					fill.m_enumStyle = fillStyle;
-					if ((int)annotation.I != 0)
+					if (annotation.I != 0)
 					{
 						if (annotation.m_mouseHighlight == MouseOverHighlight.Blink || annotation.m_mouseHighlight == MouseOverHighlight.Simple)
 						{
@@ -297,7 +297,7 @@ namespace Arction.Wpf.Charting
 							{
 								highlightColor = DefaultColors.K;
 							}
-							Fill highlightFill = new Fill((IChartNode)null);
+							Fill highlightFill = new Fill(null);
 							// Alpha 100 of 255 lays a translucent highlight over the body fill.
 							highlightFill.m_color = System.Drawing.Color.FromArgb(100, highlightColor);
 							highlightFill.m_enumStyle = RectFillStyle.ColorOnly;
@@ -325,7 +325,7 @@ namespace Arction.Wpf.Charting
 				{
 					KHD(annotation, textPosition, textAnchor);
 				}
-				if (annotation.L || (int)annotation.ZC != 0)
+				if (annotation.L || annotation.ZC != 0)
 				{
 					m_rd.EnableAntiAlias(true);
 					// The first handle uses the arrow clip, and the remaining handles use the body
@@ -461,7 +461,7 @@ namespace Arction.Wpf.Charting
 			}
 			System.Drawing.Font font = annotation.m_textStyle.m_font.m_fontWinforms;
 			// The origin is truncated to whole pixels, and rotated rows turn around this point.
-			Arction.RenderingDefinitions.PointFloat origin = new Arction.RenderingDefinitions.PointFloat((float)(int)position.X, (float)(int)position.Y);
+			Arction.RenderingDefinitions.PointFloat origin = new Arction.RenderingDefinitions.PointFloat((int)position.X, (int)position.Y);
 			Arction.RenderingDefinitions.PointFloat point;
 			Arction.RenderingDefinitions.BatchTextDrawItem item;
 			if (annotation == null)
@@ -530,7 +530,7 @@ namespace Arction.Wpf.Charting
 								Arction.RenderingDefinitions.RectangleRD shadowRect = new Arction.RenderingDefinitions.RectangleRD(rowRect.Location, rowRect.Size);
 								if (annotation.m_bLayerGrouping)
 								{
-									item = new Arction.RenderingDefinitions.BatchTextDrawItem((object)annotation, (object)null, rowText, shadowPoint, font, annotation.m_textStyle.m_shadow.m_color, Arction.RenderingDefinitions.Alignment.Center, Arction.RenderingDefinitions.Alignment.Center, annotation.m_dAngle, ref shadowRect);
+									item = new Arction.RenderingDefinitions.BatchTextDrawItem(annotation, null, rowText, shadowPoint, font, annotation.m_textStyle.m_shadow.m_color, Arction.RenderingDefinitions.Alignment.Center, Arction.RenderingDefinitions.Alignment.Center, annotation.m_dAngle, ref shadowRect);
 									item.m_pnAnchor = textAnchor;
 									annotation.GE.Add(item);
 								}
@@ -552,7 +552,7 @@ namespace Arction.Wpf.Charting
 									Arction.RenderingDefinitions.PointFloat contrastPoint = new Arction.RenderingDefinitions.PointFloat(point.X + offsetsX[k], point.Y + offsetsY[k]);
 									if (annotation.m_bLayerGrouping)
 									{
-										item = new Arction.RenderingDefinitions.BatchTextDrawItem((object)annotation, (object)null, rowText, contrastPoint, font, annotation.m_textStyle.m_shadow.m_contrastColor, Arction.RenderingDefinitions.Alignment.Center, Arction.RenderingDefinitions.Alignment.Center, annotation.m_dAngle, ref contrastRect);
+										item = new Arction.RenderingDefinitions.BatchTextDrawItem(annotation, null, rowText, contrastPoint, font, annotation.m_textStyle.m_shadow.m_contrastColor, Arction.RenderingDefinitions.Alignment.Center, Arction.RenderingDefinitions.Alignment.Center, annotation.m_dAngle, ref contrastRect);
 										item.m_pnAnchor = textAnchor;
 										annotation.GE.Add(item);
 									}
@@ -600,7 +600,7 @@ namespace Arction.Wpf.Charting
 						}
 						if (annotation.m_bLayerGrouping)
 						{
-							item = new Arction.RenderingDefinitions.BatchTextDrawItem((object)annotation, (object)null, rowText, point, font, annotation.m_textStyle.m_color, Arction.RenderingDefinitions.Alignment.Center, Arction.RenderingDefinitions.Alignment.Center, annotation.m_dAngle, ref rowRect);
+							item = new Arction.RenderingDefinitions.BatchTextDrawItem(annotation, null, rowText, point, font, annotation.m_textStyle.m_color, Arction.RenderingDefinitions.Alignment.Center, Arction.RenderingDefinitions.Alignment.Center, annotation.m_dAngle, ref rowRect);
 							item.m_pnAnchor = textAnchor;
 							annotation.GE.Add(item);
 						}
@@ -760,7 +760,7 @@ namespace Arction.Wpf.Charting
 			}
 			x += title.m_offset.m_iX;
 			y += title.m_offset.m_iY;
-			position = new Arction.RenderingDefinitions.PointFloat((float)x, (float)y);
+			position = new Arction.RenderingDefinitions.PointFloat(x, y);
 			if (title.m_font.m_fontWinforms == null)
 			{
 				title.m_font.PNE();
@@ -779,8 +779,8 @@ namespace Arction.Wpf.Charting
 				position.Y = placed.Y;
 			}
 			List<Arction.RenderingDefinitions.BatchTextDrawItem> items = new List<Arction.RenderingDefinitions.BatchTextDrawItem>();
-			Arction.RenderingDefinitions.BatchTextDrawItem item = new Arction.RenderingDefinitions.BatchTextDrawItem((object)band, (object)title, title.m_strTitleText, position, font, title.m_color, alignHoriz, alignVert, title.m_dAngle, ref title.XDB);
-			if ((object)title == m_viewXY.RUB.Item && title.m_mouseHighlight != MouseOverHighlight.None)
+			Arction.RenderingDefinitions.BatchTextDrawItem item = new Arction.RenderingDefinitions.BatchTextDrawItem(band, title, title.m_strTitleText, position, font, title.m_color, alignHoriz, alignVert, title.m_dAngle, ref title.XDB);
+			if (title == m_viewXY.RUB.Item && title.m_mouseHighlight != MouseOverHighlight.None)
 			{
 				item.m_color = FFD(title);
 			}
@@ -798,7 +798,7 @@ namespace Arction.Wpf.Charting
 			m_viewXY.m_autoLabelLocator.YJE(title);
 			// Shadow items are added ahead of the title item so that the title text is drawn over
 			// its shadow.
-			items.AddRange((IEnumerable<Arction.RenderingDefinitions.BatchTextDrawItem>)title.m_shadow.FXD(item));
+			items.AddRange(title.m_shadow.FXD(item));
 			items.Add(item);
 			BFD(titleRect, new PointFloat(0.5f, 0.5f), title.m_fill, title.m_bLimitInsideGraphMargins, (System.Drawing.RectangleF)m_viewXY.XCC, title.m_dAngle, title.m_border.m_style, title.m_border.m_fWidth, title.m_border.m_color1, title.m_border.m_color2, false);
 			// The clip is changed only for the text batch and then restored, so later drawing
@@ -826,7 +826,7 @@ namespace Arction.Wpf.Charting
 				m_rd.SetClipRect((System.Drawing.RectangleF)System.Drawing.Rectangle.Empty);
 			}
 			m_rd.DrawRotatedStringBatch(items, false);
-			m_viewXY.PCC.AddRange((IEnumerable<Arction.RenderingDefinitions.BatchTextDrawItem>)items);
+			m_viewXY.PCC.AddRange(items);
 			m_rd.SetClipRect(oldClip);
 			ExtensionsClass.GB<Arction.RenderingDefinitions.BatchTextDrawItem>(items);
 		}

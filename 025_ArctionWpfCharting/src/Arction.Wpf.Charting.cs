@@ -491,7 +491,7 @@ namespace Arction.Wpf.Charting
 											if (title1.m_rectTextSize == Rectangle.Empty)
 												title1.m_rectTextSize = (RectangleF)TV(title1.m_strTitleText, font);
 
-											float fontHalfHeight = title1.m_rectTextSize.Height / (float)2;
+											float fontHalfHeight = title1.m_rectTextSize.Height / 2;
 											if (yHorizLeftRight < graphSegmentTop1 - fontHalfHeight || graphSegmentTop1 + height1 + fontHalfHeight < yHorizLeftRight)
 												continue;
 										}

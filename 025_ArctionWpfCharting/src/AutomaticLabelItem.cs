@@ -89,7 +89,7 @@ namespace Arction.Wpf.Charting
                 {
                     // m_view is set only when the X axis is non-null. The else branch does not
                     // reset it, so it can keep an earlier view.
-                    this.m_view = this.m_axisX.m_viewRelated as Arction.Wpf.Charting.Views.ViewXY.ViewXY;
+                    this.m_view = m_axisX.m_viewRelated;
                 }
             }
             else

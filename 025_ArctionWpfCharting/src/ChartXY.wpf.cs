@@ -490,7 +490,7 @@ namespace Arction.Wpf.Charting
                                 bool bChartPointCollidesCursor = false;
                                 if (cursor.m_bSnapToPoints)
                                 {
-                                    dX2 = (float)solveresult.NearestX;
+                                    dX2 = solveresult.NearestX;
                                 }
                                 else
                                 {

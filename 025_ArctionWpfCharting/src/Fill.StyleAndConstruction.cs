@@ -144,7 +144,7 @@ namespace Arction.Wpf.Charting
                 return null;
             // The copy gets the same owner as the source; its own bitmap fill is then replaced by
             // a copy of the source's.
-            Fill obj = new Fill( source.F as IChartNode );
+            Fill obj = new Fill( source.F );
             if ( null != source.m_bitmapFill )
                 {
                 // The bitmap fill created by the constructor is disposed before the copied one is

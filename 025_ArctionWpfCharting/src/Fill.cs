@@ -217,7 +217,7 @@ namespace Arction.Wpf.Charting
             }
 
             // The clone gets the same parent as the source.
-            BitmapFill value = new BitmapFill(source.F as IChartNode);
+            BitmapFill value = new BitmapFill(source.F);
 			value.m_enumLayout = source.m_enumLayout;
 
 			value.m_iImageHeight = source.m_iImageHeight;

@@ -302,7 +302,7 @@ namespace Arction.Wpf.Charting
             {
                 // The array is sized to the line count, but the loop adds nodes to GridOptionTips,
                 // not to this array.
-                root.gridValSets = new GridOptionsNode[(int)m_CustomGridVals.Count];
+                root.gridValSets = new GridOptionsNode[m_CustomGridVals.Count];
                 GridOptionsNode len;
                 foreach (var extraLine in m_CustomGridVals)
                 {

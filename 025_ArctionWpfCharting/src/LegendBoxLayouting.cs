@@ -591,8 +591,8 @@ namespace Arction.Wpf.Charting
                     // This divides by the width left after the right margin. If the margin equals
                     // the chart width, the float division yields infinity or NaN, not an
                     // exception.
-                    box.vighx = (float)box.m_borderRect.X / (float)(m_iSizeX - m_view.m_iMarginRight);
-                    box.EB = (float)box.m_borderRect.Y / (float)(m_iSizeY - m_view.m_iMarginBottom);
+                    box.vighx = box.m_borderRect.X / (float)(m_iSizeX - m_view.m_iMarginRight);
+                    box.EB = box.m_borderRect.Y / (float)(m_iSizeY - m_view.m_iMarginBottom);
                     box.BB = box.m_borderRect.X <= m_view.m_iMarginLeft;
                     box.CB = m_iSizeX - m_view.m_iMarginRight <= box.m_borderRect.X;
                     box.DB = m_view.m_iMarginTop <= box.m_borderRect.Y && box.m_borderRect.Y <= m_iSizeY - m_view.m_iMarginBottom;
@@ -640,7 +640,7 @@ namespace Arction.Wpf.Charting
                 axisY = m_view.m_listYAxes != null ? m_view.m_listYAxes[0] : null;
             // The box's pixel position is turned into axis values and kept in box.GB.
             axisX.KPC(x, out dValueX, false);
-            axisY.KPC((float)y, out dValueY);
+            axisY.KPC(y, out dValueY);
             box.GB = new PointDouble2D(dValueX, dValueY);
 
             box.TBC.A = x;
@@ -1142,13 +1142,13 @@ namespace Arction.Wpf.Charting
                     // Rows needed to fit the total width into the area, capped at one entry per
                     // row. Example: a width of 100 with 7 items in a 300 px area gives ceil(700 /
                     // 300) = 3 rows.
-                    cntRows = (int)Math.Ceiling((double)((float)iColumnWidth * (float)cntItems / iSizeX));
+                    cntRows = (int)Math.Ceiling((double)(iColumnWidth * (float)cntItems / iSizeX));
                     if (cntRows > cntItems)
                         cntRows = cntItems;
                     // Columns are taken by floor, so the rows may be too few to hold every item.
                     // The loop below adds rows until they are enough. Example: 7 / 3 floors to 2,
                     // and 2 × 3 = 6 < 7, so the count goes to 4 rows.
-                    cntColumns = (int)Math.Floor((double)((float)cntItems / (float)cntRows));
+                    cntColumns = (int)Math.Floor((double)(cntItems / (float)cntRows));
                     //Re-sample row count
                     while (cntColumns > 0)
                     {
@@ -1430,16 +1430,16 @@ namespace Arction.Wpf.Charting
 
                 // Row count is total height divided by entry height, truncated. Example: 7 entries
                 // of 20 px give 140 / 20 = 7 rows.
-                cntRows = (int)((float)iTotalHeight / (float)iEntryHeight);
+                cntRows = (int)(iTotalHeight / (float)iEntryHeight);
                 if (iTotalHeight > iSizeY
                     && box.m_layout == LegendBoxLayout.VerticalColumnSpan)
                 {
                     // The column count is the number of plot-height slices the entries need.
                     // Example: 140 px of entries in a 60 px area gives ceil(2.33) = 3 columns.
-                    cntColumns = (int)Math.Ceiling((double)((float)iTotalHeight / (float)iSizeY));
+                    cntColumns = (int)Math.Ceiling((double)(iTotalHeight / (float)iSizeY));
                     // Rows per column comes from spreading the height over the columns. Example:
                     // 140 / 3 / 20 truncates to 2 rows.
-                    cntRows = (int)((float)iTotalHeight / (float)cntColumns / iEntryHeight);
+                    cntRows = (int)(iTotalHeight / (float)cntColumns / iEntryHeight);
                     //Re-sample column count
                     while (cntRows > 0)
                     {
@@ -1665,7 +1665,7 @@ namespace Arction.Wpf.Charting
             int iSizeColorBar = 0;
             bool boolHorizontal = box.m_layout == LegendBoxLayout.Horizontal
                 || box.m_layout == LegendBoxLayout.HorizontalRowSpan;
-            if ((object)b != null && b.m_bVisible)
+            if (b != null && b.m_bVisible)
             {
                 if (boolHorizontal)
                 {
@@ -1688,12 +1688,12 @@ namespace Arction.Wpf.Charting
                 boolTextExists = GetPaletteValueTextWidths(from, obj, palette, fontValueText, ref iMaxWidthMinMaxTickWidth, ref iMaxWidthInnerTickWidth, ref iMaxWidthTrailingValueNumberWidth);
 
             int strUnitsTextSizeX = 0;
-            if ((object)b != null && b.m_bVisible && !string.IsNullOrEmpty(strUnitsText))
+            if (b != null && b.m_bVisible && !string.IsNullOrEmpty(strUnitsText))
             {
                 System.Drawing.Rectangle textSize = from(strUnitsText, fontUnitsText);
                 strUnitsTextSizeX = textSize.Width;
             }
-            if ((object)b != null && b.m_bVisible && b.m_surfaceScaleTitlePosition == SurfaceLegendBoxTitlePosition.Top)
+            if (b != null && b.m_bVisible && b.m_surfaceScaleTitlePosition == SurfaceLegendBoxTitlePosition.Top)
             {
                 if (boolHorizontal)
                 {
@@ -2306,7 +2306,7 @@ namespace Arction.Wpf.Charting
             // when the palette has steps, and widths of hidden labels are left unchanged.
             bool boolHasTextValues = PaletteHasValueTexts(palette);
 
-            if (boolHasTextValues && (object)palette != null
+            if (boolHasTextValues && palette != null
                 && 0 < palette.ITB.Count)
             {
                 int iSegmentCount = palette.ITB.Count;
@@ -2344,7 +2344,7 @@ namespace Arction.Wpf.Charting
             // True when the min label is shown, or when any step label is shown. A null palette
             // gives false.
             bool boolHasTextValues = false;
-            if ((object)palette != null)
+            if (palette != null)
             {
                 int arrayLength = palette.ITB.Count;
                 boolHasTextValues = palette.m_bShowMinValueLegendLabel && 0 < arrayLength;

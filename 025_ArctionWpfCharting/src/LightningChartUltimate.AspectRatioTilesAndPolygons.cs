@@ -429,11 +429,11 @@ namespace Arction.Wpf.Charting
                     // The measured size is padded by 5 pixels. Example: text width 95 gives width
                     // 100; with KS 800 and right margin 20, fX is 800 - 20 - 50 - 5 = 725, so the
                     // right edge ends at 775.
-                    PZ.m_sizeScreenCoords = new SizeFloatXY((IChartNode)PZ, size.Width + 5, size.Height + 5);
+                    PZ.m_sizeScreenCoords = new SizeFloatXY(PZ, size.Width + 5, size.Height + 5);
                     float fX = this.KS - m_viewXY.m_iMarginRight - (PZ.m_sizeScreenCoords.m_fWidth / 2) - 5;
                     // The vertical centre uses the unpadded text height.
                     float fY = this.JS - m_viewXY.m_iMarginBottom - (size.Height / 2) - 5;
-                    PZ.m_pnLocationScreenCoords = new PointFloatXY((IChartNode)PZ, fX, fY);
+                    PZ.m_pnLocationScreenCoords = new PointFloatXY(PZ, fX, fY);
                     PZ.UC[0] = true;
                     JHD(PZ.MB.m_dMinimum, PZ.MB.m_dMaximum, 0, 1, System.Drawing.Rectangle.Empty, PZ, null);
                 }

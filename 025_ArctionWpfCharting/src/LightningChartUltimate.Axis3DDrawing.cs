@@ -1126,7 +1126,7 @@ namespace Arction.Wpf.Charting
                         LineAntialias.Quality,
                         lineColors,
                         Arction.RenderingDefinitions.LineJointMitering.Miter);
-                    ExtensionsClass.UB(axis.SG as Arction.RenderingEngine.DrawData);
+                    ExtensionsClass.UB(axis.SG);
                     axis.SG = o1;
                 }
                 #endregion
@@ -1280,7 +1280,7 @@ namespace Arction.Wpf.Charting
                 //optimization mouse over
                 if (axis.m_title != null && axis.YG != null)
                 {
-                    if (axis.m_title.m_mouseHighlight != MouseOverHighlight.Default && this.m_view3D.RUB.Item == (object)axis.m_title)
+                    if (axis.m_title.m_mouseHighlight != MouseOverHighlight.Default && this.m_view3D.RUB.Item == axis.m_title)
                         axis.YG.m_color = FFD(axis.m_title);
                     else axis.YG.m_color = axis.m_title.m_color;
                 }
@@ -1291,7 +1291,7 @@ namespace Arction.Wpf.Charting
             this.m_rd.SetRenderState(Arction.RenderingDefinitions.RenderState.BlendOperationAlpha, Arction.RenderingDefinitions.BlendOperation.Add);
             this.m_rd.SetRenderState(Arction.RenderingDefinitions.RenderState.BlendOperation, Arction.RenderingDefinitions.BlendOperation.Add);
             this.m_rd.SetRenderState(Arction.RenderingDefinitions.RenderState.DestinationBlendAlpha, Arction.RenderingDefinitions.BlendOption.InverseSourceAlpha);
-            this.m_rd.SetRenderState((Arction.RenderingDefinitions.RenderState)SO, Arction.RenderingDefinitions.BlendOption.InverseSourceAlpha);
+            this.m_rd.SetRenderState(SO, Arction.RenderingDefinitions.BlendOption.InverseSourceAlpha);
             this.m_rd.SetRenderState(Arction.RenderingDefinitions.RenderState.SourceBlendAlpha, Arction.RenderingDefinitions.BlendOption.SourceAlpha);
             this.m_rd.SetRenderState(Arction.RenderingDefinitions.RenderState.SourceBlend, Arction.RenderingDefinitions.BlendOption.SourceAlpha);
 
@@ -1318,7 +1318,7 @@ namespace Arction.Wpf.Charting
 
             // The source factors become One before the title and units boxes are drawn.
             this.m_rd.SetRenderState(Arction.RenderingDefinitions.RenderState.DestinationBlendAlpha, Arction.RenderingDefinitions.BlendOption.InverseSourceAlpha);
-            this.m_rd.SetRenderState((Arction.RenderingDefinitions.RenderState)SO, Arction.RenderingDefinitions.BlendOption.Zero);
+            this.m_rd.SetRenderState(SO, Arction.RenderingDefinitions.BlendOption.Zero);
             this.m_rd.SetRenderState(Arction.RenderingDefinitions.RenderState.SourceBlendAlpha, Arction.RenderingDefinitions.BlendOption.One);
             this.m_rd.SetRenderState(Arction.RenderingDefinitions.RenderState.SourceBlend, Arction.RenderingDefinitions.BlendOption.One);
             #region draw title
@@ -1388,7 +1388,7 @@ namespace Arction.Wpf.Charting
                 this.m_rd.SetTransform(Arction.RenderingDefinitions.TransformState.View, this.m_view3D.m_camera.CVB);
                 this.m_rd.SetTransform(Arction.RenderingDefinitions.TransformState.Projection, this.m_view3D.m_camera.FVB);
                 this.m_rd.SetRenderState(Arction.RenderingDefinitions.RenderState.ZBufferType, Arction.RenderingDefinitions.ZBufferType.NoZBufferCulling);
-                this.m_rd.SetRenderState((Arction.RenderingDefinitions.RenderState)NO, true);
+                this.m_rd.SetRenderState(NO, true);
             }
             GCD(true);
 

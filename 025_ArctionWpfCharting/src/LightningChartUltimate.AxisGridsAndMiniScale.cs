@@ -471,7 +471,7 @@ namespace Arction.Wpf.Charting {
                 // Lines are spread evenly from the left margin to KS minus the right margin. For
                 // example, a span of 500 with 11 lines gives a spacing of 50. Since i steps by 2,
                 // i * additional / 2 is the line index times the spacing.
-                float additional = (float)(KS - m_viewXY.m_iMarginRight - m_viewXY.m_iMarginLeft) / (float) (xDivsCount - 1);
+                float additional = (KS - m_viewXY.m_iMarginRight - m_viewXY.m_iMarginLeft) / (float) (xDivsCount - 1);
                 for (int i = 0; i < points; i += 2) {
                     xPoint = firstPoint + i * additional / 2.0f;
                     vertLinePoints[i].X = xPoint;
@@ -520,7 +520,7 @@ namespace Arction.Wpf.Charting {
                 Arction.RenderingDefinitions.PointFloat[] vertLinePoints = new Arction.RenderingDefinitions.PointFloat[points];
                 float firstPoint = m_viewXY.m_iMarginLeft;
                 float xPoint;
-                float additional = (float)(KS - m_viewXY.m_iMarginRight - m_viewXY.m_iMarginLeft) / (float)(xDiv - 1);
+                float additional = (KS - m_viewXY.m_iMarginRight - m_viewXY.m_iMarginLeft) / (float)(xDiv - 1);
                 for (int i = 0; i < points; i += 2) {
                     xPoint = firstPoint + i * additional / 2;
                     vertLinePoints[i].X = xPoint;

@@ -79,17 +79,17 @@ namespace Arction.Wpf.Charting
             {
                 valueNextMajor = fLocations[1];
             }
-            double dInterval = (valueNextMajor - valueMajor) / (double)iMinCount;
+            double dInterval = (valueNextMajor - valueMajor) / iMinCount;
             int z;
             //normal
             for (int j = 0; j < iCount - 1; j++)
             {
                 valueMajor = fLocations[j];
                 valueNextMajor = fLocations[j + 1];
-                dInterval = (valueNextMajor - valueMajor) / (double)iMinCount;
+                dInterval = (valueNextMajor - valueMajor) / iMinCount;
                 for (z = 1; z < iMinCount; z++)
                 {
-                    double valueCurrent = valueMajor + dInterval * (double)z;
+                    double valueCurrent = valueMajor + dInterval * z;
                     if (axisX != null)
                     {
                         float x = MathRoutines.RoundToInt(axisX.GetCoordsByValuesXYZ(PlaneZDirection, 0.0, 0.0, valueCurrent, PlaneYDirection, PlaneYLocation, BeginCoordL, EndCoordL));
@@ -116,10 +116,10 @@ namespace Arction.Wpf.Charting
             {
                 valueNextMajor = fLocations[1];
             }
-            dInterval = (valueNextMajor - valueMajor) / (double)iMinCount;
+            dInterval = (valueNextMajor - valueMajor) / iMinCount;
             for (int i = 1; i < iMinCount; i++)
             {
-                double valueCurrent = valueMajor - dInterval * (double)i;
+                double valueCurrent = valueMajor - dInterval * i;
                 if (axisX != null)
                 {
                     float x = MathRoutines.RoundToInt(axisX.GetCoordsByValuesXYZ(PlaneZDirection, 0.0, 0.0, valueCurrent, PlaneYDirection, PlaneYLocation, BeginCoordL, EndCoordL));
@@ -190,7 +190,7 @@ namespace Arction.Wpf.Charting
             // interval.
             for (int i = 1; i < iMinCount; i++)
             {
-                double valueCurrent = valueLast + dInterval * (double)i;
+                double valueCurrent = valueLast + dInterval * i;
                 if (axisX != null)
                 {
                     float x = MathRoutines.RoundToInt(axisX.GetCoordsByValuesXYZ(PlaneZDirection, 0.0, 0.0, valueCurrent, PlaneYDirection, PlaneYLocation, BeginCoordL, EndCoordL));
@@ -305,7 +305,7 @@ namespace Arction.Wpf.Charting
 
             for (int j = 0; j < iCount - 1; j++)
             {
-                double valueDelta = (fLocations[j + 1] - fLocations[j]) / (double)iMinCount;
+                double valueDelta = (fLocations[j + 1] - fLocations[j]) / iMinCount;
                 double valueAxis = fLocations[j];
 
                 if (isXAxis)
@@ -346,7 +346,7 @@ namespace Arction.Wpf.Charting
                 // Each step is (first - first / axisEndMargin) / iMinCount, stepping down from the
                 // first major. Example: first major 100, axisEndMargin 2, iMinCount 5 gives 10, so
                 // lines at 100, 90, 80, 70, 60. A first major of 0 gives a step of 0.
-                double valueDelta = (fLocations[0] - fLocations[0] / axisEndMargin) / (double)iMinCount;
+                double valueDelta = (fLocations[0] - fLocations[0] / axisEndMargin) / iMinCount;
 
                 for (int k = 0; k < iMinCount; k++)
                 {
@@ -418,7 +418,7 @@ namespace Arction.Wpf.Charting
                 // with the size of the end value. Example: last major 200, axisEndMargin 2,
                 // iMinCount 5 gives 40, so lines at 200, 240, 280, 320, 360. With axisEndMargin 1
                 // every line lands on the last major.
-                var valueDelta = (fLocations[iCount - 1] * axisEndMargin - fLocations[iCount - 1]) / (double)iMinCount;
+                var valueDelta = (fLocations[iCount - 1] * axisEndMargin - fLocations[iCount - 1]) / iMinCount;
 
                 for (int k = 0; k < iMinCount; k++)
                 {
@@ -582,7 +582,7 @@ namespace Arction.Wpf.Charting
 
             int iPointCount = CoordInterDelta * iPartCount;
             //2 points for every line
-            int iPointCount1 = (int)(iPointCount0 / 2);
+            int iPointCount1 = iPointCount0 / 2;
             // Returns null when there are no source lines, or when the output size is zero or
             // negative. That happens when the span is zero or less, or when the product wrapped
             // negative.
@@ -711,7 +711,7 @@ namespace Arction.Wpf.Charting
                             // minus right margin is not drawn. This continue also skips the
                             // refresh of m_listTrackPointRectangles at the end of the loop body,
                             // so that list keeps its previous contents.
-                            if (ChartTools.IsNumberNaN(num2) || num2 < (float)(m_viewXY.m_iMarginLeft) || num2 > (float)(KS - m_viewXY.m_iMarginRight))
+                            if (ChartTools.IsNumberNaN(num2) || num2 < m_viewXY.m_iMarginLeft || num2 > KS - m_viewXY.m_iMarginRight)
                             {
                                 continue;
                             }
@@ -844,7 +844,7 @@ namespace Arction.Wpf.Charting
                                                 }
                                                 // Horizontal line across the plot from the left
                                                 // margin, KS minus both margins wide.
-                                                System.Drawing.RectangleF rect = new System.Drawing.RectangleF((float)m_viewXY.m_iMarginLeft, lineY, (float)(KS - m_viewXY.m_iMarginLeft - m_viewXY.m_iMarginRight), lineH);
+                                                System.Drawing.RectangleF rect = new System.Drawing.RectangleF(m_viewXY.m_iMarginLeft, lineY, KS - m_viewXY.m_iMarginLeft - m_viewXY.m_iMarginRight, lineH);
                                                 m_rd.DrawRect(rect, color);
                                             }
                                             else
@@ -875,7 +875,7 @@ namespace Arction.Wpf.Charting
                                                     }
                                                 }
 
-                                                System.Drawing.RectangleF rect = new System.Drawing.RectangleF((float)m_viewXY.m_iMarginLeft, lineY, (float)(KS - m_viewXY.m_iMarginLeft - m_viewXY.m_iMarginRight), lineH);
+                                                System.Drawing.RectangleF rect = new System.Drawing.RectangleF(m_viewXY.m_iMarginLeft, lineY, KS - m_viewXY.m_iMarginLeft - m_viewXY.m_iMarginRight, lineH);
                                                 m_rd.DrawRect(rect, color);
                                                 //bottom
                                                 if (singlePoint)
@@ -947,11 +947,11 @@ namespace Arction.Wpf.Charting
                             // Left edge of the line, rounded to a whole pixel so the width is
                             // centred on num2. Example: num2 100.2, width 3 gives 100.2 - 1.5 +
                             // 0.5 = 99.2, so 99, and the centre used below is 100.5.
-                            float num3 = MathRoutines.RoundToInt(num2 - (float)lineSeriesCursor.m_lineStyle.m_fWidth / 2f + 0.5f);
+                            float num3 = MathRoutines.RoundToInt(num2 - lineSeriesCursor.m_lineStyle.m_fWidth / 2f + 0.5f);
                             // The fourth argument of RectangleF is a height, so Bottom is coordTop
                             // + coordBottom. Example: top margin 30, graph area height 400 gives a
                             // line from 30 to 430. With full height the line runs from 0 to JS.
-                            lineSeriesCursor.m_rectVerticalLine = new System.Drawing.RectangleF(num3, (float)coordTop, (float)lineSeriesCursor.m_lineStyle.m_fWidth, (float)coordBottom);
+                            lineSeriesCursor.m_rectVerticalLine = new System.Drawing.RectangleF(num3, coordTop, lineSeriesCursor.m_lineStyle.m_fWidth, coordBottom);
                             if (lineSeriesCursor.m_pointStyle.m_enumShape == Shape.Bitmap)
                             {
                                 // The bitmap texture is built lazily, and again if the renderer
@@ -968,7 +968,7 @@ namespace Arction.Wpf.Charting
                                 {
                                     // Simple highlight mixes the line color 50 toward white at the
                                     // same alpha.
-                                    color = ExtensionsClass.CalculateGradient(lineSeriesCursor.m_lineStyle.m_color, System.Drawing.Color.FromArgb((int)lineSeriesCursor.m_lineStyle.m_color.A, System.Drawing.Color.White), 50.0);
+                                    color = ExtensionsClass.CalculateGradient(lineSeriesCursor.m_lineStyle.m_color, System.Drawing.Color.FromArgb(lineSeriesCursor.m_lineStyle.m_color.A, System.Drawing.Color.White), 50.0);
                                 }
                                 else if (lineSeriesCursor.m_mouseHighlight == MouseOverHighlight.Blink)
                                 {
@@ -1004,10 +1004,10 @@ namespace Arction.Wpf.Charting
                                     // The point style is lightened in place for the markers drawn
                                     // below and written back afterwards. Every field changed here
                                     // needs its saved copy restored after drawing.
-                                    lineSeriesCursor.m_pointStyle.m_color1 = ExtensionsClass.CalculateGradient(lineSeriesCursor.m_pointStyle.m_color1, System.Drawing.Color.FromArgb((int)lineSeriesCursor.m_pointStyle.m_color1.A, System.Drawing.Color.White), 50.0);
-                                    lineSeriesCursor.m_pointStyle.m_color2 = ExtensionsClass.CalculateGradient(lineSeriesCursor.m_pointStyle.m_color2, System.Drawing.Color.FromArgb((int)lineSeriesCursor.m_pointStyle.m_color2.A, System.Drawing.Color.White), 50.0);
-                                    lineSeriesCursor.m_pointStyle.m_color3 = ExtensionsClass.CalculateGradient(lineSeriesCursor.m_pointStyle.m_color3, System.Drawing.Color.FromArgb((int)lineSeriesCursor.m_pointStyle.m_color3.A, System.Drawing.Color.White), 50.0);
-                                    lineSeriesCursor.m_pointStyle.m_colorBorder = ExtensionsClass.CalculateGradient(lineSeriesCursor.m_pointStyle.m_colorBorder, System.Drawing.Color.FromArgb((int)lineSeriesCursor.m_pointStyle.m_colorBorder.A, System.Drawing.Color.White), 50.0);
+                                    lineSeriesCursor.m_pointStyle.m_color1 = ExtensionsClass.CalculateGradient(lineSeriesCursor.m_pointStyle.m_color1, System.Drawing.Color.FromArgb(lineSeriesCursor.m_pointStyle.m_color1.A, System.Drawing.Color.White), 50.0);
+                                    lineSeriesCursor.m_pointStyle.m_color2 = ExtensionsClass.CalculateGradient(lineSeriesCursor.m_pointStyle.m_color2, System.Drawing.Color.FromArgb(lineSeriesCursor.m_pointStyle.m_color2.A, System.Drawing.Color.White), 50.0);
+                                    lineSeriesCursor.m_pointStyle.m_color3 = ExtensionsClass.CalculateGradient(lineSeriesCursor.m_pointStyle.m_color3, System.Drawing.Color.FromArgb(lineSeriesCursor.m_pointStyle.m_color3.A, System.Drawing.Color.White), 50.0);
+                                    lineSeriesCursor.m_pointStyle.m_colorBorder = ExtensionsClass.CalculateGradient(lineSeriesCursor.m_pointStyle.m_colorBorder, System.Drawing.Color.FromArgb(lineSeriesCursor.m_pointStyle.m_colorBorder.A, System.Drawing.Color.White), 50.0);
                                     lineSeriesCursor.m_pointStyle.m_colorBitmapImageTint = System.Drawing.Color.Gray;
 
                                     var antialiasActiveBeforeDraw = m_rd.AntiAliasActive();

@@ -82,8 +82,8 @@ namespace Arction.Wpf.Charting
 				RectangleF rcGap = new RectangleF();
 				rcGap.X = gapStart;
 				rcGap.Width = sbGap;
-				rcGap.Y = (float)m_viewXY.WCC.Y;
-				rcGap.Height = (float)(m_viewXY.WCC.Height - 1);
+				rcGap.Y = m_viewXY.WCC.Y;
+				rcGap.Height = m_viewXY.WCC.Height - 1;
 
 				// Check if any area remains to be drawn - if not, no need for this operation.
 				if (0 < rcGap.Width)
@@ -374,7 +374,7 @@ namespace Arction.Wpf.Charting
 				title.m_color, enumHorizontalAlignment, enumVerticalAlignment
 				, title.m_dAngle, ref title.XDB);
 
-			if ((object)title == m_viewXY.RUB.Item 
+			if (title == m_viewXY.RUB.Item 
 				&& title.m_mouseHighlight != MouseOverHighlight.None)
 			{
 				drawItemText.m_color = FFD(title);
@@ -598,7 +598,7 @@ namespace Arction.Wpf.Charting
 					// The alpha is halved with integer division, so 255 becomes 127 and 1 becomes
 					// 0.
 					colItem = System.Drawing.Color.FromArgb(colItem.A / 2,
-						(int)colItem.R, (int)colItem.G, (int)colItem.B);
+                        colItem.R, colItem.G, colItem.B);
 				}
 				m_rd.CurrentEffectSetValue(DM.C(26726) + i.ToString() + DM.C(4187)
 					, ExtensionsClass.ColorToVector(colItem));

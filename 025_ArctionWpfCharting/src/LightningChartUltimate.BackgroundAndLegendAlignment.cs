@@ -734,7 +734,7 @@ namespace Arction.Wpf.Charting
                 case LegendBoxPosition.GraphTopLeft:
                     {
                         // TBC.A is NAB + 1 but never less than the left margin + 1.
-                        legendBoxXY.TBC.A = (int)NAB + 1;
+                        legendBoxXY.TBC.A = NAB + 1;
 
                         if (legendBoxXY.TBC.A < m_viewXY.m_iMarginLeft + 1)
                         {
@@ -779,7 +779,7 @@ namespace Arction.Wpf.Charting
                     }
                 case LegendBoxPosition.GraphBottomLeft:
                     {
-                        legendBoxXY.TBC.A = (int)NAB + 1;
+                        legendBoxXY.TBC.A = NAB + 1;
 
                         if (legendBoxXY.TBC.A < m_viewXY.m_iMarginLeft + 1)
                         {
@@ -967,7 +967,7 @@ namespace Arction.Wpf.Charting
             // checkboxY 3 above textY.
             if (legendBox.m_bShowCheckboxes && itemHeight < legendBox.MTB)
             {
-                textY += ((int)(legendBox.MTB) - itemHeight) / 2;
+                textY += (legendBox.MTB - itemHeight) / 2;
             }
 
             checkboxY = textY + itemHeight / 2 - legendBox.MTB / 2;
@@ -1098,7 +1098,7 @@ namespace Arction.Wpf.Charting
 
             if (legendBox.m_bShowCheckboxes && itemHeight < legendBox.MTB)
             {
-                textY += ((int)(legendBox.MTB) - itemHeight) / 2;
+                textY += (legendBox.MTB - itemHeight) / 2;
             }
 
             checkboxY = textY + itemHeight / 2 - legendBox.MTB / 2;

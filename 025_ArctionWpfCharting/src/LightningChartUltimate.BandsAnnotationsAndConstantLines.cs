@@ -105,7 +105,7 @@ namespace Arction.Wpf.Charting
 									axisY.GetGraphSegmentTopAndHeight(out stackTop, out segmentHeight);
 									if (yAxesLayout == YAxesLayout.Stacked || yAxesLayout == YAxesLayout.Segmented)
 									{
-										System.Drawing.RectangleF stackClip = new System.Drawing.RectangleF((float)m_viewXY.XCC.Left, stackTop, (float)m_viewXY.XCC.Width, segmentHeight);
+										System.Drawing.RectangleF stackClip = new System.Drawing.RectangleF(m_viewXY.XCC.Left, stackTop, m_viewXY.XCC.Width, segmentHeight);
 										stackClip.Intersect(clipArea);
 										QAB.YB(stackClip);
 									}
@@ -207,7 +207,7 @@ namespace Arction.Wpf.Charting
 										band.BOB = false;
 										// Title area is one pixel inside the plot on each side;
 										// with auto placement it is limited to XCC.
-										band.m_rectVertical = new System.Drawing.RectangleF((float)(NS + 1), bandTop, (float)(MS - PS - NS - 2), bandBottom - bandTop + 1f);
+										band.m_rectVertical = new System.Drawing.RectangleF(NS + 1, bandTop, MS - PS - NS - 2, bandBottom - bandTop + 1f);
 										if (m_viewXY.m_autoLabelLocator.m_bEnableSeriesTitleAutoPlacement
 										&& band.m_title.m_bAutoPlacement)
 										{
@@ -231,7 +231,7 @@ namespace Arction.Wpf.Charting
 										if (hasGradient)
 										{
 											global::A.QC gradientData = IKD(band, rangeMin, rangeMax, segmentTop, segmentHeight);
-											global::A.QC maskData = QAB.VB(new System.Drawing.RectangleF(0f, 0f, (float)KS, (float)JS), 0d, System.Drawing.Color.White, System.Drawing.Color.White
+											global::A.QC maskData = QAB.VB(new System.Drawing.RectangleF(0f, 0f, KS, JS), 0d, System.Drawing.Color.White, System.Drawing.Color.White
 											, 0d);
 											QAB.KB();
 											QAB.IB(maskData);
@@ -353,7 +353,7 @@ namespace Arction.Wpf.Charting
 										{
 											global::A.QC gradientData = IKD(band, rangeMin, rangeMax, m_viewXY.XCC.Top, m_viewXY.XCC.Height
 											);
-											global::A.QC maskData = QAB.VB(new System.Drawing.RectangleF(0f, 0f, (float)KS, (float)JS), 0d, System.Drawing.Color.White
+											global::A.QC maskData = QAB.VB(new System.Drawing.RectangleF(0f, 0f, KS, JS), 0d, System.Drawing.Color.White
 											, System.Drawing.Color.White, 0d);
 											QAB.KB();
 											QAB.IB(maskData);
@@ -512,7 +512,7 @@ namespace Arction.Wpf.Charting
 				QAB.KB();
 				TJD(annotation.SC);
 				QAB.LB();
-				Fill shadowFill = new Fill((IChartNode)null);
+				Fill shadowFill = new Fill(null);
 				shadowFill.m_color = annotation.m_shadow.m_color;
 				shadowFill.m_enumGradientFillType = GradientFill.Solid;
 				SKD(shadowRect, annotation.ZD, shadowFill, false, System.Drawing.RectangleF.Empty, annotation.m_dAngle, BorderType.None, 0f, System.Drawing.Color.Transparent
@@ -564,8 +564,8 @@ namespace Arction.Wpf.Charting
 		private void BKD(Arction.Wpf.Charting.Annotations.AnnotationXY annotation, PointFloat position, PointFloat anchor)
 		{
 			// Position is truncated to whole pixels before any layout.
-			Arction.RenderingDefinitions.PointFloat origin = new Arction.RenderingDefinitions.PointFloat((float)(int)
-			position.X, (float)(int)position.Y);
+			Arction.RenderingDefinitions.PointFloat origin = new Arction.RenderingDefinitions.PointFloat((int)
+            position.X, (int)position.Y);
 			if (annotation.m_textStyle.m_font.m_fontWinforms == null)
 			{
 				annotation.m_textStyle.m_font.PNE();
@@ -637,7 +637,7 @@ namespace Arction.Wpf.Charting
 								);
 								if (annotation.m_bLayerGrouping)
 								{
-									drawItem = new Arction.RenderingDefinitions.BatchTextDrawItem((object)annotation, null,
+									drawItem = new Arction.RenderingDefinitions.BatchTextDrawItem(annotation, null,
 									rowText, shadowPosition, font, annotation.m_textStyle.m_shadow.m_color, Arction.RenderingDefinitions.Alignment
 									.Centered, Arction.RenderingDefinitions.Alignment.Centered, annotation.m_dAngle
 									, ref shadowRect);
@@ -664,7 +664,7 @@ namespace Arction.Wpf.Charting
 									(rowPosition.X + offsetsX[k], rowPosition.Y + offsetsY[k]);
 									if (annotation.m_bLayerGrouping)
 									{
-										drawItem = new Arction.RenderingDefinitions.BatchTextDrawItem((object)annotation, null,
+										drawItem = new Arction.RenderingDefinitions.BatchTextDrawItem(annotation, null,
 										rowText, contrastPosition, font, annotation.m_textStyle.m_shadow.m_contrastColor, Arction.RenderingDefinitions.Alignment
 										.Centered, Arction.RenderingDefinitions.Alignment.Centered, annotation.m_dAngle
 										, ref contrastRect);
@@ -717,7 +717,7 @@ namespace Arction.Wpf.Charting
 						}
 						if (annotation.m_bLayerGrouping)
 						{
-							drawItem = new Arction.RenderingDefinitions.BatchTextDrawItem((object)annotation, null, rowText
+							drawItem = new Arction.RenderingDefinitions.BatchTextDrawItem(annotation, null, rowText
 							, rowPosition, font, annotation.m_textStyle.m_color, Arction.RenderingDefinitions.Alignment
 							.Centered, Arction.RenderingDefinitions.Alignment.Centered, annotation.m_dAngle, ref rowRect);
 							drawItem.m_pnAnchor = textAnchor;
@@ -917,7 +917,7 @@ namespace Arction.Wpf.Charting
 									gradientData = IKD(constantLine, axisX.m_dMinimum, axisX.m_dMaximum, segmentTop, segmentHeight);
 									QAB.MB(gradientData);
 									QAB.LB();
-									Arction.RenderingEngine.DrawData.Dispose((object)gradientData);
+									Arction.RenderingEngine.DrawData.Dispose(gradientData);
 								}
 								QAB.HB(lineData, true);
 								if (constantLine.ZKB != null)

@@ -36,9 +36,9 @@ namespace Arction.Wpf.Charting
                 {
                     // The gradient runs from -Z/2 to +Z/2 of the view depth, fully opaque at the
                     // near end. Without fading, both ends stay at alpha 1.
-                    float firstColorOffset = -((float)m_view3D.m_dimensions.m_fZ / 2.0f);
+                    float firstColorOffset = -(m_view3D.m_dimensions.m_fZ / 2.0f);
                     float firstColorAlpha = 1.0f;
-                    float secondColorOffset = ((float)m_view3D.m_dimensions.m_fZ / 2.0f);
+                    float secondColorOffset = (m_view3D.m_dimensions.m_fZ / 2.0f);
                     float secondColorAlpha = fFadeAwayAmount;
 
                     m_rd.CurrentEffectSetValue("firstColorOffset", firstColorOffset);
@@ -49,9 +49,9 @@ namespace Arction.Wpf.Charting
                 }
                 else
                 {
-                    float firstColorOffset = -((float)m_view3D.m_dimensions.m_fZ / 2.0f);
+                    float firstColorOffset = -(m_view3D.m_dimensions.m_fZ / 2.0f);
                     float firstColorAlpha = 1.0f;
-                    float secondColorOffset = ((float)m_view3D.m_dimensions.m_fZ / 2.0f);
+                    float secondColorOffset = (m_view3D.m_dimensions.m_fZ / 2.0f);
                     float secondColorAlpha = 1.0f;
 
                     m_rd.CurrentEffectSetValue("firstColorOffset", firstColorOffset);
@@ -666,7 +666,7 @@ namespace Arction.Wpf.Charting
                 {
                     translation = m_mtxIdentity;
                 }
-                m_rd.SetTransform((TransformState)PQ, translation);
+                m_rd.SetTransform(PQ, translation);
 
                 var mat = m_viewPie3D.m_material.ZVB; // Set the base material for the 3D objects
                 var savedEmissive = mat.Emissive;
@@ -696,7 +696,7 @@ namespace Arction.Wpf.Charting
             }
 
             // Reset transform and lighting for rest of drawing
-            m_rd.SetTransform((TransformState)PQ, m_mtxIdentity);
+            m_rd.SetTransform(PQ, m_mtxIdentity);
             m_rd.SetRenderState(RenderState.SpecularEnable, false);
             m_rd.SetRenderState(RenderState.Ambient, Color.Black.ToArgb());
             m_rd.SetMaterial(m_viewPie3D.YXB);

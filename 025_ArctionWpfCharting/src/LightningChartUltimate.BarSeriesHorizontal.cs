@@ -441,41 +441,41 @@ namespace Arction.Wpf.Charting
                                         // Outer border of width 2, an outside label gets dy 93
                                         // with Near alignment, and an inside label gets dy 107
                                         // with Far alignment.
-                                        dy = (float)MathRoutines.RoundToInt(rectangle.Y);
+                                        dy = MathRoutines.RoundToInt(rectangle.Y);
                                         if (barSeries.m_labelStyle.m_bOutside)
                                         {
                                             verticalAlignment = Alignment.Near;
-                                            dy -= (float)barSeries.m_labelStyle.m_iDistance;
+                                            dy -= barSeries.m_labelStyle.m_iDistance;
                                             if (barSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
                                                 dy -= barSeries.m_labelStyle.m_border.m_fWidth;
                                         }
                                         else
                                         {
                                             verticalAlignment = Alignment.Far;
-                                            dy += (float)barSeries.m_labelStyle.m_iDistance;
+                                            dy += barSeries.m_labelStyle.m_iDistance;
                                             if (barSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
                                                 dy += barSeries.m_labelStyle.m_border.m_fWidth;
                                         }
                                     }
                                     else if (barSeries.m_labelStyle.m_enumVertAlign == BarsTitleVerticalAlign.BarCenter)
                                     {
-                                        dy = (float)MathRoutines.RoundToInt(rectangle.Y + rectangle.Height / 2f);
+                                        dy = MathRoutines.RoundToInt(rectangle.Y + rectangle.Height / 2f);
                                         verticalAlignment = Alignment.Center;
                                     }
                                     else if (barSeries.m_labelStyle.m_enumVertAlign == BarsTitleVerticalAlign.BarBottom)
                                     {
-                                        dy = (float)MathRoutines.RoundToInt(rectangle.Y + rectangle.Height);
+                                        dy = MathRoutines.RoundToInt(rectangle.Y + rectangle.Height);
                                         if (barSeries.m_labelStyle.m_bOutside)
                                         {
                                             verticalAlignment = Alignment.Far;
-                                            dy += (float)barSeries.m_labelStyle.m_iDistance;
+                                            dy += barSeries.m_labelStyle.m_iDistance;
                                             if (barSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
                                                 dy += barSeries.m_labelStyle.m_border.m_fWidth;
                                         }
                                         else
                                         {
                                             verticalAlignment = Alignment.Near;
-                                            dy -= (float)barSeries.m_labelStyle.m_iDistance;
+                                            dy -= barSeries.m_labelStyle.m_iDistance;
                                             if (barSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
                                                 dy -= barSeries.m_labelStyle.m_border.m_fWidth;
                                         }
@@ -491,14 +491,14 @@ namespace Arction.Wpf.Charting
                                         if (barSeries.m_labelStyle.m_bOutside)
                                         {
                                             verticalAlignment = Alignment.Near;
-                                            dy -= (float)barSeries.m_labelStyle.m_iDistance;
+                                            dy -= barSeries.m_labelStyle.m_iDistance;
                                             if (barSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
                                                 dy -= barSeries.m_labelStyle.m_border.m_fWidth;
                                         }
                                         else
                                         {
                                             verticalAlignment = Alignment.Far;
-                                            dy += (float)barSeries.m_labelStyle.m_iDistance;
+                                            dy += barSeries.m_labelStyle.m_iDistance;
                                             if (barSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
                                                 dy += barSeries.m_labelStyle.m_border.m_fWidth;
                                         }
@@ -510,14 +510,14 @@ namespace Arction.Wpf.Charting
                                         if (barSeries.m_labelStyle.m_bOutside)
                                         {
                                             verticalAlignment = Alignment.Far;
-                                            dy += (float)barSeries.m_labelStyle.m_iDistance;
+                                            dy += barSeries.m_labelStyle.m_iDistance;
                                             if (barSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
                                                 dy += barSeries.m_labelStyle.m_border.m_fWidth;
                                         }
                                         else
                                         {
                                             verticalAlignment = Alignment.Near;
-                                            dy -= (float)barSeries.m_labelStyle.m_iDistance;
+                                            dy -= barSeries.m_labelStyle.m_iDistance;
                                             if (barSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
                                                 dy -= barSeries.m_labelStyle.m_border.m_fWidth;
                                         }
@@ -613,7 +613,7 @@ namespace Arction.Wpf.Charting
                                         barSeries.m_aValues[valueIndex].C = fontWinforms.Size;
                                     }
                                     RectangleF strSize = barSeries.m_aValues[valueIndex].A;
-                                    BatchTextDrawItem batchTextDrawItem1 = new BatchTextDrawItem(barSeries, null, barSeries.m_aValues[valueIndex].Text, new PointFloat((float)x, dy), fontWinforms, barSeries.m_labelStyle.m_color, justification, verticalAlignment, barSeries.m_labelStyle.m_dAngle, ref strSize);
+                                    BatchTextDrawItem batchTextDrawItem1 = new BatchTextDrawItem(barSeries, null, barSeries.m_aValues[valueIndex].Text, new PointFloat(x, dy), fontWinforms, barSeries.m_labelStyle.m_color, justification, verticalAlignment, barSeries.m_labelStyle.m_dAngle, ref strSize);
                                     PointFloat point = this.JZC(batchTextDrawItem1, this.TV);
                                     // The label rectangle is centred on the point returned by JZC
                                     // and has the cached text size.
@@ -621,7 +621,7 @@ namespace Arction.Wpf.Charting
 
                                     // The horizontal limits default to the left margin and KS. A
                                     // valid xRange replaces them with the left and right of its J.
-                                    float xRightLimit = (float)KS;
+                                    float xRightLimit = KS;
                                     float xLeftLimit = m_viewXY.m_iMarginLeft;
                                     if (global::A.VH.O(xRange, null))
                                     {
@@ -672,7 +672,7 @@ namespace Arction.Wpf.Charting
                                         // The shadow items are added before the text item, so the
                                         // shadow is drawn beneath it.
                                         if (barSeries.m_labelStyle.m_shadow != null)
-                                            batchTextDrawItemList.AddRange((IEnumerable<BatchTextDrawItem>)barSeries.m_labelStyle.m_shadow.FXD(batchTextDrawItem1));
+                                            batchTextDrawItemList.AddRange(barSeries.m_labelStyle.m_shadow.FXD(batchTextDrawItem1));
                                         batchTextDrawItemList.Add(batchTextDrawItem1);
                                         // batchTextCollect is appended under the same condition as
                                         // the four render-last lists. Entry i in each list

@@ -327,8 +327,8 @@ namespace Arction.Wpf.Charting
 							// Every fill is marked dirty on each render.
 							foreach (Fill fill1 in barChart.IOB.H)
 							{
-								(fill1.KN as DrawData)?.MarkVertexDataDirty();
-								(fill1.LN as DrawData)?.MarkVertexDataDirty();
+								fill1.KN?.MarkVertexDataDirty();
+								fill1.LN?.MarkVertexDataDirty();
 							}
 
 							if (barChart.IOB.H.Count > barChart.IOB.C.Count)

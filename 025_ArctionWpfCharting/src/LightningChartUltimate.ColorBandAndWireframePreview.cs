@@ -189,7 +189,7 @@ namespace Arction.Wpf.Charting
                     // boundary, and its top sits below the colour bar, iHeight and twice the scale
                     // border width.
                     float fXLegend = (float)(iLeft + fSelfX - (rectValueTextWinForms.Width / 2.0f));
-                    float fYLegend = (float)(iTop + pointofComProp.Y + iColorbarHeight + iHeight + iPaletteDiffVerticalMargin);
+                    float fYLegend = iTop + pointofComProp.Y + iColorbarHeight + iHeight + iPaletteDiffVerticalMargin;
                     // The int cast drops the fractional part of the position before the EWC test.
                     rectValueTextWinForms.Location = new System.Drawing.Point((int)fXLegend, (int)fYLegend);
                     //dont draw last
@@ -202,7 +202,7 @@ namespace Arction.Wpf.Charting
                             //add also rectangle to list
                             listUsedLabelRectangles.Add(new LegendBoxElement.LegendLabelRect(strValue, rectValueTextWinForms, false));
                             BatchTextDrawItem awt = new BatchTextDrawItem(
-                                                                        (object)legendBoxSurf,
+                                                                        legendBoxSurf,
                                                                         null,
                                                                         strValue,
                                                                         new PointFloat(fXLegend, fYLegend),
@@ -239,7 +239,7 @@ namespace Arction.Wpf.Charting
                                 //add also rectangle to list
                                 listUsedLabelRectangles.Add(new LegendBoxElement.LegendLabelRect(strValue, rectValueTextWinForms, false));
                                 BatchTextDrawItem awt = new BatchTextDrawItem(
-                                                                            (object)legendBoxSurf,
+                                                                            legendBoxSurf,
                                                                             null,
                                                                             strValue,
                                                                             new PointFloat(fXLegend, fYLegend),
@@ -270,7 +270,7 @@ namespace Arction.Wpf.Charting
                 // the draw item to this new entry.
                 listUsedLabelRectangles.Add(new LegendBoxElement.LegendLabelRect(strValue, System.Drawing.Rectangle.Empty, false));
                 BatchTextDrawItem awt = new BatchTextDrawItem(
-                                                            (object)legendBoxSurf,
+                                                            legendBoxSurf,
                                                             null,
                                                             strValue,
                                                             new PointFloat(iLeft + fSelfX - (rectValueTextWinForms.Width / 2), iTop + pointofComProp.Y + iColorbarHeight + iHeight + iPaletteDiffVerticalMargin),
@@ -368,7 +368,7 @@ namespace Arction.Wpf.Charting
                                                 _fHeightStatic,
                                                 _iWidth,
                                                 _iHeight,
-                                                (LineStyle)iSeries.m_lineStyleWireframe,
+                                                iSeries.m_lineStyleWireframe,
                                                 ExtensionsClass.EC(iSeries.m_wireframeType),
                                                 listPaletteSteps,
                                                 iPaletteIndex,

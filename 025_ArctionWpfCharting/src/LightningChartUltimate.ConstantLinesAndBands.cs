@@ -161,7 +161,7 @@ namespace Arction.Wpf.Charting
                             // The line spans from QZ to KS - SZ. The clip rectangle set below
                             // limits it to the x-axis range.
                             cs.JJB = m_rd.MakeLineDrawData(
-                                new Arction.RenderingDefinitions.PointFloat[] { new PointFloat((float)QZ, fGraphY), new PointFloat((float)(KS - SZ), fGraphY) },
+                                new Arction.RenderingDefinitions.PointFloat[] { new PointFloat(QZ, fGraphY), new PointFloat(KS - SZ, fGraphY) },
                                 false, cs.m_lineStyle.m_fWidth + fLineWidth, cs.m_lineStyle.m_enumPattern, cs.m_lineStyle.m_iPatternScale,
                                 cs.m_lineStyle.m_enumAntiAliasing,
                                 DrawColor.FromArgb(cs.m_lineStyle.m_color.A, cs.m_lineStyle.m_color).CalculateGradient(mouseOverColor, 50).ToArgb(),
@@ -171,7 +171,7 @@ namespace Arction.Wpf.Charting
                         {
                             cs.HB = false;
                             cs.JJB = m_rd.MakeLineDrawData(
-                                new Arction.RenderingDefinitions.PointFloat[] { new PointFloat((float)QZ, fGraphY), new PointFloat((float)(KS - SZ), fGraphY) },
+                                new Arction.RenderingDefinitions.PointFloat[] { new PointFloat(QZ, fGraphY), new PointFloat(KS - SZ, fGraphY) },
                                 false, cs.m_lineStyle.m_fWidth, cs.m_lineStyle.m_enumPattern, cs.m_lineStyle.m_iPatternScale,
                                 cs.m_lineStyle.m_enumAntiAliasing,
                                 cs.m_lineStyle.m_color.ToArgb(), cs.m_lineStyle.KBB, true, false);
@@ -336,7 +336,7 @@ namespace Arction.Wpf.Charting
                         axisY.GetGraphSegmentTopAndHeight(out fTop, out fHeight);
                         if (enumYAxesLayout == YAxesLayout.Stacked || enumYAxesLayout == YAxesLayout.Segmented)
                         {
-                            var rSeg = new RectangleF((float)m_viewXY.m_rectangleGraphDraw.Left, fTop, (float)m_viewXY.m_rectangleGraphDraw.Width, fHeight);
+                            var rSeg = new RectangleF(m_viewXY.m_rectangleGraphDraw.Left, fTop, m_viewXY.m_rectangleGraphDraw.Width, fHeight);
                             rSeg.Intersect((RectangleF)rConstAreaMax);
                             m_rd.SetClipRect(rSeg);
                         }
@@ -456,7 +456,7 @@ namespace Arction.Wpf.Charting
                             bnd.BOB = false;
 
                             // Inset by one pixel on each side of NS..MS - PS.
-                            bnd.m_rectVertical = new RectangleF((float)(NS + 1), fY2, (float)(MS - PS - NS - 2), fY1 - fY2 + 1);
+                            bnd.m_rectVertical = new RectangleF(NS + 1, fY2, MS - PS - NS - 2, fY1 - fY2 + 1);
 
                             if (m_viewXY.m_autoLabelLocator.m_bEnableSeriesTitleAutoPlacement && bnd.m_title.m_bAutoPlacement)
                             {

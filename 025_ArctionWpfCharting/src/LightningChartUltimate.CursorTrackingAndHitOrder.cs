@@ -142,7 +142,7 @@ namespace Arction.Wpf.Charting
                     float top = (solveResult.CoordTop + solveResult.CoordBottom) / 2.0f;
 
                     if (interpolate)
-                        top = (float)trackY;
+                        top = trackY;
 
                     if (cursor.m_bIndicateTrackYRange)
                     {
@@ -151,7 +151,7 @@ namespace Arction.Wpf.Charting
                         height = solveResult.CoordBottom - solveResult.CoordTop;
 
                         if (interpolate)
-                            top = (float)trackY;
+                            top = trackY;
                         else
                             top = solveResult.CoordTop;
 
@@ -178,7 +178,7 @@ namespace Arction.Wpf.Charting
                     }
 
                     // The bar runs horizontally from the left margin to KS minus the right margin.
-                    wd.RectangleF rect = new wd.RectangleF((float)m_viewXY.m_iMarginLeft, top, (float)(KS - m_viewXY.m_iMarginLeft - m_viewXY.m_iMarginRight), height);
+                    wd.RectangleF rect = new wd.RectangleF(m_viewXY.m_iMarginLeft, top, KS - m_viewXY.m_iMarginLeft - m_viewXY.m_iMarginRight, height);
                     wd.Color color;
 
                     // Color mixing blends the cursor line color with the series line color using
@@ -206,7 +206,7 @@ namespace Arction.Wpf.Charting
                 if (cursor.m_enumStyle == CursorStyle.HairCrossTracking)
                 {
                     float height = 1.0f;
-                    float top = (float)trackY;
+                    float top = trackY;
 
                     if (cursor.m_bIndicateTrackYRange)
                     {
@@ -226,7 +226,7 @@ namespace Arction.Wpf.Charting
                         top = trackY - height / 2;
                     }
 
-                    wd.RectangleF rect = new wd.RectangleF((float)m_viewXY.m_iMarginLeft, top, (float)(KS - m_viewXY.m_iMarginLeft - m_viewXY.m_iMarginRight), height);
+                    wd.RectangleF rect = new wd.RectangleF(m_viewXY.m_iMarginLeft, top, KS - m_viewXY.m_iMarginLeft - m_viewXY.m_iMarginRight, height);
                     wd.Color color;
 
                     if (cursor.m_bHairCrossColorMixing)
@@ -667,7 +667,7 @@ namespace Arction.Wpf.Charting
 
             if (series.m_bUseLimits)
             {
-                wd.RectangleF limitRect = new wd.RectangleF((float)left, limitTop, (float)(right - left), limitHeight);
+                wd.RectangleF limitRect = new wd.RectangleF(left, limitTop, right - left, limitHeight);
 
                 // The reverse fill is chosen when exactly one of the Y axis reversal and the
                 // reverse argument is set; both set cancel out.
@@ -679,7 +679,7 @@ namespace Arction.Wpf.Charting
                 if (highlighted)
                 {
                     // The fill is created for this one draw and disposed right after.
-                    Fill highlightFill = new Fill((IChartNode)null);
+                    Fill highlightFill = new Fill(null);
                     highlightFill.m_color = highlightColor;
                     highlightFill.m_enumStyle = RectFillStyle.ColorOnly;
                     highlightFill.m_enumGradientFillType = GradientFill.Solid;
@@ -693,18 +693,18 @@ namespace Arction.Wpf.Charting
                     // On a reversed Y axis, the exceed area lies below the high limit and the
                     // deceed area above the low limit; the non-reversed branch has them the other
                     // way round.
-                    this.m_rd.DrawRect(new wd.RectangleF((float)left, highLimitCoord, (float)(right - left), (float)bottom - highLimitCoord + 1), series.m_colorExceed);
-                    this.m_rd.DrawRect(new wd.RectangleF((float)left, (float)top, (float)(right - left), lowLimitCoord - top + 0.5f), series.m_colorDeceed);
+                    this.m_rd.DrawRect(new wd.RectangleF(left, highLimitCoord, right - left, bottom - highLimitCoord + 1), series.m_colorExceed);
+                    this.m_rd.DrawRect(new wd.RectangleF(left, top, right - left, lowLimitCoord - top + 0.5f), series.m_colorDeceed);
                 }
                 else
                 {
-                    this.m_rd.DrawRect(new wd.RectangleF((float)left, (float)top, (float)(right - left), highLimitCoord - top), series.m_colorExceed);
-                    this.m_rd.DrawRect(new wd.RectangleF((float)left, lowLimitCoord, (float)(right - left), (float)bottom - lowLimitCoord + 1), series.m_colorDeceed);
+                    this.m_rd.DrawRect(new wd.RectangleF(left, top, right - left, highLimitCoord - top), series.m_colorExceed);
+                    this.m_rd.DrawRect(new wd.RectangleF(left, lowLimitCoord, right - left, bottom - lowLimitCoord + 1), series.m_colorDeceed);
                 }              
             }
             else
             {
-                wd.RectangleF graphRect = new wd.RectangleF((float)left, (float)top, (float)(right - left), (float)(bottom - top));
+                wd.RectangleF graphRect = new wd.RectangleF(left, top, right - left, bottom - top);
 
                 if (series.NB.m_bReversed ^ reverse)
                     AFD(graphRect, series.m_fillReverse, false, m_viewXY.XCC);
@@ -714,7 +714,7 @@ namespace Arction.Wpf.Charting
 
             if (highlighted)
             {                
-                Fill highlightFill = new Fill((IChartNode)null);
+                Fill highlightFill = new Fill(null);
                 highlightFill.m_color = highlightColor;
                 highlightFill.m_enumStyle = RectFillStyle.ColorOnly;
                 highlightFill.m_enumGradientFillType = GradientFill.Solid;

@@ -304,9 +304,9 @@ namespace Arction.Wpf.Charting {
                     if (m_rd != null) {
                         m_rd.SetWPFImage(null);
                     }
-                    ((D3DImage)TAB).Lock();
-                    ((D3DImage)TAB).SetBackBuffer(System.Windows.Interop.D3DResourceType.IDirect3DSurface9, IntPtr.Zero);
-                    ((D3DImage)TAB).Unlock();
+                    TAB.Lock();
+                    TAB.SetBackBuffer(System.Windows.Interop.D3DResourceType.IDirect3DSurface9, IntPtr.Zero);
+                    TAB.Unlock();
                     #endregion
                 }
                 
@@ -464,12 +464,12 @@ namespace Arction.Wpf.Charting {
                     // The handler is removed before Dispose, so nothing the engine raises while
                     // being disposed reaches FUC.
                     currentEngine.EngineMessage -= new RenderingEngineBase.EngineMessageHandler(FUC);
-                    ((IDisposable)currentEngine).Dispose();
+                    currentEngine.Dispose();
                 }
                 if (originalEngine != null)
                 {
                     originalEngine.EngineMessage -= new RenderingEngineBase.EngineMessageHandler(FUC);
-                    ((IDisposable)originalEngine).Dispose();
+                    originalEngine.Dispose();
                 }
             }
             // Runs in both paths, so the fields are null and NV is -1 even when nothing was
@@ -616,7 +616,7 @@ namespace Arction.Wpf.Charting {
             }
             // Converts the stored pixel size back before it is converted again. For example, KS =
             // 1500 and XU = 1.5 pass a width of 1000.
-            LYC((double)KS / (double)XU, (double)JS / (double)YU, true);
+            LYC(KS / (double)XU, JS / (double)YU, true);
         }
 
         /// <summary>
@@ -758,7 +758,7 @@ namespace Arction.Wpf.Charting {
         }
 
         private void OYC(int width, int height) {
-            System.Drawing.RectangleF rectangle = new System.Drawing.RectangleF(0f, 0f, (float)width, (float)height);
+            System.Drawing.RectangleF rectangle = new System.Drawing.RectangleF(0f, 0f, width, height);
             if (m_rd != null) {
                 if (RU == GD.C || RU == GD.F) {
                     m_rd.MakeRectangle(rectangle, 0d, System.Drawing.Color.White, System.Drawing.Color.White, ref FZ);

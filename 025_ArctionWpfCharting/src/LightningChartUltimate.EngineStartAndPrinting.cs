@@ -176,7 +176,7 @@ namespace Arction.Wpf.Charting {
                     // Candidates that failed are disposed here. Only the engine kept in m_rd stays
                     // alive.
                     if (engine != null) {
-                        ((IDisposable)engine).Dispose();
+                        engine.Dispose();
                     }
                 }
 
@@ -197,7 +197,7 @@ namespace Arction.Wpf.Charting {
                             for (Exception inner = exception; inner != null; inner = inner.InnerException) {
                                 Arction.RenderingEngine.EngineException engineException = inner as Arction.RenderingEngine.EngineException;
                                 SharpDX.SharpDXException sharpDxException = inner as SharpDX.SharpDXException;
-                                if ((engineException != null && engineException.MessageType == (Arction.RenderingDefinitions.EngineMessageType)ZQ)
+                                if ((engineException != null && engineException.MessageType == ZQ)
                                     || (sharpDxException != null && sharpDxException.ResultCode.Code == OutOfMemoryResultCode)) {
                                     otherError = false;
                                     break;

@@ -331,7 +331,7 @@ namespace Arction.Wpf.Charting
 				Arction.RenderingDefinitions.PixelFormat pixelFormat;
 				byte[] bytes = m_rd.CaptureToByteArray(out width, out height, out pixelFormat);
 				// This cast relies on the two PixelFormat enums sharing numeric values.
-				format = (PixelFormat)pixelFormat;
+				format = pixelFormat;
 				return bytes;
 			}
 			else

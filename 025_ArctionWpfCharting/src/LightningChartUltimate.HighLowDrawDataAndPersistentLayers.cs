@@ -237,7 +237,7 @@ namespace Arction.Wpf.Charting
                             {
                                 series.HB = true;
 
-                                LineStyle highLine = new LineStyle((IChartNode)null);
+                                LineStyle highLine = new LineStyle(null);
                                 highLine.m_fWidth = series.m_lineStyle.m_fWidth + 2f;
                                 highLine.m_enumPattern = series.m_lineStyle.m_enumPattern;
                                 highLine.m_iPatternScale = series.m_lineStyle.m_iPatternScale;
@@ -247,7 +247,7 @@ namespace Arction.Wpf.Charting
                                 LineStyle lowLine = null;
                                 if (series.m_lineStyleLow != null)
                                 {
-                                    lowLine = new LineStyle((IChartNode)null);
+                                    lowLine = new LineStyle(null);
                                     lowLine.m_fWidth = series.m_lineStyleLow.m_fWidth + 2f;
                                     lowLine.m_enumPattern = series.m_lineStyleLow.m_enumPattern;
                                     lowLine.m_iPatternScale = series.m_lineStyleLow.m_iPatternScale;
@@ -420,13 +420,13 @@ namespace Arction.Wpf.Charting
                                     PointShapeStyle highlightHigh = null;
                                     if (highStyle != null)
                                     {
-                                        highlightHigh = new PointShapeStyle((IChartNode)null, highStyle.m_enumShape,
+                                        highlightHigh = new PointShapeStyle(null, highStyle.m_enumShape,
                                             ExtensionsClass.CalculateGradient2(highStyle.m_color1, highlightColor, 50d),
                                             ExtensionsClass.CalculateGradient2(highStyle.m_color2, highlightColor, 50d),
                                             ExtensionsClass.CalculateGradient2(highStyle.m_color3, highlightColor, 50d),
                                             highStyle.BorderColor, highStyle.m_fWidth + 2f, highStyle.m_fHeight + 2f, highStyle.m_fBorderWidth,
                                             highStyle.m_fAngle, highStyle.m_fBodyThickness, highStyle.m_enumGradientFill,
-                                            highStyle.m_enumLinearGradientDirection, (System.Drawing.Image)null);
+                                            highStyle.m_enumLinearGradientDirection, null);
                                     }
 
                                     colorData.A = pointColors;
@@ -461,13 +461,13 @@ namespace Arction.Wpf.Charting
                                     PointShapeStyle highlightLow = null;
                                     if (lowStyle != null)
                                     {
-                                        highlightLow = new PointShapeStyle((IChartNode)null, lowStyle.m_enumShape,
+                                        highlightLow = new PointShapeStyle(null, lowStyle.m_enumShape,
                                             ExtensionsClass.CalculateGradient2(lowStyle.m_color1, highlightColor, 50d),
                                             ExtensionsClass.CalculateGradient2(lowStyle.m_color2, highlightColor, 50d),
                                             ExtensionsClass.CalculateGradient2(lowStyle.m_color3, highlightColor, 50d),
                                             lowStyle.BorderColor, lowStyle.m_fWidth + 2f, lowStyle.m_fHeight + 2f, lowStyle.m_fBorderWidth,
                                             lowStyle.m_fAngle, lowStyle.m_fBodyThickness, lowStyle.m_enumGradientFill,
-                                            lowStyle.m_enumLinearGradientDirection, (System.Drawing.Image)null);
+                                            lowStyle.m_enumLinearGradientDirection, null);
 
                                         if (coloringTarget != RenderingDefinitions.PointColoringTarget.None)
                                         {
@@ -670,7 +670,7 @@ namespace Arction.Wpf.Charting
                 int width = layer.m_iWidth;
                 int height = layer.m_iHeight;
 
-                m_rd.CurrentEffectSet(m_rd.LoadEffect(RenderingDefinitions.EffectFlags.AlphaFactor, (int[])null));
+                m_rd.CurrentEffectSet(m_rd.LoadEffect(RenderingDefinitions.EffectFlags.AlphaFactor, null));
                 if (!m_rd.CurrentEffectLoaded())
                 {
                     return;

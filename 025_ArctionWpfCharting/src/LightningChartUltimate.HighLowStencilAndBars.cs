@@ -65,7 +65,7 @@ namespace Arction.Wpf.Charting
                 // A null marker list is replaced by a shared empty list so the Count check below
                 // works. Only point-line and stock series are handled; any other series type keeps
                 // the empty list and draws nothing.
-                eventMarkers = pls.m_listSeriesEventMarkers == null ? (IList<SeriesEventMarker>)global::A.VB<SeriesEventMarker>.A : pls.m_listSeriesEventMarkers;
+                eventMarkers = pls.m_listSeriesEventMarkers == null ? A.VB<SeriesEventMarker>.A : pls.m_listSeriesEventMarkers;
                 renderXMarkerSlave = new ND(pls.LGC);
                 // Only point-line series supply this flag. Stock series leave it false.
                 bPlotAllPoints = pls.JMB;
@@ -73,7 +73,7 @@ namespace Arction.Wpf.Charting
             else if (series is Arction.Wpf.Charting.SeriesXY.StockSeries)
             {
                 StockSeries ss = series as Arction.Wpf.Charting.SeriesXY.StockSeries;
-                eventMarkers = ss.m_listSeriesEventMarkers == null ? (IList<SeriesEventMarker>)global::A.VB<SeriesEventMarker>.A : ss.m_listSeriesEventMarkers;
+                eventMarkers = ss.m_listSeriesEventMarkers == null ? A.VB<SeriesEventMarker>.A : ss.m_listSeriesEventMarkers;
                 renderXMarkerSlave = new ND(ss.LGC);
             }
 
@@ -599,7 +599,7 @@ namespace Arction.Wpf.Charting
                 {
                     // This temporary Fill has no parent node and is disposed right after drawing
                     // the highlight over the whole WCC area.
-                    Fill high2 = new Fill((IChartNode)null);
+                    Fill high2 = new Fill(null);
                     high2.m_color = selectorColor;
                     high2.m_enumStyle = RectFillStyle.ColorOnly;
                     high2.m_enumGradientFillType = GradientFill.Solid;

@@ -54,7 +54,7 @@ namespace Arction.Wpf.Charting
 				numberOfSeries = m_viewXY.m_listBarSeries != null ? m_viewXY.m_listBarSeries.Count : 0;
 				for (int iSeriesIx = 0; iSeriesIx < numberOfSeries; iSeriesIx++)
 				{
-					Arction.Wpf.Charting.SeriesXY.BarSeries barSeries = (Arction.Wpf.Charting.SeriesXY.BarSeries)m_viewXY.m_listBarSeries[iSeriesIx];
+					Arction.Wpf.Charting.SeriesXY.BarSeries barSeries = m_viewXY.m_listBarSeries[iSeriesIx];
 					if (barSeries.m_bVisible)
 					{
 						if(barSeries.F == null || barSeries.H == null)
@@ -130,7 +130,7 @@ namespace Arction.Wpf.Charting
 				int numberOfBarSeries2 = visibleBarSeries.Count;
 				for (barSeriesIx = 0; barSeriesIx < numberOfBarSeries2; barSeriesIx++)
 				{
-					Arction.Wpf.Charting.SeriesXY.BarSeries barSeries = (Arction.Wpf.Charting.SeriesXY.BarSeries)visibleBarSeries[barSeriesIx];
+					Arction.Wpf.Charting.SeriesXY.BarSeries barSeries = visibleBarSeries[barSeriesIx];
 					int number = barSeries.IOB.C.Count;
 
 					barSeries.NB.GetGraphSegmentTopAndHeight(out yStart, out yEnd);
@@ -212,7 +212,7 @@ namespace Arction.Wpf.Charting
 
 				for (int iLabelSetIx = 0; iLabelSetIx < numberOfBarSeries2; iLabelSetIx++)
 				{
-					Arction.Wpf.Charting.SeriesXY.BarSeries barSeries = (Arction.Wpf.Charting.SeriesXY.BarSeries)visibleBarSeries[iLabelSetIx];
+					Arction.Wpf.Charting.SeriesXY.BarSeries barSeries = visibleBarSeries[iLabelSetIx];
 
 					float segmentTop;
 					barSeries.NB.GetGraphSegmentTopAndHeight(out segmentTop, out yEnd);
@@ -371,14 +371,14 @@ namespace Arction.Wpf.Charting
 											// distance, inside labels move into it. An outer
 											// border adds its width to the gap. For example, Y
 											// 100, distance 4 and outer border 2 give 94 outside.
-											fPosY -= (int)(barSeries.m_labelStyle.m_iDistance);
+											fPosY -= barSeries.m_labelStyle.m_iDistance;
 											if (barSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 												fPosY -= barSeries.m_labelStyle.m_border.m_fWidth;
 										}
 										else
 										{
 											strLineAlignment = Alignment.Far;
-											fPosY += (int)(barSeries.m_labelStyle.m_iDistance);
+											fPosY += barSeries.m_labelStyle.m_iDistance;
 											if (barSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 												fPosY += barSeries.m_labelStyle.m_border.m_fWidth;
 										}
@@ -395,14 +395,14 @@ namespace Arction.Wpf.Charting
 										if (barSeries.m_labelStyle.m_bOutside)
 										{
 											strLineAlignment = Alignment.Far;
-											fPosY += (int)(barSeries.m_labelStyle.m_iDistance);
+											fPosY += barSeries.m_labelStyle.m_iDistance;
 											if (barSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 												fPosY += barSeries.m_labelStyle.m_border.m_fWidth;
 										}
 										else
 										{
 											strLineAlignment = Alignment.Near;
-											fPosY -= (int)(barSeries.m_labelStyle.m_iDistance);
+											fPosY -= barSeries.m_labelStyle.m_iDistance;
 											if (barSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 												fPosY -= barSeries.m_labelStyle.m_border.m_fWidth;
 										}
@@ -417,14 +417,14 @@ namespace Arction.Wpf.Charting
 										if (barSeries.m_labelStyle.m_bOutside)
 										{
 											strLineAlignment = Alignment.Near;
-											fPosY -= (int)(barSeries.m_labelStyle.m_iDistance);
+											fPosY -= barSeries.m_labelStyle.m_iDistance;
 											if (barSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 												fPosY -= barSeries.m_labelStyle.m_border.m_fWidth;
 										}
 										else
 										{
 											strLineAlignment = Alignment.Far;
-											fPosY += (int)(barSeries.m_labelStyle.m_iDistance);
+											fPosY += barSeries.m_labelStyle.m_iDistance;
 											if (barSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 												fPosY += barSeries.m_labelStyle.m_border.m_fWidth;
 										}
@@ -439,14 +439,14 @@ namespace Arction.Wpf.Charting
 										if (barSeries.m_labelStyle.m_bOutside)
 										{
 											strLineAlignment = Alignment.Far;
-											fPosY += (int)(barSeries.m_labelStyle.m_iDistance);
+											fPosY += barSeries.m_labelStyle.m_iDistance;
 											if (barSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 												fPosY += barSeries.m_labelStyle.m_border.m_fWidth;
 										}
 										else
 										{
 											strLineAlignment = Alignment.Near;
-											fPosY -= (int)(barSeries.m_labelStyle.m_iDistance);
+											fPosY -= barSeries.m_labelStyle.m_iDistance;
 											if (barSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 												fPosY -= barSeries.m_labelStyle.m_border.m_fWidth;
 										}
@@ -490,14 +490,14 @@ namespace Arction.Wpf.Charting
 											if (barSeries.m_labelStyle.m_bOutside)
 											{
 												strAlignment = Alignment.Near;
-												iPosX -= (int)(barSeries.m_labelStyle.m_iDistance);
+												iPosX -= barSeries.m_labelStyle.m_iDistance;
 												if (barSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 													iPosX -= (int)barSeries.m_labelStyle.m_border.m_fWidth;
 											}
 											else
 											{
 												strAlignment = Alignment.Far;
-												iPosX += (int)(barSeries.m_labelStyle.m_iDistance);
+												iPosX += barSeries.m_labelStyle.m_iDistance;
 												if (barSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 													iPosX += (int)barSeries.m_labelStyle.m_border.m_fWidth;
 											}
@@ -508,14 +508,14 @@ namespace Arction.Wpf.Charting
 											if (barSeries.m_labelStyle.m_bOutside)
 											{
 												strAlignment = Alignment.Far;
-												iPosX += (int)(barSeries.m_labelStyle.m_iDistance);
+												iPosX += barSeries.m_labelStyle.m_iDistance;
 												if (barSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 													iPosX += (int)barSeries.m_labelStyle.m_border.m_fWidth;
 											}
 											else
 											{
 												strAlignment = Alignment.Near;
-												iPosX -= (int)(barSeries.m_labelStyle.m_iDistance);
+												iPosX -= barSeries.m_labelStyle.m_iDistance;
 												if (barSeries.m_labelStyle.m_border.m_style == BorderType.Outer)
 													iPosX -= (int)barSeries.m_labelStyle.m_border.m_fWidth;
 											}

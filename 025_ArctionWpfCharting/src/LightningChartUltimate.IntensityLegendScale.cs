@@ -137,8 +137,8 @@ namespace Arction.Wpf.Charting
                     legBoxTexts.Add(new ZG(strTitleLine, System.Drawing.Rectangle.Empty, false));
                     // The text is placed at its unclipped position; clipping only shortens the
                     // string.
-                    batchTexts.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legBoxScale, null, strTitleLine, new Arction.RenderingDefinitions.PointFloat((float)(xLeft + ptiOffsetTitle.X),
-                        (float)(yTop + (ixTitleTop + iBorderTitleBaseYOffsetRows) * iHeightTextTitle + ptiOffsetTitle.Y)), titleFont,
+                    batchTexts.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legBoxScale, null, strTitleLine, new Arction.RenderingDefinitions.PointFloat(xLeft + ptiOffsetTitle.X,
+                        yTop + (ixTitleTop + iBorderTitleBaseYOffsetRows) * iHeightTextTitle + ptiOffsetTitle.Y), titleFont,
                         colorLegendBoxIntensityTitle, Arction.RenderingDefinitions.Alignment.Far, Arction.RenderingDefinitions.Alignment.Far, 0.0, ref legBoxTexts[legBoxTexts.Count - 1].C));
 
                     // Highest title width
@@ -169,8 +169,8 @@ namespace Arction.Wpf.Charting
                 for (int ixTitleLeft = 0; ixTitleLeft < strTitleLines.Length; ixTitleLeft++)
                 {
                     legBoxTexts.Add(new ZG(strTitleLines[ixTitleLeft], System.Drawing.Rectangle.Empty, false));
-                    batchTexts.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legBoxScale, null, strTitleLines[ixTitleLeft], new Arction.RenderingDefinitions.PointFloat((float)(xLeft + (ixTitleLeft + iBorderTitleBaseYOffsetRows) * iHeightTextTitle +
-                        ptiOffsetTitle.X - iHeightTextTitle / 2), (float)(yTop + ptiOffsetTitle.Y)), titleFont,
+                    batchTexts.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legBoxScale, null, strTitleLines[ixTitleLeft], new Arction.RenderingDefinitions.PointFloat(xLeft + (ixTitleLeft + iBorderTitleBaseYOffsetRows) * iHeightTextTitle +
+                        ptiOffsetTitle.X - iHeightTextTitle / 2, yTop + ptiOffsetTitle.Y), titleFont,
                         colorLegendBoxIntensityTitle, Arction.RenderingDefinitions.Alignment.Near, Arction.RenderingDefinitions.Alignment.Far, 90.0, ref legBoxTexts[legBoxTexts.Count - 1].C));
 
                     // Total height is max of all rows located horizontal
@@ -224,8 +224,8 @@ namespace Arction.Wpf.Charting
                     {
                         string strUnitLine = strUnitLines[iUnitLine];
                         legBoxTexts.Add(new ZG(strUnitLine, System.Drawing.Rectangle.Empty, false));
-                        batchTexts.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legBoxScale, null, strUnitLine, new Arction.RenderingDefinitions.PointFloat((float)(xLeft + xPosUnits),
-                            (float)(yTop + yPosUnits)), fontTitleUnits, legendBox.m_colorUnits, Arction.RenderingDefinitions.Alignment.Far, Arction.RenderingDefinitions.Alignment.Far, 0.0, ref legBoxTexts[legBoxTexts.Count - 1].C));
+                        batchTexts.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legBoxScale, null, strUnitLine, new Arction.RenderingDefinitions.PointFloat(xLeft + xPosUnits,
+                            yTop + yPosUnits), fontTitleUnits, legendBox.m_colorUnits, Arction.RenderingDefinitions.Alignment.Far, Arction.RenderingDefinitions.Alignment.Far, 0.0, ref legBoxTexts[legBoxTexts.Count - 1].C));
                         yPosUnits += heightUnit;
                     }
                 }
@@ -331,8 +331,8 @@ namespace Arction.Wpf.Charting
                     }
 
                     legBoxTexts.Add(new ZG(strTitleLine, System.Drawing.Rectangle.Empty, false));
-                    batchTexts.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legBoxScale, null, strTitleLine, new Arction.RenderingDefinitions.PointFloat((float)(xLeft + ptiOffsetTitle.X),
-                        (float)(yTop + (ixTitleTop + rowsTitleMax) * iHeightTextTitle + ptiOffsetTitle.Y)), titleFont,
+                    batchTexts.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legBoxScale, null, strTitleLine, new Arction.RenderingDefinitions.PointFloat(xLeft + ptiOffsetTitle.X,
+                        yTop + (ixTitleTop + rowsTitleMax) * iHeightTextTitle + ptiOffsetTitle.Y), titleFont,
                         colorLegendBoxIntensityTitle, Arction.RenderingDefinitions.Alignment.Far, Arction.RenderingDefinitions.Alignment.Far, 0.0, ref legBoxTexts[legBoxTexts.Count - 1].C));
 
                     // Highest title width
@@ -356,8 +356,8 @@ namespace Arction.Wpf.Charting
                 for (int ixTitleLeft = 0; ixTitleLeft < strTitleLines.Length; ixTitleLeft++)
                 {
                     legBoxTexts.Add(new ZG(strTitleLines[ixTitleLeft], System.Drawing.Rectangle.Empty, false));
-                    batchTexts.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legBoxScale, null, strTitleLines[ixTitleLeft], new Arction.RenderingDefinitions.PointFloat((float)(xLeft + (ixTitleLeft + rowsTitleMax) * iHeightTextTitle +
-                        ptiOffsetTitle.X), (float)(yTop + ptiOffsetTitle.Y)), titleFont,
+                    batchTexts.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legBoxScale, null, strTitleLines[ixTitleLeft], new Arction.RenderingDefinitions.PointFloat(xLeft + (ixTitleLeft + rowsTitleMax) * iHeightTextTitle +
+                        ptiOffsetTitle.X, yTop + ptiOffsetTitle.Y), titleFont,
                         colorLegendBoxIntensityTitle, Arction.RenderingDefinitions.Alignment.Near, Arction.RenderingDefinitions.Alignment.Far, 90.0, ref legBoxTexts[legBoxTexts.Count - 1].C));
 
                     System.Drawing.Rectangle sizeTextTitle = TV.Invoke(strTitleLines[ixTitleLeft], titleFont);
@@ -409,8 +409,8 @@ namespace Arction.Wpf.Charting
                         // 100, "b" is drawn at 100 and "a" at 88.
                         string strUnitLine = strUnitLines[strUnitLines.Length - 1 - iUnitLine];
                         legBoxTexts.Add(new ZG(strUnitLine, System.Drawing.Rectangle.Empty, false));
-                        batchTexts.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legBoxScale, null, strUnitLine, new Arction.RenderingDefinitions.PointFloat((float)(xLeft + xPosUnits),
-                            (float)(yTop + yPosUnits)), fontTitleUnits, legB.m_colorUnits, Arction.RenderingDefinitions.Alignment.Far, Arction.RenderingDefinitions.Alignment.Far, 0.0, ref legBoxTexts[legBoxTexts.Count - 1].C));
+                        batchTexts.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(legBoxScale, null, strUnitLine, new Arction.RenderingDefinitions.PointFloat(xLeft + xPosUnits,
+                            yTop + yPosUnits), fontTitleUnits, legB.m_colorUnits, Arction.RenderingDefinitions.Alignment.Far, Arction.RenderingDefinitions.Alignment.Far, 0.0, ref legBoxTexts[legBoxTexts.Count - 1].C));
                         yPosUnits -= heightFirstRowText;
                     }
                 }

@@ -242,7 +242,7 @@ namespace Arction.Wpf.Charting
 				}
 				// Width and X are truncated to whole pixels. Example: left 10.7 and right 50.2
 				// give X 10 and width 39.
-				rectF.Size = new System.Drawing.SizeF((float)((int)(fRight - fLeft)), fBottom - fTop);
+				rectF.Size = new System.Drawing.SizeF((int)(fRight - fLeft), fBottom - fTop);
 				rectF.Location = new System.Drawing.PointF((int)fLeft, fTop);
 				Rectangle rect = new Rectangle((int)rectF.Location.X, (int)rectF.Location.Y, (int)rectF.Width, (int)rectF.Height);
                 if (m_renderOptions.m_uiAntiAliasLevel != 0)
@@ -290,7 +290,7 @@ namespace Arction.Wpf.Charting
 			// bounding rect and shows only where the stencil is set.
 			m_rd.ClearStencil(SU, 0);
 
-			(region.EEB as Arction.RenderingEngine.DrawData).MarkVertexDataDirty();
+			region.EEB.MarkVertexDataDirty();
 			m_rd.DrawDataAsStencil(region.EEB);
 
 			if(region.DEB != null && 0 < region.DEB.Length)
@@ -303,7 +303,7 @@ namespace Arction.Wpf.Charting
 			}
 
 			RegionLayer layer = mapLayer as RegionLayer;
-			RectangleF rect = new RectangleF((float)region.DrawMinX, (float)region.DrawMinY, (float)(region.DrawMaxX - region.DrawMinX), (float)(region.DrawMaxY - region.DrawMinY));
+			RectangleF rect = new RectangleF(region.DrawMinX, region.DrawMinY, region.DrawMaxX - region.DrawMinX, region.DrawMaxY - region.DrawMinY);
 			m_rd.EnableAntiAlias(bMOAntiAliasOverAllEdge);
 
             // ES is a shared highlight fill. Its color and gradient type are saved here because
@@ -315,21 +315,21 @@ namespace Arction.Wpf.Charting
 			{
 				if(layer.m_drawStyleRegion == Map.DrawStyle.Individual)
 				{
-					if (((region.m_fillArea.KN) as Arction.RenderingEngine.DrawData) != null)
-						(region.m_fillArea.KN as Arction.RenderingEngine.DrawData).MarkVertexDataDirty();
+					if (region.m_fillArea.KN != null)
+						region.m_fillArea.KN.MarkVertexDataDirty();
 
-					if (((region.m_fillArea.LN) as Arction.RenderingEngine.DrawData) != null)
-						(region.m_fillArea.LN as Arction.RenderingEngine.DrawData).MarkVertexDataDirty();
+					if (region.m_fillArea.LN != null)
+						region.m_fillArea.LN.MarkVertexDataDirty();
 
 					this.AFD(rect, region.m_fillArea, false, RectangleF.Empty);
 				}
 				else if(layer.m_drawStyleRegion == Map.DrawStyle.Options)
 				{
-					if ((mOFill.KN as Arction.RenderingEngine.DrawData) != null)
-						(mOFill.KN as Arction.RenderingEngine.DrawData).MarkVertexDataDirty();
+					if (mOFill.KN != null)
+						mOFill.KN.MarkVertexDataDirty();
 
-					if((mOFill.LN as Arction.RenderingEngine.DrawData) != null)
-						(mOFill.LN as Arction.RenderingEngine.DrawData).MarkVertexDataDirty();
+					if(mOFill.LN != null)
+						mOFill.LN.MarkVertexDataDirty();
 
 					this.AFD(rect, mOFill, false, RectangleF.Empty);
 				}
@@ -343,11 +343,11 @@ namespace Arction.Wpf.Charting
 			}
 
 			// Draw mouse highlight.
-			if ((ES.KN as Arction.RenderingEngine.DrawData) != null)
-				(ES.KN as Arction.RenderingEngine.DrawData).MarkVertexDataDirty();
+			if (ES.KN != null)
+				ES.KN.MarkVertexDataDirty();
 
-			if ((ES.LN as Arction.RenderingEngine.DrawData) != null)
-				(ES.LN as Arction.RenderingEngine.DrawData).MarkVertexDataDirty();
+			if (ES.LN != null)
+				ES.LN.MarkVertexDataDirty();
 
 			if (map.XCB == region)
 			{
@@ -447,7 +447,7 @@ namespace Arction.Wpf.Charting
             }
 
             // Labels are drawn only for the map's own X axis, which is checked by reference.
-            if ((object)map.CF == (object)axisX)
+            if (map.CF == axisX)
 				this.XED(map);
 		}
 	}
@@ -557,7 +557,7 @@ namespace Arction.Wpf.Charting
             Rectangle clientRect = this.m_viewXY.WCC;
             if (((this.m_viewXY.m_fillGraph != null) && (this.m_viewXY.m_fillGraph.m_enumStyle != RectFillStyle.NoFill)))
             {
-                this.AFD(new System.Drawing.RectangleF((float)clientRect.X, (float)clientRect.Y, (float)clientRect.Width, (float)clientRect.Height), m_viewXY.m_fillGraph, true, m_viewXY.XCC);
+                this.AFD(new System.Drawing.RectangleF(clientRect.X, clientRect.Y, clientRect.Width, clientRect.Height), m_viewXY.m_fillGraph, true, m_viewXY.XCC);
             }
         }
 	}
@@ -575,13 +575,13 @@ namespace Arction.Wpf.Charting
 			Rectangle rectGraph = m_viewXY.WCC;
 			// Four segments as point pairs: top, bottom, left, right.
 			Arction.RenderingDefinitions.PointFloat[] points = new Arction.RenderingDefinitions.PointFloat[8];
-			points[0] = new Arction.RenderingDefinitions.PointFloat((float)rectGraph.Left, (float)rectGraph.Top);
-			points[1] = new Arction.RenderingDefinitions.PointFloat(rectGraph.Right - fPixelOffset, (float)rectGraph.Top);
-			points[2] = new Arction.RenderingDefinitions.PointFloat((float)rectGraph.Left, rectGraph.Bottom - fPixelOffset);
-			points[3] = new Arction.RenderingDefinitions.PointFloat((float)rectGraph.Right, rectGraph.Bottom - fPixelOffset);
-			points[4] = new Arction.RenderingDefinitions.PointFloat((float)rectGraph.Left, (float)rectGraph.Top);
-			points[5] = new Arction.RenderingDefinitions.PointFloat((float)rectGraph.Left, rectGraph.Bottom - fPixelOffset);
-			points[6] = new Arction.RenderingDefinitions.PointFloat(rectGraph.Right - fPixelOffset, (float)rectGraph.Top);
+			points[0] = new Arction.RenderingDefinitions.PointFloat(rectGraph.Left, rectGraph.Top);
+			points[1] = new Arction.RenderingDefinitions.PointFloat(rectGraph.Right - fPixelOffset, rectGraph.Top);
+			points[2] = new Arction.RenderingDefinitions.PointFloat(rectGraph.Left, rectGraph.Bottom - fPixelOffset);
+			points[3] = new Arction.RenderingDefinitions.PointFloat(rectGraph.Right, rectGraph.Bottom - fPixelOffset);
+			points[4] = new Arction.RenderingDefinitions.PointFloat(rectGraph.Left, rectGraph.Top);
+			points[5] = new Arction.RenderingDefinitions.PointFloat(rectGraph.Left, rectGraph.Bottom - fPixelOffset);
+			points[6] = new Arction.RenderingDefinitions.PointFloat(rectGraph.Right - fPixelOffset, rectGraph.Top);
 			points[7] = new Arction.RenderingDefinitions.PointFloat(rectGraph.Right - fPixelOffset, rectGraph.Bottom - fPixelOffset);
 
 			m_rd.EnableAntiAlias(false);

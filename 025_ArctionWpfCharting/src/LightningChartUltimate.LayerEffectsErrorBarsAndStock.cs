@@ -42,7 +42,7 @@ namespace Arction.Wpf.Charting
                     Int32 iCurrSteps = 0;
                     // A missing palette or step list counts as zero steps.
                     if (intensityLayer.m_palette != null && intensityLayer.m_palette.m_listSteps != null)
-                        iCurrSteps = (Int32)intensityLayer.m_palette.m_listSteps.Count;
+                        iCurrSteps = intensityLayer.m_palette.m_listSteps.Count;
 
                     if (iCurrSteps > iMaxSteps)
                         iMaxSteps = iCurrSteps;
@@ -66,7 +66,7 @@ namespace Arction.Wpf.Charting
 	            {
 		            // The cast to object forces reference comparison, so any == operator defined
 		            // on the axis types is not used.
-		            if((object)layer.MB == (object)axisX)
+		            if(layer.MB == axisX)
 			            ZGD(layer, effectDepthRequired);
 	            }
             }
@@ -155,7 +155,7 @@ namespace Arction.Wpf.Charting
                     m_rd.CurrentEffectSetValue("m_dMinValue", (Single)qdLayer.m_palette.m_dMinValue);
                     // The maximum comes from the last HTB entry, so HTB must not be empty. An
                     // empty HTB throws here, the catch swallows it, and the layer is not drawn.
-                    m_rd.CurrentEffectSetValue("m_dMaxValue", (Single)qdLayer.m_palette.HTB[(Int32)qdLayer.m_palette.HTB.Count - 1].m_dMaxValue);
+                    m_rd.CurrentEffectSetValue("m_dMaxValue", (Single)qdLayer.m_palette.HTB[qdLayer.m_palette.HTB.Count - 1].m_dMaxValue);
 
                     // Values must be committed before Begin, or the pass runs with the previous
                     // ones.
@@ -328,7 +328,7 @@ namespace Arction.Wpf.Charting
 		private void CHD( PointLineSeriesBase series, Double rangeMin, Double rangeMax, Int32 segmentIndex, Double startValue, Int32 renderTarget, Int32 option)
 		{
 			// Other series types draw no error bars.
-			if((object)series is PointLineSeries || (object)series is FreeformPointLineSeries)
+			if(series is PointLineSeries || series is FreeformPointLineSeries)
 			{
 				PointLineSeries m_pls_pls_ = (object)series as PointLineSeries;
 				FreeformPointLineSeries m_pls_fpls_ = (object)series as FreeformPointLineSeries;
@@ -400,7 +400,7 @@ namespace Arction.Wpf.Charting
 								m_points_[m_index_ * 6 + 2].X = (Single)(m_x_ - m_result_[m_index_].ErrorXMinus);
 								// Integer halving offsets odd cap lengths. A length of 5 spans
 								// from y-2 to y+3.
-								m_points_[m_index_ * 6 + 2].Y = m_y_ - (Int32)(m_iEndLength_/2);
+								m_points_[m_index_ * 6 + 2].Y = m_y_ - m_iEndLength_ / 2;
 
 								//Left end point 2
 								m_points_[m_index_ * 6 + 3].X = (Single)(m_x_ - m_result_[m_index_].ErrorXMinus);
@@ -462,7 +462,7 @@ namespace Arction.Wpf.Charting
 								m_points_[m_index_ * 6 + 1].Y = (Single)(m_y_ + m_result_[m_index_].ErrorYMinus);
 
 								//Top end point 1
-								m_points_[m_index_ * 6 + 2].X = m_x_ - (Int32)(m_iEndLength_/2);
+								m_points_[m_index_ * 6 + 2].X = m_x_ - m_iEndLength_ / 2;
 								m_points_[m_index_ * 6 + 2].Y = (Single)(m_y_ - m_result_[m_index_].ErrorYPlus);
 
 								//Top end point 2
@@ -522,12 +522,12 @@ namespace Arction.Wpf.Charting
 		/// </param>
 		private void DHD( PointLineSeriesBase series, Int32 segmentIndex, Single shiftInPixels, Boolean shift)
 		{
-			if(series.F == null || (object)series.H == null)
+			if(series.F == null || series.H == null)
 			{
 				series.TDC(this.m_viewXY);	
 			}
 			
-			if( (object)series.MB == null || (object)series.NB == null)
+			if(series.MB == null || series.NB == null)
 				return;
 	
 			///Store current states
@@ -543,14 +543,14 @@ namespace Arction.Wpf.Charting
 			List<Arction.RenderingEngine.DrawData> m_similarObjects_ = null;
 			List<Object> m_otherObjects_ = null;
 			ErrorBarSettings m_settings_ = null;
-			if((object)series is PointLineSeries)
+			if(series is PointLineSeries)
 			{
 				PointLineSeries m_pls_ = (object)series as PointLineSeries;
 				m_similarObjects_ = segmentIndex == 0 ? m_pls_.UOB : m_pls_.VOB;
 				m_otherObjects_ = segmentIndex == 0 ? m_pls_.WOB : m_pls_.m_listDrawZErrorObjects;
 				m_settings_ = m_pls_.m_errorBarSettings;
 			}
-			else if((object)series is FreeformPointLineSeries)
+			else if(series is FreeformPointLineSeries)
 			{
 				FreeformPointLineSeries m_pls_ = (object)series as FreeformPointLineSeries;
 				m_similarObjects_ = segmentIndex == 0 ? m_pls_.UOB : m_pls_.VOB;
@@ -635,7 +635,7 @@ namespace Arction.Wpf.Charting
 		private void EHD( AxisX axisX, Double rangeMin, Double rangeMax, Int32 segmentIndex, Double startValue, Int32 renderTarget, Boolean behindLineSeries)
 		{
 			// The object cast compares with null by reference.
-			if((object)this.m_rd == null)
+			if(m_rd == null)
 				return;
 
 			//Stock series
@@ -670,7 +670,7 @@ namespace Arction.Wpf.Charting
 
 			foreach(StockSeries m_s_ in m_listSeries)
 			{
-				if((object)m_s_.MB == (object)axisX && (object)m_s_.NB != null)
+				if(m_s_.MB == axisX && m_s_.NB != null)
 				{
 
 					Single m_fGSTop_;
@@ -778,12 +778,12 @@ namespace Arction.Wpf.Charting
 		{
 			
 			// TDC gets one chance to assign the axes; if either is still null, nothing is built.
-			if( (object)series.MB == null || (object)series.NB == null)
+			if(series.MB == null || series.NB == null)
 			{
 				series.TDC(this.m_viewXY);	
 			}
 
-			if( (object)series.MB == null || (object)series.NB == null)
+			if(series.MB == null || series.NB == null)
 				return;
 			
 			Boolean m_bShouldKeepPreviousPoints_ = false;

@@ -688,7 +688,7 @@ namespace Arction.Wpf.Charting
 			Color toneColor, int iStepIndex, bool bHorizontal, bool bReversed)
 		{
 			// The fill is created without a parent node.
-			Fill fill = new Fill((IChartNode)null);
+			Fill fill = new Fill(null);
 
 			if (fillStyle == SurfaceFillStyle.PalettedByY || fillStyle == SurfaceFillStyle.PalettedByValue)
 			{

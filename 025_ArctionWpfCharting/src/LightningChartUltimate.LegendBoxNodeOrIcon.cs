@@ -106,7 +106,7 @@ namespace Arction.Wpf.Charting
                         if (serie.m_pointStyle.m_enumShape == Shape.Flag || serie.m_pointStyle.m_enumShape == Shape.FlagLightning)
                         {
                             float fAngle = (float)MathRoutines.DegreesAsRadians(serie.m_pointStyle.m_fAngle);
-                            SharpDX.Vector2 heightShift = new SharpDX.Vector2(0, (float)iHeightLine);
+                            SharpDX.Vector2 heightShift = new SharpDX.Vector2(0, iHeightLine);
                             SharpDX.Vector4 rotatedHeight = SharpDX.Vector2.Transform(heightShift, SharpDX.Matrix.RotationZ(fAngle));
                             heightShift.X = rotatedHeight.X / 4f;
                             heightShift.Y = rotatedHeight.Y / 4f;
@@ -172,7 +172,7 @@ namespace Arction.Wpf.Charting
                     // The line width follows the icon height rather than the series width,
                     // truncated to an integer. Example: iHeightLine 16 gives width 4. Any
                     // iHeightLine below 4 gives 0.
-                    serieCL.m_lineStyle.m_fWidth = (int)(iHeightLine / 4);
+                    serieCL.m_lineStyle.m_fWidth = iHeightLine / 4;
 
                     // Line.
                     _Shape shape = m_renderer.SeriesLineSerieswithpoinst(iWidthLine, new PointFloat[] {
@@ -400,14 +400,14 @@ namespace Arction.Wpf.Charting
                     // Shared grid for the icon outline. Example: pty 20 and iHeightLine 16 give y1
                     // 12 (top), y2 16, y3 20, y5 24 and y4 28 (bottom). x1, x2 and x3 are the left
                     // edge, middle and right edge.
-                    int x1 = (int)ptx;
-                    int x2 = (int)(ptx + iWidthLine / 2);
-                    int x3 = (int)(ptx + iWidthLine);
-                    int y1 = (int)(pty - iHeightLine / 2);
-                    int y2 = (int)(pty - iHeightLine / 2 + iHeightLine / 4);
-                    int y3 = (int)(pty - iHeightLine / 2 + iHeightLine / 2);
-                    int y4 = (int)(pty - iHeightLine / 2 + iHeightLine);
-                    int y5 = (int)(y4 - iHeightLine / 4);
+                    int x1 = ptx;
+                    int x2 = ptx + iWidthLine / 2;
+                    int x3 = ptx + iWidthLine;
+                    int y1 = pty - iHeightLine / 2;
+                    int y2 = pty - iHeightLine / 2 + iHeightLine / 4;
+                    int y3 = pty - iHeightLine / 2 + iHeightLine / 2;
+                    int y4 = pty - iHeightLine / 2 + iHeightLine;
+                    int y5 = y4 - iHeightLine / 4;
 
                     // The clip rectangle is 2 px wider and taller than the icon box.
                     RectangleF rectfClip = new RectangleF(x1, y1, iWidthLine + 2, iHeightLine + 2);
@@ -426,18 +426,18 @@ namespace Arction.Wpf.Charting
                             // (x1,y2)-(x2,y1)-(x3,y3) and the lower edge (x1,y4)-(x2,y5)-(x3,y5).
                             // The lines drawn below trace these same edges.
                             VertexPosition = new PointFloat[] {
-                        new PointFloat((int)x1,y2),
-                        new PointFloat((int)x1,y4),
-                        new PointFloat((int)x2,y5),
-                        new PointFloat((int)x1,y2),
-                        new PointFloat((int)x2,y5),
-                        new PointFloat((int)x2,y1),
-                        new PointFloat((int)x2,y5),
-                        new PointFloat((int)x3,y3),
-                        new PointFloat((int)x2,y1),
-                        new PointFloat((int)x2,y5),
-                        new PointFloat((int)x3,y5),
-                        new PointFloat((int)x3,y3) }; 
+                        new PointFloat(x1,y2),
+                        new PointFloat(x1,y4),
+                        new PointFloat(x2,y5),
+                        new PointFloat(x1,y2),
+                        new PointFloat(x2,y5),
+                        new PointFloat(x2,y1),
+                        new PointFloat(x2,y5),
+                        new PointFloat(x3,y3),
+                        new PointFloat(x2,y1),
+                        new PointFloat(x2,y5),
+                        new PointFloat(x3,y5),
+                        new PointFloat(x3,y3) }; 
                         }
                         else
                         {
@@ -445,18 +445,18 @@ namespace Arction.Wpf.Charting
                             // across the whole width.
                             VertexPosition = new PointFloat[] 
                         {
-                        new PointFloat((int)x1,y2),
-                        new PointFloat((int)x1,y4),
-                        new PointFloat((int)x2,y4),
-                        new PointFloat((int)x1,y2),
-                        new PointFloat((int)x2,y4),
-                        new PointFloat((int)x2,y1),
-                        new PointFloat((int)x2,y4),
-                        new PointFloat((int)x3,y4),
-                        new PointFloat((int)x2,y1),
-                        new PointFloat((int)x2,y1),
-                        new PointFloat((int)x3,y4),
-                        new PointFloat((int)x3,y3)                                     
+                        new PointFloat(x1,y2),
+                        new PointFloat(x1,y4),
+                        new PointFloat(x2,y4),
+                        new PointFloat(x1,y2),
+                        new PointFloat(x2,y4),
+                        new PointFloat(x2,y1),
+                        new PointFloat(x2,y4),
+                        new PointFloat(x3,y4),
+                        new PointFloat(x2,y1),
+                        new PointFloat(x2,y1),
+                        new PointFloat(x3,y4),
+                        new PointFloat(x3,y3)                                     
                         };
                         }
 
@@ -544,7 +544,7 @@ namespace Arction.Wpf.Charting
                             if (serie.m_pointStyleLow.m_enumShape == Shape.Flag || serie.m_pointStyleLow.m_enumShape == Shape.FlagLightning)
                             {
                                 float fAngle = (float)MathRoutines.DegreesAsRadians(serie.m_pointStyleLow.m_fAngle);
-                                SharpDX.Vector2 heightShift = new SharpDX.Vector2(0, (float)iHeightLine);
+                                SharpDX.Vector2 heightShift = new SharpDX.Vector2(0, iHeightLine);
                                 SharpDX.Vector4 rotatedHeight = SharpDX.Vector2.Transform(heightShift, SharpDX.Matrix.RotationZ(fAngle));
                                 heightShift.X = rotatedHeight.X / 4f;
                                 heightShift.Y = rotatedHeight.Y / 4f;
@@ -589,7 +589,7 @@ namespace Arction.Wpf.Charting
                             if (serie.m_pointStyleHigh.m_enumShape == Shape.Flag || serie.m_pointStyleHigh.m_enumShape == Shape.FlagLightning)
                             {
                                 float fAngle = (float)MathRoutines.DegreesAsRadians(serie.m_pointStyleHigh.m_fAngle);
-                                SharpDX.Vector2 heightShift = new SharpDX.Vector2(0, (float)iHeightLine);
+                                SharpDX.Vector2 heightShift = new SharpDX.Vector2(0, iHeightLine);
                                 SharpDX.Vector4 rotatedHeight = SharpDX.Vector2.Transform(heightShift, SharpDX.Matrix.RotationZ(fAngle));
                                 heightShift.X = rotatedHeight.X / 4f;
                                 heightShift.Y = rotatedHeight.Y / 4f;
@@ -614,14 +614,14 @@ namespace Arction.Wpf.Charting
                 {
                     PolygonSeries serie = series as PolygonSeries;
 
-                    int x1 = (int)ptx;
-                    int x2 = (int)(ptx + iWidthLine / 2);
-                    int x3 = (int)(ptx + iWidthLine);
-                    int y1 = (int)(pty - iHeightLine / 2);
-                    int y2 = (int)(pty - iHeightLine / 2 + iHeightLine / 4);
-                    int y3 = (int)(pty - iHeightLine / 2 + iHeightLine / 2);
-                    int y4 = (int)(pty - iHeightLine / 2 + iHeightLine);
-                    int y5 = (int)(y4 - iHeightLine / 4);
+                    int x1 = ptx;
+                    int x2 = ptx + iWidthLine / 2;
+                    int x3 = ptx + iWidthLine;
+                    int y1 = pty - iHeightLine / 2;
+                    int y2 = pty - iHeightLine / 2 + iHeightLine / 4;
+                    int y3 = pty - iHeightLine / 2 + iHeightLine / 2;
+                    int y4 = pty - iHeightLine / 2 + iHeightLine;
+                    int y5 = y4 - iHeightLine / 4;
 
                     RectangleF rectfClip = new RectangleF(x1, y1, iWidthLine + 2, iHeightLine + 2);
                     if (AdjustToClip(legendBox, ref rectfClip, true))
@@ -635,18 +635,18 @@ namespace Arction.Wpf.Charting
                         // then rises to y5 at the right.
                         PointFloat[] VertexPosition = new PointFloat[]
                         {
-                        new PointFloat((int)x1,y2),
-                        new PointFloat((int)x1,y4),
-                        new PointFloat((int)x2,y4),
-                        new PointFloat((int)x1,y2),
-                        new PointFloat((int)x2,y4),
-                        new PointFloat((int)x2,y1),
-                        new PointFloat((int)x2,y4),
-                        new PointFloat((int)x3,y3),
-                        new PointFloat((int)x2,y1),
-                        new PointFloat((int)x2,y4),
-                        new PointFloat((int)x3,y5),
-                        new PointFloat((int)x3,y3)
+                        new PointFloat(x1,y2),
+                        new PointFloat(x1,y4),
+                        new PointFloat(x2,y4),
+                        new PointFloat(x1,y2),
+                        new PointFloat(x2,y4),
+                        new PointFloat(x2,y1),
+                        new PointFloat(x2,y4),
+                        new PointFloat(x3,y3),
+                        new PointFloat(x2,y1),
+                        new PointFloat(x2,y4),
+                        new PointFloat(x3,y5),
+                        new PointFloat(x3,y3)
                         };
 
                         m_renderer.Shape3D_to_Shapes3D(m_renderer.FillTriangles(VertexPosition, serie.m_fill.m_color, false), true);

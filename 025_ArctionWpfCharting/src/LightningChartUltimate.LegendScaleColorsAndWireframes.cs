@@ -28,9 +28,9 @@ namespace Arction.Wpf.Charting
             int stepCount;
             surfaces = this.ZVC(legendBox);
             separatorWidth = (float) contourLineWidth;
-            borderWidth = (float) surfaces.m_iScaleBorderWidth;
-            scaleLength = (float) surfaces.m_iScaleSizeDim1;
-            scaleHeight = (float) surfaces.m_iScaleSizeDim2;
+            borderWidth = surfaces.m_iScaleBorderWidth;
+            scaleLength = surfaces.m_iScaleSizeDim1;
+            scaleHeight = surfaces.m_iScaleSizeDim2;
             posX = (float) (position.X + borderWidth);
             posY = (float) (position.Y + borderWidth);
             valueColor = legendBox.m_colorSeriesValue;
@@ -47,19 +47,19 @@ namespace Arction.Wpf.Charting
             {
                 // Separators use the contour line width, but drop to zero when the series draws no
                 // contour lines. Other series types keep the width passed in.
-                separatorWidth = (float) ((int) (series as Arction.Wpf.Charting.Series3D.WaterfallSeries3D).m_contourLineStyle == (int) ContourLineType3D.None ? (double) ((float) 0.0) : contourLineWidth );
+                separatorWidth = (float) ((series as Series3D.WaterfallSeries3D).m_contourLineStyle == (int) ContourLineType3D.None ? (double) ((float) 0.0) : contourLineWidth );
             }
             else if (series is Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D)
             {
-                separatorWidth = (float) ((int) (series as Arction.Wpf.Charting.Series3D.SurfaceGridSeries3D).m_contourLineType == (int) ContourLineType3D.None ? (double) ((float) 0.0) : contourLineWidth );
+                separatorWidth = (float) ((series as Series3D.SurfaceGridSeries3D).m_contourLineType == (int) ContourLineType3D.None ? (double) ((float) 0.0) : contourLineWidth );
             }
             else if (series is Arction.Wpf.Charting.Series3D.SurfaceMeshSeries3D)
             {
-                separatorWidth = (float) ((int) (series as Arction.Wpf.Charting.Series3D.SurfaceMeshSeries3D).m_contourLineType == (int) ContourLineType3D.None ? (double) ((float) 0.0) : contourLineWidth );
+                separatorWidth = (float) ((series as Series3D.SurfaceMeshSeries3D).m_contourLineType == (int) ContourLineType3D.None ? (double) ((float) 0.0) : contourLineWidth );
             }
             else if (series is Arction.Wpf.Charting.SeriesXY.IntensitySeriesBase)
             {
-                separatorWidth = (float) ((int) (series as Arction.Wpf.Charting.SeriesXY.IntensitySeriesBase).m_contourLineType == (int) ContourLineTypeXY.None ? (double) ((float) 0.0) : contourLineWidth );
+                separatorWidth = (float) ((series as SeriesXY.IntensitySeriesBase).m_contourLineType == (int) ContourLineTypeXY.None ? (double) ((float) 0.0) : contourLineWidth );
             }
             // Rounds to whole pixels so separators line up with pixel columns: 1.6 becomes 2 and
             // 1.4 becomes 1. A result of zero turns separators off below.
@@ -126,11 +126,11 @@ namespace Arction.Wpf.Charting
             {
                 // The separator after the first segment is snapped to whole pixels. It reuses the
                 // segment's fill object, switched to a solid colour that QWC gives for this step.
-                segmentRect = new RectangleF((float) ((int) (scaleLeft + segmentWidth)), (float) ((int) scaleTop), separatorWidth, scaleHeight);
+                segmentRect = new RectangleF((int)(scaleLeft + segmentWidth), (int)scaleTop, separatorWidth, scaleHeight);
                 fill.m_color = this.QWC(series, steps, 0);
                 fill.m_enumGradientFillType = GradientFill.Solid;
                 fill.m_enumStyle = RectFillStyle.ColorOnly;
-                RectangleF separatorClip = new RectangleF((float) ((int) segmentRect.X), (float) ((int) segmentRect.Y), (int) segmentRect.Width, (int) segmentRect.Height);
+                RectangleF separatorClip = new RectangleF((int)segmentRect.X, (int)segmentRect.Y, (int) segmentRect.Width, (int) segmentRect.Height);
                 if (AID(legendBox, ref separatorClip, false))
                 {
                     this.AFD(segmentRect, fill, true, separatorClip);
@@ -140,8 +140,8 @@ namespace Arction.Wpf.Charting
             // Index -1 gives the minimum label. It is centred on the left edge of the scale and
             // added only when m_bShowMinValueLegendLabel is set.
             labelText = global::A.HK.ZB(series, palette, -1);
-            float labelX = (float) 0;
-            float labelY = (float) 0;
+            float labelX = 0;
+            float labelY = 0;
             if (!string.IsNullOrEmpty(labelText))
             {
                 labelRect = TV.Invoke(labelText, font);
@@ -171,7 +171,7 @@ namespace Arction.Wpf.Charting
             {
                 valueSpan = steps[stepIndex].m_dMaxValue - steps[stepIndex - 1].m_dMaxValue;
                 exactWidth = valueSpan * availableLength / valueRange;
-                segmentWidth = (float) ((int) exactWidth);
+                segmentWidth = (int)exactWidth;
                 exactWidth -= segmentWidth;
                 widthRemainder += exactWidth;
                 // When the carried fractions reach a whole pixel, this segment takes one extra
@@ -238,11 +238,11 @@ namespace Arction.Wpf.Charting
                 // separator is drawn after the loop.
                 if (separatorWidth > 0f && stepIndex < count - 1)
                 {
-                    segmentRect = new RectangleF((float) ((int) (offsetX + posX + segmentWidth)), (float) ((int) (offsetY + posY)), separatorWidth, scaleHeight);
+                    segmentRect = new RectangleF((int)(offsetX + posX + segmentWidth), (int)(offsetY + posY), separatorWidth, scaleHeight);
                     fill.m_color = this.QWC(series, steps, stepIndex);
                     fill.m_enumStyle = RectFillStyle.ColorOnly;
                     fill.m_enumGradientFillType = GradientFill.Solid;
-                    stepSeparatorClip = new RectangleF((float) ((int) segmentRect.X), (float) ((int) segmentRect.Y), (int) segmentRect.Width, (int) segmentRect.Height);
+                    stepSeparatorClip = new RectangleF((int)segmentRect.X, (int)segmentRect.Y, (int) segmentRect.Width, (int) segmentRect.Height);
                     if (AID(legendBox, ref stepSeparatorClip, false))
                     {
                         this.AFD(segmentRect, fill, true, stepSeparatorClip);
@@ -261,11 +261,11 @@ namespace Arction.Wpf.Charting
             if (separatorWidth > 0f && 0 < count)
             {
                 // posX has already stepped past this final separator, hence the subtraction.
-                segmentRect = new RectangleF((float) ((int) (offsetX + posX - separatorWidth)), (float) ((int) (offsetY + posY)), separatorWidth, scaleHeight);
+                segmentRect = new RectangleF((int)(offsetX + posX - separatorWidth), (int)(offsetY + posY), separatorWidth, scaleHeight);
                 fill.m_color = this.QWC(series, steps, count - 1);
                 fill.m_enumStyle = RectFillStyle.ColorOnly;
                 fill.m_enumGradientFillType = GradientFill.Solid;
-                lastSeparatorClip = new RectangleF((float) ((int) segmentRect.X), (float) ((int) segmentRect.Y), (int) segmentRect.Width, (int) segmentRect.Height);
+                lastSeparatorClip = new RectangleF((int)segmentRect.X, (int)segmentRect.Y, (int) segmentRect.Width, (int) segmentRect.Height);
                 if (AID(legendBox, ref lastSeparatorClip, false))
                 {
                     this.AFD(segmentRect, fill, true, lastSeparatorClip);
@@ -280,7 +280,7 @@ namespace Arction.Wpf.Charting
                 labels.Add(new global::A.ZG(labelText, Rectangle.Empty, false));
                 lastLabelX = (int) (offsetX + posX - labelRect.Width / 2);
                 lastLabelY = (int) (offsetY + position.Y + labelOffsetY + scaleHeight + doubleBorder);
-                textItems.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(surfaces, null, labelText, new Arction.RenderingDefinitions.PointFloat((float) lastLabelX, (float) lastLabelY), font, valueColor, Arction.RenderingDefinitions.Alignment.MiddleCenter, Arction.RenderingDefinitions.Alignment.MiddleCenter, 0.0d, ref labels[labels.Count - 1].C));
+                textItems.Add(new Arction.RenderingDefinitions.BatchTextDrawItem(surfaces, null, labelText, new Arction.RenderingDefinitions.PointFloat(lastLabelX, lastLabelY), font, valueColor, Arction.RenderingDefinitions.Alignment.MiddleCenter, Arction.RenderingDefinitions.Alignment.MiddleCenter, 0.0d, ref labels[labels.Count - 1].C));
                 lastLabelRect = labelRect;
                 lastLabelRect.X += lastLabelX;
                 lastLabelRect.Y += lastLabelY;
@@ -336,7 +336,7 @@ namespace Arction.Wpf.Charting
                 points[5] = new Arction.RenderingDefinitions.PointFloat((float)(float) (borderRight + (float) borderWidth / 2f), (float)borderBottom);
                 points[6] = new Arction.RenderingDefinitions.PointFloat((float)borderLeft, (float)borderBottom);
                 points[7] = new Arction.RenderingDefinitions.PointFloat((float)borderLeft, (float)borderTop);
-                drawData = engine.MakeLineDrawData(points, true, (float) borderWidth, (Arction.RenderingDefinitions.LinePattern)(-1), 1, (Arction.RenderingDefinitions.LineAntialias)0, surfaces.m_scaleBorderColor.ToArgb(), (Arction.RenderingDefinitions.LineJointMitering)1, true, false);
+                drawData = engine.MakeLineDrawData(points, true, (float) borderWidth, (Arction.RenderingDefinitions.LinePattern)(-1), 1, 0, surfaces.m_scaleBorderColor.ToArgb(), (Arction.RenderingDefinitions.LineJointMitering)1, true, false);
                 this.m_rd.SetClipRect(clipRect);
                 this.m_rd.DrawWithDrawData(drawData);
                 Arction.RenderingEngine.DrawData.Dispose(drawData);
@@ -485,7 +485,7 @@ namespace Arction.Wpf.Charting
             visible = false;
             boxX = x;
             boxY = y;
-            boxRect = new RectangleF((float) boxX, (float) boxY, (float) legendBox.MTB, (float) legendBox.MTB);
+            boxRect = new RectangleF(boxX, boxY, legendBox.MTB, legendBox.MTB);
             // The rectangle AID accepted is stored in GIB.A of the series. The persistent
             // intensity layer is always shown checked and stores no rectangle.
             if (AID(legendBox, ref boxRect, false))
@@ -769,7 +769,7 @@ namespace Arction.Wpf.Charting
             colorCount = LR.Length;
             // Each neighbouring pair of LR colours spans an equal share of the width: 120 px with
             // 7 colours gives 20 px per pair.
-            segmentLength = width / (float) (colorCount - 1);
+            segmentLength = width / (colorCount - 1);
             segmentStart = left;
             colorIndex = 0;
             lineX = left;

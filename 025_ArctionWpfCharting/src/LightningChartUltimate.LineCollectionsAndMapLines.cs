@@ -520,7 +520,7 @@ namespace Arction.Wpf.Charting
 			// Data units per pixel, X relative to Y. An X range of 360 and a Y range of 180 in an
 			// 800x400 area give 2 / 2 = 1, which leaves angles unchanged.
 			double dWidthToHeightRatioNormal = (axisX.m_dMaximum - axisX.m_dMinimum) / (axisY.m_dMaximum - axisY.m_dMinimum);
-			double dWidthToHeightRatioWindow = (double)m_viewXY.XCC.Width / (double)m_viewXY.XCC.Height;
+			double dWidthToHeightRatioWindow = m_viewXY.XCC.Width / (double)m_viewXY.XCC.Height;
 			double dWdithToHeightPixel = dWidthToHeightRatioNormal / dWidthToHeightRatioWindow;
 
 
@@ -778,7 +778,7 @@ namespace Arction.Wpf.Charting
 				{
 					// Cached draw data is reused and only passed through KED with the map's
 					// current FDB and GDB values.
-					KED(line.YBB, (float)map.FDB, (float)map.GDB);
+					KED(line.YBB, map.FDB, map.GDB);
 				}
 			}
 			return lines.ToArray();

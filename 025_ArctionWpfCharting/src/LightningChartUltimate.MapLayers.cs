@@ -239,8 +239,8 @@ namespace Arction.Wpf.Charting
 			else
 			{
 				// Draw old
-				float offsetInvX = (float)map.FDB;
-				float offsetInvY = (float)map.GDB;
+				float offsetInvX = map.FDB;
+				float offsetInvY = map.GDB;
 
 				for (int i = mr.BEB.Length; 0 < i--; )
 				{
@@ -369,7 +369,7 @@ namespace Arction.Wpf.Charting
 
 					if (mr.EEB != null)
 					{
-						ExtensionsClass.UB(mr.EEB as DrawData);
+						ExtensionsClass.UB(mr.EEB);
 					}
 					mr.EEB = m_rd.CombineDrawData(listDraws, false, false);
 					mr.GEB = listBoundsRectangleF.ToArray();
@@ -382,14 +382,14 @@ namespace Arction.Wpf.Charting
 			}
 			else
 			{
-				PanDrawData(mr.CEB, (float)map.FDB, (float)map.GDB);
+				PanDrawData(mr.CEB, map.FDB, map.GDB);
 
 				if (mr.CEB != null)
 				{
 					var listCombined = new System.Collections.Generic.List<Arction.RenderingEngine.DrawData>(mr.CEB);
 					if (mr.EEB != null)
 					{
-						ExtensionsClass.UB(mr.EEB as DrawData);
+						ExtensionsClass.UB(mr.EEB);
 					}
 					mr.EEB = m_rd.CombineDrawData(listCombined, false, false);
 					listCombined.Clear();
@@ -615,11 +615,11 @@ namespace Arction.Wpf.Charting
 
 			if (owner.DF.m_bReversed ^ owner.CF.m_bReversed)
 			{
-				m_rd.SetRenderState<Arction.RenderingDefinitions.Cull>((Arction.RenderingDefinitions.RenderState)TO, Arction.RenderingDefinitions.Cull.None);
+				m_rd.SetRenderState<Arction.RenderingDefinitions.Cull>(TO, Arction.RenderingDefinitions.Cull.None);
 			}
 			else
 			{
-				m_rd.SetRenderState<Arction.RenderingDefinitions.Cull>((Arction.RenderingDefinitions.RenderState)TO, Arction.RenderingDefinitions.Cull.CounterClockwise);
+				m_rd.SetRenderState<Arction.RenderingDefinitions.Cull>(TO, Arction.RenderingDefinitions.Cull.CounterClockwise);
 			}
 
 			if (owner.m_drawOptimization == Arction.Wpf.Charting.Maps.Map.RenderingOptimization.CombinedLayers)
@@ -634,7 +634,7 @@ namespace Arction.Wpf.Charting
 				m_rd.SetClipRect(this.m_viewXY.XCC);
 				RenderMapNonOptimised(owner);
 			}
-            m_rd.SetRenderState<Arction.RenderingDefinitions.Cull>((Arction.RenderingDefinitions.RenderState)TO, Arction.RenderingDefinitions.Cull.CounterClockwise);
+            m_rd.SetRenderState<Arction.RenderingDefinitions.Cull>(TO, Arction.RenderingDefinitions.Cull.CounterClockwise);
 		}
 
 		void RenderMapLayers(bool bPre)
@@ -702,14 +702,14 @@ namespace Arction.Wpf.Charting
 				m_rd.SetClipRect(this.m_viewXY.XCC);
 				if ((owner.DF.m_bReversed) ^ (owner.CF.m_bReversed))
 				{
-					m_rd.SetRenderState<Arction.RenderingDefinitions.Cull>((Arction.RenderingDefinitions.RenderState)TO, Arction.RenderingDefinitions.Cull.None);
+					m_rd.SetRenderState<Arction.RenderingDefinitions.Cull>(TO, Arction.RenderingDefinitions.Cull.None);
 				}
 				else
 				{
-					m_rd.SetRenderState<Arction.RenderingDefinitions.Cull>((Arction.RenderingDefinitions.RenderState)TO, Arction.RenderingDefinitions.Cull.CounterClockwise);
+					m_rd.SetRenderState<Arction.RenderingDefinitions.Cull>(TO, Arction.RenderingDefinitions.Cull.CounterClockwise);
 				}
 				RenderMapOptimised(owner, 0, end - 1);
-				m_rd.SetRenderState<Arction.RenderingDefinitions.Cull>((Arction.RenderingDefinitions.RenderState)TO, Arction.RenderingDefinitions.Cull.CounterClockwise);
+				m_rd.SetRenderState<Arction.RenderingDefinitions.Cull>(TO, Arction.RenderingDefinitions.Cull.CounterClockwise);
 			}
 			/////////////// Draw maps that were before render intensity series [END] ///////////////
 			
@@ -798,11 +798,11 @@ namespace Arction.Wpf.Charting
 				m_rd.SetClipRect(this.m_viewXY.XCC);
 				if (owner.DF.m_bReversed ^ owner.CF.m_bReversed)
 				{
-					m_rd.SetRenderState<Arction.RenderingDefinitions.Cull>((Arction.RenderingDefinitions.RenderState)TO, Arction.RenderingDefinitions.Cull.None);
+					m_rd.SetRenderState<Arction.RenderingDefinitions.Cull>(TO, Arction.RenderingDefinitions.Cull.None);
 				}
 				else
 				{
-					m_rd.SetRenderState<Arction.RenderingDefinitions.Cull>((Arction.RenderingDefinitions.RenderState)TO, Arction.RenderingDefinitions.Cull.CounterClockwise);
+					m_rd.SetRenderState<Arction.RenderingDefinitions.Cull>(TO, Arction.RenderingDefinitions.Cull.CounterClockwise);
 				}
 				TED(owner, end, owner.NCB.Length - 1);
 				RenderMapHighlight(owner);

@@ -97,11 +97,11 @@ namespace Arction.Wpf.Charting
 				{
 					if (QAB.C != null)
 					{
-						QAB.C.TranslateTransform((float)GT.X, (float)GT.Y);
+						QAB.C.TranslateTransform(GT.X, GT.Y);
 					}
 					if (QAB.F != null)
 					{
-						QAB.F.Q((float)GT.X, (float)GT.Y);
+						QAB.F.Q(GT.X, GT.Y);
 					}
 				}
 				else

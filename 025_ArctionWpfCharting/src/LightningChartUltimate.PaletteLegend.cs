@@ -360,7 +360,7 @@ namespace Arction.Wpf.Charting
 
 			if( AID( legendBox, ref clip, true ) )
 			{
-				LineStyle frameStyle = new LineStyle( (IChartNode)null );
+				LineStyle frameStyle = new LineStyle(null);
 				frameStyle.m_color = surfaces.m_scaleBorderColor;
 				frameStyle.m_fWidth = border;
 				frameStyle.m_enumPattern = LinePattern.Solid;
@@ -487,7 +487,7 @@ namespace Arction.Wpf.Charting
 			SurfaceWireframeType3D wireframeType, List<PaletteStep> steps, int stepIndex, float gridWidth, float gridHeight,
 			bool gradient, bool topDown )
 		{
-			LineStyle style = new LineStyle( (IChartNode)null );
+			LineStyle style = new LineStyle(null);
 			style.m_color = wireframeStyle.m_color;
 			style.m_enumPattern = wireframeStyle.m_enumPattern;
 			style.KBB = global::A.ZB.C;
@@ -537,7 +537,7 @@ namespace Arction.Wpf.Charting
 			LineStyle wireframeStyle, WaterfallWireframeType wireframeType, List<PaletteStep> steps, int stepIndex,
 			float dotWidth, float dotHeight, bool gradient, bool topDown )
 		{
-			LineStyle style = new LineStyle( (IChartNode)null );
+			LineStyle style = new LineStyle(null);
 			style.m_color = wireframeStyle.m_color;
 			style.m_enumPattern = wireframeStyle.m_enumPattern;
 			style.KBB = global::A.ZB.C;
@@ -597,7 +597,7 @@ namespace Arction.Wpf.Charting
 				points[0] = new PointFloat( lineX, y );
 				points[1] = new PointFloat( lineX, y - height );
 
-				LineStyle lineStyle = new LineStyle( (IChartNode)null );
+				LineStyle lineStyle = new LineStyle(null);
 				lineStyle.m_color = ExtensionsClass.CalculateGradient( startColor, endColor, percent );
 				lineStyle.m_enumAntiAliasing = wireframeStyle.m_enumAntiAliasing;
 				lineStyle.KBB = wireframeStyle.KBB;
@@ -633,7 +633,7 @@ namespace Arction.Wpf.Charting
 					points[0] = new PointFloat( lineX, lineY );
 					points[1] = new PointFloat( lineX + gridWidth, lineY );
 
-					LineStyle lineStyle = new LineStyle( (IChartNode)null );
+					LineStyle lineStyle = new LineStyle(null);
 					lineStyle.m_color = ExtensionsClass.CalculateGradient( startColor, endColor, percent );
 					lineStyle.m_enumAntiAliasing = wireframeStyle.m_enumAntiAliasing;
 					lineStyle.KBB = wireframeStyle.KBB;
@@ -709,7 +709,7 @@ namespace Arction.Wpf.Charting
 						points[0] = new PointFloat( lineX, lineY );
 						points[1] = new PointFloat( lineX, lineY - gridHeight );
 
-						LineStyle lineStyle = new LineStyle( (IChartNode)null );
+						LineStyle lineStyle = new LineStyle(null);
 						lineStyle.m_color = ExtensionsClass.CalculateGradient( startColor, endColor, percent );
 						lineStyle.m_enumAntiAliasing = wireframeStyle.m_enumAntiAliasing;
 						lineStyle.KBB = wireframeStyle.KBB;
@@ -734,7 +734,7 @@ namespace Arction.Wpf.Charting
 
 			for( float lineY = y; y - height < lineY; lineY -= gridHeight )
 			{
-				LineStyle lineStyle = new LineStyle( (IChartNode)null );
+				LineStyle lineStyle = new LineStyle(null);
 				lineStyle.m_enumAntiAliasing = wireframeStyle.m_enumAntiAliasing;
 				lineStyle.KBB = wireframeStyle.KBB;
 				lineStyle.m_enumPattern = wireframeStyle.m_enumPattern;

@@ -624,7 +624,7 @@ namespace Arction.Wpf.Charting
 						}
 
 						//Full dims
-						m_rd.SetViewPort(new System.Drawing.RectangleF(0,0, (float)KS, (float)JS));
+						m_rd.SetViewPort(new System.Drawing.RectangleF(0,0, KS, JS));
 						
 						m_view3D.GetModelViewTrasformMatrix();
 						m_rd.SetViewAndProjectionMatrix(m_view3D.m_camera.m_matrixViewProjection);

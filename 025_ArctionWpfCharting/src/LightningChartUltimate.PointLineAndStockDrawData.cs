@@ -1077,7 +1077,7 @@ namespace Arction.Wpf.Charting
 
             // This compares references, so a stock series builds only for the axis object passed
             // in.
-            if (!series.m_bVisible || (object)series.MB != (object)pAxisX) return;
+            if (!series.m_bVisible || series.MB != pAxisX) return;
             // An empty series returns before the index checks, so it never throws.
             if (series.QRB == 0)// no points
             {

@@ -45,7 +45,7 @@ namespace Arction.Wpf.Charting
 
             int iBreakAt = 5;
             // Check series count and sector count
-            List<Arction.Wpf.Charting.SeriesPolar.SeriesBasePolar> listSeries = (List<Arction.Wpf.Charting.SeriesPolar.SeriesBasePolar>)m_viewPolar.GetAllSeries();
+            List<Arction.Wpf.Charting.SeriesPolar.SeriesBasePolar> listSeries = m_viewPolar.GetAllSeries();
 
 			// Draw legend box
             DrawLegendBoxOutlineAndMouseSelection(legendBox,
@@ -545,7 +545,7 @@ namespace Arction.Wpf.Charting
 			// Calculate radial offset amount
 			int iRadoffset = (int)(dDiameter / 2 - iR);
 
-			int iRadialOffset = (int)(roundAxisTitle.m_iRadialOffsetPercentage * iRadoffset / 100);
+			int iRadialOffset = roundAxisTitle.m_iRadialOffsetPercentage * iRadoffset / 100;
 			iRadialOffset += roundAxisTitle.m_iRadialOffsetPixels;
 			iX += iR + iRadialOffset;
 

@@ -397,7 +397,7 @@ namespace Arction.Wpf.Charting
                                 }
 
                                 BatchTextDrawItem _txtItem = new BatchTextDrawItem(_sectorTmp, _title, _title.m_strTitleText, _sectorTmp.m_pointTitle, _font, _title.m_color, Alignment.Center, Alignment.Center, _title.m_dAngle, ref _title.m_rectTextBound);
-                                if ((this.m_viewPolar.m_currentLegendBoxSectorClickHelperClass.Item == _title as object) && (_title.m_mouseHighlight != MouseOverHighlight.None))
+                                if ((this.m_viewPolar.m_currentLegendBoxSectorClickHelperClass.Item == _title) && (_title.m_mouseHighlight != MouseOverHighlight.None))
                                 {
                                     _txtItem.m_color = this.GetHighlightColor(_title);
                                 }

@@ -73,7 +73,7 @@ namespace Arction.Wpf.Charting
 			else if (title.m_enumHorizAlign == XAxisTitleAlignmentHorizontal.Center)
 			{
 				//Center
-				xRnd = ((int)((float)m_viewXY.m_iMarginLeft + (float)KS - (float)m_viewXY.m_iMarginRight) / 2);
+				xRnd = ((int)(m_viewXY.m_iMarginLeft + (float)KS - m_viewXY.m_iMarginRight) / 2);
 				a_horizontal = RenderingDefinitions.Alignment.Center;
 			}
 			else if (title.m_enumHorizAlign == XAxisTitleAlignmentHorizontal.Right)
@@ -96,7 +96,7 @@ namespace Arction.Wpf.Charting
 
 			// Y is rounded to the nearest pixel by adding 0.5 before truncating, for non-negative
 			// values.
-			RenderingDefinitions.PointFloat location = new PointFloat((float)xRnd, (float)(int)(sy + 0.5f));
+			RenderingDefinitions.PointFloat location = new PointFloat(xRnd, (int)(sy + 0.5f));
 
 			// Relative coordinates replace the computed location and may change both alignments.
 			if (title.LB)
@@ -247,7 +247,7 @@ namespace Arction.Wpf.Charting
 								{
 									//Get clip path
 									GLFigure path = m_createClipAreaPath(series, f_newMinX, f_newMaxX, top, height);
-									GLFigure gclip2 = QAB.CreateRectangle(new RectangleF(0.0f, 0.0f, (float)KS, (float)JS), 0.0, System.Drawing.Color.White, System.Drawing.Color.White, 0.0);
+									GLFigure gclip2 = QAB.CreateRectangle(new RectangleF(0.0f, 0.0f, KS, JS), 0.0, System.Drawing.Color.White, System.Drawing.Color.White, 0.0);
 									// Order matters: the old clip is dropped, the full-surface
 									// rectangle becomes the base clip, and then the clip-area path
 									// is added before ApplyClip.
@@ -834,12 +834,12 @@ namespace Arction.Wpf.Charting
 			RenderingDefinitions.PointFloat p_last = points[lastIndex];
 			System.Collections.Generic.List<RenderingDefinitions.PointFloat> newPoints = new System.Collections.Generic.List<RenderingDefinitions.PointFloat>(lastIndex + 1);
 			int newCount = 0;
-			int field_left = (int)m_viewXY.m_iMarginLeft;
-			int field_top = (int)m_viewXY.m_iMarginTop;
+			int field_left = m_viewXY.m_iMarginLeft;
+			int field_top = m_viewXY.m_iMarginTop;
 			// Field bounds are whole pixels. For example, KS = 800 and m_iMarginRight = 20 give
 			// field_right = 780, so a point with X above 780 counts as outside.
-			int field_right = (int)KS - (int)m_viewXY.m_iMarginRight;
-			int field_down = (int)JS - (int)m_viewXY.m_iMarginBottom;
+			int field_right = KS - m_viewXY.m_iMarginRight;
+			int field_down = JS - m_viewXY.m_iMarginBottom;
 			bool firstValidPoint = true;
 			// The loop stops before lastIndex, so the point at lastIndex is never itself tested as
 			// p. lastIndex can still move while the loop runs.

@@ -498,7 +498,7 @@ namespace Arction.Wpf.Charting
         protected override Size MeasureOverride(Size availableSize)
         {
             if (this.OR)
-                return new System.Windows.Size((double)this.KS, (double)this.JS);
+                return new System.Windows.Size(KS, JS);
             else
                 return base.MeasureOverride(availableSize);
         }
@@ -592,8 +592,8 @@ namespace Arction.Wpf.Charting
                 // The measured text size is written back into the label, so the label's size
                 // always matches the last drawn text and font.
                 System.Drawing.Rectangle rectangle = this.TV.Invoke(label.m_strText, label.m_textStyle.m_font.m_fontWinforms);
-                float width = label.m_size.m_fWidth = (float)rectangle.Width;
-                float height = label.m_size.m_fHeight = (float)rectangle.Height;
+                float width = label.m_size.m_fWidth = rectangle.Width;
+                float height = label.m_size.m_fHeight = rectangle.Height;
                 System.Drawing.RectangleF empty = System.Drawing.Rectangle.Empty;
                 // The current clip is kept in empty for restoring at the end. While the label is
                 // limited, drawing is clipped to the XY view's WCC rectangle.
@@ -607,7 +607,7 @@ namespace Arction.Wpf.Charting
                 RectangleF rectangleF;
                 if (label.m_shadow.m_bVisible)
                 {
-                    Fill fillEffects = new Fill((IChartNode)null);
+                    Fill fillEffects = new Fill(null);
                     fillEffects.m_color = label.m_shadow.m_color;
                     fillEffects.m_enumGradientFillType = GradientFill.Solid;
                     // The box is centred on m_pnLocation. The shadow is the same box shifted by
@@ -757,7 +757,7 @@ namespace Arction.Wpf.Charting
                 series.m_mouseHighlight = array[num];
             }
             System.Drawing.Bitmap bitmap = Arction.RenderingEngine.BitmapDataWinForms.GetImage(this.m_rd.CaptureRenderTargetToBitmap(textureTarget));
-            bitmap.MakeTransparent(System.Drawing.Color.FromArgb((int)transparentColor.R, (int)transparentColor.G, (int)transparentColor.B));
+            bitmap.MakeTransparent(System.Drawing.Color.FromArgb(transparentColor.R, transparentColor.G, transparentColor.B));
             // The texture is released as soon as its bitmap is captured. The bitmap itself is
             // disposed after the copy.
             ExtensionsClass.CC(this, ref textureTarget);
@@ -880,13 +880,13 @@ namespace Arction.Wpf.Charting
                                 }
                             }
                             if (!flag2)
-                                num5 = num / 2f - (float)num6;
+                                num5 = num / 2f - num6;
                         }
                         else
-                            num5 = num / 2f - (float)num6;
+                            num5 = num / 2f - num6;
                     }
                     else
-                        num5 = num / 2f - (float)num6;
+                        num5 = num / 2f - num6;
                 }
                 else
                     num5 = this.m_title.XDB.Height / 2f;
@@ -939,25 +939,25 @@ namespace Arction.Wpf.Charting
                                 // above JS.
                                 if (legendBoxXY.m_bVisible && 5 <= (int)legendBoxXY.m_position && (int)legendBoxXY.m_position <= 7)
                                 {
-                                    num5 = (float)this.JS - this.m_title.UDB / 2f;
+                                    num5 = JS - this.m_title.UDB / 2f;
                                     flag3 = true;
                                     break;
                                 }
                             }
                             if (!flag3)
-                                num5 = (float)this.JS - num2 / 2f + (float)num6;
+                                num5 = JS - num2 / 2f + num6;
                         }
                         else
-                            num5 = (float)this.JS - num2 / 2f + (float)num6;
+                            num5 = JS - num2 / 2f + num6;
                     }
                     else
-                        num5 = (float)this.JS - num2 / 2f + (float)num6;
+                        num5 = JS - num2 / 2f + num6;
                 }
                 else
-                    num5 = (float)this.JS - this.m_title.XDB.Height / 2f;
+                    num5 = JS - this.m_title.XDB.Height / 2f;
             }
             else
-                num5 = (float)this.JS / 2f;
+                num5 = JS / 2f;
             float x = 0f;
             float num10 = 0f;
             BorderType style = this.m_title.m_border.m_style;
@@ -991,22 +991,22 @@ namespace Arction.Wpf.Charting
                     result.C = Alignment.Far;
                     break;
                 case ChartTitleAlignment.TopCenter:
-                    x = (float)this.KS / 2f + this.m_title.m_offset.m_iX;
+                    x = KS / 2f + this.m_title.m_offset.m_iX;
                     num5 += num10 + this.m_title.m_offset.m_iY + ((style == BorderType.Outer) ? num10 : 0f);
                     result.C = Alignment.Center;
                     break;
                 case ChartTitleAlignment.BottomCenter:
-                    x = (float)this.KS / 2f + this.m_title.m_offset.m_iX;
+                    x = KS / 2f + this.m_title.m_offset.m_iX;
                     num5 += this.m_title.m_offset.m_iY - ((style == BorderType.Outer) ? num10 : 0f);
                     result.C = Alignment.Center;
                     break;
                 case ChartTitleAlignment.TopRightMargin:
-                    x = (float)this.KS - num4 + this.m_title.m_offset.m_iX - ((style == BorderType.Outer) ? num10 : 0f);
+                    x = KS - num4 + this.m_title.m_offset.m_iX - ((style == BorderType.Outer) ? num10 : 0f);
                     num5 += num10 + this.m_title.m_offset.m_iY + ((style == BorderType.Outer) ? num10 : 0f);
                     result.C = Alignment.Near;
                     break;
                 case ChartTitleAlignment.BottomRightMargin:
-                    x = (float)this.KS - num4 + this.m_title.m_offset.m_iX - ((style == BorderType.Outer) ? num10 : 0f);
+                    x = KS - num4 + this.m_title.m_offset.m_iX - ((style == BorderType.Outer) ? num10 : 0f);
                     num5 += this.m_title.m_offset.m_iY - ((style == BorderType.Outer) ? num10 : 0f);
                     result.C = Alignment.Near;
                     break;
@@ -1035,8 +1035,8 @@ namespace Arction.Wpf.Charting
             // between 10 and JS - 10. The point is then truncated to whole pixels.
             if (num5 < num8)
                 num5 = num8;
-            if ((float)this.JS - num8 < num5)
-                num5 = (float)this.JS - num8;
+            if (JS - num8 < num5)
+                num5 = JS - num8;
             result.F.X = (int)x;
             result.F.Y = (int)num5;
             return result;

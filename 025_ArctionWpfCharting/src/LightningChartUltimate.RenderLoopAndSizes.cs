@@ -272,7 +272,7 @@ namespace Arction.Wpf.Charting
 
                     }
                     m_reGDI.ClearingColor = m_iColorRenderDeviceClear;
-                    m_reGDI.PrintOffset = new PointFloat((float)m_rectLayout.X, (float)m_rectLayout.Y);
+                    m_reGDI.PrintOffset = new PointFloat(m_rectLayout.X, m_rectLayout.Y);
                     // Only a triggered software render resets the GDI frame.
                     if (m_bTriggerGDIRender)
                         m_reGDI.I();

@@ -361,7 +361,7 @@ namespace Arction.Wpf.Charting
 
                 m_rd.MakeShapeListDrawData(
                     ref a_scrollBar.UN,
-                    new[] { new Arction.RenderingDefinitions.PointFloat((float)(iB1X + iB1W / 2), (float)(iB1Y + iB1H / 2)) },
+                    new[] { new Arction.RenderingDefinitions.PointFloat(iB1X + iB1W / 2, iB1Y + iB1H / 2) },
                     a_scrollBar.m_scrollThumbOptions.m_buttonShape.YC(),
                     false,
                     false,
@@ -718,7 +718,7 @@ namespace Arction.Wpf.Charting
 
                 m_rd.MakeShapeListDrawData(
                     ref a_scrollBar.UN,
-                    new[] { new Arction.RenderingDefinitions.PointFloat(iB1X + iW / 2.0f, (float)(iB1Y + iB1H / 2)) },
+                    new[] { new Arction.RenderingDefinitions.PointFloat(iB1X + iW / 2.0f, iB1Y + iB1H / 2) },
                     a_scrollBar.m_scrollThumbOptions.m_buttonShape.YC(),
                     false,
                     false,
@@ -1048,7 +1048,7 @@ namespace Arction.Wpf.Charting
                     YGC();
                 }
             }
-            else if( item == (object)m_fillBackground )
+            else if( item == m_fillBackground)
             {
                 // A background fill change is copied to the render device clear color as ARGB.
                 m_iColorRenderDeviceClear = m_fillBackground.m_color.ToArgb();

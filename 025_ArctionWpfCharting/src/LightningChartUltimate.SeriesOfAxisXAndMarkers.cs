@@ -106,7 +106,7 @@ namespace Arction.Wpf.Charting
 						QAB.KC(sm, x, MathRoutines.RoundToInt(SY));
 
 						//draw hightlight border
-						if ((object)_mark is SeriesEventMarker)
+						if (_mark is SeriesEventMarker)
 						{
 							// The border is drawn while the blended colors are still in sm, so it
 							// uses the highlighted colors too.
@@ -125,7 +125,7 @@ namespace Arction.Wpf.Charting
 						QAB.KC(sm, x, MathRoutines.RoundToInt(SY));
 
 						//draw hightlight border
-						if ((object)_mark is SeriesEventMarker)
+						if (_mark is SeriesEventMarker)
 						{
 							SeriesEventMarkerHighlight((object)_mark as SeriesEventMarker, sm, _mark.NB, x);
 						}

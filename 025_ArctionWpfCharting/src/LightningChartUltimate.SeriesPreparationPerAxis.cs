@@ -378,7 +378,7 @@ namespace Arction.Wpf.Charting
                         // 200 and gap 10 gives 100..310, or 90..300 when reversed.
                         if ((series.m_bContinuousOverScaleBreak) && (0 <= XSegm.I))
                         {
-                            float segmentGap = (float)axisX.IL[XSegm.I].m_fGap;
+                            float segmentGap = axisX.IL[XSegm.I].m_fGap;
 
                             rect.Width += segmentGap;
 

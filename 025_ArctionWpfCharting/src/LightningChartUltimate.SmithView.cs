@@ -146,7 +146,7 @@ namespace Arction.Wpf.Charting
 
                     // This temporary fill has no parent node and is disposed once the shadow is
                     // drawn.
-                    Fill shadowFill = new Fill((IChartNode)null);
+                    Fill shadowFill = new Fill(null);
                     
                     shadowFill.m_color = annotationSmith.m_shadow.m_color;
                     shadowFill.m_enumGradientFillType = GradientFill.Solid;
@@ -281,7 +281,7 @@ namespace Arction.Wpf.Charting
                                 highlightAnnotationColor = DefaultColors.K;
                             }
 
-                            var tempHighlFill = new Fill((IChartNode)null);
+                            var tempHighlFill = new Fill(null);
                             // The overlay uses alpha 100 of 255, so the fill shows through, and it
                             // stays inside the same stencil as the fill.
                             tempHighlFill.m_color = System.Drawing.Color.FromArgb(100, highlightAnnotationColor);

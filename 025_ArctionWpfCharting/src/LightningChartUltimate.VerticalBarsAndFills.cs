@@ -52,13 +52,13 @@ namespace Arction.Wpf.Charting
                         }
                         // Reference comparison: only series bound to this exact axis instance are
                         // taken, whatever equality the axis type defines.
-                        if ((object)barSeries.MB == (object)axisX)
+                        if (barSeries.MB == axisX)
                         {
                             if (!m_viewXY.ENE(barSeries))
                             {
                                 throw new ChartException(this, MessageType.InvalidAxisIndexForSeries, global::A.DM.C(31825), false);
                             }
-                            if ((object)barSeries.NB == (object)axisY)
+                            if (barSeries.NB == axisY)
                             {
                                 barSeries.ITD(ref excluded);
                                 if (!excluded)
@@ -618,7 +618,7 @@ namespace Arction.Wpf.Charting
                             // handled.
                             RectangleF savedTextRect = series.m_labelStyle.XDB;
                             series.m_labelStyle.XDB = (RectangleF)TV.Invoke(series.m_aValues[valueIndex].Text, fontWinforms);
-                            BatchTextDrawItem textItem = new BatchTextDrawItem(series, null, series.m_aValues[valueIndex].Text, new PointFloat((float)labelX, labelY), fontWinforms, series.m_labelStyle.m_color, horizontal, vertical, series.m_labelStyle.m_dAngle, ref series.m_labelStyle.XDB);
+                            BatchTextDrawItem textItem = new BatchTextDrawItem(series, null, series.m_aValues[valueIndex].Text, new PointFloat(labelX, labelY), fontWinforms, series.m_labelStyle.m_color, horizontal, vertical, series.m_labelStyle.m_dAngle, ref series.m_labelStyle.XDB);
                             textItem.m_rectFTextMeasured = (RectangleF)TV.Invoke(series.m_aValues[valueIndex].Text, fontWinforms);
                             PointFloat labelCenter = JZC(textItem, TV);
                             // The label box is centred on the point from JZC and uses the

@@ -39,7 +39,7 @@ namespace Arction.Wpf.Charting
 					}
 					if (m_view3D.m_listAnnotations[i].m_bVisible == true)
 					{
-						AnnotationsToDraw.Add((Annotation3DBase)m_view3D.m_listAnnotations[i]);
+						AnnotationsToDraw.Add(m_view3D.m_listAnnotations[i]);
 					}
 				}
 			}
@@ -54,7 +54,7 @@ namespace Arction.Wpf.Charting
 					}
 					if (m_viewPie3D.m_listAnnotations[i].m_bVisible == true)
 					{
-						AnnotationsToDraw.Add((Annotation3DBase)m_viewPie3D.m_listAnnotations[i]);
+						AnnotationsToDraw.Add(m_viewPie3D.m_listAnnotations[i]);
 					}
 				}
 			}
@@ -64,7 +64,7 @@ namespace Arction.Wpf.Charting
 				return;
 			}
 
-			View3DBase subViewAnnotation3D = (MR == m_view3D) ? (View3DBase)m_view3D : (View3DBase)m_viewPie3D;
+			View3DBase subViewAnnotation3D = (MR == m_view3D) ? m_view3D : m_viewPie3D;
 			
 			List<BatchTextDrawItem> textItems = new List<BatchTextDrawItem>();
 

@@ -99,7 +99,7 @@ namespace Arction.Wpf.Charting
 				//Set color.
 				Arction.Wpf.Charting.Views.View3D.RectangleFill fill = rectangle.m_rectangleFill;
 				//Alpha channel used to fade triangles.
-				byte btAlpha = (byte)255;
+				byte btAlpha = 255;
 				//Image.
 				if (fill.m_bUseImage)
 				{
@@ -543,7 +543,7 @@ namespace Arction.Wpf.Charting
 		/// </summary>
 		internal void OAD(bool bDisableLights)
 		{
-			if ((object)m_rd == null || !m_rd.CurrentEffectLoaded())
+			if (m_rd == null || !m_rd.CurrentEffectLoaded())
 			{
 				return;
 			}

@@ -797,7 +797,7 @@ namespace Arction.Wpf.Charting
                 }
                 else if (m_chartType == ActiveView.ViewPolar || m_chartType == ActiveView.ViewSmith)
                 {
-                    Views.ViewRound.ViewRoundBase vrb = (m_chartType == ActiveView.ViewPolar) ? (Views.ViewRound.ViewRoundBase)m_viewPolar : (Views.ViewRound.ViewRoundBase)m_viewSmith;
+                    Views.ViewRound.ViewRoundBase vrb = (m_chartType == ActiveView.ViewPolar) ? m_viewPolar : m_viewSmith;
                     //Multitouch zooming
                     float fZoomFactor = float.NaN;
                     PointInt ziPoint = new PointInt();
@@ -874,7 +874,7 @@ namespace Arction.Wpf.Charting
                                 }
                                 m_iMultiTouchManipulationOriginX = (int)(fAverageX / iManipulators);
                                 m_iMultiTouchManipulationOriginY = (int)(fAverageY / iManipulators);
-                                m_viewXY.PanningInProgress(lAxesXModified, lAxesYModified, true, (int)m_iMultiTouchManipulationOriginX, (int)m_iMultiTouchManipulationOriginY);
+                                m_viewXY.PanningInProgress(lAxesXModified, lAxesYModified, true, m_iMultiTouchManipulationOriginX, m_iMultiTouchManipulationOriginY);
                                 m_vecTranslation.X = 0;
                                 m_vecTranslation.Y = 0;
                             }
@@ -1063,11 +1063,11 @@ namespace Arction.Wpf.Charting
         {
             // The query-end-session message is forwarded with the handled flag. End-session
             // recreates the engines and repaints. The hook always returns zero.
-            if (msg == (int)Globals.WM_WPF_WINDOWS_QUERY_END_SESSION)
+            if (msg == Globals.WM_WPF_WINDOWS_QUERY_END_SESSION)
             {
                 OnWPFSystemQueryShutDown(hwnd, wParam, lParam, ref handled);
             }
-            else if (msg == (int)Globals.WM_WPF_WINDOWS_END_SESSION)
+            else if (msg == Globals.WM_WPF_WINDOWS_END_SESSION)
             {
                 CreateEngines();
                 FullRepaint();
@@ -1096,7 +1096,7 @@ namespace Arction.Wpf.Charting
                     options.ResolutionDivider = aaOptions.ResolutionDivider;
                     return ConversionRoutines.ToWPFImage(Arction.RenderingEngine.BitmapDataWinForms.GetImage(m_rd.CaptureToBitmap(options)));
                 }
-                return ConversionRoutines.ToWPFImage(Arction.RenderingEngine.BitmapDataWinForms.GetImage(m_rd.CaptureToBitmap((Arction.RenderingDefinitions.BitmapAntialiasOptions)null)));
+                return ConversionRoutines.ToWPFImage(Arction.RenderingEngine.BitmapDataWinForms.GetImage(m_rd.CaptureToBitmap(null)));
             }
             return null;
         }

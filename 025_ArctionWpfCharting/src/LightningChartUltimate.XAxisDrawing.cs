@@ -221,9 +221,9 @@ namespace Arction.Wpf.Charting
                 // one. Example: longest 10, this one 6, so its bottom ends 4 px above
                 // majorTickBottom. customLengths needs an entry for every division.
                 if (axis.m_bCustomTicksEnabled && customLengths.Length > 0)
-                    majorPoints[pointIndex + 1].Y = (float)majorTickBottom - ((float)majorTickLength - (float)customLengths[divIndex]);
+                    majorPoints[pointIndex + 1].Y = (float)majorTickBottom - (majorTickLength - (float)customLengths[divIndex]);
                 else
-                    majorPoints[pointIndex + 1].Y = (float)majorTickBottom;
+                    majorPoints[pointIndex + 1].Y = majorTickBottom;
 
                 if (drawAxis && axis.m_bLabelsVisible)
                 {
@@ -237,7 +237,7 @@ namespace Arction.Wpf.Charting
                         if (!String.IsNullOrEmpty(labelText))
                         {
                             if (sampleLength > 0)
-                                labelWidth = (int)((float)labelText.Length * (float)sampleWidth / sampleLength);
+                                labelWidth = (int)(labelText.Length * (float)sampleWidth / sampleLength);
                             else
                                 labelWidth = 0;
 
@@ -259,10 +259,10 @@ namespace Arction.Wpf.Charting
                                         // The +1 and -1 let a custom label sit exactly
                                         // labelSpacing pixels from the previous one; the
                                         // non-custom test below needs at least one more pixel.
-                                        if (tickX + halfWidth + (int)labelSpacing < lastLabelEdge + 1)
+                                        if (tickX + halfWidth + labelSpacing < lastLabelEdge + 1)
                                             drawLabel = true;
                                     }
-                                    else if (lastLabelEdge - 1 < tickX - halfWidth - (int)labelSpacing)
+                                    else if (lastLabelEdge - 1 < tickX - halfWidth - labelSpacing)
                                         drawLabel = true;
 
                                     // The edge moves only when a label is accepted, so a skipped
@@ -291,13 +291,13 @@ namespace Arction.Wpf.Charting
                                         // half width 12. 120 - 12 - 4 = 104 > 100, so the label is
                                         // drawn and the edge becomes 132. A reversed axis mirrors
                                         // this, and the edge moves left.
-                                        if (tickX + halfWidth + (int)labelSpacing < lastLabelEdge)
+                                        if (tickX + halfWidth + labelSpacing < lastLabelEdge)
                                         {
                                             drawLabel = true;
                                             lastLabelEdge = tickX - halfWidth;
                                         }
                                     }
-                                    else if (lastLabelEdge < tickX - halfWidth - (int)labelSpacing)
+                                    else if (lastLabelEdge < tickX - halfWidth - labelSpacing)
                                     {
                                         drawLabel = true;
                                         lastLabelEdge = tickX + halfWidth;
@@ -309,11 +309,11 @@ namespace Arction.Wpf.Charting
                                 if (drawLabel && axisLeft <= tickX + 1 && tickX - 1 <= axisRight)
                                 {
                                     labelPosition.X = tickX;
-                                    labelPosition.Y = (float)MathRoutines.RoundToInt(labelY);
+                                    labelPosition.Y = MathRoutines.RoundToInt(labelY);
                                     // Labels are only queued in labelItems here; nothing is drawn
                                     // for them in this method.
                                     if (axis.m_bLabelsVisible)
-                                        labelItems.Add(new BatchTextDrawItem((object)axis.m_majorTickStyle, axis.m_title, labelText, labelPosition, labelFont, labelColor, global::Arction.RenderingDefinitions.Alignment.Center, axis.m_enumLabelsPos, axis.m_dLabelsAngle, ref labelBounds));
+                                        labelItems.Add(new BatchTextDrawItem(axis.m_majorTickStyle, axis.m_title, labelText, labelPosition, labelFont, labelColor, global::Arction.RenderingDefinitions.Alignment.Center, axis.m_enumLabelsPos, axis.m_dLabelsAngle, ref labelBounds));
                                 }
                             }
                         }
@@ -740,7 +740,7 @@ namespace Arction.Wpf.Charting
                     else
                     {
                         m_rd.DrawWithDrawData((Arction.RenderingEngine.DrawData)majorTickCache[axisIndex]);
-                        DrawData.Dispose((object)majorTickCache);
+                        DrawData.Dispose(majorTickCache);
                     }
                 }
                 if (global::A.VH.O(segment, null))
@@ -887,7 +887,7 @@ namespace Arction.Wpf.Charting
                     titleItems.Add(titleItem);
                     axis.m_title.m_iDistanceFromAxis = titleDistance;
 
-                    if (m_viewXY.RUB.Item == (object)axis.m_title && axis.m_title.m_mouseHighlight != MouseOverHighlight.None)
+                    if (m_viewXY.RUB.Item == axis.m_title && axis.m_title.m_mouseHighlight != MouseOverHighlight.None)
                         titleItem.m_color = FFD(axis.m_title);
 
                     PointFloat titleCenter = JZC(titleItem, TV);
@@ -930,7 +930,7 @@ namespace Arction.Wpf.Charting
                     titleItems.Add(unitsItem);
                     axis.m_units.m_iDistanceFromAxis = unitsDistance;
 
-                    if (m_viewXY.RUB.Item == (object)axis.m_units && axis.m_units.m_mouseHighlight != MouseOverHighlight.None)
+                    if (m_viewXY.RUB.Item == axis.m_units && axis.m_units.m_mouseHighlight != MouseOverHighlight.None)
                         unitsItem.m_color = FFD(axis.m_units);
 
                     PointFloat unitsCenter = JZC(unitsItem, TV);

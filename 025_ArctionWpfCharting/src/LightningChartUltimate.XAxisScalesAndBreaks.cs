@@ -215,7 +215,7 @@ namespace Arction.Wpf.Charting {
          for(int tick = 0; tick < tickCount; tick++) {
             double value = tickValues[tick];
             tickCoord = (float)axis.JPC(minimum, logMin, logMax, value, scaleFactor, plotWidth, leftX, rightX);
-            tickX = (int)MathRoutines.RoundToInt(tickCoord);
+            tickX = MathRoutines.RoundToInt(tickCoord);
             tickPoints[tickIndex].X = tickX;
             tickPoints[tickIndex].Y = tickTop;
             tickPoints[tickIndex + 1].X = tickX;
@@ -301,7 +301,7 @@ namespace Arction.Wpf.Charting {
                            // range.
                            if((leftX <= tickX + 1) && (tickX - 1 <= rightX)) {
                               labelPosition.X = tickX;
-                              labelPosition.Y = (int)MathRoutines.RoundToInt(labelY);
+                              labelPosition.Y = MathRoutines.RoundToInt(labelY);
                               if(axis.m_bLabelsVisible) {
                                  labelItems.Add(new BatchTextDrawItem(axis.m_majorTickStyle, axis.m_title, label, labelPosition, labelFont, labelColor, Arction.RenderingDefinitions.Alignment.Center, axis.m_enumLabelsPos, axis.m_dLabelsAngle, ref labelRect));
                               }
@@ -709,11 +709,11 @@ namespace Arction.Wpf.Charting {
             if(axis.m_bReversed) {
                right = this.m_viewXY.WCC.Right - 1;
                // Reversed axes measure the gap leftward from one pixel inside the right edge.
-               gap = (float)(right - axis.IPC((double)scaleBreak.m_dEnd, false));
+               gap = (float)(right - axis.IPC(scaleBreak.m_dEnd, false));
                left = right - gap;
             } else {
                left = this.m_viewXY.WCC.X;
-               gap = (float)(axis.IPC((double)scaleBreak.m_dEnd, false) - left);
+               gap = (float)(axis.IPC(scaleBreak.m_dEnd, false) - left);
                right = left + gap;
             }
          } else {

@@ -428,11 +428,11 @@ namespace Arction.Wpf.Charting
                 {
                     if (marginTop < m_legendBoxSpacing.Top)
                     {
-                        marginTop = (int)m_legendBoxSpacing.Top;
+                        marginTop = m_legendBoxSpacing.Top;
                     }
                     if (marginBottom < m_legendBoxSpacing.Bottom)
                     {
-                        marginBottom = (int)m_legendBoxSpacing.Bottom;
+                        marginBottom = m_legendBoxSpacing.Bottom;
                     }
                 }
             }
@@ -616,11 +616,11 @@ namespace Arction.Wpf.Charting
             {
                 if (marginLeft < m_legendBoxSpacing.Left)
                 {
-                    marginLeft = (int)m_legendBoxSpacing.Left;
+                    marginLeft = m_legendBoxSpacing.Left;
                 }
                 if (marginRight < m_legendBoxSpacing.Right)
                 {
-                    marginRight = (int)m_legendBoxSpacing.Right;
+                    marginRight = m_legendBoxSpacing.Right;
                 }
             }
 
@@ -916,7 +916,7 @@ namespace Arction.Wpf.Charting
                     {
                         if (scrollBar.m_alignment == VerticalScrollBarAlignment.LeftToGraph)
                         {
-                            int requiredSpace = (int)((float)scrollBar.m_offset.X + (float)scrollBar.m_size.Width + scrollBar.m_border.m_fWidth * 2f);
+                            int requiredSpace = (int)(scrollBar.m_offset.X + (float)scrollBar.m_size.Width + scrollBar.m_border.m_fWidth * 2f);
                             if (requiredSpace > marginLeft)
                             {
                                 marginLeft = requiredSpace;
@@ -924,7 +924,7 @@ namespace Arction.Wpf.Charting
                         }
                         else if (scrollBar.m_alignment == VerticalScrollBarAlignment.RightToGraph)
                         {
-                            int requiredSpace = (int)((float)scrollBar.m_offset.X + (float)scrollBar.m_size.Width + scrollBar.m_border.m_fWidth * 2f);
+                            int requiredSpace = (int)(scrollBar.m_offset.X + (float)scrollBar.m_size.Width + scrollBar.m_border.m_fWidth * 2f);
                             if (requiredSpace > marginRight)
                             {
                                 marginRight = requiredSpace;
@@ -937,8 +937,8 @@ namespace Arction.Wpf.Charting
                 // manual mode below it only acts as a lower bound.
                 if (m_viewXY.m_bAutoSpaceLegendBoxes)
                 {
-                    marginLeft += (int)m_legendBoxSpacing.Left;
-                    marginRight += (int)m_legendBoxSpacing.Right;
+                    marginLeft += m_legendBoxSpacing.Left;
+                    marginRight += m_legendBoxSpacing.Right;
                 }
             }
             else
@@ -947,13 +947,13 @@ namespace Arction.Wpf.Charting
                 marginRight = (int)m_viewXY.m_margins.Right;
                 if (m_viewXY.m_bAutoSpaceLegendBoxes)
                 {
-                    if (marginLeft < (int)m_legendBoxSpacing.Left)
+                    if (marginLeft < m_legendBoxSpacing.Left)
                     {
-                        marginLeft = (int)m_legendBoxSpacing.Left;
+                        marginLeft = m_legendBoxSpacing.Left;
                     }
-                    if (marginRight < (int)m_legendBoxSpacing.Right)
+                    if (marginRight < m_legendBoxSpacing.Right)
                     {
-                        marginRight = (int)m_legendBoxSpacing.Right;
+                        marginRight = m_legendBoxSpacing.Right;
                     }
                 }
 

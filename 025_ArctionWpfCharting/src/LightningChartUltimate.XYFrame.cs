@@ -509,7 +509,7 @@ namespace Arction.Wpf.Charting
 						// Gap width in pixels is the plot width between the margins times the gap
 						// percentage. A 1000 px render with 50 px margins on each side and a 20 %
 						// gap gives 900 * 0.2 = 180 px.
-						int iGapWidthTmp = MathRoutines.RoundToInt((double)(m_nRenderWidth - m_viewXY.m_iMarginLeft - m_viewXY.m_iMarginRight) * (double)mAxis.m_dSweepingGapPercents / 100.0);
+						int iGapWidthTmp = MathRoutines.RoundToInt((m_nRenderWidth - m_viewXY.m_iMarginLeft - m_viewXY.m_iMarginRight) * mAxis.m_dSweepingGapPercents / 100.0);
 
 						if (mAxis.m_bReversed)
 						{

@@ -45,7 +45,7 @@ namespace Arction.Wpf.Charting {
             }
             // Y is rounded to a whole pixel by adding 0.5 and truncating: 12.5 gives 13 and 12.4
             // gives 12.
-            PointFloat position = new PointFloat((float)x, (float)(int)(y + 0.5f));
+            PointFloat position = new PointFloat(x, (int)(y + 0.5f));
             // XDB must hold the measured text before PKD runs, because PKD centres the title using
             // XDB.Width.
             if (title.LB) {
@@ -69,7 +69,7 @@ namespace Arction.Wpf.Charting {
             if (!ChartTools.JB(title.KB.X)) {
                 // EB is a fraction of the height above the bottom margin. With JS 400, a bottom
                 // margin of 50 and EB 0.5, y is 175.
-                float y = (float)(JS - m_viewXY.m_iMarginBottom) * title.EB;
+                float y = (JS - m_viewXY.m_iMarginBottom) * title.EB;
                 Arction.Wpf.Charting.Axes.AxisX xAxis = null;
                 if (m_viewXY.m_listXAxes != null && m_viewXY.m_listXAxes.Count > 0) {
                     xAxis = m_viewXY.m_listXAxes[0];
@@ -99,11 +99,11 @@ namespace Arction.Wpf.Charting {
                 } else if (title.BB) {
                     // The title is placed at fraction AB inside the left margin and centred on
                     // that point. With a left margin of 80, AB 0.5 and a width of 40, x is 20.
-                    position = new PointFloat(title.AB * (float)m_viewXY.m_iMarginLeft - title.XDB.Width / 2f, y);
+                    position = new PointFloat(title.AB * m_viewXY.m_iMarginLeft - title.XDB.Width / 2f, y);
                 } else if (title.CB) {
                     // This is the same rule inside the right margin, counted from its inner edge
                     // KS - m_iMarginRight.
-                    position = new PointFloat(KS - m_viewXY.m_iMarginRight + title.AB * (float)m_viewXY.m_iMarginRight - title.XDB.Width / 2f, y);
+                    position = new PointFloat(KS - m_viewXY.m_iMarginRight + title.AB * m_viewXY.m_iMarginRight - title.XDB.Width / 2f, y);
                 } else {
                     // When a first Y axis exists, it supplies y here, replacing the value set from
                     // the series.
@@ -117,7 +117,7 @@ namespace Arction.Wpf.Charting {
             // keep Far alignment. Other angles shift the point by half the width and centre the
             // text.
             if (title.m_dAngle % 360.0 != 0.0) {
-                position.X += (float)(title.XDB.Width / 2f);
+                position.X += title.XDB.Width / 2f;
                 horizontal = Alignment.Center;
             } else {
                 horizontal = Alignment.Far;
@@ -142,10 +142,10 @@ namespace Arction.Wpf.Charting {
             float end = 0f;
             if (vertical) {
                 start = m_viewXY.m_iMarginTop;
-                end = (float)(JS - m_viewXY.m_iMarginBottom);
+                end = JS - m_viewXY.m_iMarginBottom;
             } else {
                 start = m_viewXY.m_iMarginLeft;
-                end = (float)(KS - m_viewXY.m_iMarginRight);
+                end = KS - m_viewXY.m_iMarginRight;
             }
             int pairCount = count / 2;
             PointFloat[] result = null;
@@ -238,15 +238,15 @@ namespace Arction.Wpf.Charting {
                     if (axisY.m_miniScale.m_enumDirection == VerticalDirection.Center) {
                         barHeight -= lineWidth;
                     }
-                    QAB.ZB(new RectangleF((float)x, y + (float)lineWidth, (float)axisY.m_miniScale.m_iThickness, (float)barHeight), axisY.m_miniScale.m_color);
-                    QAB.ZB(new RectangleF((float)(x - capLength / 2 + axisY.m_miniScale.m_iThickness / 2), y, (float)capLength, (float)lineWidth), axisY.m_miniScale.m_color);
+                    QAB.ZB(new RectangleF(x, y + lineWidth, axisY.m_miniScale.m_iThickness, barHeight), axisY.m_miniScale.m_color);
+                    QAB.ZB(new RectangleF(x - capLength / 2 + axisY.m_miniScale.m_iThickness / 2, y, capLength, lineWidth), axisY.m_miniScale.m_color);
                     int bottomCapLength = tickLength;
                     // The bottom cap uses the full cap length only when there is no X bar or the
                     // direction is Center. Otherwise it is one tick long.
                     if (!axisY.m_miniScale.m_bShowX || axisY.m_miniScale.Direction == VerticalDirection.Center) {
                         bottomCapLength = capLength;
                     }
-                    QAB.ZB(new RectangleF((float)(x - capLength / 2 + axisY.m_miniScale.m_iThickness / 2), y + (float)scaleHeight - (float)lineWidth, (float)bottomCapLength, (float)lineWidth), axisY.m_miniScale.m_color);
+                    QAB.ZB(new RectangleF(x - capLength / 2 + axisY.m_miniScale.m_iThickness / 2, y + scaleHeight - lineWidth, bottomCapLength, lineWidth), axisY.m_miniScale.m_color);
                     if (axisY.m_miniScale.m_labelY.m_bVisible) {
                         string text = axisY.m_miniScale.ZBC.ToString(axisY.m_miniScale.BCC) + global::A.DM.C(20099) + axisY.m_units.m_strTitleText;
                         Alignment vertical = Alignment.Center;
@@ -267,7 +267,7 @@ namespace Arction.Wpf.Charting {
                             axisY.m_miniScale.m_labelY.m_font.PNE();
                         }
                         Font font = axisY.m_miniScale.m_labelY.m_font.m_fontWinforms;
-                        BatchTextDrawItem item = new BatchTextDrawItem(axisY.m_miniScale.m_labelY, null, text, new PointFloat((float)labelX, labelY), font, axisY.m_miniScale.m_labelY.m_color, horizontal, vertical, axisY.m_miniScale.m_labelY.m_dAngle, ref axisY.m_miniScale.m_labelY.XDB);
+                        BatchTextDrawItem item = new BatchTextDrawItem(axisY.m_miniScale.m_labelY, null, text, new PointFloat(labelX, labelY), font, axisY.m_miniScale.m_labelY.m_color, horizontal, vertical, axisY.m_miniScale.m_labelY.m_dAngle, ref axisY.m_miniScale.m_labelY.XDB);
                         items.AddRange(axisY.m_miniScale.m_labelY.m_shadow.FXD(item));
                         items.Add(item);
                         // XDB is measured again after the item is queued. The label's background
@@ -310,11 +310,11 @@ namespace Arction.Wpf.Charting {
                     tickY = barY - capLength / 2 + axisY.m_miniScale.m_iThickness / 2;
                     startTickLength = capLength;
                 }
-                QAB.ZB(new RectangleF((float)barX, barY, (float)barLength, (float)axisY.m_miniScale.m_iThickness), axisY.m_miniScale.m_color);
+                QAB.ZB(new RectangleF(barX, barY, barLength, axisY.m_miniScale.m_iThickness), axisY.m_miniScale.m_color);
                 if (drawStartTick) {
-                    QAB.ZB(new RectangleF((float)x, tickY, (float)lineWidth, (float)startTickLength), axisY.m_miniScale.m_color);
+                    QAB.ZB(new RectangleF(x, tickY, lineWidth, startTickLength), axisY.m_miniScale.m_color);
                 }
-                QAB.ZB(new RectangleF((float)(x + scaleWidth - lineWidth), barY - capLength / 2 + axisY.m_miniScale.m_iThickness / 2, (float)lineWidth, (float)capLength), axisY.m_miniScale.m_color);
+                QAB.ZB(new RectangleF(x + scaleWidth - lineWidth, barY - capLength / 2 + axisY.m_miniScale.m_iThickness / 2, lineWidth, capLength), axisY.m_miniScale.m_color);
                 if (axisY.m_miniScale.m_labelX.m_bVisible) {
                     string text = axisY.m_miniScale.YBC.ToString(axisY.m_miniScale.ACC) + global::A.DM.C(20099) + xAxis.m_units.m_strTitleText;
                     Alignment vertical = axisY.m_miniScale.m_labelX.m_enumAlign;
@@ -322,17 +322,17 @@ namespace Arction.Wpf.Charting {
                     int labelX = x + scaleWidth / 2;
                     float labelY = 0f;
                     if (axisY.m_miniScale.m_labelX.m_enumAlign == Alignment.Near) {
-                        labelY = barY - (float)axisY.m_miniScale.m_labelX.m_iDistance;
+                        labelY = barY - axisY.m_miniScale.m_labelX.m_iDistance;
                     } else if (axisY.m_miniScale.m_labelX.m_enumAlign == Alignment.Center) {
-                        labelY = barY + (float)(axisY.m_miniScale.m_iThickness / 2);
+                        labelY = barY + axisY.m_miniScale.m_iThickness / 2;
                     } else if (axisY.m_miniScale.m_labelX.m_enumAlign == Alignment.Far) {
-                        labelY = barY + (float)axisY.m_miniScale.m_iThickness + (float)axisY.m_miniScale.m_labelX.m_iDistance;
+                        labelY = barY + axisY.m_miniScale.m_iThickness + axisY.m_miniScale.m_labelX.m_iDistance;
                     }
                     if (axisY.m_miniScale.m_labelX.m_font.m_fontWinforms == null) {
                         axisY.m_miniScale.m_labelX.m_font.PNE();
                     }
                     Font font = axisY.m_miniScale.m_labelX.m_font.m_fontWinforms;
-                    BatchTextDrawItem item = new BatchTextDrawItem(axisY.m_miniScale.m_labelX, null, text, new PointFloat((float)labelX, labelY), font, axisY.m_miniScale.m_labelX.m_color, horizontal, vertical, axisY.m_miniScale.m_labelX.m_dAngle, ref axisY.m_miniScale.m_labelX.XDB);
+                    BatchTextDrawItem item = new BatchTextDrawItem(axisY.m_miniScale.m_labelX, null, text, new PointFloat(labelX, labelY), font, axisY.m_miniScale.m_labelX.m_color, horizontal, vertical, axisY.m_miniScale.m_labelX.m_dAngle, ref axisY.m_miniScale.m_labelX.XDB);
                     items.AddRange(axisY.m_miniScale.m_labelX.m_shadow.FXD(item));
                     items.Add(item);
                     axisY.m_miniScale.m_labelX.XDB = (RectangleF)QAB.IC(text, axisY.m_miniScale.m_labelX.m_font.m_fontWinforms);
@@ -431,14 +431,14 @@ namespace Arction.Wpf.Charting {
             lineStyle.KBB = A.ZB.C;
             PointFloat[] points;
             PointFloat[] corners = new PointFloat[8];
-            corners[0] = new PointFloat((float)m_viewXY.WCC.Left, (float)m_viewXY.WCC.Top);
-            corners[1] = new PointFloat((float)(m_viewXY.WCC.Right - 1), (float)m_viewXY.WCC.Top);
-            corners[2] = new PointFloat((float)m_viewXY.WCC.Left, (float)(m_viewXY.WCC.Bottom - 1));
-            corners[3] = new PointFloat((float)(m_viewXY.WCC.Right - 1), (float)(m_viewXY.WCC.Bottom - 1));
-            corners[4] = new PointFloat((float)m_viewXY.WCC.Left, (float)m_viewXY.WCC.Top);
-            corners[5] = new PointFloat((float)m_viewXY.WCC.Left, (float)(m_viewXY.WCC.Bottom - 1));
-            corners[6] = new PointFloat((float)(m_viewXY.WCC.Right - 1), (float)m_viewXY.WCC.Top);
-            corners[7] = new PointFloat((float)(m_viewXY.WCC.Right - 1), (float)(m_viewXY.WCC.Bottom - 1));
+            corners[0] = new PointFloat(m_viewXY.WCC.Left, m_viewXY.WCC.Top);
+            corners[1] = new PointFloat(m_viewXY.WCC.Right - 1, m_viewXY.WCC.Top);
+            corners[2] = new PointFloat(m_viewXY.WCC.Left, m_viewXY.WCC.Bottom - 1);
+            corners[3] = new PointFloat(m_viewXY.WCC.Right - 1, m_viewXY.WCC.Bottom - 1);
+            corners[4] = new PointFloat(m_viewXY.WCC.Left, m_viewXY.WCC.Top);
+            corners[5] = new PointFloat(m_viewXY.WCC.Left, m_viewXY.WCC.Bottom - 1);
+            corners[6] = new PointFloat(m_viewXY.WCC.Right - 1, m_viewXY.WCC.Top);
+            corners[7] = new PointFloat(m_viewXY.WCC.Right - 1, m_viewXY.WCC.Bottom - 1);
             points = corners;
             QAB.HB(QAB.SB(points, true, lineStyle, false), true);
             // The line style is disposed only after the shape built from it has been drawn.
@@ -449,7 +449,7 @@ namespace Arction.Wpf.Charting {
         }
         private void XKD() {
             if (m_fillBackground != null) {
-                RectangleF chartRect = new RectangleF(0f, 0f, (float)KS, (float)JS);
+                RectangleF chartRect = new RectangleF(0f, 0f, KS, JS);
                 // The background reaches one pixel past the chart on every side. With KS 800 it
                 // spans x = -1 to 800.
                 Rectangle backgroundRect = new Rectangle(-1, -1, (int)(chartRect.Width + 1f), (int)(chartRect.Height + 1f));

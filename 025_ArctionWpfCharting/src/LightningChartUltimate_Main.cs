@@ -72,8 +72,8 @@ namespace Arction.Wpf.Charting
 			RectangleF result = rect;
 			if (this.WU)
 			{
-				result.Width = (float)((int)(rect.Width * this.XU));
-				result.Height = (float)((int)(rect.Height * this.YU));
+				result.Width = (int)(rect.Width * this.XU);
+				result.Height = (int)(rect.Height * this.YU);
 			}
 			return result;
 		}
@@ -277,9 +277,9 @@ namespace Arction.Wpf.Charting
 				// pixels from the right and bottom margins. Example: control width 800, right
 				// margin 20 and text width 95 give size 100 and x = 800 - 20 - 50 - 5 = 725.
 				Rectangle textSize = this.TV(this.PZ.m_strText, this.PZ.m_textStyle.m_font.m_fontWinforms);
-				this.PZ.m_sizeScreenCoords = new SizeFloatXY(this.PZ, (float)(textSize.Width + 5), (float)(textSize.Height + 5));
-				float x = (float)(this.KS - this.m_viewXY.m_iMarginRight) - this.PZ.m_sizeScreenCoords.m_fWidth / 2f - 5f;
-				float y = (float)(this.JS - this.m_viewXY.m_iMarginBottom - textSize.Height / 2 - 5);
+				this.PZ.m_sizeScreenCoords = new SizeFloatXY(this.PZ, textSize.Width + 5, textSize.Height + 5);
+				float x = this.KS - this.m_viewXY.m_iMarginRight - this.PZ.m_sizeScreenCoords.m_fWidth / 2f - 5f;
+				float y = this.JS - this.m_viewXY.m_iMarginBottom - textSize.Height / 2 - 5;
 				this.PZ.m_pnLocationScreenCoords = new PointFloatXY(this.PZ, x, y);
 				this.PZ.UC[0] = true;
 				this.AKD(this.PZ.MB.m_dMinimum, this.PZ.MB.m_dMaximum, 0, 1, Rectangle.Empty, this.PZ, null);
@@ -581,12 +581,12 @@ namespace Arction.Wpf.Charting
 				QAB.KB();
 				float left = (float)(-(float)this.GT.Left);
 				float top = (float)(-(float)this.GT.Top);
-				float width = (float)this.KS;
-				float height = (float)this.JS;
+				float width = KS;
+				float height = JS;
 				if (this.BT != null)
 				{
-					width = (float)this.BT.PaperSize.Width;
-					height = (float)this.BT.PaperSize.Height;
+					width = BT.PaperSize.Width;
+					height = BT.PaperSize.Height;
 					if (this.BT.Landscape)
 					{
 						float swap = width;
@@ -596,17 +596,17 @@ namespace Arction.Wpf.Charting
 				}
 				else
 				{
-					left = (float)this.m_viewXY.m_iMarginLeft;
-					top = (float)this.m_viewXY.m_iMarginTop;
+					left = m_viewXY.m_iMarginLeft;
+					top = m_viewXY.m_iMarginTop;
 				}
 				// Four white rectangles cover the margins around the plot area, each reaching 1
 				// pixel into it. When printing, left and top are the negated GT offsets and width
 				// and height the paper size, swapped for landscape. Example: GT.Top 20 and a top
 				// margin of 30 give a top strip starting at y = -20 with height 20 + 30 + 1 = 51.
-				RectangleF topRect = new RectangleF(left, top, width, -top + (float)this.m_viewXY.m_iMarginTop + 1f);
-				RectangleF bottomRect = new RectangleF(left, (float)(this.JS - this.m_viewXY.m_iMarginBottom - 1), width, height + top - (float)this.m_viewXY.m_iMarginBottom + 1f);
-				RectangleF leftRect = new RectangleF(left, top, -left + (float)this.m_viewXY.m_iMarginLeft + 1f, height);
-				RectangleF rightRect = new RectangleF((float)(this.KS - this.m_viewXY.m_iMarginRight - 1), top, width + left - (float)this.m_viewXY.m_iMarginRight + 1f, height);
+				RectangleF topRect = new RectangleF(left, top, width, -top + m_viewXY.m_iMarginTop + 1f);
+				RectangleF bottomRect = new RectangleF(left, this.JS - this.m_viewXY.m_iMarginBottom - 1, width, height + top - m_viewXY.m_iMarginBottom + 1f);
+				RectangleF leftRect = new RectangleF(left, top, -left + m_viewXY.m_iMarginLeft + 1f, height);
+				RectangleF rightRect = new RectangleF(this.KS - this.m_viewXY.m_iMarginRight - 1, top, width + left - m_viewXY.m_iMarginRight + 1f, height);
 				List<QC> list = new List<QC>();
 				list.Add(QAB.VB(topRect, 0.0, Color.White, Color.White, 0.0));
 				list.Add(QAB.VB(bottomRect, 0.0, Color.White, Color.White, 0.0));

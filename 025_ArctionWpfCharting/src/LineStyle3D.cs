@@ -179,7 +179,7 @@ namespace Arction.Wpf.Charting
             get { return ConversionRoutines.A(this.m_color); }
             set
             {
-                this.m_color = ConversionRoutines.C((Color)value);
+                this.m_color = ConversionRoutines.C(value);
                 this.JBB = this.m_color.ToArgb();
                 this.SDC(this, this, 48u, "");
             }

@@ -97,7 +97,7 @@ namespace Arction.Wpf.Charting
             get
             {
                 // The standard cursors are not loaded from resources and are never null.
-                return (Cursor)System.Windows.Input.Cursors.Cross;
+                return Cursors.Cross;
             }
         }
 
@@ -109,7 +109,7 @@ namespace Arction.Wpf.Charting
         {
             get
             {
-                return (Cursor)System.Windows.Input.Cursors.SizeWE;
+                return Cursors.SizeWE;
             }
         }
 
@@ -121,7 +121,7 @@ namespace Arction.Wpf.Charting
         {
             get
             {
-                return (Cursor)System.Windows.Input.Cursors.SizeNS;
+                return Cursors.SizeNS;
             }
         }
         
@@ -133,7 +133,7 @@ namespace Arction.Wpf.Charting
         {
             get
             {
-                return (Cursor)System.Windows.Input.Cursors.ScrollWE;
+                return Cursors.ScrollWE;
             }
         }
 
@@ -145,7 +145,7 @@ namespace Arction.Wpf.Charting
         {
             get
             {
-                return (Cursor)System.Windows.Input.Cursors.No;
+                return Cursors.No;
             }
         }
         /// <summary>
@@ -191,7 +191,7 @@ namespace Arction.Wpf.Charting
         {
             get
             {
-                return (Cursor)System.Windows.Input.Cursors.Hand;
+                return Cursors.Hand;
             }
         }
         /// <summary>

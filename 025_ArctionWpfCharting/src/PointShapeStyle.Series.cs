@@ -16,7 +16,7 @@ namespace Arction.Wpf.Charting
             double angle, double bodyThickness, GradientFillPoint gradientFill, Direction linearGradientDirection,
             System.Windows.Media.Imaging.BitmapFrame bitmapImage)
             : this(owner, shape, color1, color2, color3, borderColor, (float)width, (float)height, (float)borderWidth, (float)angle,
-                (float)bodyThickness, gradientFill, linearGradientDirection, (System.Drawing.Image)null)
+                (float)bodyThickness, gradientFill, linearGradientDirection, null)
         {
             if (bitmapImage != null)
             {

@@ -22,7 +22,7 @@ namespace Arction.Wpf.Charting
         internal bool m_bDefaultState;
 
         public PointSmith()
-            : this(0, 0, (IChartNode)null)
+            : this(0, 0, null)
         {
             m_bDefaultState = true;
         }

@@ -472,7 +472,7 @@ namespace Arction.Wpf.Charting
                         iBoxWidthMin = RJB;
                     }
                     // Thumb position on the track, and in pixels past button 1.
-                    int iPos = (int)((ulong)((m_ulValue - m_ulMinimum) * (ulong)width) / (m_ulMaximum - m_ulMinimum));
+                    int iPos = (int)((m_ulValue - m_ulMinimum) * (ulong)width / (m_ulMaximum - m_ulMinimum));
                     if (iPos > width - iBoxWidthMin)
                     {
                         iPos = width - iBoxWidthMin;

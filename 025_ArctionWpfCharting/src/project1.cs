@@ -22,7 +22,7 @@ namespace Arction.Wpf.Charting
 			// A struct starts with every field at its default, so any field not assigned below
 			// keeps its default value in the converted warning.
 			var ret = new EngineWarning();
-			ret.MessageSeverity = (MessageSeverity)src.MessageSeverity;
+			ret.MessageSeverity = src.MessageSeverity;
 			ret.MessageType = src.MessageType;
 			ret.Description = src.Description;
 			ret.Details = src.Details;

@@ -1399,7 +1399,7 @@ namespace A
 					// computed on the scaled font and divided back by the device DPI factor. SVG
 					// text is placed from its baseline, so adding this keeps SVG text in the same
 					// place as the GDI+ output.
-					float offy = (((float)ff.FontFamily.GetCellAscent( fs ) * ff.GetHeight( DpiHelper.physicalDpi.Y )) / (float)f.GetLineSpacing( fs )) / DpiHelper.deviceDpi.Y;
+					float offy = ((ff.FontFamily.GetCellAscent(fs) * ff.GetHeight( DpiHelper.physicalDpi.Y )) / f.GetLineSpacing(fs)) / DpiHelper.deviceDpi.Y;
 					var typo = StringFormat.GenericTypographic;
 					typo.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
 					directDrawing.DrawString( drawItem.m_strText, ff, textBrush, new PointF( -width / 2, -height / 2 + offy ), typo );
@@ -1883,7 +1883,7 @@ namespace A
 							Shape.X = X;
 							Shape.Y = Y;
 							Shape.Width = widthN;
-							Shape.Height = (float)sizeG;
+							Shape.Height = sizeG;
 
 							vertex[0] = new PointFloat( Shape.Left, Shape.Top );
 							vertex[1] = new PointFloat( Shape.Right, Shape.Bottom );
@@ -1892,7 +1892,7 @@ namespace A
 							//Right border
 							Shape.X = Right - sizeG;
 							Shape.Y = Y + sizeG;
-							Shape.Width = (float)sizeG;
+							Shape.Width = sizeG;
 							Shape.Height = heightN - sizeG * 2;
 
 							vertex[0] = new PointFloat( Shape.Left, Shape.Top );
@@ -1903,7 +1903,7 @@ namespace A
 							Shape.X = X;
 							Shape.Y = Bottom - sizeG;
 							Shape.Width = widthN;
-							Shape.Height = (float)sizeG;
+							Shape.Height = sizeG;
 
 							vertex[0] = new PointFloat( Shape.Left, Shape.Top );
 							vertex[1] = new PointFloat( Shape.Right, Shape.Bottom );
@@ -1912,7 +1912,7 @@ namespace A
 							//Left border
 							Shape.X = X;
 							Shape.Y = Y + sizeG;
-							Shape.Width = (float)sizeG;
+							Shape.Width = sizeG;
 							Shape.Height = heightN - sizeG * 2f;
 
 							vertex[0] = new PointFloat( Shape.Left, Shape.Top );
@@ -1928,7 +1928,7 @@ namespace A
 					int PntCount = arrPntTraingles.Length;
 					float width = ColorStyle.A / 2.0f;
 					float height = ColorStyle.C / 2.0f;
-					float asize = (float)ColorStyle.M;
+					float asize = ColorStyle.M;
 					double ang = MathRoutines.DegreesAsRadians( -ColorStyle.J );
 
 					// Indexes 0 to 3 are the inner corners and 4 to 7 the outer corners. Indexes 8
@@ -2271,7 +2271,7 @@ namespace A
 						ColorStyle.P,
 						ColorStyle.L );
 				}
-				else if ( (int)ColorStyle.P == 0 )
+				else if (ColorStyle.P == 0 )
 				{
 					BasicActiveCursor( arrPntTraingles, ColorStyle, packet );
 					hasColorRecoded = true;
@@ -2444,7 +2444,7 @@ namespace A
 
 				// Same baseline correction as in Draw2DText. SVG places text by its baseline, so
 				// the origin is moved down by the ascent scaled to physical DPI.
-				float offy = (((float)ff.FontFamily.GetCellAscent( fs ) * ff.GetHeight( DpiHelper.physicalDpi.Y )) / (float)f.GetLineSpacing( fs )) / DpiHelper.deviceDpi.Y;
+				float offy = ((ff.FontFamily.GetCellAscent(fs) * ff.GetHeight( DpiHelper.physicalDpi.Y )) / f.GetLineSpacing(fs)) / DpiHelper.deviceDpi.Y;
 				origin.Y += offy;
 				var typo = StringFormat.GenericTypographic;
 				typo.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
@@ -3213,7 +3213,7 @@ namespace A
 
 			BitmapFillLayout layout = objectFill.m_enumLayout;
 			// Layout value 0 draws the image once at its natural size, cropped to the area.
-			if ( (int)layout == 0 )
+			if (layout == 0 )
 			{
 				float drawingWidth = (float)System.Math.Min( imgW, (float)xArea );
 				float drawingHeight = (float)System.Math.Min( imgH, (float)yArea );
@@ -3429,7 +3429,7 @@ namespace A
 			// Linear fill, fill value 0, or equal colors give two triangles per point: corners
 			// 3-0-2 and 0-1-2. Any other fill gives four center-fan triangles, so the color can
 			// vary from the center outward.
-			if ( PointStyle.m_enumGradientFill == GradientFillPoint.Linear || (int)PointStyle.m_enumGradientFill == 0 || PointStyle.m_color1 == PointStyle.m_color2 )
+			if ( PointStyle.m_enumGradientFill == GradientFillPoint.Linear || PointStyle.m_enumGradientFill == 0 || PointStyle.m_color1 == PointStyle.m_color2 )
 			{
 				// Two triangles per point: corners 3-0-2 and 0-1-2
 				float n0x, n0y, n1x, n1y, n2x, n2y, n3x, n3y;

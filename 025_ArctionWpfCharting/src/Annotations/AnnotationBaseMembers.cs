@@ -498,7 +498,7 @@ namespace Arction.Wpf.Charting.Annotations
             cjmek = new PointFloat(0.5f, 0.5f);
             // The border of a translucent colour is filled through its shape with this fill (RenderAnnotationBorder).
             if (m_fillBorder == null)
-                m_fillBorder = new Fill((IChartNode)null) { m_enumStyle = RectFillStyle.ColorOnly, m_enumGradientFillType = GradientFill.Solid };
+                m_fillBorder = new Fill(null) { m_enumStyle = RectFillStyle.ColorOnly, m_enumGradientFillType = GradientFill.Solid };
             annotation.cjmfi = IF;
         }
 

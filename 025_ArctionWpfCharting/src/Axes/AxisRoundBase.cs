@@ -166,8 +166,8 @@ namespace Arction.Wpf.Charting.Axes
         /// <summary>Mouse state of the item under 012's axis code's name.</summary>
         internal MouseItemBase.ObjectMouseState m_objectMouseState
         {
-            get { return ((MouseItemBase)this).m_mouseState; }
-            set { ((MouseItemBase)this).m_mouseState = value; }
+            get { return this.m_mouseState; }
+            set { this.m_mouseState = value; }
         }
 
         internal PointFloatRD DrawCenter

@@ -262,11 +262,11 @@ namespace Arction.Wpf.Charting.Axes
         internal PointSmith CoordToValue(PointFloat coord, bool bUseDip)
         {
             if (m_View == null)
-                return new PointSmith(double.NaN, double.NaN, (IChartNode)null);
+                return new PointSmith(double.NaN, double.NaN, null);
             PointFloat unitCirclePoint = m_View.CoordToUCValue(coord, bUseDip);
             double r, x;
             UnitCircleToNormalized(unitCirclePoint.X, unitCirclePoint.Y, out r, out x);
-            return new PointSmith(r * m_dRefValue, x * m_dRefValue, (IChartNode)null);
+            return new PointSmith(r * m_dRefValue, x * m_dRefValue, null);
         }
 
         #endregion

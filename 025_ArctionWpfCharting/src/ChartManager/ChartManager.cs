@@ -312,7 +312,7 @@ namespace Arction.Wpf.Charting.ChartManager
             {
                 // The screen point is reused for every chart, so each chart tests the same
                 // physical location in its own coordinates.
-                var targetClientPoint = targetChart.PointFromScreen(new System.Windows.Point((System.Double)(sourcePointInPxAbsolute.X), (System.Double)sourcePointInPxAbsolute.Y));
+                var targetClientPoint = targetChart.PointFromScreen(new System.Windows.Point(sourcePointInPxAbsolute.X, sourcePointInPxAbsolute.Y));
                 targetPointInPx = new System.Drawing.Point((int)DpiHelper.DipToPx(targetClientPoint.X, true), (int)DpiHelper.DipToPx(targetClientPoint.Y, false));
                 if (sourceView is ViewXY)
                 {
@@ -619,7 +619,7 @@ namespace Arction.Wpf.Charting.ChartManager
                 System.Drawing.Point pPoint0InLocalPx;
                 pPoint0InLocalPx = new System.Drawing.Point((int)clientPointLocalSystem.X, (int)clientPointLocalSystem.Y);
 
-                var clientPointChart = chartControl.PointFromScreen(new System.Windows.Point((System.Double)(pPoint0InLocalPx.X), (System.Double)pPoint0InLocalPx.Y));
+                var clientPointChart = chartControl.PointFromScreen(new System.Windows.Point(pPoint0InLocalPx.X, pPoint0InLocalPx.Y));
                 System.Drawing.Point pPointUninChart;
                 pPointUninChart = new System.Drawing.Point((int)DpiHelper.DipToPx(clientPointChart.X, true), (int)DpiHelper.DipToPx(clientPointChart.Y, false));
 

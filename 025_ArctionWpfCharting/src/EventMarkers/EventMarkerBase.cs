@@ -194,7 +194,7 @@ namespace Arction.Wpf.Charting.EventMarkers
             {
                 // When linked to a real owner but no chart is reached, a series or view parent
                 // still counts as a relink change.
-                if (owner != (this as INodeOwner) && OwnerChart == null)
+                if (owner != this && OwnerChart == null)
                 {
                     if (ParentNode is Wpf.Charting.SeriesXY.SeriesBaseXY)
                     {

@@ -350,14 +350,14 @@ namespace Arction.Wpf.Charting.EventMarkers
             {
                 //marker feet center (0.0) vs. mouse press
                 m_iDragOffsetX = m_iSymbolX - MouseDownX;
-                m_iDragOffsetY = (int)((float)m_iSymbolY - (float)MouseDownY + GetHeight());
+                m_iDragOffsetY = (int)(m_iSymbolY - (float)MouseDownY + GetHeight());
             }
             else
             {
                 // Other shapes are anchored at their centre, so half the width and height is
                 // added. Example: symbol X 100, press X 103, width 10 gives offset 2.
-                m_iDragOffsetX = (int)((float)m_iSymbolX - (float)MouseDownX + GetWidth() / 2f);
-                m_iDragOffsetY = (int)((float)m_iSymbolY - (float)MouseDownY + GetHeight() / 2f);
+                m_iDragOffsetX = (int)(m_iSymbolX - (float)MouseDownX + GetWidth() / 2f);
+                m_iDragOffsetY = (int)(m_iSymbolY - (float)MouseDownY + GetHeight() / 2f);
             }
 
             if (m_drawData is Arction.RenderingEngine.DrawData)

@@ -204,7 +204,7 @@ namespace Arction.Wpf.Charting.EventMarkers
 
             // The clone takes the same parent node as the source, so it reports its changes to
             // that node.
-            EventMarkerFill cloned = new EventMarkerFill(m_other.ParentNode as IChartNode);
+            EventMarkerFill cloned = new EventMarkerFill(m_other.ParentNode);
 
             // When the source has no bitmap fill, the clone keeps the fresh one its constructor
             // created.

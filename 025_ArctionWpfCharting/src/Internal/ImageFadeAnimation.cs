@@ -37,7 +37,7 @@ namespace Arction.Wpf.Charting.Internal
 		{
 			m_startTime = startTime;
 			// The fill has no owner node; this animation owns it and disposes it.
-			ImageFill = new Wpf.Charting.Fill((Wpf.Charting.IChartNode)null);
+			ImageFill = new Wpf.Charting.Fill(null);
 			ImageFill.m_bitmapFill.m_image = image;
 			ImageFill.m_color = System.Drawing.Color.Transparent;
 			ImageFill.m_colorGradient = System.Drawing.Color.Transparent;

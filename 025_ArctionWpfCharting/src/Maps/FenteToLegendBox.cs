@@ -334,7 +334,7 @@ namespace Arction.Wpf.Charting.Maps
                 {
                     // Stops are evenly spaced: with 5 values iTotalLastValue is 4, so the
                     // positions are 0, 0.25, 0.5, 0.75 and 1.
-                    positions[i2] = (float)((float)i2 / (float)iTotalLastValue);
+                    positions[i2] = i2 / (float)iTotalLastValue;
 
                     valueTexts[i2] = TileFormatValue(layerType, rangeValues[i2]);
 
@@ -716,8 +716,8 @@ namespace Arction.Wpf.Charting.Maps
                 pointInt = new PointInt(m_iAreaLocationX + m_iShiftX, m_iAreaLocationY + m_iShiftY);
                 // The pivot is stored as a fraction of the area inside the right and bottom
                 // margins. DrawWinforms uses it to place the box at another export size.
-                m_fPivotX = (float)m_rectangleBoundsCurrent.X / (float)(m_chart.WidthInt - m_chart.m_viewXY.m_iMarginRight);
-                m_fPivotY = (float)m_rectangleBoundsCurrent.Y / (float)(m_chart.HeightInt - m_chart.m_viewXY.m_iMarginBottom);
+                m_fPivotX = m_rectangleBoundsCurrent.X / (float)(m_chart.WidthInt - m_chart.m_viewXY.m_iMarginRight);
+                m_fPivotY = m_rectangleBoundsCurrent.Y / (float)(m_chart.HeightInt - m_chart.m_viewXY.m_iMarginBottom);
 
                 // These flags record whether the box lies beyond a margin. DrawWinforms uses them
                 // to decide whether the axis values or the fractions give its position.
@@ -1091,7 +1091,7 @@ namespace Arction.Wpf.Charting.Maps
             bool bChanges = base.SetParent(itemChartNode);
             // The owner changes only for a different node that is not this item. A node that is
             // not a FenteToOptions sets m_owner to null.
-            if ((object)m_owner != (object)itemChartNode && itemChartNode != this)
+            if (m_owner != itemChartNode && itemChartNode != this)
             {
                 m_owner = itemChartNode as FenteToOptions;
                 bChanges = true;

@@ -446,7 +446,7 @@ namespace Arction.Wpf.Charting.Maps
                             m_nTilesFetched++;
                             // This is a fraction from 0 to 1. Tiles found already cached were
                             // counted too, so it can go past the total only if the total is wrong.
-                            m_tileFetchedProgress = (double)m_nTilesFetched / (double)m_nTilesTotal;
+                            m_tileFetchedProgress = m_nTilesFetched / (double)m_nTilesTotal;
                             bool cancel = false;
                             if (Progress != null)
                             {

@@ -1674,7 +1674,7 @@ namespace Arction.Wpf.Charting.Views
                 tempAnnotationList = new List<AnnotationBase>(count);
                 for (int i = 0; i < count; i++)
                 {
-                    tempAnnotationList.Add(viewXY.m_listAnnotations[i] as AnnotationBase);
+                    tempAnnotationList.Add(viewXY.m_listAnnotations[i]);
                 }
             }
             else if (view is ViewPolarBase)
@@ -1684,7 +1684,7 @@ namespace Arction.Wpf.Charting.Views
                 tempAnnotationList = new List<AnnotationBase>(count);
                 for (int i = 0; i < count; i++)
                 {
-                    tempAnnotationList.Add(viewPolar.m_listAnnotations[i] as AnnotationBase);
+                    tempAnnotationList.Add(viewPolar.m_listAnnotations[i]);
                 }
             }
             else if (view is View3D.View3D)
@@ -1694,7 +1694,7 @@ namespace Arction.Wpf.Charting.Views
                 tempAnnotationList = new List<AnnotationBase>(count);
                 for (int i = 0; i < count; i++)
                 {
-                    tempAnnotationList.Add(view3D.m_listAnnotations[i] as AnnotationBase);
+                    tempAnnotationList.Add(view3D.m_listAnnotations[i]);
                 }
             }
             else if (view is ViewPie3D.ViewPie3D)
@@ -1704,7 +1704,7 @@ namespace Arction.Wpf.Charting.Views
                 tempAnnotationList = new List<AnnotationBase>(count);
                 for (int i = 0; i < count; i++)
                 {
-                    tempAnnotationList.Add(viewPie.m_listAnnotations[i] as AnnotationBase);
+                    tempAnnotationList.Add(viewPie.m_listAnnotations[i]);
                 }
             }
             if (tempAnnotationList == null)

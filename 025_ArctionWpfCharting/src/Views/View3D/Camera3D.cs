@@ -182,7 +182,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 
         private void initTarget()
         {
-            m_target = new PointFloatXYZ((IChartNode)this, 0, 0, 0);
+            m_target = new PointFloatXYZ(this, 0, 0, 0);
         }
 
         public void SetEulerAngles(double X, double Y, double Z)
@@ -1018,7 +1018,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                     // If that axis is parallel to the new line of sight, the rotation is refused
                     // and a warning is raised instead.
                     double backBackCheck = ExtensionsClass.PB(mustBe_m_vUp, lookHorizAxis);
-                    mustBe_m_vUp = lookHorizAxis * (float)(backBackCheck > 90 ? -1 : 1);
+                    mustBe_m_vUp = lookHorizAxis * (backBackCheck > 90 ? -1 : 1);
                     if (!mustBe_m_vUp.RB(inLineOfSightLine))
                         return tryLookToCamera(inLineOfSightLine, mustBe_m_vUp);
                     tryNotifyIfOrientationProblematic(global::A.DM.C(66436));
@@ -1139,7 +1139,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 
             SharpDX.Matrix full2DView = SharpDX.Matrix.LookAtLH(m_cameraLocation_, target, up);
 
-            SharpDX.Vector4 dir = (SharpDX.Vector4)full2DView.Column2;
+            SharpDX.Vector4 dir = full2DView.Column2;
 
             // A look or up vector that is parallel to the up hint gives LookAtLH near-zero axes.
             // Squared lengths below 0.5 are treated as degenerate, because a proper orthonormal
@@ -1272,7 +1272,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             {
                 // The orthographic size follows the view distance and field of view, so it matches
                 // the perspective framing at the target distance.
-                float height = (float)m_fAspectRatio;
+                float height = m_fAspectRatio;
                 SizeFloat gap = getGapBetweenCornersOfOrthView(m_dViewDistance, height, m_dFovAngle.DegToRad());
                 m_ProjectionMatrix = SharpDX.Matrix.OrthoLH(gap.Width,
                     gap.Height, m_fNearClipDist, m_fFarClipDist);

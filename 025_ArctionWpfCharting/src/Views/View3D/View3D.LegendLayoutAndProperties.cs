@@ -269,7 +269,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                         // Rows needed so that each row fits within MaxLegendBoxWidth. Example: a
                         // column width of 120, 7 entries and a limit of 400 give ceil(840 / 400) =
                         // 3 rows.
-                        layout.RowCount = (int)Math.Ceiling((float)layout.ColumnWidth * (float)entryCount / chart.MaxLegendBoxWidth);
+                        layout.RowCount = (int)Math.Ceiling(layout.ColumnWidth * (float)entryCount / chart.MaxLegendBoxWidth);
                         // There can never be more rows than entries, so every row holds at least
                         // one entry.
                         if (layout.RowCount > entryCount)
@@ -281,7 +281,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                         // over 3 rows gives 2 columns, so 2 × 3 = 6 < 7 and the row count rises to
                         // 4. The loop is skipped when the column count is 0, which otherwise would
                         // never end.
-                        layout.ColumnCount = (int)Math.Floor((float)entryCount / (float)layout.RowCount);
+                        layout.ColumnCount = (int)Math.Floor(entryCount / (float)layout.RowCount);
                         if (layout.ColumnCount > 0)
                         {
                             while (layout.ColumnCount * layout.RowCount < entryCount)
@@ -362,7 +362,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                     // Row count in the vertical layout comes from the summed height divided by the
                     // row height, truncated. Entries taller than RowHeight therefore count as more
                     // than one row.
-                    layout.RowCount = (int)((float)totalHeight / (float)layout.RowHeight);
+                    layout.RowCount = (int)(totalHeight / (float)layout.RowHeight);
                     // Only VerticalColumnSpan splits into more columns. Other vertical layouts
                     // keep one column of any height.
                     if (totalHeight > chart.MaxLegendBoxHeight && legendBox.m_layout == LegendBoxLayout.VerticalColumnSpan)
@@ -370,11 +370,11 @@ namespace Arction.Wpf.Charting.Views.View3D
                         // Columns needed so that each column fits within MaxLegendBoxHeight.
                         // Example: a total of 500 against a limit of 200 gives ceil(2.5) = 3
                         // columns.
-                        layout.ColumnCount = (int)Math.Ceiling((float)totalHeight / chart.MaxLegendBoxHeight);
+                        layout.ColumnCount = (int)Math.Ceiling(totalHeight / chart.MaxLegendBoxHeight);
                         // Rows per column is the total height split across the columns and then
                         // divided by the row height, truncated. Example: 500 / 3 / 20 = 8.33,
                         // which truncates to 8 rows.
-                        layout.RowCount = (int)((float)totalHeight / (float)layout.ColumnCount / layout.RowHeight);
+                        layout.RowCount = (int)(totalHeight / (float)layout.ColumnCount / layout.RowHeight);
                         if (layout.RowCount > 0)
                         {
                             // Columns are added until columns × rows covers all the rows that the

@@ -217,7 +217,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             #region Walls and eventHandlerCalls
             // Release picking uses the chart mouse position FU/GU, while MouseDown picks from the
             // unscaled control location IU.
-            UWB = PCE(new Vector2((float)chartMouseX, (float)chartMouseY));
+            UWB = PCE(new Vector2(chartMouseX, chartMouseY));
             var mousedPickableItem = LFE(eventArguments, UWB) as MouseItemBase;
             m_camera.HAE();
 
@@ -385,7 +385,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             base.MouseDown(eventArguments, eventType, chart);
 
             
-            RYB = PCE(new Vector2((float)m_pnMouseDownCoord.X, (float)m_pnMouseDownCoord.Y));
+            RYB = PCE(new Vector2(m_pnMouseDownCoord.X, m_pnMouseDownCoord.Y));
 
             var clickInsideGraph = !m_bMouseIsOverGraph;
 

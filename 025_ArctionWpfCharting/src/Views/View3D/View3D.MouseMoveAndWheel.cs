@@ -626,7 +626,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                 // different, is set back to idle.
                 if(m_mouseEventItemPrevious != null && m_mouseEventItemPrevious != mouseOverItem)
                 {
-                    ViewBase.SetMousedItemToIdle(m_mouseEventItemPrevious as MouseItemBase);
+                    ViewBase.SetMousedItemToIdle(m_mouseEventItemPrevious);
                 }
 
                 return true;

@@ -714,7 +714,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                     axis.m_title.m_fill.GEC();
                 }
             }
-            IList<Annotation3D> annotations = m_listAnnotations ?? ((IList<Annotation3D>)VB<Annotation3D>.A);
+            IList<Annotation3D> annotations = m_listAnnotations ?? VB<Annotation3D>.A;
             foreach (Annotation3D annotation in annotations)
             {
                 if (annotation.m_fill != null)
@@ -726,7 +726,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                     annotation.m_fill.GEC();
                 }
             }
-            IList<Rectangle3D> rectangles = m_listRectangles ?? ((IList<Rectangle3D>)VB<Rectangle3D>.A);
+            IList<Rectangle3D> rectangles = m_listRectangles ?? VB<Rectangle3D>.A;
             foreach (Rectangle3D rectangle in rectangles)
             {
                 if (rectangle.m_rectangleFill != null)
@@ -734,7 +734,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                     rectangle.m_rectangleFill.MRC();
                 }
             }
-            IList<SurfaceGridSeries3D> gridSeries = m_listSurfaceGridSeries3D ?? ((IList<SurfaceGridSeries3D>)VB<SurfaceGridSeries3D>.A);
+            IList<SurfaceGridSeries3D> gridSeries = m_listSurfaceGridSeries3D ?? VB<SurfaceGridSeries3D>.A;
             foreach (SurfaceGridSeries3D series in gridSeries)
             {
                 if (series.m_bitmapFill != null)
@@ -742,7 +742,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                     series.m_bitmapFill.MRC();
                 }
             }
-            IList<SurfaceMeshSeries3D> meshSeries = m_listSurfaceMeshSeries3D ?? ((IList<SurfaceMeshSeries3D>)VB<SurfaceMeshSeries3D>.A);
+            IList<SurfaceMeshSeries3D> meshSeries = m_listSurfaceMeshSeries3D ?? VB<SurfaceMeshSeries3D>.A;
             foreach (SurfaceMeshSeries3D series in meshSeries)
             {
                 if (series.m_bitmapFill != null)
@@ -753,7 +753,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             // NIB can be null, and such models are skipped.
             if (ExtensionsClass.TB(H, false))
             {
-                IList<MeshModel> meshModels = m_listMeshModels ?? ((IList<MeshModel>)VB<MeshModel>.A);
+                IList<MeshModel> meshModels = m_listMeshModels ?? VB<MeshModel>.A;
                 foreach (MeshModel meshModel in meshModels)
                 {
                     if (meshModel.NIB != null)
@@ -884,7 +884,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             };
             // Uses H.m_rd, so H must be set. Lines are solid with width 1, antialiased,
             // unoptimized and mitered at joints.
-            Arction.RenderingEngine.DrawData drawData = (Arction.RenderingEngine.DrawData) H.m_rd.MakeLineDrawData3D(points, true, 1f, LineOptimization.None, LinePattern.Solid, 1, LineAntialias.On, lineColor, LineJointMitering.Miter);
+            Arction.RenderingEngine.DrawData drawData = H.m_rd.MakeLineDrawData3D(points, true, 1f, LineOptimization.None, LinePattern.Solid, 1, LineAntialias.On, lineColor, LineJointMitering.Miter);
             return drawData;
         }
         /// <summary>

@@ -36,13 +36,13 @@ namespace Arction.Wpf.Charting.Views.View3D
             // Surface grid and mesh series in waterfall mode come first, ahead of waterfall and
             // point line series. The non-waterfall ones follow later, so each surface series
             // appears exactly once. A null list is appended as null rather than skipped.
-            collection.Append((IList)((m_listSurfaceGridSeries3D != null) ? m_listSurfaceGridSeries3D.FindAll(delegate (SurfaceGridSeries3D a) { return (a.m_bWaterfallMode); }) : null));
-            collection.Append((IList)((m_listSurfaceMeshSeries3D != null) ? m_listSurfaceMeshSeries3D.FindAll(delegate (SurfaceMeshSeries3D a) { return (a.m_bWaterfallMode); }) : null));
-            collection.Append((IList)m_listWaterfallSeries3D);
-            collection.Append((IList)m_listPointLineSeries3D);
-            collection.Append((IList)((m_listSurfaceGridSeries3D != null) ? m_listSurfaceGridSeries3D.FindAll(delegate (SurfaceGridSeries3D a) { return (!a.m_bWaterfallMode); }) : null));
-            collection.Append((IList)((m_listSurfaceMeshSeries3D != null) ? m_listSurfaceMeshSeries3D.FindAll(delegate (SurfaceMeshSeries3D a) { return (!a.m_bWaterfallMode); }) : null));
-            collection.Append((IList)m_listBarSeries3D);
+            collection.Append((m_listSurfaceGridSeries3D != null) ? m_listSurfaceGridSeries3D.FindAll(delegate (SurfaceGridSeries3D a) { return (a.m_bWaterfallMode); }) : null);
+            collection.Append((m_listSurfaceMeshSeries3D != null) ? m_listSurfaceMeshSeries3D.FindAll(delegate (SurfaceMeshSeries3D a) { return (a.m_bWaterfallMode); }) : null);
+            collection.Append(m_listWaterfallSeries3D);
+            collection.Append(m_listPointLineSeries3D);
+            collection.Append((m_listSurfaceGridSeries3D != null) ? m_listSurfaceGridSeries3D.FindAll(delegate (SurfaceGridSeries3D a) { return (!a.m_bWaterfallMode); }) : null);
+            collection.Append((m_listSurfaceMeshSeries3D != null) ? m_listSurfaceMeshSeries3D.FindAll(delegate (SurfaceMeshSeries3D a) { return (!a.m_bWaterfallMode); }) : null);
+            collection.Append(m_listBarSeries3D);
 
             return collection;
         }
@@ -59,7 +59,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             var tmpList = _GetAll3DSeriesEnumerator();
 
             List<SeriesBase3D> list = new List<SeriesBase3D>();
-            list.AddRange((IEnumerable<SeriesBase3D>)tmpList);
+            list.AddRange(tmpList);
 
             return list;
         }

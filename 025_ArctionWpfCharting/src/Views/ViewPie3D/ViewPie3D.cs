@@ -388,7 +388,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 			}
             if (m_chart.m_title.m_bVisible == true
                 && m_chart.m_title.m_bMouseInteraction == true
-                && (object)m_chart.m_title != (object)mousedItemPrevious 
+                && m_chart.m_title != mousedItemPrevious
                 && this.HandleMouseMoveAction(eventArguments, bMouseEventFired, m_chart.m_title))
                 return true;
 
@@ -397,7 +397,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 			if (this.HandleVerticalScrollBarsMouseMove(eventArguments, bMouseEventFired, mousedItemPrevious))
 				return true;
 
-			if (m_legendBox3DPie != null && m_legendBox3DPie.m_bVisible == true && m_legendBox3DPie.m_bMouseInteraction == true && (object)m_legendBox3DPie != (object)mousedItemPrevious)
+			if (m_legendBox3DPie != null && m_legendBox3DPie.m_bVisible == true && m_legendBox3DPie.m_bMouseInteraction == true && m_legendBox3DPie != mousedItemPrevious)
 			{
 				m_legendBox3DPie.MouseOverPieTitle = null;
 				m_legendBox3DPie.MouseOverLegendBoxScrollBar = null;
@@ -498,7 +498,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 			{
 				Annotation3DPie annotation = m_listAnnotations[iAnnotationIndex];
 				Annotation3DPie annotation3DPagesSeries = annotation;
-				if (annotation3DPagesSeries.m_bVisible == true && (object)annotation3DPagesSeries != (object)mousedItemPrevious)
+				if (annotation3DPagesSeries.m_bVisible == true && annotation3DPagesSeries != mousedItemPrevious)
 				{
 					if (this.HandleMouseMoveAction(eventArguments, bMouseEventFired, annotation3DPagesSeries))
 						return true;
@@ -515,7 +515,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 				}
 			}
 			//New hit test
-			m_localMousePosition = this.GetLocalMousePosition(new Vector2((float)iMouseX, (float)iMouseY));
+			m_localMousePosition = this.GetLocalMousePosition(new Vector2(iMouseX, iMouseY));
 			// Button events pass the changed button with the tooltip flag set. Plain moves pass
 			// Left with the flag cleared.
 			object mouseHit = null;
@@ -538,7 +538,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 				if (itemList2 == null) itemList2 = new List<PieSlice>(0);
 				foreach (PieSlice item in itemList2)
 				{
-					if ((object)item != (object)mousedItemPrevious && this.HandleMouseMoveAction_mouseObject(eventArguments, eventType, item, MouseHitTestHandling.Normal))
+					if (item != mousedItemPrevious && this.HandleMouseMoveAction_mouseObject(eventArguments, eventType, item, MouseHitTestHandling.Normal))
 						return true;
 				}
 			}
@@ -658,7 +658,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 				}
 			}
 			//New hit test
-			m_localMousePosition = this.GetLocalMousePosition(new Vector2((float)mX, (float)mY));
+			m_localMousePosition = this.GetLocalMousePosition(new Vector2(mX, mY));
 			MouseButtonEventArgs eventButtonArgs = eventArguments as MouseButtonEventArgs;
 			MouseItemBase mouseHit;
 			if (eventButtonArgs != null)
@@ -833,7 +833,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 				}
 			}
 			//New hit test
-			m_localMousePosition = this.GetLocalMousePosition(new Vector2((float)mX, (float)mY));
+			m_localMousePosition = this.GetLocalMousePosition(new Vector2(mX, mY));
 			MouseButtonEventArgs eventButtonArgs = eventArguments as MouseButtonEventArgs;
 			MouseItemBase mouseHit;
 			if (eventButtonArgs != null)
@@ -955,7 +955,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 				this.HandleMouseUpAction(eventArguments, eventType, bMouseEventFired, ref bHitTestNotFinished, ref finished, item.m_title);
 			}
 			//New hit test
-			m_localMousePosition = this.GetLocalMousePosition(new Vector2((float)mX, (float)mY));
+			m_localMousePosition = this.GetLocalMousePosition(new Vector2(mX, mY));
 			MouseItemBase mouseHitObject;
 			MouseButtonEventArgs eventButtonArgs = eventArguments as MouseButtonEventArgs;
 			if (eventButtonArgs != null)
@@ -1188,7 +1188,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 					{
 						// An exploded slice is pushed outward by ExplodePercents of the radius.
 						// Example: radius 75 with the default 10% gives 82.5.
-						pieHeight += (float)(pieHeight * (double)m_dExplodePercent / 100.0);
+						pieHeight += (float)(pieHeight * m_dExplodePercent / 100.0);
 					}
 					double dAngleStart = m_listPieItems[pieIndex].AngleStart;
 					double dAngleEnd = m_listPieItems[pieIndex].AngleEnd;
@@ -1290,7 +1290,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 
 			// Upward, the sender is always reported as this view, while the original sender is
 			// passed on.
-			base.SDC((object)this, originalSender, propertyFlags, propertyName);
+			base.SDC(this, originalSender, propertyFlags, propertyName);
 
 			// The camera or the dimensions changed: the view reports it (010's 3D views do from their change notice).
 			if (sender is Camera3D)
@@ -1444,13 +1444,13 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 					// Example: column width 100, 7 titles, 300 px available. 700 / 300 = 2.33
 					// gives 3 rows, then floor(7 / 3) = 2 columns. Since 2 x 3 is less than 7, the
 					// loop raises RowCount to 4.
-					layout.RowCount = (int)Math.Ceiling((double)((float)layout.ColumnWidth * (float)iNumberOfTitles / chart.LegendAvailableWidth));
+					layout.RowCount = (int)Math.Ceiling((double)(layout.ColumnWidth * (float)iNumberOfTitles / chart.LegendAvailableWidth));
 					// RowCount is capped at the number of titles, so ColumnCount below is at least
 					// 1 and the while loop always ends.
 					if (layout.RowCount > iNumberOfTitles)
 						layout.RowCount = iNumberOfTitles;
 
-					layout.ColumnCount = (int)Math.Floor((double)((float)iNumberOfTitles / (float)layout.RowCount));
+					layout.ColumnCount = (int)Math.Floor((double)(iNumberOfTitles / (float)layout.RowCount));
 					if (0 < layout.ColumnCount)
 					{
 						while (layout.ColumnCount * layout.RowCount < iNumberOfTitles)
@@ -1489,7 +1489,7 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 				int iNumberOfTitlesTotal = ilabelStringSizeSum;
 				// Columns are never narrower than the layout's minimum width.
 				layout.ColumnWidth = Math.Max(layout.MaxLabelWidth, layout.MinimumWidth);//entry width
-				layout.RowCount = (int)((float)iNumberOfTitlesTotal / (float)layout.RowHeight);
+				layout.RowCount = (int)(iNumberOfTitlesTotal / (float)layout.RowHeight);
 				// Only VerticalColumnSpan wraps into more columns. Plain Vertical keeps one column
 				// even when it is taller than the available height.
 				if (iNumberOfTitlesTotal > chart.LegendAvailableHeight && axis.m_layout == LegendBoxLayout.VerticalColumnSpan)
@@ -1497,8 +1497,8 @@ namespace Arction.Wpf.Charting.Views.ViewPie3D
 					// Example: RowHeight 20 and 10 titles give 200 px. With 90 px available,
 					// ColumnCount = ceil(2.22) = 3 and RowCount = (int)(200 / 3 / 20) = 3. Since 3
 					// x 3 is less than 10, the loop raises ColumnCount to 4.
-					layout.ColumnCount = (int)Math.Ceiling((double)((float)iNumberOfTitlesTotal / (float)chart.LegendAvailableHeight));
-					layout.RowCount = (int)((float)iNumberOfTitlesTotal / (float)layout.ColumnCount / layout.RowHeight);
+					layout.ColumnCount = (int)Math.Ceiling((double)(iNumberOfTitlesTotal / (float)chart.LegendAvailableHeight));
+					layout.RowCount = (int)(iNumberOfTitlesTotal / (float)layout.ColumnCount / layout.RowHeight);
 					if (0 < layout.RowCount)
 					{
 						//While fit

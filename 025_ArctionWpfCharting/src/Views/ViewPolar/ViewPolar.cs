@@ -969,7 +969,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
         {
             // A zoom center that is already the current instance is ignored. Otherwise the old
             // instance would be disposed while it is still in use.
-            if (!object.ReferenceEquals(m_pucZoomCenter, (object)A))
+            if (!object.ReferenceEquals(m_pucZoomCenter, A))
             {
                 bool flag = base.SetZoomCenter(A, true);
                 if (!flag)

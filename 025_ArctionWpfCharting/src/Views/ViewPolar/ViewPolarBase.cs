@@ -813,7 +813,7 @@ namespace Arction.Wpf.Charting.Views.ViewPolar
             double dOuterRadius = axis.DI / 2.0;
             // The inner radius is a percentage of the outer one. For example, 20 % of 100 gives
             // 20.
-            double dInnerRadius = ((double)axis.m_innerCircleRadiusPercentage) * dOuterRadius / 100.0;
+            double dInnerRadius = axis.m_innerCircleRadiusPercentage * dOuterRadius / 100.0;
 
             // Get point's distance from center.
             double dDistance = Math.Sqrt(Math.Pow(dCenterX - iCoordX, 2) + Math.Pow(dCenterY - iCoordY, 2));

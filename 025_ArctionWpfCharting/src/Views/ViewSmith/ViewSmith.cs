@@ -240,7 +240,7 @@ namespace Arction.Wpf.Charting.Views.ViewSmith
                     throw new ArgumentException(DM.C(71781));
                 }
                 this.RAC = num;
-                this.m_dOuterRadSq = Math.Pow((double)this.RAC / 2.0, 2.0);
+                this.m_dOuterRadSq = Math.Pow(RAC / 2.0, 2.0);
                 this.m_Axis.WH = this.m_Axis.m_bDiamAxisLineVisible;
                 this.m_Axis.XH = true;
                 this.m_bContentMaskDirty = true;
@@ -405,7 +405,7 @@ namespace Arction.Wpf.Charting.Views.ViewSmith
                 {
                     foreach (var po in track.Points)
                     {
-                        pf3 = ((AxisRoundBase) Axis).ValueToCoord(po, false);
+                        pf3 = Axis.ValueToCoord(po, false);
                         if (!track.ClipInsideGraph || !(pf3.DistanceSquareTo(drawingCenter) > circRadiusSqr))
                         {
                             if (firstPoint)
@@ -497,7 +497,7 @@ namespace Arction.Wpf.Charting.Views.ViewSmith
                 }
                 if (pointSmith == null)
                 {
-                    pointSmith = new PointSmith(this.m_Axis.m_dRefValue, 0.0, (IChartNode)null);
+                    pointSmith = new PointSmith(this.m_Axis.m_dRefValue, 0.0, null);
                 }
                 if (pointSmith.m_bDefaultState)
                 {
@@ -650,12 +650,12 @@ namespace Arction.Wpf.Charting.Views.ViewSmith
                 // rows.
                 if (nh.M * num > lightningChartUltimate.KS && legendBox.m_layout == LegendBoxLayout.HorizontalRowSpan)
                 {
-                    nh.J = (int)Math.Ceiling((double)((float)nh.M * (float)num / lightningChartUltimate.KS));
+                    nh.J = (int)Math.Ceiling((double)(nh.M * (float)num / lightningChartUltimate.KS));
                     if (nh.J > num)
                     {
                         nh.J = num;
                     }
-                    nh.L = (int)Math.Floor((double)((float)num / (float)nh.J));
+                    nh.L = (int)Math.Floor((double)(num / (float)nh.J));
                     if (0 < nh.L)
                     {
                         while (nh.L * nh.J < num)
@@ -677,13 +677,13 @@ namespace Arction.Wpf.Charting.Views.ViewSmith
                 int num4 = num2 + num3;
                 nh.M = nh.CB + 4;
                 nh.L = 1;
-                nh.J = (int)((float)num4 / (float)nh.K);
+                nh.J = (int)(num4 / (float)nh.K);
                 // Column-span wrap works the same way on total height. Columns are added until
                 // they hold every entry.
                 if (num4 > lightningChartUltimate.JS && legendBox.m_layout == LegendBoxLayout.VerticalColumnSpan)
                 {
-                    nh.L = (int)Math.Ceiling((double)((float)num4 / (float)lightningChartUltimate.JS));
-                    nh.J = (int)((float)num4 / (float)nh.L / nh.K);
+                    nh.L = (int)Math.Ceiling((double)(num4 / (float)lightningChartUltimate.JS));
+                    nh.J = (int)(num4 / (float)nh.L / nh.K);
                     if (0 < nh.J)
                     {
                         while (nh.L * nh.J < num4 / nh.K)

@@ -604,7 +604,7 @@ namespace Arction.Wpf.Charting.Views.ViewSmith
 
             Parallel.For(0, pointCount, global::A.RL.I, i =>
             {
-                SmithSeriesPoint CurrentSeriesPoint = series.m_aPoints[i] as SmithSeriesPoint;
+                SmithSeriesPoint CurrentSeriesPoint = series.m_aPoints[i];
                 bool isValid = true;
 
                 PointFloat UCV = series.PB.ValueToUCValue(CurrentSeriesPoint);
@@ -668,7 +668,7 @@ namespace Arction.Wpf.Charting.Views.ViewSmith
 
             Parallel.For(0, numPoints, global::A.RL.I, i =>
             {
-                SmithSeriesPoint currentSeriesPoint = series.m_aPoints[i] as SmithSeriesPoint;
+                SmithSeriesPoint currentSeriesPoint = series.m_aPoints[i];
                 bool isValid = true;
 
                 PointFloat UCV = series.PB.ValueToUCValue(currentSeriesPoint);

@@ -520,7 +520,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
 			ZoomPanState = IK.K;
 
-			YLE((int)(deltaX), (int)(deltaY), xAxes, yAxes);
+			YLE(deltaX, deltaY, xAxes, yAxes);
 
 			// ZLE computes the proposed ranges from GG/HG, so it must run after YLE has filled
 			// them. A handler may set Cancel, which is stored in SCC.
@@ -559,7 +559,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
 			ZoomPanState = IK.K;
 
-			YLE((int)(deltaX), (int)(deltaY), xAxes, yAxes, true);
+			YLE(deltaX, deltaY, xAxes, yAxes, true);
 
 			ZLE();
 
@@ -700,10 +700,10 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 							{
 								// Touch pans track their previous offset in H.FW/HW. Mouse pans
 								// use H.O and the current mouse position in FU/GU.
-								int previousOffsetX = (int)this.H.FW;
+								int previousOffsetX = H.FW;
 
 								axis.AFC(this, deltaX, ref previousOffsetX,
-								(int)this.H.HW, (int)this.H.HW, ref min, ref max, diff);
+                                H.HW, H.HW, ref min, ref max, diff);
 
 								this.H.FW = previousOffsetX;
 							}
@@ -810,8 +810,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 							//backup option, in case of overflow
 							if(double.IsInfinity(newMax) || double.IsInfinity(newMin))
 							{
-								newMin = axis.NNC((float)(int)minCoord - (float)axis.ZJ, graphTop, graphHeight);
-								newMax = axis.NNC((float)(int)maxCoord - (float)axis.ZJ, graphTop, graphHeight);
+								newMin = axis.NNC((int)minCoord - (float)axis.ZJ, graphTop, graphHeight);
+								newMax = axis.NNC((int)maxCoord - (float)axis.ZJ, graphTop, graphHeight);
 							}
 							else
 							{

@@ -50,7 +50,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             Init();
 		}
         public AutoLabelLocator(ViewXY owner)
-            : base((IChartNode)owner)
+            : base(owner)
         {
             Init();
         }
@@ -447,7 +447,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             // Each title's candidates are reordered on its own task through
             // ParallelSettings.LoopOptions. Each task locks only its own union. Other titles'
             // Intervals are read without their locks.
-            Parallel.For(0, (int)m_iCountListItems, ParallelSettings.Options, RecalculateMaxDistanceWorker);
+            Parallel.For(0, m_iCountListItems, ParallelSettings.Options, RecalculateMaxDistanceWorker);
         }
         /// <summary>
         /// Tries the title's candidate locations in order and keeps the first one that overlaps no other title.
@@ -831,10 +831,10 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 //Edges of the rotated text: corner index pairs.
                 int[,] aTextEdges = { { 0, 2 }, { 0, 1 }, { 2, 3 }, { 1, 3 } };
 
-                PointFloat pnTopLeft = new PointFloat((float)rect.Left, (float)rect.Top);
-                PointFloat pnTopRight = new PointFloat((float)rect.Right, (float)rect.Top);
-                PointFloat pnBottomLeft = new PointFloat((float)rect.Left, (float)rect.Bottom);
-                PointFloat pnBottomRight = new PointFloat((float)rect.Right, (float)rect.Bottom);
+                PointFloat pnTopLeft = new PointFloat(rect.Left, rect.Top);
+                PointFloat pnTopRight = new PointFloat(rect.Right, rect.Top);
+                PointFloat pnBottomLeft = new PointFloat(rect.Left, rect.Bottom);
+                PointFloat pnBottomRight = new PointFloat(rect.Right, rect.Bottom);
                 PointFloat[,] aRectEdges = {
                     { pnTopLeft, pnTopRight },
                     { pnTopLeft, pnBottomLeft },
@@ -1045,12 +1045,12 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 // Candidates step one title width along the whole plot width, starting half a
                 // width inside the left margin.
                 for (int iX = view.m_iMarginLeft + iWidth / 2; iX < iRight; iX += iWidth)
-                    list.Add(new PointFloat((float)iX, (float)iYAbove));
+                    list.Add(new PointFloat(iX, iYAbove));
             }
             if (bBelow)
             {
                 for (int iX = view.m_iMarginLeft + iWidth / 2; iX < iRight; iX += iWidth)
-                    list.Add(new PointFloat((float)iX, (float)iYBelow));
+                    list.Add(new PointFloat(iX, iYBelow));
             }
             return list;
         }
@@ -2133,7 +2133,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
                             // A title under the mouse is drawn in the highlight color found for
                             // it.
-                            if (OwnerChart.m_viewXY.MouseInteraction.Item == (object)titleBordered)
+                            if (OwnerChart.m_viewXY.MouseInteraction.Item == titleBordered)
                             {
                                 tempdrawitemTEMP.m_color = OwnerChart.FindColor(titleBordered);
                             }

@@ -203,10 +203,10 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 			m_palette.m_dMinValue = 0.0;
 			// The default steps run from transparent at 0 through opaque blue at 30 and yellow at
 			// 60 to red at 100.
-			m_palette.m_listSteps.Add(new PaletteStep(m_palette, System.Windows.Media.Color.FromArgb((byte)0, (byte)0, (byte)0, (byte)0), 0.0));
-			m_palette.m_listSteps.Add(new PaletteStep(m_palette, System.Windows.Media.Color.FromArgb(byte.MaxValue, (byte)0, (byte)0, byte.MaxValue), 30.0));
-			m_palette.m_listSteps.Add(new PaletteStep(m_palette, System.Windows.Media.Color.FromArgb(byte.MaxValue, byte.MaxValue, byte.MaxValue, (byte)0), 60.0));
-			m_palette.m_listSteps.Add(new PaletteStep(m_palette, System.Windows.Media.Color.FromArgb(byte.MaxValue, byte.MaxValue, (byte)0, (byte)0), 100.0));
+			m_palette.m_listSteps.Add(new PaletteStep(m_palette, System.Windows.Media.Color.FromArgb(0, 0, 0, 0), 0.0));
+			m_palette.m_listSteps.Add(new PaletteStep(m_palette, System.Windows.Media.Color.FromArgb(byte.MaxValue, 0, 0, byte.MaxValue), 30.0));
+			m_palette.m_listSteps.Add(new PaletteStep(m_palette, System.Windows.Media.Color.FromArgb(byte.MaxValue, byte.MaxValue, byte.MaxValue, 0), 60.0));
+			m_palette.m_listSteps.Add(new PaletteStep(m_palette, System.Windows.Media.Color.FromArgb(byte.MaxValue, byte.MaxValue, 0, 0), 100.0));
 			m_palette.TDC(this);
 		}
 

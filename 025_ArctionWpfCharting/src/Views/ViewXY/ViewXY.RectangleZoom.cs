@@ -336,19 +336,19 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                                 if (axisY.m_bReversed)
                                 {
                                     if (!bMinimumIsFixed)
-                                        axisY.KPC((float)Math.Min(Y, Bottom), out minValue);
+                                        axisY.KPC(Math.Min(Y, Bottom), out minValue);
 
                                     if (!bMaximumIsFixed)
-                                        axisY.KPC((float)Math.Max(Y, Bottom), out maxValue);
+                                        axisY.KPC(Math.Max(Y, Bottom), out maxValue);
                                 }
                                 else
                                 {
 
                                     if (!bMinimumIsFixed)
-                                        axisY.KPC((float)Math.Max(Y, Bottom), out minValue);
+                                        axisY.KPC(Math.Max(Y, Bottom), out minValue);
 
                                     if (!bMaximumIsFixed)
-                                        axisY.KPC((float)Math.Min(Y, Bottom), out maxValue);
+                                        axisY.KPC(Math.Min(Y, Bottom), out maxValue);
                                 }
 
                                 if (maxValue < minValue)
@@ -645,8 +645,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                         double dTmp;
                         double dMinY;
 
-                        axisY273.KPC((float)Y273, out dTmp);
-                        axisY273.KPC((float)Bottom273, out dMinY);
+                        axisY273.KPC(Y273, out dTmp);
+                        axisY273.KPC(Bottom273, out dMinY);
 
                         if (dTmp < dMinY)
                         {
@@ -822,7 +822,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 if (m_map != null)
                 {
                     //sync map & axis
-                    if ((object)m_map.CF == modifiableAxisXYBase || (object)m_map.DF == modifiableAxisXYBase)
+                    if (m_map.CF == modifiableAxisXYBase || m_map.DF == modifiableAxisXYBase)
                     {
                         m_map.SCB = true;
                     }

@@ -204,7 +204,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                         // Ratio is plot width over plot height in pixels, inside the margins. For
                         // an 800 by 400 plot it is 2.0, so one Y unit gets as many pixels as one X
                         // unit when the X range is twice the Y range.
-                        double ratio = ((double)(this.H.KS - base.m_iMarginLeft - base.m_iMarginRight)) / ((double)(this.H.JS - base.m_iMarginTop - base.m_iMarginBottom));
+                        double ratio = (this.H.KS - base.m_iMarginLeft - base.m_iMarginRight) / ((double)(this.H.JS - base.m_iMarginTop - base.m_iMarginBottom));
                         ViewAspectRatio aspectRatio = options.m_aspectRatio;
                         if (aspectRatio == ViewAspectRatio.Manual)
                         {

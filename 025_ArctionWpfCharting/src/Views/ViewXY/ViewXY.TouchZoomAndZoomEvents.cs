@@ -763,15 +763,15 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             float segmentHeight;
             yAxisPrimary.GetGraphSegmentTopAndHeight(out segmentTop, out segmentHeight);
 
-            fStartY = yAxisPrimary.CoordToValue((float)startY, segmentTop, segmentHeight);
-            fEndY = yAxisPrimary.CoordToValue((float)nEndY, segmentTop, segmentHeight);
+            fStartY = yAxisPrimary.CoordToValue(startY, segmentTop, segmentHeight);
+            fEndY = yAxisPrimary.CoordToValue(nEndY, segmentTop, segmentHeight);
 
             // Get zoom rectangle graph area (proportions)
             GetZoomRectFromGraphArea();
 
             // This is the width-to-height ratio of the zoom area, used to keep the rectangle's
             // proportions when both directions are zoomed.
-            double zoomAspectRatio = (double)XCC.Width / (double)XCC.Height;  // Zoom proportions
+            double zoomAspectRatio = XCC.Width / (double)XCC.Height;  // Zoom proportions
 
 
             if (m_zoomPanOptions.m_bRectangleZoomAboutOrigin)
@@ -848,8 +848,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                         ay = (int)(yAxisPrimary.ValueToCoord(origYMinCrd) - (temp / 2.0));
                         nEndY = (int)(ay + temp);
 
-                        fStartY = yAxisPrimary.CoordToValue((float)ay, segmentTop, segmentHeight);
-                        fEndY = yAxisPrimary.CoordToValue((float)nEndY, segmentTop, segmentHeight);
+                        fStartY = yAxisPrimary.CoordToValue(ay, segmentTop, segmentHeight);
+                        fEndY = yAxisPrimary.CoordToValue(nEndY, segmentTop, segmentHeight);
 
                         // Make sure that min < max, if not, swap values!
                         if (fEndY < fStartY)
@@ -881,16 +881,16 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                     {
                         nEndY = (int)(tempY + (tempY - ay));
 
-                        yAxisPrimary.CoordToValue((float)ay, out fStartY);
-                        yAxisPrimary.CoordToValue((float)nEndY, out fEndY);
+                        yAxisPrimary.CoordToValue(ay, out fStartY);
+                        yAxisPrimary.CoordToValue(nEndY, out fEndY);
                     }
                     else
                     {
                         nEndY = ay;
 
-                        yAxisPrimary.CoordToValue((float)nEndY, out fEndY);
+                        yAxisPrimary.CoordToValue(nEndY, out fEndY);
                         ay = (int)(tempY - (nEndY - tempY));
-                        yAxisPrimary.CoordToValue((float)ay, out fStartY);
+                        yAxisPrimary.CoordToValue(ay, out fStartY);
                     }
 
                     // Make sure that min < max, if not, swap values!
@@ -941,8 +941,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 /*****
                  * Calculate Y zoomct value
                  */
-                yAxisPrimary.CoordToValue((float)m_pointMouseZoomStart.Y, out fStartY);
-                yAxisPrimary.CoordToValue((float)m_pointMouseZoomCurrent.Y, out fEndY);
+                yAxisPrimary.CoordToValue(m_pointMouseZoomStart.Y, out fStartY);
+                yAxisPrimary.CoordToValue(m_pointMouseZoomCurrent.Y, out fEndY);
 
 
                 /*****
@@ -971,18 +971,18 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                     if (m_pointMouseZoomStart.Y < m_pointMouseZoomCurrent.Y)
                     {
                         // Calculate Y min from mouse start Y
-                        fEndY = yAxisPrimary.CoordToValue((float)m_pointMouseZoomStart.Y, segmentTop, segmentHeight);
+                        fEndY = yAxisPrimary.CoordToValue(m_pointMouseZoomStart.Y, segmentTop, segmentHeight);
 
                         // For Y max calculation, mouse start Y will be added with calculated Y range value
-                        fStartY = yAxisPrimary.CoordToValue((float)(int)(m_pointMouseZoomStart.Y + temp), segmentTop, segmentHeight);
+                        fStartY = yAxisPrimary.CoordToValue((int)(m_pointMouseZoomStart.Y + temp), segmentTop, segmentHeight);
                     }
                     else // Mouse start Y is above current Y
                     {
                         // Calculate Y max from mouse start Y
-                        fStartY = yAxisPrimary.CoordToValue((float)m_pointMouseZoomStart.Y, segmentTop, segmentHeight);
+                        fStartY = yAxisPrimary.CoordToValue(m_pointMouseZoomStart.Y, segmentTop, segmentHeight);
 
                         // For Y min calculation, mouse start Y will be reduced with calculated Y range value
-                        fEndY = yAxisPrimary.CoordToValue((float)(int)(m_pointMouseZoomStart.Y - temp), segmentTop, segmentHeight);
+                        fEndY = yAxisPrimary.CoordToValue((int)(m_pointMouseZoomStart.Y - temp), segmentTop, segmentHeight);
                     }
                 }
 

@@ -441,7 +441,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 if (axisX.m_bReversed)
                 {
                     // Reversed X is measured leftward from the right margin edge.
-                    pointTmp.X = (float)chart.ActualWidthInt - (float)m_iMarginRight - (float)((dX - xMin) * dMultiplierXAxis);
+                    pointTmp.X = chart.ActualWidthInt - (float)m_iMarginRight - (float)((dX - xMin) * dMultiplierXAxis);
                 }
                 else
                 {
@@ -455,10 +455,10 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 double backup = axisX.ToScaledValue(xMin);
                 double backupMax = axisX.ToScaledValue(xMax);
                 float fOffset = (float)((axisX.ToScaledValue(dX) - backup)
-                    * (float)(chart.ActualWidthInt - 1 - m_iMarginLeft - m_iMarginRight) / (backupMax - backup));
+                    * (chart.ActualWidthInt - 1 - m_iMarginLeft - m_iMarginRight) / (backupMax - backup));
                 if (axisX.m_bReversed)
                 {
-                    pointTmp.X = (float)chart.ActualWidthInt - (float)m_iMarginRight - fOffset;
+                    pointTmp.X = chart.ActualWidthInt - (float)m_iMarginRight - fOffset;
                 }
                 else
                 {
@@ -539,7 +539,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                     //X
                     if (axisX.m_bReversed)
                     {
-                        output[i].X = (float)chart.ActualWidthInt - (float)m_iMarginRight - (float)((array[i].X - min) * dMultiplierXAxis);
+                        output[i].X = chart.ActualWidthInt - (float)m_iMarginRight - (float)((array[i].X - min) * dMultiplierXAxis);
                     }
                     else
                     {
@@ -577,7 +577,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                     {
                         for (int i = 0; i < length; i++)
                         {
-                            output[i].X = (float)chart.ActualWidthInt - (float)m_iMarginRight - (float)((array[i].X - min) * dMultiplierXAxis);
+                            output[i].X = chart.ActualWidthInt - (float)m_iMarginRight - (float)((array[i].X - min) * dMultiplierXAxis);
                         }
                     }
                     else
@@ -588,7 +588,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                         for (int i = 0; i < length; i++)
                         {
                             double tmpDouble = array[i].X;
-                            output[i].X = (float)chart.ActualWidthInt - (float)m_iMarginRight - (float)((axisX.ToScaledValue(tmpDouble) - backup) * (float)(chart.ActualWidthInt - 1 - m_iMarginLeft - m_iMarginRight) / dbleBackUp2);
+                            output[i].X = chart.ActualWidthInt - (float)m_iMarginRight - (float)((axisX.ToScaledValue(tmpDouble) - backup) * (chart.ActualWidthInt - 1 - m_iMarginLeft - m_iMarginRight) / dbleBackUp2);
                         }
                     }
                 }
@@ -608,7 +608,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                         for (int i = 0; i < length; i++)
                         {
                             double tmpDouble = array[i].X;
-                            output[i].X = m_iMarginLeft + (float)((axisX.ToScaledValue(tmpDouble) - backup) * (float)(chart.ActualWidthInt - 1 - m_iMarginLeft - m_iMarginRight) / dbleBackUp2);
+                            output[i].X = m_iMarginLeft + (float)((axisX.ToScaledValue(tmpDouble) - backup) * (chart.ActualWidthInt - 1 - m_iMarginLeft - m_iMarginRight) / dbleBackUp2);
                         }
                     }
                 }
@@ -1019,7 +1019,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                         if (axisX.m_bReversed)
                         {
                             double tmpDouble = array[i].X;
-                            output[i].X = (float)chart.ActualWidthInt - (float)m_iMarginRight - (float)((axisX.ToScaledValue(tmpDouble) - backup) * myWidth / backupmax);
+                            output[i].X = chart.ActualWidthInt - (float)m_iMarginRight - (float)((axisX.ToScaledValue(tmpDouble) - backup) * myWidth / backupmax);
                         }
                         else
                         {
@@ -1101,7 +1101,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                     //X
                     if (axisX.m_bReversed)
                     {
-                        output[i].X = (float)chart.ActualWidthInt - (float)m_iMarginRight - (float)((array[i].X - xMin) * dMultiplierXAxis);
+                        output[i].X = chart.ActualWidthInt - (float)m_iMarginRight - (float)((array[i].X - xMin) * dMultiplierXAxis);
                     }
                     else
                     {
@@ -1140,7 +1140,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                     {
                         if (axisX.m_bReversed)
                         {
-                            output[i].X = (float)chart.ActualWidthInt - (float)m_iMarginRight - (float)((array[i].X - xMin) * dMultiplierXAxis);
+                            output[i].X = chart.ActualWidthInt - (float)m_iMarginRight - (float)((array[i].X - xMin) * dMultiplierXAxis);
                         }
                         else
                         {
@@ -1156,7 +1156,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                         if (axisX.m_bReversed)
                         {
                             double tmpDouble = array[i].X;
-                            output[i].X = (float)chart.ActualWidthInt - (float)m_iMarginRight - (float)((axisX.ToScaledValue(tmpDouble) - backup) * myWidth / backupmax);
+                            output[i].X = chart.ActualWidthInt - (float)m_iMarginRight - (float)((axisX.ToScaledValue(tmpDouble) - backup) * myWidth / backupmax);
                         }
                         else
                         {
@@ -1221,7 +1221,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 {
                     dValuePerPx = (axis.m_dMaximum - axis.m_dMinimum) / dPixels;
                 }
-                dDelta = ((double)iDeltaY) * dValuePerPx;
+                dDelta = iDeltaY * dValuePerPx;
                 if (axis.m_bReversed)
                 {
                     dDelta = -dDelta;
@@ -1232,7 +1232,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                 if (this.chart == null) return 0;
 
                 double dValuePerPx = 0.0;
-                double dWidth = (width > 0) ? ((double)width) : ((double)(this.chart.ActualWidthInt - 1 - base.m_iMarginLeft - base.m_iMarginRight));
+                double dWidth = (width > 0) ? width : this.chart.ActualWidthInt - 1 - base.m_iMarginLeft - base.m_iMarginRight;
                 if (dWidth != 0.0)
                 {
                     // A non-negative scaleX replaces the axis span, so 0 yields no movement.
@@ -1246,7 +1246,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                         dValuePerPx = (axis.m_dMaximum - axis.m_dMinimum) / dWidth;
                     }
                 }
-                dDelta = ((double)iDeltaX) * dValuePerPx;
+                dDelta = iDeltaX * dValuePerPx;
                 if (axis.m_bReversed)
                 {
                     dDelta = -dDelta;

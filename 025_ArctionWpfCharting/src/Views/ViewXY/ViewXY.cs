@@ -466,11 +466,11 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
 			// The map is bound to the two default axes made just above, so they must exist before
 			// this line.
-			m_map = new Map((IChartNode)this, axisX, axisY);
+			m_map = new Map(this, axisX, axisY);
 
 			// The new main legend box is built before the old boxes are disposed. After this block
 			// the list holds only this box, at index 0.
-			LegendBoxXY legendBoxMain = new LegendBoxXY((IChartNode)this);
+			LegendBoxXY legendBoxMain = new LegendBoxXY(this);
 			ExtensionsClass.DisposeAll<LegendBoxXY>(m_listLegendBoxes);
 			m_listLegendBoxes = new List<LegendBoxXY>();
 			m_listLegendBoxes.Add(legendBoxMain);
@@ -520,7 +520,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             {
                 m_barViewOptions.Dispose();
             }
-            m_barViewOptions = new BarViewOptions((IChartNode)this);
+            m_barViewOptions = new BarViewOptions(this);
 		}
 
 		private void CreateMarginBorder()
@@ -530,7 +530,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 			{
 				m_tbMarginBorder.Dispose();
 			}
-			m_tbMarginBorder = new ThinBorderXY((IChartNode)this);
+			m_tbMarginBorder = new ThinBorderXY(this);
 		}
 
 		/// <summary>
@@ -719,21 +719,21 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             int SampleDataSeriesCount = (this.m_listSampleDataSeries != null) ? this.m_listSampleDataSeries.Count : 0;
             for (int i = 0; i < SampleDataSeriesCount; i++)
             {
-                SampleDataSeries s = (SampleDataSeries)this.m_listSampleDataSeries[i];
+                SampleDataSeries s = this.m_listSampleDataSeries[i];
                 itemsBase.Add(s);
             }
 
             int PointLineSeriesCount = (this.m_listPointLineSeries != null) ? this.m_listPointLineSeries.Count : 0;
             for (int i = 0; i < PointLineSeriesCount; i++)
 		    {
-                PointLineSeries s = (PointLineSeries)this.m_listPointLineSeries[i];
+                PointLineSeries s = this.m_listPointLineSeries[i];
                 itemsBase.Add(s);
 		    }
 
             int FreeformPointLineSeriesCount = (this.m_listFreeformPointLineSeries != null) ? this.m_listFreeformPointLineSeries.Count : 0;
             for (int i = 0; i < FreeformPointLineSeriesCount; i++)
             {
-                FreeformPointLineSeries s = (FreeformPointLineSeries)this.m_listFreeformPointLineSeries[i];
+                FreeformPointLineSeries s = this.m_listFreeformPointLineSeries[i];
                 itemsBase.Add(s);
             }
 			return itemsBase;
@@ -769,7 +769,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             int SampleDataSeriesCount = (this.m_listSampleDataSeries != null) ? this.m_listSampleDataSeries.Count : 0;
             for (int i = 0; i < SampleDataSeriesCount; i++)
             {
-                SampleDataSeries s = (SampleDataSeries)this.m_listSampleDataSeries[i];
+                SampleDataSeries s = this.m_listSampleDataSeries[i];
                 // A series with no X axis gets SetOwner(this) first, so this query changes such
                 // series as a side effect. Matching is by reference, so a null axisX returns only
                 // the series whose AxisX is still null after that step.
@@ -786,7 +786,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             int PointLineSeriesCount = (this.m_listPointLineSeries != null) ? this.m_listPointLineSeries.Count : 0;
             for (int i = 0; i < PointLineSeriesCount; i++)
             {
-                PointLineSeries s = (PointLineSeries)this.m_listPointLineSeries[i];
+                PointLineSeries s = this.m_listPointLineSeries[i];
                 if (s.AxisX == null)
                 {
                     s.SetOwner(this);
@@ -800,7 +800,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             int FreeformPointLineSeriesCount = (this.m_listFreeformPointLineSeries != null) ? this.m_listFreeformPointLineSeries.Count : 0;
             for (int i = 0; i < FreeformPointLineSeriesCount; i++)
             {
-                FreeformPointLineSeries s = (FreeformPointLineSeries)this.m_listFreeformPointLineSeries[i];
+                FreeformPointLineSeries s = this.m_listFreeformPointLineSeries[i];
                 if (s.AxisX == null)
                 {
                     s.SetOwner(this);
@@ -824,14 +824,14 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 			int intensityGridSeriesCount = (this.m_listIntensityGridSeries != null) ? this.m_listIntensityGridSeries.Count : 0;
 			for (int i = 0; i < intensityGridSeriesCount; i++)
 			{
-				IntensityGridSeries s = (IntensityGridSeries)this.m_listIntensityGridSeries[i];
+				IntensityGridSeries s = this.m_listIntensityGridSeries[i];
                 itemsBase.Add(s);
 			}
 
 			int intensityMeshSeriesCount = (this.m_listIntensityMeshSeries != null) ? this.m_listIntensityMeshSeries.Count : 0;
 			for (int i = 0; i < intensityMeshSeriesCount; i++)
 			{
-				IntensityMeshSeries s = (IntensityMeshSeries)this.m_listIntensityMeshSeries[i];
+				IntensityMeshSeries s = this.m_listIntensityMeshSeries[i];
                 itemsBase.Add(s);
 			}
 			return itemsBase;
@@ -852,7 +852,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 				// in the result, and an index that no series uses gives an empty list.
 				if (this.m_listIntensityGridSeries[i].m_iLegendBoxIndex == A)
 				{
-					list.Add((IntensitySeriesBase)this.m_listIntensityGridSeries[i]);
+					list.Add(this.m_listIntensityGridSeries[i]);
 				}
 			}
 
@@ -861,7 +861,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 			{
 				if (this.m_listIntensityMeshSeries[i].m_iLegendBoxIndex == A)
 				{
-					list.Add((IntensitySeriesBase)this.m_listIntensityMeshSeries[i]);
+					list.Add(this.m_listIntensityMeshSeries[i]);
 				}
 			}
 
@@ -878,7 +878,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             int IntensityGridSeriesCount = (this.m_listIntensityGridSeries != null) ? this.m_listIntensityGridSeries.Count : 0;
             for (int i = 0; i < IntensityGridSeriesCount; i++)
             {
-                IntensityGridSeries s = (IntensityGridSeries)this.m_listIntensityGridSeries[i];
+                IntensityGridSeries s = this.m_listIntensityGridSeries[i];
                 // Same rule as GetLineSeriesOfAxisX: a series without an X axis is given this view
                 // as owner before the reference comparison.
                 if (s.AxisX == null)
@@ -894,7 +894,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             int IntensityMeshSeriesCount = (this.m_listIntensityMeshSeries != null) ? this.m_listIntensityMeshSeries.Count : 0;
             for (int i = 0; i < IntensityMeshSeriesCount; i++)
             {
-                IntensityMeshSeries s = (IntensityMeshSeries)this.m_listIntensityMeshSeries[i];
+                IntensityMeshSeries s = this.m_listIntensityMeshSeries[i];
                 if (s.AxisX == null)
                 {
                     s.SetOwner(this);
@@ -918,21 +918,21 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 			int sampleDataSeriesCount = (this.m_listSampleDataSeries != null) ? this.m_listSampleDataSeries.Count : 0;
 			for (int i = 0; i < sampleDataSeriesCount; i++)
 			{
-				SampleDataSeries o = (SampleDataSeries)this.m_listSampleDataSeries[i];
+				SampleDataSeries o = this.m_listSampleDataSeries[i];
                 itemsBase.Add(o);
 			}
 
 			int pointLineSeriesCount = (this.m_listPointLineSeries != null) ? this.m_listPointLineSeries.Count : 0;
 			for (int i = 0; i < pointLineSeriesCount; i++)
 			{
-				PointLineSeries o = (PointLineSeries)this.m_listPointLineSeries[i];
+				PointLineSeries o = this.m_listPointLineSeries[i];
                 itemsBase.Add(o);
 			}
 
 			int freeformPointLineSeriesCount = (this.m_listFreeformPointLineSeries != null) ? this.m_listFreeformPointLineSeries.Count : 0;
 			for (int i = 0; i < freeformPointLineSeriesCount; i++)
 			{
-				FreeformPointLineSeries o = (FreeformPointLineSeries)this.m_listFreeformPointLineSeries[i];
+				FreeformPointLineSeries o = this.m_listFreeformPointLineSeries[i];
                 itemsBase.Add(o);
 			}
 
@@ -942,14 +942,14 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 			int HighLowSeriesCount = (this.m_listHighLowSeries != null) ? this.m_listHighLowSeries.Count : 0;
 			for (int i = 0; i < HighLowSeriesCount; i++)
 			{
-				HighLowSeries o = (HighLowSeries)this.m_listHighLowSeries[i];
+				HighLowSeries o = this.m_listHighLowSeries[i];
                 itemsBase.Add(o);
 			}
 
 			int AreaSeriesCount = (this.m_listAreaSeries != null) ? this.m_listAreaSeries.Count : 0;
 			for (int i = 0; i < AreaSeriesCount; i++)
 			{
-				AreaSeries o = (AreaSeries)this.m_listAreaSeries[i];
+				AreaSeries o = this.m_listAreaSeries[i];
                 itemsBase.Add(o);
 			}
 
@@ -968,14 +968,14 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             int HighLowSeriesCount = this.m_listHighLowSeries.Count;
             for (int i = 0; i < HighLowSeriesCount; i++)
             {
-                HighLowSeries o = (HighLowSeries)this.m_listHighLowSeries[i];
+                HighLowSeries o = this.m_listHighLowSeries[i];
                 itemsBase.Add(o);
             }
 
             int AreaSeriesCount = this.m_listAreaSeries.Count;
             for (int i = 0; i < AreaSeriesCount; i++)
             {
-                AreaSeries o = (AreaSeries)this.m_listAreaSeries[i];
+                AreaSeries o = this.m_listAreaSeries[i];
                 itemsBase.Add(o);
             }
 
@@ -993,7 +993,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             int HighLowSeriesCount = this.m_listHighLowSeries.Count;
             for (int i = 0; i < HighLowSeriesCount; i++)
             {
-                HighLowSeries o = (HighLowSeries)this.m_listHighLowSeries[i];
+                HighLowSeries o = this.m_listHighLowSeries[i];
                 // A high-low series without an X axis is given this view as owner before the
                 // reference comparison. Area series below follow the same rule and come after all
                 // high-low series.
@@ -1010,7 +1010,7 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             int AreaSeriesCount = this.m_listAreaSeries.Count;
             for (int i = 0; i < AreaSeriesCount; i++)
             {
-                AreaSeries o = (AreaSeries)this.m_listAreaSeries[i];
+                AreaSeries o = this.m_listAreaSeries[i];
                 if (o.AxisX == null)
                 {
                     o.SetOwner(this);
@@ -1085,91 +1085,91 @@ namespace Arction.Wpf.Charting.Views.ViewXY
             int FreeformPointLineSeriesCount = (this.m_listFreeformPointLineSeries != null) ? this.m_listFreeformPointLineSeries.Count : 0;
             for (int i = 0; i < FreeformPointLineSeriesCount; i++)
 		    {
-			    SeriesBaseXY o = (SeriesBaseXY)this.m_listFreeformPointLineSeries[i];
+			    SeriesBaseXY o = this.m_listFreeformPointLineSeries[i];
                 itemsBase.Add(o);
 		    }
 
             int PointLineSeriesCount = (this.m_listPointLineSeries != null) ? this.m_listPointLineSeries.Count : 0;
             for (int i = 0; i < PointLineSeriesCount; i++)
             {
-                SeriesBaseXY o = (SeriesBaseXY)this.m_listPointLineSeries[i];
+                SeriesBaseXY o = this.m_listPointLineSeries[i];
                 itemsBase.Add(o);
             }
 
             int SampleDataSeriesCount = (this.m_listSampleDataSeries != null) ? this.m_listSampleDataSeries.Count : 0;
             for (int i = 0; i < SampleDataSeriesCount; i++)
             {
-                SeriesBaseXY o = (SeriesBaseXY)this.m_listSampleDataSeries[i];
+                SeriesBaseXY o = this.m_listSampleDataSeries[i];
                 itemsBase.Add(o);
             }
 
             int LineCollectionsCount = (this.m_listLineCollections != null) ? this.m_listLineCollections.Count : 0;
             for (int i = 0; i < LineCollectionsCount; i++)
             {
-                SeriesBaseXY o = (SeriesBaseXY)this.m_listLineCollections[i];
+                SeriesBaseXY o = this.m_listLineCollections[i];
                 itemsBase.Add(o);
             }
 
             int ConstantLineSeriesCount = (this.m_listConstantLineSeries != null) ? this.m_listConstantLineSeries.Count : 0;
             for (int i = 0; i < ConstantLineSeriesCount; i++)
             {
-                SeriesBaseXY o = (SeriesBaseXY)this.m_listConstantLineSeries[i];
+                SeriesBaseXY o = this.m_listConstantLineSeries[i];
                 itemsBase.Add(o);
             }
 
             int BarSeriesCount = (this.m_listBarSeries != null) ? this.m_listBarSeries.Count : 0;
             for (int i = 0; i < BarSeriesCount; i++)
             {
-                SeriesBaseXY o = (SeriesBaseXY)this.m_listBarSeries[i];
+                SeriesBaseXY o = this.m_listBarSeries[i];
                 itemsBase.Add(o);
             }
 
             int BandsCount = (this.m_listBands != null) ? this.m_listBands.Count : 0;
             for (int i = 0; i < BandsCount; i++)
             {
-                SeriesBaseXY o = (SeriesBaseXY)this.m_listBands[i];
+                SeriesBaseXY o = this.m_listBands[i];
                 itemsBase.Add(o);
             }
 
             int StockStickSeriesCount = (this.m_listStockStickSeries != null) ? this.m_listStockStickSeries.Count : 0;
             for (int i = 0; i < StockStickSeriesCount; i++)
             {
-                SeriesBaseXY o = (SeriesBaseXY)this.m_listStockStickSeries[i];
+                SeriesBaseXY o = this.m_listStockStickSeries[i];
                 itemsBase.Add(o);
             }
 
             int HighLowSeriesCount = (this.m_listHighLowSeries != null) ? this.m_listHighLowSeries.Count : 0;
             for (int i = 0; i < HighLowSeriesCount; i++)
             {
-                SeriesBaseXY o = (SeriesBaseXY)this.m_listHighLowSeries[i];
+                SeriesBaseXY o = this.m_listHighLowSeries[i];
                 itemsBase.Add(o);
             }
 
             int AreaSeriesCount = (this.m_listAreaSeries != null) ? this.m_listAreaSeries.Count : 0;
             for (int i = 0; i < AreaSeriesCount; i++)
             {
-                SeriesBaseXY o = (SeriesBaseXY)this.m_listAreaSeries[i];
+                SeriesBaseXY o = this.m_listAreaSeries[i];
                 itemsBase.Add(o);
             }
 
             int IntensityGridSeriesCount = (this.m_listIntensityGridSeries != null) ? this.m_listIntensityGridSeries.Count : 0;
             for (int i = 0; i < IntensityGridSeriesCount; i++)
             {
-                SeriesBaseXY o = (SeriesBaseXY)this.m_listIntensityGridSeries[i];
+                SeriesBaseXY o = this.m_listIntensityGridSeries[i];
                 itemsBase.Add(o);
             }
 
             int IntensityMeshSeriesCount = (this.m_listIntensityMeshSeries != null) ? this.m_listIntensityMeshSeries.Count : 0;
             for (int i = 0; i < IntensityMeshSeriesCount; i++)
             {
-                SeriesBaseXY o = (SeriesBaseXY)this.m_listIntensityMeshSeries[i];
+                SeriesBaseXY o = this.m_listIntensityMeshSeries[i];
                 itemsBase.Add(o);
             }
 
             int PolygonSeriesCount = (this.m_listPolygonSeries != null) ? this.m_listPolygonSeries.Count : 0;
             for (int i = 0; i < PolygonSeriesCount; i++)
             {
-                SeriesBaseXY o = (SeriesBaseXY)this.m_listPolygonSeries[i];
+                SeriesBaseXY o = this.m_listPolygonSeries[i];
                 itemsBase.Add(o);
             }
             return itemsBase;
