@@ -95,7 +95,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.NEMOH
    
             foreach (double key in WDBYH._wrdvals.Keys)
             {
-                NEMOHResponseDetails rdsdata  = (NEMOHResponseDetails)WDBYH._wrdvals[key];
+                NEMOHResponseDetails rdsdata  = WDBYH._wrdvals[key];
                 convertdata[key] = rdsdata.ConvertNEMOHResponseDetails(grav, lScale, wDensity, flag, rdsdata);
                 
 
@@ -128,7 +128,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.NEMOH
 
             foreach (double key in WDBYH._wrdvals.Keys)
             {
-                NEMOHResponseDetails rds = (NEMOHResponseDetails)WDBYH._wrdvals[key];
+                NEMOHResponseDetails rds = WDBYH._wrdvals[key];
                 count++;
 
                 retList.Add(rds.GetNEMOHResponseDetailsData(flag, rds));
@@ -146,7 +146,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.NEMOH
 
             foreach (double key in this._wrdvals.Keys)
             {
-                NEMOHResponseDetails rd = (NEMOHResponseDetails)this._wrdvals[key];
+                NEMOHResponseDetails rd = this._wrdvals[key];
                 sb.Append(key.ToString());
                 sb.Append(", ");
                 sb.Append(rd.ToString());

@@ -154,7 +154,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.NEMOH
 
                 foreach (int key in rdsData._responsedetailvals.Keys)
                 {
-                    ResponseDetail responseForceData = (ResponseDetail)rdsData._responsedetailvals[key];
+                    ResponseDetail responseForceData = rdsData._responsedetailvals[key];
 
                     double magnitude = responseForceData.GetMagnitude(responseForceData);
                     double phase = responseForceData.GetPhase(responseForceData);
@@ -170,7 +170,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.NEMOH
 
                 foreach (int key in rdsData._responsedetailvals.Keys)
                 {
-                    ResponseDetail responseData1 = (ResponseDetail)rdsData._responsedetailvals[key];
+                    ResponseDetail responseData1 = rdsData._responsedetailvals[key];
                     double magnitude = responseData1.GetMagnitude(responseData1);
                     wmqtfs.AddNewMagnitude(key, magnitude);
                 }
@@ -185,7 +185,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.NEMOH
 
             foreach (int key in this._responsedetailvals.Keys)
             {
-                ResponseDetail rd = (ResponseDetail)this._responsedetailvals[key];
+                ResponseDetail rd = this._responsedetailvals[key];
                 sb.Append(rd.ToString());
                 // Keys below 6 get a trailing separator, so with 0-based keys the last entry is
                 // also followed by ", ".

@@ -168,7 +168,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.WAMIT
 
                 foreach (int key in rdsData._responsedetailvals.Keys)
                 {
-                    ResponseDetail responseForceData = (ResponseDetail)rdsData._responsedetailvals[key];
+                    ResponseDetail responseForceData = rdsData._responsedetailvals[key];
 
                     double magnitude = responseForceData.GetMagnitude(responseForceData);
                     double phase = responseForceData.GetPhase(responseForceData);
@@ -184,7 +184,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.WAMIT
 
                 foreach (int key in rdsData._responsedetailvals.Keys)
                 {
-                    ResponseDetail responseData1 = (ResponseDetail)rdsData._responsedetailvals[key];
+                    ResponseDetail responseData1 = rdsData._responsedetailvals[key];
 
                     double magnitude = responseData1.GetMagnitude(responseData1);
 
@@ -213,7 +213,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.WAMIT
 
             foreach (int key in this._responsedetailvals.Keys)
             {
-                ResponseDetail rd = (ResponseDetail)this._responsedetailvals[key];
+                ResponseDetail rd = this._responsedetailvals[key];
                 sb.Append(rd.ToString());
                 // With 1-based keys, every DoF except 6 is followed by a separator, so output
                 // order depends on the dictionary insertion order.

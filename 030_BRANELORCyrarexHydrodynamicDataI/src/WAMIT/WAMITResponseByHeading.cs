@@ -81,7 +81,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.WAMIT
    
             foreach (double key in WDBYH._wrdvals.Keys)
             {
-                ResponseDetails rdsdata  = (ResponseDetails)WDBYH._wrdvals[key];
+                ResponseDetails rdsdata  = WDBYH._wrdvals[key];
                 convertdata[key] = rdsdata.ConvertResponseDetails(grav, lScale, wDensity, flag, rdsdata);
                 
                 // Headings move by +180, e.g. 0 becomes 180. For QTFs any result above 180 uses
@@ -104,7 +104,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.WAMIT
 
             foreach (double key in WDBYH._wrdvals.Keys)
             {
-                ResponseDetails rds = (ResponseDetails)WDBYH._wrdvals[key];
+                ResponseDetails rds = WDBYH._wrdvals[key];
                 count++;
 
                 retList.Add(rds.GetResponseDetailsData(flag, rds));
@@ -121,7 +121,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.WAMIT
 
             foreach (double key in this._wrdvals.Keys)
             {
-                ResponseDetails rd = (ResponseDetails)this._wrdvals[key];
+                ResponseDetails rd = this._wrdvals[key];
                 sb.Append(key.ToString());
                 sb.Append(", ");
                 sb.Append(rd.ToString());
