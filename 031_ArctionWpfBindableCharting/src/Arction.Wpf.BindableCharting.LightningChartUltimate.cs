@@ -68,7 +68,7 @@ namespace Arction.Wpf.BindableCharting
                         // The view is set only when an X axis exists. It is not cleared in the
                         // else branch, so it may keep a value from an earlier update.
                         if (m_labelAxisX != null)
-                            m_view = m_labelAxisX.m_view as Views.ViewXY.ViewXY;
+                            m_view = m_labelAxisX.m_view;
                     }
                     else
                     {

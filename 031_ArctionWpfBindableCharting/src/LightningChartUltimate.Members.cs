@@ -222,7 +222,7 @@ namespace Arction.Wpf.BindableCharting
             DisposeRenderingEngine();
             foreach (bool[] candidate in EngineCandidates(m_renderOptions.DeviceType))
             {
-                IRenderingEngine engine = candidate[0] ? (IRenderingEngine)new Arction.RenderingEngine11.RenderingEngine11() : new Arction.RenderingEngine9.RenderingEngine9();
+                IRenderingEngine engine = candidate[0] ? new Arction.RenderingEngine11.RenderingEngine11() : new Arction.RenderingEngine9.RenderingEngine9();
                 EngineInitSettings settings = new EngineInitSettings();
                 settings.deviceType = candidate[1] ? DeviceType.Hardware : DeviceType.Software;
                 settings.wpfControl = true;

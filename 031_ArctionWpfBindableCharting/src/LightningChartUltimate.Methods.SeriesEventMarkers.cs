@@ -632,7 +632,7 @@ namespace Arction.Wpf.BindableCharting
                 {
                     segmentcoords.Y = (int)pixelFiniteHigh;
                 }
-                segmentcoords.Width = (int)(xMax - xMin);
+                segmentcoords.Width = xMax - xMin;
                 segmentcoords.Height = (int)System.Math.Abs(pixelFiniteLow - pixelFiniteHigh);
 
 			    // The XOR flips the fill for either a reversed Y axis or the low area, but keeps
@@ -650,7 +650,7 @@ namespace Arction.Wpf.BindableCharting
 				{
 					// The highlight fill is temporary and is disposed right after drawing over the
 					// whole graph area.
-					fillExcDec = new Fill((IChartNode)null);
+					fillExcDec = new Fill(null);
 					fillExcDec.m_color = fillColor;
 					fillExcDec.m_enumStyle = RectFillStyle.ColorOnly;
                     fillExcDec.m_enumGradientFillType = GradientFill.Solid;

@@ -475,7 +475,7 @@ namespace Arction.Wpf.BindableCharting
                                         seriesTitle.m_font.Update();
                                     Font font = seriesTitle.m_font.m_fontWinforms;
                                     if (seriesTitle.m_rectangleFStringSize == RectangleF.Empty)
-                                        seriesTitle.m_rectangleFStringSize = (RectangleF)TV.Invoke(seriesTitle.m_strTitleText, font);
+                                        seriesTitle.m_rectangleFStringSize = TV.Invoke(seriesTitle.m_strTitleText, font);
 
                                     // For example, a text height of 14 gives 7. The title is kept
                                     // while the line lies within the segment widened by 7 pixels
@@ -556,7 +556,7 @@ namespace Arction.Wpf.BindableCharting
                             // cached, and an empty rectangle forces it to be measured again.
                             Font font = seriesTitle.m_font.m_fontWinforms;
                             if (seriesTitle.m_rectangleFStringSize == RectangleF.Empty)
-                                seriesTitle.m_rectangleFStringSize = (RectangleF)TV.Invoke(seriesTitle.m_strTitleText, font);
+                                seriesTitle.m_rectangleFStringSize = TV.Invoke(seriesTitle.m_strTitleText, font);
 
                             // This starts from the rectangle of the previous pass, so lockable
                             // titles keep their last drawn area.

@@ -43,9 +43,9 @@ namespace Arction.Wpf.BindableCharting
                 // XDB is replaced by the size measured with the reduced font. The earlier value is
                 // kept so it can be restored after drawing.
                 RectangleF savedTextRect = this.m_title.XDB;
-                this.m_title.XDB = (RectangleF)TV.Invoke(this.m_title.m_strTitleText, measureFont);
+                this.m_title.XDB = TV.Invoke(this.m_title.m_strTitleText, measureFont);
                 BatchTextDrawItem titleItem = new BatchTextDrawItem(this.m_title, this.m_title, this.m_title.m_strTitleText, PT.F, measureFont, this.m_title.m_color, PT.C, PT.A, this.m_title.m_dAngle, ref this.m_title.XDB);
-                titleItem.m_rectFTextMeasured = (RectangleF)TV.Invoke(this.m_title.m_strTitleText, measureFont);
+                titleItem.m_rectFTextMeasured = TV.Invoke(this.m_title.m_strTitleText, measureFont);
                 // SBD works out the centre of the text item from its position, alignment and
                 // measured size. The frame around it is then centred on that point.
                 PointFloat center = SBD(titleItem, TV);
@@ -229,7 +229,7 @@ namespace Arction.Wpf.BindableCharting
                                 // right) so the text grows toward the inside of the graph.
                                 if (seriesTitle.m_enumHorizAlign == AlignmentHorizontal.Left)
                                 {
-                                    textX = (float)(this.m_viewXY.m_iMarginLeft + 1);
+                                    textX = this.m_viewXY.m_iMarginLeft + 1;
                                     if (outerBorder)
                                     {
                                         textX += borderWidth;
@@ -241,12 +241,12 @@ namespace Arction.Wpf.BindableCharting
                                     // The sum is halved in integer arithmetic before the cast, so
                                     // an odd total is truncated. For example, margin left 50,
                                     // width 801 and margin right 20 give 831 / 2 = 415.
-                                    textX = (float)((this.m_viewXY.m_iMarginLeft + this.KS - this.m_viewXY.m_iMarginRight) / 2);
+                                    textX = (this.m_viewXY.m_iMarginLeft + this.KS - this.m_viewXY.m_iMarginRight) / 2;
                                     horizontalAlign = Alignment.Center;
                                 }
                                 else
                                 {
-                                    textX = (float)(this.KS - this.m_viewXY.m_iMarginRight - 1);
+                                    textX = this.KS - this.m_viewXY.m_iMarginRight - 1;
                                     if (outerBorder)
                                     {
                                         textX -= borderWidth;
@@ -386,7 +386,7 @@ namespace Arction.Wpf.BindableCharting
                                 //Calculate X position of the title
                                 if (lineTitle.m_enumHorizAlign == AlignmentHorizontal.Left)
                                 {
-                                    textX = (float)(this.m_viewXY.m_iMarginLeft + 1);
+                                    textX = this.m_viewXY.m_iMarginLeft + 1;
                                     if (lineTitle.m_border.m_style == BorderType.Outer)
                                     {
                                         textX += lineTitle.m_border.m_fWidth;
@@ -395,12 +395,12 @@ namespace Arction.Wpf.BindableCharting
                                 }
                                 else if (lineTitle.m_enumHorizAlign == AlignmentHorizontal.Center)
                                 {
-                                    textX = (float)((this.m_viewXY.m_iMarginLeft + this.KS - this.m_viewXY.m_iMarginRight) / 2);
+                                    textX = (this.m_viewXY.m_iMarginLeft + this.KS - this.m_viewXY.m_iMarginRight) / 2;
                                     horizontalAlign = Alignment.Center;
                                 }
                                 else
                                 {
-                                    textX = (float)(this.KS - this.m_viewXY.m_iMarginRight - 1);
+                                    textX = this.KS - this.m_viewXY.m_iMarginRight - 1;
                                     if (lineTitle.m_border.m_style == BorderType.Outer)
                                     {
                                         textX -= lineTitle.m_border.m_fWidth;
@@ -447,7 +447,7 @@ namespace Arction.Wpf.BindableCharting
                                     {
                                         //Calculate text size
                                         title.XDB =
-                                            (RectangleF)TV.Invoke(title.m_strTitleText, titleFont);
+                                            TV.Invoke(title.m_strTitleText, titleFont);
                                     }
                                     float textHeightHalf;
                                     textHeightHalf = title.XDB.Height / 2f;
@@ -533,7 +533,7 @@ namespace Arction.Wpf.BindableCharting
                             RectangleF savedTextRect;
                             savedTextRect = title.XDB;
                             title.XDB =
-                                (RectangleF)TV.Invoke(title.m_strTitleText, measureFont);
+                                TV.Invoke(title.m_strTitleText, measureFont);
                             // C takes its position and alignments from YMD. H converts the stored
                             // axis values of the locked position (ZSB) back to pixels and centres
                             // the text on them, truncating to whole pixels.
@@ -552,7 +552,7 @@ namespace Arction.Wpf.BindableCharting
                             textItem = new BatchTextDrawItem(series, title, title.m_strTitleText,
                                 position, measureFont, title.m_color, horizontalAlign, verticalAlign,
                                 title.m_dAngle, ref title.XDB);
-                            textItem.m_rectFTextMeasured = (RectangleF)TV.Invoke(title.m_strTitleText, measureFont);
+                            textItem.m_rectFTextMeasured = TV.Invoke(title.m_strTitleText, measureFont);
                             PointFloat center;
                             center = SBD(textItem, TV);
                             RectangleF titleRect;

@@ -431,7 +431,7 @@ namespace Arction.Wpf.BindableCharting
                                     // area is used.
                                     if ((index >= 0) && (index < this.m_viewXY.GraphSegmentInfo.SegmentCount))
                                     {
-                                        RectangleF rect = new RectangleF((float)kx.xAxisScreenRect.Left, this.m_viewXY.GraphSegmentInfo.SegmentTops[index], (float)kx.xAxisScreenRect.Width, this.m_viewXY.GraphSegmentInfo.SegmentBottoms[index] - this.m_viewXY.GraphSegmentInfo.SegmentTops[index]);
+                                        RectangleF rect = new RectangleF(kx.xAxisScreenRect.Left, this.m_viewXY.GraphSegmentInfo.SegmentTops[index], kx.xAxisScreenRect.Width, this.m_viewXY.GraphSegmentInfo.SegmentBottoms[index] - this.m_viewXY.GraphSegmentInfo.SegmentTops[index]);
                                         this.m_rd.SetClipRect(rect);
                                     }
                                     else
@@ -524,7 +524,7 @@ namespace Arction.Wpf.BindableCharting
                                         int index = kx.m_iGridSegmentIndex;
                                         if ((index >= 0) && (index < this.m_viewXY.GraphSegmentInfo.SegmentCount))
                                         {
-                                            RectangleF rectf = new RectangleF((float)kx.xAxisScreenRect.Left, this.m_viewXY.GraphSegmentInfo.SegmentTops[index], (float)kx.xAxisScreenRect.Width, this.m_viewXY.GraphSegmentInfo.SegmentBottoms[index] - this.m_viewXY.GraphSegmentInfo.SegmentTops[index]);
+                                            RectangleF rectf = new RectangleF(kx.xAxisScreenRect.Left, this.m_viewXY.GraphSegmentInfo.SegmentTops[index], kx.xAxisScreenRect.Width, this.m_viewXY.GraphSegmentInfo.SegmentBottoms[index] - this.m_viewXY.GraphSegmentInfo.SegmentTops[index]);
                                             this.m_rd.SetClipRect(rectf);
                                         }
                                         else
@@ -563,7 +563,7 @@ namespace Arction.Wpf.BindableCharting
                                         int index = kx.m_iGridSegmentIndex;
                                         if ((index >= 0) && (index < this.m_viewXY.GraphSegmentInfo.SegmentCount))
                                         {
-                                            RectangleF rectf = new RectangleF((float)kx.sweepAreaRect.Left, this.m_viewXY.GraphSegmentInfo.SegmentTops[index], (float)kx.sweepAreaRect.Width, this.m_viewXY.GraphSegmentInfo.SegmentBottoms[index] - this.m_viewXY.GraphSegmentInfo.SegmentTops[index]);
+                                            RectangleF rectf = new RectangleF(kx.sweepAreaRect.Left, this.m_viewXY.GraphSegmentInfo.SegmentTops[index], kx.sweepAreaRect.Width, this.m_viewXY.GraphSegmentInfo.SegmentBottoms[index] - this.m_viewXY.GraphSegmentInfo.SegmentTops[index]);
                                             this.m_rd.SetClipRect(rectf);
                                         }
                                         else
@@ -591,7 +591,7 @@ namespace Arction.Wpf.BindableCharting
                                 int index = kx.m_iGridSegmentIndex;
                                 if ((index >= 0) && (index < this.m_viewXY.GraphSegmentInfo.SegmentCount))
                                 {
-                                    RectangleF rectf = new RectangleF((float)kx.xAxisScreenRect.Left, this.m_viewXY.GraphSegmentInfo.SegmentTops[index], (float)kx.xAxisScreenRect.Width, this.m_viewXY.GraphSegmentInfo.SegmentBottoms[index] - this.m_viewXY.GraphSegmentInfo.SegmentTops[index]);
+                                    RectangleF rectf = new RectangleF(kx.xAxisScreenRect.Left, this.m_viewXY.GraphSegmentInfo.SegmentTops[index], kx.xAxisScreenRect.Width, this.m_viewXY.GraphSegmentInfo.SegmentBottoms[index] - this.m_viewXY.GraphSegmentInfo.SegmentTops[index]);
                                     this.m_rd.SetClipRect(rectf);
                                 }
                                 else

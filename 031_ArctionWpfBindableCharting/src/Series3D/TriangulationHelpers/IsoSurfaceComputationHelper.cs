@@ -111,7 +111,7 @@ namespace Arction.Wpf.BindableCharting.Series3D.TriangulationHelpers
                 this.surface[i] = new PointForIso[yL];
                 for (int j = 0; j < yL; j++)
                 {
-                    this.surface[i][j] = new PointForIso((double)i, (double)j, surfaceValues[i][j]);
+                    this.surface[i][j] = new PointForIso(i, j, surfaceValues[i][j]);
 
                     surface3DX[i, j] = surface[i][j].X;
                     surface3DY[i, j] = surface[i][j].Y;
@@ -178,7 +178,7 @@ namespace Arction.Wpf.BindableCharting.Series3D.TriangulationHelpers
 
                         if (vertexX > (rowCount - 1))
                         {
-                            vertexX = (double)(rowCount - 1);
+                            vertexX = rowCount - 1;
                         }
 
                         if (vertexY < 0)
@@ -188,7 +188,7 @@ namespace Arction.Wpf.BindableCharting.Series3D.TriangulationHelpers
 
                         if (vertexY > (columnCount - 1))
                         {
-                            vertexY = (double)(columnCount - 1);
+                            vertexY = columnCount - 1;
                         }
 
 

@@ -17,7 +17,7 @@ namespace Arction.Wpf.BindableCharting.Views.ViewPolar
 		{
 		}
 		public PolarCollectionBase(IList<T> list)
-			: base((IEnumerable<T>)list)
+			: base(list)
 		{
 		}
 	}

@@ -386,7 +386,7 @@ namespace Arction.Wpf.BindableCharting.Views.ViewXY
             {
                 double dLogMin = axisX.ToLogarithmic(dMinX);
                 double dLogMax = axisX.ToLogarithmic(dMaxX);
-                float fOffset = (float)((axisX.ToLogarithmic(fX) - dLogMin) * (float)(LightningChartUltimate.ChartPlotWidth - 1 -
+                float fOffset = (float)((axisX.ToLogarithmic(fX) - dLogMin) * (LightningChartUltimate.ChartPlotWidth - 1 -
                     m_iMarginLeft - m_iMarginRight) / (dLogMax - dLogMin));
 
                 if (axisX.Reversed)
@@ -916,7 +916,7 @@ namespace Arction.Wpf.BindableCharting.Views.ViewXY
                 factor = pixelTransform.Factor;
             }
             else if (dValueWidth != 0) //(Normal case)
-                factor = ((int)((LightningChartUltimate.ChartPlotWidth) - 1) - m_iMarginLeft - m_iMarginRight) / dValueWidth;
+                factor = ((LightningChartUltimate.ChartPlotWidth) - 1 - m_iMarginLeft - m_iMarginRight) / dValueWidth;
 
             if (axisX.ScaleType == ScaleType.Linear && axisY.ScaleType == ScaleType.Linear)
             {
