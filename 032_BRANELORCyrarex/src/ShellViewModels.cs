@@ -173,7 +173,7 @@ namespace BRANELOR.Cyrarex
             if (document == null)
             {
                 document = FileTypesSupport.IsKeywordFile(fullName)
-                    ? (DocumentVM)new KeywordFileEditor.KeywordFileVM(fullName)
+                    ? new KeywordFileEditor.KeywordFileVM(fullName)
                     : new TextEditorView.TextEditorVM(fullName);
                 Documents.Add(document);
             }
