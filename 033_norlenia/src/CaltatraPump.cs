@@ -468,9 +468,9 @@ namespace norlenia
         private void SetBit(ref byte bt, int bitPosition, bool value)
         {
             if (value)
-                bt = (byte)(bt | (byte)((byte)1 << bitPosition));
+                bt = (byte)(bt | (byte)(1 << bitPosition));
             else
-                bt = (byte)(bt & (byte)~((byte)1 << bitPosition));
+                bt = (byte)(bt & (byte)~(1 << bitPosition));
         }
     }
 }
