@@ -1221,7 +1221,7 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
             if (series.m_bAntialias == antialias)
                 return;
             series.m_bAntialias = antialias;
-            series.CEC(32U, (Action)null);
+            series.CEC(32U, null);
         }
 
         /// <summary>
@@ -1240,7 +1240,7 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
             if (series.m_title == value)
                 return;
             series.ReplaceTitle(value);
-            series.CEC(0U, (Action)null);
+            series.CEC(0U, null);
         }
 
         /// <summary>
@@ -1259,7 +1259,7 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
             if (series.m_fill == value)
                 return;
             series.ReplaceFill(value);
-            series.CEC(0U, (Action)null);
+            series.CEC(0U, null);
         }
 
         /// <summary>
@@ -1278,7 +1278,7 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
             if (series.m_lineStyle == value)
                 return;
             series.ReplaceLineStyle(value);
-            series.CEC(0U, (Action)null);
+            series.CEC(0U, null);
         }
 
         /// <summary>
@@ -1297,7 +1297,7 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
             if (series.m_bBorderVisible == antialias)
                 return;
             series.m_bBorderVisible = antialias;
-            series.CEC(32U, (Action)null);
+            series.CEC(32U, null);
         }
 
         /// <summary>
@@ -1316,7 +1316,7 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
             if (series.m_intersectionsAllowed == allowed)
                 return;
             series.m_intersectionsAllowed = allowed;
-            series.CEC(32U, (Action)null);
+            series.CEC(32U, null);
         }
 
         /// <summary>
@@ -1339,7 +1339,7 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
             series.SetDataPoints(points);
             // Keeps the read-only PointCount property equal to DJB after every points change.
             series.SetCurrentValue(PointCountProperty, series.DJB);
-            series.CEC(32U, (Action)null);
+            series.CEC(32U, null);
         }
 
         /// <summary>
@@ -1377,7 +1377,7 @@ namespace Arction.Wpf.BindableCharting.SeriesXY
             if (series.m_bBehind == b)
                 return;
             series.m_bBehind = b;
-            series.CEC(0U, (Action)null);
+            series.CEC(0U, null);
         }
 
         #endregion
