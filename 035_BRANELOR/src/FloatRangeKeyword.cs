@@ -42,7 +42,7 @@ sealed class FloatRangeKeyword : Keyword
 
         // matched lines from the start, index = 0, should be the key name
         // from the second index should be the input parameters
-        List<BRANELOR.Cyrarex.Core.KeywordLineStorage> lines = ((BRANELOR.Cyrarex.Core.KeywordStorageContainer)BoundStorage).GetMatchedLineList();
+        List<BRANELOR.Cyrarex.Core.KeywordLineStorage> lines = BoundStorage.GetMatchedLineList();
         Dictionary<string, BRANELOR.Cyrarex.Core.KeywordEntryStorage> entryDic = new Dictionary<string, BRANELOR.Cyrarex.Core.KeywordEntryStorage>();
 
         // Reset first so values from a storage attached before do not carry over.

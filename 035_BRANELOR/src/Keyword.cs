@@ -120,7 +120,7 @@ internal sealed class ScoreKeyword
 		if (this.BoundStorage == null) { return; }
 
 		// Index 0 is the header line, so a list of one line leaves the value at 0.
-		var lineStorages = ((KeywordStorageContainer)this.BoundStorage).GetMatchedLineList(); // Line Storages
+		var lineStorages = BoundStorage.GetMatchedLineList(); // Line Storages
 		var dict = new Dictionary<string, KeywordEntryStorage>();
 		_value = 0;
 

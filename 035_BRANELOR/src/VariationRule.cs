@@ -172,7 +172,7 @@ sealed class VariationRule : VariationInstruction
                     return rule;
                 }
 
-                sourceFile = new KeywordFile(rule.GetFilePath(), (Dictionary<string, string>)null);
+                sourceFile = new KeywordFile(rule.GetFilePath(), null);
 
                 // Without a given value name the first section found for the keyword in the source
                 // file is used.
