@@ -212,7 +212,7 @@ namespace BRANELOR.Cyrarex.Wind.Project
 					else if (MessageBoxResult.Yes == result)
 						SaveProject();
 				}
-				if (!(App.MainView as CyrarexWindMainWindow).StopAllSimulations(false))
+				if (!App.MainView.StopAllSimulations(false))
 					return false;
 
 				SendEvent(UnInitializing);
