@@ -54,8 +54,8 @@ namespace ComponentAnalysisEditor
                     data[i] = new Arction.Wpf.Charting.SeriesPoint();
                     // Retention time is used as it comes from the file. No unit conversion is
                     // applied here, unlike the LCD reader, which divides by 60000.
-                    data[i].X = ((double)point.RetentionTime);
-                    data[i].Y = ((double)point.Intensity);
+                    data[i].X = point.RetentionTime;
+                    data[i].Y = point.Intensity;
                     i++;
                 }
 

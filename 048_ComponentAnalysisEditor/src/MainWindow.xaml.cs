@@ -1314,7 +1314,7 @@ namespace ComponentAnalysisEditor
                     // block starts at row 11. The scan stops after 200 blocks.
                     for (int row = 0; row < 200; row++)
                     {
-                        var cell = worksheet.Cells[4 * row + 4, 1] as Microsoft.Office.Interop.Excel.Range;
+                        var cell = worksheet.Cells[4 * row + 4, 1];
                         if (cell.Value2 == null || cell.Value2.ToString() == string.Empty)
                         {
                             break;
@@ -1368,14 +1368,14 @@ namespace ComponentAnalysisEditor
                     // values. All values are rounded to the digits in the Decimals box.
                     try
                     {
-                        (worksheet.Cells[targetRow * 4 + 3, 1] as Microsoft.Office.Interop.Excel.Range).Value2 = comment;
-                        (worksheet.Cells[targetRow * 4 + 4, 2] as Microsoft.Office.Interop.Excel.Range).Value2 = Math.Round(UIManager.Instance.CurrentDisplayedCompound.RT, int.Parse(UIManager.Instance.decimal123.Text)).ToString();
-                        (worksheet.Cells[targetRow * 4 + 5, 2] as Microsoft.Office.Interop.Excel.Range).Value2 = Math.Round(UIManager.Instance.CurrentDisplayedCompound.Maxvalue, int.Parse(UIManager.Instance.decimal123.Text)).ToString();
-                        (worksheet.Cells[targetRow * 4 + 6, 2] as Microsoft.Office.Interop.Excel.Range).Value2 = Math.Round(UIManager.Instance.CurrentDisplayedCompound.Baseline, int.Parse(UIManager.Instance.decimal123.Text)).ToString();
-                        (worksheet.Cells[targetRow * 4 + 3, 2] as Microsoft.Office.Interop.Excel.Range).Value2 = UIManager.Instance.CurrentDisplayedCompound.Comment2.ToString();
-                        (worksheet.Cells[targetRow * 4 + 4, 1] as Microsoft.Office.Interop.Excel.Range).Value2 = "RT:";
-                        (worksheet.Cells[targetRow * 4 + 5, 1] as Microsoft.Office.Interop.Excel.Range).Value2 = "Intensity:";
-                        (worksheet.Cells[targetRow * 4 + 6, 1] as Microsoft.Office.Interop.Excel.Range).Value2 = "baseline:";
+                        worksheet.Cells[targetRow * 4 + 3, 1].Value2 = comment;
+                        worksheet.Cells[targetRow * 4 + 4, 2].Value2 = Math.Round(UIManager.Instance.CurrentDisplayedCompound.RT, int.Parse(UIManager.Instance.decimal123.Text)).ToString();
+                        worksheet.Cells[targetRow * 4 + 5, 2].Value2 = Math.Round(UIManager.Instance.CurrentDisplayedCompound.Maxvalue, int.Parse(UIManager.Instance.decimal123.Text)).ToString();
+                        worksheet.Cells[targetRow * 4 + 6, 2].Value2 = Math.Round(UIManager.Instance.CurrentDisplayedCompound.Baseline, int.Parse(UIManager.Instance.decimal123.Text)).ToString();
+                        worksheet.Cells[targetRow * 4 + 3, 2].Value2 = UIManager.Instance.CurrentDisplayedCompound.Comment2.ToString();
+                        worksheet.Cells[targetRow * 4 + 4, 1].Value2 = "RT:";
+                        worksheet.Cells[targetRow * 4 + 5, 1].Value2 = "Intensity:";
+                        worksheet.Cells[targetRow * 4 + 6, 1].Value2 = "baseline:";
                     }
                     catch
                     {

@@ -160,7 +160,7 @@ namespace ComponentAnalysisEditor
                             }
                         }
                         cell = row.GetCell(0);
-                        cell.SetCellValue((double)sample.Data[data_index].Compound.Id);
+                        cell.SetCellValue(sample.Data[data_index].Compound.Id);
                         cell = row.GetCell(1);
                         cell.SetCellValue(sample.Data[data_index].TimeFrom);
                         cell = row.GetCell(2);
@@ -211,7 +211,7 @@ namespace ComponentAnalysisEditor
                         // Range_count is capped at the configured maximum, so areas beyond it are
                         // not saved. The cell is created again here, replacing the empty one made
                         // above.
-                        row.CreateCell(23).SetCellValue((double)areaCount);
+                        row.CreateCell(23).SetCellValue(areaCount);
                         for (int rangeIndex = 0; rangeIndex < areaCount; rangeIndex++)
                         {
                             int startColumn = AreaDetailStartColumn + rangeIndex * AreaDetailColumnCount;
