@@ -146,7 +146,7 @@ public class DeviceCommands
             var delay = command.Value is int releaseDelay ? releaseDelay : 0;
             if (delay <= 0) delay = 1000;
             // Blocks a pool thread for the whole delay.
-            Task.Delay((int)(delay)).Wait();
+            Task.Delay(delay).Wait();
             var releaseCommand = new CommandModel(command.Command, CommandModes.Clear);
             SendCommand(releaseCommand, true);
         });

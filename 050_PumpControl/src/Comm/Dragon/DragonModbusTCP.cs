@@ -554,7 +554,7 @@ namespace PumpControl.Comm.Dragon
                 float speed = 0;
                 await SetEngineSpeedAsync(new CommandModel(Commands.EngineSpeed, speed));
 
-                short gear = (short)0;
+                short gear = 0;
                 await SetGearAsync(new CommandModel(Commands.SetGear, gear));
             }
             else if (commandModel.Mode == CommandModes.Clear)
@@ -659,7 +659,7 @@ namespace PumpControl.Comm.Dragon
             };
             short value = i;
 
-            short[] values = new short[] { ConvertGearToDragon((short)value) };
+            short[] values = new short[] { ConvertGearToDragon(value) };
             await modbusClient.WriteMultipleRegistersAsync(device.DeviceSettings.UnitID, GEAR_CONTROL, values, cancelTokenSource.Token);
         }
 
@@ -1028,7 +1028,7 @@ namespace PumpControl.Comm.Dragon
                         oc = (byte)Helper.GetUshort(rawData0, (ushort)(ENGINE_OC_1 + i), offset);
 
                         string message = "";
-                        if (spn != (uint)0)
+                        if (spn != 0)
                         {
                             int index = previousDm1Messages.FindIndex(x => DiagMessageModel.DM1MessagesAreEqual(x, spn, fmi, oc));
                             if (index != -1)
@@ -1056,7 +1056,7 @@ namespace PumpControl.Comm.Dragon
                         byte oc = 0;
 
                         string message = "";
-                        if (spn != (uint)0)
+                        if (spn != 0)
                         {
                             int index = previousDm1Messages.FindIndex(x => DiagMessageModel.DM1MessagesAreEqual(x, spn, fmi, oc));
                             if (index != -1)
