@@ -128,11 +128,11 @@ namespace SampleDataBlockSeriesDemo
                 // The window is added from the new thread, so it joins the list before it is
                 // shown.
                 this._chartWindows.Add(cw);
-                (cw as ChartWindow).SetIdentifier("Series count  " + seriesCount);
-                (cw as ChartWindow).SetDataProvider(this._dataProvider);
+                cw.SetIdentifier("Series count  " + seriesCount);
+                cw.SetDataProvider(this._dataProvider);
                 cw.Closed += this.chartWindowClosed;
-                (cw as ChartWindow).InitializeWithParams(seriesCount, scrollMode, _speedFactor);
-                (cw as ChartWindow).SetHighFPSMode(highFPSMode);
+                cw.InitializeWithParams(seriesCount, scrollMode, _speedFactor);
+                cw.SetHighFPSMode(highFPSMode);
                 cw.WindowStartupLocation = System.Windows.WindowStartupLocation.Manual;
                 // Each window is offset by 20 px per index, giving a cascade below the main
                 // window; index 3 lands at Left 60.
