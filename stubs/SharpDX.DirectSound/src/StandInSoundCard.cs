@@ -109,7 +109,7 @@ namespace SharpDX.DirectSound
         internal RealTimeCursor(WaveFormat format, int size, Action<int, int> step)
         {
             bytesPerSecond = format.AverageBytesPerSecond;
-            blockAlign = Math.Max(1, (int)format.BlockAlign);
+            blockAlign = Math.Max(1, format.BlockAlign);
             this.size = size;
             this.step = step;
         }

@@ -172,7 +172,7 @@ namespace SpreadsheetGear
 
             /// <summary>A quotient with a zero divisor (no degrees of freedom, no spread, a perfect fit's F) is #DIV/0!.</summary>
             private static ValueEval Number(double value) =>
-                double.IsNaN(value) || double.IsInfinity(value) ? (ValueEval)ErrorEval.DIV_ZERO : new NumberEval(value);
+                double.IsNaN(value) || double.IsInfinity(value) ? ErrorEval.DIV_ZERO : new NumberEval(value);
 
             private static CacheAreaEval Filled(int rows, ValueEval error)
             {

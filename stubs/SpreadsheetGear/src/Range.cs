@@ -352,7 +352,7 @@ namespace SpreadsheetGear
         {
             var style = (XSSFCellStyle)cell.CellStyle;
             byte[] rgb = style.FillPattern == FillPattern.SolidForeground ? style.FillForegroundXSSFColor?.RGB : null;
-            return rgb == null ? (Color?)null : Color.FromArgb(rgb[0], rgb[1], rgb[2]);
+            return rgb == null ? null : Color.FromArgb(rgb[0], rgb[1], rgb[2]);
         }
 
         private IEnumerable<IRow> RowsIn()
