@@ -27,7 +27,7 @@ namespace PumpControl.Tests
                 {
                     WaitFor(() => mpc.MultiPumpData.FirstDeviceSettingsLoaded && mpc.Devices[0].DeviceData.CanControl, what: "first unit");
                     mpc.Devices[0].DeviceCommands.SendCommand(new CommandModel(Commands.StartEngine, CommandModes.SetAndRelease, 200));
-                    mpc.Devices[0].DeviceCommands.SendCommand(new CommandModel(Commands.SetGear, (object)(short)2));
+                    mpc.Devices[0].DeviceCommands.SendCommand(new CommandModel(Commands.SetGear, (short)2));
                     WaitFor(() => mpc.MultiPumpData.PressureMaxB.Value == 2300 && mpc.MultiPumpData.PressureMax.Value == 2300, what: "combined pressure");
                     Assert.Equal(0, mpc.MultiPumpData.PressureMaxA.Value);
                     Assert.Equal("psi", mpc.MultiPumpData.PressureMax.Unit);

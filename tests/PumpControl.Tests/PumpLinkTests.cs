@@ -81,7 +81,7 @@ namespace PumpControl.Tests
 
                     commands.SendCommand(new CommandModel(Commands.GearUp));
                     WaitFor(() => pump.Gear == 1 && device.DeviceData.GearControl == 1, what: "gear up");
-                    commands.SendCommand(new CommandModel(Commands.SetGear, (object)(short)3));
+                    commands.SendCommand(new CommandModel(Commands.SetGear, (short)3));
                     WaitFor(() => pump.Gear == 3, what: "set gear");
                     commands.SendCommand(new CommandModel(Commands.GearDown));
                     WaitFor(() => pump.Gear == 2, what: "gear down");

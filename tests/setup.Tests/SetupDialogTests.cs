@@ -46,7 +46,7 @@ public class SetupDialogTests
             dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.GetType().Name == "SetupDialog");
         }
         Assert.NotNull(dialog);
-        dialog.Invoke((Action)(() => dialog.AcceptButton.PerformClick()));
+        dialog.Invoke(() => dialog.AcceptButton.PerformClick());
         Assert.True(ui.Join(10000));
         Trace.Listeners.Remove(recorder);
 
