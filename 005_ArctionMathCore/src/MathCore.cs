@@ -582,8 +582,7 @@ namespace Arction.MathCore
 
             // The returned index comes from native code and is returned unchanged; callers that
             // index the array with it depend on it fitting the array's zero-based range.
-            int idx = fnMathCoreVidxAbsMin_F64(Min_Value_n, vector, biIndxBase);
-            return idx;
+            return fnMathCoreVidxAbsMin_F64(Min_Value_n, vector, biIndxBase);
         }
 
         public double VectorAbsMinimum(double[] vector, int vectorLen)
@@ -606,8 +605,7 @@ namespace Arction.MathCore
             int[] Min_Value_n = new int[] { vectorLen };
             int[] biIndxBase = new int[] { 1 };
 
-            int idx = fnMathCoreVidxAbsMax_F64(Min_Value_n, vector, biIndxBase);
-            return idx;
+            return fnMathCoreVidxAbsMax_F64(Min_Value_n, vector, biIndxBase);
         }
 
         public double VectorAbsMaximum(double[] vector, int vectorLen)
