@@ -735,8 +735,7 @@ namespace Arction.WinForms.Charting.Axes
                 MouseItemBase.ConvertDipToPixels(ref x, ref y);
 
             // A non-short-circuit OR, so both hit tests always run.
-            bool result = IsMouseOverAngularAxis(x, y) | IsMouseOverAmplitudeAxis(x, y);
-            return result;
+            return IsMouseOverAngularAxis(x, y) | IsMouseOverAmplitudeAxis(x, y);
         }
 
         public override void SetProperCursor()

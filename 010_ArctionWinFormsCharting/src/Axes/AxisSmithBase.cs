@@ -975,8 +975,7 @@ namespace Arction.WinForms.Charting.Axes
         {
             // The title position is treated as absolute real and imaginary values, and converted
             // without DIP scaling.
-            PointFloat position = ExtensionsClass.EB(ValueToCoord(new PointSmith(A.BP.X, A.BP.Y, null), false));
-            return position;
+            return ExtensionsClass.EB(ValueToCoord(new PointSmith(A.BP.X, A.BP.Y, null), false));
         }
 
         internal override AxisRoundBase.KL EIC()

@@ -877,8 +877,7 @@ namespace Arction.WinForms.Charting.Series3D
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
 
 
-            DrawData handle = m_chart.m_rd.MakeBoxDrawData3D(width, heightMaxAbsolute, dhDepth, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
-            return handle;
+            return m_chart.m_rd.MakeBoxDrawData3D(width, heightMaxAbsolute, dhDepth, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
         }
 
         /// <summary>
@@ -895,8 +894,7 @@ namespace Arction.WinForms.Charting.Series3D
             double heightInDataSpace = m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(offset, view3D.m_dimensions.m_fY);
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
 
-            DrawData handle = m_chart.m_rd.MakeBeveledBoxDrawData3D(width, heightMaxAbsolute, dhDepth, cornerBevelX, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
-            return handle;
+            return m_chart.m_rd.MakeBeveledBoxDrawData3D(width, heightMaxAbsolute, dhDepth, cornerBevelX, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
         }
 
         /// <summary>
@@ -909,8 +907,7 @@ namespace Arction.WinForms.Charting.Series3D
             double heightInDataSpace = m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(offset, view3D.m_dimensions.m_fY);
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
 
-            DrawData handle = m_chart.m_rd.MakeCylinderDrawData3D(width / 2, heightMaxAbsolute, iGranularity, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
-            return handle;
+            return m_chart.m_rd.MakeCylinderDrawData3D(width / 2, heightMaxAbsolute, iGranularity, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
         }
 
         /// <summary>
@@ -923,8 +920,7 @@ namespace Arction.WinForms.Charting.Series3D
             double heightInDataSpace = m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(offset, view3D.m_dimensions.m_fY);
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
 
-            DrawData handle = m_chart.m_rd.MakeConeDrawData3D(width / 2, heightMaxAbsolute, iGranularity, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor), bReversed);
-            return handle;
+            return m_chart.m_rd.MakeConeDrawData3D(width / 2, heightMaxAbsolute, iGranularity, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor), bReversed);
         }
 
         /// <summary>
@@ -940,8 +936,7 @@ namespace Arction.WinForms.Charting.Series3D
             double heightInDataSpace = m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(offset, view3D.m_dimensions.m_fY);
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
 
-            DrawData handle = m_chart.m_rd.MakeRoundedCylinderDrawData3D(width / 2, heightMaxAbsolute, edgeRadius, iGranularityCircle, iGranularityEdge, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
-            return handle;
+            return m_chart.m_rd.MakeRoundedCylinderDrawData3D(width / 2, heightMaxAbsolute, edgeRadius, iGranularityCircle, iGranularityEdge, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
         }
 
         private DrawData CreatePyramidData(double height, double offset, float width, float dhDepth, bool bReversed)
@@ -950,8 +945,7 @@ namespace Arction.WinForms.Charting.Series3D
 
             double heightInDataSpace = m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(offset, view3D.m_dimensions.m_fY);
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
-            DrawData handle = m_chart.m_rd.MakePyramidDrawData3D(width, heightMaxAbsolute, dhDepth, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor), bReversed);
-            return handle;
+            return m_chart.m_rd.MakePyramidDrawData3D(width, heightMaxAbsolute, dhDepth, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor), bReversed);
         }
 		
 		[OnDeserialized]

@@ -2153,8 +2153,7 @@ namespace Arction.RenderingEngineGDI {
         {
             var p = Conversions.ToChart(points);
             var ls = this.EstablishLSStyle(aa, color, linePattern, patternScale, width);
-            DrawData tri = m_Device.MakeLineDrawData(p, separateLines, ls, lineJointMetering == default(LineJointMitering));
-            return tri;
+            return m_Device.MakeLineDrawData(p, separateLines, ls, lineJointMetering == default(LineJointMitering));
         }
 
         public void MakeLineSegmentsDrawData(ref DrawData ddRef, PointFloat[] points, float[] angles, float width,
