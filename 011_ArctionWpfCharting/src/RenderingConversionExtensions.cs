@@ -125,8 +125,7 @@ namespace Arction.Wpf.Charting
         {
             // The int is read as packed 0xAARRGGBB, so 0xFF0000FF is opaque blue, while 0x0000FF
             // has alpha zero and is fully transparent.
-            var col = ExtensionsClass.ToWpfColor(global::System.Drawing.Color.FromArgb((int)value));
-            return col;
+            return ExtensionsClass.ToWpfColor(global::System.Drawing.Color.FromArgb((int)value));
         }
     }
 }

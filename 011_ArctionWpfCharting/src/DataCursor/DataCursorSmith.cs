@@ -705,8 +705,7 @@ namespace Arction.Wpf.Charting.DataCursor
         public override string ToString()
         {
             // Always returns an empty string.
-            string s = "";
-            return s;
+            return "";
         }
 
         /// <summary>
