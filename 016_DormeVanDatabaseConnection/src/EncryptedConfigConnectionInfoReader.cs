@@ -185,8 +185,7 @@ namespace DormeVan.DatabaseConnection
 		/// </summary>
 		public static DatabaseLocation GetDatabaseLocation()
 		{
-			var serverType = (GetServerType() == ServerType.StandAloneServer) ? DatabaseLocation.Local : DatabaseLocation.Shared;
-			return serverType;
+			return (GetServerType() == ServerType.StandAloneServer) ? DatabaseLocation.Local : DatabaseLocation.Shared;
 		}
 
 		/// <summary>
