@@ -108,8 +108,7 @@ namespace CloudServiceClient
         public async Task<Response> CancelExportByIdentifier(string jobIdentifier)
         {
             var cancelExportResponse = await Post(string.Format(CancelExportByIdentifierUrl, jobIdentifier), null);
-            var response = new Response { IsSuccessful = cancelExportResponse.IsSuccessStatusCode };
-            return response;
+            return new Response { IsSuccessful = cancelExportResponse.IsSuccessStatusCode };
         }
 
     }
