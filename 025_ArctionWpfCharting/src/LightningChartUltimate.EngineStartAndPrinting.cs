@@ -595,8 +595,7 @@ namespace Arction.Wpf.Charting {
         }
 
         private bool AppTimerDrawTimerEnabled() {
-            bool enabled = m_tDrawTimer != null ? m_tDrawTimer.IsEnabled : false;
-            return enabled;
+            return m_tDrawTimer != null ? m_tDrawTimer.IsEnabled : false;
         }
 
         /// <summary>

@@ -160,8 +160,7 @@ namespace Arction.Wpf.Charting
             direction = Vector3.TransformNormal(cameraDir, invMV);
             direction.Normalize();
 
-            Ray ray = new Ray(origin, direction);
-            return ray;
+            return new Ray(origin, direction);
         }
 
         private System.Collections.Generic.List<Arction.Wpf.Charting.Views.View3D.WallBase> FindSortedWalls(System.Collections.Generic.List<Arction.Wpf.Charting.Views.View3D.WallBase> allWalls, float stageLength)

@@ -55,8 +55,7 @@ namespace Arction.Wpf.Charting
 		{
 			// System.Drawing.Color.FromArgb reads alpha from the top byte, then red, green and
 			// blue.
-			var color = ExtensionsClass.ToWpfColor(System.Drawing.Color.FromArgb(argb));
-			return color;
+			return ExtensionsClass.ToWpfColor(System.Drawing.Color.FromArgb(argb));
 		}
 	}
 }

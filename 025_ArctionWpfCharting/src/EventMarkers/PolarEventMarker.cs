@@ -151,8 +151,7 @@ namespace Arction.Wpf.Charting.EventMarkers
 
         internal override bool Init(Arction.RenderingDefinitions.CRenderingInterface renderer)
         {
-            bool bRet = base.Init(renderer);
-            return bRet;
+            return base.Init(renderer);
         }
 
 

@@ -552,8 +552,7 @@ namespace Arction.Wpf.Charting.Views
   public override string ToString()
   {
    // Returns an empty string, which keeps property grids from showing a type name.
-   string ret = "";
-   return ret;
+   return "";
   }
   #endregion
  }

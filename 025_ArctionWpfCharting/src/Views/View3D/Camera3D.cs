@@ -1201,14 +1201,12 @@ namespace Arction.Wpf.Charting.Views.View3D
         /// <returns>Scene coordinate scale of the gap between corners of rendering area positioned in 3d target coordinates of the m_target with current camera settings.</returns>
         public SizeFloat DistanceToOrthographicViewArea(double distance)
         {
-            SizeFloat result = getGapBetweenCornersOfOrthView(distance, m_fAspectRatio, m_dFovAngle.DegToRad());
-            return result;
+            return getGapBetweenCornersOfOrthView(distance, m_fAspectRatio, m_dFovAngle.DegToRad());
         }
 
         public float OrthographicViewAreaToDistance(SizeFloat ViewArea)
         {
-            float result = OrthographicViewAreaToDistance(ViewArea, m_fAspectRatio, m_dFovAngle.DegToRad());
-            return result;
+            return OrthographicViewAreaToDistance(ViewArea, m_fAspectRatio, m_dFovAngle.DegToRad());
         }
 
         /// <summary>

@@ -884,8 +884,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             };
             // Uses H.m_rd, so H must be set. Lines are solid with width 1, antialiased,
             // unoptimized and mitered at joints.
-            Arction.RenderingEngine.DrawData drawData = (Arction.RenderingEngine.DrawData) H.m_rd.MakeLineDrawData3D(points, true, 1f, LineOptimization.None, LinePattern.Solid, 1, LineAntialias.On, lineColor, LineJointMitering.Miter);
-            return drawData;
+            return (Arction.RenderingEngine.DrawData) H.m_rd.MakeLineDrawData3D(points, true, 1f, LineOptimization.None, LinePattern.Solid, 1, LineAntialias.On, lineColor, LineJointMitering.Miter);
         }
         /// <summary>
         /// With no AZB there is nothing to mark for re-sorting.

@@ -49,8 +49,7 @@ namespace Arction.Wpf.Charting.Views.ViewRound
   [Description("Set subnode owners.")]
   internal override bool TDC(INodeOwner A)
   {
-   bool B = base.TDC(A);
-   return B;
+   return base.TDC(A);
   }
   #endregion
 
