@@ -75,8 +75,7 @@ namespace Arction.Wpf.BindableCharting
             stream.Position = 0;
             // The stream is left open because System.Drawing.Image needs its source stream for as
             // long as the image lives.
-            var image = System.Drawing.Image.FromStream(stream);
-            return image;
+            return System.Drawing.Image.FromStream(stream);
         }
         /// <summary>
         /// Converts BitmapImage to WinForms image.
@@ -96,8 +95,7 @@ namespace Arction.Wpf.BindableCharting
             enc.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(sourceImage));
             enc.Save(stream);
             stream.Position = 0;
-            var image = System.Drawing.Image.FromStream(stream);
-            return image;
+            return System.Drawing.Image.FromStream(stream);
         }
         /// <summary>
         /// Converts WinForms image to BitmapFrame image.
@@ -115,8 +113,7 @@ namespace Arction.Wpf.BindableCharting
             sourceImage.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
             stream.Position = 0;
             // The stream is not disposed here because the frame keeps reading from it.
-            var image = System.Windows.Media.Imaging.BitmapFrame.Create(stream);
-            return image;
+            return System.Windows.Media.Imaging.BitmapFrame.Create(stream);
         }
 
 
