@@ -440,8 +440,7 @@ namespace PumpControl
                         var tempByteHigh = data[startPosistion];
                         return (tempByteHigh & 0b11110000) >> 4;
                     case DataTypes.t_byte:
-                        var tempByte = data[startPosistion];
-                        return tempByte;
+                        return data[startPosistion];
                     case DataTypes.bit:
                         var bit = (byte)(1 << bitPosition);
                         return ((data[startPosistion] & bit) == 0 ? 0 : 1);
