@@ -14,7 +14,7 @@ namespace A
         /// <summary>Line vertices.</summary>
         internal BE[] C;
         /// <summary>Textured triangle vertices.</summary>
-        internal FE012[] F;
+        internal TexturedVertex[] F;
         /// <summary>Triangle indices, 16-bit (G) or 32-bit (H).</summary>
         internal ushort[] G;
         internal uint[] H;

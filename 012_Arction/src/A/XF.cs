@@ -52,9 +52,9 @@ namespace A
             // EE has no normal to write (position and colour only).
         }
 
-        internal static void I(FE012[] vertices, uint[] indices, bool reverseShading, int threadCount, bool useThreadPool)
+        internal static void I(TexturedVertex[] vertices, uint[] indices, bool reverseShading, int threadCount, bool useThreadPool)
         {
-            // FE012 has no normal to write (position and texture coordinate only).
+            // TexturedVertex has no normal to write (position and texture coordinate only).
         }
 
         internal static void O(EE[] vertices, bool reverseShading)
@@ -62,9 +62,9 @@ namespace A
             // EE has no normal to write.
         }
 
-        internal static void P(FE012[] vertices, bool reverseShading)
+        internal static void P(TexturedVertex[] vertices, bool reverseShading)
         {
-            // FE012 has no normal to write.
+            // TexturedVertex has no normal to write.
         }
 
         /// <summary>

@@ -1270,7 +1270,7 @@ namespace Arction.Wpf.Charting.Series3D
 				if (m_fillStyle == SurfaceFillStyle.Bitmap)
 				{
 					NL.B = null;
-					NL.F = new A.FE012[vertexCount];
+					NL.F = new A.TexturedVertex[vertexCount];
 					NL.A = global::A.EI.B;
 					textured = true;
 				}
@@ -1996,7 +1996,7 @@ namespace Arction.Wpf.Charting.Series3D
 			}
 		}
 
-		private void HitTestTriangles(A.FE012[] vertices, uint[] indices, SharpDX.Ray ray, int indicesPerRow, out int column, out int row, out float distance)
+		private void HitTestTriangles(A.TexturedVertex[] vertices, uint[] indices, SharpDX.Ray ray, int indicesPerRow, out int column, out int row, out float distance)
 		{
 			column = -1;
 			row = -1;
@@ -2081,7 +2081,7 @@ namespace Arction.Wpf.Charting.Series3D
 			SharpDX.Ray ray = job.Ray;
 			uint[] indices = job.Indices;
 			int indicesPerRow = job.IndicesPerRow;
-			A.FE012[] vertices = job.Vertices;
+			A.TexturedVertex[] vertices = job.Vertices;
 			float nearest = float.MaxValue;
 			int column = -1;
 			int row = -1;
@@ -2532,7 +2532,7 @@ namespace Arction.Wpf.Charting.Series3D
 		{
 			internal int StartIndex;
 			internal int Count;
-			internal A.FE012[] Vertices;
+			internal A.TexturedVertex[] Vertices;
 			internal uint[] Indices;
 			internal SharpDX.Ray Ray;
 			internal int IndicesPerRow;
