@@ -482,7 +482,7 @@ namespace Arction.WinForms.Charting.Series3D
             double fBarsZStep = (m_AxisBinding3DZ.m_dMaximum - m_AxisBinding3DZ.m_dMinimum) / visibleBarCount;
 
             //Scaling from X data range to world width
-            double fNowBarScaleX = fValueRange / (double)view3D.m_dimensions.m_fX;
+            double fNowBarScaleX = fValueRange / view3D.m_dimensions.m_fX;
 
             double fBackSideOffset = 0;
 
@@ -846,7 +846,7 @@ namespace Arction.WinForms.Charting.Series3D
                     dd_text.m_boundingBox.Minimum = point2;
                     dd_text.m_boundingBox.Maximum = point2;
                     // True for any shadow style whose enum value is non-zero.
-                    dd_text.m_bSameRender = (int)m_valueLabelStyle.m_shadow.m_style != 0;
+                    dd_text.m_bSameRender = m_valueLabelStyle.m_shadow.m_style != 0;
                     m_valueLabelStyle.m_boundingBox = System.Drawing.RectangleF.Empty;
 
                     SupplyCustomValueStringEventArgs value = new SupplyCustomValueStringEventArgs();
@@ -877,8 +877,7 @@ namespace Arction.WinForms.Charting.Series3D
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
 
 
-            DrawData handle = m_chart.m_rd.MakeBoxDrawData3D(width, heightMaxAbsolute, dhDepth, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
-            return handle;
+            return m_chart.m_rd.MakeBoxDrawData3D(width, heightMaxAbsolute, dhDepth, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
         }
 
         /// <summary>
@@ -895,8 +894,7 @@ namespace Arction.WinForms.Charting.Series3D
             double heightInDataSpace = m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(offset, view3D.m_dimensions.m_fY);
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
 
-            DrawData handle = m_chart.m_rd.MakeBeveledBoxDrawData3D(width, heightMaxAbsolute, dhDepth, cornerBevelX, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
-            return handle;
+            return m_chart.m_rd.MakeBeveledBoxDrawData3D(width, heightMaxAbsolute, dhDepth, cornerBevelX, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
         }
 
         /// <summary>
@@ -909,8 +907,7 @@ namespace Arction.WinForms.Charting.Series3D
             double heightInDataSpace = m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(offset, view3D.m_dimensions.m_fY);
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
 
-            DrawData handle = m_chart.m_rd.MakeCylinderDrawData3D(width / 2, heightMaxAbsolute, iGranularity, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
-            return handle;
+            return m_chart.m_rd.MakeCylinderDrawData3D(width / 2, heightMaxAbsolute, iGranularity, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
         }
 
         /// <summary>
@@ -923,8 +920,7 @@ namespace Arction.WinForms.Charting.Series3D
             double heightInDataSpace = m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(offset, view3D.m_dimensions.m_fY);
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
 
-            DrawData handle = m_chart.m_rd.MakeConeDrawData3D(width / 2, heightMaxAbsolute, iGranularity, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor), bReversed);
-            return handle;
+            return m_chart.m_rd.MakeConeDrawData3D(width / 2, heightMaxAbsolute, iGranularity, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor), bReversed);
         }
 
         /// <summary>
@@ -940,8 +936,7 @@ namespace Arction.WinForms.Charting.Series3D
             double heightInDataSpace = m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(offset, view3D.m_dimensions.m_fY);
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
 
-            DrawData handle = m_chart.m_rd.MakeRoundedCylinderDrawData3D(width / 2, heightMaxAbsolute, edgeRadius, iGranularityCircle, iGranularityEdge, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
-            return handle;
+            return m_chart.m_rd.MakeRoundedCylinderDrawData3D(width / 2, heightMaxAbsolute, edgeRadius, iGranularityCircle, iGranularityEdge, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor));
         }
 
         private DrawData CreatePyramidData(double height, double offset, float width, float dhDepth, bool bReversed)
@@ -950,8 +945,7 @@ namespace Arction.WinForms.Charting.Series3D
 
             double heightInDataSpace = m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(offset, view3D.m_dimensions.m_fY);
             float heightMaxAbsolute = (float)Math.Abs(m_AxisBinding3DY.UnscaleDistanceToWorldCoordinate(height + offset, view3D.m_dimensions.m_fY) - heightInDataSpace);
-            DrawData handle = m_chart.m_rd.MakePyramidDrawData3D(width, heightMaxAbsolute, dhDepth, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor), bReversed);
-            return handle;
+            return m_chart.m_rd.MakePyramidDrawData3D(width, heightMaxAbsolute, dhDepth, new Vector3(0, 0, 0), ConversionRoutines.ConvertColorToColorAndTransparency(m_material.DiffuseColor), bReversed);
         }
 		
 		[OnDeserialized]
