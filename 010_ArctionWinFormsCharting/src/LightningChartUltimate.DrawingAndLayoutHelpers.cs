@@ -20,7 +20,6 @@ using Arction.WinForms.Charting.Views.ViewSmith;
 using Arction.WinForms.Charting.Views.ViewXY;
 using Arction.WinForms.Charting.Titles;
 using A;
-using System.Drawing.Printing;
 using Arction.WinForms.Charting.OverlayElements;
 using Color = System.Drawing.Color;
 using Matrix = SharpDX.Matrix;

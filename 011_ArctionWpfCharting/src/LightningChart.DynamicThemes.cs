@@ -23,28 +23,15 @@ using System.Reflection;
 using Arction.Wpf.Charting.Views;
 using Arction.Wpf.Charting.Views.ViewXY;
 using Arction.Wpf.Charting.Views.View3D;
-using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.SeriesXY;
 using Arction.Wpf.Charting.Annotations;
 using Arction.Wpf.Charting.Titles;
 
 
 using System.Windows.Interop;
-using System.Windows.Media;
-using System.Windows.Media.Media3D;
 
 using Arction.RenderingEngine;
 using Arction.RenderingEngine9;
 using Arction.RenderingEngine11;
-using System.IO;
-using System.ComponentModel;
-using Arction.Wpf.Charting;
-using Arction.Wpf.Charting.SeriesXY;
-using Arction.Wpf.Charting.Axes;
-using Arction.Wpf.Charting.Titles;
-using Arction.Wpf.Charting.Views;
-using Arction.Wpf.Charting.Views.View3D;
-using Arction.Wpf.Charting.Annotations;
 
 namespace Arction.Wpf.Charting
 {
