@@ -557,26 +557,26 @@ namespace Arction.RenderingEngine9
 		/// </summary>
 		private int[] defaultSettings = new int[]
 		{
-			20,
-			3,
-			3,
-			0
+			BufferDefault,
+			StepDefault,
+			ReserveDefault,
+			OffsetDefault
 		};
 
 		private int[] currentSettings = new int[]
 		{
-			20,
-			3,
-			3,
-			0
+			BufferDefault,
+			StepDefault,
+			ReserveDefault,
+			OffsetDefault
 		};
 
 		/// <summary>
 		/// The initial line, point and triangle capacities match BufferDefault (20).
 		/// </summary>
-		private int lineCapacity = 20;
-		private int pointCapacity = 20;
-		private int triangleCapacity = 20;
+		private int lineCapacity = BufferDefault;
+		private int pointCapacity = BufferDefault;
+		private int triangleCapacity = BufferDefault;
 
 		private HwndSource hwndSource;
 
