@@ -1814,7 +1814,7 @@ namespace Arction.WinForms.Charting.Axes
 		/// Gets or sets the label's sensitivity to the axis tick marks.
 		/// Higher the value, further away from the ticks the label will stick to. 
 		/// </summary>
-		[DefaultValue(0.5f)]
+		[DefaultValue(DefaultGap)]
 		[Description("Gap between labels and ticks. Value is in world coordinate values.")]
 		public float LabelTicksGap
 		{
@@ -1868,7 +1868,7 @@ namespace Arction.WinForms.Charting.Axes
 			m_alignment = AxisAlignment3D.Outside;
 			m_dMinimum = 0;
 			m_dMaximum = 100;
-			m_fLabelTickGap = 0.5f;
+			m_fLabelTickGap = DefaultGap;
 			CreateMaterial();
 			CreateTitle();
 			CreateUnits();

@@ -90,7 +90,7 @@ namespace Arction.WinForms.Charting.Axes
 		internal int m_iAxisThickness = 4;
 
 		internal RoundGridTickmarkLocation m_tickMarkLocation = RoundGridTickmarkLocation.Outside;
-		internal float m_fLabelTickGap = 5.0f;
+		internal float m_fLabelTickGap = labelTicksDistanceBase;
 
 		internal bool m_bAngularLabelsVisible = true;
 
@@ -499,7 +499,7 @@ namespace Arction.WinForms.Charting.Axes
 			}
 		} //AxisThickness
 
-		[DefaultValue(5.0f)]
+		[DefaultValue(labelTicksDistanceBase)]
 		[Description("Gap between labels and ticks in pixels.")]
 		public float LabelTicksGap
 		{

@@ -76,20 +76,20 @@ namespace Arction.WinForms.Charting.Axes
         /// <summary>
         /// Must contain the value that presents the middle position of the view - the reference point.
         /// </summary>
-        protected internal double m_dRefValue = 50;
+        protected internal double m_dRefValue = DefaultReferenceValue;
 
         /// <summary>
         /// Reference value at the start of a mouse drag.
         /// </summary>
         [NonSerialized]
-        double m_dDragStartRefValue = 50;
+        double m_dDragStartRefValue = DefaultReferenceValue;
 
         /// <summary>
         /// The angular tick style, real grid options and imaginary grid options are owned by this
         /// axis. Dispose, or replacement through their setters, disposes them.
         /// </summary>
         internal AxisTickStyleRound m_AngularTickStyle;
-        double m_dGridSpacing = 80;
+        double m_dGridSpacing = DefaultGridDivSpacing;
         internal const double DefaultReferenceValue = 50;
         protected bool m_bShowAbsValues = true;
         protected bool m_bDrawGridOutside;

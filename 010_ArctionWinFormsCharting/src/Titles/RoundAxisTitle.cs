@@ -36,7 +36,7 @@ namespace Arction.WinForms.Charting.Titles
 		/// Runtime default matches m_iDefaultRadialOffsetPercentage, so a new title reports no
 		/// change in the designer.
 		/// </summary>
-		internal int m_iRadialOffsetPercentage = 50;
+		internal int m_iRadialOffsetPercentage = m_iDefaultRadialOffsetPercentage;
 		#endregion
 		
 		#region Public methods.

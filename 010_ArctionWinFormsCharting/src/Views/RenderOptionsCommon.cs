@@ -64,7 +64,7 @@ namespace Arction.WinForms.Charting.Views
         private bool m_bInService = false;
         [NonSerialized()]
         private int m_iFrameInterval = 0;
-        private double m_dFrameRateLimitUI = 40.0;
+        private double m_dFrameRateLimitUI = c_dDefaultFrameLimitUI;
         private ChartUpdateTypes m_eChartUpdateStyle = ChartUpdateTypes.Sync; // Default.
         [NonSerialized()]
         private const double c_dDefaultFrameLimitUI = 40.0;
