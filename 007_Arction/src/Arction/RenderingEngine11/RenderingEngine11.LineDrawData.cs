@@ -912,6 +912,9 @@ namespace Arction.RenderingEngine11
 
 				this.FlipTextureCoordinates(ddInternal.TexturedVertices, true, false);
 
+				// Normals must be computed before the camera-facing test below, which reads Norm.
+				this.MakeTriangleVertexNormals(ddInternal.TexturedVertices, true, ddInternal.PrimitiveTypeEx == PrimitiveTopology.TriangleList);
+
 				Vector3 point = new Vector3(ddInternal.TexturedVertices[0].Position.X, ddInternal.TexturedVertices[0].Position.Y, ddInternal.TexturedVertices[0].Position.Z);
 
 				// If the normal points within 90 degrees of the view ray, the face is turned away
