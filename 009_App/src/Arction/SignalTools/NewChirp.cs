@@ -135,9 +135,9 @@ namespace Arction.SignalTools {
             if (sampleLength < length) {
                 length = sampleLength;
             }
-            // Only a negative window length is rejected here, and fftData is still null when this
-            // returns.
-            if (length < 0) {
+            // A negative or zero window length is rejected here (a zero window would never move the
+            // loop below on), and fftData is still null when this returns.
+            if (length <= 0) {
                 return false;
             }
             fftData = new double[length];
@@ -206,7 +206,7 @@ namespace Arction.SignalTools {
             if (sampleLength < length) {
                 length = sampleLength;
             }
-            if (length < 0) {
+            if (length <= 0) {
                 return false;
             }
             fftData = new float[length];
