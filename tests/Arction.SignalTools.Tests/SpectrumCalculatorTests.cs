@@ -63,5 +63,14 @@ namespace Arction.SignalTools.Tests
             Assert.True(call.Join(5000), "the call did not return");
             Assert.False(result);
         }
+
+        [Fact]
+        public void PowerSpectrumOverlappedSumsEveryWindowThatFits()
+        {
+            // Window 4 at 50 percent over 8 samples: windows start at 0, 2 and 4.
+            Assert.True(NewCalculator().PowerSpectrumOverlapped(new double[] { 1, 2, 3, 4, 5, 6, 7, 8 }, 4, 50, out double[] fft, out int count));
+            Assert.Equal(new double[] { 9, 12, 15, 18 }, fft);
+            Assert.Equal(7, count);
+        }
     }
 }

@@ -156,9 +156,9 @@ namespace Arction.SignalTools {
             // after the last; at 25 percent the overlap is 256 and the step is 768.
             int overlapWindowLength = (int)((overlapPercent / 100.0) * length);
             int offset              = length - overlapWindowLength;
-            // done starts at -1 and grows by a whole window per pass, so overlapped samples count
-            // again. With 4096 samples, a 1024 window and 50 percent, windows start at 0, 512,
-            // 1024 and 1536, done ends at 4095, and processedSampleCount is 4095.
+            // done is the index of the last sample of the last window taken (-1 before the first).
+            // With 4096 samples, a 1024 window and 50 percent, windows start at 0, 512, ..., 3072,
+            // done ends at 4095, and processedSampleCount is 4095.
             int done                = -1;
             int fft                 = 0;
             while (done < sampleLength - 1) {
@@ -179,7 +179,7 @@ namespace Arction.SignalTools {
                 // Accumulates into fftData in place.
                 this.m_mkl.Math().VectorAdd(length, Fft, fftData, fftData);
 
-                done   += length;
+                done    = fft + length - 1;
                 fft    += offset;
             }
 
@@ -236,7 +236,7 @@ namespace Arction.SignalTools {
                 Fft = this.m_mkl.Math().VectorAbs(length, Fft);
                 this.m_mkl.Math().VectorAdd(length, Fft, fftData, fftData);
 
-                done += length;
+                done = fft + length - 1;
                 fft += offset;
             }
 
