@@ -67,8 +67,9 @@ namespace Arction.WinForms.Charting
 
 					m_rd.EnableAntiAlias(antialiasFill);
 
-					// The color and gradient type of this.an are saved here and written back only
-					// in the highlight-only path. The highlight is drawn as a solid color.
+					// The color and gradient type of this.an are saved here. The color is written back
+					// only in the highlight-only path, the gradient type on every path. The highlight is
+					// drawn as a solid color.
 					Color fillColor = this.an.m_color;
 					GradientFill fillGradient = this.an.m_enumGradientFillType;
 					this.an.m_enumGradientFillType = GradientFill.Solid;
@@ -127,8 +128,8 @@ namespace Arction.WinForms.Charting
 					if (!drawNormal)
 					{
 						this.an.m_color = fillColor;
-						this.an.m_enumGradientFillType = fillGradient;
 					}
+					this.an.m_enumGradientFillType = fillGradient;
 					// The stencil is turned off so later draws are not masked by it.
 					m_rd.DisableStencil();
 				}

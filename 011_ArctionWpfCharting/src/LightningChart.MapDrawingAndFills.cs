@@ -332,7 +332,7 @@ namespace Arction.Wpf.Charting
                 m_rd.EnableAntiAlias(bAntiAliasingFill);
 
                 // The shared highlight fill is changed below. Its color and gradient type are kept
-                // here so the hidden-fill change can be put back at the end.
+                // here so they can be put back at the end.
                 ColorRD tmp = wtefk.m_fillColor;
                 GradientFill tmpFillType = wtefk.m_enumGradientFillType;
 
@@ -388,8 +388,8 @@ namespace Arction.Wpf.Charting
                 if (bFillVisible == false)
                 {
                     wtefk.m_fillColor = tmp;
-                    wtefk.m_enumGradientFillType = tmpFillType;
                 }
+                wtefk.m_enumGradientFillType = tmpFillType;
 
                 // The stencil must be off before anything else is drawn, or later drawing would be
                 // masked by this region.

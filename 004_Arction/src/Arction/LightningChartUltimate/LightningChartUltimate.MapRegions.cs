@@ -141,13 +141,14 @@ namespace Arction.LightningChartUltimate
                     }
                 }
 
-                // The colour and gradient are only changed on the no-fill path, so only that path
-                // restores them. This keeps JM the same from one frame to the next.
+                // The colour is only changed on the no-fill path, so only that path restores it; the
+                // gradient is forced to solid on every path, so it is always restored. This keeps JM
+                // the same from one frame to the next.
                 if (!bDrawFillFill)
                 {
                     JM.m_color = orgColor;
-                    JM.m_enumGradientFillType = orgGradient;
                 }
+                JM.m_enumGradientFillType = orgGradient;
 
                 // Turn stencil testing off again so later drawing outside this region is not
                 // masked by the stencil this method wrote.

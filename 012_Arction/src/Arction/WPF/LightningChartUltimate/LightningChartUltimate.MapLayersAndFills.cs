@@ -444,13 +444,13 @@ namespace Arction.WPF.LightningChartUltimate
                             }
                         }
                     }
-                    // The highlight fill's color and gradient are put back only when this method
-                    // changed them above.
+                    // The highlight fill's color is put back only when this method changed it
+                    // above; its gradient, forced to solid on every path, is always put back.
                     if (fillVisible == false)
                     {
                         LZ.m_color = colorFillOld;
-                        this.LZ.m_enumGradientFillType = fillGradient;
                     }
+                    this.LZ.m_enumGradientFillType = fillGradient;
 
                     // Stencil testing is turned off so later drawing is not masked by this region.
                     m_rd.TD.SetRenderState(RenderState.StencilEnable, false);

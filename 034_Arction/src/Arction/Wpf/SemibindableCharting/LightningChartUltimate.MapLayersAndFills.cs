@@ -344,12 +344,12 @@ namespace Arction.Wpf.SemibindableCharting
 					DrawFill(bounds, ES, false, RectangleF.Empty);
 				}
 
-				// The half-alpha color and the gradient are restored only in the branch where they
-				// were changed for the highlight.
+				// The half-alpha color is restored only in the branch where it was changed for the
+				// highlight; the gradient, forced to solid on every path, is always restored.
 				if (!fillVisible) {
 					ES.m_color = savedColor;
-					ES.m_enumGradientFillType = savedGradient;
 				}
+				ES.m_enumGradientFillType = savedGradient;
 
 				// The stencil is turned off before borders so outlines are not masked by the fill.
 				m_rd.DisableStencil();
