@@ -684,7 +684,7 @@ namespace Arction.Wpf.Charting
                     shadowLocation = new PointFloat(location.X + title.m_shadow.m_offset.m_iX, location.Y + title.m_shadow.m_offset.m_iY);
                 // Draw text with shadow style
                 RectangleRD shadowRect = RectangleRD.Empty; // Ignore so auto calculated
-                BatchTextDrawItem itemSubShadow = new BatchTextDrawItem(polySeries, title, title.m_strTitleText, shadowLocation, sharedFont, title.cjkkl, horizAlign, vertAlign, title.m_dAngle, ref shadowRect);
+                BatchTextDrawItem itemSubShadow = new BatchTextDrawItem(polySeries, title, title.m_strTitleText, shadowLocation, sharedFont, title.m_shadow.cjkkl, horizAlign, vertAlign, title.m_dAngle, ref shadowRect);
 
                 // Measured draw item rect
                 itemSubShadow.m_rectFTextMeasured = wtejf(title.m_strTitleText, sharedFont);

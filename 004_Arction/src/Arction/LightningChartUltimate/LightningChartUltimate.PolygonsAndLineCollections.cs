@@ -35,7 +35,7 @@ namespace Arction.LightningChartUltimate
 				}
 
 				RectangleF rctDraw = Rectangle.Empty;
-				GH gh = new GH(polyg, plgTitle, plgTitle.m_strTitleText, shadowPtf, font, plgTitle.m_color, titleVertAlign, titleAlign, plgTitle.m_dAngle, ref rctDraw);
+				GH gh = new GH(polyg, plgTitle, plgTitle.m_strTitleText, shadowPtf, font, plgTitle.m_shadow.m_color, titleVertAlign, titleAlign, plgTitle.m_dAngle, ref rctDraw);
 				gh.J = ER.WB(plgTitle.m_strTitleText, font);
 				items.Add(gh);
 			}

@@ -49,7 +49,7 @@ namespace Arction.WPF.LightningChartUltimate
 				}
 
 				RectangleF rect1 = RectangleF.Empty;
-				TextRenderObject tro1 = new TextRenderObject(series, title, title.m_strTitleText, ptPos1, font, title.m_color, renderMethod2, renderMethod, title.m_dAngle, ref rect1);
+				TextRenderObject tro1 = new TextRenderObject(series, title, title.m_strTitleText, ptPos1, font, title.m_shadow.m_color, renderMethod2, renderMethod, title.m_dAngle, ref rect1);
 				tro1.m_rectDraw = HY.WB(title.m_strTitleText, font);
 				listTexts.Add(tro1);
 

@@ -542,7 +542,7 @@ namespace Arction.Wpf.SemibindableCharting
 					shadowLocation = new global::Arction.RenderingDefinitions.PointFloat(location.X + title.m_shadow.m_offset.m_iX, location.Y + title.m_shadow.m_offset.m_iY);
 				}
 				System.Drawing.RectangleF shadowRect = (System.Drawing.RectangleF)System.Drawing.Rectangle.Empty;
-				Arction.RenderingDefinitions.BatchTextDrawItem shadowItem = new Arction.RenderingDefinitions.BatchTextDrawItem(series, title, title.m_strTitleText, shadowLocation, font, title.m_color, horizAlign, vertAlign, title.m_dAngle, ref shadowRect );
+				Arction.RenderingDefinitions.BatchTextDrawItem shadowItem = new Arction.RenderingDefinitions.BatchTextDrawItem(series, title, title.m_strTitleText, shadowLocation, font, title.m_shadow.m_color, horizAlign, vertAlign, title.m_dAngle, ref shadowRect );
 				System.Drawing.RectangleF measuredRect = (System.Drawing.RectangleF)TV.Invoke(title.m_strTitleText, font);
 				shadowItem.m_rectFTextMeasured = measuredRect;
 				items.Add(shadowItem);
