@@ -764,9 +764,9 @@ namespace Arction.LightningChartUltimate.MapFiles
                 while (reader.NodeType == XmlNodeType.Element)
                 {
                     BoundingBox.Add(reader.ReadElementContentAsInt());
+                    count++;
                     String intname = "a_int" + count.ToString();
                     reader.ReadToFollowing(intname);
-                    count++;
                 }
                 reader.Close();
             }
