@@ -326,13 +326,13 @@ namespace Arction.LightningChartUltimate.Series3D
 			if(m_contourLineType == ContourLineType.ColorLine || m_contourLineType == ContourLineType.PalettedLine)
 				return SurfaceGridInsertResult.ContourLinesInUse;
 
-			// Z range here sets m_YAxis limits, so the Z direction is driven by the axis held in
-			// m_YAxis.
-			m_YAxis.m_dMinimum = newZAxisMin;
-			m_YAxis.m_dMaximum = newZAxisMax;
+			// Axis and series Z ranges are replaced before the shift so the new row is converted
+			// with the scrolled axis scale.
+			m_ZAxis.m_dMinimum = newZAxisMin;
+			m_ZAxis.m_dMaximum = newZAxisMax;
 			m_dZMin = newSeriesZMin;
 			m_dZMax = newSeriesZMax;
-			m_YAxis.ValidateAxisScaleAndTicks();
+			m_ZAxis.ValidateAxisScaleAndTicks();
 
 			int sizeX = m_iSizeX;
 			int sizeZ = m_iSizeZ;
