@@ -456,8 +456,8 @@ namespace Arction.LightningChartUltimate.SlimDx
 				light.Diffuse = new Color4(light3d.m_diffuseColor);
 				light.Specular = new Color4(light3d.m_specularColor);
 
-				// Point lights map to directional and all other types to point lights.
-				if (light3d.m_type == LightType3D.Point)
+				// Directional lights map to directional and all other types to point lights.
+				if (light3d.m_type == LightType3D.Directional)
 				{
 					light.Type = SlimDX.Direct3D9.LightType.Directional;
 				}
