@@ -412,13 +412,7 @@ namespace Arction.LightningChartUltimate.Views.View3D
             SharpDX.Matrix scalingMtx = Matrix.Scaling(m_size.m_fWidth, m_size.m_fHeight, m_size.m_fDepth);
             // Unify matrixes.
             m_mtxWorld = scalingMtx * rotationMtx * Matrix.Translation(fX, fY, fZ);
-            // Assign scaling matrix to mesh.
-            if (m_pMesh != null)
-            {
-                // ApplyTransform writes scalingMtx into the mesh's vertices.
-                m_pMesh.ComputeNormals();
-                MeshHelper.ApplyTransform(m_pMesh, scalingMtx);
-            }
+            // The mesh keeps its loaded vertices; the world matrix alone scales it.
         }
 
         private void BindAxesPointers()
