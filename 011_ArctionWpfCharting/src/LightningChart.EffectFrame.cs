@@ -220,7 +220,7 @@ namespace Arction.Wpf.Charting
 			// Draw visible line series.
 			if (0 < visibleLines.Count)
 			{
-				DrawLineSeries(visibleLines, axisXIndex, axisXOffsetFromSegmentLeftEdge, viewIndex, scaleInX, isometricScaleInY, drawGridSeries);
+				DrawLineSeries(visibleLines, viewIndex, axisXOffsetFromSegmentLeftEdge, axisXIndex, scaleInX, isometricScaleInY, drawGridSeries);
 			}
 		}
 
