@@ -1104,8 +1104,9 @@ namespace Arction.Wpf.Charting
                         }
                     }
                     // On a worker thread this waits up to 10 s for an empty dispatcher item that
-                    // is queued after the posted notifications. If it times out, an exception is
-                    // thrown.
+                    // is queued after the posted notifications. If it times out, the frame status
+                    // and the frame lock are released (as after a drawn frame) and an exception is
+                    // thrown; the event is then disposed by the dispatcher after the item sets it.
                     if (!bUserThread)
                     {
                         ManualResetEvent manRstEvent = new ManualResetEvent(false);
@@ -1115,6 +1116,18 @@ namespace Arction.Wpf.Charting
                         }));
                         if (!manRstEvent.WaitOne(10000))
                         {
+                            this.Dispatcher.BeginInvoke(new Action(manRstEvent.Dispose));
+                            lock (m_objStatusLock)
+                            {
+                                if (m_eStatus == LightningChartStatus.Drawing)
+                                {
+                                    m_eStatus = LightningChartStatus.Idle;
+                                }
+                            }
+                            if (m_frameLock.IsHeld)
+                            {
+                                m_frameLock.Exit();
+                            }
                             throw new Exception(StringTable.Get(16306));
                         }
                         manRstEvent.Dispose();

@@ -954,7 +954,9 @@ namespace Arction.Wpf.Charting
 
                     // The marker is posted after the handlers at the same default priority, so the
                     // Dispatcher runs it after them. If it does not signal within 10 s, the
-                    // exception leaves this method uncaught.
+                    // render result is set back to Ready (as after a drawn frame), the signal is
+                    // disposed by the Dispatcher after the marker sets it, and the exception
+                    // leaves this method uncaught.
                     if (!onUsersOwnThread)
                     {
                         // Wait for the events to be handled below.
@@ -962,7 +964,15 @@ namespace Arction.Wpf.Charting
                         this.Dispatcher.BeginInvoke(new Action(() => { finishedSignal.Set(); }), new object[0]);
                         bool success = finishedSignal.WaitOne(10000);
                         if (!success)
+                        {
+                            this.Dispatcher.BeginInvoke(new Action(finishedSignal.Dispose), new object[0]);
+                            lock (m_RenderLockObject)
+                            {
+                                if (m_renderResult == LcuRenderResult.Rendering)
+                                    m_renderResult = LcuRenderResult.Ready;
+                            }
                             throw new Exception("Timedout");
+                        }
                         finishedSignal.Dispose();
                     }
                 }
