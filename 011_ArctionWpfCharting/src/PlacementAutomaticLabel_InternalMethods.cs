@@ -114,7 +114,7 @@ namespace Arction.Wpf.Charting
             // The location becomes (0,0), not the NaN it starts with.
             this.m_locationValue = new PointDouble2D(0, 0);
             //Update next time.
-            m_shouldAddNextRender = 0;
+            m_shouldAddNextRender = 1;
 
         }
         /// <summary>
