@@ -137,14 +137,10 @@ namespace Arction.Wpf.Charting
                             targetItems = clippedTextItems;
                         else
                             targetItems = textItems;
-                        // A hidden title on a visible series passes the series to VIE before the
-                        // series is skipped.
+                        // A hidden title on a visible series passes the series to VIE, when auto
+                        // placement is on, before the series is skipped.
                         if (!seriesTitle.m_bVisible)
                         {
-                            if (series is PointLineSeriesBase)
-                                m_viewXY.m_autoLabelLocator.VIE(series as PointLineSeriesBase);
-                            else if (series is LineCollection)
-                                m_viewXY.m_autoLabelLocator.VIE(series as LineCollection);
                             if (!m_viewXY.m_autoLabelLocator.m_bEnableSeriesTitleAutoPlacement)
                                 continue;
                             if (series is PointLineSeriesBase)

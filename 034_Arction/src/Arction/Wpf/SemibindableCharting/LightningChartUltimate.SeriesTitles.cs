@@ -144,15 +144,7 @@ namespace Arction.Wpf.SemibindableCharting
                                     // Series title visibility preload
                                     if (seriesXTitle.m_bVisible == false)
                                     {
-                                        // A hidden title is not drawn, but the series is still passed to the label locator.
-                                        if (seriesX is SeriesXY.PointLineSeriesBase)
-                                        {
-                                            m_viewXY.m_autoLabelLocator.LNE(seriesX as SeriesXY.PointLineSeriesBase);
-                                        }
-                                        else if (seriesX is SeriesXY.LineCollection)
-                                        {
-                                            m_viewXY.m_autoLabelLocator.LNE(seriesX as SeriesXY.LineCollection);
-                                        }
+                                        // A hidden title is not drawn, but with auto placement on the series is still passed to the label locator.
                                         if (m_viewXY.m_autoLabelLocator.m_bEnableSeriesTitleAutoPlacement == false)
                                         {
                                             continue;
