@@ -17,9 +17,17 @@ namespace A
         {
             get
             {
-                // This is a direct cast. A value that was read from XML as a string will throw
-                // here.
-                return (KD) B[ DK.B(14041) ]  ;
+                object iTemp1 = B[ DK.B(14041) ] ;
+
+                // A value read from XML is still the attribute's text; it is parsed once and
+                // cached back in its typed form.
+                if (iTemp1 is string)
+                {
+                    iTemp1 = System.Enum.Parse( typeof( KD ), (string) iTemp1 );
+                    B[ DK.B(14041) ] = iTemp1;
+                }
+
+                return (KD) iTemp1  ;
             }
             set
             {

@@ -321,7 +321,20 @@ namespace A
         /// </summary>
         public KD EB
         {
-            get { return (KD)B[DK.B(14041)]; }
+            get
+            {
+                object value = B[DK.B(14041)];
+
+                // A value read from XML is still the attribute's text; it is parsed once and
+                // cached back in its typed form.
+                if (value is string)
+                {
+                    value = System.Enum.Parse(typeof(KD), (string)value);
+                    B[DK.B(14041)] = value;
+                }
+
+                return (KD)value;
+            }
             set { B[DK.B(14041)] = value; }
         }
 
