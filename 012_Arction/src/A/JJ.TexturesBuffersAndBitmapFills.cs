@@ -320,7 +320,7 @@ namespace A
                 flags = flags | MeshFlags.Use32Bit;
             }
 
-            Mesh mesh = null;
+            Mesh mesh = new Mesh(TD, faceCount, meshData.B.Length, MeshFlags.Managed | MeshFlags.WriteOnly | flags, global::A.EE.H);
 
             // setup vertex buffer
             using (DataStream dataStream = mesh.VertexBuffer.Lock(0, mesh.VertexBuffer.Description.SizeInBytes, F))
