@@ -51,19 +51,42 @@ namespace A
 
                 VH(bounds, fillRect, fill.m_bitmapFill.TT, fill.m_bitmapFill.m_enumLayout, fill.m_bitmapFill.NDB, fill.m_bitmapFill.ODB, fill.m_bitmapFill.m_imageTintColor, 0, 0);
             }
+            else if (fill.m_enumStyle != RectFillStyle.None)
+            {
+                // A colour fill takes the first 6 vertices of the buffer sized above, in the
+                // fill's colour; a bitmap fill is drawn by the texture call instead.
+                int fillArgb = fill.m_color.ToArgb();
+                for (int i = 0; i < 6; i++)
+                {
+                    vertices[i].F = fillArgb;
+                }
+
+                vertices[index].B = fillRect.X;
+                vertices[index].C = fillRect.Y;
+                index++;
+                vertices[index].B = fillRect.X + fillRect.Width;
+                vertices[index].C = fillRect.Y;
+                index++;
+                vertices[index].B = fillRect.X;
+                vertices[index].C = fillRect.Y + fillRect.Height;
+                index++;
+                vertices[index].B = fillRect.X + fillRect.Width;
+                vertices[index].C = fillRect.Y;
+                index++;
+                vertices[index].B = fillRect.X + fillRect.Width;
+                vertices[index].C = fillRect.Y + fillRect.Height;
+                index++;
+                vertices[index].B = fillRect.X;
+                vertices[index].C = fillRect.Y + fillRect.Height;
+                index++;
+            }
 
             if (drawFrame)
             {
-                // The frame overwrites the buffer sized above, so only the 24 frame vertices are
-                // submitted here; the rectangle itself is never emitted as vertices, and a bitmap
-                // fill is drawn by the texture call before this. Without a positive corner size
-                // nothing is submitted at all.
-                vertexCount = 24;
-                vertices = new YI[vertexCount];
-                index = 0;
+                // The 24 frame vertices follow the fill's, so the frame lies on top of it.
                 //Set vertex colors
                 int argb = color.ToArgb();
-                for (int i = 0; i < vertexCount; i++)
+                for (int i = index; i < index + 24; i++)
                 {
                     vertices[i].F = argb;
                 }
@@ -147,6 +170,13 @@ namespace A
                 vertices[index].B = fillRect.X + fillRect.Width - cornerSize;
                 vertices[index].C = fillRect.Y + fillRect.Height - cornerSize;
                 index++;
+            }
+
+            // Nothing is submitted when there is neither a colour fill nor a frame; otherwise
+            // the buffer is trimmed to the vertices written (a bitmap fill leaves 6 unused).
+            if (index > 0)
+            {
+                if (vertices.Length != index) Array.Resize(ref vertices, index);
 
                 // When M is set the raw YI vertices are kept; otherwise they are converted by LF.H
                 // into the other vertex form stored in B. Every primitive built in this file
