@@ -640,14 +640,16 @@ namespace Arction.WPF.LightningChartUltimate
 								{
 									if (band.IB == axisX || band.m_enumBinding != AxisBinding.XAxis)
 									{
-										if (!hidden)
+										// X-bound bands that do not overlap the visible range
+										// are skipped entirely; Y-bound bands are always
+										// processed.
+										if (band.m_enumBinding != AxisBinding.XAxis || (maximum >= bandMin && bandMax >= minimum))
 										{
-											// X-bound bands that do not overlap the visible range
-											// are skipped entirely; Y-bound bands are always
-											// processed.
-											if (band.m_enumBinding != AxisBinding.XAxis || (maximum >= bandMin && bandMax >= minimum))
+											// Each band's own check sets the flag before it is
+											// tested, so only the band it hides is left out.
+											band.SVB(ref hidden);
+											if (!hidden)
 											{
-												band.SVB(ref hidden);
 												System.Drawing.Rectangle sceneViewRect;
 												if (band.m_enumBinding == AxisBinding.XAxis)
 												{
