@@ -501,7 +501,7 @@ namespace Arction.WPF.LightningChartUltimate
 					// and drawn without any highlight.
 					HY.AC(new PointFloat(0.5f, 0.5f), new PointFloat(x, y), new SizeFloat(marker.m_symbol.m_fWidth, marker.m_symbol.m_fHeight), bitmapFill, marker.m_symbol.m_fAngle, 0f);
 				}
-				else if (marker.K != MouseItemBase.ObjectMouseState.None)
+				else if (marker.K != MouseItemBase.ObjectMouseState.Idle)
 				{
 					Color savedColor1 = marker.m_symbol.m_color1;
 					Color savedColor2 = marker.m_symbol.m_color2;

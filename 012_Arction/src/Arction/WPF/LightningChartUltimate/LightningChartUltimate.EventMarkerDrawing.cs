@@ -49,7 +49,7 @@ namespace Arction.WPF.LightningChartUltimate
                 }
 
                 // Highlight with mouse over?
-                if (evt.K != EventMarkerState.Disabled && evt.m_mouseHighlight != MouseOverHighlight.None)
+                if (evt.K != MouseItemBase.ObjectMouseState.Idle && evt.m_mouseHighlight != MouseOverHighlight.None)
                 {
                     // The symbol's own colours are overwritten for this one draw call and put back
                     // right after, so the highlight never persists into the stored symbol.
