@@ -1214,8 +1214,9 @@ namespace Arction.Wpf.Charting.Maps
             mapFileReader.Read(compressedBytes, 0, byteCount);
             mapFileReader.Close();
             MemoryStream memoryStream = new MemoryStream(compressedBytes);
-            // The uncompressed buffer has only the compressed length, so larger layer data is cut
-            // off at that size.
+            // The count is not smaller than the layer data: a map file holds the uncompressed
+            // length here (as ReadMapFile reads it), and MapConverter writes the length of data
+            // deflated without compression.
             byte[] uncompressedBytes = new byte[byteCount];
             DeflateStream deflateStream = new DeflateStream(memoryStream, CompressionMode.Decompress, true);
             deflateStream.Read(uncompressedBytes, 0, byteCount);
