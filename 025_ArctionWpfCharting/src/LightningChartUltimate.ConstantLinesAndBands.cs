@@ -68,8 +68,8 @@ namespace Arction.Wpf.Charting
                     AxisY axisY = cs.NB;
                     axisY.GetGraphSegmentTopAndHeight(out iConstAreaTop, out iConstAreaHeight);
 
-                    // The flag is passed by reference and shared across the loop, so its value
-                    // carries over to the lines that follow.
+                    // The flag is passed by reference and shared across the loop; ITD sets it
+                    // afresh for each line.
                     cs.ITD(ref bMouseOverLinesExist);
                     if (bMouseOverLinesExist)
                         continue;

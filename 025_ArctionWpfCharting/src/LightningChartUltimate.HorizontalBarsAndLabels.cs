@@ -73,10 +73,9 @@ namespace Arction.Wpf.Charting
 							}
 							if (barSeries.NB == yAxis)
 							{
-								// refreshRequested is shared by every series on this Y axis and is
-								// not reset inside the loop. Once one series requests a refresh,
-								// that series and every later one on this axis are left out of
-								// visibleBarSeries.
+								// refreshRequested is shared by every series on this Y axis; ITD
+								// sets it afresh for each series, and a series it is set for is
+								// left out of visibleBarSeries.
 								barSeries.ITD(ref refreshRequested);
 								if (!refreshRequested)
 								{

@@ -96,7 +96,9 @@ namespace Arction.Wpf.Charting.SeriesXY
         /// <summary>The drawing's check of the series before it is drawn: BeforeSeriesRendering's handlers may set the flag.</summary>
         internal virtual void ITD(ref bool flag)
         {
-            // BeforeSeriesRendering: a handler sets the flag to cancel the series' rendering.
+            // BeforeSeriesRendering: a handler sets the flag to cancel the series' rendering. The
+            // flag starts false for each series, so one cancelled series leaves the next drawn.
+            flag = false;
             BeforeSeriesRenderingHandler handler = _beforeSeriesRendering;
             if (handler != null)
             {
