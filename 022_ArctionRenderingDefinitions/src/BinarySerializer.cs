@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Runtime.Serialization;//for SerializationBinder 
 using System.Runtime.Serialization.Formatters.Binary;//for BinaryFormatter 
 using System.IO;//for MemoryStream 
 using System.Reflection;//for FieldInfo 
@@ -155,7 +156,44 @@ namespace Arction.RenderingDefinitions
             public static ItemDataSet ReadFrom(Stream stream)
             {
                 BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new ItemBinder();
                 return formatter.Deserialize(stream) as ItemDataSet;
+            }
+        }
+
+        /// <summary>
+        /// Lets the binary formatter build only the types a data set holds; a stream that names any
+        /// other type is refused.
+        /// </summary>
+        sealed class ItemBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, false);
+                if (type == null || !IsItemType(type))
+                {
+                    throw new SerializationException("An item data set does not hold the type " + typeName + ".");
+                }
+                return type;
+            }
+
+            /// <summary>
+            /// The types of the chart's own assemblies, value types, strings, and arrays and
+            /// collections of these.
+            /// </summary>
+            internal static bool IsItemType(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return IsItemType(type.GetElementType());
+                }
+                if (type.IsGenericType && !type.GetGenericArguments().All(IsItemType))
+                {
+                    return false;
+                }
+                return type.IsValueType || type == typeof(string)
+                    || type.Namespace == "System.Collections" || type.Namespace == "System.Collections.Generic"
+                    || type.Assembly.GetName().Name.StartsWith("Arction.");
             }
         }
 
@@ -350,6 +388,7 @@ namespace Arction.RenderingDefinitions
                 if (root.BinDump != null)
                 {
                     var formatter = new BinaryFormatter();
+                    formatter.Binder = new ItemBinder();
                     var stream = new MemoryStream(root.BinDump);
                     Object deserialized = formatter.Deserialize(stream);
                     stream.Dispose();
@@ -360,7 +399,8 @@ namespace Arction.RenderingDefinitions
                     if (root.TypeName != "")
                     {
                         Type type = Type.GetType(root.TypeName, false, true);
-                        if (type == null)
+                        // Only the types a data set holds are built (ItemBinder.IsItemType).
+                        if (type == null || !ItemBinder.IsItemType(type))
                         {
                             return null;
                         }

@@ -1,3 +1,7 @@
+using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Text;
 using Arction.RenderingDefinitions;
 using Xunit;
 
@@ -27,6 +31,28 @@ namespace Arction.RenderingEngine.Tests
             var copy = (BitmapAntialiasOptions)TreeBinarySerializer.Deserialize(TreeBinarySerializer.ItemDataSet.ReadFrom(stream));
 
             Assert.Equal(new[] { 2, 3, 4 }, new[] { copy.ActualPixelWeight, copy.ResolutionDivider, copy.BlurRadius });
+        }
+
+        [Fact]
+        public void ReadFrom_AStreamOfAnotherType_IsRefused()
+        {
+            var stream = new MemoryStream();
+            new BinaryFormatter().Serialize(stream, new FileInfo("tree.bin"));
+            stream.Position = 0;
+
+            Assert.Throws<SerializationException>(() => TreeBinarySerializer.ItemDataSet.ReadFrom(stream));
+        }
+
+        [Fact]
+        public void Deserialize_ATypeNoDataSetHolds_BuildsNothing()
+        {
+            var stream = new MemoryStream();
+            new BinaryFormatter().Serialize(stream, new FileInfo("tree.bin"));
+            var blob = new TreeBinarySerializer.ItemDataSet { TypeName = typeof(FileInfo).FullName, BinDump = stream.ToArray() };
+            var named = new TreeBinarySerializer.ItemDataSet { TypeName = typeof(StringBuilder).FullName };
+
+            Assert.Null(TreeBinarySerializer.Deserialize(blob));
+            Assert.Null(TreeBinarySerializer.Deserialize(named));
         }
     }
 }

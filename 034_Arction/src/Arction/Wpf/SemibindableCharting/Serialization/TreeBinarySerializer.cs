@@ -1,6 +1,7 @@
 namespace Arction.Wpf.SemibindableCharting.Serialization
 {
     using System;
+    using System.Runtime.Serialization;
     using System.Runtime.Serialization.Formatters.Binary;
     using System.IO;
     using System.Reflection;
@@ -157,6 +158,7 @@ namespace Arction.Wpf.SemibindableCharting.Serialization
             if (root.BinDump != null)
             {
                 BinaryFormatter bf = new BinaryFormatter();
+                bf.Binder = new ItemBinder();
                 MemoryStream ms = new MemoryStream(root.BinDump);
                 object o = bf.Deserialize(ms);
                 ms.Close();
@@ -169,7 +171,8 @@ namespace Arction.Wpf.SemibindableCharting.Serialization
                 // Resolved by name with case ignored and no throw. A type that cannot be found
                 // gives null.
                 Type t = Type.GetType(root.TypeName, false, true);
-                if (t == null)
+                // Only the types a data set holds are built (ItemBinder.IsItemType).
+                if (t == null || !ItemBinder.IsItemType(t))
                     return null;
                 object o = null;
                 try
@@ -203,6 +206,36 @@ namespace Arction.Wpf.SemibindableCharting.Serialization
         #endregion
 
         #region Helpers
+        /// <summary>
+        /// Lets the binary formatter build only the types a data set holds; a stream that names any
+        /// other type is refused.
+        /// </summary>
+        sealed class ItemBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, false);
+                if (type == null || !IsItemType(type))
+                    throw new SerializationException("An item data set does not hold the type " + typeName + ".");
+                return type;
+            }
+
+            /// <summary>
+            /// The types of the chart's own assemblies, value types, strings, and arrays and
+            /// collections of these.
+            /// </summary>
+            internal static bool IsItemType(Type type)
+            {
+                if (type.IsArray)
+                    return IsItemType(type.GetElementType());
+                if (type.IsGenericType && !Array.TrueForAll(type.GetGenericArguments(), IsItemType))
+                    return false;
+                return type.IsValueType || type == typeof(string)
+                    || type.Namespace == "System.Collections" || type.Namespace == "System.Collections.Generic"
+                    || type.Assembly.GetName().Name.StartsWith("Arction.");
+            }
+        }
+
         static bool GetItemDump(object item, out byte[] dump)
         {
             // Stays null when serialization throws, and the method then returns false.
