@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using Arction.Wpf.BindableCharting.TypeConverters;
 using Xunit;
 
@@ -22,6 +25,21 @@ namespace Arction.Wpf.BindableCharting.Tests
 
             Assert.True(converter.CanConvertFrom(null, typeof(byte[])));
             Assert.Equal(value, back);
+        }
+
+        /// <summary>Bytes that hold a type outside the chart's values are refused.</summary>
+        [Fact]
+        public void BytesOfAnotherTypeAreRefused()
+        {
+            var blob = new MemoryStream();
+            new BinaryFormatter().Serialize(blob, new FileInfo("value.bin"));
+            var bytes = new MemoryStream();
+            var writer = new BinaryWriter(bytes);
+            writer.Write(false);
+            writer.Write((int)blob.Length);
+            writer.Write(blob.ToArray());
+
+            Assert.Throws<SerializationException>(() => new GeneralTypeConverter().ConvertFrom(null, null, bytes.ToArray()));
         }
     }
 }
