@@ -261,8 +261,9 @@ namespace Arction.RenderingDefinitions
             //serialize properties:
             var properties = item.GetType().GetProperties();
             ds.Collection = true;
-            ds.Childs = new ItemDataSet[properties.Length];
-            int i = 0;
+            // appended after the fields that SerializeFields stored, so with both selected both are kept
+            int i = ds.Childs == null ? 0 : ds.Childs.Length;
+            Array.Resize(ref ds.Childs, i + properties.Length);
             foreach (var property in properties)
             {
                 ItemDataSet child = new ItemDataSet();
@@ -291,7 +292,8 @@ namespace Arction.RenderingDefinitions
             {
                 return;
             }
-            var field = type.GetField(child.ItemName);
+            // the same binding flags as SerializeFields, so non-public fields are found too
+            var field = type.GetField(child.ItemName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.Static | BindingFlags.NonPublic);
             if (field == null)
             {
                 return;
@@ -399,6 +401,18 @@ namespace Arction.RenderingDefinitions
                     if (root.TypeName != "")
                     {
                         Type type = Type.GetType(root.TypeName, false, true);
+                        if (type == null)
+                        {
+                            // the name has no assembly, so the loaded assemblies are searched for it
+                            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+                            {
+                                type = assembly.GetType(root.TypeName, false, true);
+                                if (type != null)
+                                {
+                                    break;
+                                }
+                            }
+                        }
                         // Only the types a data set holds are built (ItemBinder.IsItemType).
                         if (type == null || !ItemBinder.IsItemType(type))
                         {

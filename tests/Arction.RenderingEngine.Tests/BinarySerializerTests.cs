@@ -33,6 +33,38 @@ namespace Arction.RenderingEngine.Tests
             Assert.Equal(new[] { 2, 3, 4 }, new[] { copy.ActualPixelWeight, copy.ResolutionDivider, copy.BlurRadius });
         }
 
+        /// <summary>A type of another assembly, with a private field and an auto-property.</summary>
+        private class Tally
+        {
+            private int m_count;
+            public string Name { get; set; }
+            public int Count { get { return m_count; } }
+            public Tally Add() { m_count++; return this; }
+        }
+
+        [Fact]
+        public void FieldTree_RoundTripOfAnotherAssemblysType_RestoresItsPrivateFields()
+        {
+            var tally = new Tally { Name = "a" }.Add();
+
+            var copy = (Tally)TreeBinarySerializer.Deserialize(new TreeBinarySerializer().Serialize(tally));
+
+            Assert.Equal(1, copy.Count);
+            Assert.Equal("a", copy.Name);
+        }
+
+        [Fact]
+        public void FieldAndPropertyTree_RoundTrip_RestoresTheFields()
+        {
+            var options = new BitmapAntialiasOptions { ActualPixelWeight = 2, ResolutionDivider = 3, BlurRadius = 4 };
+            var serializer = new TreeBinarySerializer();
+            serializer.SerializationSelection = TreeBinarySerializer.SerializedThings.Fields | TreeBinarySerializer.SerializedThings.Properties;
+
+            var copy = (BitmapAntialiasOptions)TreeBinarySerializer.Deserialize(serializer.Serialize(options));
+
+            Assert.Equal(new[] { 2, 3, 4 }, new[] { copy.ActualPixelWeight, copy.ResolutionDivider, copy.BlurRadius });
+        }
+
         [Fact]
         public void ReadFrom_AStreamOfAnotherType_IsRefused()
         {

@@ -188,9 +188,9 @@ namespace A
             PropertyInfo[] properties= type.GetProperties();
 
             ds.Collection=true;
-            ds.Childs=new ItemDataSet[properties.Length];
-
-            int count=0;
+            //appended after the fields that extractFields stored, so with both modes both are kept
+            int count=ds.Childs==null ? 0 : ds.Childs.Length;
+            Array.Resize<ItemDataSet>(ref ds.Childs,count+properties.Length);
             foreach(PropertyInfo pi in properties)
             {
                 ItemDataSet item=new ItemDataSet();
@@ -246,6 +246,13 @@ namespace A
                 if(ds.TypeName!="")
                 {
                     type=Type.GetType(ds.TypeName,false,true);
+                    //the name has no assembly, so the loaded assemblies are searched for it
+                    if(type==null)
+                        foreach(Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+                        {
+                            type=assembly.GetType(ds.TypeName,false,true);
+                            if(type!=null)break;
+                        }
                     // only the types a data set holds are built (ItemBinder.IsItemType)
                     if(type== null || !ItemBinder.IsItemType(type))return null;
                     object tempsample=null ;
@@ -291,7 +298,12 @@ namespace A
         private void createItemFields(object Parent,Type ParenType, ItemDataSet ds)
         {
             if(ds.ItemType!=MG.FILEDS)return;
-            FieldInfo fi= ParenType.GetField(ds.ItemName);
+            //the same binding flags as extractFields, so non-public fields are found too
+            FieldInfo fi= ParenType.GetField(ds.ItemName,BindingFlags.Instance
+                                               | BindingFlags.Static
+                                               | BindingFlags.Public
+                                               | BindingFlags.NonPublic
+                                              );
             if(fi==null)return;
             object value=this.CreateFromDataSet(ds);
             fi.SetValue(Parent,value);

@@ -171,6 +171,16 @@ namespace Arction.Wpf.SemibindableCharting.Serialization
                 // Resolved by name with case ignored and no throw. A type that cannot be found
                 // gives null.
                 Type t = Type.GetType(root.TypeName, false, true);
+                // The name has no assembly, so the loaded assemblies are searched for it.
+                if (t == null)
+                {
+                    foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+                    {
+                        t = assembly.GetType(root.TypeName, false, true);
+                        if (t != null)
+                            break;
+                    }
+                }
                 // Only the types a data set holds are built (ItemBinder.IsItemType).
                 if (t == null || !ItemBinder.IsItemType(t))
                     return null;
