@@ -51,8 +51,8 @@ namespace Arction.RenderingDefinitions
             Style = style;
             Weight = weight;
             Height = height;
-            // the size in points is calculated with 96/72 "DPI" factor.
-            SizeInPoints = 96.0F / 72.0F * size;
+            // the size in points is calculated with 72/96 "DPI" factor (a point is 1/72 inch, a pixel 1/96 inch).
+            SizeInPoints = 72.0F / 96.0F * size;
             Underline = false;
             Strikeout = false;
         }
@@ -64,7 +64,7 @@ namespace Arction.RenderingDefinitions
             Style = font.Style;
             Weight = font.Weight;
             Height = font.Height;
-            SizeInPoints = 96.0F / 72.0F * Size;
+            SizeInPoints = 72.0F / 96.0F * Size;
             Underline = font.Underline;
             Strikeout = font.Strikeout;
         }
@@ -93,7 +93,7 @@ namespace Arction.RenderingDefinitions
             Style = italics ? SharedFontStyle.Italic : SharedFontStyle.Normal;
             Weight = bold ? SharedFontWeight.Bold : SharedFontWeight.Normal;
             Height = size;
-            SizeInPoints = 96.0F / 72.0F * size;
+            SizeInPoints = 72.0F / 96.0F * size;
             Underline = false;
             Strikeout = false;
         }
