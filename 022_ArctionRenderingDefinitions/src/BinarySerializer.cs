@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Runtime.Serialization;//for SerializationBinder 
 using System.Runtime.Serialization.Formatters.Binary;//for BinaryFormatter 
 using System.IO;//for MemoryStream 
 using System.Reflection;//for FieldInfo 
@@ -155,7 +156,44 @@ namespace Arction.RenderingDefinitions
             public static ItemDataSet ReadFrom(Stream stream)
             {
                 BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new ItemBinder();
                 return formatter.Deserialize(stream) as ItemDataSet;
+            }
+        }
+
+        /// <summary>
+        /// Lets the binary formatter build only the types a data set holds; a stream that names any
+        /// other type is refused.
+        /// </summary>
+        sealed class ItemBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, false);
+                if (type == null || !IsItemType(type))
+                {
+                    throw new SerializationException("An item data set does not hold the type " + typeName + ".");
+                }
+                return type;
+            }
+
+            /// <summary>
+            /// The types of the chart's own assemblies, value types, strings, and arrays and
+            /// collections of these.
+            /// </summary>
+            internal static bool IsItemType(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return IsItemType(type.GetElementType());
+                }
+                if (type.IsGenericType && !type.GetGenericArguments().All(IsItemType))
+                {
+                    return false;
+                }
+                return type.IsValueType || type == typeof(string)
+                    || type.Namespace == "System.Collections" || type.Namespace == "System.Collections.Generic"
+                    || type.Assembly.GetName().Name.StartsWith("Arction.");
             }
         }
 
@@ -223,8 +261,9 @@ namespace Arction.RenderingDefinitions
             //serialize properties:
             var properties = item.GetType().GetProperties();
             ds.Collection = true;
-            ds.Childs = new ItemDataSet[properties.Length];
-            int i = 0;
+            // appended after the fields that SerializeFields stored, so with both selected both are kept
+            int i = ds.Childs == null ? 0 : ds.Childs.Length;
+            Array.Resize(ref ds.Childs, i + properties.Length);
             foreach (var property in properties)
             {
                 ItemDataSet child = new ItemDataSet();
@@ -253,7 +292,8 @@ namespace Arction.RenderingDefinitions
             {
                 return;
             }
-            var field = type.GetField(child.ItemName);
+            // the same binding flags as SerializeFields, so non-public fields are found too
+            var field = type.GetField(child.ItemName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.Static | BindingFlags.NonPublic);
             if (field == null)
             {
                 return;
@@ -350,6 +390,7 @@ namespace Arction.RenderingDefinitions
                 if (root.BinDump != null)
                 {
                     var formatter = new BinaryFormatter();
+                    formatter.Binder = new ItemBinder();
                     var stream = new MemoryStream(root.BinDump);
                     Object deserialized = formatter.Deserialize(stream);
                     stream.Dispose();
@@ -361,6 +402,19 @@ namespace Arction.RenderingDefinitions
                     {
                         Type type = Type.GetType(root.TypeName, false, true);
                         if (type == null)
+                        {
+                            // the name has no assembly, so the loaded assemblies are searched for it
+                            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+                            {
+                                type = assembly.GetType(root.TypeName, false, true);
+                                if (type != null)
+                                {
+                                    break;
+                                }
+                            }
+                        }
+                        // Only the types a data set holds are built (ItemBinder.IsItemType).
+                        if (type == null || !ItemBinder.IsItemType(type))
                         {
                             return null;
                         }
