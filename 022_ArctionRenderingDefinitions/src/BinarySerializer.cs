@@ -156,44 +156,8 @@ namespace Arction.RenderingDefinitions
             public static ItemDataSet ReadFrom(Stream stream)
             {
                 BinaryFormatter formatter = new BinaryFormatter();
-                formatter.Binder = new ItemBinder();
+                formatter.Binder = new ItemDataSetBinder();
                 return formatter.Deserialize(stream) as ItemDataSet;
-            }
-        }
-
-        /// <summary>
-        /// Lets the binary formatter build only the types a data set holds; a stream that names any
-        /// other type is refused.
-        /// </summary>
-        sealed class ItemBinder : SerializationBinder
-        {
-            public override Type BindToType(string assemblyName, string typeName)
-            {
-                Type type = Type.GetType(typeName + ", " + assemblyName, false);
-                if (type == null || !IsItemType(type))
-                {
-                    throw new SerializationException("An item data set does not hold the type " + typeName + ".");
-                }
-                return type;
-            }
-
-            /// <summary>
-            /// The types of the chart's own assemblies, value types, strings, and arrays and
-            /// collections of these.
-            /// </summary>
-            internal static bool IsItemType(Type type)
-            {
-                if (type.IsArray)
-                {
-                    return IsItemType(type.GetElementType());
-                }
-                if (type.IsGenericType && !type.GetGenericArguments().All(IsItemType))
-                {
-                    return false;
-                }
-                return type.IsValueType || type == typeof(string)
-                    || type.Namespace == "System.Collections" || type.Namespace == "System.Collections.Generic"
-                    || type.Assembly.GetName().Name.StartsWith("Arction.");
             }
         }
 
@@ -390,7 +354,7 @@ namespace Arction.RenderingDefinitions
                 if (root.BinDump != null)
                 {
                     var formatter = new BinaryFormatter();
-                    formatter.Binder = new ItemBinder();
+                    formatter.Binder = new ItemDataSetBinder();
                     var stream = new MemoryStream(root.BinDump);
                     Object deserialized = formatter.Deserialize(stream);
                     stream.Dispose();
@@ -413,8 +377,8 @@ namespace Arction.RenderingDefinitions
                                 }
                             }
                         }
-                        // Only the types a data set holds are built (ItemBinder.IsItemType).
-                        if (type == null || !ItemBinder.IsItemType(type))
+                        // Only the types a data set holds are built (ItemDataSetBinder.IsItemType).
+                        if (type == null || !ItemDataSetBinder.IsItemType(type))
                         {
                             return null;
                         }
@@ -484,6 +448,42 @@ namespace Arction.RenderingDefinitions
 
             exception = null;
             return true;
+        }
+    }
+
+    /// <summary>
+    /// Lets the binary formatter build only the types a data set holds; a stream that names any
+    /// other type is refused. The chart assemblies' own serializers read their data sets through it.
+    /// </summary>
+    public sealed class ItemDataSetBinder : SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName, false);
+            if (type == null || !IsItemType(type))
+            {
+                throw new SerializationException("An item data set does not hold the type " + typeName + ".");
+            }
+            return type;
+        }
+
+        /// <summary>
+        /// The types of the chart's own assemblies, value types, strings, and arrays and
+        /// collections of these.
+        /// </summary>
+        public static bool IsItemType(Type type)
+        {
+            if (type.IsArray)
+            {
+                return IsItemType(type.GetElementType());
+            }
+            if (type.IsGenericType && !type.GetGenericArguments().All(IsItemType))
+            {
+                return false;
+            }
+            return type.IsValueType || type == typeof(string)
+                || type.Namespace == "System.Collections" || type.Namespace == "System.Collections.Generic"
+                || type.Assembly.GetName().Name.StartsWith("Arction.");
         }
     }
 }

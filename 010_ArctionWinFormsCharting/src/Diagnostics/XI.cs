@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Resources;
-using System.Runtime.Serialization;
 using System.ComponentModel;
 
 namespace Arction.WinForms.Charting.Diagnostics
@@ -458,7 +457,7 @@ namespace Arction.WinForms.Charting.Diagnostics
                 if (data.BinDump != null)
                 {
                     System.Runtime.Serialization.Formatters.Binary.BinaryFormatter _bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-                    _bf.Binder = new SnapshotBinder();
+                    _bf.Binder = new Arction.RenderingDefinitions.ItemDataSetBinder();
                     MemoryStream stream = new MemoryStream(data.BinDump);
                     object result = _bf.Deserialize(stream);
                     stream.Close();
@@ -481,8 +480,8 @@ namespace Arction.WinForms.Charting.Diagnostics
                                 break;
                         }
                     }
-                    // Only the types a snapshot holds are built (SnapshotBinder.IsSnapshotType).
-                    if (type == null || !SnapshotBinder.IsSnapshotType(type))
+                    // Only the types a snapshot holds are built (ItemDataSetBinder.IsItemType).
+                    if (type == null || !Arction.RenderingDefinitions.ItemDataSetBinder.IsItemType(type))
                     {
                         return null;
                     }
@@ -625,39 +624,10 @@ namespace Arction.WinForms.Charting.Diagnostics
             public static ItemDataSet Load(Stream stream)
             {
                 System.Runtime.Serialization.Formatters.Binary.BinaryFormatter _bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-                _bf.Binder = new SnapshotBinder();
+                _bf.Binder = new Arction.RenderingDefinitions.ItemDataSetBinder();
                 return _bf.Deserialize(stream) as ItemDataSet;
             }
             #endregion
-        }
-        /// <summary>
-        /// Lets the binary formatter build only the types a snapshot holds; a stream that names any
-        /// other type is refused.
-        /// </summary>
-        sealed class SnapshotBinder : SerializationBinder
-        {
-            public override Type BindToType(string assemblyName, string typeName)
-            {
-                Type type = Type.GetType(typeName + ", " + assemblyName, false);
-                if (type == null || !IsSnapshotType(type))
-                    throw new SerializationException("A snapshot does not hold the type " + typeName + ".");
-                return type;
-            }
-
-            /// <summary>
-            /// The types of the chart's own assemblies, value types, strings, and arrays and
-            /// collections of these.
-            /// </summary>
-            internal static bool IsSnapshotType(Type type)
-            {
-                if (type.IsArray)
-                    return IsSnapshotType(type.GetElementType());
-                if (type.IsGenericType && !Array.TrueForAll(type.GetGenericArguments(), IsSnapshotType))
-                    return false;
-                return type.IsValueType || type == typeof(string)
-                    || type.Namespace == "System.Collections" || type.Namespace == "System.Collections.Generic"
-                    || type.Assembly.GetName().Name.StartsWith("Arction.");
-            }
         }
         /// <summary>
         /// Flags, so one DumpLevel can hold both Properties and Fields.

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace Arction.Wpf.BindableCharting.TypeConverters
@@ -70,36 +69,7 @@ namespace Arction.Wpf.BindableCharting.TypeConverters
                 return null;
             using (MemoryStream stream = new MemoryStream(set.BinDump))
             {
-                return new BinaryFormatter { Binder = new ItemBinder() }.Deserialize(stream);
-            }
-        }
-
-        /// <summary>
-        /// Lets the binary formatter build only the types a data set holds; bytes that name any other type are
-        /// refused.
-        /// </summary>
-        sealed class ItemBinder : SerializationBinder
-        {
-            public override Type BindToType(string assemblyName, string typeName)
-            {
-                Type type = Type.GetType(typeName + ", " + assemblyName, false);
-                if (type == null || !IsItemType(type))
-                    throw new SerializationException("An item data set does not hold the type " + typeName + ".");
-                return type;
-            }
-
-            /// <summary>
-            /// The types of the chart's own assemblies, value types, strings, and arrays and collections of these.
-            /// </summary>
-            static bool IsItemType(Type type)
-            {
-                if (type.IsArray)
-                    return IsItemType(type.GetElementType());
-                if (type.IsGenericType && !Array.TrueForAll(type.GetGenericArguments(), IsItemType))
-                    return false;
-                return type.IsValueType || type == typeof(string)
-                    || type.Namespace == "System.Collections" || type.Namespace == "System.Collections.Generic"
-                    || type.Assembly.GetName().Name.StartsWith("Arction.");
+                return new BinaryFormatter { Binder = new Arction.RenderingDefinitions.ItemDataSetBinder() }.Deserialize(stream);
             }
         }
 

@@ -3,7 +3,6 @@ using System.Linq;
 using System.ComponentModel;
 using System.Reflection;
 using System.IO;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Runtime.InteropServices;
 
@@ -234,7 +233,7 @@ namespace A
                 if(ds.BinDump!=null)
                 {
                     BinaryFormatter bf=new BinaryFormatter();
-                    bf.Binder=new ItemBinder();
+                    bf.Binder=new Arction.RenderingDefinitions.ItemDataSetBinder();
                     System.IO.MemoryStream st=new System.IO.MemoryStream(ds.BinDump);
                     Object ret=bf.Deserialize(st);
                     st.Close();
@@ -253,8 +252,8 @@ namespace A
                             type=assembly.GetType(ds.TypeName,false,true);
                             if(type!=null)break;
                         }
-                    // only the types a data set holds are built (ItemBinder.IsItemType)
-                    if(type== null || !ItemBinder.IsItemType(type))return null;
+                    // only the types a data set holds are built (ItemDataSetBinder.IsItemType)
+                    if(type== null || !Arction.RenderingDefinitions.ItemDataSetBinder.IsItemType(type))return null;
                     object tempsample=null ;
                     try
                     {
@@ -397,40 +396,13 @@ namespace A
             public static ItemDataSet LoadFromStream(System.IO.Stream fromfile)
             {
                 BinaryFormatter  bf=new BinaryFormatter ();
-                bf.Binder=new ItemBinder();
+                bf.Binder=new Arction.RenderingDefinitions.ItemDataSetBinder();
                 ItemDataSet temp=(bf.Deserialize(fromfile)) as ItemDataSet;
                 return temp;
             }
 
         }
 
-
-        /// <summary>
-        /// Lets the binary formatter build only the types a data set holds; a stream that names any
-        /// other type is refused
-        /// </summary>
-        private sealed class ItemBinder:SerializationBinder
-        {
-            public override Type BindToType(string assemblyName, string typeName)
-            {
-                Type type=Type.GetType(typeName+", "+assemblyName,false);
-                if(type==null || !IsItemType(type))
-                    throw new SerializationException("An item data set does not hold the type "+typeName+".");
-                return type;
-            }
-
-            /// <summary>
-            /// the types of the chart's own assemblies, value types, strings, and arrays and collections of these
-            /// </summary>
-            internal static bool IsItemType(Type type)
-            {
-                if(type.IsArray)return IsItemType(type.GetElementType());
-                if(type.IsGenericType && !type.GetGenericArguments().All(IsItemType))return false;
-                return type.IsValueType || type==typeof(string)
-                    || type.Namespace=="System.Collections" || type.Namespace=="System.Collections.Generic"
-                    || type.Assembly.GetName().Name.StartsWith("Arction.");
-            }
-        }
 
         #endregion  SERIALIZTION
 

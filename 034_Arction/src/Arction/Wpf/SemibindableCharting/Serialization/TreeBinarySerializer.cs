@@ -1,7 +1,6 @@
 namespace Arction.Wpf.SemibindableCharting.Serialization
 {
     using System;
-    using System.Runtime.Serialization;
     using System.Runtime.Serialization.Formatters.Binary;
     using System.IO;
     using System.Reflection;
@@ -158,7 +157,7 @@ namespace Arction.Wpf.SemibindableCharting.Serialization
             if (root.BinDump != null)
             {
                 BinaryFormatter bf = new BinaryFormatter();
-                bf.Binder = new ItemBinder();
+                bf.Binder = new Arction.RenderingDefinitions.ItemDataSetBinder();
                 MemoryStream ms = new MemoryStream(root.BinDump);
                 object o = bf.Deserialize(ms);
                 ms.Close();
@@ -181,8 +180,8 @@ namespace Arction.Wpf.SemibindableCharting.Serialization
                             break;
                     }
                 }
-                // Only the types a data set holds are built (ItemBinder.IsItemType).
-                if (t == null || !ItemBinder.IsItemType(t))
+                // Only the types a data set holds are built (ItemDataSetBinder.IsItemType).
+                if (t == null || !Arction.RenderingDefinitions.ItemDataSetBinder.IsItemType(t))
                     return null;
                 object o = null;
                 try
@@ -216,36 +215,6 @@ namespace Arction.Wpf.SemibindableCharting.Serialization
         #endregion
 
         #region Helpers
-        /// <summary>
-        /// Lets the binary formatter build only the types a data set holds; a stream that names any
-        /// other type is refused.
-        /// </summary>
-        sealed class ItemBinder : SerializationBinder
-        {
-            public override Type BindToType(string assemblyName, string typeName)
-            {
-                Type type = Type.GetType(typeName + ", " + assemblyName, false);
-                if (type == null || !IsItemType(type))
-                    throw new SerializationException("An item data set does not hold the type " + typeName + ".");
-                return type;
-            }
-
-            /// <summary>
-            /// The types of the chart's own assemblies, value types, strings, and arrays and
-            /// collections of these.
-            /// </summary>
-            internal static bool IsItemType(Type type)
-            {
-                if (type.IsArray)
-                    return IsItemType(type.GetElementType());
-                if (type.IsGenericType && !Array.TrueForAll(type.GetGenericArguments(), IsItemType))
-                    return false;
-                return type.IsValueType || type == typeof(string)
-                    || type.Namespace == "System.Collections" || type.Namespace == "System.Collections.Generic"
-                    || type.Assembly.GetName().Name.StartsWith("Arction.");
-            }
-        }
-
         static bool GetItemDump(object item, out byte[] dump)
         {
             // Stays null when serialization throws, and the method then returns false.
