@@ -222,9 +222,9 @@ namespace Arction.WinForms.Charting.Views.ViewXY
 								xRange = axisX.m_dMaximum - axisX.m_dMinimum;
 								yRange = axisY.m_dMaximum - axisY.m_dMinimum;
 								// A zero Y range keeps the previous ratio. For example, sizeRatio
-								// 2, X 0..10 and Y 0..5 give 2 * 10 / 5 = 4.
+								// 2, X 0..10 and Y 0..5 give 10 / 5 / 2 = 1.
 								if(yRange != 0)
-									this.m_dManualAspectRatioWH = sizeRatio * xRange / yRange;
+									this.m_dManualAspectRatioWH = xRange / yRange / sizeRatio;
 							}
 						}
 					}

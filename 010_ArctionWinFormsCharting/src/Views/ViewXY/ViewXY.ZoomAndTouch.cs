@@ -358,8 +358,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 						}
 
 						if ( m_zoomPanOptions.m_bRectangleZoomAboutOrigin ) {
-							xAxis.targetMinimum = dZoomedXVal2;
-							xAxis.targetMaximum = xAxis.m_dZoomOrigin + ( xAxis.m_dZoomOrigin - dZoomedXVal2 );
+							xAxis.targetMinimum = Math.Min( dZoomedXVal1, dZoomedXVal2 );
+							xAxis.targetMaximum = xAxis.m_dZoomOrigin + ( xAxis.m_dZoomOrigin - xAxis.targetMinimum );
 						}
 					} else {
 						xAxis.targetMinimum = xAxis.m_dMinimum;
@@ -378,8 +378,8 @@ namespace Arction.WinForms.Charting.Views.ViewXY {
 						}
 
 						if ( m_zoomPanOptions.m_bRectangleZoomAboutOrigin ) {
-							yAxis.targetMinimum = dZoomedYVal1;
-							yAxis.targetMaximum = yAxis.m_dZoomOrigin + ( yAxis.m_dZoomOrigin - dZoomedYVal1 );
+							yAxis.targetMinimum = Math.Min( dZoomedYVal1, dZoomedYVal2 );
+							yAxis.targetMaximum = yAxis.m_dZoomOrigin + ( yAxis.m_dZoomOrigin - yAxis.targetMinimum );
 						}
 					} else {
 						yAxis.targetMinimum = yAxis.m_dMinimum;

@@ -470,6 +470,7 @@ namespace Arction.Wpf.Charting.Views.View3D
             internal float K;
             internal float L;
             internal float M;
+            internal AxisY3D N;
             internal AxisX3D O;
             internal AxisZ3D P;
             internal double Q;

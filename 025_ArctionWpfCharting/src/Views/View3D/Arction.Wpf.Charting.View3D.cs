@@ -65,6 +65,7 @@ namespace Arction.Wpf.Charting.Views.View3D
 			// other axis types fails here with an invalid cast.
 			help.O = (AxisX3D) series.CF;
 			var tempVar = (AxisY3D) series.DF;
+			help.N = tempVar;
 			help.P = (AxisZ3D) series.EF;
 			help.Q = m_dimensions.m_fX;
 			help.T = m_dimensions.m_fY;

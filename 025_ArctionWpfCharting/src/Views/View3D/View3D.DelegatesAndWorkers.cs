@@ -107,7 +107,7 @@ namespace Arction.Wpf.Charting.Views.View3D
                         y3D = (float)(-T / 2d + (y - AB) * DB);
                 }
                 else
-                    y3D = O.EMC(y, (float)T);
+                    y3D = N.EMC(y, (float)T);
 
                 float z3D;
                 if (KB)

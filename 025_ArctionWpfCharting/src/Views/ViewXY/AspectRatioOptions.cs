@@ -322,9 +322,10 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                     double yAxisLen = axisY.m_dMaximum - axisY.m_dMinimum;
                     if (yAxisLen != 0)
                     {
-                        // Ratio scaled by the axis ranges: KS 800, JS 400, x range 0..10, y range
-                        // 0..5 gives 2 * 10 / 5 = 4. A zero y range leaves the old value.
-                        m_dManualAspectRatioWH = aspectRatio * xAxisLen / yAxisLen;
+                        // Axis range ratio over the render size ratio, so Manual keeps the current
+                        // layout: KS 800, JS 400, x range 0..10, y range 0..5 gives 10 / 5 / 2 = 1.
+                        // A zero y range leaves the old value.
+                        m_dManualAspectRatioWH = xAxisLen / yAxisLen / aspectRatio;
                     }
                 }
             }

@@ -614,8 +614,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
                         axisX273.KPC(X273, out dTmp, false);
                         axisX273.KPC(Right273, out dMinX, false);
 
-                        // The ordered pair set here is overwritten right below by the about-origin
-                        // branch.
+                        // With zooming about the origin, the ordered minimum is kept and the maximum
+                        // is mirrored from it across the origin.
                         if (dTmp < dMinX)
                         {
                             axisX273.EG = dTmp;
@@ -627,8 +627,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
                         if (m_zoomPanOptions.m_bRectangleZoomAboutOrigin)
                         {
-                            axisX273.EG = dTmp;
-                            axisX273.FG = axisX273.m_dZoomOrigin + (axisX273.m_dZoomOrigin - dTmp);
+                            axisX273.EG = Math.Min(dTmp, dMinX);
+                            axisX273.FG = axisX273.m_dZoomOrigin + (axisX273.m_dZoomOrigin - axisX273.EG);
                         }
 
                     }
@@ -661,8 +661,8 @@ namespace Arction.Wpf.Charting.Views.ViewXY
 
                         if (m_zoomPanOptions.m_bRectangleZoomAboutOrigin)
                         {
-                            axisY273.EG = dTmp;
-                            axisY273.FG = axisY273.m_dZoomOrigin + (axisY273.m_dZoomOrigin - dTmp);
+                            axisY273.EG = Math.Min(dTmp, dMinY);
+                            axisY273.FG = axisY273.m_dZoomOrigin + (axisY273.m_dZoomOrigin - axisY273.EG);
                         }
 
                     }

@@ -113,9 +113,9 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
                     // A zero Y span would divide by zero; the previous ratio is kept instead.
                     if (dY != 0)
                     {
-                        // Width/height ratio that keeps the current axis ranges undistorted: view
-                        // height/width times X span over Y span. E.g. 400/800 * 10 / 2 = 2.5.
-                        m_dManualAspectRatioWH = ((dView * dX) / dY);
+                        // Width/height ratio that keeps the current axis ranges undistorted: X span
+                        // over Y span, divided by view width/height. E.g. 10 / 2 / (800/400) = 2.5.
+                        m_dManualAspectRatioWH = ((dX / dY) / dView);
                     }                    
                 }
             }

@@ -373,7 +373,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
         /// <summary>
         /// While the mode is Off and the ratio was never set by hand, derives the manual ratio from
         /// the chart size and the chosen axes' ranges. Example: an 800x400 chart, an x range of 10
-        /// and a y range of 5 give 2 * 10 / 5 = 4.
+        /// and a y range of 5 give 10 / 5 / 2 = 1.
         /// </summary>
         internal void UpdateAspectRatioProperty()
         {
@@ -401,7 +401,7 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
                 double dYDiff = yAxis.m_dMaximum - yAxis.m_dMinimum;
                 // A zero y range would divide by zero, so the previous ratio is kept.
                 if (dYDiff != 0.0)
-                    this.m_dManualAspectRatioWH = (chartWH * dXDiff) / dYDiff;
+                    this.m_dManualAspectRatioWH = (dXDiff / dYDiff) / chartWH;
             }
         }
 

@@ -532,12 +532,12 @@ namespace Arction.Wpf.SemibindableCharting.Views.ViewXY
 						axisX.FG = valueXFrom;
 					}
 
-					// When zooming about the origin, the final EG uses the value at xCoord1 and
-					// is not reordered. The ordered values set just above are overwritten.
+					// When zooming about the origin, EG keeps the ordered minimum and FG is
+					// mirrored from it across the origin.
 					if(m_zoomPanOptions.m_bRectangleZoomAboutOrigin)
 					{
-						axisX.EG = valueXFrom;
-						axisX.FG = axisX.m_dZoomOrigin + (axisX.m_dZoomOrigin - valueXFrom);
+						axisX.EG = Math.Min(valueXFrom, valueXTo);
+						axisX.FG = axisX.m_dZoomOrigin + (axisX.m_dZoomOrigin - axisX.EG);
 					}
 				}
 				else
@@ -565,8 +565,8 @@ namespace Arction.Wpf.SemibindableCharting.Views.ViewXY
 
 					if(m_zoomPanOptions.m_bRectangleZoomAboutOrigin)
 					{
-						axisY.EG = valueYFrom;
-						axisY.FG = axisY.m_dZoomOrigin + (axisY.m_dZoomOrigin - valueYFrom);
+						axisY.EG = Math.Min(valueYFrom, valueYTo);
+						axisY.FG = axisY.m_dZoomOrigin + (axisY.m_dZoomOrigin - axisY.EG);
 					}
 				}
 				else
