@@ -15,7 +15,7 @@ namespace Arction.Wpf.BindableCharting.Internal
       // This instance takes its limit from Control as it is at this point, and later changes to
       // ParallelizationEnabled do not update it.
       ParallelOptions = new LimitedParallelOptions();
-      ParallelizationEnabled = false;
+      ParallelizationEnabled = true;
     }
 
     private static bool parallelizationEnabled;
@@ -28,9 +28,9 @@ namespace Arction.Wpf.BindableCharting.Internal
       set
       {
         parallelizationEnabled = value;
-        // Enabling stores 1, which makes every LimitedParallelOptions created afterwards run on
-        // one thread. Disabling stores -1, which leaves the default or source limit unchanged.
-        Control.MaxDegreeOfParallelism = value ? 1 : -1;
+        // Disabling stores 1, which makes every LimitedParallelOptions created afterwards run on
+        // one thread. Enabling stores -1, which leaves the default or source limit unchanged.
+        Control.MaxDegreeOfParallelism = value ? -1 : 1;
       }
     }
 
@@ -64,7 +64,7 @@ namespace Arction.Wpf.BindableCharting.Internal
   }
 
   /// <summary>
-  /// Useful for debugging engine-side concurrency bugs: one can limit global concurrency to one thread by using Parallelization.ParallelizationEnabled.
+  /// Useful for debugging engine-side concurrency bugs: one can limit global concurrency to one thread by setting Parallelization.ParallelizationEnabled to false.
   /// </summary>
   internal class LimitedParallelOptions : ParallelOptions
   {

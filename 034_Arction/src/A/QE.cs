@@ -213,6 +213,10 @@ namespace A
                                         flag3 = false;
                                     }
                                 }
+                                else
+                                {
+                                    flag3 = xmlReader4.ReadToNextSibling("zoom_copyright");
+                                }
                             }
                             xmlReader4.MoveToElement();
                             bool flag4 = xmlReader4.ReadToDescendant("copyright");

@@ -17,16 +17,16 @@ namespace A
 			_parallelOptions = new LimitedParallelOptions();
 			// Setting the property also writes Current.MaxDegreeOfParallelism, so Current must be
 			// created first.
-			MultiThreadingEnabled = false; // after this point the static settings must always be valid
+			MultiThreadingEnabled = true; // after this point the static settings must always be valid
 		}
 
 		// update this when adding new settings to struct ThreadingSettings
 		internal static bool MultiThreadingEnabled
 		{
 			get { return _multiThreadingEnabled; }
-			// True maps to 1 and false to -1, and -1 is treated by LimitedParallelOptions as no
+			// True maps to -1 and false to 1, and -1 is treated by LimitedParallelOptions as no
 			// limit.
-			set { _multiThreadingEnabled = value; Current.MaxDegreeOfParallelism = value == true ? 1 : -1; }
+			set { _multiThreadingEnabled = value; Current.MaxDegreeOfParallelism = value == true ? -1 : 1; }
 		}
 		internal static ParallelOptions GetParallelOptions
 		{

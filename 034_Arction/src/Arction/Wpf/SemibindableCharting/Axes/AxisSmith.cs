@@ -368,11 +368,11 @@ namespace Arction.Wpf.SemibindableCharting.Axes
                             // once its values have been copied into the draw data.
                             if (gridItem.CustomLine != null)
                                 lineStyle.Dispose();
-
-                            realLineStyle.Dispose();
-                            imgLineStyle.Dispose();
                         }
                     }
+                    // The shared row styles are disposed once all items are built.
+                    realLineStyle.Dispose();
+                    imgLineStyle.Dispose();
 
                     m_GridOptionsReal.m_bIsGridlineSettingsDirty = false;
                     m_GridOptionsImg.m_bIsGridlineSettingsDirty = false;

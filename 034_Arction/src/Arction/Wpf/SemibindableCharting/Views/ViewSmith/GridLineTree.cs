@@ -109,10 +109,9 @@ namespace Arction.Wpf.SemibindableCharting.Views.ViewSmith
 				if (m_dRefValue != value)
 				{
 					m_dRefValue = value;
-					// With normalized values the reference value does not affect the grid values,
-					// so no rebuild is needed.
-					if (!m_bNormedValues)
-						m_bValuesDirty = true;
+					// The root value is rounded in absolute units, so the grid values follow the
+					// reference value even when normalized values are shown.
+					m_bValuesDirty = true;
 				}
 			}
 		}
