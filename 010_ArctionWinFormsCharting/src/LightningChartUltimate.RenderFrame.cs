@@ -72,9 +72,6 @@ namespace Arction.WinForms.Charting
 			catch(Exception ex)
 			{ return; }
 
-			// The finally block only cleans up when no exception escaped. After a rethrow, SE,
-			// m_bWaitingForFrame and UE stay as they were.
-			bool faulted = false;
 			try
 			{
 				// Handle disposing situations - external objects might have been disposed...
@@ -969,25 +966,17 @@ namespace Arction.WinForms.Charting
 
 				this.XE = false;
 			}
-			catch
-			{
-				faulted = true;
-				throw;
-			}
 			finally
 			{
-				if (!faulted)
+				this.m_bWaitingForFrame = false;
+				if (this.SE == GC.H)
 				{
-					this.m_bWaitingForFrame = false;
-					if (this.SE == GC.H)
-					{
-						this.SE = GC.A;
-					}
+					this.SE = GC.A;
+				}
 
-					if (this.UE.IsHeld)
-					{
-						this.UE.Exit();
-					}
+				if (this.UE.IsHeld)
+				{
+					this.UE.Exit();
 				}
 			}
 		}

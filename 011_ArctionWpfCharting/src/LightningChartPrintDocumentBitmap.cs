@@ -163,8 +163,8 @@ namespace Arction.Wpf.Charting
         }
 
         /// <summary>
-        /// Stores the options for one print run, then prints synchronously. Exceptions from Print
-        /// are swallowed, so a failed print leaves no error for the caller.
+        /// Stores the options for one print run, then prints synchronously. An exception from Print
+        /// reaches the caller.
         /// </summary>
         internal void UpdateParameters(ImageType imageType, bool printRemoveBackground, bool printRemoveGraphBackground, bool useTempPageSettings, string header, string footer, bool withMargins, PageSettings pageSettings)
         {
@@ -192,14 +192,7 @@ namespace Arction.Wpf.Charting
             // run.
             m_settings = (PageSettings)pageSettings.Clone();
 
-            try
-            {
-                m_printDocument.Print();
-            }
-            catch (Exception)
-            {
-                //do nothing
-            }
+            m_printDocument.Print();
 
         }
 

@@ -231,9 +231,11 @@ namespace Arction.Wpf.Charting
                         #endregion
                         m_bTriggerGDIRender = false;
                         // Runs in finally, so the completion callback fires on success, on
-                        // cancellation and on failure.
+                        // cancellation and on failure, and a failed export leaves no frame
+                        // waiting.
                         if (m_bUseRenderCompletedAction && m_actionRenderCompleted != null)
                             m_actionRenderCompleted();
+                        m_bWaitingForFrame = false;
                     }
 
 
@@ -933,9 +935,26 @@ namespace Arction.Wpf.Charting
                         if (afterRenderEvent.m_eventDelegate != null)
                         {
                             // On the Dispatcher thread handlers run synchronously; from any other
-                            // thread they are posted to it.
+                            // thread they are posted to it. A handler that throws sets the render
+                            // result back to Ready (as after a drawn frame) before the exception
+                            // leaves, so later frames are not dropped.
                             if (onUsersOwnThread)
-                                afterRenderEvent.m_eventDelegate.DynamicInvoke(afterRenderEvent.m_eventArgs);
+                            {
+                                try
+                                {
+                                    afterRenderEvent.m_eventDelegate.DynamicInvoke(afterRenderEvent.m_eventArgs);
+                                }
+                                catch
+                                {
+                                    lock (m_RenderLockObject)
+                                    {
+                                        if (m_renderResult == LcuRenderResult.Rendering)
+                                            m_renderResult = LcuRenderResult.Ready;
+                                    }
+                                    m_bWaitingForFrame = false;
+                                    throw;
+                                }
+                            }
                             else
                                 this.Dispatcher.BeginInvoke(afterRenderEvent.m_eventDelegate, afterRenderEvent.m_eventArgs);
                             // After dispatch the cursor's stored value is forced to the event's

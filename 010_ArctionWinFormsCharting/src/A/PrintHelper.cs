@@ -194,11 +194,9 @@ namespace A
 			// A clone is kept so later changes to the caller's settings do not affect the queued
 			// print job.
 			m_pageSettings = (PageSettings)pageSettings.Clone();
-			try {
-				// Print raises QueryPageSettings and PrintPage, which do the rendering; exceptions
-				// from printing are swallowed.
-				m_printDocument.Print();
-			} catch (Exception) { }
+			// Print raises QueryPageSettings and PrintPage, which do the rendering; an exception
+			// from printing reaches the caller.
+			m_printDocument.Print();
 		}
 
 		// Creates printable graphics surface and backs up visual information

@@ -112,13 +112,7 @@ KeepAspectRatio=keepAspectRatio;
 // The settings are cloned so that later changes by the caller do not reach a print that is already
 // queued.
 m_pageSettings=(System.Drawing.Printing.PageSettings)pageSettings.Clone();
-try
-{
 m_printDocument.Print();
-}
-catch(System.Exception)
-{
-}
 }
 private void OnPrintPage(object sender, System.Drawing.Printing.PrintPageEventArgs e)
 {

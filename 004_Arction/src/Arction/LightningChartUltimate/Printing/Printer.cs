@@ -88,14 +88,8 @@ namespace Arction.LightningChartUltimate.Printing
 			m_footer = footer;
 			m_bKeepAspectRatio = keepAspectRatio;
 
-			try
-			{
-				// Print errors are discarded, so a failed print gives the caller no signal.
-				m_document.Print();
-			}
-			catch (Exception)
-			{
-			}
+			// A print error reaches the caller.
+			m_document.Print();
 		}
 
 		void DocumentPrintPage(object sender, PrintPageEventArgs e)

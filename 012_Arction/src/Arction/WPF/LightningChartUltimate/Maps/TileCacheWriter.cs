@@ -492,8 +492,8 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             {   
                 lock(tileObject.callbackLock)
                 {
-                    // After a failed save, the temp folder equals the caching folder and later
-                    // tiles are not written until a successful save clears it.
+                    // m_strTempCachingFolder is cleared after a failed save, so later tiles are
+                    // still written.
                     if(tileObject.m_bmp != null && m_strTempCachingFolder != m_strCachingFolder)
                     {
                         int countOfTries = 0;
@@ -555,9 +555,8 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             }
             catch(Exception except)
             {
-                // Any failure while saving marks the caching folder as failed; see the check
-                // before writing.
-                m_strTempCachingFolder = m_strCachingFolder;
+                // The failed-folder mark is cleared, so later tiles are still written.
+                m_strTempCachingFolder = null;
             }
             finally
             {

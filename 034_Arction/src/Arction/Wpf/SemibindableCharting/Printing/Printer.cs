@@ -169,18 +169,11 @@ namespace Arction.Wpf.SemibindableCharting.Printing
             m_bKeepAspectRatio = keepAspectRatio;
             // Cloned so later changes by the caller do not alter this job.
             // DocumentQueryPageSettings hands this copy to every page. A null pageSettings throws
-            // here, outside the try.
+            // here.
             m_pageSettings = (PageSettings)pageSettings.Clone();
 
-            // Any exception from printing is swallowed, so this method returns normally whether or
-            // not the job printed.
-            try
-            {
-                m_document.Print();
-            }
-            catch (System.Exception)
-            {
-            }
+            // An exception from printing reaches the caller.
+            m_document.Print();
         }
         #endregion
 
