@@ -57,6 +57,31 @@ namespace Arction.WinForms.Charting.Tests
         }
 
         /// <summary>
+        /// After the top preset, the front preset (0, 0, 0 degrees) turns a sideways drag about the front view's own up
+        /// axis: only RotationY changes (0.2 rad of drag, about 11.5 degrees). The camera is made without its
+        /// constructor; its change report stops at the ChartNode type initializer here, after the angles are set.
+        /// </summary>
+        [Fact]
+        public void SideDragAfterAPresetTurnsAboutThatPresetsUpAxis()
+        {
+            var camera = Uninitialized.Make<Camera3D>();
+            camera.m_target = Uninitialized.Make<PointFloatXYZ>();
+            camera.m_dRotationXMinimum = camera.m_dRotationYMinimum = camera.m_dRotationZMinimum = -720;
+            camera.m_dRotationXMaximum = camera.m_dRotationYMaximum = camera.m_dRotationZMaximum = 720;
+            camera.m_dViewDistance = 180;
+            camera.UpdateSceneSize(500, 1, 500);
+            camera.Init(PredefinedCamera.TopPerspectiveXZ);
+            camera.Init(PredefinedCamera.FrontPerspective);
+
+            camera.BeginMouseRotation(new Double2(0, 0));
+            Record.Exception(() => camera.MouseRotate(new Double2(0.2, 0)));
+
+            Assert.Equal(0, camera.m_dRotationX, 3);
+            Assert.Equal(0, camera.m_dRotationZ, 3);
+            Assert.Equal(0.2 * 180 / Math.PI, Math.Abs(camera.m_dRotationY), 3);
+        }
+
+        /// <summary>
         /// After a frame, the wheel's hit step finds the 3D X axis under the pointer: a view of the default 100 x 50 x 100 box
         /// in a 500 x 360 area, seen from (0, 0, -180) towards its centre (45 degree view angle), has its X axis at the
         /// bottom front edge (XY plane, Outside, 0.5 thick, nibs 2 x 1). Its boxes are made as the frame

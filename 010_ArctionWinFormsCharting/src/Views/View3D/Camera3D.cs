@@ -799,10 +799,10 @@ namespace Arction.WinForms.Charting.Views.View3D
 
             m_eOrientationMode = value;
 
-            // The pointer rotation axis is derived from the mode, so it is re-locked before the
-            // view matrix is rebuilt for the new mode.
-            LockPointerDeviceHorizRotationAxis();
+            // The pointer rotation axis is derived from the mode, so it is re-locked after the
+            // view matrix is rebuilt for the new mode (the ZXY_Extrinsic branch reads it).
             UpdateViewMatrix();
+            LockPointerDeviceHorizRotationAxis();
 
             OnPropertyChanged(this, this, 0u, "");
         }
@@ -1064,13 +1064,13 @@ namespace Arction.WinForms.Charting.Views.View3D
                     break;
             }
 
-            // The axis is locked from m_ViewMatrix, which is still the old matrix at this point.
-            // After UpdateViewMatrix the axis may therefore lag one update behind the preset.
-            LockPointerDeviceHorizRotationAxis();
             // Projection is rebuilt too, because presets can change the projection type and the
             // distance.
             UpdateProjectionMatrix();
             UpdateViewMatrix();
+            // The axis is locked after the view is rebuilt, because the ZXY_Extrinsic branch reads
+            // the preset's new view matrix.
+            LockPointerDeviceHorizRotationAxis();
         }
 
         #endregion

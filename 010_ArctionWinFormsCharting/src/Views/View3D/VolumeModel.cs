@@ -712,10 +712,10 @@ namespace Arction.WinForms.Charting.Views.View3D
             // scale, rotate and translate
             Matrix scaleMatrix = Matrix.Scaling( this.m_size.m_fWidth, this.m_size.m_fHeight, this.m_size.m_fDepth );
 
-            // With SharpDX's row-vector convention a point is rotated, then scaled by Size, then
-            // moved to the axis-mapped position. Changing the multiplication order changes where
-            // and how the volume appears.
-            m_modelMatrix = rotation * scaleMatrix * Matrix.Translation( pX, pY, pZ );
+            // With SharpDX's row-vector convention a point is scaled by Size, then rotated, then
+            // moved to the axis-mapped position, as the bounds below place the cube. Changing the
+            // multiplication order changes where and how the volume appears.
+            m_modelMatrix = scaleMatrix * rotation * Matrix.Translation( pX, pY, pZ );
         }
 
         /// <summary>The axes the model is bound to, under the 3D view's names.</summary>

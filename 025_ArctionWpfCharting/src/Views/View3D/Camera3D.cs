@@ -678,11 +678,11 @@ namespace Arction.Wpf.Charting.Views.View3D
 
             m_eOrientationMode = mode;
 
-            // The horizontal drag axis depends on the mode, so it is recomputed before the view is
-            // rebuilt.
-            LockPointerDeviceHorizRotationAxis();
-
+            // The horizontal drag axis depends on the mode, so it is recomputed after the view is
+            // rebuilt (the ZXY_Extrinsic branch reads the view matrix).
             cameraTryUpdate();
+
+            LockPointerDeviceHorizRotationAxis();
             onDataChanged(this, this, 0, "");
         }
 
@@ -905,11 +905,11 @@ namespace Arction.Wpf.Charting.Views.View3D
                     break;
             }
 
-            // Order matters: the drag axis is read from the old view matrix, the projection uses
-            // the new distance and projection type, and only then is the view rebuilt.
-            LockPointerDeviceHorizRotationAxis();
+            // Order matters: the projection uses the new distance and projection type, then the
+            // view is rebuilt, and only then is the drag axis read from the new view matrix.
             initProjectionMatrices();
             cameraTryUpdate();
+            LockPointerDeviceHorizRotationAxis();
         }
 
         private void onCameraPropertyChanged()
