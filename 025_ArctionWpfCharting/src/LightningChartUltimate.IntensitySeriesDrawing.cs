@@ -699,6 +699,7 @@ namespace Arction.Wpf.Charting
 							rectf.Height = rectf.Height / 2;
 							objCorrectTextStencil = m_rd.MakeRectangleRotatedDrawData(rectf, series.m_listContourLabelsDraw2[i].m_dAngle, Color.White);
 							m_rd.ClearDataFromStencil(objCorrectTextStencil);
+							Arction.RenderingEngine.DrawData.DisposeAndNull(ref objCorrectTextStencil);
 						}
 						Arction.RenderingEngine.DrawData.DisposeAndNull(ref objCorrectTextStencil);
 

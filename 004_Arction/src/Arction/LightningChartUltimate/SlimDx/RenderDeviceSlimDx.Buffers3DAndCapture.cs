@@ -191,12 +191,11 @@ namespace Arction.LightningChartUltimate.SlimDx
 			{
 				//check if current buffer is smaller than required in size
 				IndexBufferDescription description = iBuffer.Description;
-				// A reused buffer keeps the index width it was created with, so switching between
-				// 16 and 32-bit data on the same buffer relies on a size mismatch forcing a new
-				// one.
-				if (description.SizeInBytes < iBufferSizeInBytes)
+				// A reused buffer keeps the index width it was created with, so a buffer of the
+				// other width is replaced as well.
+				if (description.SizeInBytes < iBufferSizeInBytes || description.Format != (use16Bit ? Format.Index16 : Format.Index32))
 				{
-					//too small -> dispose and replace by a bigger one
+					//too small or other index width -> dispose and replace
 					iBuffer.Dispose();
 					iBuffer = null;
 					bNewBufferRequired = true;

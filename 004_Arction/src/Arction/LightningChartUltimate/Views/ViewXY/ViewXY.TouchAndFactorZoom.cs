@@ -753,13 +753,24 @@ namespace Arction.LightningChartUltimate.Views.ViewXY
                                     if (axisY.m_bZoomingEnabled)
                                     {
                                         // With Stacked or Segmented layout and more than one Y
-                                        // axis, each enabled axis has both ends divided by the
-                                        // factor. This zooms about value 0, not about the pointer.
-                                        // Example: 10..50 with factor 2 becomes 5..25. Alt (when
+                                        // axis, each enabled axis zooms about its own middle (the
+                                        // log middle on a logarithmic axis), not about the pointer.
+                                        // Example: 10..50 with factor 2 becomes 20..40. Alt (when
                                         // enabled) or segmentOnly falls back to zooming only the
                                         // segment under the pointer.
-                                        axisY.IF = axisY.m_dMinimum / factor;
-                                        axisY.JF = axisY.m_dMaximum / factor;
+                                        if (axisY.m_scaleType == ScaleType.Linear)
+                                        {
+                                            double middle = (axisY.m_dMinimum + axisY.m_dMaximum) / 2.0;
+                                            double halfRange = (axisY.m_dMaximum - axisY.m_dMinimum) / factor / 2.0;
+                                            axisY.IF = middle - halfRange;
+                                            axisY.JF = middle + halfRange;
+                                        }
+                                        else
+                                        {
+                                            double middle = Math.Sqrt(axisY.m_dMinimum * axisY.m_dMaximum);
+                                            axisY.IF = middle * Math.Pow(axisY.m_dMinimum / middle, 1.0 / factor);
+                                            axisY.JF = middle * Math.Pow(axisY.m_dMaximum / middle, 1.0 / factor);
+                                        }
                                     }
                                 }
                                 allYAxesZoomed = true;

@@ -1047,8 +1047,8 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
 					// Определяем, является ли Alt зажатым
 					bool bAlt = m_zoomPanOptions.m_bAltEnabled && (m_pnMain.GetModifierKeysCached() & ModifierKeys.Alt) != 0;
 					// With more than one Y axis stacked or segmented, and neither Alt nor a forced
-					// segment zoom, every Y axis is scaled about zero and not about the cursor.
-					// Example: 10..50 at factor 2 becomes 5..25.
+					// segment zoom, every Y axis is zoomed about its own middle (the log middle on a
+					// logarithmic axis) and not about the cursor. Example: 10..50 at factor 2 becomes 20..40.
 					if (bAlt == false &&
 						(m_axisLayout.m_YAxesLayout == YAxesLayout.Stacked ||
 						m_axisLayout.m_YAxesLayout == YAxesLayout.Segmented) &&
@@ -1064,8 +1064,19 @@ namespace Arction.WPF.LightningChartUltimate.Views.ViewXY
 						{
 							if (axis.m_bZoomingEnabled)
 							{
-								axis.m_dZoomMinimum = axis.m_dMinimum / zoomFactor;
-								axis.m_dZoomMaximum = axis.m_dMaximum / zoomFactor;
+								if (axis.m_scaleType == ScaleType.Linear)
+								{
+									double dMiddle = (axis.m_dMinimum + axis.m_dMaximum) / 2.0;
+									double dHalfRange = (axis.m_dMaximum - axis.m_dMinimum) / zoomFactor / 2.0;
+									axis.m_dZoomMinimum = dMiddle - dHalfRange;
+									axis.m_dZoomMaximum = dMiddle + dHalfRange;
+								}
+								else
+								{
+									double dMiddle = Math.Sqrt(axis.m_dMinimum * axis.m_dMaximum);
+									axis.m_dZoomMinimum = dMiddle * Math.Pow(axis.m_dMinimum / dMiddle, 1.0 / zoomFactor);
+									axis.m_dZoomMaximum = dMiddle * Math.Pow(axis.m_dMaximum / dMiddle, 1.0 / zoomFactor);
+								}
 							}
 						}
 					}
