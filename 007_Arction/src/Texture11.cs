@@ -81,16 +81,22 @@ internal partial class Texture11 : Arction.RenderingEngine.TextureUVBase {
         return texture;
     }
     public override unsafe void UpdateFromStream(System.IO.Stream stream) {
-        if (texture != null) {
-            ReleaseTexture(false);
-        }
-        byte[] data = new byte[stream.Length];
-        stream.Read(data, 0, (int)stream.Length);
-        fixed (void* dataPointer = &data[0]) {
-            System.IntPtr pointer = new System.IntPtr(dataPointer);
-            texture = SharpDX.CppObject.FromPointer<SharpDX.Direct3D11.Texture2D>(pointer);
+        // The stream holds an image file: its decoded BGRA pixels fill a new texture of the old one's device, format
+        // and use, at the image's size.
+        Arction.RenderingEngine.BitmapDataWinForms image = new Arction.RenderingEngine.BitmapDataWinForms(stream);
+        SharpDX.Direct3D11.Texture2DDescription description = texture.Description;
+        description.Width = (int)image.GetSize().Width;
+        description.Height = (int)image.GetSize().Height;
+        using (SharpDX.Direct3D11.Device device = texture.Device) {
+            if (texture != null) {
+                ReleaseTexture(false);
+            }
+            fixed (byte* dataPointer = image.GetData(true)) {
+                texture = new SharpDX.Direct3D11.Texture2D(device, description, new SharpDX.DataRectangle(new System.IntPtr(dataPointer), image.GetStride()));
+            }
         }
         ownsReference = true;
+        UpdateSize();
     }
     public override void UpdateFromObject() {
         throw new System.Exception(StringResources.Get(22015));

@@ -52,6 +52,11 @@ namespace Arction.RenderingEngine11
 				result.VSSetConstantBuffer[regularVertCount + i].WorldNormal =
                     new Vector4(aGridWallVerts[i].Z, 0f, 0f, -1f);
 			});
+			// The vertices themselves (position, computed normal, color), the wall ones after the regular ones.
+			result.m_vector4ColorVertices = new tgkxq[regularVertCount + wallVertCount];
+			NormalVertexFiller filler = new NormalVertexFiller { Data = result, FirstPoints = aRegularVerts, SecondOffset = regularVertCount, SecondPoints = aGridWallVerts };
+			Parallel.For(0, regularVertCount, ParallelUtils.Options, filler.FillFirst);
+			Parallel.For(0, wallVertCount, ParallelUtils.Options, filler.FillSecond);
 			result.VertexCount = regularVertCount + wallVertCount;
 			// The stride of 28 bytes must match the vertex layout used for PerVertexNoTexturing
 			// drawing.

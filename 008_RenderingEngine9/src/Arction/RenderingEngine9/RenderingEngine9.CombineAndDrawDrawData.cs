@@ -580,7 +580,10 @@ namespace Arction.RenderingEngine9
             int count = list.Count;
             // With one valid batch there is nothing to merge, so only the shift is applied.
             if (count == 1)
-                return this.ShiftDataX(listData, oldShiftX);
+            {
+                listData.Clear();
+                return this.ShiftDataX(new List<Arction.RenderingEngine.DrawData>(list), oldShiftX);
+            }
             listData.Clear();
             listData = null;
             DrawData2D drawData2D1 = list[0];
