@@ -684,13 +684,13 @@ namespace ComponentAnalysisEditor
                             {
                                 double K1 = double.Parse(cells_Summary[i - 1, o + def_comment].Text);
                                 double k2 = double.Parse(cells_Summary[i, o + def_comment].Text);
-                                if ((K1 * maxValue_2 <= k2) && (K1 * minValue_2 >= k2))
+                                if ((K1 * minValue_2 <= k2) && (K1 * maxValue_2 >= k2))
                                 {
 
                                 }
                                 else
                                 {
-                                    if ((K1 * maxValue_2 * 0.5 <= k2) && (K1 * minValue_2 >= k2 * 1.5))
+                                    if ((K1 * minValue_2 * 0.5 <= k2) && (K1 * maxValue_2 >= k2 * 1.5))
                                     {
                                         cells_Summary[i - 1, o + def_comment].Interior.Color = SpreadsheetGear.Color.FromArgb(255, 255, 80);
                                     }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Xml.Linq;
 using BRANELOR.Cyrarex.AnalysisExecutionEngine;
@@ -295,6 +296,28 @@ namespace AnalysisExecutionEngine.Tests
             ThreadPool.QueueUserWorkItem(state => { Thread.Sleep(500); callbacks.UnregisterClient(uri); });
             Assert.True(callbacks.WaitForCompletion(10000));
             silent.Stop();
+        }
+
+        [Fact]
+        public void AStopDuringTheStartupWaitEndsTheWorker()
+        {
+            // A manager of its own, without jobs, as Start leaves it: its worker is queued and waits
+            // before the worker thread is made. Stop2 comes within that wait.
+            ExecutionManager manager = (ExecutionManager)Activator.CreateInstance(typeof(ExecutionManager), true);
+            MethodInfo run = typeof(ExecutionManager).GetMethod("_run", BindingFlags.NonPublic | BindingFlags.Instance);
+            Thread starting = new Thread(() => run.Invoke(manager, null));
+            starting.Start();
+            manager.Stop2();
+            manager.SignalWorker();
+            Assert.True(starting.Join(10000));
+            try
+            {
+                Assert.True(EngineFixture.WaitFor(() => !manager.IsWorkerRunning()), "the worker went on after Stop2");
+            }
+            finally
+            {
+                manager.Stop2();
+            }
         }
     }
 }

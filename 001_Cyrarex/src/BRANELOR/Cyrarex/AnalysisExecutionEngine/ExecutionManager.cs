@@ -459,11 +459,9 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
     {
       using (GetLock().WaitToWrite())
       {
-        if (IsWorkerRunning())
-        {
-          // Only asks the loop to exit; the worker sets _thread to null itself when it ends.
-          _stop = true;
-        }
+        // Only asks the loop to exit, also while _run still waits to make the worker thread; the
+        // worker sets _thread to null itself when it ends.
+        _stop = true;
 
         // Monitors are detached before the caches are cleared so no element stays attached after
         // removal.
