@@ -88,9 +88,7 @@ internal partial class Texture11 : Arction.RenderingEngine.TextureUVBase {
         description.Width = (int)image.GetSize().Width;
         description.Height = (int)image.GetSize().Height;
         using (SharpDX.Direct3D11.Device device = texture.Device) {
-            if (texture != null) {
-                ReleaseTexture(false);
-            }
+            ReleaseTexture(false);
             fixed (byte* dataPointer = image.GetData(true)) {
                 texture = new SharpDX.Direct3D11.Texture2D(device, description, new SharpDX.DataRectangle(new System.IntPtr(dataPointer), image.GetStride()));
             }

@@ -67,38 +67,31 @@ namespace Arction.Wpf.Charting
             // A false result means the capture or postponed-frame path has already released the
             // lock and reset the status itself. In that case the clean-up and the map update below
             // must not run. An exception from the frame (a failed export, a throwing event handler)
-            // gets the same clean-up before it is passed on, so later frames are not locked out.
+            // gets the clean-up before it is passed on, so later frames are not locked out.
+            bool bCleanUp = true;
             try
             {
-                if (!RenderLockedFrame())
+                bCleanUp = RenderLockedFrame();
+            }
+            finally
+            {
+                if (bCleanUp)
                 {
-                    return;
+                    m_bWaitingForFrame = false;
+                    if (m_eStatus == LightningChartStatus.Drawing)
+                    {
+                        m_eStatus = LightningChartStatus.Idle;
+                    }
+
+                    if (m_frameLock.IsHeld)
+                    {
+                        m_frameLock.Exit();
+                    }
                 }
             }
-            catch
+            if (!bCleanUp)
             {
-                m_bWaitingForFrame = false;
-                if (m_eStatus == LightningChartStatus.Drawing)
-                {
-                    m_eStatus = LightningChartStatus.Idle;
-                }
-
-                if (m_frameLock.IsHeld)
-                {
-                    m_frameLock.Exit();
-                }
-                throw;
-            }
-
-            m_bWaitingForFrame = false;
-            if (m_eStatus == LightningChartStatus.Drawing)
-            {
-                m_eStatus = LightningChartStatus.Idle;
-            }
-
-            if (m_frameLock.IsHeld)
-            {
-                m_frameLock.Exit();
+                return;
             }
 
             if (m_chartType == ActiveView.ViewXY)

@@ -241,7 +241,6 @@ namespace Arction.Wpf.Charting
 
 
                     m_iForcedRenderCount = 0;
-                    m_bWaitingForFrame = false;
 
                     return;
                 }

@@ -75,8 +75,6 @@ namespace Arction.WPF.LightningChartUltimate.Maps
         [NonSerialized]
         TileLayer.LayerType layerType;
         [NonSerialized]
-        string m_strTempCachingFolder;
-        [NonSerialized]
         string m_strCachingFolder;
         [NonSerialized]
         double m_dPercDone = 0.0;
@@ -492,9 +490,8 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             {   
                 lock(tileObject.callbackLock)
                 {
-                    // m_strTempCachingFolder is cleared after a failed save, so later tiles are
-                    // still written.
-                    if(tileObject.m_bmp != null && m_strTempCachingFolder != m_strCachingFolder)
+                    // A failed save does not stop later saves; each tile is tried on its own.
+                    if(tileObject.m_bmp != null && m_strCachingFolder != null)
                     {
                         int countOfTries = 0;
                         
@@ -537,8 +534,6 @@ namespace Arction.WPF.LightningChartUltimate.Maps
                         fs.Close();
                         fs = null;
 
-                        m_strTempCachingFolder = null;
-
                         m_intCalculatedCount++;
                         m_dPercDone = (double)m_intCalculatedCount/(double)m_intCalculatedMaxCount;
                         bool cancelled = false;
@@ -555,8 +550,7 @@ namespace Arction.WPF.LightningChartUltimate.Maps
             }
             catch(Exception except)
             {
-                // The failed-folder mark is cleared, so later tiles are still written.
-                m_strTempCachingFolder = null;
+                // Later tiles are still written.
             }
             finally
             {
