@@ -255,7 +255,8 @@ namespace A
 							if (fileStream != null)
 							{
 								tile.UBD( false);
-								tile.ZDB = Bitmap.FromStream(fileStream);
+								using (Image decoded = Image.FromStream(fileStream))
+									tile.ZDB = new Bitmap(decoded);
 								tile.ZNB = true;
 								fileStream.Close();
 								bLoaded = true;

@@ -186,7 +186,7 @@ namespace A
                                     // The region attributes fill the rectangle's X, Y, width and
                                     // height. Missing attributes stay 0, so a region with none
                                     // gives an empty rectangle at the origin.
-                                    item2.C.Add(new RectangleF(num, num4, num3 - num, num4 - num2));
+                                    item2.C.Add(new RectangleF(num, num4, num3 - num, num2 - num4));
                                     xmlReader3.MoveToElement();
                                     xmlReader3.Read();
                                 }

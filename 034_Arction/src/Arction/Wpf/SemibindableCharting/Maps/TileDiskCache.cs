@@ -301,7 +301,10 @@ namespace Arction.Wpf.SemibindableCharting.Maps
                                 {
                                     //Load drawing stream
                                     tile.DisposeBitmap(false);
-                                    tile.m_bitmap = System.Drawing.Image.FromStream(bitmapFileStream);
+                                    using (System.Drawing.Image decoded = System.Drawing.Image.FromStream(bitmapFileStream))
+                                    {
+                                        tile.m_bitmap = new System.Drawing.Bitmap(decoded);
+                                    }
                                     tile.m_bRefreshTexture = true;
 
                                     bitmapFileStream.Close();
