@@ -430,11 +430,11 @@ namespace Arction.RenderingEngine
                         {
                             mat.material.Specular = Color.FromArgb(255, (int)(255f * float.Parse(words[1], CultureInfo.InvariantCulture)), (int)(255f * float.Parse(words[2], CultureInfo.InvariantCulture)), (int)(255f * float.Parse(words[3], CultureInfo.InvariantCulture))); 
                         }
-                        // alpha value, 0 -> fully visible, 1 -> fully transparent
+                        // dissolve value, 1 -> fully visible, 0 -> fully transparent
                         else if (words[0] == (("d")))
                         {
                             
-                            mat.material.Diffuse = Color.FromArgb((int)(255f - 255f * float.Parse(words[1], CultureInfo.InvariantCulture)), mat.material.Diffuse); 
+                            mat.material.Diffuse = Color.FromArgb((int)(255f * float.Parse(words[1], CultureInfo.InvariantCulture)), mat.material.Diffuse); 
                         }
                         else if (words[0] == (("ns")))
                         {

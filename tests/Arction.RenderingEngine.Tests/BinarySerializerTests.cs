@@ -54,6 +54,17 @@ namespace Arction.RenderingEngine.Tests
         }
 
         [Fact]
+        public void PropertyTree_RoundTripOfANonSerializableObject_RestoresItsProperties()
+        {
+            var serializer = new TreeBinarySerializer();
+            serializer.SerializationSelection = TreeBinarySerializer.SerializedThings.Properties;
+
+            var copy = (Tally)TreeBinarySerializer.Deserialize(serializer.Serialize(new Tally { Name = "a" }));
+
+            Assert.Equal("a", copy.Name);
+        }
+
+        [Fact]
         public void FieldAndPropertyTree_RoundTrip_RestoresTheFields()
         {
             var options = new BitmapAntialiasOptions { ActualPixelWeight = 2, ResolutionDivider = 3, BlurRadius = 4 };
