@@ -407,9 +407,9 @@ namespace Arction.WPF.LightningChartUltimate
         }
 
         /// <summary>
-        /// With bShared, the image and brush references are shared with the source. Otherwise the
-        /// image is cloned and the brush is left null. In both cases the copy's
-        /// m_bImageNeedsDispose stays false, so its Dispose does not dispose m_image.
+        /// With bShared, the caller's image is shared with the source, or an image the source
+        /// converted and owns is copied (and owned by the copy). Otherwise the image is cloned. In
+        /// both cases the brush is left null, so the copy builds its own.
         /// </summary>
         static internal BitmapFill BitmapFillsAsCopy(BitmapFill fillSource, bool bShared)
         {
@@ -427,7 +427,11 @@ namespace Arction.WPF.LightningChartUltimate
             if (bShared)
             {
                 refFill.m_image = fillSource.m_image;
-                refFill.m_bitmapFillBrush = fillSource.m_bitmapFillBrush;
+                if (fillSource.m_image != null && fillSource.m_bImageNeedsDispose)
+                {
+                    refFill.m_image = (System.Drawing.Image)fillSource.m_image.Clone();
+                    refFill.m_bImageNeedsDispose = true;
+                }
             }
             else
             {
