@@ -172,7 +172,15 @@ namespace A
         {
             get
             {
-                return (JE)this.B[TI.B(7488)];
+                object obj = this.B[TI.B(7488)];
+                // A value read from XML is still the attribute's text; it is parsed once and
+                // cached back in its typed form, as WC.EB does.
+                if (obj is string)
+                {
+                    obj = new JE((string)obj);
+                    this.B[TI.B(7488)] = obj;
+                }
+                return (JE)obj;
             }
             set
             {
@@ -184,7 +192,13 @@ namespace A
         {
             get
             {
-                return (JE)this.B[TI.B(7493)];
+                object obj = this.B[TI.B(7493)];
+                if (obj is string)
+                {
+                    obj = new JE((string)obj);
+                    this.B[TI.B(7493)] = obj;
+                }
+                return (JE)obj;
             }
             set
             {
@@ -196,7 +210,13 @@ namespace A
         {
             get
             {
-                return (JE)this.B[TI.B(7498)];
+                object obj = this.B[TI.B(7498)];
+                if (obj is string)
+                {
+                    obj = new JE((string)obj);
+                    this.B[TI.B(7498)] = obj;
+                }
+                return (JE)obj;
             }
             set
             {
@@ -208,7 +228,13 @@ namespace A
         {
             get
             {
-                return (JE)this.B[TI.B(7503)];
+                object obj = this.B[TI.B(7503)];
+                if (obj is string)
+                {
+                    obj = new JE((string)obj);
+                    this.B[TI.B(7503)] = obj;
+                }
+                return (JE)obj;
             }
             set
             {
@@ -245,7 +271,15 @@ namespace A
         {
             get
             {
-                return (JE)this.B[TI.B(7521)];
+                object obj = this.B[TI.B(7521)];
+                // A value read from XML is still the attribute's text; it is parsed once and
+                // cached back in its typed form, as WC.EB does.
+                if (obj is string)
+                {
+                    obj = new JE((string)obj);
+                    this.B[TI.B(7521)] = obj;
+                }
+                return (JE)obj;
             }
             set
             {
@@ -257,7 +291,13 @@ namespace A
         {
             get
             {
-                return (JE)this.B[TI.B(7532)];
+                object obj = this.B[TI.B(7532)];
+                if (obj is string)
+                {
+                    obj = new JE((string)obj);
+                    this.B[TI.B(7532)] = obj;
+                }
+                return (JE)obj;
             }
             set
             {
@@ -269,7 +309,13 @@ namespace A
         {
             get
             {
-                return (JE)this.B[TI.B(7545)];
+                object obj = this.B[TI.B(7545)];
+                if (obj is string)
+                {
+                    obj = new JE((string)obj);
+                    this.B[TI.B(7545)] = obj;
+                }
+                return (JE)obj;
             }
             set
             {
@@ -281,7 +327,13 @@ namespace A
         {
             get
             {
-                return (JE)this.B[TI.B(7548)];
+                object obj = this.B[TI.B(7548)];
+                if (obj is string)
+                {
+                    obj = new JE((string)obj);
+                    this.B[TI.B(7548)] = obj;
+                }
+                return (JE)obj;
             }
             set
             {

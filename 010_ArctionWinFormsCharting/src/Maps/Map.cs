@@ -1399,8 +1399,8 @@ namespace Arction.WinForms.Charting.Maps
 			Reader.Close();
 
 			MemoryStream ms = new MemoryStream(Data);
-			// The uncompressed buffer is sized to the compressed length, so only that many bytes
-			// of decompressed data are available to the layer reader.
+			// The count is not smaller than the layer data: the converter writes the uncompressed
+			// length here (MapConverter.SaveFile), as ReadMapStream reads it.
 			byte[] uncompressedData = new byte[Length];
 			System.IO.Compression.DeflateStream sGZip = new DeflateStream(ms, System.IO.Compression.CompressionMode.Decompress, true);
 			sGZip.Read(uncompressedData, 0, Length);

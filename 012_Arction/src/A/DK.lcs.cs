@@ -59,8 +59,8 @@ namespace A
 		{
 			get
 			{
-				// The cast throws if a value of another type was stored under this key.
-				return ( ED ) B[DK.B( 14143 )];
+				// Text read from XML is parsed; the cast throws if a value of another type was stored.
+				return ReadEdAttribute( DK.B( 14143 ) );
 			}
 			set
 			{
@@ -72,7 +72,7 @@ namespace A
 		{
 			get
 			{
-				return ( ED ) B[DK.B( 14154 )];
+				return ReadEdAttribute( DK.B( 14154 ) );
 			}
 			set
 			{
@@ -84,7 +84,7 @@ namespace A
 		{
 			get
 			{
-				return ( ED ) B[DK.B( 14167 )];
+				return ReadEdAttribute( DK.B( 14167 ) );
 			}
 			set
 			{
@@ -96,7 +96,7 @@ namespace A
 		{
 			get
 			{
-				return ( ED ) B[DK.B( 14170 )];
+				return ReadEdAttribute( DK.B( 14170 ) );
 			}
 			set
 			{

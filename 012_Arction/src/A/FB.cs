@@ -56,9 +56,38 @@ namespace A
             foreach (XmlAttribute ia in element.Attributes)
             {
                 // Every attribute is stored as a string under its own name. Typed values come back
-                // only through subclass overrides.
+                // through subclass overrides, or through ReadEdAttribute and ReadUAttribute on read.
                 this[ia.Name] = ia.Value;
             }
+        }
+
+        /// <summary>
+        /// Reads the ED stored under key. A value read from XML is still the attribute's text; it
+        /// is parsed once and cached back in its typed form.
+        /// </summary>
+        protected ED ReadEdAttribute(string key)
+        {
+            object value = B[key];
+            if (value is string)
+            {
+                value = new ED((string) value);
+                B[key] = value;
+            }
+            return (ED) value;
+        }
+
+        /// <summary>
+        /// Reads the U stored under key, parsing text read from XML as ReadEdAttribute does.
+        /// </summary>
+        protected U ReadUAttribute(string key)
+        {
+            object value = B[key];
+            if (value is string)
+            {
+                value = new U((string) value);
+                B[key] = value;
+            }
+            return (U) value;
         }
 
         public virtual void J (XmlDocument doc, XmlElement parent)	

@@ -55,7 +55,7 @@ namespace A
     {
       get
       {
-        return (ED) B[DK.B(14143)];
+        return ReadEdAttribute(DK.B(14143));
       }
       set
       {
@@ -67,7 +67,7 @@ namespace A
     {
       get
       {
-        return (ED) B[DK.B(14154)];
+        return ReadEdAttribute(DK.B(14154));
       }
       set
       {
@@ -79,7 +79,7 @@ namespace A
     {
       get
       {
-        return (ED) B[DK.B(14167)];
+        return ReadEdAttribute(DK.B(14167));
       }
       set
       {
@@ -91,7 +91,7 @@ namespace A
     {
       get
       {
-        return (ED) B[DK.B(14170)];
+        return ReadEdAttribute(DK.B(14170));
       }
       set
       {

@@ -52,7 +52,7 @@ namespace A
     {
       get
       {
-        return (ED) B[DK.B(14143)];
+        return ReadEdAttribute(DK.B(14143));
       }
       set
       {
@@ -64,7 +64,7 @@ namespace A
     {
       get
       {
-        return (ED) B[DK.B(14154)];
+        return ReadEdAttribute(DK.B(14154));
       }
       set
       {
@@ -76,7 +76,7 @@ namespace A
     {
       get
       {
-        return (ED) B[DK.B(14167)];
+        return ReadEdAttribute(DK.B(14167));
       }
       set
       {
@@ -88,7 +88,7 @@ namespace A
     {
       get
       {
-        return (ED) B[DK.B(14170)];
+        return ReadEdAttribute(DK.B(14170));
       }
       set
       {

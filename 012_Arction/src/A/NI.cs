@@ -46,25 +46,25 @@ namespace A
 
         public ED FC
         {
-            get { return (ED)B[DK.B(55335)]; }
+            get { return ReadEdAttribute(DK.B(55335)); }
             set { B[DK.B(55335)] = value; }
         }
 
         public ED GC
         {
-            get { return (ED)B[DK.B(55340)]; }
+            get { return ReadEdAttribute(DK.B(55340)); }
             set { B[DK.B(55340)] = value; }
         }
 
         public ED HC
         {
-            get { return (ED)B[DK.B(55345)]; }
+            get { return ReadEdAttribute(DK.B(55345)); }
             set { B[DK.B(55345)] = value; }
         }
 
         public ED IC
         {
-            get { return (ED)B[DK.B(55350)]; }
+            get { return ReadEdAttribute(DK.B(55350)); }
             set { B[DK.B(55350)] = value; }
         }
 

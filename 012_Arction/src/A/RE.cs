@@ -27,14 +27,14 @@ namespace A
 		}
 
 		/// <summary>
-		/// Each property reads and writes one slot of B under a fixed key; a getter cast fails if
-		/// the slot holds some other type.
+		/// Each property reads and writes one slot of B under a fixed key; text read from XML is
+		/// parsed, and a getter cast fails if the slot holds some other type.
 		/// </summary>
 		public ED KB
 		{
 			get
 			{
-				return (ED)B[DK.B(14143)];
+				return ReadEdAttribute(DK.B(14143));
 			}
 			set
 			{
@@ -46,7 +46,7 @@ namespace A
 		{
 			get
 			{
-				return (ED)B[DK.B(14154)];
+				return ReadEdAttribute(DK.B(14154));
 			}
 			set
 			{
@@ -58,7 +58,7 @@ namespace A
 		{
 			get
 			{
-				return (ED)B[DK.B(14167)];
+				return ReadEdAttribute(DK.B(14167));
 			}
 			set
 			{
@@ -70,7 +70,7 @@ namespace A
 		{
 			get
 			{
-				return (ED)B[DK.B(14170)];
+				return ReadEdAttribute(DK.B(14170));
 			}
 			set
 			{

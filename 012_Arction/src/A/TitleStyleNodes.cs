@@ -48,25 +48,25 @@ namespace A
         /// </summary>
         public ED FC
         {
-            get { return (ED)B[DK.B(55335)]; }
+            get { return ReadEdAttribute(DK.B(55335)); }
             set { B[DK.B(55335)] = value; }
         }
 
         public ED GC
         {
-            get { return (ED)B[DK.B(55340)]; }
+            get { return ReadEdAttribute(DK.B(55340)); }
             set { B[DK.B(55340)] = value; }
         }
 
         public ED HC
         {
-            get { return (ED)B[DK.B(55345)]; }
+            get { return ReadEdAttribute(DK.B(55345)); }
             set { B[DK.B(55345)] = value; }
         }
 
         public ED IC
         {
-            get { return (ED)B[DK.B(55350)]; }
+            get { return ReadEdAttribute(DK.B(55350)); }
             set { B[DK.B(55350)] = value; }
         }
 
@@ -78,7 +78,7 @@ namespace A
 
         public U KC
         {
-            get { return (U)B[DK.B(55411)]; }
+            get { return ReadUAttribute(DK.B(55411)); }
             set { B[DK.B(55411)] = value; }
         }
 
@@ -116,31 +116,31 @@ namespace A
 
         public ED UB
         {
-            get { return (ED)B[DK.B(39291)]; }
+            get { return ReadEdAttribute(DK.B(39291)); }
             set { B[DK.B(39291)] = value; }
         }
 
         public ED VB
         {
-            get { return (ED)B[DK.B(39296)]; }
+            get { return ReadEdAttribute(DK.B(39296)); }
             set { B[DK.B(39296)] = value; }
         }
 
         public ED MC
         {
-            get { return (ED)B[DK.B(28776)]; }
+            get { return ReadEdAttribute(DK.B(28776)); }
             set { B[DK.B(28776)] = value; }
         }
 
         public ED NC
         {
-            get { return (ED)B[DK.B(55500)]; }
+            get { return ReadEdAttribute(DK.B(55500)); }
             set { B[DK.B(55500)] = value; }
         }
 
         public ED OC
         {
-            get { return (ED)B[DK.B(55505)]; }
+            get { return ReadEdAttribute(DK.B(55505)); }
             set { B[DK.B(55505)] = value; }
         }
 
@@ -152,7 +152,7 @@ namespace A
 
         public U KC
         {
-            get { return (U)B[DK.B(55411)]; }
+            get { return ReadUAttribute(DK.B(55411)); }
             set { B[DK.B(55411)] = value; }
         }
 
@@ -209,7 +209,7 @@ namespace A
         /// </summary>
         public ED PC
         {
-            get { return (ED)B[DK.B(55519)]; }
+            get { return ReadEdAttribute(DK.B(55519)); }
             set { B[DK.B(55519)] = value; }
         }
 
@@ -218,7 +218,7 @@ namespace A
         /// </summary>
         public ED QC
         {
-            get { return (ED)B[DK.B(55544)]; }
+            get { return ReadEdAttribute(DK.B(55544)); }
             set { B[DK.B(55544)] = value; }
         }
 
@@ -285,7 +285,7 @@ namespace A
         /// </summary>
         public ED KB
         {
-            get { return (ED)B[DK.B(14143)]; }
+            get { return ReadEdAttribute(DK.B(14143)); }
             set { B[DK.B(14143)] = value; }
         }
 
@@ -294,7 +294,7 @@ namespace A
         /// </summary>
         public ED LB
         {
-            get { return (ED)B[DK.B(14154)]; }
+            get { return ReadEdAttribute(DK.B(14154)); }
             set { B[DK.B(14154)] = value; }
         }
 
@@ -303,7 +303,7 @@ namespace A
         /// </summary>
         public ED MB
         {
-            get { return (ED)B[DK.B(14167)]; }
+            get { return ReadEdAttribute(DK.B(14167)); }
             set { B[DK.B(14167)] = value; }
         }
 
@@ -312,7 +312,7 @@ namespace A
         /// </summary>
         public ED NB
         {
-            get { return (ED)B[DK.B(14170)]; }
+            get { return ReadEdAttribute(DK.B(14170)); }
             set { B[DK.B(14170)] = value; }
         }
 
@@ -358,7 +358,7 @@ namespace A
 
         public U TC
         {
-            get { return (U)B[DK.B(55657)]; }
+            get { return ReadUAttribute(DK.B(55657)); }
             set { B[DK.B(55657)] = value; }
         }
 

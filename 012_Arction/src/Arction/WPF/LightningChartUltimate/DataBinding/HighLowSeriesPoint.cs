@@ -193,8 +193,8 @@ namespace Arction.WPF.LightningChartUltimate.DataBinding
 				pt = new HighLowSeriesPoint
 				{
 					X = xValues[i],
-					YHigh = yValues[1, i],
-					YLow = yValues[0, i]
+					YHigh = yValues[0, i],
+					YLow = yValues[1, i]
 				};
 				rangeArray[i] = pt;
                 list.Add(rangeArray[i]);
