@@ -230,6 +230,22 @@ namespace Arction.WinForms.Charting.Tests
             }
         }
 
+        /// <summary>
+        /// A volume model without a view (as its chart and file constructors make it) takes a Z axis binding: it keeps
+        /// the binding and is marked changed, its axes being looked up in the view it is later given. The model is made
+        /// without its constructor; its change report stops at the ChartNode type initializer here, after the mark.
+        /// </summary>
+        [Fact]
+        public void AVolumeWithoutAViewTakesAnAxisBinding()
+        {
+            var volume = Uninitialized.Make<VolumeModel>();
+
+            Record.Exception(() => volume.ZAxisBinding = Axis3DBinding.Secondary);
+
+            Assert.Equal(Axis3DBinding.Secondary, volume.m_zAxisBinding);
+            Assert.True(volume.m_changed);
+        }
+
         private static void AssertSlicesDrawnWith(ViewPie3D view, SliceEngine engine, params double[] edgesDegrees)
         {
             Assert.Equal(3, engine.Made.Count);

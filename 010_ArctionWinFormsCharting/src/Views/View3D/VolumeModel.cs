@@ -245,10 +245,10 @@ namespace Arction.WinForms.Charting.Views.View3D
             var view = OwnerView as View3D;
             // The bound axis object is cached so that drawing does not have to resolve it each
             // time.
-            if ( m_xAxisBinding == Axis3DBinding.Primary ) {
+            if ( view != null && m_xAxisBinding == Axis3DBinding.Primary ) {
                 m_xAxis = view.m_XAxisPrimary3D;
             }
-            else {
+            else if ( view != null ) {
                 m_xAxis = view.m_XAxisSecondary3D;
             }
 
@@ -259,10 +259,10 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             m_yAxisBinding = axis;
             var view = OwnerView as View3D;
-            if ( m_yAxisBinding == Axis3DBinding.Primary ) {
+            if ( view != null && m_yAxisBinding == Axis3DBinding.Primary ) {
                 m_yAxis = view.m_YAxisPrimary3D;
             }
-            else {
+            else if ( view != null ) {
                 m_yAxis = view.m_YAxisSecondary3D;
             }
 
@@ -273,10 +273,10 @@ namespace Arction.WinForms.Charting.Views.View3D
         {
             m_zAxisBinding = axis;
             var view = OwnerView as View3D;
-            if ( m_zAxisBinding == Axis3DBinding.Primary ) {
+            if ( view != null && m_zAxisBinding == Axis3DBinding.Primary ) {
                 m_zAxis = view.m_ZAxisPrimary3D;
             }
-            else {
+            else if ( view != null ) {
                 m_zAxis = view.m_ZAxisSecondary3D;
             }
 
