@@ -336,7 +336,8 @@ namespace Arction.WinForms.Charting
                     (yAxesLayout == YAxesLayout.Stacked || yAxesLayout == YAxesLayout.Segmented))
                 {
                     global::System.Drawing.RectangleF segmentRect;
-                    if (!this.m_viewXY.Border.m_RenderBehindSeries)
+                    // Behind-series borders take the outlined X segment's extent, when that segment is in the list.
+                    if (!this.m_viewXY.Border.m_RenderBehindSeries || !(0 <= axisX.OYB && axisX.OYB < axisX.RYB.A.Count))
                     {
                         segmentRect = new global::System.Drawing.RectangleF(this.m_viewXY.AU.Left, segmentTop, this.m_viewXY.AU.Width, segmentHeight);
                     }

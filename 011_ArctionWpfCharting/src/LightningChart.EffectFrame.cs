@@ -640,8 +640,9 @@ namespace Arction.Wpf.Charting
 							{
 								RectangleRD graphRect = new RectangleRD();
 								// When the border is drawn behind series, the horizontal extent
-								// comes from the outlined segment instead of the margins.
-								if (!m_viewXY.Border.m_RenderBehindSeries)
+								// comes from the outlined segment, when it is in the list, instead of
+								// the margins.
+								if (!m_viewXY.Border.m_RenderBehindSeries || !((0 <= axisX.m_iOutlinedSegmentID) && (axisX.m_iOutlinedSegmentID < axisX.m_currentRectangle.m_listSegments.Count)))
 								{
 									graphRect = new RectangleRD(m_viewXY.m_rectGraphMarginsF.Left, yAxisGraphSegmentTop, m_viewXY.m_rectGraphMarginsF.Width, yAxisGraphSegmentHeight);
 								}

@@ -347,12 +347,12 @@ namespace Arction.Wpf.Charting
 
                 // Limiting to the stack segment only applies with Stacked or Segmented layouts.
                 // The clip takes the Y axis segment's top and height, and its width comes from
-                // XCC, or from the current X segment when the border renders behind series.
+                // XCC, or from the current X segment (when it is in the list) when the border renders behind series.
                 if (series.m_bLimitYToStackSegment) {
                     if (yAxesLayout == YAxesLayout.Stacked || yAxesLayout == YAxesLayout.Segmented) {
                         GdipRectangleF rect = new GdipRectangleF();
 
-                        if (m_viewXY.Border.m_RenderBehindSeries == false){
+                        if (m_viewXY.Border.m_RenderBehindSeries == false || !((0 <= axisX.TK) && (axisX.TK < axisX.WK.A.Count))){
                             rect = new GdipRectangleF(m_viewXY.XCC.Left, segmentTop, m_viewXY.XCC.Width, vHeight);
                         }
                         else{

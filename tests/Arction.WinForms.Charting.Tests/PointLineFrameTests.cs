@@ -191,6 +191,29 @@ namespace Arction.WinForms.Charting.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// On a stacked Y layout, a series limited to its Y segment with the border drawn behind series, and an X axis with
+        /// no segment laid out at its outlined index: the frame clips the series to the margins (as with the border in
+        /// front) and hands the engine its line.
+        /// </summary>
+        [Fact]
+        public void BorderBehindSeriesWithoutTheOutlinedSegmentClipsToTheMargins()
+        {
+            using (var chart = new DrawnChart(XAxisScrollMode.None))
+            {
+                PointLineSeriesBase series = chart.Series(false, 100, true, false);
+                series.m_bLimitYToStackSegment = true;
+                chart.Chart.m_viewXY.m_axisLayout = Uninitialized.Make<AxisLayout>();
+                chart.Chart.m_viewXY.m_axisLayout.m_YAxesLayout = YAxesLayout.Stacked;
+                var border = Uninitialized.Make<ThinBorderXY>();
+                border.m_bBehindSeries = true;
+                chart.Chart.m_viewXY.m_tbMarginBorder = border;
+                chart.Chart.m_viewXY.AU = new Rectangle(0, 0, 500, 360);
+
+                Assert.Single(chart.Frame(series), DrawnChart.IsLine);
+            }
+        }
     }
 
     /// <summary>

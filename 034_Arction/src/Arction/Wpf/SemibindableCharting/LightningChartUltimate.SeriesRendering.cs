@@ -685,14 +685,14 @@ namespace Arction.Wpf.SemibindableCharting
                 float segmentHeight;
                 axisY.GetGraphSegmentTopAndHeight(out segmentTop, out segmentHeight);
                 // Limiting to the stack segment applies only to Stacked and Segmented layouts. The
-                // segment spans the whole graph area width, or only the X segment when the border
-                // is drawn behind series. Either way it is kept inside the area bounds.
+                // segment spans the whole graph area width, or only the X segment (when it is in the
+                // list) when the border is drawn behind series. Either way it is kept inside the area bounds.
                 if (series.m_bLimitYToStackSegment)
                 {
                     if (layout == YAxesLayout.Stacked || layout == YAxesLayout.Segmented)
                     {
                         RectangleF segmentRect = default(RectangleF);
-                        if (!m_viewXY.Border.m_RenderBehindSeries)
+                        if (!m_viewXY.Border.m_RenderBehindSeries || !(0 <= axisX.m_segmentIndex && axisX.m_segmentIndex < axisX.m_segmentLayout.m_segments.Count))
                         {
                             segmentRect = new RectangleF(m_viewXY.m_graphAreaRectangle.Left, segmentTop, m_viewXY.m_graphAreaRectangle.Width, segmentHeight);
                         }
