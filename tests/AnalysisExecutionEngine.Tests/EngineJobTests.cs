@@ -281,6 +281,22 @@ namespace AnalysisExecutionEngine.Tests
         }
 
         [Fact]
+        public void AnInnerScopeEndedBeforeItsDisposeLeavesTheOuterOpen()
+        {
+            string file = NewFile();
+            Func<SQLiteConnection> open = () => new SQLiteConnection("Data Source=" + file + ";Enlist=False").OpenAndReturn();
+            SQLiteTransactionEx transaction = new SQLiteTransactionEx(open);
+            using (transaction.Begin(true))
+            {
+                using (transaction.Begin(true))
+                    transaction.EndScope();
+                // The outer scope still holds the SQL transaction.
+                Assert.False(transaction.WaitForIdle(TimeSpan.Zero));
+            }
+            Assert.True(transaction.WaitForIdle(TimeSpan.Zero));
+        }
+
+        [Fact]
         public void WaitingForMonitorCallbacksEndsWhenNoneIsPendingOrTheMonitorLeaves()
         {
             AnalysisMonitorCallbackManager callbacks = new AnalysisMonitorCallbackManager(null);

@@ -67,6 +67,56 @@ namespace Arction.SignalTools.Tests
         }
 
         /// <summary>
+        /// 8-bit capture (unsigned bytes centred at 128) delivers its samples on the scale of 16-bit capture.
+        /// </summary>
+        [Fact]
+        public void EightBitCaptureDeliversTheSamplesOnTheSixteenBitScale()
+        {
+            // Each 16-bit word of the file holds one 8-bit stereo frame: left 192, right 64.
+            var frames = new short[4410][];
+            for (int i = 0; i < frames.Length; i++)
+                frames[i] = new short[] { 64 << 8 | 192 };
+            string wav = SignalFiles.Wav(frames, 1, 44100);
+            Environment.SetEnvironmentVariable("DIRECTSOUND_STANDIN_IN", wav);
+            var left = new List<double>();
+            var right = new List<double>();
+            bool stopped = false;
+            try
+            {
+                using (var form = new Form())
+                {
+                    var input = new AudioInput();
+                    input.BitsPerSample = 8;
+                    form.Controls.Add(input);
+                    form.Show();
+                    input.Stopped += () => stopped = true;
+                    input.DataGenerated += e =>
+                    {
+                        lock (left)
+                        {
+                            left.AddRange(e.Samples[0]);
+                            right.AddRange(e.Samples[1]);
+                        }
+                    };
+
+                    input.StartCaptureThread();
+                    Pump(() => { lock (left) return left.Count >= 4410; });
+                    input.StopRequest();
+                    Pump(() => stopped);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("DIRECTSOUND_STANDIN_IN", null);
+                File.Delete(wav);
+            }
+
+            Assert.True(left.Count >= 4410);
+            Assert.All(left, v => Assert.Equal(16384, v));
+            Assert.All(right, v => Assert.Equal(-16384, v));
+        }
+
+        /// <summary>
         /// A stop asked for while the capture thread still initialises the devices (it waits for this thread to
         /// pump its messages) is kept: nothing is captured and the control stops.
         /// </summary>

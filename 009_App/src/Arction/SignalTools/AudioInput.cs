@@ -636,15 +636,15 @@ namespace Arction.SignalTools
 					{
 						int delta = this.bufferInput.Capabilities.BufferBytes - readPos + currentCapturePosition;
 
-						// Bytes are halved into a count of 16-bit samples. bytesPending therefore
-						// counts shorts, and the feeder reads it the same way.
-						numOfBytes = delta / 2;
+						// Bytes are divided into a count of samples (halved for 16 bits). bytesPending
+						// therefore counts shorts, and the feeder reads it the same way.
+						numOfBytes = delta / (this.bitsPerSample / 8);
 
 						pending = true;
 					}
 					else if (currentCapturePosition > readPos)
 					{
-						numOfBytes = (currentCapturePosition - readPos) / 2;
+						numOfBytes = (currentCapturePosition - readPos) / (this.bitsPerSample / 8);
 						pending = true;
 					}
 
@@ -663,7 +663,16 @@ namespace Arction.SignalTools
 						// never overlap.
 						lock (syncObject) 
 						{
-							this.bufferInput.Read<short>(embedder.sampleBuffer, embedder.bytesPending, numOfBytes, readPos, LockFlags.None);
+							if (this.bitsPerSample == 8)
+							{
+								// 8-bit PCM is unsigned and centred at 128; it is shifted to the 16-bit scale.
+								byte[] bytes = new byte[numOfBytes];
+								this.bufferInput.Read<byte>(bytes, 0, numOfBytes, readPos, LockFlags.None);
+								for (int i = 0; i < numOfBytes; i++)
+									embedder.sampleBuffer[embedder.bytesPending + i] = (short)((bytes[i] - 128) << 8);
+							}
+							else
+								this.bufferInput.Read<short>(embedder.sampleBuffer, embedder.bytesPending, numOfBytes, readPos, LockFlags.None);
 
 							embedder.bytesPending += numOfBytes;
 						}

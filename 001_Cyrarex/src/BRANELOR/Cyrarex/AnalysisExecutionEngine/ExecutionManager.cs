@@ -24,6 +24,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
     private static ExecutionManager _Instance = null;
 
     private bool _stop = false;
+    private bool _workerQueued = false;
     private Thread _thread = null;
 
     /// <summary>
@@ -450,8 +451,13 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
 
         _stop = false;
 
-        // The worker thread is created later in _run, so IsWorkerRunning stays false until then.
-        ThreadingUtil.QueueWorkItem(_run);
+        // The worker thread is created later in _run, so IsWorkerRunning stays false until then;
+        // a Start within that wait leaves the worker already queued to run.
+        if (!_workerQueued)
+        {
+          _workerQueued = true;
+          ThreadingUtil.QueueWorkItem(_run);
+        }
       }
     }
 
@@ -703,6 +709,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
         LogMessage("_run terminated", new object[0]);
 
         _DriveInfos.Clear();
+        _workerQueued = false;
         _thread = null;
       });
 

@@ -63,6 +63,11 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine.DataBase
 		/// Set when an ended scope refused the commit, reset when the SQL transaction is finished.
 		/// </summary>
 		private Boolean rollbackRequested;
+
+		/// <summary>
+		/// Set when EndScope ended a scope whose Dispose is still to come, so that Dispose does not end its parent.
+		/// </summary>
+		private Boolean scopeEndedBeforeDispose;
 		#endregion
 
 		#region Main code
@@ -174,8 +179,8 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine.DataBase
 					return;
 				}
 
-				// This guard lets a scope be ended twice, for example by an explicit EndScope
-				// followed by Dispose, without popping its parent.
+				// An explicit EndScope followed by Dispose does not reach here twice: the handle then
+				// already points at the parent, so Dispose itself skips the second end.
 				if(transactionRolledBack[transactionHandle])//this scope was already ended, nothing to do
 					return;
 
@@ -185,6 +190,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine.DataBase
 				// The entry is only flagged, not removed. Its commit vote stays in the dictionary
 				// until the outermost scope ends.
 				transactionHandle--;
+				scopeEndedBeforeDispose=true;
 
 
 				// The commit or rollback decision is made only when the outermost scope ends.
@@ -254,6 +260,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine.DataBase
 					transactionRolledBack.Clear();
 					transactionCanBeCommited.Clear();
 					rollbackRequested=false;
+					scopeEndedBeforeDispose=false;
 				}
 			}//lock
 		}//EndScope()
@@ -317,7 +324,13 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine.DataBase
 		{
 			// Disposing without calling Complete first leaves this scope's vote as it was begun.
 			// With false, this makes the whole SQL transaction roll back.
-			EndScope();
+			using(resourceLock.WaitToWrite())
+			{
+				// A scope already ended by an explicit EndScope is not ended again, which would end its parent.
+				if(!scopeEndedBeforeDispose)
+					EndScope();
+				scopeEndedBeforeDispose=false;
+			}
 		}//Dispose()
 		#endregion
 
