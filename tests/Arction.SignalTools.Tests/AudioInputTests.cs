@@ -21,41 +21,13 @@ namespace Arction.SignalTools.Tests
             var frames = new short[4410][];
             for (int i = 0; i < frames.Length; i++)
                 frames[i] = new short[] { 1000, -2000 };
-            string wav = SignalFiles.Wav(frames, 2, 44100);
-            Environment.SetEnvironmentVariable("DIRECTSOUND_STANDIN_IN", wav);
+            var input = new AudioInput();
+            StartedEventArgs started = null;
+            input.Started += e => started = e;
             var left = new List<double>();
             var right = new List<double>();
-            StartedEventArgs started = null;
-            bool stopped = false;
-            try
-            {
-                using (var form = new Form())
-                {
-                    var input = new AudioInput();
-                    form.Controls.Add(input);
-                    form.Show();
-                    input.Started += e => started = e;
-                    input.Stopped += () => stopped = true;
-                    input.DataGenerated += e =>
-                    {
-                        lock (left)
-                        {
-                            left.AddRange(e.Samples[0]);
-                            right.AddRange(e.Samples[1]);
-                        }
-                    };
 
-                    input.StartCaptureThread();
-                    Pump(() => { lock (left) return left.Count >= 4410; });
-                    input.StopRequest();
-                    Pump(() => stopped);
-                }
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("DIRECTSOUND_STANDIN_IN", null);
-                File.Delete(wav);
-            }
+            bool stopped = Capture(input, frames, 2, left, right);
 
             Assert.True(stopped);
             Assert.Equal(44100, started.SamplesPerSecond);
@@ -76,40 +48,12 @@ namespace Arction.SignalTools.Tests
             var frames = new short[4410][];
             for (int i = 0; i < frames.Length; i++)
                 frames[i] = new short[] { 64 << 8 | 192 };
-            string wav = SignalFiles.Wav(frames, 1, 44100);
-            Environment.SetEnvironmentVariable("DIRECTSOUND_STANDIN_IN", wav);
+            var input = new AudioInput();
+            input.BitsPerSample = 8;
             var left = new List<double>();
             var right = new List<double>();
-            bool stopped = false;
-            try
-            {
-                using (var form = new Form())
-                {
-                    var input = new AudioInput();
-                    input.BitsPerSample = 8;
-                    form.Controls.Add(input);
-                    form.Show();
-                    input.Stopped += () => stopped = true;
-                    input.DataGenerated += e =>
-                    {
-                        lock (left)
-                        {
-                            left.AddRange(e.Samples[0]);
-                            right.AddRange(e.Samples[1]);
-                        }
-                    };
 
-                    input.StartCaptureThread();
-                    Pump(() => { lock (left) return left.Count >= 4410; });
-                    input.StopRequest();
-                    Pump(() => stopped);
-                }
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("DIRECTSOUND_STANDIN_IN", null);
-                File.Delete(wav);
-            }
+            Capture(input, frames, 1, left, right);
 
             Assert.True(left.Count >= 4410);
             Assert.All(left, v => Assert.Equal(16384, v));
@@ -153,6 +97,45 @@ namespace Arction.SignalTools.Tests
 
             Assert.True(stopped);
             Assert.Equal(0, blocks);
+        }
+
+        /// <summary>
+        /// Captures into left and right from the stand-in microphone fed with the frames, until 4410 left samples
+        /// arrived, then asks the control to stop; returns whether it stopped.
+        /// </summary>
+        private static bool Capture(AudioInput input, short[][] frames, int channels, List<double> left, List<double> right)
+        {
+            string wav = SignalFiles.Wav(frames, channels, 44100);
+            Environment.SetEnvironmentVariable("DIRECTSOUND_STANDIN_IN", wav);
+            bool stopped = false;
+            try
+            {
+                using (var form = new Form())
+                {
+                    form.Controls.Add(input);
+                    form.Show();
+                    input.Stopped += () => stopped = true;
+                    input.DataGenerated += e =>
+                    {
+                        lock (left)
+                        {
+                            left.AddRange(e.Samples[0]);
+                            right.AddRange(e.Samples[1]);
+                        }
+                    };
+
+                    input.StartCaptureThread();
+                    Pump(() => { lock (left) return left.Count >= 4410; });
+                    input.StopRequest();
+                    Pump(() => stopped);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("DIRECTSOUND_STANDIN_IN", null);
+                File.Delete(wav);
+            }
+            return stopped;
         }
 
         private static void Pump(Func<bool> done)

@@ -122,6 +122,21 @@ namespace A
             }
         }
 
+        /// <summary>
+        /// Reads the JE stored under key. A value read from XML is still the attribute's text; it
+        /// is parsed once and cached back in its typed form, as EB does.
+        /// </summary>
+        internal static JE ReadJeAttribute(UC node, string key)
+        {
+            object value = node[key];
+            if (value is string)
+            {
+                value = new JE((string)value);
+                node[key] = value;
+            }
+            return (JE)value;
+        }
+
         private void WriteSdAttribute(XmlDocument document, XmlElement element, object value)
         {
             // A value that is not an SD, such as a string never read through EB, is written as its
@@ -172,15 +187,7 @@ namespace A
         {
             get
             {
-                object obj = this.B[TI.B(7488)];
-                // A value read from XML is still the attribute's text; it is parsed once and
-                // cached back in its typed form, as WC.EB does.
-                if (obj is string)
-                {
-                    obj = new JE((string)obj);
-                    this.B[TI.B(7488)] = obj;
-                }
-                return (JE)obj;
+                return WC.ReadJeAttribute(this, TI.B(7488));
             }
             set
             {
@@ -192,13 +199,7 @@ namespace A
         {
             get
             {
-                object obj = this.B[TI.B(7493)];
-                if (obj is string)
-                {
-                    obj = new JE((string)obj);
-                    this.B[TI.B(7493)] = obj;
-                }
-                return (JE)obj;
+                return WC.ReadJeAttribute(this, TI.B(7493));
             }
             set
             {
@@ -210,13 +211,7 @@ namespace A
         {
             get
             {
-                object obj = this.B[TI.B(7498)];
-                if (obj is string)
-                {
-                    obj = new JE((string)obj);
-                    this.B[TI.B(7498)] = obj;
-                }
-                return (JE)obj;
+                return WC.ReadJeAttribute(this, TI.B(7498));
             }
             set
             {
@@ -228,13 +223,7 @@ namespace A
         {
             get
             {
-                object obj = this.B[TI.B(7503)];
-                if (obj is string)
-                {
-                    obj = new JE((string)obj);
-                    this.B[TI.B(7503)] = obj;
-                }
-                return (JE)obj;
+                return WC.ReadJeAttribute(this, TI.B(7503));
             }
             set
             {
@@ -271,15 +260,7 @@ namespace A
         {
             get
             {
-                object obj = this.B[TI.B(7521)];
-                // A value read from XML is still the attribute's text; it is parsed once and
-                // cached back in its typed form, as WC.EB does.
-                if (obj is string)
-                {
-                    obj = new JE((string)obj);
-                    this.B[TI.B(7521)] = obj;
-                }
-                return (JE)obj;
+                return WC.ReadJeAttribute(this, TI.B(7521));
             }
             set
             {
@@ -291,13 +272,7 @@ namespace A
         {
             get
             {
-                object obj = this.B[TI.B(7532)];
-                if (obj is string)
-                {
-                    obj = new JE((string)obj);
-                    this.B[TI.B(7532)] = obj;
-                }
-                return (JE)obj;
+                return WC.ReadJeAttribute(this, TI.B(7532));
             }
             set
             {
@@ -309,13 +284,7 @@ namespace A
         {
             get
             {
-                object obj = this.B[TI.B(7545)];
-                if (obj is string)
-                {
-                    obj = new JE((string)obj);
-                    this.B[TI.B(7545)] = obj;
-                }
-                return (JE)obj;
+                return WC.ReadJeAttribute(this, TI.B(7545));
             }
             set
             {
@@ -327,13 +296,7 @@ namespace A
         {
             get
             {
-                object obj = this.B[TI.B(7548)];
-                if (obj is string)
-                {
-                    obj = new JE((string)obj);
-                    this.B[TI.B(7548)] = obj;
-                }
-                return (JE)obj;
+                return WC.ReadJeAttribute(this, TI.B(7548));
             }
             set
             {
