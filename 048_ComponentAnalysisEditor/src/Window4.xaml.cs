@@ -496,12 +496,12 @@ namespace ComponentAnalysisEditor
                 foreach (var item in specifiedSamples)
                 {
 
-                    for (int k = 0; k < item.Data.Count; k++)
+                    for (int k = 0; cells_Width[k + 1, 0].Value != null; k++)
                     {
                         // These fields are copied once only, because the loop breaks after the
                         // first sample. Width columns 3, 2 and 4 (MRM, ISTD, calibration target)
-                        // go to Summary columns 5, 2 and 7. The loop bound is that sample's
-                        // compound count.
+                        // go to Summary columns 5, 2 and 7. The loop runs over the Peak_Width
+                        // rows, which are the report rows the Summary rows come from.
                         cells_Summary[k + 1, 5].Formula = cells_Width[k + 1, 3].Text;
                         cells_Summary[k + 1, 2].Formula = cells_Width[k + 1, 2].Text;
                         cells_Summary[k + 1, 7].Formula = cells_Width[k + 1, 4].Text;
@@ -572,7 +572,7 @@ namespace ComponentAnalysisEditor
                     cells_Summary[sample_row, 1].Value = cells_Area[sample_row, 1].Text;
 
                     int x = 2;
-                    while (cells_Area[sample_row, x].Value != null)
+                    while (x < compound_row)
                     {
 
 
@@ -580,13 +580,14 @@ namespace ComponentAnalysisEditor
                         string the_text_height = cells_height[sample_row, x].Text;
                         string the_text_Area = cells_Area[sample_row, x].Text;
 
-                        // ND is read as 0, so double.Parse accepts it and the value then falls
-                        // under any detection limit of zero or more.
-                        if (the_text_Area == "ND")
+                        // ND, and the blank cell of a sample without this compound, are read as
+                        // 0, so double.Parse accepts them and the value then falls under any
+                        // detection limit of zero or more.
+                        if (the_text_Area == "ND" || the_text_Area == "")
                         {
                             the_text_Area = "0";
                         }
-                        if (the_text_height == "ND")
+                        if (the_text_height == "ND" || the_text_height == "")
                         {
                             the_text_height = "0";
                         }
@@ -951,7 +952,7 @@ namespace ComponentAnalysisEditor
                                 cells_Summary[sample_row, sup_ISTD_Area + compound_row + k].Value = cells_Summary[sample_row, def_comment + k].Text;
                             }
                         }
-                        if (cells_Summary[sample_row, 0].Text.Trim() == alo[i] || cells_Summary[sample_row, 1].Text.Trim() == alo_2[i])
+                        if (cells_Summary[sample_row, 0].Text.Trim() == alo[i] && cells_Summary[sample_row, 1].Text.Trim() == alo_2[i])
                         {
 
                             if (temp[i] != "")
@@ -1159,7 +1160,8 @@ namespace ComponentAnalysisEditor
                         // With no calibration-target row in column 8, the compound's own
                         // ISTD-normalized values are used. Otherwise, standard ("##") columns take
                         // values from the target row. Column 8 stores that row 1-based, hence the
-                        // first_-1.
+                        // first_-1; 0 there means no row matched the target name, and those
+                        // columns are left empty.
                         if (cells_Summary[sample_row, 8].Text == "")
                         {
                             cells_Calibration[sample_row + 1, k + 4].Value = cells_Summary[sample_row, def_comment + k + compound_row].Text;
@@ -1169,7 +1171,7 @@ namespace ComponentAnalysisEditor
                             if (cells_Calibration[0, k + 4].Text.Contains("##"))
                             {
                                 int first_;
-                                if (int.TryParse(cells_Summary[sample_row, 8].Text, out first_))
+                                if (int.TryParse(cells_Summary[sample_row, 8].Text, out first_) && first_ > 0)
                                 {
                                     cells_Calibration[sample_row + 1, k + 4].Value = cells_Summary[first_ - 1, def_comment + k + compound_row].Text;
                                 }
@@ -1184,12 +1186,16 @@ namespace ComponentAnalysisEditor
                     double the_text_double;
                     double the_2;
                     var mem_cal_1 = cells_Calibration[sample_row + 1, compound_row + 7].Value;
+                    if (listbox_quan2.SelectedIndex != 0)
+                    {
+                        mem_cal_1 = cells_Calibration[sample_row + 1, compound_row + 6].Value;
+                    }
                     if (mem_cal_1 ==null || !(double.TryParse(mem_cal_1.ToString(), out the_text_double)))
                     {
                         the_text_double = 0;
                     }
                     var mem_cal_2 = cells_Calibration[sample_row + 1, compound_row + 8].Value;
-                    if (mem_cal_2 ==null || !(double.TryParse(mem_cal_2.ToString(), out the_2 )))
+                    if (listbox_quan2.SelectedIndex != 0 || mem_cal_2 ==null || !(double.TryParse(mem_cal_2.ToString(), out the_2 )))
                     {
                         the_2 = 0;
                     }
@@ -1219,7 +1225,8 @@ namespace ComponentAnalysisEditor
                             the_4 = 0;
                         }
 
-                        // Each value is back-calculated as (response - intercept) / slope and
+                        // Each value is back-calculated as (response - intercept) / slope, or as
+                        // response / intercept-0 slope with "Intercept=0" selected, and
                         // compared with the nominal concentration in row 1. Red means the nominal
                         // lies outside 50-150% of the back-calculated value; pink means it lies
                         // outside 80-120%. Example: slope 2, intercept 0, response 10 gives 5. A
@@ -1526,7 +1533,8 @@ namespace ComponentAnalysisEditor
                     // After the header scan, compound_row is the first empty header column. The
                     // statistics start two columns later: +2 is the intercept-0 slope, +3 the
                     // slope and +4 the intercept. With "Slope and Intercept" selected, the plain
-                    // slope is used instead.
+                    // slope and the intercept are used; otherwise the intercept-0 slope and no
+                    // intercept.
                     var mem_cal_1 = cells_Calibration[sample_row + 3, compound_row + 2].Value;
                     if (listbox_quan2.SelectedIndex == 0)
                     {
@@ -1537,7 +1545,7 @@ namespace ComponentAnalysisEditor
                         x = 0;
                     }
                     var mem_cal_2 = cells_Calibration[sample_row + 3, compound_row + 4].Value;
-                    if (mem_cal_2 == null || !(double.TryParse(mem_cal_2.ToString(), out y)))
+                    if (listbox_quan2.SelectedIndex != 0 || mem_cal_2 == null || !(double.TryParse(mem_cal_2.ToString(), out y)))
                     {
                         y = 0;
                     }
