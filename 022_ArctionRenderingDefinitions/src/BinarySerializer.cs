@@ -80,8 +80,9 @@ namespace Arction.RenderingDefinitions
                 this.ProcessKey = ProcessKey;
             }
         }
-        static bool CheckProcessed(object item, int ProcessKey)
+        static bool CheckProcessed(object item, int ProcessKey, out TypeDescriptionProvider mark)
         {
+            mark = null;
             var pa = TypeDescriptor.GetAttributes(item)[typeof(ProcessedAttribute)] as ProcessedAttribute;
 
             if (pa != null && pa.ProcessKey == ProcessKey)
@@ -89,7 +90,7 @@ namespace Arction.RenderingDefinitions
                 return true;
             }
 
-            TypeDescriptor.AddAttributes(item, new ProcessedAttribute(ProcessKey));
+            mark = TypeDescriptor.AddAttributes(item, new ProcessedAttribute(ProcessKey));
             return false;
         }
         [Serializable]
@@ -186,7 +187,8 @@ namespace Arction.RenderingDefinitions
             Type t = item.GetType();
             result.TypeName = t.FullName;
 
-            result.Skipped = CheckProcessed(item, this.ProcessKey);//to break loop
+            TypeDescriptionProvider mark;
+            result.Skipped = CheckProcessed(item, this.ProcessKey, out mark);//to break loop
             if (result.Skipped)
             {
                 return result;
@@ -213,6 +215,8 @@ namespace Arction.RenderingDefinitions
                 SerializeProperties(item, result);
             }
 
+            // the mark comes off once the item is done, so only a loop back into it is skipped
+            TypeDescriptor.RemoveProvider(mark, item);
             return result;
         }
 

@@ -54,6 +54,18 @@ namespace Arction.RenderingEngine.Tests
         }
 
         [Fact]
+        public void FieldTree_AnObjectOrStringMetTwice_IsKeptEachTime()
+        {
+            var serializer = new TreeBinarySerializer();
+            var tally = new Tally { Name = "a" }.Add();
+            serializer.Serialize(tally);
+
+            var copy = (Tally)TreeBinarySerializer.Deserialize(serializer.Serialize(tally));
+
+            Assert.Equal("a", copy?.Name);
+        }
+
+        [Fact]
         public void PropertyTree_RoundTripOfANonSerializableObject_RestoresItsProperties()
         {
             var serializer = new TreeBinarySerializer();

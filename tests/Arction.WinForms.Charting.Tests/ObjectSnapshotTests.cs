@@ -27,6 +27,19 @@ namespace Arction.WinForms.Charting.Tests
             Assert.Equal(values, ObjectSnapshot.RestoreObject(new ObjectSnapshot().Capture(values)));
         }
 
+        /// <summary>An object or string captured a second time, without a cycle, is kept again.</summary>
+        [Fact]
+        public void AnObjectOrStringMetTwiceIsKeptEachTime()
+        {
+            var snapshot = new ObjectSnapshot();
+            var options = new BitmapAntialiasOptions { ActualPixelWeight = 2 };
+            snapshot.Capture(options);
+            snapshot.Capture("a");
+
+            Assert.Equal(2, ((BitmapAntialiasOptions)ObjectSnapshot.RestoreObject(snapshot.Capture(options)))?.ActualPixelWeight);
+            Assert.Equal("a", ObjectSnapshot.RestoreObject(snapshot.Capture("a")));
+        }
+
         /// <summary>A stream that holds a type no snapshot holds is refused on loading.</summary>
         [Fact]
         public void LoadRefusesAStreamOfAnotherType()

@@ -300,11 +300,12 @@ namespace Arction.WinForms.Charting.Diagnostics
         #endregion
         #endregion
         /// <summary>
-        /// Checks the mark and adds it in one step: it returns false the first time an object is
-        /// met in this pass and true after that.
+        /// Checks the mark and adds it in one step: it returns false when an object is met and
+        /// true when it is met again while its mark is on (Capture takes it off when done).
         /// </summary>
-        static bool IsProcessed(object target, int processKey)
+        static bool IsProcessed(object target, int processKey, out TypeDescriptionProvider added)
         {
+            added = null;
 
             ProcessedMarkAttribute mark = TypeDescriptor.GetAttributes(target)[typeof(ProcessedMarkAttribute)] as ProcessedMarkAttribute;
             if (mark != null && mark.ProcessKey == processKey)
@@ -312,7 +313,7 @@ namespace Arction.WinForms.Charting.Diagnostics
 
             System.Attribute[] _attr = new System.Attribute[1];
             _attr[0] = new ProcessedMarkAttribute(processKey);
-            TypeDescriptor.AddAttributes(target, _attr);
+            added = TypeDescriptor.AddAttributes(target, _attr);
             return false;
         }
         public ItemDataSet Capture(object target)
@@ -328,9 +329,10 @@ namespace Arction.WinForms.Charting.Diagnostics
             Type _type = target.GetType();
             data.TypeName = _type.FullName;
 
-            // A repeat visit gives back only the type name, so shared or cyclic references are not
-            // captured twice.
-            data.Skipped = IsProcessed(target, this.ProcessKey);
+            // A visit back into an object still being captured gives back only the type name, so
+            // cyclic references are not captured twice.
+            TypeDescriptionProvider mark;
+            data.Skipped = IsProcessed(target, this.ProcessKey, out mark);
             if (data.Skipped)
                 return data;
             // Serializable types are stored as one binary blob; members are captured only if that
@@ -355,6 +357,8 @@ namespace Arction.WinForms.Charting.Diagnostics
                 CaptureProperties(target, data);
             }
 
+            // The mark comes off once the object is captured, so a shared object is captured each time.
+            TypeDescriptor.RemoveProvider(mark, target);
             return data;
         }
         void CaptureFields(object target, ItemDataSet data)

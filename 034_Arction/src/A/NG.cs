@@ -62,14 +62,15 @@ namespace A
         /// <summary>
         /// check for skip for already processed item
         /// </summary>
-        private static bool SkipIt(object Item, int Key)
+        private static bool SkipIt(object Item, int Key, out TypeDescriptionProvider Mark)
         {
+            Mark=null;
             //determine by key
             ProcessKeyAttribute At=TypeDescriptor.GetAttributes(Item)[typeof(ProcessKeyAttribute)] as ProcessKeyAttribute;
             if(At!=null && At.ProcessKey==Key)return true;
 
             Attribute[] attrs=new Attribute[]{new ProcessKeyAttribute(Key)};
-            TypeDescriptor.AddAttributes(Item,attrs);
+            Mark=TypeDescriptor.AddAttributes(Item,attrs);
 
             return false;
         }
@@ -98,7 +99,8 @@ namespace A
                 Type t=Item.GetType();
                 ret.TypeName=t.FullName;
 
-                ret.Skipped=SkipIt(Item, ProcessKey);
+                TypeDescriptionProvider Mark;
+                ret.Skipped=SkipIt(Item, ProcessKey, out Mark);
                 if (ret.Skipped)
                 {
                     return ret;
@@ -118,6 +120,8 @@ namespace A
                     extractFields(Item,ret);
                     extractProperties(Item,ret);
                 }
+                //the mark comes off once the item is done, so only a loop back into it is skipped
+                TypeDescriptor.RemoveProvider(Mark,Item);
             }
             return ret;
         }

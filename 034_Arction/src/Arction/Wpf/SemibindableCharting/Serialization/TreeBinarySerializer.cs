@@ -71,10 +71,12 @@ namespace Arction.Wpf.SemibindableCharting.Serialization
         }
 
         /// <summary>
-        /// Calling this marks the object, so a second call with the same key returns true.
+        /// Calling this marks the object, so a second call with the same key returns true until
+        /// Serialize takes the mark off again.
         /// </summary>
-        static bool CheckProcessed(object item, int ProcessKey)
+        static bool CheckProcessed(object item, int ProcessKey, out TypeDescriptionProvider mark)
         {
+            mark = null;
             ProcessedAttribute ha = TypeDescriptor.GetAttributes(item)[typeof(ProcessedAttribute)] as ProcessedAttribute;
             if (ha != null && ha.ProcessKey == ProcessKey)
             {
@@ -84,7 +86,7 @@ namespace Arction.Wpf.SemibindableCharting.Serialization
 
             Attribute[] prAttrs = new Attribute[1];
             prAttrs[0] = new ProcessedAttribute(ProcessKey);
-            TypeDescriptor.AddAttributes(item, prAttrs);
+            mark = TypeDescriptor.AddAttributes(item, prAttrs);
             return false;
         }
 
@@ -103,7 +105,8 @@ namespace Arction.Wpf.SemibindableCharting.Serialization
                 bool dumped = false;
 
                 //If the object descriptor already has this attribute (and the ProcessKey is correct), we cannot process same item again
-                root.Skipped = CheckProcessed(item, ProcessKey);
+                TypeDescriptionProvider mark;
+                root.Skipped = CheckProcessed(item, ProcessKey, out mark);
                 if (root.Skipped)
                     return root;
 
@@ -143,6 +146,8 @@ namespace Arction.Wpf.SemibindableCharting.Serialization
                         root.Childs[i++] = child;
                     }
                 }
+                // The mark comes off once the item is done, so only a loop back into it is skipped.
+                TypeDescriptor.RemoveProvider(mark, item);
             }
             return root;
         }
