@@ -167,6 +167,25 @@ namespace AnalysisExecutionEngine.Tests
         }
 
         [Fact]
+        public void ADirectoryQueryFromTheStartShowsNewElementsAndPagingLeavesRemovedOnesOut()
+        {
+            ExecutionManager manager = ExecutionManager.GetInstance();
+            string dir = Path.Combine(Path.GetTempPath(), "engine-dir-" + Guid.NewGuid().ToString("N"));
+            ExecutionElement a = new ExecutionElement(Path.Combine(dir, "a.dat")), b = new ExecutionElement(Path.Combine(dir, "b.dat"));
+            manager.UpdateElementFlag(a, false);
+            Assert.Equal(new[] { a }, manager.GetElements(dir, 0, 10, true));
+
+            // A new query sees the element added since the last one.
+            manager.UpdateElementFlag(b, false);
+            Assert.Equal(2, manager.GetElements(dir, 0, 10, true).Length);
+
+            // The folder paged under another case: a removed element leaves the later pages.
+            Assert.Equal(2, manager.GetElements(dir.ToUpperInvariant(), 0, 10, true).Length);
+            manager.ClearJobElements(a.GetId());
+            Assert.Empty(manager.GetElements(dir.ToUpperInvariant(), 1, 10, true));
+        }
+
+        [Fact]
         public void StartFilesOfAJob()
         {
             _engine.SetMaxProcesses(0, 0, 0);

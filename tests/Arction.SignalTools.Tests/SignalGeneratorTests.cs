@@ -85,6 +85,21 @@ namespace Arction.SignalTools.Tests
         }
 
         [Fact]
+        public void SamplesPastIntMaxValueKeepTheirTimeStamps()
+        {
+            SignalGenerator g = NewGenerator(1000, 2);
+            g.WaveFormSines.Add(new SineComponent { Amplitude = 1, Frequency = 0.3, Offset = 0 });
+
+            // The count of a continuous run that has generated int.MaxValue samples already.
+            object[] args = { 4, (long)int.MaxValue, 1.0 / 1000 };
+            double[] y = (double[])typeof(SignalGenerator).GetMethod("_ComputeNextWaveformSamples", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(g, args);
+
+            for (int i = 0; i < 4; i++)
+                Assert.Equal(Math.Sin(2 * Math.PI * 0.3 * ((int.MaxValue + 1L + i) / 1000.0)), y[i], 1e-6);
+            Assert.Equal(int.MaxValue + 4L, (long)args[1]);
+        }
+
+        [Fact]
         public void ASlaveGivenAnotherMasterLeavesTheOldOne()
         {
             SignalGenerator first = NewGenerator(1000, 1);

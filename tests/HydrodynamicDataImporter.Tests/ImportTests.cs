@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using OfficeOpenXml;
 using Xunit;
 
@@ -189,6 +191,24 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.Tests
             Assert.Equal(1.07, double.Parse(amplitudes[0]), 6);
             Assert.Equal((0.09 + 1) * 180 / Math.PI, double.Parse(amplitudes[4]), 4);
             Assert.Equal(40, double.Parse(displacement[6].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[0]), 6);
+        }
+
+        [Fact]
+        public void OrcaWave_FrequencyLabelsReadTheSameUnderACommaCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                string output = Import("ORCAWAVE", WriteOrcaWaveWorkbook(false));
+
+                // The label "Frequency (Hz) 0.1" keys the first block at 0.1 Hz, not 1 Hz.
+                Assert.Equal(" FREQ= 1E-01", File.ReadAllLines(Path.Combine(output, "Added_Mass.incx"))[1]);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -42,5 +42,17 @@ namespace fl3.Tests
 
             Assert.Equal("3, 1.5, , 2, 7", keyword.GetLines().Last());
         }
+
+        [Fact]
+        public void SetOptionRewritesTheValueAndTheLineStaysMatchable()
+        {
+            var keyword = new Keyword("*OUTPUT");
+            keyword.AddLine(" FORMAT, ASCII");
+
+            keyword.SetOption("format", "BINARY");
+            keyword.SetOption("format", "TEXT");
+
+            Assert.Equal(new[] { "*OUTPUT", " FORMAT,TEXT" }, keyword.GetLines());
+        }
     }
 }

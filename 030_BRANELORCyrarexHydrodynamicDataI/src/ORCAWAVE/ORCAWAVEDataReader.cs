@@ -289,7 +289,7 @@ namespace BRANELOR.Cyrarex.HydrodynamicDataImporter.ORCAWAVE
 
                 if (Value != string.Empty)
                 {
-                    double convertedToDouble = Convert.ToDouble(ONLYValue);
+                    double convertedToDouble = Convert.ToDouble(ONLYValue, System.Globalization.CultureInfo.InvariantCulture);
 
                     // A label with neither "Hz" nor "rad/s" is taken as a period in seconds, and
                     // its reciprocal becomes the key. For example, 10 s gives 0.1.

@@ -469,7 +469,7 @@ namespace App.TriangleEditors {
     /// Each component array travels with its own count field, so a new component kind needs both.
     /// </summary>
     internal struct ChunkWorkItem {
-        internal int TimeStampCountFromStart;
+        internal long TimeStampCountFromStart;
         internal int TimeStampCount;
         internal int OffsetInMainDataArrayWhereToWrite;
         internal double SampleInterval;

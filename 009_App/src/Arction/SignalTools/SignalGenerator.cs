@@ -1808,7 +1808,7 @@ namespace Arction.SignalTools
 				{
 					// Absolute sample index of the first sample in this range. The worker derives
 					// time stamps from it, so every range continues the same time axis.
-					workerStates[workerIndex].TimeStampCountFromStart                    = (int)iCumulativeSampleNumber + loaders[workerIndex].Offset;
+					workerStates[workerIndex].TimeStampCountFromStart                    = iCumulativeSampleNumber + loaders[workerIndex].Offset;
 					workerStates[workerIndex].TimeStampCount                             = loaders[workerIndex].FractionOfTotalLoad;
 					// Workers write disjoint slices of the same data array, starting at this
 					// offset. The offset accumulates FractionOfTotalLoad in the same order as
@@ -1919,7 +1919,7 @@ namespace Arction.SignalTools
 		{
 			ChunkWorkItem state                                      = (ChunkWorkItem)workerState;
 			int       iOffsetInMainDataArrayWhereToWrite             = state.OffsetInMainDataArrayWhereToWrite;
-			int       iOffsetInDataTimeStampCountFromStart           = state.TimeStampCountFromStart;
+			long      iOffsetInDataTimeStampCountFromStart           = state.TimeStampCountFromStart;
 			double    dSampleInterval                                = state.SampleInterval;
 			
 			SineComponent[]                waveFormSinComponents     = state.WaveFormSinComponents;

@@ -277,7 +277,7 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
           {
             // The cached page query is dropped only when the removed element belongs to it, so
             // later paging never returns a removed element.
-            if (_result.GetFileName().StartsWith(_ExecutionElements_LastQueried.Item1))
+            if (_result.GetFileName().StartsWith(_ExecutionElements_LastQueried.Item1, StringComparison.OrdinalIgnoreCase))
             {
               if (_ExecutionElements_LastQueried.Item2.Contains(_result))
               {
@@ -350,9 +350,9 @@ namespace BRANELOR.Cyrarex.AnalysisExecutionEngine
 
       using (GetLock().WaitToWrite())
       {
-        // The cache keeps one result per parent directory; asking for another directory rebuilds
-        // it.
-        if ((_ExecutionElements_LastQueried != null) && (!_ExecutionElements_LastQueried.Item1.Equals(_innerParent, StringComparison.OrdinalIgnoreCase)))
+        // The cache keeps one result per parent directory; asking for another directory, or asking
+        // from the start, rebuilds it.
+        if ((_ExecutionElements_LastQueried != null) && ((_skip == 0) || !_ExecutionElements_LastQueried.Item1.Equals(_innerParent, StringComparison.OrdinalIgnoreCase)))
         {
           _ExecutionElements_LastQueried = null;
         }

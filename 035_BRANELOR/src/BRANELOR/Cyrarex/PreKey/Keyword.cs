@@ -52,7 +52,7 @@ namespace BRANELOR.Cyrarex.PreKey
                 {
                     // Only the first matching line is rewritten; if no line matches, Lines stays
                     // unchanged.
-                    Lines[i] = "*" + key + "." + value;
+                    Lines[i] = Lines[i].Remove(commaIndex) + "," + value;
                     return;
                 }
             }

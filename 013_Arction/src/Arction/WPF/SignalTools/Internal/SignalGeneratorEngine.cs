@@ -509,9 +509,8 @@ internal sealed class SignalGeneratorEngine
 			for(int i=0;i<segmentsLength;i++)
 			{
 				// TimeStampCountFromStart is the absolute sample number and sets the signal time;
-				// OffsetInMainDataArrayWhereToWrite is the write offset into this call's data array. The
-				// cast to int overflows once more than int.MaxValue samples have been produced.
-				parallelThreadParameters[i].TimeStampCountFromStart=(int)sampleIndex+segments[i].StartIndex;
+				// OffsetInMainDataArrayWhereToWrite is the write offset into this call's data array.
+				parallelThreadParameters[i].TimeStampCountFromStart=sampleIndex+segments[i].StartIndex;
 				parallelThreadParameters[i].TimeStampCount=segments[i].Count;
 
 				parallelThreadParameters[i].OffsetInMainDataArrayWhereToWrite=firstSegmentSampleIndexBase;
@@ -574,7 +573,7 @@ internal sealed class SignalGeneratorEngine
 	{
 		var p=(ChunkWorkItem)parameter;
 		int numSamples1=p.TimeStampCount;
-		int ssi=p.TimeStampCountFromStart;
+		long ssi=p.TimeStampCountFromStart;
 		double dt=p.SampleInterval;
 		double[] data1=p.DataArrayToWriteResult;
 		int firstSegmentSampleIndex=p.OffsetInMainDataArrayWhereToWrite;
