@@ -63,13 +63,13 @@ namespace A
             // URI, or when the cached copy is more than 12 hours old.
             if (lastRequestURI != requestURI || 12 < xmlDownloadLoadElapsedTimeSpan.TotalHours)
             {
-                // reset time
-                lastDownloadTime = DateTime.Now;
-                lastRequestURI = requestURI;
                 using (var client = new WebClient())
                 {
                     metadataBytes = client.DownloadData(requestURI);
                 }
+                // reset time once the download has succeeded
+                lastDownloadTime = DateTime.Now;
+                lastRequestURI = requestURI;
 
                 // All derived lists are cleared after a new download so the parse below rebuilds
                 // them from the new bytes.

@@ -77,14 +77,14 @@ namespace A
             // it forces a fetch even inside the twelve hours.
             if (this.lastUrl != url || 12 < timeSpan.TotalHours)
             {
-                // The time and URL are recorded before the download. If DownloadData throws, the
-                // next call sees the same URL and does not retry until twelve hours have passed.
-                this.lastDownloadTime = DateTime.Now;
-                this.lastUrl = url;
+                // The time and URL are recorded after the download, so a failed download is
+                // retried on the next call.
                 using (WebClient webClient = new WebClient())
                 {
                     copyrightData = webClient.DownloadData(url);
                 }
+                this.lastDownloadTime = DateTime.Now;
+                this.lastUrl = url;
                 // All four lists are cleared together so that the count check below re-parses the
                 // new bytes instead of keeping notices from the previous response.
                 regionCopyrights.Clear();
@@ -167,11 +167,11 @@ namespace A
                                     float num2 = 0f;
                                     float num3 = 0f;
                                     float num4 = 0f;
-                                    if (xmlReader3.MoveToAttribute("id"))
+                                    if (xmlReader3.MoveToAttribute("leftx"))
                                     {
                                         num = xmlReader3.ReadContentAsFloat();
                                     }
-                                    if (xmlReader3.MoveToAttribute("name"))
+                                    if (xmlReader3.MoveToAttribute("topy"))
                                     {
                                         num2 = xmlReader3.ReadContentAsFloat();
                                     }

@@ -18,14 +18,13 @@ namespace Arction.RenderingEngine11
         }
 
         /// <summary>
-        /// This is a struct property, so each read returns a copy of the SpinLock. Entering a copy
-        /// does not lock kmkji itself.
+        /// Returns kmkji itself by reference, so entering and exiting it locks the one SpinLock.
         /// </summary>
-        internal System.Threading.SpinLock DeviceAccess
+        internal ref System.Threading.SpinLock DeviceAccess
         {
             get
             {
-                return kmkji;
+                return ref kmkji;
             }
         }
 

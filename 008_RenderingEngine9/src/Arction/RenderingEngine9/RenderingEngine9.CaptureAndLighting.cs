@@ -294,10 +294,10 @@ namespace Arction.RenderingEngine9
 
             if (ib != null && !ib.IsDisposed)
             {
-                // The same grow-only reuse rule as for vertex buffers applies. A reused buffer
-                // keeps the index format it was made with, even if this call switches between
-                // 16-bit and 32-bit data.
-                if ((ib.Tag as BufferInfo).allocatedSize < size)
+                // The same grow-only reuse rule as for vertex buffers applies. A buffer of the
+                // other index format is made anew when this call switches between 16-bit and
+                // 32-bit data.
+                if ((ib.Tag as BufferInfo).allocatedSize < size || (ib.Description.Format == Format.Index16) != _16bit)
                 {
                     ReleaseIndexBuffer(ib);
                     ib = null;
