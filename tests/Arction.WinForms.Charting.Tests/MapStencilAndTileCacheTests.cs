@@ -72,5 +72,34 @@ namespace Arction.WinForms.Charting.Tests
                 Directory.Delete(folder, true);
             }
         }
+
+        /// <summary>
+        /// A small area (one tile at zoom 1 and one at zoom 2) is written: the first tile saved is half of the area's
+        /// tiles, so the progress reported is 50 %. The tile comes in as its download's completion hands it over.
+        /// </summary>
+        [Fact]
+        public void ProgressCountsTheAreaTilesOnly()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "tile-cache-" + Guid.NewGuid().ToString("N"));
+            var writer = new TileCacheWriter(folder);
+            double percentage = -1;
+            writer.Progress += (sender, e) => { if (percentage < 0) percentage = e.Percentage; };
+            try
+            {
+                Assert.True(writer.StartWriting(10, 20, 50, 60, 1, 2, TileLayer.LayerType.OpenStreetMap));
+                var tile = new Tile(writer, 1, DateTime.Now, 1, 0, 1, TileLayer.LayerType.OpenStreetMap);
+                tile.TY = new System.Drawing.Bitmap(1, 1);
+                tile.YQB = Tile.IK.H;
+
+                writer.TileReady(null, new A.KJ { F = tile });
+
+                Assert.Equal(50, percentage);
+            }
+            finally
+            {
+                writer.StopWriting();
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

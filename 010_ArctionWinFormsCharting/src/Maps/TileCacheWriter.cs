@@ -120,8 +120,7 @@ namespace Arction.WinForms.Charting.Maps
 
             // True seeds the row/column cursor at the upper-left tile of the start zoom level.
             CalculateTileIndices(true);
-            // The total counts every tile of each whole zoom level, not just the area, so progress
-            // can stay well below 100%.
+            // The total counts the tiles of the area at each zoom level.
             m_iMaxNumberOfTiles = GetTotalNumberOfTiles(m_iStartZoomLevel, m_iEndZoomLevel);
             m_iTilesWritten = 0;
 
@@ -154,10 +153,12 @@ namespace Arction.WinForms.Charting.Maps
             long iNum = 0;
             for (int n = startZoomLevel; n <= endZoomLevel; n++)
             {
-                int nRow = Tile.LFE(n);
-                // Each level adds nRow squared tiles; with nRow = 2^n, zoom levels 0..2 give 1 + 4
-                // + 16 = 21.
-                iNum = iNum + ((long)nRow * nRow);
+                Point p1 = Tile.JFE(m_dLonMin, m_dLatMax, n);//Left Upper corner
+                Point p2 = Tile.JFE(m_dLonMax, m_dLatMin, n);//Right Lower corner
+                int iMaxIndex = Tile.LFE(n) - 1;
+                // Each level adds the area's tiles, its corners clamped as CalculateTileIndices
+                // clamps them.
+                iNum = iNum + ((long)(Math.Min(p2.X, iMaxIndex) - p1.X + 1) * (Math.Min(p2.Y, iMaxIndex) - p1.Y + 1));
             }
             return iNum;
         }

@@ -81,8 +81,7 @@ namespace Arction.Wpf.Charting.Maps
             // The list must be compiled before the total is known and before the thread starts, so
             // the first wake-up has tiles to fetch.
             compileTilesList(true); //'true' tells that fetch should start from the first tile of the area.
-            // The total counts every tile of each whole zoom level, not only the requested area,
-            // so the percentage can stay well below 100 for a small area.
+            // The total counts the tiles of the requested area at each zoom level.
             m_nTilesTotal = getTilesTotal(nZoomMin, nZoomMax);
             m_nTilesFetched = 0;
             startFetchingTiles();
@@ -107,8 +106,8 @@ namespace Arction.Wpf.Charting.Maps
         }
 
         /// <summary>
-        /// Sums the squared tile count per level. For example, if EPD returns 2 at level 1 and 4 at
-        /// level 2, levels 1..2 give 4 + 16 = 20.
+        /// Sums the tiles of the requested area per level, its corners clamped as compileTilesList
+        /// clamps them.
         /// </summary>
         private int getTilesTotal(int startZoomLevel, int endZoomLevel)
         {
@@ -116,8 +115,10 @@ namespace Arction.Wpf.Charting.Maps
 
             for (int i = startZoomLevel; i <= endZoomLevel; i++)
             {
-                long sd = Tile.EPD(i);
-                nTD += sd * sd;
+                System.Drawing.Point tileMin = Tile.CPD(dLongitudeMin, dLatitudeMax, i);
+                System.Drawing.Point tileMax = Tile.CPD(dLongitudeMax, dLatitudeMin, i);
+                int tilesPerLevel = Tile.EPD(i) - 1;
+                nTD += (long)(Math.Min(tileMax.X, tilesPerLevel) - tileMin.X + 1) * (Math.Min(tileMax.Y, tilesPerLevel) - tileMin.Y + 1);
             }
             return (int)Math.Min(nTD, int.MaxValue);
         }

@@ -219,9 +219,8 @@ namespace Arction.LightningChartUltimate.Maps
             //before start writing new tasks. Dare have already created ones
             PrepareAndCreateTasks_TilesToDowload(true);
 
-            // This is the progress denominator. It counts every tile at each zoom level, not only
-            // those inside the requested area. Example: zooms 1 to 2 give 2*2 + 4*4 = 20 tiles, so
-            // progress reaches 100% only through the final completion call.
+            // This is the progress denominator. It counts the tiles inside the requested area at
+            // each zoom level.
             initialRequiredTasks = TilesFoundStartAndEndZo(zoomLevelMin, zoomLevelMax);
             tasksDone = 0;
             StartFetchingTiles();
@@ -245,13 +244,16 @@ namespace Arction.LightningChartUltimate.Maps
 
         int TilesFoundStartAndEndZo(int zoStart, int zoEnd)
         {
-            int ret = 0;
+            long ret = 0;
             for (int zoom = zoStart; zoom <= zoEnd; zoom++)
             {
-                int numTiles = (Tile.MaxCoordInTiles(zoom));
-                ret += numTiles * numTiles;
+                // The end tile is clamped as PrepareAndCreateTasks_TilesToDowload clamps it.
+                Point tile_X_Y_Start = Tile.GetTileXY_From_LonLat(latitudeMin_InitDeg, latitudeMax_InitDegPos, zoom);
+                Point tile_X_Y_End = Tile.GetTileXY_From_LonLat(latitudeMax_InitDeg, latitudeMin_InitDegPos, zoom);
+                int maxTile = Tile.MaxCoordInTiles(zoom) - 1;
+                ret += (long)(Math.Min(tile_X_Y_End.X, maxTile) - tile_X_Y_Start.X + 1) * (Math.Min(tile_X_Y_End.Y, maxTile) - tile_X_Y_Start.Y + 1);
             }
-            return ret;
+            return (int)Math.Min(ret, int.MaxValue);
         }
 
         void PrepareAndCreateTasks_TilesToDowload(bool resetStartTile)
@@ -282,11 +284,10 @@ namespace Arction.LightningChartUltimate.Maps
                     Progress(progress * 100, ref cancel);
 
 
-                // writeThreadContinue is set to the value of cancel, not to its negation. Without
-                // a cancel request it becomes false and the thread is released to finish.
-                writeThreadContinue = cancel;
-                if (!writeThreadContinue)
-                    m_mreContinue.Set();
+                // Completion always ends the run, whether or not a handler sets cancel, and the
+                // thread is released to finish.
+                writeThreadContinue = false;
+                m_mreContinue.Set();
                 return;
             }
 
@@ -596,7 +597,8 @@ namespace Arction.LightningChartUltimate.Maps
                                 Progress(progress * 100, ref cancel);
 
                             //whether to continue
-                            writeThreadContinue = !cancel;
+                            if (cancel)
+                                writeThreadContinue = false;
                             if (!writeThreadContinue)
                                 m_mreContinue.Set();
                         }

@@ -204,17 +204,18 @@ namespace Arction.WPF.LightningChartUltimate.Maps
 
 
         /// <summary>
-        /// Sums the full world tile count per zoom level, not just the tiles in the chosen area, so
-        /// the reported percentage can stay below 100 until the final report. For example, zoom 0
-        /// to 2 gives 1 + 4 + 16 = 21 with a factor of 2^z.
+        /// Sums the tiles of the chosen area per zoom level, its corners clamped as
+        /// RenewCalcualtedMinXMinY clamps them.
         /// </summary>
         int CalculateMaxTilesCount(int startZoomLevel, int endZoomLevel)
         {
             long result = 0;
             for(int i = startZoomLevel; i <= endZoomLevel; i++)
             {
-                long mod = Tile.CompMinMaxXYZoomFactor(i);
-                result += mod*mod;
+                System.Drawing.Point minXY = Tile.LonLatZoomToMinXY(m_dLonMin, m_dLatMax, i);
+                System.Drawing.Point maxXY = Tile.LonLatZoomToMinXY(m_dLonMax, m_dLatMin, i);
+                int maxY = Tile.CompMinMaxXYZoomFactor(i) - 1;
+                result += (long)(Math.Min(maxXY.X, maxY) - minXY.X + 1)*(Math.Min(maxXY.Y, maxY) - minXY.Y + 1);
             }
             return (int)Math.Min(result, int.MaxValue);
         }
