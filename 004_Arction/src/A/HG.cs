@@ -224,6 +224,9 @@ namespace A
             this.M = new GG[count][];
             this.U = new int[count];
             this.V = new int[count];
+            // The stored layer settings name no U or V column: -1 leaves them unused, where 0
+            // would add column 0 to every layer and read it as U and V.
+            for (int k = 0; k < count; k++) this.U[k] = this.V[k] = -1;
 
             for (int i = count - 1; 0 <= i; i--)
             {

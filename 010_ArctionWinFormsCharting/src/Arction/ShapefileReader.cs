@@ -250,6 +250,9 @@ namespace Arction
 					polylineLayers = new PolylineField[len][];
 					labelFieldIndexes = new int[len];
 					valueFieldIndexes = new int[len];
+					// The stored layer settings name no label or value field: -1 leaves them unused,
+					// where 0 would add field 0 to every layer and read it as both.
+					for (int j = 0; j < len; j++) labelFieldIndexes[j] = valueFieldIndexes[j] = -1;
 					for (int i = len - 1; 0 <= i; i--)
 					{
 						bool bOk = false;

@@ -387,6 +387,9 @@ namespace Arction.LightningChartUltimate.Maps
 			m_aLines = new LineItem[iFilesCount][];
 			m_aPopulationField = new int[iFilesCount];
 			m_aPointCountryFieldIndex = new int[iFilesCount];
+			// The stored layer settings name no population or country field: -1 leaves them unused,
+			// where 0 would add field 0 to every layer and read it as both.
+			for (int iLayer = 0; iLayer < iFilesCount; iLayer++) m_aPopulationField[iLayer] = m_aPointCountryFieldIndex[iLayer] = -1;
 			for (int i = iFilesCount - 1; 0 <= i; i--)
 			{
 				bool bSuccess = false;

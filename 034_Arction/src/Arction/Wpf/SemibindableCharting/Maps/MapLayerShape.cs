@@ -353,6 +353,9 @@ namespace Arction.Wpf.SemibindableCharting.Maps
             m_ShapeArcs = new MapLayerShape.ShapeFileArc[nLength][];
             m_nIndexLongitude = new int[nLength];
             m_nIndexLatitude = new int[nLength];
+            // The stored layer options name no longitude or latitude field: -1 leaves them unused,
+            // where 0 would add field 0 to every layer and read it as both.
+            for (int nFile = 0; nFile < nLength; nFile++) m_nIndexLongitude[nFile] = m_nIndexLatitude[nFile] = -1;
             // There is this need to invert the reading order so that no files in the directory are loaded
             // when the user cancels map loading dialog.
             for (int nFile = (nLength - 1); 0 <= nFile; nFile--)
