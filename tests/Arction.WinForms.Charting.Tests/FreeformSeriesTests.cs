@@ -27,6 +27,22 @@ namespace Arction.WinForms.Charting.Tests
         }
 
         /// <summary>
+        /// The same three points hold no point in the X range 20..30: GetMinMaxFromXRange reports none found (false), so
+        /// the Y axis fit does not take double.MaxValue..double.MinValue as the series' extent.
+        /// </summary>
+        [Fact]
+        public void NoPointInTheXRangeFindsNoYRange()
+        {
+            var series = Uninitialized.Make<FreeformPointLineSeries>();
+            series.m_lockDataPoints = new object();
+            series.m_aPointsWithErrors = new SeriesErrorPoint[0];
+            series.Points = new[] { new SeriesPoint(1, 10), new SeriesPoint(5, 50), new SeriesPoint(9, 90) };
+
+            double yMin, yMax;
+            Assert.False(series.GetMinMaxFromXRange(out yMin, out yMax, 20, 30, false));
+        }
+
+        /// <summary>
         /// The same three points make the series' point count 3, and the frame's data test (JHC, NZ > 0) lets the
         /// frame draw it: the count is the line series base's NZ.
         /// </summary>

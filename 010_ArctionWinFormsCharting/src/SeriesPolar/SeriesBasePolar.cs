@@ -572,7 +572,7 @@ namespace Arction.WinForms.Charting.SeriesPolar
             {
                 lock (this.m_lockDataPoints)
                 {
-                    this.m_aPoints = value;
+                    this.m_aPoints = value ?? new PolarSeriesPoint[0];
                     this.NZ = this.m_aPoints.Length;
                     this.IZ = true;
                 }

@@ -239,8 +239,8 @@ namespace Arction.WinForms.Charting.SeriesSmith
                 lock (m_lockDataPoints)
                 {
                     // The array is stored as given, not copied, and its full length becomes
-                    // PointCount. A null value throws.
-                    m_aPoints = value;
+                    // PointCount. A null value clears the series.
+                    m_aPoints = value ?? new SmithSeriesPoint[0];
                     m_iPointCount = m_aPoints.Length;
                     IZ = true;
                 }

@@ -3611,11 +3611,11 @@ namespace Arction.WinForms.Charting.SeriesXY
                     }
                 }
             }
-            // If no point lies in the range, the result still returns true, with yMin =
+            // If no point lies in the range, the result is false, with yMin =
             // double.MaxValue and yMax = double.MinValue.
             yMin = dYMin;
             yMax = dYMax;
-            return true;
+            return dYMin <= dYMax;
         }
 
         /// <summary>Just get min max from range. Ignore the value.</summary>
@@ -3682,11 +3682,11 @@ namespace Arction.WinForms.Charting.SeriesXY
                     }
                 }
             }
-            // As above, an empty range leaves the sentinel extremes in place and still returns
-            // true.
+            // As above, an empty range leaves the sentinel extremes in place and returns
+            // false.
             yMin = dYMin;
             yMax = dYMax;
-            return true;
+            return dYMin <= dYMax;
         }
     }
 }

@@ -982,6 +982,7 @@ namespace A
 
 			packet = new PrimitivePaintObject( precise ? PrimitivePaintObject.PrimitiveType.LinesGradient2Point : PrimitivePaintObject.PrimitiveType.Line );
 
+			packet.Pen = new Pen( Color.FromArgb( argbColor ) );
 			packet.Pen.Width = lineWidth;
 			packet.Pen.DashStyle = DashStyle.Custom;
 			// Here isDashed, not FillEnds, selects round caps and joins.
@@ -1066,6 +1067,7 @@ namespace A
 
 			PrimitivePaintObject packet = new PrimitivePaintObject( precise ? PrimitivePaintObject.PrimitiveType.LinesGradient2Point : PrimitivePaintObject.PrimitiveType.Line );
 
+			packet.Pen = new Pen( lineStyle.m_color );
 			packet.Pen.Width = lineStyle.m_fWidth;
 			packet.Pen.DashStyle = DashStyle.Custom;
 			if ( fillEnds )
@@ -1116,7 +1118,7 @@ namespace A
 			}
 			else
 			{
-				packet.Pen = new Pen( lineStyle.m_color );
+				packet.Pen.Color = lineStyle.m_color;
 			}
 
 			var vertexs = new List<PointF>( length );
@@ -1125,9 +1127,8 @@ namespace A
 			{
 				vertexs.Add( new PointF( p[i].X, p[i].Y ) );
 			}
-			// Returns null when no ARGB colors were given, since TwoPointPrimitive is then never
-			// set.
-			if ( vertexs != null && packet.TwoPointPrimitive != null )
+			// Without ARGB colors TwoPointPrimitive stays null and the line is drawn with the pen.
+			if ( vertexs != null )
 			{
 				packet.AddVertices( vertexs, packet.TwoPointPrimitive );
 				return packet;

@@ -1011,9 +1011,9 @@ namespace Arction.LightningChartUltimate.SeriesPolar
 				{
 					Monitor.Enter(m_lockDataPoints, ref bLockTaken);
 					{
-						m_aPoints = value;
+						m_aPoints = value ?? new PolarSeriesPoint[0];
 						// The whole assigned array counts as valid points, so the count equals
-						// value.Length. A null value throws here.
+						// value.Length. A null value clears the series.
 						UBB = m_aPoints.Length;
 
 						m_bPointsCreatedByDesignerRandomizer = false;

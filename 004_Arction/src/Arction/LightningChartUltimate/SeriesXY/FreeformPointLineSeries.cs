@@ -173,6 +173,9 @@ namespace Arction.LightningChartUltimate.SeriesXY
                 m_stat.XMin = double.MaxValue;
                 m_stat.VisibleYMin = double.MaxValue;
                 m_stat.VisibleYMax = double.MinValue;
+                // With the limit on, the new array is laid out as the limit's ring, its newest points kept.
+                if (m_bPointCountLimitEnabled && A != null && m_pointsType == Arction.LightningChartUltimate.PointsType.Points)
+                    ApplyPointCountLimit(true);
             }
         }
 
@@ -215,6 +218,7 @@ namespace Arction.LightningChartUltimate.SeriesXY
             lock (m_lockDataPoints)
             {
                 m_aPointsWithErrors = A;
+                m_iIndexOfFirstPointInArray = 0;
 
                 // Throws on null input, unlike SetPoints, which accepts null as an empty set.
                 m_iDataPointCount = m_aPointsWithErrors.Length;
@@ -229,6 +233,9 @@ namespace Arction.LightningChartUltimate.SeriesXY
                 m_stat.XMin = double.MaxValue;
                 m_stat.VisibleYMin = double.MaxValue;
                 m_stat.VisibleYMax = double.MinValue;
+                // With the limit on, the new array is laid out as the limit's ring, its newest points kept.
+                if (m_bPointCountLimitEnabled && A != null && m_pointsType == Arction.LightningChartUltimate.PointsType.ErrorPoints)
+                    ApplyPointCountLimit(true);
             }
         }
 
@@ -2990,7 +2997,7 @@ namespace Arction.LightningChartUltimate.SeriesXY
                 }
 
                 // Scans indices 0..count-1 in storage order. Returns MaxValue/MinValue as min/max
-                // when no point lies in the range, while still returning true.
+                // and false when no point lies in the range.
                 for (int i = 0; i < m_iDataPointCount; i++)
                 {
                     tmpX = m_aPoints[i].X;
@@ -3050,7 +3057,7 @@ namespace Arction.LightningChartUltimate.SeriesXY
             yMin = min;
             yMax = max;
 
-            return true;
+            return min <= max;
         }
 
 		#region properties

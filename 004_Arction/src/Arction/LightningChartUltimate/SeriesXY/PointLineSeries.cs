@@ -1172,15 +1172,15 @@ namespace Arction.LightningChartUltimate.SeriesXY
 		}
 
 		/// <summary>
-		/// This always returns true. If no point lies in range, yMin stays double.MaxValue and yMax
+		/// Returns false if no point lies in range; yMin then stays double.MaxValue and yMax
 		/// stays double.MinValue.
 		/// </summary>
 		public override bool GetMinMaxFromXRange(out double yMin, out double yMax, double xRangeMin, double xRangeMax, bool ignoreZeros)
 		{
 			int iStartIndex = SeekVisibleRangeStartPointIndex(xRangeMin, 0);
-			// A not-found result of -1 starts the scan from index 0.
+			// A not-found result of -1 starts the scan past the last point, so nothing is scanned.
 			if (iStartIndex < 0)
-				iStartIndex = 0;
+				iStartIndex = m_iPointCount;
 
 			double dMin = double.MaxValue;
 			double dMax = double.MinValue;
@@ -1223,7 +1223,7 @@ namespace Arction.LightningChartUltimate.SeriesXY
 			}
 			yMin = dMin;
 			yMax = dMax;
-			return true;
+			return dMin <= dMax;
 		}
 		#endregion
 

@@ -1156,11 +1156,11 @@ namespace Arction.LightningChartUltimate.SeriesXY
             }
 
             // When no sample qualifies, for example every sample is zero and ignoreZeros is set,
-            // the results stay at MaxValue and MinValue while the method still returns true.
+            // the results stay at MaxValue and MinValue and the method returns false.
             yMin = yrangeMin;
             yMax = yrangeMax;
 
-            return true;
+            return yrangeMin <= yrangeMax;
         }
 
         /// <summary>

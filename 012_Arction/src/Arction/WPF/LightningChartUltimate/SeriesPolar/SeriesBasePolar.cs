@@ -184,9 +184,9 @@ namespace Arction.Wpf.Charting.SeriesPolar
 				// finally block still releases the lock.
 				if( thisObj.m_aPoints == value_ )
 					return;
-				thisObj.m_aPoints = value_;
+				thisObj.m_aPoints = value_ ?? new PolarSeriesPoint[0];
 				// When points are assigned through the property, the count becomes the whole array
-				// length. A null array throws here, while the lock is held.
+				// length. A null array clears the series.
 				thisObj.m_iPointCount = thisObj.m_aPoints.Length;
 				thisObj.SetCurrentValue( SeriesBasePolar.PointCountProperty, thisObj.m_iPointCount );
 				thisObj.m_bPointsCreatedByDesignerRandomizer = false;

@@ -146,6 +146,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 			// The point count is pushed back to its property after the callback recomputes it from
 			// the new array length.
 			fls.SetCurrentValue(FreeformPointLineSeries.PointCountProperty, fls.m_iPointCount);
+			fls.SetCurrentValue(FreeformPointLineSeries.OldestPointIndexProperty, 0);
 			fls.DropAll(32u);
 		}
 
@@ -183,6 +184,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 			fls.PointsWithErrorsChanged(newValue);
 
 			fls.SetCurrentValue(FreeformPointLineSeries.PointCountProperty, fls.m_iPointCount);
+			fls.SetCurrentValue(FreeformPointLineSeries.OldestPointIndexProperty, 0);
 			fls.DropAll(32u);
 		}
 
@@ -460,6 +462,9 @@ namespace Arction.Wpf.Charting.SeriesXY
 				m_stat.XMin = Double.MaxValue;
 				m_stat.VisibleYMin = Double.MaxValue;
 				m_stat.VisibleYMax = Double.MinValue;
+				// With the limit on, the new array is laid out as the limit's ring, its newest points kept.
+				if (m_bPointCountLimitEnabled && newValue != null && m_pointsType == PointsType.Points)
+					HandlePointCountLimitPropertyChanged(true);
 			}
 		}
 
@@ -505,6 +510,7 @@ namespace Arction.Wpf.Charting.SeriesXY
 			lock (this.m_lockDataPoints)
 			{
 				m_aPointsWithErrors = newValue;
+				m_iIndexOfFirstPointInArray = 0;
 				if (m_aPointsWithErrors != null)
 					m_iPointCount = m_aPointsWithErrors.Length;
 				else
@@ -519,6 +525,9 @@ namespace Arction.Wpf.Charting.SeriesXY
 				m_stat.XMin = Double.MaxValue;
 				m_stat.VisibleYMin = Double.MaxValue;
 				m_stat.VisibleYMax = Double.MinValue;
+				// With the limit on, the new array is laid out as the limit's ring, its newest points kept.
+				if (m_bPointCountLimitEnabled && newValue != null && m_pointsType == PointsType.ErrorPoints)
+					HandlePointCountLimitPropertyChanged(true);
 			}
 		}
 
@@ -2885,11 +2894,11 @@ namespace Arction.Wpf.Charting.SeriesXY
 					}
 				}
 			}
-			// True is returned even if no point fell within the X range. In that case the outputs
-			// keep the MaxValue/MinValue sentinels, which callers must check.
+			// False is returned if no point fell within the X range. In that case the outputs
+			// keep the MaxValue/MinValue sentinels.
 			yMin = min;
 			yMax = max;
-			return true;
+			return min <= max;
 		}//GetMinMaxFromXRange
 
 	#endregion Import, Export
