@@ -1101,8 +1101,8 @@ namespace A
 			}
 
 			int length = p.Length;
-			// Per-point colors switch the packet to LinesGradient. Without them the pen takes the
-			// style color.
+			// Per-point colors switch the packet to LinesGradient. Without them the pen keeps the
+			// style color it was made with.
 			if ( argbPointArray != null && 0 < argbPointArray.Length )
 			{
 				int length2 = argbPointArray.Length;
@@ -1115,10 +1115,6 @@ namespace A
 					var helpColor = Color.FromArgb( argbPointArray[i] );
 					packet.TwoPointPrimitive.Add( helpColor );
 				}
-			}
-			else
-			{
-				packet.Pen.Color = lineStyle.m_color;
 			}
 
 			var vertexs = new List<PointF>( length );
